@@ -1,0 +1,328 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Media;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Autofac;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Docking;
+using DevExpress.XtraEditors;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.DomainModel;
+using PriraTor.Framework.ModelExtension;
+using Settings = PriraTor.Properties.Settings;
+
+internal sealed partial class MainForm : XtraForm
+{
+	private void BuildAccountMenu(object sender, EventArgs e)
+	{
+		// Earlier entries are cleared first so that rebuilding on each open does not stack
+		// duplicate items.
+		this.ClearSubMenuItems();
+		if (this.DatabaseService.IsDatabaseOpen)
+		{
+			AccountExt[] array = this.accountDatabase.GetAll();
+			// With exactly one account, the equity command is a single button tagged with that
+			// account; otherwise a submenu holds one button per account. With no accounts the
+			// submenu is still added, empty.
+			if (array.Length == 1)
+			{
+				BarButtonItem barButtonItem = new BarButtonItem(this.barManager, StringResources.GetMfGenerateTotalEquity());
+				this.barManager.Items.Add(barButtonItem);
+				barButtonItem.ImageIndex = 43;
+				BarItemLink barItemLink = this.accountsMenu2.ItemLinks.Add(barButtonItem);
+				barItemLink.BeginGroup = true;
+				barButtonItem.Tag = array[0];
+				barButtonItem.ItemClick += this.OnAsyncDialogClick;
+				barButtonItem.Enabled = AppState.CanAutoGenerateEquity(array[0]);
+				MenuEntry menuEntry = new MenuEntry();
+				menuEntry.SetItem(barButtonItem);
+				menuEntry.SetLink(barItemLink);
+				menuEntry.SetClickHandler(this.OnAsyncDialogClick);
+				this.menuEntries.Add(menuEntry);
+				return;
+			}
+			BarSubItem barSubItem = new BarSubItem(this.barManager, StringResources.GetMfGenerateTotalEquity());
+			barSubItem.ImageIndex = 43;
+			this.barManager.Items.Add(barSubItem);
+			BarItemLink barItemLink2 = this.accountsMenu2.ItemLinks.Add(barSubItem);
+			barItemLink2.BeginGroup = true;
+			MenuEntry subMenuEntry = new MenuEntry();
+			subMenuEntry.SetItem(barSubItem);
+			subMenuEntry.SetLink(barItemLink2);
+			// The submenu header has no click handler of its own; only its per-account children
+			// react.
+			subMenuEntry.SetClickHandler(null);
+			this.menuEntries.Add(subMenuEntry);
+			foreach (AccountExt accountExt in array)
+			{
+				BarButtonItem barButtonItem2 = new BarButtonItem(this.barManager, accountExt.Name);
+				this.barManager.Items.Add(barButtonItem2);
+				BarItemLink barItemLink3 = barSubItem.ItemLinks.Add(barButtonItem2);
+				barButtonItem2.Tag = accountExt;
+				barButtonItem2.Enabled = AppState.CanAutoGenerateEquity(accountExt);
+				barButtonItem2.ItemClick += this.OnAsyncDialogClick;
+				MenuEntry accountEntry = new MenuEntry();
+				accountEntry.SetItem(barButtonItem2);
+				accountEntry.SetLink(barItemLink3);
+				accountEntry.SetClickHandler(this.OnAsyncDialogClick);
+				this.menuEntries.Add(accountEntry);
+			}
+		}
+	}
+
+	private void ShowHelp(object sender, CancelEventArgs e)
+	{
+		Help.ShowHelp(this, AppState.HelpPath);
+	}
+
+	private void ShowLicenseDialog(object sender, ItemClickEventArgs e)
+	{
+		using (LicenseDialog licenseDialog = new LicenseDialog(this.licenseService))
+		{
+			licenseDialog.ShowDialog();
+		}
+	}
+
+	private void ShowPopupOnRightClick(object sender, MouseEventArgs e)
+	{
+		if (e.Button == MouseButtons.Right)
+		{
+			if (base.IsHandleCreated)
+			{
+				this.popupMenu.ShowPopup(Control.MousePosition);
+			}
+		}
+	}
+
+	private void OnCaptureFullScreen(object sender, ItemClickEventArgs e)
+	{
+		this.screenCapture.CaptureFullScreen();
+		this.PlayCaptureSound();
+	}
+
+	private void OnCaptureRegion(object sender, ItemClickEventArgs e)
+	{
+		this.screenCapture.CaptureRegionManual();
+		this.PlayCaptureSound();
+	}
+
+	private void OnCaptureActiveWindow(object sender, ItemClickEventArgs e)
+	{
+		// The pause gives the menu time to close so the intended window, not the menu, is active
+		// when captured.
+		Thread.Sleep(1250);
+		this.screenCapture.CaptureActiveWindow();
+		this.PlayCaptureSound();
+	}
+
+	private void PlayCaptureSound()
+	{
+		if (Settings.Default.PlaySound)
+		{
+			// Play is asynchronous, so the capture handler returns without waiting for the shutter
+			// sound.
+			new SoundPlayer(ImageResources.GetShutterStream()).Play();
+		}
+	}
+
+	private void OnEmptyClick(object sender, ItemClickEventArgs e)
+	{
+	}
+
+	private void OnResolveDialogClick(object sender, ItemClickEventArgs e)
+	{
+		using (MergeSource mergeSource = Autofac.ResolutionExtensions.Resolve<MergeSource>(this.container))
+		{
+			if (mergeSource.ShowDialog() == DialogResult.OK)
+			{
+				// The refresh runs on a pool thread once the modal dialog has closed with OK; a
+				// cancelled dialog triggers nothing.
+				Task.Factory.StartNew(delegate
+				{
+					AppState.RefreshAfterMerge();
+				});
+			}
+		}
+	}
+
+	private void OnRunWorkItemClick(object sender, ItemClickEventArgs e)
+	{
+		using (OptionsStrategyAssignXtraForm optionsForm = AppState.Resolve<OptionsStrategyAssignXtraForm>())
+		{
+			if (optionsForm.ShowDialog() == DialogResult.OK)
+			{
+				ThreadPool.QueueUserWorkItem(delegate(object state)
+				{
+					AppState.RebuildComplexPositions();
+				});
+			}
+		}
+	}
+
+	private void OnShiftCtrlRKeyDown(object sender, KeyEventArgs e)
+	{
+		if ((e.Modifiers & Keys.Shift) == Keys.Shift)
+		{
+			if ((e.Modifiers & Keys.Control) == Keys.Control)
+			{
+				if (e.KeyCode == Keys.R)
+				{
+					UiFeedbackHost.ConfirmYesNo(this);
+				}
+			}
+		}
+	}
+
+	private void ImportTagFilters(object sender, ItemClickEventArgs e)
+	{
+		using (TagImportDialog tagImportDialog = new TagImportDialog())
+		{
+			if (tagImportDialog.ShowDialog() == DialogResult.OK)
+			{
+				foreach (string text in tagImportDialog.GetSelectedTags())
+				{
+					// The tag is ensured for every selected tag, whether or not a filter follows.
+					this.tagDatabase.Ensure(text);
+					// A tag filter is created only when auto-generation is on and no tag filter
+					// without a field already has this exact value, so importing a tag twice makes
+					// one filter.
+					if (this.SettingsService.GeneralSettings.AutoGenerateFiltersFromTags && !FilterSettings.All.Any((FilterSettings f) => f.Field == null && f.Value == text && f.Type == FilterType.Tag))
+					{
+						FilterSettings.CreateTagFilter(text);
+					}
+				}
+			}
+		}
+	}
+
+	private void OpenDisposableDialog(object sender, ItemClickEventArgs e)
+	{
+		using (RemoveDuplicatesForm removeDuplicatesForm = this.container.Resolve<RemoveDuplicatesForm>())
+		{
+			removeDuplicatesForm.ShowDialog();
+		}
+	}
+
+	private void EditPresets(object sender, ItemClickEventArgs e)
+	{
+		using (PresetDialog presetDialog = new PresetDialog(this.presetDatabase))
+		{
+			presetDialog.SetCurrentPreset(AppState.LayoutHandlingService.GetCurrentLayout());
+			presetDialog.SetPresetType(PresetType.Layout);
+			if (presetDialog.ShowDialog() == DialogResult.OK)
+			{
+				AppState.LayoutHandlingService.ApplyPreset(presetDialog.GetSelectedPreset());
+			}
+		}
+	}
+
+	private void RebuildLayoutMenu(object sender, EventArgs e)
+	{
+		// Existing links are dropped before the names are read again, so each rebuild shows the
+		// current list once.
+		this.layoutsMenu.ItemLinks.Clear();
+		this.layoutBar.BeginUpdate();
+		foreach (string text in AppState.LayoutHandlingService.GetLayoutNames(true))
+		{
+			BarButtonItem barButtonItem = new BarButtonItem();
+			barButtonItem.Caption = text;
+			// Each rebuild takes fresh ids from the running counter rather than reusing earlier
+			// ones.
+			barButtonItem.Id = this.nextItemId++;
+			barButtonItem.Name = text;
+			barButtonItem.Tag = text;
+			barButtonItem.ItemClick += this.OnLayoutItemClick;
+			this.layoutsMenu.LinksPersistInfo.Add(new LinkPersistInfo(barButtonItem));
+			this.layoutsMenu.ItemLinks.Add(barButtonItem);
+			this.layoutBar.Manager.Items.Add(barButtonItem);
+		}
+		this.layoutBar.EndUpdate();
+	}
+
+	private void OnLayoutItemClick(object sender, ItemClickEventArgs e)
+	{
+		BarButtonItem barButtonItem = e.Item as BarButtonItem;
+		if (barButtonItem != null)
+		{
+			// The item's Name was set to the layout name when the menu was built, so it selects
+			// the layout to load.
+			AppState.LayoutHandlingService.LoadLayout(barButtonItem.Name);
+		}
+	}
+
+	private void ShowLayoutEditor(object sender, ItemClickEventArgs e)
+	{
+		using (LayoutEditorForm layoutEditorForm = new LayoutEditorForm(AppState.LayoutHandlingService))
+		{
+			layoutEditorForm.ShowDialog();
+		}
+	}
+
+	private bool IsPointOnScreen(Point point)
+	{
+		foreach (Screen screen in Screen.AllScreens)
+		{
+			// Only the horizontal extent is tested, and with strict inequalities: a point whose X
+			// lies strictly inside any screen's working area counts as on screen whatever its Y,
+			// and an X exactly on a left edge does not count.
+			if (screen.WorkingArea.Location.X < point.X && screen.WorkingArea.Location.X + screen.WorkingArea.Width > point.X)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool IsSizeOnScreen(Size size)
+	{
+		foreach (Screen screen in Screen.AllScreens)
+		{
+			// True when at least one screen's working area is as wide and as tall as the size; the
+			// size need not fit the area it would actually be placed in.
+			if (screen.WorkingArea.Width >= size.Width && screen.WorkingArea.Height >= size.Height)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private void ExportLayout(object sender, ItemClickEventArgs e)
+	{
+		using (SaveFileDialog saveFileDialog = new SaveFileDialog())
+		{
+			saveFileDialog.FileName = "OldLayout.xml";
+			saveFileDialog.Filter = "xml files (*.xml)|*.xml|All files (*.*)|*.*";
+			if (saveFileDialog.ShowDialog() == DialogResult.OK)
+			{
+				string fileName = saveFileDialog.FileName;
+				AppState.ExportLayoutFile(fileName);
+			}
+		}
+	}
+
+	private void OnDockPanelClosed(DockPanel panel)
+	{
+		if (panel != null)
+		{
+			// The panel is detached from the dock manager before disposal so the manager holds no
+			// reference to a disposed panel.
+			this.dockManager.RemovePanel(panel);
+			panel.Dispose();
+		}
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		// Designer components are released only on explicit disposal, not from the finalizer path.
+		if (disposing && this.components != null)
+		{
+			this.components.Dispose();
+		}
+		base.Dispose(disposing);
+	}
+}

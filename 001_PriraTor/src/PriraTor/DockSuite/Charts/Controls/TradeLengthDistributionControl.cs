@@ -1,0 +1,241 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Threading.Tasks;
+using DevExpress.Utils;
+using DevExpress.XtraCharts;
+using PriraTor.DockSuite.Charts.ChartSettings;
+using PriraTor.Framework.Calculation.Reports;
+using PriraTor.ServiceModel;
+
+namespace PriraTor.DockSuite.Charts.Controls
+{
+    public class TradeLengthDistributionControl : XtraChartBaseControl<TradeLengthDistributionChartSettings>
+    {
+        private const string PROFIT_SERIES_TAG = "Profit";
+        private const string LOSS_SERIES_TAG = "Loss";
+        /// <summary>
+        /// The flat series is recognised only by this tag string, not by its value, so it just has
+        /// to differ from the profit and loss tags.
+        /// </summary>
+        private const string FLAT_SERIES_TAG = "Tag";
+        private IContainer components;
+        private PriraTor.Framework.Calculation.Reports.TradeLengthDistribution _Engine = new PriraTor.Framework.Calculation.Reports.TradeLengthDistribution();
+
+        public TradeLengthDistributionControl(ISettingsService settingsService) : base(settingsService)
+        {
+            InitializeComponent();
+            // Bucket labels are strings, so the X axis treats them as categories rather than a
+            // time scale.
+            this._XAxisType = PriraTor.DockSuite.Charts.Controls.XtraChartBaseControl<PriraTor.DockSuite.Charts.ChartSettings.TradeLengthDistributionChartSettings>.AxisType.Qualitative;
+            this._YAxisType = PriraTor.DockSuite.Charts.Controls.XtraChartBaseControl<PriraTor.DockSuite.Charts.ChartSettings.TradeLengthDistributionChartSettings>.AxisType.Price;
+            this._UseOwnColoring = true;
+        }
+
+        /// <summary>
+        /// Rebuilds all three series from the filtered positions on every redraw; series settings
+        /// such as view type, colour and value member are applied afterwards by
+        /// ReloadSpecificSettings.
+        /// </summary>
+        protected override Task OnRedraw()
+        {
+            // Skipped in the designer, where there is no data provider to calculate from.
+            if (base.DesignMode)
+            {
+                return Task.CompletedTask;
+            }
+            // Cleared first so repeated redraws do not stack duplicate series.
+            this._Chart.Series.Clear();
+
+            PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Result result = this._Engine.Calculate(this._DataProvider.FilterPositions());
+            // Bucket labels must be set before binding, since the series read "Argument" as their
+            // category.
+            this.Localize(result.Profit);
+            this.Localize(result.Loss);
+            this.Localize(result.Flat);
+            Series series = new Series(StringResources.GetTlcProfit(), ViewType.Bar);
+            // Tags let ReloadSpecificSettings find each series by role regardless of its localized
+            // display name.
+            series.Tag = PROFIT_SERIES_TAG;
+            Series series2 = new Series(StringResources.GetTlcLoss(), ViewType.Bar);
+            series2.Tag = LOSS_SERIES_TAG;
+            Series series3 = new Series(StringResources.GetTlcFlat(), ViewType.Bar);
+            series3.Tag = FLAT_SERIES_TAG;
+
+            series.DataSource = result.Profit;
+            series.ArgumentDataMember = "Argument";
+            series.ValueDataMembers.AddRange(new string[] { "Value" });
+            series2.DataSource = result.Loss;
+            series2.ArgumentDataMember = "Argument";
+            series2.ValueDataMembers.AddRange(new string[] { "Value" });
+            series3.DataSource = result.Flat;
+            series3.ArgumentDataMember = "Argument";
+            series3.ValueDataMembers.AddRange(new string[] { "Value" });
+            this._Chart.Series.Add(series);
+            this._Chart.Series.Add(series2);
+            this._Chart.Series.Add(series3);
+
+            XYDiagram diagram = (XYDiagram) this._Chart.Diagram;
+            if (diagram != null)
+            {
+                diagram.AxisX.Title.Text = StringResources.GetChPositionHoldingTime();
+                diagram.AxisX.Title.Visibility=DefaultBoolean.True;
+                diagram.AxisX.VisualRange.Auto = true;
+                diagram.AxisY.Title.Text = StringResources.GetChProfitLoss();
+                diagram.AxisY.Title.Visibility = DefaultBoolean.True;
+                diagram.AxisY.VisualRange.Auto = true;
+                diagram.AxisY.WholeRange.Auto = true;
+                // Profit and loss bars can be negative, so zero stays visible as the baseline.
+                diagram.AxisY.WholeRange.AlwaysShowZeroLevel = true;
+
+                diagram.EnableAxisXZooming = true;
+                diagram.EnableAxisXScrolling = true;
+                diagram.EnableAxisYZooming = true;
+                diagram.EnableAxisYScrolling = true;
+
+                this.Title = StringResources.GetChTradeLengthDistribution();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Overwrites each item's Argument with the localized label for its time bucket.
+        /// </summary>
+        private void Localize(List<PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Data> data)
+        {
+            foreach (PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Data data2 in data)
+            {
+                PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements barElement = data2.BarElement;
+                switch (barElement)
+                {
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneMin:
+                        data2.Argument = StringResources.GetTlcOneMin();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.TwoMins:
+                        data2.Argument = StringResources.GetTlcTwoMins();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FiveMins:
+                        data2.Argument = StringResources.GetTlcFiveMins();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FifteenMins:
+                        data2.Argument = StringResources.GetTlcFifteen();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneHour:
+                        data2.Argument = StringResources.GetTlcOneHour();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FourHours:
+                        data2.Argument = StringResources.GetTlcFourHour();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneDay:
+                        data2.Argument = StringResources.GetTlcOneDay();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneWeek:
+                        data2.Argument = StringResources.GetTlcOneWeek();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneMonth:
+                        data2.Argument = StringResources.GetTlcOneMonth();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.ThreeMonths:
+                        data2.Argument = StringResources.GetTlcThreeMonth();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.HalfYear:
+                        data2.Argument = StringResources.GetTlcHalfYear();
+                        break;
+
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.Year:
+                        data2.Argument = StringResources.GetTlcYear();
+                        break;
+
+                    // Any bucket not matched above, including anything longer than a year, is
+                    // labelled as multi-year.
+                    default:
+                        data2.Argument = StringResources.GetTlcMultiYear();
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Applies user settings to the series already on the chart, so it has no effect on series
+        /// added by a later redraw until it runs again.
+        /// </summary>
+        protected override void ReloadSpecificSettings(string propertyName = "")
+        {
+            foreach (Series series in this._Chart.Series)
+            {
+                series.ChangeView(_SpecificSettings.StackBar ? ViewType.StackedBar : ViewType.Bar);
+                // Only profit and loss series get a custom or default colour; the flat series
+                // keeps whatever colour it has, except in the last branch, which resets every
+                // series to the chart palette.
+                if (_SpecificSettings.ColoringState == TreeState.SpecificSettings)
+                {
+                    if ((string)series.Tag == PROFIT_SERIES_TAG)
+                        series.View.Color = _SpecificSettings.ProfitColor;
+
+                    if ((string)series.Tag == LOSS_SERIES_TAG)
+                        series.View.Color = _SpecificSettings.LossColor;
+                }
+                else if (_SpecificSettings.ColoringState == TreeState.Default)
+                {
+                    if ((string)series.Tag == PROFIT_SERIES_TAG)
+                        series.View.Color = ProfitColorDefault;
+                    if ((string)series.Tag == LOSS_SERIES_TAG)
+                        series.View.Color = LossColorDefault;
+                }
+                else
+                {
+                    series.View.Color = Color.Empty;
+                }
+                if ((string)series.Tag == FLAT_SERIES_TAG)
+                {
+                    series.Visible = _SpecificSettings.PlotFlatSeries;
+                }
+
+                // Switches between trade count and profit/loss per bucket. Checking the current
+                // member makes the switch happen once and leaves series alone when nothing
+                // changed.
+                if (_SpecificSettings.Count && series.ValueDataMembers[0] == "Value")
+                {
+                    series.ValueDataMembers.Clear();
+                    series.ValueDataMembers.AddRange(new[] { "Count" });
+                    // Counts are plain numbers, so the Y axis stops using price formatting; the
+                    // axis title is set again for each series, with the same text every time.
+                    _YAxisType = AxisType.Qualitative;
+                    ((XYDiagram)_Chart.Diagram).AxisY.Title.Text = StringResources.GetChNumber();
+                }
+                if (!_SpecificSettings.Count && series.ValueDataMembers[0] == "Count")
+                {
+                    series.ValueDataMembers.Clear();
+                    series.ValueDataMembers.AddRange(new[] { "Value" });
+                    _YAxisType = AxisType.Price;
+                    ((XYDiagram)_Chart.Diagram).AxisY.Title.Text = StringResources.GetChProfitLoss();
+                }
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if ((disposing && (components != null)))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            components = new Container();
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        }
+    }
+}

@@ -1,0 +1,471 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PriraTor.Common;
+using PriraTor.Database.Extensibility.Model;
+
+namespace PriraTor.Calculations
+{
+    /// <summary>
+    /// Holds one return series together with its rates and period, and derives every statistic on
+    /// each read, so changing RiskFreeRate, MinimumAcceptableReturn or Period takes effect on the
+    /// next read.
+    /// </summary>
+    public class PortfolioSpecificCalculations
+    {
+        private List<MeasurementUnitSimple> _timeSeries;
+
+        private decimal _rfr;
+        private decimal _mar;
+        private PMPT.CalculationPeriod _period;
+
+        public PortfolioSpecificCalculations(List<MeasurementUnitSimple> series, decimal rfr, decimal mar,
+            PMPT.CalculationPeriod period)
+        {
+            _timeSeries = series;
+            RiskFreeRate = rfr;
+            MinimumAcceptableReturn = mar;
+            Period = period;
+        }
+
+        public decimal RiskFreeRate { get => _rfr; set => _rfr = value; }
+        public decimal MinimumAcceptableReturn { get => _mar; set => _mar = value; }
+        public PMPT.CalculationPeriod Period { get => _period; set => _period = value; }
+        public List<MeasurementUnitSimple> TimeSeries => _timeSeries;
+        /// <summary>
+        /// Averages only units that have a PreviousUnit, so the opening unit with no prior value
+        /// adds nothing. A series with no such unit yields 1.0 rather than 0.
+        /// </summary>
+        public decimal MeanReturn
+        {
+            get
+            {
+                var j = 0;
+                var num = 0.0M;
+
+                foreach (var i in TimeSeries)
+                {
+                    if (i.PreviousUnit == null)
+                        continue;
+
+                    num += i.Return;
+                    j++;
+                }
+
+                if (j > 0)
+                    return num / j;
+                else
+                    return 1.0M;
+            }
+        }
+
+        /// <summary>
+        /// Multiplies every unit's ReturnMultiple, including the first. For example, 1.10 and 0.90
+        /// give 0.99. An empty series gives 1.0.
+        /// </summary>
+        public decimal TotalReturnMultiple
+        {
+            get
+            {
+                var num = 1.0M;
+
+                foreach (var i in _timeSeries)
+                    num *= i.ReturnMultiple;
+
+                return num;
+            }
+        }
+
+        public decimal TotalReturn => TotalReturnMultiple - 1.0M;
+        /// <summary>
+        /// Sample standard deviation (divides by n - 1) over units that have a PreviousUnit. Zero
+        /// or one such return yields 0. If g.jj gives null for any term, the whole result is null.
+        /// </summary>
+        public decimal? StandardDeviation
+        {
+            get
+            {
+                var num1 = 0.0;
+                var num2 = 0.0;
+                var num3 = 0.0;
+                var num4 = 0;
+                var num5 = 0.0M;
+
+                try
+                {
+                    foreach (var measurementUnitSimple in _timeSeries)
+                    {
+                        if (measurementUnitSimple.PreviousUnit == null) continue;
+
+                        num5 += measurementUnitSimple.Return;
+                        ++num4;
+                    }
+
+                    if (num4 == 0 || num4 == 1) return (decimal)num1;
+                    num2 = (double)num5 / (double)num4;
+
+                    foreach (var measurementUnitSimple in _timeSeries)
+                    {
+                        if (measurementUnitSimple.PreviousUnit == null) continue;
+                        double? nullable = g.jj((double)measurementUnitSimple.Return - num2, 2.0);
+                        if (!nullable.HasValue) return new decimal?();
+                        num3 += (double)nullable;
+                    }
+
+                    num1 = Math.Sqrt(num3 / (double)(num4 - 1));
+                }
+                catch (Exception)
+                {
+                    throw;
+                }
+
+                return (decimal)num1;
+            }
+        }
+
+        /// <summary>
+        /// Per-step geometric return. The root of the total multiple is taken over Count - 1 steps,
+        /// because the first unit starts the series. For example, 13 units with a multiple of 1.2
+        /// give 1.2^(1/12) - 1, about 0.0153.
+        /// </summary>
+        public decimal? CompoundReturn
+        {
+            get
+            {
+                var num = 1;
+
+                // A single unit has no step to spread the multiple over, so there is no result.
+                if (_timeSeries.Count == 1)
+                    return new decimal?();
+
+                var d = 1.0M / (_timeSeries.Count - 1);
+                // The root is taken of the absolute multiple and the sign is put back afterwards,
+                // so a negative multiple still yields a signed result.
+                var decimal1 = (decimal)Math.Sign(TotalReturnMultiple);
+                var nullable = g.jj(Math.Abs(TotalReturnMultiple), d);
+
+                decimal? nullable1 = nullable.HasValue ? decimal1 * nullable.GetValueOrDefault() : new decimal?();
+
+                decimal? nullable2 = nullable1;
+
+                var num2 = (decimal)num;
+
+                if (!nullable2.HasValue)
+                    return new decimal?();
+
+                return nullable1.GetValueOrDefault() - num2;
+            }
+        }
+
+        /// <summary>
+        /// Scales the arithmetic mean, not the compound return, by the periods per year. For
+        /// example, a daily mean of 0.001 becomes 0.252. Any other period throws.
+        /// </summary>
+        public decimal? AnnualizedReturn
+        {
+            get
+            {
+                if (_timeSeries.Count == 1)
+                    return new decimal?();
+
+                if (Period == PMPT.CalculationPeriod.Daily)
+                    return MeanReturn * new decimal(252);
+
+                if (Period == PMPT.CalculationPeriod.Monthly)
+                    return MeanReturn * new decimal(12);
+
+                if (Period == PMPT.CalculationPeriod.Weekly)
+                    return MeanReturn * new decimal(52);
+
+                if (Period == PMPT.CalculationPeriod.Yearly)
+                    return MeanReturn;
+
+                throw new NotSupportedException("Not supported calculation period");
+            }
+        }
+
+        /// <summary>
+        /// Volatility grows with the square root of time. For example, a monthly SD of 0.02 times
+        /// sqrt(12), about 3.4641, gives about 0.0693.
+        /// </summary>
+        public decimal? AnnualizedSD
+        {
+            get
+            {
+                decimal? nullable;
+                decimal num;
+                if (Period == PMPT.CalculationPeriod.Daily)
+                {
+                    nullable = StandardDeviation;
+                    num = (decimal)Math.Sqrt(252.0);
+                    if (!nullable.HasValue)
+                        return new decimal?();
+                    return new decimal?(nullable.GetValueOrDefault() * num);
+                }
+
+                if (Period == PMPT.CalculationPeriod.Monthly)
+                {
+                    nullable = StandardDeviation;
+                    num = (decimal)Math.Sqrt(12.0);
+                    if (!nullable.HasValue)
+                        return new decimal?();
+                    return new decimal?(nullable.GetValueOrDefault() * num);
+                }
+
+                if (Period == PMPT.CalculationPeriod.Weekly)
+                {
+                    nullable = StandardDeviation;
+                    num = (decimal)Math.Sqrt(52.0);
+                    if (!nullable.HasValue)
+                        return new decimal?();
+                    return new decimal?(nullable.GetValueOrDefault() * num);
+                }
+
+                if (Period == PMPT.CalculationPeriod.Yearly)
+                    return StandardDeviation;
+
+                throw new NotSupportedException("Not supported calculation period");
+            }
+        }
+
+        public decimal? ExcessReturnRFR
+        {
+            get
+            {
+                var nullable = AnnualizedReturn;
+                if (!nullable.HasValue)
+                    return nullable;
+                return new decimal?((nullable = AnnualizedReturn).Value - RiskFreeRate);
+            }
+        }
+
+        /// <summary>
+        /// A zero volatility returns null instead of dividing by zero.
+        /// </summary>
+        public decimal? SharpeRatio
+        {
+            get
+            {
+                var nullable = AnnualizedSD;
+                decimal num = 0.0M;
+                if (nullable.GetValueOrDefault() == num & nullable.HasValue)
+                    return new decimal?();
+                nullable = ExcessReturnRFR;
+                var annualizedSd = AnnualizedSD;
+                if (!(nullable.HasValue & annualizedSd.HasValue))
+                    return new decimal?();
+                return new decimal?(nullable.GetValueOrDefault() / annualizedSd.GetValueOrDefault());
+            }
+        }
+
+        /// <summary>
+        /// Every unit adds its squared loss deviation. The sum is divided by Count - 1, so a single
+        /// unit returns null.
+        /// </summary>
+        public decimal? DownsideDeviationMAR
+        {
+            get
+            {
+                var num = 0.0M;
+
+                if (_timeSeries.Count == 1)
+                    return new decimal?();
+
+                foreach (var i in _timeSeries)
+                    num += (i.LossDeviationMAR * i.LossDeviationMAR);
+
+                return (decimal?)Math.Sqrt((double)num / (_timeSeries.Count - 1));
+            }
+        }
+
+        public decimal? DownsideDeviationRFR
+        {
+            get
+            {
+                var num = 0.0M;
+
+                if (_timeSeries.Count == 1)
+                    return new decimal?();
+
+                foreach (var i in _timeSeries)
+                    num += (i.LossDeviationRFR * i.LossDeviationRFR);
+
+                return (decimal?)Math.Sqrt((double)num / (_timeSeries.Count - 1));
+            }
+        }
+
+        public decimal? DownsideDeviationZero
+        {
+            get
+            {
+                var num = 0.0M;
+
+                if (_timeSeries.Count == 1)
+                    return new decimal?();
+
+                foreach (var i in _timeSeries)
+                    num += (i.LossDeviationZero * i.LossDeviationZero);
+
+                return (decimal?)Math.Sqrt((double)num / (_timeSeries.Count - 1));
+            }
+        }
+
+        /// <summary>
+        /// Uses the compound return, not the annualized one, minus the MAR. A zero downside
+        /// deviation returns null instead of dividing by zero.
+        /// </summary>
+        public decimal? SortinoRatioMAR
+        {
+            get
+            {
+                if (!(DownsideDeviationMAR.HasValue & CompoundReturn.HasValue))
+                    return new decimal?();
+
+                var nullable = DownsideDeviationMAR;
+                decimal num;
+                if (nullable.GetValueOrDefault() == (num = 0.0M) & nullable.HasValue)
+                    return new decimal?();
+
+                decimal? nullable1 = CompoundReturn;
+
+                num = MinimumAcceptableReturn;
+
+                decimal? downsideDeviationMar = DownsideDeviationMAR;
+
+                if (!(nullable1.HasValue & downsideDeviationMar.HasValue))
+                    return new decimal?();
+
+                return new decimal?((nullable1.GetValueOrDefault() - num) / downsideDeviationMar.GetValueOrDefault());
+            }
+        }
+
+        /// <summary>
+        /// Same as SortinoRatioMAR, but measured against the risk-free rate.
+        /// </summary>
+        public decimal? SortinoRatioRFR
+        {
+            get
+            {
+                if (!(DownsideDeviationRFR.HasValue & CompoundReturn.HasValue))
+                    return new decimal?();
+
+                var nullable = DownsideDeviationRFR;
+                decimal num;
+                if (nullable.GetValueOrDefault() == (num = 0.0M) & nullable.HasValue)
+                    return new decimal?();
+
+                decimal? nullable1 = CompoundReturn;
+
+                num = RiskFreeRate;
+
+                decimal? downsideDeviationRfr = DownsideDeviationRFR;
+
+                if (!(nullable1.HasValue & downsideDeviationRfr.HasValue))
+                    return new decimal?();
+
+                return new decimal?((nullable1.GetValueOrDefault() - num) / downsideDeviationRfr.GetValueOrDefault());
+            }
+        }
+
+        /// <summary>
+        /// The target is zero, so the compound return is divided directly by the zero-target
+        /// downside deviation.
+        /// </summary>
+        public decimal? SortinoRatioZero
+        {
+            get
+            {
+                if (!DownsideDeviationZero.HasValue)
+                    return new decimal?();
+
+                var nullable = DownsideDeviationZero;
+                decimal num;
+                if (nullable.GetValueOrDefault() == (num = 0.0M) & nullable.HasValue)
+                    return new decimal?();
+
+                decimal? nullable1 = CompoundReturn;
+
+                var downsideDeviationZero = DownsideDeviationZero;
+
+                num = downsideDeviationZero.Value;
+
+                if (!nullable1.HasValue)
+                    return new decimal?();
+
+                return new decimal?(nullable1.GetValueOrDefault() / num);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Chains the growth of sub-periods that are split at each deposit or withdrawal, so cash flows
+    /// do not count as performance. The first and last entries of the equity list are taken as the
+    /// start and end. This relies on the list being ordered by date.
+    /// </summary>
+    public class TimeWeightedRateOfReturn
+    {
+        private IEquity[] _totalEquityList;
+        private ICashTransaction[] _cashTransactions;
+
+        public TimeWeightedRateOfReturn(IEquity[] totalEquityList, ICashTransaction[] cashTransactions)
+        {
+            _totalEquityList = totalEquityList;
+            _cashTransactions = cashTransactions;
+        }
+        public decimal? Calculate()
+        {
+            // An empty equity array throws here.
+            var firstDate = _totalEquityList[0];
+            var lastDate = _totalEquityList[_totalEquityList.Count() - 1];
+            var currentBalance = firstDate;
+            var twever = 1.0M;
+
+            // Transactions are taken in array order. Each one assumes the current balance precedes
+            // it.
+            foreach (var ct in _cashTransactions)
+            {
+                if (ct.Date < firstDate.Date && ct.Date > lastDate.Date)
+                    continue;
+
+                if (ct.Type != CashTransactionType.Deposit && ct.Type != CashTransactionType.Withdrawal)
+                    continue;
+
+                // Ends the current sub-period at the last equity point strictly before the
+                // transaction date. If there is none, the sub-period runs to the final equity
+                // point.
+                var eOnDate = _totalEquityList.Where(e => ct.Date > e.Date).OrderBy(e => e.Date).LastOrDefault();
+
+                if (eOnDate != null)
+                {
+                    // A zero starting balance cannot be divided, so the rate is undefined.
+                    if (currentBalance.Value == 0) return new decimal?();
+                    // Example: start 100, 110 before a deposit, 160 after it, 176 at the end. That
+                    // gives 1.1 × 1.1 = 1.21, so the result is 0.21.
+                    twever *= eOnDate.Value / currentBalance.Value;
+                }
+                else
+                {
+                    if (currentBalance.Value == 0) return new decimal?();
+                    twever *= lastDate.Value / currentBalance.Value;
+                }
+
+                // The next sub-period restarts at the first equity point strictly after the
+                // transaction, so the balance already includes the cash flow.
+                var resetPointEquity = _totalEquityList.Where(e => ct.Date < e.Date).OrderBy(e => e.Date).FirstOrDefault();
+
+                // No equity point follows this transaction, so any later transactions cannot open
+                // a sub-period.
+                if (resetPointEquity == null)
+                    break;
+
+                currentBalance = resetPointEquity;
+            }
+
+            // Closes the last open sub-period. It is skipped when the balance is zero.
+            if (currentBalance.Value != 0)
+                twever *= lastDate.Value / currentBalance.Value;
+
+            return twever - decimal.One;
+        }
+    }
+}

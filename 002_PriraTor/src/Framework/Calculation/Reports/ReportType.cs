@@ -1,0 +1,11 @@
+namespace PriraTor.Framework.Calculation.Reports
+{
+    /// <summary>
+    /// Selects which excursion a report shows.
+    /// </summary>
+    public enum ReportType
+    {
+        MAE,
+        MFE,
+    }
+}

@@ -1,0 +1,32 @@
+/*
+ * Picks the master account: the first account flagged Master, or else the first account in the
+ * list. It returns null when the bcg check on the list fails.
+ */
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
+using MelbeLio.Plugins;
+
+namespace PriraTor.Framework.DbServices
+{
+	public static class AccountDatabaseServiceExtensions
+	{
+		public static AccountExt MasterAccount(this IAccountDatabaseService accountDatabaseService)
+		{
+			// GetAll is called again below, and each call may reload the account cache if it was
+			// cleared in between.
+			if (accountDatabaseService.GetAll().bcg())
+			{
+				AccountExt[] all = accountDatabaseService.GetAll();
+				foreach (AccountExt accountExt in all)
+				{
+					if (accountExt.Master)
+					{
+						return accountExt;
+					}
+				}
+				return accountDatabaseService.GetAll()[0];
+			}
+			return null;
+		}
+	}
+}

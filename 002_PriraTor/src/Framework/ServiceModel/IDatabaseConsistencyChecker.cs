@@ -1,0 +1,10 @@
+namespace PriraTor.Framework.ServiceModel
+{
+    public interface IDatabaseConsistencyChecker
+    {
+        /// <summary>
+        /// Checks the database for inconsistent records.
+        /// </summary>
+        void Run();
+    }
+}

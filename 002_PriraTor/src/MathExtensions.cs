@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PriraTor.Common;
+
+static class MathExtensions {
+    public static decimal? Power(decimal tr, decimal qr) {
+        try {
+            try {
+                double x = Convert.ToDouble(qr);
+                double y;
+                double xr = Convert.ToDouble(tr);
+                double qr2 = Math.Pow(xr, x);
+                y = qr2;
+                if (double.IsNaN(y)) {
+                    // A NaN result is retried once with both inputs rounded to three decimals;
+                    // this can only help when the first attempt came out NaN from inputs that
+                    // rounding changes.
+                    var q = (double)Math.Round(tr, 3); var w = (double)Math.Round(qr, 3); var e = Math.Pow(q, w); y = e;
+                }
+                if (double.IsNaN(y)) {
+                    return null;
+                }
+                // Results above the largest decimal return null, so the later conversion never
+                // sees an overflowing positive value.
+                var pd = Convert.ToDouble(decimal.MaxValue);
+                if (y > pd) {
+                    return null;
+                }
+                return Convert.ToDecimal(y);
+            } catch { var q = (double)Math.Round(tr, 3); var w = (double)Math.Round(qr, 3); return Convert.ToDecimal(Math.Pow(q, w)); }
+        } catch { return null; }
+    }
+
+    public static double? Power(double tr, double qr) {
+        try {
+            // Both inputs are rounded to four decimals before the power is taken, so results
+            // differ slightly from exact inputs.
+            double x = Math.Round(qr, 4);
+            double y;
+            try {
+                double xr = Math.Round(tr, 4);
+                double xrx = Math.Pow(xr, x);
+                y = xrx;
+            } catch { var q = Math.Round(tr, 1); var w = Math.Round(qr, 1); return Math.Pow(q, w); }
+            double? ert = null;
+            if (double.IsNaN(y)) {
+                return ert;
+            }
+            return y;
+        }
+        catch { return null; }
+    }
+
+    public static decimal GreatestCommonDivisor(decimal[] t) {
+        Func<decimal, decimal, decimal> gcd = null;
+        // Euclid's step with decimal remainder: gcd(12.5, 7.5) gives 7.5 then 5 then 2.5 then 0,
+        // so the result is 2.5.
+        gcd = (sfd, rtrt) => rtrt == 0 ? sfd : gcd(rtrt, sfd % rtrt);
+        // Aggregate with no seed throws on an empty array and returns the single element
+        // unchanged.
+        return t.Aggregate(gcd);
+    }
+
+    public static decimal Mean(this IEnumerable<decimal> t) {
+        var cnt = t.Count();
+        if (0 == cnt) {
+            throw new ArgumentException("input length zero");
+        }
+        return t.Sum() / cnt;
+    }
+
+    public static IEnumerable<decimal> Deviations(this IEnumerable<decimal> t) {
+        // The sequence is enumerated twice, once here for the mean and once below, so it must
+        // yield the same items both times.
+        var avg = t.Mean();
+        foreach (var item in t) {
+            yield return item - avg;
+        }
+        yield break;
+    }
+
+    public static IEnumerable<decimal> Squares(this IEnumerable<decimal> t) {
+        foreach (var item in t) {
+            yield return item * item;
+        }
+        yield break;
+    }
+
+    public static decimal MeanSquare(this IEnumerable<decimal> t) {
+        var cnt = t.Count();
+        if (0 == cnt) {
+            throw new ArgumentException("input length zero");
+        }
+        return t.Squares().Sum() / cnt;
+    }
+
+    public static decimal RootMeanSquare(this IEnumerable<decimal> t) {
+        return Convert.ToDecimal(Math.Sqrt(Convert.ToDouble(t.MeanSquare())));
+    }
+
+    public static decimal SampleRootMeanSquare(this IEnumerable<decimal> t) {
+        var cnt = t.Count();
+        // Needs at least two items because it divides by count minus one: 4 items give a divisor
+        // of 3.
+        if (1 >= cnt) {
+            throw new ArgumentException("input length zero");
+        }
+        return Convert.ToDecimal(Math.Sqrt(Convert.ToDouble(t.Squares().Sum() / (cnt - 1))));
+    }
+}

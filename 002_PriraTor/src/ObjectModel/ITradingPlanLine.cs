@@ -1,0 +1,27 @@
+/*
+ * Describes one trading plan line for one open trade: the line definition it refers to and a
+ * FulFilled flag, all read-only.
+ */
+namespace PriraTor.ObjectModel
+{
+    using PriraTor.Database.Extensibility.Model;
+	using PriraTor.Database.Extensibility.Services;
+	using PriraTor.Framework.DbServices;
+
+    //-------------------------------------------------------------------
+
+    public interface ITradingPlanLine 
+    {
+        //---------------------------------------------------------------
+
+				bool FulFilled{get;}
+
+				long OpenTradeID{get;}
+
+				long TradingPlanLineDefinitionID{get;}
+
+        //---------------------------------------------------------------
+    }
+
+    //-------------------------------------------------------------------
+}

@@ -1,0 +1,87 @@
+/*
+ * Manages a trade's tags. Enumeration queries the tags by the trade's ID on every pass. Adding or
+ * removing gets the tag by name through Tag.Ensure, then links it to the trade or unlinks it.
+ */
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PriraTor.ObjectModel
+{
+	/// <summary>
+	/// Represents a collection of tags for a trade
+	/// </summary>
+	public class TagCollection : IEnumerable<Tag>
+	{
+		private readonly Trade _Trade;
+
+        public TagCollection(Trade owner)
+		{
+			_Trade = owner;
+		}
+
+        public IEnumerator<Tag> GetEnumerator()
+        {
+            // Works because the non-generic enumerator comes from a List of Tag.
+            return (IEnumerator<Tag>)((System.Collections.IEnumerable)this).GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return Tag.GetByTradeID(_Trade.ID).ToList().GetEnumerator();
+        }
+
+        /// <summary>
+        /// Adds several tags at once
+        /// </summary>
+        /// <param name="names">Tag names to add</param>
+        public void AddRange(IEnumerable<string> names)
+		{
+			foreach (string name in names)
+			{
+				// Null or empty names are skipped instead of becoming tags.
+				if (string.IsNullOrEmpty(name))
+					continue;
+
+				this.Add(name);
+			}
+		}
+
+		/// <summary>
+		/// Adds a new tag for the trade
+		/// </summary>
+		/// <param name="name">Name of the tag</param>
+		public Tag Add(string name)
+		{
+			Tag tag = Tag.Ensure(name);
+			Tag.AddTrade(_Trade, tag);
+			return tag;
+		}
+
+		/// <summary>
+		/// Removes the tag from the collection
+		/// </summary>
+		/// <param name="name">Name of the tag to remove</param>
+		public void Remove(string name)
+		{
+			// Finds the tag by name with the same Ensure call that Add uses, then unlinks it from
+			// this trade.
+			Tag tag = Tag.Ensure(name);
+			Tag.RemoveTrade(_Trade, tag);
+		}
+
+		/// <summary>
+		/// Removes all tags from the collection
+		/// </summary>
+		public void Clear()
+		{
+			Tag tag;
+			// Loops over the trade's Tags property and removes each tag by its name.
+			foreach(Tag t in _Trade.Tags)
+			{
+				tag = t;
+				this.Remove(tag.Name);
+			}
+		}
+	}
+}

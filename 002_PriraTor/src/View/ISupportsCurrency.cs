@@ -1,0 +1,10 @@
+namespace PriraTor.View
+{
+    public interface ISupportsCurrency
+    {
+        /// <summary>
+        /// Currency of the object's amounts.
+        /// </summary>
+        string Currency { get; }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using PriraTor.Common;
+using PriraTor.Plugin.Model;
+using PriraTor.Plugin.Utils;
+
+namespace ExcelBasedImporters
+{
+    /// <summary>
+    /// Importer for Hold Brothers spreadsheets. All rows go into one statement in the database base
+    /// currency.
+    /// </summary>
+    public class HoldBrothers : ExcelImporterBaseClass
+    {
+        private class ColumnNames
+        {
+            public const string Date = "Date";
+            public const string Time = "Time";
+            public const string Stock = "Stock";
+            /// <summary>
+            /// An OA value of "s" marks a sell, and the quantity is negated for it.
+            /// </summary>
+            public const string OA = "OA";
+            public const string Price = "Price";
+            public const string Quantity = "Qty";
+            public const string MMID = "MMID";
+            public const string SEC = "SEC";
+            public const string NASD = "NASD";
+            public const string NYSE = "NYSE";
+            public const string Comm = "Comm.";
+        }
+
+        public HoldBrothers()
+        {
+            _FirstButtonText = "Hold Brothers Excel";
+            _ID = "Hold_Brothers_ID";
+            _ShortDescription = "Hold Brothers";
+        }
+
+        /// <summary>
+        /// Every field of each row is parsed and validated, but no trade is added to the statement,
+        /// so the result is always a single statement with no trades. Parse errors are still
+        /// reported.
+        /// </summary>
+        protected override List<Statement> ProcessDataTable(DataTable table, bool xlsx)
+        {
+            // all trades belong to a single account
+            Statement statement = new Statement();
+            // currency
+            string currency = _ImportContext.DatabaseService.GetBaseCurrency();
+            statement.BaseCurrency = currency;
+
+            // process all rows
+            for (int index = table.Rows.Count - 1; index >= 0; --index)
+            {
+                DataRow row = table.Rows[index];
+                string rowStr = ExcelReader.RowToString(row, false);
+                try
+                {
+                    // Date and time are combined and parsed with _Culture. Any cast or parse
+                    // failure, including a DBNull cell, goes to the catch and reports the line.
+                    var dim = DateTime.Parse($"{(string)row[ColumnNames.Date]} {(string)row[ColumnNames.Time]}", _Culture);
+                    var tic = (string)row[ColumnNames.Stock];
+                    var quan = (string)row[ColumnNames.OA];
+                    decimal price = decimal.Parse((string)row[ColumnNames.Price], System.Globalization.NumberStyles.Currency, _Culture);
+                    decimal quantity = decimal.Parse((string)row[ColumnNames.Quantity], _Culture);
+                    decimal sec;
+                    decimal nasd;
+                    decimal nyse;
+                    decimal commissions;
+                    // The fee columns are optional. A failed TryParse leaves the value at 0 and
+                    // does not reject the row.
+                    decimal.TryParse((string)row[ColumnNames.SEC], System.Globalization.NumberStyles.Currency, _Culture, out sec);
+                    decimal.TryParse((string)row[ColumnNames.NASD], System.Globalization.NumberStyles.Currency, _Culture, out nasd);
+                    decimal.TryParse((string)row[ColumnNames.NYSE], System.Globalization.NumberStyles.Currency, _Culture, out nyse);
+                    decimal.TryParse((string)row[ColumnNames.Comm], System.Globalization.NumberStyles.Currency, _Culture, out commissions);
+
+                    if (quan.ToLower() == "s")
+                        quantity *= -1;
+                }
+                catch (Exception e)
+                {
+                    _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {rowStr}  message: {e.Message}");
+                }
+            }
+            // return result
+            return new List<Statement> { statement };
+        }
+
+
+        protected override bool ColumnsAreOK(DataTable table)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Windows.Forms;
+
+namespace ExcelBasedImporters
+{
+    public partial class TakionDateXtraForm : DevExpress.XtraEditors.XtraForm
+    {
+        public TakionDateXtraForm()
+        {
+            InitializeComponent();
+
+            // Pre-filled with the current date and time, so Date returns that value if the user
+            // keeps it.
+            dateEdit1.EditValue = DateTime.Now;
+        }
+
+        /// <summary>
+        /// Returns the user input.
+        /// </summary>
+        public DateTime Date
+        {
+            get
+            {
+                return (DateTime)dateEdit1.EditValue;
+            }
+        }
+    }
+}

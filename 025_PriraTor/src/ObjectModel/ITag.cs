@@ -1,0 +1,12 @@
+using PriraTor.Database.Extensibility.Model;
+
+namespace PriraTor.ObjectModel
+{
+    /// <summary>
+    /// Tag
+    /// </summary>
+    public interface ITag : IEntityBase
+    {
+        string Name { get; set; }
+    }
+}

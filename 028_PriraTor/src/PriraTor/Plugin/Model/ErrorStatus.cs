@@ -1,0 +1,14 @@
+namespace PriraTor.Plugin.Model
+{
+    /// <summary>
+    /// Status values that a lookup can report.
+    /// </summary>
+    public enum ErrorStatus
+    {
+        NotFound,
+        RemoveCandidate,
+        Error,
+        Timeout,
+        NoUpdate
+    }
+}
