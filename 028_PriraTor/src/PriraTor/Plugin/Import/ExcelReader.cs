@@ -12,6 +12,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using DTG.Spreadsheet;
+using PriraTor.Common.Feedback;
 using System.Globalization;
 
 namespace PriraTor.Plugin.Import

@@ -9,7 +9,7 @@ namespace PriraTor.Plugin.Import
 {
 	using System;
 	using PriraTor.Common;
-	using PriraTor.Plugin.Model.Statement;
+	using static PriraTor.Plugin.Model.Statement;
 
 
     public interface IDatabaseService

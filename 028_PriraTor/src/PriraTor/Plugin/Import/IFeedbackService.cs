@@ -8,7 +8,7 @@ using System;
 using System.Globalization;
 using PriraTor.Common.Feedback;
 
-namespace PriraTor.Plugin.Import
+namespace PriraTor.Common.Feedback
 {
     /// <summary>
     /// The overloads that return values let a caller act on the result. ShowMessage with caption,
@@ -82,6 +82,16 @@ namespace PriraTor.Plugin.Import
         /// Вызывает страницу помощи по указанному ключу
         /// </summary>
         void ShowHelp(string helpKey);   
+
+        /// <summary>
+        /// Shows a file or other common dialog owned by the main window and returns the user's choice.
+        /// </summary>
+        System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.CommonDialog dialog);
+
+        /// <summary>
+        /// Shows a plugin's form modally over the main window and returns its dialog result.
+        /// </summary>
+        System.Windows.Forms.DialogResult ShowForm(System.Windows.Forms.Form form);
 
     }
 }

@@ -2,13 +2,16 @@
  * Declares two independent enums with default zero-based values, so Import and Success both equal
  * zero.
  */
-namespace PriraTor.Plugin.Import
+namespace PriraTor.Common.Feedback
 {
     public enum MessageCategory
     {
         Import,
         Framework,
-        Trading
+        Trading,
+        Default,
+        General,
+        Helpful
     }
 
     public enum MessageType
@@ -17,6 +20,19 @@ namespace PriraTor.Plugin.Import
         Info,
         Warning,
         Critical,
-        VerboseLog
+        VerboseLog,
+        // The spellings the other parts use, each a member of the value it means.
+        SUCCESS = Success,
+        Information = Info, Informational = Info, INFORMATION = Info, INFO = Info, Inf = Info, Normal = Info, Message = Info, Note = Info,
+        WARNING = Warning, warning = Warning, Warn = Warning,
+        Verbose = VerboseLog, Debug = VerboseLog, Dbg = VerboseLog, Trace = VerboseLog, Log = VerboseLog,
+        Error, ERROR = Error, error = Error, Err = Error,
+        None,
+        Alert,
+        Progress,
+        Status,
+        Special,
+        Question,
+        Corrupted
     }
 }

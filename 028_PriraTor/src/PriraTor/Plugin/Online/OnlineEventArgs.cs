@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using PriraTorPlugins;
-using PriraTor.Plugin.Common;
 
 namespace PriraTor.Plugin.Online
 {

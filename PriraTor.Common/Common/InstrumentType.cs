@@ -1,0 +1,44 @@
+namespace PriraTor.Common
+{
+    /// <summary>
+    /// The kind of an instrument. The parts spell the same kind in several ways; each spelling is a
+    /// member of the same value.
+    /// </summary>
+    public enum InstrumentType
+    {
+        Unknown = 0, Undefined = Unknown, None = Unknown,
+        Stock = 1, Stocks = Stock, STOCK = Stock, STK = Stock, Share = Stock, Shares = Stock, SHARE = Stock, Equity = Stock, EqCash = Stock, CustomStock = Stock,
+        Option = 2, Options = Option, OPTION = Option, OptionT1 = Option, StdOption = Option, StockOption = Option, OptionContract = Option,
+        Future = 3, Futures = Future, FUTURE = Future, FuturesContract = Future, Feature = Future, ContinuousFuture = Future, FutureCommodity = Future,
+        FutureOption = 4, FuturesOption = FutureOption, FOP = FutureOption, FUTURE_OPTION = FutureOption,
+        Forex = 5, FX = Forex, FXSpot = Forex, FxSpot = Forex, SpotCurrency = Forex, ForexPair = Forex, Currency = Forex, FAST_FOREX = Forex, CashSpot = Forex,
+        CFD = 6, Cfd = CFD, MarginCFD = CFD,
+        Warrant = 7, WARRANT = Warrant, Warrent = Warrant,
+        Index = 8, INDEX = Index, IND = Index,
+        Bond = 9, Bonds = Bond, BOND = Bond,
+        Fund = 10, FUND = Fund, Mutual = Fund,
+        ETF = 11, Etf = ETF, ExchangeTradedFund = ETF,
+        IndexOption = 12,
+        ETFOption = 13,
+        Spread = 14, FutureSpread = Spread, OptionsSpread = Spread, OptionStrategy = Spread, OptionStructure = Spread, Multi = Spread,
+        ComplexInstrument = 15,
+        CBBC = 16,
+        Metals = 17,
+        Commodity = 18,
+        CryptoCurrency = 19, Bitcoin = CryptoCurrency,
+        SplitEvent = 20,
+        Other = 21, Others = Other, OTHER = Other,
+        Cash = 22,
+        IndividualFutureOption = 23,
+        Call = 24, CallOption = Call, CallOptions = Call,
+        Put = 25, PutOption = Put, PutOptions = Put,
+        Xtra = 26,
+        UnListedOption = 27,
+        NKDOption = 28,
+        BinaryOption = 29,
+        Certificate = 30,
+        REIT = 31,
+        PrivateCompany = 32,
+        FuturesCompound = 33,
+    }
+}
