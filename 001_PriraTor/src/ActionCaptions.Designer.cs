@@ -644,4 +644,160 @@ internal sealed class ActionCaptions {
     internal static string TreeStateSpecificSettings() {
         return GetResourceManager().GetString("TreeState_SpecificSettings", resourceCulture);
     }
+    
+    internal static string AssetCategoryAll() {
+        return GetResourceManager().GetString("AssetCategory_All", resourceCulture);
+    }
+    
+    internal static string AssetCategoryBond() {
+        return GetResourceManager().GetString("AssetCategory_Bond", resourceCulture);
+    }
+    
+    internal static string AssetCategoryCFD() {
+        return GetResourceManager().GetString("AssetCategory_CFD", resourceCulture);
+    }
+    
+    internal static string AssetCategoryCrypto() {
+        return GetResourceManager().GetString("AssetCategory_Crypto", resourceCulture);
+    }
+    
+    internal static string AssetCategoryCurrency() {
+        return GetResourceManager().GetString("AssetCategory_Currency", resourceCulture);
+    }
+    
+    internal static string AssetCategoryETF() {
+        return GetResourceManager().GetString("AssetCategory_ETF", resourceCulture);
+    }
+    
+    internal static string AssetCategoryEquity() {
+        return GetResourceManager().GetString("AssetCategory_Equity", resourceCulture);
+    }
+    
+    internal static string AssetCategoryFuture() {
+        return GetResourceManager().GetString("AssetCategory_Future", resourceCulture);
+    }
+    
+    internal static string AssetCategoryIndex() {
+        return GetResourceManager().GetString("AssetCategory_Index", resourceCulture);
+    }
+    
+    internal static string AssetCategoryOption() {
+        return GetResourceManager().GetString("AssetCategory_Option", resourceCulture);
+    }
+    
+    internal static string AssetCategoryPrivateEquity() {
+        return GetResourceManager().GetString("AssetCategory_PrivateEquity", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionDay() {
+        return GetResourceManager().GetString("BarSizeComboCaption_Day", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionHour1() {
+        return GetResourceManager().GetString("BarSizeComboCaption_Hour1", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionMicroBar() {
+        return GetResourceManager().GetString("BarSizeComboCaption_MicroBar", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionMinute1() {
+        return GetResourceManager().GetString("BarSizeComboCaption_Minute1", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionMinute15() {
+        return GetResourceManager().GetString("BarSizeComboCaption_Minute15", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionSecond30() {
+        return GetResourceManager().GetString("BarSizeComboCaption_Second30", resourceCulture);
+    }
+    
+    internal static string BarSizeComboCaptionSecond5() {
+        return GetResourceManager().GetString("BarSizeComboCaption_Second5", resourceCulture);
+    }
+    
+    internal static string GetLong() {
+        return GetResourceManager().GetString("PositionDirection_Long", resourceCulture);
+    }
+    
+    internal static string GetShort() {
+        return GetResourceManager().GetString("PositionDirection_Short", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_0_Description() {
+        return GetResourceManager().GetString("cashTransactionType_0_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_2_Description() {
+        return GetResourceManager().GetString("cashTransactionType_2_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_3_Description() {
+        return GetResourceManager().GetString("cashTransactionType_3_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_4_Description() {
+        return GetResourceManager().GetString("cashTransactionType_4_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_5_Description() {
+        return GetResourceManager().GetString("cashTransactionType_5_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_6_Description() {
+        return GetResourceManager().GetString("cashTransactionType_6_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_7_Description() {
+        return GetResourceManager().GetString("cashTransactionType_7_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_8_Description() {
+        return GetResourceManager().GetString("cashTransactionType_8_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_9_Description() {
+        return GetResourceManager().GetString("cashTransactionType_9_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_10_Description() {
+        return GetResourceManager().GetString("cashTransactionType_10_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_11_Description() {
+        return GetResourceManager().GetString("cashTransactionType_11_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_12_Description() {
+        return GetResourceManager().GetString("cashTransactionType_12_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_13_Description() {
+        return GetResourceManager().GetString("cashTransactionType_13_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_14_Description() {
+        return GetResourceManager().GetString("cashTransactionType_14_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_15_Description() {
+        return GetResourceManager().GetString("cashTransactionType_15_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_16_Description() {
+        return GetResourceManager().GetString("cashTransactionType_16_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_17_Description() {
+        return GetResourceManager().GetString("cashTransactionType_17_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_18_Description() {
+        return GetResourceManager().GetString("cashTransactionType_18_Description", resourceCulture);
+    }
+    
+    internal static string cashTransactionType_19_Description() {
+        return GetResourceManager().GetString("cashTransactionType_19_Description", resourceCulture);
+    }
 }
