@@ -12,7 +12,9 @@ namespace CommSec
     using System.Globalization;
     using System.IO;
     using System.Windows.Forms;
+    using PriraTor.Common;
     using PriraTor.Plugin.Import;
+    using PriraTor.Plugin.Model;
 
     public class CommSecImporter : IImportPlugin
     {
@@ -32,7 +34,7 @@ namespace CommSec
         void IImportPlugin.Destruct() {
         }
 
-        string IImportPlugin.ShortDestription {
+        string IImportPlugin.ShortDescription {
             get {
                 return "Commonwealth Securities";
             }
@@ -74,6 +76,11 @@ namespace CommSec
         }
 
         bool IImportPlugin.HasSetup
+        {
+            get { return false; }
+        }
+
+        bool IImportPlugin.Hidden
         {
             get { return false; }
         }
@@ -218,11 +225,11 @@ namespace CommSec
             {
                 unitCount *= -1.0M;
             }
-            var tt = Statement.InstrumentBase.TradeType.Normal;
+            var tt = InstrumentType.Stock;
             // Any rounded rate other than 1 marks the trade as FX.
             if (fxRate != 1M)
             {
-                tt = Statement.InstrumentBase.TradeType.FX;
+                tt = InstrumentType.FX;
             }
             var trade = new Statement.Trade(
                 dt, 
@@ -254,13 +261,14 @@ namespace CommSec
                 symbol,
                 1M, 
                 "AUD",
-                Statement.InstrumentBase.TradeType.Normal, 
+                InstrumentType.Stock, 
                 DateTime.MinValue,
-                Statement.InstrumentBase.OptType.NA,
+                OptionType.NA,
                 0M,
                 "0",
                 lastPrice,
-                1M);
+                1M,
+                symbol);
             statement.InstrumentPrices.Add(price);
         }
     }

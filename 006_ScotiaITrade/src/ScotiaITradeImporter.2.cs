@@ -115,7 +115,7 @@ namespace ScotiaITrade
 				{
 					openFileDialog.Multiselect = true;
 					openFileDialog.Filter = _CSVDialogFilter;
-					if (openFileDialog.ShowDialog() == DialogResult.OK)
+					if (services.FeedbackService.ShowDialog(openFileDialog) == DialogResult.OK)
 					{
 						fileNames = openFileDialog.FileNames;
 					}

@@ -57,7 +57,7 @@ namespace PriraTor.EquitasImportPlugin
                 {
                     openFileDialog.Multiselect = true;
                     openFileDialog.Filter = _CSVDialogFilter;
-                    if (openFileDialog.ShowDialog() == DialogResult.OK)
+                    if (services.FeedbackService.ShowDialog(openFileDialog) == DialogResult.OK)
                     {
                         fileNames = openFileDialog.FileNames;
                     }

@@ -352,9 +352,9 @@ namespace FXCM
                                                 currency,
                                                 type,
                                                 "FXCM",
-                                                profit: 0,
-                                                commission: profitBaseCurrency,
-                                                transactionId: string.Format("{0}_Open", openTicker));
+                                                comissionInBaseCurrency: 0,
+                                                note: profitBaseCurrency,
+                                                transactionID: string.Format("{0}_Open", openTicker));
                         order.ConversionRate = conversionRateFctor;
                         // When open and close share a timestamp, the close is moved one second
                         // later so it always sorts after its opening trade.
@@ -369,14 +369,14 @@ namespace FXCM
                                                 currency,
                                                 type,
                                                 "FXCM",
-                                                profit: marketValueBaseCurrencyFormated,
-                                                commission: profitBaseCurrency2,
-                                                transactionId: string.Format("{0}_Close", openTicker));
+                                                comissionInBaseCurrency: 0,
+                                                note: profitBaseCurrency2,
+                                                transactionID: string.Format("{0}_Close", openTicker));
                         order2.ConversionRate = conversionRateFctor;
                         // Links the closing trade to its opening trade through the "<ticket>_Open"
                         // id.
                         order2.OpenTransactionID = order.TransactionID;
-                        order2.OpenCloseIndicator = Statement.Trade.OpenClose.CLOSE;
+                        order2.OpenCloseIndicator = Statement.Trade.OpenClose.Close;
                         // The same rate is registered at both the open and the close date, so
                         // either leg can be converted.
                         statement.SetCurrencyRate(openDate, currency, conversionRateFctor);
@@ -485,7 +485,7 @@ namespace FXCM
                         // profit; when it is 0, the stored rate for the currency is used.
                         decimal conversionRateFactor = CalculateConversionRate(openPrice, closeConversion, marketPriceStr, quantity, currency, multiplier);
                         statement.SetCurrencyRate(openDate, currency, conversionRateFactor);
-                        Trade order = new Trade(openDate, symbol, symbol, quantity, multiplier, openPrice, currency, type, "FXCM", profit: marketValueBaseCurrency, commission: profitBaseCurrency2, transactionId: string.Format("{0}_Open", ticker));
+                        Trade order = new Trade(openDate, symbol, symbol, quantity, multiplier, openPrice, currency, type, "FXCM", comissionInBaseCurrency: 0, note: profitBaseCurrency2, transactionID: string.Format("{0}_Open", ticker));
                         order.ConversionRate = conversionRateFactor;
                         // Needed because of temporary trades are filters out from Unrealized P/L statement/html element
                         order.Temporary = true;
@@ -569,10 +569,10 @@ namespace FXCM
                             DateTime.MinValue,
                             OptionType.NONE,
                             strike: 0,
-                            brokerId: orderId,
-                            ordrType: Statement.Order.OrdrType.Stop,
-                            stopPrice: price,
-                            transactionId: string.Format("{0}_Open", date));
+                            transactionID: orderId,
+                            orderType: Statement.Order.OrdrType.Stop,
+                            price: price, orderExpirationDate: DateTime.MinValue,
+                            openTradeTransactionID: string.Format("{0}_Open", date));
                         statement.Orders.Add(order);
                     }
                     if (direction == "L")
@@ -589,10 +589,10 @@ namespace FXCM
                             DateTime.MinValue,
                             OptionType.NONE,
                             strike: 0,
-                            brokerId: orderId,
-                            ordrType: Statement.Order.OrdrType.Limit,
-                            stopPrice: price,
-                            transactionId: string.Format("{0}_Open", date));
+                            transactionID: orderId,
+                            orderType: Statement.Order.OrdrType.Limit,
+                            price: price, orderExpirationDate: DateTime.MinValue,
+                            openTradeTransactionID: string.Format("{0}_Open", date));
                         statement.Orders.Add(order);
                     }
                 }

@@ -97,7 +97,7 @@ namespace GFTForex
        {
          dialog.Multiselect = true;
          dialog.Filter = _HtmlDialogFilter;
-         if (dialog.ShowDialog() == DialogResult.OK)
+         if (services.FeedbackService.ShowDialog(dialog) == DialogResult.OK)
          {
            fileNames = dialog.FileNames;
          }
@@ -118,11 +118,11 @@ namespace GFTForex
 
          // Only buttons One and Two are handled, matching the two enabled buttons; the third is
          // disabled.
-         if (button == ImportButton.One)
+         if (button == ImportButton.First)
          {
            statements.Add(parser.Parse(data));
          }
-         if (button == ImportButton.Two)
+         if (button == ImportButton.Second)
          {
            statements.Add(parser.ParseUserActivityLog(data));
          }

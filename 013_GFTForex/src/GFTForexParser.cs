@@ -17,7 +17,7 @@ namespace GFTForex
  public class GFTForexParser
  {
    private ImportContext _Context;
-   HtmlDocument _WebBrowser = new HtmlDocument();
+   HtmlAgilityPack.HtmlDocument _WebBrowser = new HtmlAgilityPack.HtmlDocument();
    CultureInfo _Culture = new CultureInfo(1033);
    static Regex _AccountParse = new Regex(".*:\\s(?<accountid>\\d+),\\s.*(?<currency>\\w{3})");
    static Regex _AccountDate = new Regex(".*:\\s(?<startDate>.*)\\s\\(.*-\\s(?<endDate>.*)\\s\\(");

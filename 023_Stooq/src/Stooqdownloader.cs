@@ -103,7 +103,7 @@ namespace Stooq
                 else
                 {
                     feedbackMessage = new DataFeedStatusMessage(command.Instrument.ID);
-                    feedbackMessage.Status = ErrorStatus.NoNewData;
+                    feedbackMessage.Status = ErrorStatus.NoUpdate;
                     _Channels.PublishStatus(feedbackMessage);
                 }
             }
@@ -118,7 +118,7 @@ namespace Stooq
                 // is recognised only by the text of the exception message.
                 if (exp.Message.Contains("404"))
                 {
-                    feedbackMessage.Status = ErrorStatus.NoData;
+                    feedbackMessage.Status = ErrorStatus.NotFound;
                 }
 
             }

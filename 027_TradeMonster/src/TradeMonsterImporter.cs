@@ -8,6 +8,7 @@ using PriraTor.Common;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using PriraTor.Plugin.Utils;
+using Feedback = PriraTor.Common.Feedback;
 
 namespace TradeMonster
 {
@@ -228,7 +229,7 @@ namespace TradeMonster
             DateTime expirationDate = DateTime.MaxValue;
             PriraTor.Common.OptionType optionType = PriraTor.Common.OptionType.None;
 
-            Statement.Trade.OpenClose openClose = Statement.Trade.OpenClose.NotApplicable;
+            Statement.Trade.OpenClose openClose = Statement.Trade.OpenClose.NA;
 
             // Only rows with Security Type exactly "Option" get the contract multiplier of 100 and
             // option fields; every other value, including "Equity", is imported as stock with

@@ -8,7 +8,7 @@
  */
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Xml.Serialization;
+using PriraTor.Plugin.Model;
 using System.Globalization;
 
 using PriraTor.Plugin.Import;
@@ -51,7 +51,7 @@ namespace ThinkOrSwim
 
         }
 
-        string IImportPlugin.ShortDestription
+        string IImportPlugin.ShortDescription
         {
             get { return "ThinkOrSwim for TDA csv file"; }
         }
@@ -98,6 +98,8 @@ namespace ThinkOrSwim
         /// <summary>
         /// True, so the host offers ShowSetup for this variant.
         /// </summary>
+        bool IImportPlugin.Hidden { get { return false; } }
+
         bool IImportPlugin.HasSetup
         {
             get { return true; }

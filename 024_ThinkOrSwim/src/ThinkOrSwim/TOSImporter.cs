@@ -1,4 +1,3 @@
-using DevExpress.XtraEditors;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -506,7 +505,7 @@ namespace ThinkOrSwim {
           // NoChange.
           TryParseString(POS_EFFECT, row, out posEffect);
 
-          Plugin.Model.Statement.Trade.OpenClose openClose = Plugin.Model.Statement.Trade.OpenClose.NoChange;
+          Plugin.Model.Statement.Trade.OpenClose openClose = Plugin.Model.Statement.Trade.OpenClose.NA;
 
           if (posEffect == "TO OPEN") {
             openClose = Plugin.Model.Statement.Trade.OpenClose.Open;
@@ -547,7 +546,7 @@ namespace ThinkOrSwim {
                   expDate = new DateTime(year, monthNumber, DateTime.DaysInMonth(year, monthNumber));
                 }
                 else {
-                  expDate = FutureContracts.GetExpirationDate(symbol, monthNumber, year, FutureContracts.ExpCalcMethod.FifthWednesdayRule);
+                  expDate = FutureContracts.GetExpirationDate(symbol, monthNumber, year, FutureContracts.ExpCalcMethod.Na);
                 }
 
                 symbol.Remove(0, 1);
@@ -1273,7 +1272,7 @@ namespace ThinkOrSwim {
 
           //It's treasunity
           if(valueString.Contains("\'")) {
-            value = HelperFunctions.CalculateBondPrice(valueString);
+            value = HelperFunctions.CalculateBondPrice(valueString, 32);
             return true;
           }
 

@@ -8,7 +8,7 @@
  */
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Xml.Serialization;
+using PriraTor.Plugin.Model;
 using System.Globalization;
 
 using PriraTor.Plugin.Import;
@@ -52,7 +52,7 @@ namespace ThinkOrSwim
 
         }
 
-        string IImportPlugin.ShortDestription
+        string IImportPlugin.ShortDescription
         {
             get { return "ThinkOrSwim csv file"; }
         }
@@ -100,6 +100,8 @@ namespace ThinkOrSwim
         /// <summary>
         /// True, so the host offers ShowSetup for this plugin.
         /// </summary>
+        bool IImportPlugin.Hidden { get { return false; } }
+
         bool IImportPlugin.HasSetup
         {
             get { return true; }

@@ -22,6 +22,9 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Reflection;
 using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
+using PriraTor.Common;
+using PriraTor.Common.Feedback;
 
 #endregion
 
@@ -348,7 +351,7 @@ namespace ThinkOrSwim
             /// a future option, so "/ESH1" with CALL gives FutureOption while "AAPL" with CALL
             /// gives Option; any text not listed falls back to Stock.
             /// </summary>
-            public Statement.InstrumentBase.TradeType Type
+            public InstrumentType Type
             {
                 get
                 {
@@ -356,28 +359,28 @@ namespace ThinkOrSwim
                     {
                         if (Ticker.StartsWith("/"))
                         {
-                            return Statement.InstrumentBase.TradeType.FutureOption;
+                            return InstrumentType.FutureOption;
                         }
                         else
                         {
-                            return Statement.InstrumentBase.TradeType.Option;
+                            return InstrumentType.Option;
                         }
                     }
                     else if (_Type == "FUTURE")
                     {
-                        return Statement.InstrumentBase.TradeType.Future;
+                        return InstrumentType.Future;
                     }
                     else if (_Type == "STOCK")
                     {
-                        return Statement.InstrumentBase.TradeType.Stock;
+                        return InstrumentType.Stock;
                     }
                     else if (_Type == "FOREX")
                     {
-                        return Statement.InstrumentBase.TradeType.Currency;
+                        return InstrumentType.Currency;
                     }
                     else
                     {
-                        return Statement.InstrumentBase.TradeType.Stock;
+                        return InstrumentType.Stock;
                     }
                 }
             }
@@ -386,21 +389,21 @@ namespace ThinkOrSwim
             /// Only CALL and PUT yield an option type; everything else, futures included, gives NA.
             /// GetOptionCode depends on this to tell calls from puts.
             /// </summary>
-            public Statement.InstrumentBase.OptType OptionType
+            public OptionType OptionType
             {
                 get
                 {
                     if (_Type == "CALL")
                     {
-                        return Statement.InstrumentBase.OptType.Call;
+                        return OptionType.Call;
                     }
                     else if (_Type == "PUT")
                     {
-                        return Statement.InstrumentBase.OptType.Put;
+                        return OptionType.Put;
                     }
                     else
                     {
-                        return Statement.InstrumentBase.OptType.NA;
+                        return OptionType.NA;
                     }
                 }
             }
@@ -620,9 +623,9 @@ namespace ThinkOrSwim
             /// -1 marks a row without a mark column.
             /// </summary>
             private decimal _MarketPrice = -1;
-            private Statement.InstrumentBase.OptType _Type;
+            private OptionType _Type;
 
-            private Options(string ticker, string optionCode, DateTime expirationDate, decimal strike, Statement.InstrumentBase.OptType type
+            private Options(string ticker, string optionCode, DateTime expirationDate, decimal strike, OptionType type
                             , decimal quantity, decimal tradePrice, string line)
             {
                 Ticker = ticker;
@@ -635,7 +638,7 @@ namespace ThinkOrSwim
                 Line = line;
             }
 
-            private Options(string ticker, string optionCode, DateTime expirationDate, decimal strike, Statement.InstrumentBase.OptType type
+            private Options(string ticker, string optionCode, DateTime expirationDate, decimal strike, OptionType type
                             , decimal quantity, decimal tradePrice, string line, decimal marketPrice)
                 : this(ticker, optionCode, expirationDate, strike, type, quantity, tradePrice, line)
             {
@@ -658,15 +661,15 @@ namespace ThinkOrSwim
                 }
                 if (tokens.Length == 7)
                 {
-                    Statement.InstrumentBase.OptType type = Statement.InstrumentBase.OptType.NA;
+                    OptionType type = OptionType.NA;
                     // Type text other than CALL or PUT keeps the position with OptType.NA.
                     if (tokens[4] == "CALL")
                     {
-                        type = Statement.InstrumentBase.OptType.Call;
+                        type = OptionType.Call;
                     }
                     else if (tokens[4] == "PUT")
                     {
-                        type = Statement.InstrumentBase.OptType.Put;
+                        type = OptionType.Put;
                     }
                     return new Options(tokens[0], tokens[1], Utils.GetExpirationDateUsOption(tokens[2], culture), decimal.Parse(tokens[3], culture), type
                                        , decimal.Parse(tokens[5], culture)
@@ -676,14 +679,14 @@ namespace ThinkOrSwim
                 // On nine-token rows token 8 is read by nothing.
                 if (tokens.Length == 9)
                 {
-                    Statement.InstrumentBase.OptType type = Statement.InstrumentBase.OptType.NA;
+                    OptionType type = OptionType.NA;
                     if (tokens[4] == "CALL")
                     {
-                        type = Statement.InstrumentBase.OptType.Call;
+                        type = OptionType.Call;
                     }
                     else if (tokens[4] == "PUT")
                     {
-                        type = Statement.InstrumentBase.OptType.Put;
+                        type = OptionType.Put;
                     }
                     return new Options(tokens[0], tokens[1], Utils.GetExpirationDateUsOption(tokens[2], culture), decimal.Parse(tokens[3], culture)
                                        , type
@@ -702,7 +705,7 @@ namespace ThinkOrSwim
 
             public decimal Strike { get; private set; }
 
-            public Statement.InstrumentBase.OptType Type
+            public OptionType Type
             {
                 get { return _Type; }
             }
@@ -2214,7 +2217,7 @@ namespace ThinkOrSwim
                     DateTime expirationDate = DateTime.MaxValue;
                     // Futures take multiplier, exchange and expiry from the contract table; a
                     // ticker missing from the table skips just this trade.
-                    if (historyElement.Type == Statement.InstrumentBase.TradeType.Future)
+                    if (historyElement.Type == InstrumentType.Future)
                     {
                         try
                         {
@@ -2230,7 +2233,7 @@ namespace ThinkOrSwim
                             continue;
                         }
                     }
-                    else if (historyElement.Type == Statement.InstrumentBase.TradeType.Option)
+                    else if (historyElement.Type == InstrumentType.Option)
                     {
                         // Stock options use a fixed multiplier of 100 and the expiry parsed from
                         // the row.
@@ -2238,7 +2241,7 @@ namespace ThinkOrSwim
                         expirationDate = historyElement.ExpirationDate;
                         ticker = GetOptionCode(historyElement, rawData, culture);
                     }
-                    else if (historyElement.Type == Statement.InstrumentBase.TradeType.FutureOption)
+                    else if (historyElement.Type == InstrumentType.FutureOption)
                     {
                         try
                         {
@@ -2306,10 +2309,10 @@ namespace ThinkOrSwim
                         optionTicker = option.OptionsCode;
                     }
                     var instrumentPrice = new Statement.InstrumentPrice(statement.EndDate, optionTicker, option.Ticker, 100
-                        , "USD", Statement.InstrumentBase.TradeType.Option
+                        , "USD", InstrumentType.Option
                         , option.ExpirationDate, option.Type
                         , option.Strike, option.Line, option.TradePrice
-                        , 1);
+                        , 1, null);
                     instrumentPrice.UnderlyingSymbol = option.Ticker;
                     statement.InstrumentPrices.Add(instrumentPrice);
                 }
@@ -2332,9 +2335,9 @@ namespace ThinkOrSwim
                 try
                 {
                     var instrumentPrice = new Statement.InstrumentPrice(statement.EndDate, equity.Ticker, equity.Description
-                        , 1, "USD", Statement.InstrumentBase.TradeType.Stock, DateTime.MinValue
-                        , Statement.InstrumentBase.OptType.NA, 0, equity.Line, equity.TradePrice
-                        , 1);
+                        , 1, "USD", InstrumentType.Stock, DateTime.MinValue
+                        , OptionType.NA, 0, equity.Line, equity.TradePrice
+                        , 1, null);
                     instrumentPrice.UnderlyingSymbol = instrumentPrice.Ticker;
                     statement.InstrumentPrices.Add(instrumentPrice);
                 }
@@ -2359,10 +2362,10 @@ namespace ThinkOrSwim
                 {
                     var instrumentPrice = new Statement.InstrumentPrice(statement.EndDate, future.Ticker, future.Description,
                                                                         FutureContracts.GetContractInformation(future.Ticker).Multiplier
-                                                                        , "USD", Statement.InstrumentBase.TradeType.Future
-                                                                        , future.ExpirationDate, Statement.InstrumentBase.OptType.NA, 0
+                                                                        , "USD", InstrumentType.Future
+                                                                        , future.ExpirationDate, OptionType.NA, 0
                                                                         , future.Line, future.MarketPrice
-                                                                        , 1);
+                                                                        , 1, null);
                     statement.InstrumentPrices.Add(instrumentPrice);
                 }
                 catch (ThinkOrSwimException e)
@@ -2397,14 +2400,14 @@ namespace ThinkOrSwim
                     // Funding rows are recorded with their Amount and type Fee.
                     if (balance.Type == CashBalance.BType.FND)
                     {
-                        var cashTrans = new Statement.CashTransaction(balance.Date, balance.Amount, Statement.CashTransaction.Type.Fee
+                        var cashTrans = new Statement.CashTransaction(balance.Date, balance.Amount, CashTransactionType.Fee
                             , balance.Description, "USD", 1);
                         statement.CashTransactions.Add(cashTrans);
                     }
                     // SFEE rows use the Fees column rather than Amount.
                     if (balance.Type == CashBalance.BType.SFEE)
                     {
-                        var cashTrans = new Statement.CashTransaction(balance.Date, balance.Fees, Statement.CashTransaction.Type.Fee
+                        var cashTrans = new Statement.CashTransaction(balance.Date, balance.Fees, CashTransactionType.Fee
                             , balance.Description, "USD", 1);
                         statement.CashTransactions.Add(cashTrans);
                     }
@@ -2420,11 +2423,11 @@ namespace ThinkOrSwim
                             var fc = FutureContracts.GetContractInformation(ticker);
                             var instrument = new Statement.InstrumentPrice(balance.Date, ticker
                                 , ticker
-                                , fc.Multiplier, "USD", Statement.InstrumentBase.TradeType.Future
+                                , fc.Multiplier, "USD", InstrumentType.Future
                                 , FutureContracts.GetExpirationDate(ticker, fc.ExpirationMethod)
-                                , Statement.InstrumentBase.OptType.NA
+                                , OptionType.NA
                                 , 0
-                                , balance.Line, decimal.Parse(price, culture), 1);
+                                , balance.Line, decimal.Parse(price, culture), 1, null);
                             statement.InstrumentPrices.Add(instrument);
                         }
                     }
@@ -2444,7 +2447,7 @@ namespace ThinkOrSwim
                                                                        fc.Description
                                                                        , 0, fc.Multiplier
                                                                        , decimal.Parse(price, culture)
-                                                                       , "USD", Statement.InstrumentBase.TradeType.Future
+                                                                       , "USD", InstrumentType.Future
                                                                        , fc.Exchange, 0
                                                                        , balance.Description,
                                                                        FutureContracts.GetExpirationDate(ticker,
@@ -2486,9 +2489,9 @@ namespace ThinkOrSwim
                         // Adds one tick to the placement time when building the order.
                         var order = new Statement.Order(orderHistory.Date.AddTicks(1), orderHistory.Ticker, futureDescription,
                                                         orderHistory.Quantity, multiplier, "USD",
-                                                        Statement.InstrumentBase.TradeType.Future, contract.Exchange,
+                                                        InstrumentType.Future, contract.Exchange,
                                                         orderHistory.ExpirationDate,
-                                                        Statement.InstrumentBase.OptType.NA, 0,
+                                                        OptionType.NA, 0,
                                                         orderHistory.Date.ToString()+orderHistory.Ticker, Statement.Order.OrdrType.Stop, orderHistory.Price, DateTime.MaxValue, "");
                         statement.Orders.Add(order);
                     }
@@ -2497,9 +2500,9 @@ namespace ThinkOrSwim
                         multiplier = (decimal)100;
                         var order = new Statement.Order(orderHistory.Date.AddTicks(1), orderHistory.Ticker, futureDescription,
                                                        orderHistory.Quantity, multiplier, "USD",
-                                                       Statement.InstrumentBase.TradeType.Future, "",
+                                                       InstrumentType.Future, "",
                                                        orderHistory.ExpirationDate,
-                                                       Statement.InstrumentBase.OptType.NA, 0,
+                                                       OptionType.NA, 0,
                                                        orderHistory.Date.ToString() + orderHistory.Ticker, Statement.Order.OrdrType.Stop, orderHistory.Price, DateTime.MaxValue, "");
                         statement.Orders.Add(order);                        
                     }
@@ -2509,9 +2512,9 @@ namespace ThinkOrSwim
                         multiplier = (decimal)1;
                         var order = new Statement.Order(orderHistory.Date.AddTicks(1), orderHistory.Ticker, futureDescription,
                                                        orderHistory.Quantity, multiplier, "USD",
-                                                       Statement.InstrumentBase.TradeType.Stock, "",
+                                                       InstrumentType.Stock, "",
                                                        orderHistory.ExpirationDate,
-                                                       Statement.InstrumentBase.OptType.NA, 0,
+                                                       OptionType.NA, 0,
                                                        orderHistory.Date.ToString() + orderHistory.Ticker, Statement.Order.OrdrType.Stop, orderHistory.Price, DateTime.MaxValue, "");
                         statement.Orders.Add(order);                        
                     }
@@ -2598,11 +2601,11 @@ namespace ThinkOrSwim
                 //AAPL110319C00348000
                 tradeCode.Append(historyElement.Ticker);
                 tradeCode.Append(historyElement.ExpirationDate.ToString("yyMMdd", culture));
-                if (historyElement.OptionType == Statement.InstrumentBase.OptType.Call)
+                if (historyElement.OptionType == OptionType.Call)
                 {
                     tradeCode.Append("C");
                 }
-                else if (historyElement.OptionType == Statement.InstrumentBase.OptType.Put)
+                else if (historyElement.OptionType == OptionType.Put)
                 {
                     tradeCode.Append("P");
                 }

@@ -893,7 +893,9 @@ namespace PriraTor.Plugin.Model
 			public enum OrdrType
 			{
 				Stop = 1,
-				Target = 3
+				Target = 3,
+				// The spellings the importers and the host use.
+				Default = 0, STP = Stop, Limit = 4, Market = 5, BUY = 6
 			}
 		}
 

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using PriraTor.Plugin.Model;
+using Xunit;
+
+namespace PriraTor.Tests.Plugins
+{
+    [Collection("Import plugins")]
+    public class NinjaTraderTests
+    {
+        [Fact]
+        public void EachRoundTripRowBecomesAnEntryAndAnExitTrade()
+        {
+            var services = new PluginServices();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(path,
+                "Trade-#,Instrument,Market pos.,Quantity,Entry price,Exit price,Entry time,Exit time,Profit,Commission,Strategy\r\n" +
+                "1,AAPL,Long,100,120.50,121.00,3/1/2021 9:30:00 AM,3/1/2021 10:00:00 AM,50.00,2.00,Breakout\r\n" +
+                "2,MSFT,Short,10,230.00,228.00,3/2/2021 9:45:00 AM,3/2/2021 11:15:00 AM,20.00,1.00,Fade\r\n");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var importer = new NinjaTrader.NinjaTrader();
+                importer.Initialize(services.Context());
+                var parseFile = typeof(NinjaTrader.NinjaTrader).GetMethod("ParseFile", BindingFlags.Instance | BindingFlags.NonPublic);
+                var statement = Assert.Single((List<Statement>)parseFile.Invoke(importer, new object[] { path }));
+
+                Assert.Equal(4, statement.Trades.Count);
+                var entry = statement.Trades[0];
+                Assert.Equal("AAPL", entry.Ticker);
+                Assert.Equal(100m, entry.Quantity);
+                Assert.Equal(120.50m, entry.OriginalPrice);
+                Assert.Contains("Breakout", entry.Tags);
+                Assert.Equal(-100m, statement.Trades[1].Quantity);
+                Assert.Equal(new DateTime(2021, 3, 1, 10, 0, 0), statement.Trades[1].Date);
+                // A short round trip opens with a negative quantity.
+                Assert.Equal(-10m, statement.Trades[2].Quantity);
+                Assert.Equal(10m, statement.Trades[3].Quantity);
+                Assert.Equal(new DateTime(2021, 3, 2, 11, 15, 0), statement.EndDate);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+    }
+}

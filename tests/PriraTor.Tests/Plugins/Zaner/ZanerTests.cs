@@ -1,0 +1,55 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PriraTor.Common;
+using PriraTor.Plugin.Import;
+using Xunit;
+
+namespace PriraTor.Tests.Plugins
+{
+    [Collection("Import plugins")]
+    public class ZanerTests
+    {
+        [Fact]
+        public void LoadsFilledFuturesTradesWithCommissionAndBondPrices()
+        {
+            var services = new PluginServices();
+            var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2021.csv");
+            File.WriteAllText(path,
+                "OrderID,Status,Symbol,Month,Year,IsBuy,FilledQuantity,FilledPrice,FilledTime,ExpirationDate\r\n" +
+                "1001,Filled,ES,3,2021,B,2,3900.25,03/10/2021 10:15:00,03/19/2021\r\n" +
+                "1002,Canceled,ES,3,2021,S,2,3910.00,03/10/2021 10:20:00,03/19/2021\r\n" +
+                "1003,Filled,ZB,6,2021,S,1,160.16,03/10/2021 11:00:00,06/21/2021\r\n");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var zaner = new Zaner.Zaner();
+                ((IImportPlugin)zaner).Initialize(services.Context());
+                var trades = zaner.LoadFile(path).Trades;
+
+                Assert.Equal(2, trades.Count);
+                var es = trades[0];
+                Assert.Equal("ES", es.Ticker);
+                Assert.Equal(new DateTime(2021, 3, 10, 10, 15, 0), es.Date);
+                Assert.Equal(2m, es.Quantity);
+                Assert.Equal(50m, es.Multiplier);
+                Assert.Equal(InstrumentType.Future, es.Type);
+                // The default commission of 2.14 a contract, charged as a cost.
+                Assert.Equal(-4.28m, es.CommissionInBaseCurrency);
+                var zb = trades[1];
+                Assert.Equal(-1m, zb.Quantity);
+                // Bond futures are quoted in 32nds: 160'16 is 160.5.
+                Assert.Equal(160.5m, zb.OriginalPrice);
+                Assert.Equal("2.14", services.GetData("ZanerCommission"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+    }
+}
