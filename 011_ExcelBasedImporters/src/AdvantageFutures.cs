@@ -221,13 +221,13 @@ namespace ExcelBasedImporters
                     // The fee is commission plus the three exchange fees. Brokerage is parsed but
                     // not added. The raw row text is kept as the trade comment.
                     var trade = new Statement.Trade(
-                        inst: instrument,
-                        date: tradeDate,
-                        quantity: qty,
-                        price: price,
-                        fee: commission+fee1+fee2+fee3,
-                        tags: "",
-                        comment: line);
+                        instrument,
+                        tradeDate,
+                        qty,
+                        price,
+                        commission+fee1+fee2+fee3,
+                        "",
+                        line);
                     // Remembered per ticker so the next row in the same ticker can be timed
                     // relative to this trade.
                     _LastInsertedTrades[symbol] = trade;

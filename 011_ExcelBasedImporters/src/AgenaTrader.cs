@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using PriraTor.Plugin.Utils;
 using PriraTor.Plugin.Model;
-using PriraTor.Plugin.Import.FutureContracts;
+using static PriraTor.Plugin.Import.FutureContracts;
 using PriraTor.Common;
 
 namespace ExcelBasedImporters

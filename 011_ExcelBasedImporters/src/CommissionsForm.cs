@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using DevExpress.Utils;
-using VelocityTrading;
+using static ExcelBasedImporters.VelocityTrading;
 
 
 namespace ExcelBasedImporters

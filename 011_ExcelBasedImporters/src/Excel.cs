@@ -5,6 +5,7 @@ using PriraTor.Plugin.Model;
 using PriraTor.Common;
 using static PriraTor.Plugin.Model.Statement;
 using Excel;
+using Order = PriraTor.Plugin.Model.Statement.Order;
 
 namespace ExcelBasedImporters
 {

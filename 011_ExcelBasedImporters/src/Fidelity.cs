@@ -209,7 +209,7 @@ namespace ExcelBasedImporters
 						var i = new Statement.Transfer(
 							_ImportContext.DatabaseService.EnsureInstrument(symbol, description,
 								"USD", InstrumentType.Stock, OptionType.Unknown, null, 1, 0, symbol, ""),
-							quantity > 0 ? Statement.Transfer.Type.IN : Statement.Transfer.Type.OUT,
+							quantity > 0 ? Statement.Transfer.Type.In : Statement.Transfer.Type.Out,
 						 date,
 							Math.Abs(quantity), 0, 1, string.Empty, rowStr, rowStr
 						);
@@ -385,7 +385,7 @@ namespace ExcelBasedImporters
 							// is a money transfer
 							var iTransfer = new Statement.Transfer(
 								iReal,
-								quantity2 > 0 ? Statement.Transfer.Type.IN : Statement.Transfer.Type.OUT,
+								quantity2 > 0 ? Statement.Transfer.Type.In : Statement.Transfer.Type.Out,
 								date,
 								quantity2, 0, 1, string.Empty, rowStr, string.Empty
 							);

@@ -6,7 +6,6 @@ using PriraTor.Plugin.Model;
 using PriraTor.Common;
 using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Utils;
-using PriraTor.Plugin.Import.ExcelSharedComponents;
 using PriraTor.Plugin.Import;
 using System.Text.RegularExpressions;
 

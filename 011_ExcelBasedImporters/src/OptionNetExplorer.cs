@@ -8,7 +8,6 @@ using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using PriraTor.Plugin.Utils;
-using TradeTypes;
 
 namespace ExcelBasedImporters
 {

@@ -7,7 +7,6 @@ using PriraTor.Common;
 using PriraTor.Plugin.Utils;
 using System.Text.RegularExpressions;
 using PriraTor.Common.Feedback;
-using PriraTor.Plugin.Import.ExcelSharedComponents;
 using PriraTor.Plugin.Import;
 
 namespace ExcelBasedImporters

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text.RegularExpressions;
 using PriraTor.Common;
-using PriraTor.Plugin.DevExpress;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using PriraTor.Plugin.Utils;
@@ -134,7 +133,7 @@ namespace ExcelBasedImporters
                         parseOK = parseOK && TryParseDecimal(ColumnNames.Quantity, row, out quantity);
                         parseOK = parseOK && TryParseString(ColumnNames.Symbol, row, out symbol);
 
-                        Statement.Trade.OpenClose openC = Statement.Trade.OpenClose.None;
+                        Statement.Trade.OpenClose openC = Statement.Trade.OpenClose.NA;
 
                         // Expiries carry no price or commission and always close. The open/close
                         // test below is applied to all trade rows.

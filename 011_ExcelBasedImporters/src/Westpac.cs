@@ -15,7 +15,6 @@ using PriraTor.Plugin.Model;
 
 using PriraTor.Plugin.Import;
 using PriraTor.Common.Feedback;
-using PriraTor.Plugin.Import.Criteria;
 
 using IETFLanguages = System.Collections.Generic.Dictionary<string, string>;
 using System.Net.Http.Formatting;

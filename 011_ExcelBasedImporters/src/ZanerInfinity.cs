@@ -13,7 +13,6 @@ using PriraTor.Plugin.Utils;
 using PriraTor.Plugin.Model;
 
 using PriraTor.Plugin.Import;
-using PriraTor.Plugin.Import.Criteria;
 
 using IETFLanguages = System.Collections.Generic.Dictionary<string, string>;
 using System.Net.Http.Formatting;

@@ -13,6 +13,7 @@ using PriraTor.Plugin.Utils;
 using PriraTor.Common;
 using PriraTor.Common.Feedback;
 using System.Windows.Forms;
+using ImportContext = PriraTor.Plugin.Import.ImportContext;
 
 namespace ExcelBasedImporters.NanoTrader
 {

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using ExcelBasedImporters;
+using PriraTor.Common;
+using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
+using Xunit;
+
+namespace PriraTor.Tests.Plugins
+{
+    [Collection("Import plugins")]
+    public class ExcelBasedImportersTests
+    {
+        // The importer as the host joins it (Initialize), then its file parser on a file the test writes.
+        private static List<Statement> Parse(IImportPlugin importer, string extension, Action<string> write, string method = "ParseFile")
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+            write(path);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                importer.Initialize(new PluginServices().Context());
+                var result = importer.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, new object[] { path });
+                return result as List<Statement> ?? new List<Statement> { (Statement)result };
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        private static Action<string> Text(string content) => path => File.WriteAllText(path, content, new UTF8Encoding(false));
+
+        // A workbook with one sheet per (name, rows); text cells inline, numbers as numbers.
+        private static Action<string> Xlsx(params (string Name, object[][] Rows)[] sheets) => path =>
+        {
+            const string main = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+            const string rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            using (var package = Package.Open(path, FileMode.Create))
+            {
+                var workbook = package.CreatePart(new Uri("/xl/workbook.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml");
+                package.CreateRelationship(workbook.Uri, TargetMode.Internal, rel + "/officeDocument");
+                var names = new StringBuilder();
+                for (int s = 0; s < sheets.Length; s++)
+                {
+                    var sheet = package.CreatePart(new Uri($"/xl/worksheets/sheet{s + 1}.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
+                    workbook.CreateRelationship(sheet.Uri, TargetMode.Internal, rel + "/worksheet", "rId" + (s + 1));
+                    names.Append($"<sheet name=\"{sheets[s].Name}\" sheetId=\"{s + 1}\" r:id=\"rId{s + 1}\"/>");
+                    var data = new StringBuilder();
+                    var rows = sheets[s].Rows;
+                    for (int r = 0; r < rows.Length; r++)
+                        data.Append($"<row r=\"{r + 1}\">" + string.Concat(rows[r].Select((c, i) => $"<c r=\"{(char)('A' + i)}{r + 1}\"" +
+                            (c is string t ? $" t=\"inlineStr\"><is><t>{t}</t></is></c>" : $"><v>{Convert.ToString(c, CultureInfo.InvariantCulture)}</v></c>"))) + "</row>");
+                    Write(sheet, $"<worksheet xmlns=\"{main}\"><sheetData>{data}</sheetData></worksheet>");
+                }
+                Write(workbook, $"<workbook xmlns=\"{main}\" xmlns:r=\"{rel}\"><sheets>{names}</sheets></workbook>");
+            }
+        };
+
+        private static void Write(PackagePart part, string xml)
+        {
+            using (var writer = new StreamWriter(part.GetStream(FileMode.Create), new UTF8Encoding(false)))
+                writer.Write(xml);
+        }
+
+        [Fact]
+        public void ExcelTemplateCsvTradesKeepAssetCategoryOptionFieldsAndTags()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.Excel(), ".csv", Text(
+                "TransactionID,DateTime,Ticker,Description,Quantity,Price,Commission,Asset Category,Multiplier,Currency,Conversion Rate,Expiration Date,Call or Put,Strike,Note,Exchange,Tags,Underlying Symbol\r\n" +
+                "T1,03/01/2021 09:30,AAPL,Apple,100,120.50,-1.00,Stock,1,USD,1,,,,,NASDAQ,swing;tech,\r\n" +
+                "T2,03/02/2021 10:00,AAPL 210319C130,Apple call,-2,3.10,-1.30,Option,100,USD,1,03/19/2021,Call,130,,CBOE,,AAPL\r\n")));
+
+            Assert.Equal(2, statement.Trades.Count);
+            var stock = statement.Trades[0];
+            Assert.Equal("T1", stock.TransactionID);
+            Assert.Equal(new DateTime(2021, 3, 1, 9, 30, 0), stock.Date);
+            Assert.Equal(120.50m, stock.OriginalPrice);
+            Assert.Equal(InstrumentType.Stock, stock.Type);
+            Assert.Equal(new[] { "swing", "tech" }, stock.Tags);
+            var option = statement.Trades[1];
+            Assert.Equal(InstrumentType.Option, option.Type);
+            Assert.Equal(OptionType.Call, option.OptionType);
+            Assert.Equal(130m, option.Strike);
+            Assert.Equal(100m, option.Multiplier);
+            Assert.Equal(-2m, option.Quantity);
+            Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
+            Assert.Equal("AAPL", option.UnderlyingSymbol);
+        }
+
+        [Fact]
+        public void ExcelTemplateXlsxSheetsAreReadByTheirNames()
+        {
+            var statements = Parse(new ExcelBasedImporters.Excel(), ".xlsx", Xlsx(
+                ("Transactions", new[]
+                {
+                    new object[] { "TransactionID", "DateTime", "Ticker", "Quantity", "Price", "Commission", "Multiplier", "Exchange" },
+                    new object[] { "T1", "03/01/2021 09:30", "MSFT", 10, 230.5, -1, 1, "NASDAQ" },
+                }),
+                ("Cash Transactions", new[]
+                {
+                    new object[] { "Date", "Value", "Transaction Type", "Description", "Currency", "Conversion Rate" },
+                    new object[] { "03/01/2021", 1000, "Deposit", "Wire in", "USD", 1 },
+                    new object[] { "03/05/2021", 12.5, "Dividend", "MSFT dividend", "USD", 1 },
+                })));
+
+            Assert.Equal(2, statements.Count);
+            var trade = Assert.Single(statements[0].Trades);
+            Assert.Equal("MSFT", trade.Ticker);
+            Assert.Equal(230.5m, trade.OriginalPrice);
+            Assert.Equal(10m, trade.Quantity);
+            Assert.Equal(new[] { CashTransactionType.Deposit, CashTransactionType.Dividend }, statements[1].CashTransactions.Select(c => c.TransactionType).ToArray());
+            Assert.Equal(12.5m, statements[1].CashTransactions[1].Value);
+        }
+
+        [Fact]
+        public void ExcelTemplateSpreadsheetXmlEquitySheetGivesTotalEquity()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.Excel(), ".xml", Text(
+                "<?xml version=\"1.0\"?><Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">" +
+                "<Worksheet ss:Name=\"Equity\"><Table>" +
+                "<Row><Cell><Data ss:Type=\"String\">Date</Data></Cell><Cell><Data ss:Type=\"String\">Value</Data></Cell></Row>" +
+                "<Row><Cell><Data ss:Type=\"String\">03/01/2021</Data></Cell><Cell><Data ss:Type=\"Number\">10500.25</Data></Cell></Row>" +
+                "<Row><Cell><Data ss:Type=\"String\">03/02/2021</Data></Cell><Cell><Data ss:Type=\"Number\">10750</Data></Cell></Row>" +
+                "</Table></Worksheet></Workbook>")));
+
+            Assert.Equal(new[] { 10500.25m, 10750m }, statement.TotalEquity.Select(e => e.Value));
+            Assert.Equal(new DateTime(2021, 3, 2), statement.TotalEquity[1].Date);
+        }
+
+        [Fact]
+        public void SchwabReadsTheTransactionsTableOldestFirst()
+        {
+            var statement = Assert.Single(Parse(new Schwab(), ".csv", Text(
+                "\"Transactions  for account XXXX-1234 as of 03/05/2021\"\r\n" +
+                "\"Date\",\"Action\",\"Symbol\",\"Description\",\"Quantity\",\"Price\",\"Fees & Comm\",\"Amount\"\r\n" +
+                "\"03/04/2021\",\"Qualified Dividend\",\"AAPL\",\"APPLE INC\",\"\",\"\",\"\",\"$20.50\"\r\n" +
+                "\"03/03/2021\",\"Sell\",\"AAPL 03/19/2021 130.00 C\",\"CALL APPLE INC\",\"1\",\"$3.10\",\"$0.65\",\"$309.35\"\r\n" +
+                "\"03/02/2021\",\"Buy\",\"AAPL\",\"APPLE INC\",\"100\",\"$120.50\",\"$4.95\",\"-$12054.95\"\r\n" +
+                "\"03/02/2021\",\"Buy\",\"AAPL\",\"APPLE INC\",\"50\",\"$121.00\",\"$0\",\"-$6050.00\"\r\n")));
+
+            Assert.Equal(3, statement.Trades.Count);
+            Assert.Equal(new DateTime(2021, 3, 2, 10, 0, 0), statement.Trades[0].Date);
+            // A second trade of the ticker that day follows the first by a minute.
+            Assert.Equal(new DateTime(2021, 3, 2, 10, 1, 0), statement.Trades[1].Date);
+            Assert.Equal(120.50m, statement.Trades[1].OriginalPrice);
+            Assert.Equal(4.95m, statement.Trades[1].CommissionInBaseCurrency);
+            var option = statement.Trades[2];
+            Assert.Equal(InstrumentType.Option, option.Type);
+            Assert.Equal(-1m, option.Quantity);
+            Assert.Equal(OptionType.Call, option.OptionType);
+            Assert.Equal("AAPL", option.UnderlyingSymbol);
+            var dividend = Assert.Single(statement.CashTransactions);
+            Assert.Equal(CashTransactionType.Dividend, dividend.TransactionType);
+            Assert.Equal(20.50m, dividend.Value);
+        }
+
+        [Fact]
+        public void TDAmeritradeSortsTradesFromCashByDescriptionAndStopsAtEndOfFile()
+        {
+            var statement = Assert.Single(Parse(new TDAmeritrade(), ".csv", Text(
+                "DATE,TRANSACTION ID,DESCRIPTION,QUANTITY,SYMBOL,PRICE,COMMISSION,AMOUNT,REG FEE,NET CASH BALANCE\r\n" +
+                "03/01/2021,1001,Bought 100 AAPL @ 120.5,100,AAPL,120.5,0.00,-12050.00,0,1000\r\n" +
+                "03/02/2021,1002,Sold 1 AAPL Mar 19 2021 130.0 Call @ 3.1,1,AAPL Mar 19 2021 130.0 Call,3.1,0.65,309.35,0,1309\r\n" +
+                "03/04/2021,1003,ORDINARY DIVIDEND (AAPL),,AAPL,,,20.50,,1330\r\n" +
+                "***END OF FILE***,,,,,,,,,\r\n" +
+                "03/05/2021,1004,Bought 1 MSFT @ 230,1,MSFT,230,0,-230,0,1100\r\n")));
+
+            Assert.Equal(2, statement.Trades.Count);
+            Assert.Equal(1m, statement.Trades[0].Multiplier);
+            var option = statement.Trades[1];
+            Assert.Equal("AAPL", option.Ticker);
+            Assert.Equal(InstrumentType.Option, option.Type);
+            Assert.Equal(OptionType.Call, option.OptionType);
+            Assert.Equal(-1m, option.Quantity);
+            Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
+            Assert.Equal(CashTransactionType.Dividend, Assert.Single(statement.CashTransactions).TransactionType);
+        }
+
+        [Fact]
+        public void NinjaTraderTradeListGivesEntryAndExitPerRowAndOneStatementPerAccount()
+        {
+            var statements = Parse(new ExcelBasedImporters.NinjaTrader(), ".csv", Text(
+                "Trade number,Instrument,Account,Strategy,Market pos.,Qty,Entry price,Exit price,Entry time,Exit time,Entry name,Exit name,Profit,Cum. net profit,Commission\r\n" +
+                "1,AAPL,Sim101,Breakout,Long,100,120.50,121.00,3/1/2021 9:30:00 AM,3/1/2021 10:00:00 AM,Entry,Target,50.00,50.00,2.00\r\n" +
+                "2,MSFT,Live1,Fade,Short,10,230.00,228.00,3/2/2021 9:45:00 AM,3/2/2021 11:15:00 AM,Sell,Cover,20.00,70.00,1.00\r\n"));
+
+            Assert.Equal(2, statements.Count);
+            var trades = statements[0].Trades;
+            Assert.Equal(2, trades.Count);
+            Assert.Equal("AAPL", trades[0].Instrument.Ticker);
+            Assert.Equal(100m, trades[0].Quantity);
+            Assert.Equal(1.00m, trades[0].CommissionInBaseCurrency);
+            Assert.Equal(new[] { "Breakout", "Entry" }, trades[0].Tags);
+            Assert.Equal(-100m, trades[1].Quantity);
+            Assert.Equal(121.00m, trades[1].OriginalPrice);
+            Assert.Equal(trades[0].TransactionID, trades[1].OpenTransactionID);
+            Assert.Equal(new[] { -10m, 10m }, statements[1].Trades.Select(t => t.Quantity));
+        }
+
+        [Fact]
+        public void TradeStationPasteTakesFilledOrdersAndFuturesFromItsContractTable()
+        {
+            // The table as DoImport builds it from the clipboard text (tabs read as ';').
+            var table = new PriraTor.Plugin.Utils.CSVReader((
+                "Filled/Canceled\tSymbol\tType\tQty Filled\tFilled Price\tOrder Status\tOrder#\tCommission\tSpread\tContract Exp Date\r\n" +
+                "3/2/2021 10:15:00 AM\tESH21\tSell\t1\t3850.25\tFilled\t1002\t2.50\t\t19-Mar-21\r\n" +
+                "3/2/2021 9:45:00 AM\tESH21\tBuy\t1\t3840.00\tFilled\t1001\t2.50\t\t19-Mar-21\r\n" +
+                "3/1/2021 9:31:00 AM\tAAPL\tBuy\t100\t120.50\tFilled\t1000\t1.00\t\t\r\n" +
+                "3/1/2021 9:30:00 AM\tMSFT\tBuy\t5\t230\tCancelled\t999\t\t\t\r\n").Replace('\t', ';')) { ListSeparator = ";" }.GetDataTables(null).Single();
+            var importer = new TradeStation();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            List<Statement> statements;
+            try
+            {
+                ((IImportPlugin)importer).Initialize(new PluginServices().Context());
+                statements = (List<Statement>)typeof(TradeStation).GetMethod("ProcessDataTable", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, new object[] { table, false });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var trades = Assert.Single(statements).Trades;
+            Assert.Equal(new[] { "1000", "1001", "1002" }, trades.Select(t => t.TransactionID).ToArray());
+            Assert.Equal(InstrumentType.Stock, trades[0].Instrument.Type);
+            var future = trades[2].Instrument;
+            Assert.Equal(InstrumentType.Future, future.Type);
+            Assert.Equal(50m, future.Multiplier);
+            Assert.Equal("ES", future.UnderlyingSymbol);
+            Assert.Equal(new DateTime(2021, 3, 19), future.ExpirationDate);
+            Assert.Equal(-1m, trades[2].Quantity);
+            Assert.Equal(3850.25m, trades[2].OriginalPrice);
+        }
+
+        [Fact]
+        public void NanoTraderXmlPairsOpeningAndClosingRowsAndBooksDeposits()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.NanoTrader.NanoTraderImporter(), ".xml", Text(
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><Kontoauszug ReportDate=\"05/03/2021\">" +
+                "<Transaction><Schlussdatum>02/03/2021 15:00:00</Schlussdatum><Details>CFD DAX</Details><SchließendeSeriennr>C1</SchließendeSeriennr><EröffnendeSeriennr>O1</EröffnendeSeriennr>" +
+                "<Aktion>Verkauf</Aktion><Menge>2</Menge><OpenPreis>14000</OpenPreis><SchließenSiePreis>14050</SchließenSiePreis><AccountCcy>EUR</AccountCcy><GewinnVerlust>100</GewinnVerlust></Transaction>" +
+                "<Transaction><Schlussdatum>01/03/2021 09:00:00</Schlussdatum><Details>money in</Details><SchließendeSeriennr/><EröffnendeSeriennr/><AccountCcy>EUR</AccountCcy><GewinnVerlust>5000</GewinnVerlust></Transaction>" +
+                "</Kontoauszug>")));
+
+            var deposit = Assert.Single(statement.CashTransactions);
+            Assert.Equal(CashTransactionType.Deposit, deposit.TransactionType);
+            Assert.Equal(5000m, deposit.Value);
+            Assert.Equal(2, statement.Trades.Count);
+            var open = statement.Trades.Single(t => t.TransactionID == "O1_O");
+            var close = statement.Trades.Single(t => t.TransactionID == "C1_C");
+            Assert.Equal(2m, open.Quantity);
+            Assert.Equal(14000m, open.OriginalPrice);
+            Assert.Equal(-2m, close.Quantity);
+            Assert.Equal("DAX", close.Instrument.Ticker);
+            // 100 profit over 50 points on 2 contracts.
+            Assert.Equal(1m, close.Instrument.Multiplier);
+        }
+    }
+}
