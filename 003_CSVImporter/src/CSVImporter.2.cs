@@ -112,7 +112,7 @@ namespace CSVImporter
                 openFileDialog1.Filter = "TXT文件(*.txt,*.csv)|*.txt;*.csv|所有文件(*.*)|*.*";
                 openFileDialog1.RestoreDirectory = true;
                 openFileDialog1.Multiselect = true;
-                if (cr.FeedbackService.ShowDialog(openFileDialog1) == DialogResult.OK)
+                if (openFileDialog1.ShowDialog() == DialogResult.OK)
                 {
                     files = openFileDialog1.FileNames;
                 }

@@ -593,7 +593,7 @@ namespace BrimeTra
                         openFileDialog.Multiselect = true;
                         openFileDialog.Filter = _XmlDialogFilter;
 
-                        if (importContext.FeedbackService.ShowDialog(openFileDialog) == DialogResult.OK)
+                        if (openFileDialog.ShowDialog() == DialogResult.OK)
                         {
                             fileNames = openFileDialog.FileNames;
                         }

@@ -115,7 +115,7 @@ namespace ScotiaITrade
 				{
 					openFileDialog.Multiselect = true;
 					openFileDialog.Filter = _CSVDialogFilter;
-					if (services.FeedbackService.ShowDialog(openFileDialog) == DialogResult.OK)
+					if (openFileDialog.ShowDialog() == DialogResult.OK)
 					{
 						fileNames = openFileDialog.FileNames;
 					}

@@ -57,7 +57,7 @@ namespace PriraTor.EquitasImportPlugin
                 {
                     openFileDialog.Multiselect = true;
                     openFileDialog.Filter = _CSVDialogFilter;
-                    if (services.FeedbackService.ShowDialog(openFileDialog) == DialogResult.OK)
+                    if (openFileDialog.ShowDialog() == DialogResult.OK)
                     {
                         fileNames = openFileDialog.FileNames;
                     }

@@ -97,7 +97,7 @@ namespace GFTForex
        {
          dialog.Multiselect = true;
          dialog.Filter = _HtmlDialogFilter;
-         if (services.FeedbackService.ShowDialog(dialog) == DialogResult.OK)
+         if (dialog.ShowDialog() == DialogResult.OK)
          {
            fileNames = dialog.FileNames;
          }

@@ -546,7 +546,7 @@ namespace ThinkOrSwim {
                   expDate = new DateTime(year, monthNumber, DateTime.DaysInMonth(year, monthNumber));
                 }
                 else {
-                  expDate = FutureContracts.GetExpirationDate(symbol, monthNumber, year, FutureContracts.ExpCalcMethod.Na);
+                  expDate = FutureContracts.GetExpirationDate(symbol, monthNumber, year, FutureContracts.ExpCalcMethod.FifthWednesdayRule);
                 }
 
                 symbol.Remove(0, 1);

@@ -1,11 +1,11 @@
 using System;
+using System.IO;
 using PriraTor.Common;
-using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class BrimeTraTests
     {
         private static string Row(string account, string symbol, string time, string description, string qty, string price, string net, string number) =>
@@ -23,9 +23,9 @@ namespace PriraTor.Tests.Plugins
                 Row("Futures", "ESH1", "1015", "E-MINI S&amp;P", "1", "3900", "-1.5", "T2") +
                 "</root>";
 
-            var statements = ImportTestContext.Import(new BrimeTra.BrimeTra(), file, ".xml");
+            var statement = ImportTestContext.Parse<Statement>(new BrimeTra.BrimeTra(), "ParseXml", file, ".xml", File.OpenRead);
 
-            Assert.Collection(Assert.Single(statements).Trades,
+            Assert.Collection(statement.Trades,
                 stock =>
                 {
                     Assert.Equal("AAPL", stock.Ticker);

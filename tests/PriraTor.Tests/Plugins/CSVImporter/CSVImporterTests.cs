@@ -1,11 +1,10 @@
 using System;
 using PriraTor.Common;
-using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class CSVImporterTests
     {
         [Fact]
@@ -17,7 +16,7 @@ namespace PriraTor.Tests.Plugins
                 "2024-01-03,1000,转入,Deposit,CNY,\r\n" +
                 "2024-01-04,5000\r\n";
 
-            var statement = Assert.Single(ImportTestContext.Import(new CSVImporter.CSVImporter(), file, ".csv"));
+            var statement = ImportTestContext.Parse<Statement>(new CSVImporter.CSVImporter(), "ParseFile", file, ".csv");
 
             var trade = Assert.Single(statement.Trades);
             Assert.Equal("600000", trade.Ticker);

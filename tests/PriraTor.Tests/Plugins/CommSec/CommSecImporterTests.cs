@@ -4,7 +4,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class CommSecImporterTests
     {
         [Fact]

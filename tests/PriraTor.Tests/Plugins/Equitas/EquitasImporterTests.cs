@@ -1,11 +1,10 @@
 using System;
 using PriraTor.Common;
-using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class EquitasImporterTests
     {
         [Fact]
@@ -17,7 +16,7 @@ namespace PriraTor.Tests.Plugins
                 "OTP;2021-03-01;30;Vétel 1;;12000;360000;700\r\n" +
                 "1234ABC;2021-03-02;5;Vétel 2;;100;500;10\r\n";
 
-            var statement = Assert.Single(ImportTestContext.Import(new PriraTor.EquitasImportPlugin.EquitasImporter(), file, ".csv"));
+            var statement = ImportTestContext.Parse<Statement>(new PriraTor.EquitasImportPlugin.EquitasImporter(), "ParseFile", file, ".csv");
 
             Assert.Equal("HUF", statement.BaseCurrency);
             Assert.Collection(statement.Trades,

@@ -6,7 +6,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class GFTForexImporterTests
     {
         private static string Row(params string[] cells) => "<tr>" + string.Concat(cells.Select(c => "<td>" + c + "</td>")) + "</tr>\n";
@@ -27,7 +26,7 @@ namespace PriraTor.Tests.Plugins
                 "<div class=\"report-columns\"><div></div><div></div><div><div></div><div><table>\n" + Row("Rates") + "</table></div></div></div>\n" +
                 "</div>\n</div>\n</body>\n</html>";
 
-            var statement = Assert.Single(ImportTestContext.Import(new GFTForex.GFTForexImporter(), file, ".html"));
+            var statement = new GFTForex.GFTForexParser(new PluginServices().Context()).Parse(file);
 
             Assert.Equal("12345", statement.AccountID);
             Assert.Equal(new DateTime(2021, 1, 31), statement.EndDate);

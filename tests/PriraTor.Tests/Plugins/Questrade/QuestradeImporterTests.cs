@@ -12,7 +12,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class QuestradeImporterTests : IDisposable
     {
         // A local stand-in of the broker's REST server; the plugin reaches it through its stored API server address.

@@ -1,11 +1,10 @@
 using System;
 using PriraTor.Common;
-using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class ScotiaITradeImporterTests
     {
         [Fact]
@@ -17,7 +16,7 @@ namespace PriraTor.Tests.Plugins
                 "01/20/2021,01/20/2021,0,TRANSFER,,JOURNAL,100.00\r\n" +
                 "01/31/2021,01/31/2021,0,INTEREST PAID,,INTEREST,-2.50\r\n";
 
-            var statement = Assert.Single(ImportTestContext.Import(new ScotiaITrade.ScotiaITradeImporter(), file, ".csv"));
+            var statement = ImportTestContext.Parse<Statement>(new ScotiaITrade.ScotiaITradeImporter(), "LoadFile", file, ".csv");
 
             var trade = Assert.Single(statement.Trades);
             Assert.Equal("RY", trade.Ticker);

@@ -8,7 +8,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class StooqdownloaderTests
     {
         // The site is not rebuilt and its address is fixed: the host's web client hands the saved reply.

@@ -10,7 +10,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class ThinkOrSwimTests
     {
         private const string Title = "Account Statement for 12345ABC (Individual) since 3/1/21 through 3/31/21\r\n\r\n";
@@ -62,7 +61,8 @@ namespace PriraTor.Tests.Plugins
             var path = Write(Title +
                 "Cash Balance\r\nDATE,TIME,TYPE,REF #,DESCRIPTION,Misc Fees,Commissions & Fees,AMOUNT,BALANCE\r\n" +
                 "3/2/2021,10:15:30,TRD,1234567,BOT +100 AAPL @120.50,-0.05,-6.95,\"-12,050.00\",\"-2,057.00\"\r\n" +
-                "3/3/2021,00:00:00,FND,,ADR FEE,,,-1.50,\"-2,058.50\"\r\n\r\n" + TradeHistory + Summary);
+                "3/3/2021,00:00:00,FND,,ADR FEE,,,-1.50,\"-2,058.50\"\r\n\r\n" + TradeHistory.TrimEnd() +
+                "\r\n,3/4/21 11:00:00,SINGLE,SELL,-2,TO OPEN,/ESH1,MAR 11,,FUTURE,3900.25,3900.25,MKT,1234568\r\n\r\n" + Summary);
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             try
@@ -72,11 +72,17 @@ namespace PriraTor.Tests.Plugins
                 var statement = importer.ParseFile(path);
 
                 Assert.Equal("12345ABC", statement.AccountName);
-                var trade = Assert.Single(statement.Trades);
+                Assert.Equal(2, statement.Trades.Count);
+                var trade = statement.Trades[0];
                 Assert.Equal("AAPL", trade.Instrument.Ticker);
                 Assert.Equal(100m, trade.Quantity);
                 Assert.Equal(-7.00m, trade.CommissionInBaseCurrency);
                 Assert.Equal("1234567", trade.TransactionID);
+                // A futures row takes multiplier and expiry from the SDK's contract table.
+                var future = statement.Trades[1].Instrument;
+                Assert.Equal(InstrumentType.Future, future.Type);
+                Assert.Equal(50m, future.Multiplier);
+                Assert.Equal(new DateTime(2011, 3, 18), future.ExpirationDate);
                 Assert.Equal(-1.50m, Assert.Single(statement.CashTransactions).Value);
                 Assert.Equal(10500m, Assert.Single(statement.TotalEquity).Value);
             }

@@ -7,7 +7,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class TradeMonsterImporterTests
     {
         [Fact]

@@ -9,7 +9,6 @@ using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    [Collection("Import plugins")]
     public class ZanerTests
     {
         [Fact]

@@ -35,6 +35,7 @@ namespace PriraTor.Plugin.Import
             LastBusinessDay,
             TwoDaysBeforeThirdWednesday,
             PriorMonthThirdFriday,
+            FifthWednesdayRule,
             /// <summary>
             /// ExpirationMethod returns this when Method is empty. Every GetExpirationDate overload
             /// returns DateTime.MaxValue for it.
@@ -269,6 +270,8 @@ namespace PriraTor.Plugin.Import
                     case ExpCalcMethod.PriorMonthThirdFriday:
                         var priorMonth = new DateTime(year, month, 1).AddMonths(-1);
                         return ThDayOfWeek(priorMonth.Year, priorMonth.Month, 3, DayOfWeek.Friday);
+                    case ExpCalcMethod.FifthWednesdayRule:
+                        return ThDayOfWeek(year, month, 5, DayOfWeek.Wednesday);
                 }
             }
             catch (Exception ex)
