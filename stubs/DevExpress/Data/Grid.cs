@@ -262,7 +262,7 @@ namespace DevExpress.XtraGrid.Views.Base
 	}
 
 	/// <summary>A view of a GridControl: name, layout and the link to its control.</summary>
-	public abstract class BaseView : Component
+	public abstract class BaseView : Component, DevExpress.Utils.Serializing.ISupportXtraSerializer
 	{
 		GridControl grid;
 		public string Name { get; set; }

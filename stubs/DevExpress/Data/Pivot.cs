@@ -367,7 +367,7 @@ namespace DevExpress.XtraPivotGrid
 		public object GetCellValue(object[] rowKey, object[] colKey, PivotGridField dataField)
 		{
 			var rows = Enumerable.Range(0, list.Count).Where(i => Included(i) && (rowKey == null || KeyComparer.Instance.Equals(rowFields.Select(f => Key(i, f)).ToArray(), rowKey)) && (colKey == null || KeyComparer.Instance.Equals(colFields.Select(f => Key(i, f)).ToArray(), colKey))).ToList();
-			return Summary(dataField, rows, rowKey == null || rowFields.Length == 0 ? null : rowFields.Last(), colKey == null || colFields.Length == 0 ? null : colFields.Last());
+			return Summary(dataField, rows, RF(rowKey), CF(colKey));
 		}
 		bool Included(int i)
 		{
@@ -439,10 +439,13 @@ namespace DevExpress.XtraPivotGrid
 			grid.ResumeLayout();
 			DataChanged?.Invoke(this, EventArgs.Empty);
 		}
+		PivotGridField RF(object[] rk) => rk == null || rowFields.Length == 0 ? null : rowFields.Last();
+		PivotGridField CF(object[] ck) => ck == null || colFields.Length == 0 ? null : colFields.Last();
 		object Cell(PivotGridField df, string rid, string cid, object[] rk, object[] ck)
 		{
 			cells.TryGetValue(rid + "|" + cid, out var rows);
-			return new CellValue(df, rows == null ? (df.SummaryType == PivotSummaryType.Custom ? Summary(df, new List<int>(), rk == null || rowFields.Length == 0 ? null : rowFields.Last(), ck == null || colFields.Length == 0 ? null : colFields.Last()) : null) : Summary(df, rows, rk == null || rowFields.Length == 0 ? null : rowFields.Last(), ck == null || colFields.Length == 0 ? null : colFields.Last()));
+			rows = rows ?? new List<int>();
+			return new CellValue(df, rows.Count == 0 && df.SummaryType != PivotSummaryType.Custom ? null : Summary(df, rows, RF(rk), CF(ck)));
 		}
 		sealed class CellValue
 		{
@@ -480,7 +483,7 @@ namespace DevExpress.XtraPivotGrid
 				{
 					cells.TryGetValue((rk == null ? "*" : Id(rk)) + "|" + (ck == null ? "*" : Id(ck)), out var rows);
 					if (rows == null) continue;
-					var v = Summary(df, rows, rk == null || rowFields.Length == 0 ? null : rowFields.Last(), ck == null || colFields.Length == 0 ? null : colFields.Last());
+					var v = Summary(df, rows, RF(rk), CF(ck));
 					if (v == null) continue;
 					string rt = rowFields.Length == 0 ? df.Caption : text(rk, rowFields, false), ct = colFields.Length == 0 ? df.Caption : text(ck, colFields, true);
 					r.Add(OptionsChartDataSource.ProvideDataByColumns ? new PivotChartItem { Series = ct, Argument = rt, Value = v } : new PivotChartItem { Series = rt, Argument = ct, Value = v });

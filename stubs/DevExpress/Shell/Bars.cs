@@ -39,7 +39,6 @@ namespace DevExpress.XtraBars
 	public class BarItemImageOptions
 	{
 		public Image Image { get; set; }
-		public Image LargeImage { get; set; }
 		public int ImageIndex { get; set; } = -1;
 		public int LargeImageIndex { get; set; } = -1;
 		public int ImageIndexDisabled { get; set; } = -1;
@@ -60,7 +59,6 @@ namespace DevExpress.XtraBars
 		public string Name { get; set; }
 		public object Tag { get; set; }
 		public string Hint { get; set; }
-		public DevExpress.Utils.SuperToolTip SuperTip { get; set; }
 		public string Caption { get { return caption; } set { caption = value ?? ""; UpdateViews(); } }
 		public bool Enabled { get { return enabled; } set { enabled = value; UpdateViews(); } }
 		public BarItemVisibility Visibility { get { return visibility; } set { visibility = value; UpdateViews(); } }
@@ -68,13 +66,11 @@ namespace DevExpress.XtraBars
 		public int ImageIndex { get { return ImageOptions.ImageIndex; } set { ImageOptions.ImageIndex = value; UpdateViews(); } }
 		public int LargeImageIndex { get { return ImageOptions.LargeImageIndex; } set { ImageOptions.LargeImageIndex = value; } }
 		public int ImageIndexDisabled { get { return ImageOptions.ImageIndexDisabled; } set { ImageOptions.ImageIndexDisabled = value; } }
-		public Image Glyph { get { return ImageOptions.Image; } set { ImageOptions.Image = value; UpdateViews(); } }
 		public BarItemLinkAlignment Alignment { get; set; }
 		public BarItemPaintStyle PaintStyle { get; set; }
 		public BarItemEventFireMode ItemClickFireMode { get; set; }
 		public BorderStyles Border { get; set; }
 		public int Width { get; set; }
-		public Keys ItemShortcut { get; set; }
 		public event ItemClickEventHandler ItemClick;
 
 		public void PerformClick() { OnClick(null); }
@@ -110,11 +106,10 @@ namespace DevExpress.XtraBars
 
 		protected virtual void UpdateView(ToolStripItem v)
 		{
-			if (!(v is ToolStripControlHost)) v.Text = Caption.Replace("&&", "&");
+			if (!(v is ToolStripControlHost)) v.Text = Caption;
 			v.Enabled = Enabled;
 			v.Available = Visibility != BarItemVisibility.Never && Visibility != BarItemVisibility.OnlyInCustomizing && (!(v.Tag is BarItemLink l) || l.Visible);
 			v.ToolTipText = Hint;
-			v.ShortcutKeys(ItemShortcut);
 			var img = GetImage();
 			if (img != null) v.Image = img;
 		}
@@ -132,11 +127,6 @@ namespace DevExpress.XtraBars
 
 	static class ToolStripExtensions
 	{
-		public static void ShortcutKeys(this ToolStripItem v, Keys keys)
-		{
-			if (keys != Keys.None && v is ToolStripMenuItem m) try { m.ShortcutKeys = keys; } catch (InvalidEnumArgumentException) { }
-		}
-
 		/// <summary>Fills a ToolStrip item list from links: a separator before a link that begins a group.</summary>
 		public static void Fill(ToolStripItemCollection target, BarItemLinkCollection links, bool inMenu)
 		{
@@ -153,11 +143,7 @@ namespace DevExpress.XtraBars
 	public class BarBaseButtonItem : BarItem
 	{
 		bool isChecked;
-		public bool Down { get { return isChecked; } set { SetChecked(value); } }
-		public int GroupIndex { get; set; }
-		public bool AllowAllUp { get; set; }
 		protected internal bool CheckedCore => isChecked;
-		public event ItemClickEventHandler DownChanged;
 
 		protected void SetChecked(bool value)
 		{
@@ -167,7 +153,7 @@ namespace DevExpress.XtraBars
 			OnCheckedChanged();
 		}
 
-		protected virtual void OnCheckedChanged() { DownChanged?.Invoke(this, new ItemClickEventArgs(this, null)); }
+		protected virtual void OnCheckedChanged() { }
 
 		protected override void UpdateView(ToolStripItem v)
 		{
@@ -177,37 +163,15 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	public enum BarButtonStyle { Default, DropDown, Check, CheckDropDown }
-
 	public class BarButtonItem : BarBaseButtonItem
 	{
 		public BarButtonItem() { }
 		public BarButtonItem(BarManager manager, string caption) { Caption = caption; manager?.Items.Add(this); }
-		public BarButtonStyle ButtonStyle { get; set; }
-		public PopupMenu DropDownControl { get; set; }
-		public bool ActAsDropDown { get; set; }
 		protected internal override BarItemLink CreateLink() => new BarButtonItemLink(this);
-
-		protected override ToolStripItem CreateViewCore(BarItemLink link, bool inMenu)
-		{
-			if (DropDownControl == null) return base.CreateViewCore(link, inMenu);
-			var v = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem() : new ToolStripSplitButton();
-			v.DropDownItems.Add(new ToolStripMenuItem());
-			v.DropDownOpening += (s, e) => ToolStripExtensions.Fill(v.DropDownItems, DropDownControl.ItemLinks, true);
-			return v;
-		}
-
-		protected internal override void OnClick(BarItemLink link)
-		{
-			if (ButtonStyle == BarButtonStyle.Check || ButtonStyle == BarButtonStyle.CheckDropDown) SetChecked(!CheckedCore);
-			base.OnClick(link);
-		}
 	}
 
 	public class BarCheckItem : BarBaseButtonItem
 	{
-		public BarCheckItem() { }
-		public BarCheckItem(BarManager manager, bool isChecked) { Checked = isChecked; manager?.Items.Add(this); }
 		public bool Checked { get { return CheckedCore; } set { SetChecked(value); } }
 		public event ItemClickEventHandler CheckedChanged;
 		protected internal override BarItemLink CreateLink() => new BarCheckItemLink(this);
@@ -215,9 +179,7 @@ namespace DevExpress.XtraBars
 
 		protected internal override void OnClick(BarItemLink link)
 		{
-			if (GroupIndex == 0 || !Checked || AllowAllUp) Checked = !Checked;
-			if (GroupIndex != 0 && Checked && Manager != null)
-				foreach (var other in Manager.Items.OfType<BarCheckItem>()) if (other != this && other.GroupIndex == GroupIndex) other.Checked = false;
+			Checked = !Checked;
 			base.OnClick(link);
 		}
 	}
@@ -226,7 +188,6 @@ namespace DevExpress.XtraBars
 	{
 		public StringAlignment TextAlignment { get; set; }
 		public bool AutoSize { get; set; } = true;
-		protected internal override void OnClick(BarItemLink link) { base.OnClick(link); }
 		protected override ToolStripItem CreateViewCore(BarItemLink link, bool inMenu)
 		{
 			if (inMenu) return new ToolStripMenuItem { Enabled = false };
@@ -243,10 +204,7 @@ namespace DevExpress.XtraBars
 		public BarItemLinkCollection ItemLinks { get; }
 		public event EventHandler Popup, CloseUp;
 		public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
-		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public BarItemLink InsertItem(BarItemLink before, BarItem item) => ItemLinks.Insert(before == null ? ItemLinks.Count : ItemLinks.IndexOf(before), item);
 		public void RemoveLink(BarItemLink link) { ItemLinks.Remove(link); }
-		public void ClearLinks() { ItemLinks.Clear(); }
 		public void Reset() { ItemLinks.Clear(); }
 		void ILinksOwner.OnLinksChanged() { }
 
@@ -271,7 +229,6 @@ namespace DevExpress.XtraBars
 		object editValue;
 		readonly List<BaseEdit> editors = new List<BaseEdit>();
 		public RepositoryItem Edit { get; set; }
-		public int EditWidth { get { return Width; } set { Width = value; } }
 		public event EventHandler EditValueChanged, ShownEditor, HiddenEditor;
 		public object EditValue
 		{
@@ -308,7 +265,6 @@ namespace DevExpress.XtraBars
 		public bool ShowMenuCaption { get; set; }
 		public string MenuCaption { get; set; }
 		public int DataIndex { get; set; } = -1;
-		public int ItemIndex { get { return DataIndex; } set { DataIndex = value; } }
 		public event ListItemClickEventHandler ListItemClick;
 
 		protected override ToolStripItem CreateViewCore(BarItemLink link, bool inMenu)
@@ -406,8 +362,6 @@ namespace DevExpress.XtraBars
 		public bool DisableCustomization { get; set; }
 		public bool DrawDragBorder { get; set; } = true;
 		public bool UseWholeRow { get; set; }
-		public bool MultiLine { get; set; }
-		public bool DrawSizeGrip { get; set; }
 	}
 
 	/// <summary>A toolbar (or the main menu or status bar of its manager), shown as a ToolStrip docked on the manager's form.</summary>
@@ -418,7 +372,6 @@ namespace DevExpress.XtraBars
 		internal ToolStrip strip;
 
 		public Bar() { LinksPersistInfo = new LinksInfo(this); ItemLinks = new BarItemLinkCollection(this); }
-		public Bar(BarManager manager, string name) : this() { BarName = Text = name; manager?.Bars.Add(this); }
 		public BarManager Manager { get; internal set; }
 		public string BarName { get; set; }
 		public string Text { get; set; }
@@ -434,10 +387,7 @@ namespace DevExpress.XtraBars
 		public bool Visible { get { return visible; } set { visible = value; if (strip != null) strip.Visible = value; } }
 		public bool IsMainMenu => Manager != null && Manager.MainMenu == this;
 		public bool IsStatusBar => Manager != null && Manager.StatusBar == this;
-		public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
-		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public void RemoveLink(BarItemLink link) { ItemLinks.Remove(link); }
-		public void ClearLinks() { ItemLinks.Clear(); }
+
 		public void BeginUpdate() { updating++; }
 		public void EndUpdate() { if (--updating <= 0) { updating = 0; Rebuild(); } }
 		void ILinksOwner.OnLinksChanged() { if (updating == 0) Rebuild(); }
@@ -481,7 +431,6 @@ namespace DevExpress.XtraBars
 		readonly BarManager manager;
 		internal BarManagerItemsCollection(BarManager manager) { this.manager = manager; }
 		public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
-		public BarItem FindById(int id) => this.FirstOrDefault(i => i.Id == id);
 		public BarItem this[string name] => this.FirstOrDefault(i => i.Name == name);
 		protected override void InsertItem(int index, BarItem item) { item.Manager = manager; base.InsertItem(index, item); }
 	}
@@ -505,7 +454,6 @@ namespace DevExpress.XtraBars
 		Control form;
 		Bar mainMenu, statusBar;
 		int initializing;
-		bool laidOut;
 		readonly Dictionary<Control, PopupMenu> contextMenus = new Dictionary<Control, PopupMenu>();
 
 		public BarManager() { Bars = new BarsCollection(this); Items = new BarManagerItemsCollection(this); DockControls = new BarDockControlsCollection(this); }
@@ -520,10 +468,6 @@ namespace DevExpress.XtraBars
 		public DevExpress.XtraBars.Docking.DockManager DockManager { get; set; }
 		public bool HideBarsWhenMerging { get; set; }
 		public bool ShowFullMenus { get; set; }
-		public bool AllowCustomization { get; set; }
-		public bool AllowQuickCustomization { get; set; }
-		public bool AllowShowToolbarsPopup { get; set; }
-		public bool TransparentEditors { get; set; }
 		public event ItemClickEventHandler ItemClick;
 		public Bar MainMenu { get { return mainMenu; } set { mainMenu = value; } }
 		public Bar StatusBar { get { return statusBar; } set { statusBar = value; } }
@@ -536,12 +480,11 @@ namespace DevExpress.XtraBars
 		public void EndUpdate() { foreach (var b in Bars) b.EndUpdate(); }
 
 		/// <summary>Puts each bar's ToolStrip into the dock control of its side (or straight on the form).</summary>
-		internal new void Layout()
+		internal void Layout()
 		{
-			if (initializing > 0 || form == null || laidOut || Bars.Count == 0) return;
-			laidOut = true;
+			if (initializing > 0 || form == null) return;
 			form.SuspendLayout();
-			foreach (var bar in Bars.OrderByDescending(b => b.IsMainMenu ? -1 : b.DockRow).ThenByDescending(b => b.DockCol))
+			foreach (var bar in Bars.Where(b => b.strip == null).OrderByDescending(b => b.IsMainMenu ? -1 : b.DockRow).ThenByDescending(b => b.DockCol))
 			{
 				var strip = bar.CreateStrip();
 				var host = (Control)DockControls.FirstOrDefault(d => d.Dock == strip.Dock) ?? form;
@@ -559,7 +502,6 @@ namespace DevExpress.XtraBars
 			contextMenus[control] = menu;
 		}
 
-		public PopupMenu GetPopupContextMenu(Control control) { PopupMenu m; return contextMenus.TryGetValue(control, out m) ? m : null; }
 	}
 
 	/// <summary>A context menu of links, shown as a ContextMenuStrip.</summary>
@@ -568,18 +510,14 @@ namespace DevExpress.XtraBars
 		ContextMenuStrip menu;
 		public PopupMenu() { LinksPersistInfo = new LinksInfo(this); ItemLinks = new BarItemLinkCollection(this); }
 		public PopupMenu(IContainer container) : this() { container?.Add(this); }
-		public PopupMenu(BarManager manager) : this() { Manager = manager; }
 		public BarManager Manager { get; set; }
 		public string Name { get; set; }
 		public LinksInfo LinksPersistInfo { get; }
 		public BarItemLinkCollection ItemLinks { get; }
-		public bool Visible => menu != null && menu.Visible;
 		public event CancelEventHandler BeforePopup;
 		public event EventHandler Popup, CloseUp;
 		public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
-		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
-		public void RemoveLink(BarItemLink link) { ItemLinks.Remove(link); }
-		public void ClearLinks() { ItemLinks.Clear(); }
+
 		public void BeginUpdate() { }
 		public void EndUpdate() { }
 		public void BeginInit() { }
@@ -601,8 +539,6 @@ namespace DevExpress.XtraBars
 			menu.Show(screenPoint);
 		}
 
-		public void ShowPopup(BarManager manager, Point screenPoint) { Manager = manager; ShowPopup(screenPoint); }
-		public void HidePopup() { menu?.Close(); }
 		protected override void Dispose(bool disposing) { if (disposing) menu?.Dispose(); base.Dispose(disposing); }
 	}
 

@@ -13,7 +13,6 @@ namespace DevExpress.XtraEditors.Controls
 	public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
 	public enum ShowDropDown { SingleClick, DoubleClick, Never }
 	public enum CheckStyles { Standard, Radio, UserDefined, Style1, Style2, Style3, Style4, Style5, Style6, Style7, Style8, Style9, Style10, Style11, Style12, Style13, Style14, Style15, Style16 }
-	public enum PopupCloseMode { Normal, Immediate, Cancel, CloseUpKey, ButtonClick }
 
 	public class EditorButton
 	{
@@ -147,7 +146,6 @@ namespace DevExpress.XtraEditors.Controls
 		public CloseUpEventArgs(object value, bool accept) { Value = value; AcceptValue = accept; }
 		public object Value { get; set; }
 		public bool AcceptValue { get; set; }
-		public PopupCloseMode CloseMode { get; set; }
 	}
 	public delegate void CloseUpEventHandler(object sender, CloseUpEventArgs e);
 
@@ -159,14 +157,6 @@ namespace DevExpress.XtraEditors.Controls
 	}
 	public delegate void ItemCheckEventHandler(object sender, ItemCheckEventArgs e);
 
-	public class ItemCheckingEventArgs : CancelEventArgs
-	{
-		public ItemCheckingEventArgs(int index, CheckState newValue, CheckState oldValue) { Index = index; NewValue = newValue; OldValue = oldValue; }
-		public int Index { get; }
-		public CheckState NewValue { get; set; }
-		public CheckState OldValue { get; }
-	}
-	public delegate void ItemCheckingEventHandler(object sender, ItemCheckingEventArgs e);
 }
 
 namespace DevExpress.XtraEditors.Mask

@@ -27,32 +27,21 @@ namespace DevExpress.XtraBars.Docking
 	}
 	public delegate void DockPanelEventHandler(object sender, DockPanelEventArgs e);
 
-	public class DockPanelCancelEventArgs : DockPanelEventArgs
-	{
-		public DockPanelCancelEventArgs(DockPanel panel) : base(panel) { }
-		public bool Cancel { get; set; }
-	}
-	public delegate void DockPanelCancelEventHandler(object sender, DockPanelCancelEventArgs e);
-
 	public class ActivePanelChangedEventArgs : DockPanelEventArgs
 	{
-		public ActivePanelChangedEventArgs(DockPanel panel, DockPanel oldPanel) : base(panel) { OldPanel = oldPanel; }
-		public DockPanel OldPanel { get; }
+		public ActivePanelChangedEventArgs(DockPanel panel) : base(panel) { }
 	}
 	public delegate void ActivePanelChangedEventHandler(object sender, ActivePanelChangedEventArgs e);
 
 	public class DockPanelOptions
 	{
 		public bool AllowDockBottom { get; set; } = true;
-		public bool AllowDockLeft { get; set; } = true;
 		public bool AllowDockRight { get; set; } = true;
 		public bool AllowDockTop { get; set; } = true;
-		public bool AllowDockFill { get; set; } = true;
 		public bool AllowFloating { get; set; } = true;
 		public bool FloatOnDblClick { get; set; } = true;
 		public bool ShowCloseButton { get; set; } = true;
 		public bool ShowMaximizeButton { get; set; } = true;
-		public bool ShowAutoHideButton { get; set; } = true;
 	}
 
 	/// <summary>The panel in a dock panel that holds its content.</summary>
@@ -92,12 +81,10 @@ namespace DevExpress.XtraBars.Docking
 		public bool SavedMdiDocument { get; set; }
 		public bool DockedAsTabbedDocument { get; set; }
 		public Image Image { get; set; }
-		public string Hint { get; set; }
 		public override string Text { get { return text; } set { text = value ?? ""; Invalidate(); Parent?.Invalidate(); Document?.Update(); } }
 		public string TabText { get { return tabText ?? text; } set { tabText = value; Parent?.Invalidate(); } }
 		public ControlContainer ControlContainer => Controls.OfType<ControlContainer>().FirstOrDefault();
 		public DockPanel ParentPanel => Parent as DockPanel;
-		public DockPanel RootPanel => ParentPanel?.RootPanel ?? this;
 		public IEnumerable<DockPanel> ChildPanels => Controls.OfType<DockPanel>();
 		public int Count => ChildPanels.Count();
 		public DockPanel this[int index] => ChildPanels.ElementAt(index);
@@ -164,15 +151,10 @@ namespace DevExpress.XtraBars.Docking
 		/// <summary>Hides the panel and raises the manager's ClosedPanel; a closed panel is listed in HiddenPanels.</summary>
 		public void Close()
 		{
-			if (DockManager != null && !DockManager.OnClosingPanel(this)) return;
 			Visibility = DockVisibility.Hidden;
 			DockManager?.OnClosedPanel(this);
 		}
 
-		public void DockTo(DockPanel panel) { panel.Controls.Add(this); }
-		public void DockTo(DockingStyle style) { Dock = style; DockManager?.DockOnForm(this); }
-		public void DockAsTab(DockPanel panel) { panel.Tabbed = true; panel.Controls.Add(this); panel.ActiveChild = this; }
-		public void MakeFloat() { Dock = DockingStyle.Float; DockManager?.DockOnForm(this); }
 
 		internal void ApplyDock()
 		{
@@ -293,7 +275,6 @@ namespace DevExpress.XtraBars.Docking
 	public class DockingOptions
 	{
 		public bool ShowCaptionImage { get; set; }
-		public bool HideImmediatelyOnAutoHide { get; set; }
 		public bool ShowCloseButton { get; set; } = true;
 		public bool FloatOnDblClick { get; set; } = true;
 	}
@@ -337,8 +318,7 @@ namespace DevExpress.XtraBars.Docking
 		public int DockModeVS2005FadeSpeed { get; set; }
 		public object Images { get; set; }
 		public event ActivePanelChangedEventHandler ActivePanelChanged;
-		public event DockPanelEventHandler ClosedPanel, RegisterDockPanel;
-		public event DockPanelCancelEventHandler ClosingPanel;
+		public event DockPanelEventHandler ClosedPanel;
 
 		public Control Form
 		{
@@ -361,7 +341,7 @@ namespace DevExpress.XtraBars.Docking
 					if (value.Document != null) value.Document.View.ActivateDocument(value);
 					else if (value.IsTab) value.ParentPanel.ActiveChild = value;
 				}
-				ActivePanelChanged?.Invoke(this, new ActivePanelChangedEventArgs(value, old));
+				ActivePanelChanged?.Invoke(this, new ActivePanelChangedEventArgs(value));
 			}
 		}
 
@@ -376,9 +356,7 @@ namespace DevExpress.XtraBars.Docking
 
 		internal void RegisterPanel(DockPanel p)
 		{
-			if (Panels.Contains(p)) return;
-			Panels.Add(p);
-			RegisterDockPanel?.Invoke(this, new DockPanelEventArgs(p));
+			if (!Panels.Contains(p)) Panels.Add(p);
 		}
 
 		internal DockPanel CreatePanel(DockingStyle dock)
@@ -441,13 +419,6 @@ namespace DevExpress.XtraBars.Docking
 		{
 			if (panel.Parent == null && panel.FloatForm == null) DockOnForm(panel);
 			HiddenPanels.Remove(panel);
-		}
-
-		internal bool OnClosingPanel(DockPanel panel)
-		{
-			var e = new DockPanelCancelEventArgs(panel);
-			ClosingPanel?.Invoke(this, e);
-			return !e.Cancel;
 		}
 
 		internal void OnClosedPanel(DockPanel panel)
@@ -578,7 +549,6 @@ namespace DevExpress.XtraBars.Docking2010
 			get { return container; }
 			set { if (container != null) managers.Remove(container); container = value; if (value != null) managers[value] = this; view?.Attach(value); }
 		}
-		public Form MdiParent { get { return container as Form; } set { ContainerControl = value; } }
 		public BaseView View { get { return view; } set { view = value; if (container != null) view?.Attach(container); } }
 		public void BeginInit() { }
 		public void EndInit() { }
@@ -600,7 +570,6 @@ namespace DevExpress.XtraBars.Docking2010.Views
 	public class DocumentProperties : IBaseDocumentProperties
 	{
 		public bool UseFormIconAsDocumentImage { get; set; }
-		public bool AllowClose { get; set; } = true;
 	}
 
 	public class BaseDocument
@@ -632,7 +601,7 @@ namespace DevExpress.XtraBars.Docking2010.Views
 		public IBaseDocumentProperties DocumentProperties { get; } = new DocumentProperties();
 		public IReadOnlyList<BaseDocument> Documents => documents;
 		public BaseDocument ActiveDocument => active;
-		public event DocumentEventHandler DocumentActivated, DocumentDeactivated, DocumentAdded, DocumentRemoved, DocumentClosed;
+		public event DocumentEventHandler DocumentActivated;
 		public void BeginInit() { }
 		public void EndInit() { }
 
@@ -658,7 +627,6 @@ namespace DevExpress.XtraBars.Docking2010.Views
 			tabs.TabPages.Add(page);
 			tabs.Visible = true;
 			tabs.BringToFront();
-			DocumentAdded?.Invoke(this, new DocumentEventArgs(d));
 			tabs.SelectedTab = page;
 			Activate(d);
 			return d;
@@ -677,15 +645,12 @@ namespace DevExpress.XtraBars.Docking2010.Views
 			d.Page.Controls.Remove(d.Control);
 			tabs.TabPages.Remove(d.Page);
 			tabs.Visible = documents.Count > 0;
-			if (active == d) { active = null; DocumentDeactivated?.Invoke(this, new DocumentEventArgs(d)); }
-			DocumentRemoved?.Invoke(this, new DocumentEventArgs(d));
-			DocumentClosed?.Invoke(this, new DocumentEventArgs(d));
+			if (active == d) active = null;
 		}
 
 		void Activate(BaseDocument d)
 		{
 			if (d == null || d == active) return;
-			if (active != null) DocumentDeactivated?.Invoke(this, new DocumentEventArgs(active));
 			active = d;
 			DocumentActivated?.Invoke(this, new DocumentEventArgs(d));
 			if (d.Control is DockPanel p && p.DockManager != null) p.DockManager.ActivePanel = p;

@@ -32,7 +32,6 @@ namespace DevExpress.XtraEditors
 		public virtual string EditorTypeName => GetType().Name;
 		public object StyleController { get; set; }
 		public object MenuManager { get; set; }
-		public bool IsModified { get; set; }
 		public BorderStyles BorderStyle { get; set; }
 		public virtual void BeginInit() { }
 		public virtual void EndInit() { UpdateDisplay(); }
@@ -46,6 +45,7 @@ namespace DevExpress.XtraEditors
 		}
 
 		protected virtual void OnPropertiesChanged() { UpdateDisplay(); }
+		protected override void OnCreateControl() { base.OnCreateControl(); UpdateDisplay(); }
 
 		public event EventHandler EditValueChanged { add { properties.EditValueChanged += value; } remove { properties.EditValueChanged -= value; } }
 		public event ChangingEventHandler EditValueChanging { add { properties.EditValueChanging += value; } remove { properties.EditValueChanging -= value; } }
@@ -60,7 +60,6 @@ namespace DevExpress.XtraEditors
 				if (Equals(editValue, value)) return;
 				if (!properties.RaiseEditValueChanging(this, editValue, value)) { UpdateDisplay(); return; }
 				editValue = value;
-				IsModified = true;
 				UpdateDisplay();
 				OnEditValueChanged();
 			}
@@ -98,14 +97,6 @@ namespace DevExpress.XtraEditors
 
 		public virtual void SelectAll() { }
 		public void Reset() { EditValue = null; }
-		public bool DoValidate() => Validate();
-		protected bool Validate()
-		{
-			var e = new CancelEventArgs();
-			OnValidating(e);
-			if (!e.Cancel) OnValidated(EventArgs.Empty);
-			return !e.Cancel;
-		}
 	}
 
 	public class TextEdit : BaseEdit
@@ -124,8 +115,6 @@ namespace DevExpress.XtraEditors
 		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemTextEdit();
 		public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
 		public override string Text { get { return textBox.Text; } set { textBox.Text = value; } }
-		public int SelectionStart { get { return textBox.SelectionStart; } set { textBox.SelectionStart = value; } }
-		public int SelectionLength { get { return textBox.SelectionLength; } set { textBox.SelectionLength = value; } }
 		public override void SelectAll() { textBox.SelectAll(); }
 		public void DisableTextEditor() { textBox.ReadOnly = true; }
 
@@ -207,7 +196,6 @@ namespace DevExpress.XtraEditors
 		}
 
 		public void ClosePopup() { popup?.ClosePopup(true); }
-		public void CancelPopup() { popup?.ClosePopup(false); }
 
 		internal void OnPopupClosed(PopupBaseForm form, bool accept)
 		{
@@ -400,7 +388,6 @@ namespace DevExpress.XtraEditors
 	{
 		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemGridLookUpEdit();
 		public new RepositoryItemGridLookUpEdit Properties => (RepositoryItemGridLookUpEdit)base.Properties;
-		public object GetSelectedDataRow() => Properties.GetRowByKeyValue(EditValue);
 		protected override PopupBaseForm CreatePopupForm() => new PopupListForm(this, Properties.GetRows(), r => Convert.ToString(RepositoryItemLookUpEditBase.GetMember(r, Properties.DisplayMember)), r => RepositoryItemLookUpEditBase.GetMember(r, Properties.ValueMember));
 	}
 
@@ -410,7 +397,6 @@ namespace DevExpress.XtraEditors
 		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemCheckedComboBoxEdit();
 		public new RepositoryItemCheckedComboBoxEdit Properties => (RepositoryItemCheckedComboBoxEdit)base.Properties;
 		protected override PopupBaseForm CreatePopupForm() => new PopupCheckedListForm(this);
-		public void SetEditValue(object value) { EditValue = value; }
 	}
 
 	public class PopupContainerEdit : PopupBaseEdit
@@ -445,8 +431,8 @@ namespace DevExpress.XtraEditors
 
 		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemCheckEdit();
 		public new RepositoryItemCheckEdit Properties => (RepositoryItemCheckEdit)base.Properties;
-		public event EventHandler CheckedChanged, CheckStateChanged;
-		protected virtual void OnCheckedChanged(EventArgs e) { CheckedChanged?.Invoke(this, e); CheckStateChanged?.Invoke(this, e); }
+		public event EventHandler CheckedChanged;
+		protected virtual void OnCheckedChanged(EventArgs e) { CheckedChanged?.Invoke(this, e); }
 
 		[Bindable(true)]
 		public bool Checked
@@ -638,7 +624,6 @@ namespace DevExpress.XtraEditors
 		public bool AllowMdiBar { get; set; }
 		protected ImageLayout BackgroundImageLayoutStore { get { return BackgroundImageLayout; } set { BackgroundImageLayout = value; } }
 		protected Image BackgroundImageStore { get { return BackgroundImage; } set { BackgroundImage = value; } }
-		public bool AllowFormSkin { get; set; }
 		protected override void OnLoad(EventArgs e) { Appearance.ApplyTo(this); base.OnLoad(e); }
 	}
 
@@ -677,8 +662,6 @@ namespace DevExpress.XtraEditors
 		public XtraScrollEventArgs(ScrollEventType type, int newValue) : base(type, newValue) { }
 	}
 
-	public enum SplitFixedPanel { None, Panel1, Panel2 }
-
 	public class SplitGroupPanel : Panel { }
 
 	/// <summary>Two panels with a splitter, over a Windows Forms SplitContainer.</summary>
@@ -699,9 +682,6 @@ namespace DevExpress.XtraEditors
 		public SplitGroupPanel Panel2 { get; }
 		public bool Horizontal { get { return split.Orientation == Orientation.Vertical; } set { split.Orientation = value ? Orientation.Vertical : Orientation.Horizontal; } }
 		public int SplitterPosition { get { return split.SplitterDistance; } set { if (value > 0) try { split.SplitterDistance = value; } catch (InvalidOperationException) { } } }
-		public SplitFixedPanel FixedPanel { get; set; }
-		public SplitFixedPanel CollapsePanel { get; set; }
-		public bool Collapsed { get { return split.Panel1Collapsed || split.Panel2Collapsed; } set { split.Panel1Collapsed = value && CollapsePanel == SplitFixedPanel.Panel1; split.Panel2Collapsed = value && CollapsePanel == SplitFixedPanel.Panel2; } }
 		public void BeginInit() { }
 		public void EndInit() { }
 	}
@@ -728,9 +708,9 @@ namespace DevExpress.XtraEditors.Controls
 		readonly CheckedListBoxControl owner;
 		public CheckedListBoxItemCollection() { }
 		internal CheckedListBoxItemCollection(CheckedListBoxControl owner) { this.owner = owner; }
-		public void Add(object value) { Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value)); }
-		public void Add(object value, bool isChecked) { Add(new CheckedListBoxItem(value, isChecked)); }
-		public void AddRange(CheckedListBoxItem[] items) { foreach (var i in items) Add(i); }
+		public void Add(object value) { base.Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value)); }
+		public void Add(object value, bool isChecked) { base.Add(new CheckedListBoxItem(value, isChecked)); }
+		public void AddRange(CheckedListBoxItem[] items) { foreach (var i in items) base.Add(i); }
 		public void AddRange(object[] items) { foreach (var i in items) Add(i); }
 		public void BeginUpdate() { }
 		public void EndUpdate() { owner?.SyncItems(); }

@@ -27,8 +27,6 @@ namespace DevExpress.XtraLayout.Utils
 
 namespace DevExpress.XtraLayout
 {
-	public enum TextAlignModeItem { UseParentOptions, AutoSize, CustomSize }
-
 	public class BaseLayoutItem : Component, ISupportInitialize
 	{
 		string text = "";
@@ -41,16 +39,13 @@ namespace DevExpress.XtraLayout
 		public Size TextSize { get; set; }
 		public Locations TextLocation { get; set; }
 		public int TextToControlDistance { get; set; } = 5;
-		public TextAlignModeItem TextAlignMode { get; set; }
 		public Point Location { get; set; }
 		public Size Size { get; set; }
 		public int Width { get { return Size.Width; } set { Size = new Size(value, Size.Height); } }
 		public int Height { get { return Size.Height; } set { Size = new Size(Size.Width, value); } }
 		public Utils.Padding Padding { get; set; }
-		public Utils.Padding Spacing { get; set; }
 		public bool AllowHotTrack { get; set; }
 		public object Tag { get; set; }
-		public AppearanceObject AppearanceItemCaption { get; } = new AppearanceObject();
 		public LayoutControlGroup Parent { get; internal set; }
 		public LayoutControl Owner => Parent != null ? Parent.Owner : ownerControl;
 		internal LayoutControl ownerControl;
@@ -73,8 +68,6 @@ namespace DevExpress.XtraLayout
 		public LayoutControlItem() { }
 		public LayoutControlItem(LayoutControl layoutControl, Control control) { Control = control; layoutControl.Root.Items.Add(this); }
 		public Control Control { get { return control; } set { control = value; Owner?.PerformLayout(); } }
-		public Size MinSize { get; set; }
-		public Size MaxSize { get; set; }
 
 		internal override void Arrange(LayoutControl owner, Rectangle r)
 		{
@@ -114,10 +107,7 @@ namespace DevExpress.XtraLayout
 	public class OptionsItemText
 	{
 		public int TextToControlDistance { get; set; } = 5;
-		public TextAlignModeGroup TextAlignMode { get; set; }
 	}
-
-	public enum TextAlignModeGroup { UseParentOptions, AlignLocal, AutoSize, CustomSize }
 
 	public class LayoutItemCollection : Collection<BaseLayoutItem>
 	{
@@ -137,7 +127,6 @@ namespace DevExpress.XtraLayout
 		public OptionsItemText OptionsItemText { get; } = new OptionsItemText();
 		public LayoutControlItem AddItem(string text, Control control) { var i = new LayoutControlItem { Text = text, Control = control }; Items.Add(i); return i; }
 		public LayoutControlItem AddItem() { var i = new LayoutControlItem(); Items.Add(i); return i; }
-		public LayoutControlGroup AddGroup(string text) { var g = new LayoutControlGroup { Text = text }; Items.Add(g); return g; }
 
 		internal bool ShowsBorder => GroupBordersVisible && Parent != null;
 		internal int labelWidth;
@@ -184,12 +173,10 @@ namespace DevExpress.XtraLayout
 		public LayoutItemCollection Items => root.Items;
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public object MenuManager { get; set; }
-		public bool AllowCustomizationMenu { get; set; }
 		public void BeginInit() { initializing++; }
 		public void EndInit() { if (--initializing <= 0) { initializing = 0; PerformLayout(); } }
 		public void BeginUpdate() { initializing++; }
 		public void EndUpdate() { EndInit(); }
-		public LayoutControlItem GetItemByControl(Control control) => AllItems(root).OfType<LayoutControlItem>().FirstOrDefault(i => i.Control == control);
 
 		static IEnumerable<BaseLayoutItem> AllItems(LayoutControlGroup g)
 		{

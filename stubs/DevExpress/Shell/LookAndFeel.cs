@@ -16,12 +16,9 @@ namespace DevExpress.LookAndFeel
 		string skinName = "DevExpress Style";
 		public event EventHandler StyleChanged;
 		public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
-		public bool UseDefaultLookAndFeel { get; set; } = true;
-		public bool UseWindowsXPTheme { get; set; }
 		public string SkinName { get { return skinName; } set { if (skinName == value) return; skinName = value; StyleChanged?.Invoke(this, EventArgs.Empty); } }
-		public string ActiveSkinName => UseDefaultLookAndFeel && this != Default ? Default.SkinName : SkinName;
+		public string ActiveSkinName => SkinName;
 		public void SetSkinStyle(string name) { SkinName = name; }
-		public void SetDefaultStyle() { SkinName = "DevExpress Style"; }
 		internal void RaiseChanged() { StyleChanged?.Invoke(this, EventArgs.Empty); }
 	}
 

@@ -14,7 +14,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 {
 	public enum ErrorType { None, Default, Information, Warning, Critical, User1, User2, User3, User4, User5, User6, User7, User8, User9 }
 	public enum ConditionOperator { None, Equals, NotEquals, Between, NotBetween, Less, Greater, GreaterOrEqual, LessOrEqual, BeginsWith, EndsWith, Contains, NotContains, Like, NotLike, IsBlank, IsNotBlank, AnyOf, NotAnyOf }
-	public enum ValidationMode { Default, Auto, Manual }
 
 	public abstract class ValidationRule
 	{
@@ -31,7 +30,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 		public ConditionOperator ConditionOperator { get; set; }
 		public object Value1 { get; set; }
 		public object Value2 { get; set; }
-		public bool CaseSensitive { get; set; }
 
 		public override bool Validate(Control control, object value)
 		{
@@ -75,14 +73,11 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 		public DXErrorProvider() { }
 		public DXErrorProvider(IContainer container) { container?.Add(this); }
 		public ContainerControl ContainerControl { get { return provider.ContainerControl; } set { provider.ContainerControl = value; } }
-		public bool HasErrors => withErrors.Count > 0;
-		public void SetError(Control control, string text) { SetError(control, text, ErrorType.Default); }
-		public void SetError(Control control, string text, ErrorType type)
+		public void SetError(Control control, string text)
 		{
 			provider.SetError(control, text ?? "");
 			if (string.IsNullOrEmpty(text)) withErrors.Remove(control); else withErrors.Add(control);
 		}
-		public string GetError(Control control) => provider.GetError(control);
 		public void ClearErrors() { foreach (var c in withErrors.ToArray()) provider.SetError(c, ""); withErrors.Clear(); }
 		protected override void Dispose(bool disposing) { if (disposing) provider.Dispose(); base.Dispose(disposing); }
 	}
@@ -94,11 +89,8 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 		readonly ErrorProvider provider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
 		public DXValidationProvider() { }
 		public DXValidationProvider(IContainer container) { container?.Add(this); }
-		public ValidationMode ValidationMode { get; set; }
 		public ContainerControl Owner { get; set; }
 		public void SetValidationRule(Control control, ValidationRule rule) { if (rule == null) rules.Remove(control); else rules[control] = rule; }
-		public ValidationRule GetValidationRule(Control control) { ValidationRule r; return rules.TryGetValue(control, out r) ? r : null; }
-		public void RemoveControlError(Control control) { provider.SetError(control, ""); }
 
 		public bool Validate() => rules.Keys.ToList().Select(Validate).ToList().All(ok => ok);
 
@@ -112,7 +104,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 			return ok;
 		}
 
-		public IList<Control> GetInvalidControls() => rules.Keys.Where(c => provider.GetError(c).Length > 0).ToList();
 		protected override void Dispose(bool disposing) { if (disposing) provider.Dispose(); base.Dispose(disposing); }
 	}
 }
@@ -122,7 +113,6 @@ namespace DevExpress.XtraTab
 	public class XtraTabPage : TabPage
 	{
 		public bool PageVisible { get; set; } = true;
-		public bool PageEnabled { get; set; } = true;
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 	}
 
@@ -172,9 +162,6 @@ namespace DevExpress.XtraWizard
 	{
 		public BaseWizardPage() { Dock = DockStyle.Fill; }
 		public bool AllowBack { get; set; } = true;
-		public bool AllowNext { get; set; } = true;
-		public bool AllowCancel { get; set; } = true;
-		public string DescriptionText { get; set; }
 	}
 
 	public class WizardPage : BaseWizardPage { }
@@ -191,14 +178,6 @@ namespace DevExpress.XtraWizard
 		public Direction Direction { get; }
 	}
 	public delegate void WizardPageChangedEventHandler(object sender, WizardPageChangedEventArgs e);
-
-	public class WizardCommandButtonClickEventArgs : EventArgs
-	{
-		public WizardCommandButtonClickEventArgs(BaseWizardPage page) { Page = page; }
-		public BaseWizardPage Page { get; }
-		public bool Handled { get; set; }
-	}
-	public delegate void WizardCommandButtonClickEventHandler(object sender, WizardCommandButtonClickEventArgs e);
 
 	public class WizardPageCollection : Collection<BaseWizardPage>
 	{
@@ -220,14 +199,12 @@ namespace DevExpress.XtraWizard
 			Controls.Add(buttons);
 			back.Click += (s, e) => Move(-1);
 			next.Click += (s, e) => { if (IsLast) Finish(); else Move(1); };
-			cancel.Click += (s, e) => { var a = new CancelEventArgs(); CancelClick?.Invoke(this, a); if (!a.Cancel) { var f = FindForm(); if (f != null) { f.DialogResult = DialogResult.Cancel; f.Close(); } } };
+			cancel.Click += (s, e) => { var f = FindForm(); if (f != null) { f.DialogResult = DialogResult.Cancel; f.Close(); } };
 		}
 
 		public WizardPageCollection Pages { get; } = new WizardPageCollection();
-		public string Text2 { get; set; }
 		public event WizardPageChangedEventHandler SelectedPageChanged;
-		public event CancelEventHandler FinishClick, CancelClick;
-		public event WizardCommandButtonClickEventHandler NextClick, PrevClick;
+		public event CancelEventHandler FinishClick;
 		bool IsLast => selected != null && Pages.IndexOf(selected) == Pages.Count - 1;
 
 		public BaseWizardPage SelectedPage
@@ -257,16 +234,11 @@ namespace DevExpress.XtraWizard
 		{
 			int i = Pages.IndexOf(selected);
 			back.Enabled = i > 0 && selected.AllowBack;
-			next.Enabled = selected.AllowNext;
 			next.Text = IsLast ? "Finish" : "Next >";
-			cancel.Enabled = selected.AllowCancel;
 		}
 
 		void Move(int step)
 		{
-			var e = new WizardCommandButtonClickEventArgs(selected);
-			(step > 0 ? NextClick : PrevClick)?.Invoke(this, e);
-			if (e.Handled) return;
 			int i = Pages.IndexOf(selected) + step;
 			if (i >= 0 && i < Pages.Count) Show(Pages[i], step > 0 ? Direction.Forward : Direction.Backward);
 		}
@@ -280,8 +252,6 @@ namespace DevExpress.XtraWizard
 			if (f != null) { f.DialogResult = DialogResult.OK; f.Close(); }
 		}
 
-		public void SetNextPage() { Move(1); }
-		public void SetPreviousPage() { Move(-1); }
 	}
 }
 
@@ -296,17 +266,12 @@ namespace DevExpress.XtraSplashScreen
 	/// <summary>A small "please wait" form with a marquee bar.</summary>
 	public class WaitForm : SplashScreen
 	{
-		readonly Label caption = new Label { Text = "Please wait", Dock = DockStyle.Top, Height = 24, TextAlign = ContentAlignment.MiddleCenter };
-		readonly Label description = new Label { Text = "Loading ...", Dock = DockStyle.Top, Height = 20, TextAlign = ContentAlignment.MiddleCenter };
 		public WaitForm()
 		{
-			ClientSize = new Size(240, 80);
+			ClientSize = new Size(240, 60);
 			Controls.Add(new ProgressBar { Style = ProgressBarStyle.Marquee, Dock = DockStyle.Bottom, Height = 16 });
-			Controls.Add(description);
-			Controls.Add(caption);
+			Controls.Add(new Label { Text = "Please wait", Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
 		}
-		public virtual void SetCaption(string text) { caption.Text = text; }
-		public virtual void SetDescription(string text) { description.Text = text; }
 	}
 
 	/// <summary>Shows a splash or wait form of the given type over its parent form and closes it.</summary>
@@ -321,7 +286,6 @@ namespace DevExpress.XtraSplashScreen
 		public SplashScreenManager(Form parentForm, Type splashFormType, bool useFadeIn, bool useFadeOut) { parent = parentForm; formType = splashFormType; }
 		public static SplashScreenManager Default => active;
 		public int ClosingDelay { get; set; }
-		public bool IsSplashFormVisible => form != null && form.Visible;
 
 		public void ShowWaitForm()
 		{
@@ -344,9 +308,6 @@ namespace DevExpress.XtraSplashScreen
 			f?.Dispose();
 		}
 
-		public void SendCommand(Enum cmd, object arg) { (form as SplashScreen)?.ProcessCommand(cmd, arg); }
-		public void SetWaitFormCaption(string caption) { (form as WaitForm)?.SetCaption(caption); }
-		public void SetWaitFormDescription(string description) { (form as WaitForm)?.SetDescription(description); }
 
 		public static void ShowForm(Form parentForm, Type formType, bool useFadeIn, bool useFadeOut, bool throwExceptionIfAlreadyOpened) { CloseForm(false); new SplashScreenManager(parentForm, formType, useFadeIn, useFadeOut).ShowWaitForm(); }
 		public static void ShowForm(Type formType) { ShowForm(null, formType, true, true, false); }
@@ -385,7 +346,6 @@ namespace DevExpress.Utils
 	{
 		public bool CloseOnOuterClick { get; set; }
 		public int HorzIndent { get; set; }
-		public int VertIndent { get; set; }
 		public Win.PopupToolWindowAnimation AnimationType { get; set; }
 		public Drawing.ShadowType ShadowType { get; set; }
 	}
@@ -393,7 +353,6 @@ namespace DevExpress.Utils
 	public class FlyoutPanelButtonOptions
 	{
 		public List<DevExpress.XtraEditors.ButtonPanel.IBaseButton> Buttons { get; } = new List<DevExpress.XtraEditors.ButtonPanel.IBaseButton>();
-		public bool ShowButtonPanel { get; set; }
 	}
 
 	/// <summary>A panel that shows over the top of its owner control and hides again.</summary>
@@ -412,7 +371,7 @@ namespace DevExpress.Utils
 		{
 			if (OwnerControl != null && Parent != OwnerControl) OwnerControl.Controls.Add(this);
 			var owner = OwnerControl ?? Parent;
-			if (owner != null) Bounds = new Rectangle(Options.HorzIndent, Options.VertIndent, Math.Max(50, owner.ClientSize.Width - 2 * Options.HorzIndent), Height);
+			if (owner != null) Bounds = new Rectangle(Options.HorzIndent, 0, Math.Max(50, owner.ClientSize.Width - 2 * Options.HorzIndent), Height);
 			Visible = true;
 			BringToFront();
 			Shown?.Invoke(this, EventArgs.Empty);
@@ -443,8 +402,6 @@ namespace DevExpress.Utils.Taskbar
 		public TaskbarAssistant() { }
 		public TaskbarAssistant(IContainer container) { container?.Add(this); }
 		public Control ParentControl { get; set; }
-		public int ProgressCurrentValue { get; set; }
-		public int ProgressMaximumValue { get; set; } = 100;
 		public Core.TaskbarButtonProgressMode ProgressMode
 		{
 			get { return mode; }
@@ -501,7 +458,6 @@ namespace DevExpress.XtraEditors
 	{
 		public static void ForceDirectXPaint() { }
 		public static void EnableFormSkins() { }
-		public static DefaultBoolean AllowDpiScale { get; set; }
 	}
 }
 

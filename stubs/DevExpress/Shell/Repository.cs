@@ -23,7 +23,6 @@ namespace DevExpress.XtraEditors.Repository
 		public FormatInfo DisplayFormat { get; } = new FormatInfo();
 		public FormatInfo EditFormat { get; } = new FormatInfo();
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
 		public bool ReadOnly { get; set; }
 		public bool AutoHeight { get; set; } = true;
 		public bool AllowFocused { get; set; } = true;
@@ -36,14 +35,11 @@ namespace DevExpress.XtraEditors.Repository
 		public BaseEdit OwnerEdit { get; internal set; }
 		public event EventHandler EditValueChanged;
 		public event ChangingEventHandler EditValueChanging;
-		public event ConvertEditValueEventHandler FormatEditValue, ParseEditValue;
-		public event EventHandler PropertiesChanged;
 
 		public virtual void BeginInit() { }
-		public virtual void EndInit() { OnPropertiesChanged(); }
+		public virtual void EndInit() { }
 		public void BeginUpdate() { }
-		public void EndUpdate() { OnPropertiesChanged(); }
-		protected internal void OnPropertiesChanged() { PropertiesChanged?.Invoke(this, EventArgs.Empty); }
+		public void EndUpdate() { }
 		internal void RaiseEditValueChanged(object sender) { EditValueChanged?.Invoke(sender, EventArgs.Empty); }
 		internal bool RaiseEditValueChanging(object sender, object oldValue, object newValue)
 		{
@@ -55,16 +51,12 @@ namespace DevExpress.XtraEditors.Repository
 
 		protected virtual ConvertEditValueEventArgs DoFormatEditValue(object val)
 		{
-			var e = new ConvertEditValueEventArgs(val);
-			FormatEditValue?.Invoke(this, e);
-			return e;
+			return new ConvertEditValueEventArgs(val);
 		}
 
 		protected virtual ConvertEditValueEventArgs DoParseEditValue(object val)
 		{
-			var e = new ConvertEditValueEventArgs(val);
-			ParseEditValue?.Invoke(this, e);
-			return e;
+			return new ConvertEditValueEventArgs(val);
 		}
 
 		internal object ParseText(object val) => DoParseEditValue(val).Value;
@@ -109,9 +101,6 @@ namespace DevExpress.XtraEditors.Repository
 	{
 		public MaskProperties Mask { get; } = new MaskProperties();
 		public char PasswordChar { get; set; }
-		public int MaxLength { get; set; }
-		public CharacterCasing CharacterCasing { get; set; }
-		public bool UseSystemPasswordChar { get; set; }
 		protected override BaseEdit CreateEditorCore() => new TextEdit();
 
 		public override string GetDisplayText(object editValue)
@@ -126,13 +115,15 @@ namespace DevExpress.XtraEditors.Repository
 			return base.GetDisplayText(editValue);
 		}
 
+		internal virtual Type ValueType => Mask.MaskType == MaskType.Numeric ? typeof(decimal) : Mask.MaskType == MaskType.DateTime ? typeof(DateTime) : null;
+
 		/// <summary>Turns typed text into the value: a number for a numeric mask, a date for a date mask, else the text.</summary>
 		internal object ParseTyped(string text, object oldValue)
 		{
 			var parsed = ParseText(text);
 			if (!(parsed is string s)) return parsed;
-			if (s.Length == 0 && (Mask.MaskType == MaskType.Numeric || oldValue != null && !(oldValue is string))) return null;
-			Type t = oldValue != null && !(oldValue is string) ? oldValue.GetType() : Mask.MaskType == MaskType.Numeric ? typeof(decimal) : Mask.MaskType == MaskType.DateTime ? typeof(DateTime) : null;
+			Type t = ValueType ?? (oldValue != null && !(oldValue is string) ? oldValue.GetType() : null);
+			if (s.Length == 0 && t != null) return null;
 			if (t == null) return s;
 			try { return t.IsEnum ? Enum.Parse(t, s) : Convert.ChangeType(s, t, CultureInfo.CurrentCulture); }
 			catch (Exception) { return s; }
@@ -144,10 +135,9 @@ namespace DevExpress.XtraEditors.Repository
 		public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); }
 		public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
 		public TextEditStyles TextEditStyle { get; set; }
-		public event ButtonPressedEventHandler ButtonClick, ButtonPressed;
+		public event ButtonPressedEventHandler ButtonClick;
 		internal void RaiseButtonClick(object sender, EditorButton b)
 		{
-			ButtonPressed?.Invoke(sender, new ButtonPressedEventArgs(b));
 			ButtonClick?.Invoke(sender, new ButtonPressedEventArgs(b));
 		}
 		protected override BaseEdit CreateEditorCore() => new ButtonEdit();
@@ -160,8 +150,7 @@ namespace DevExpress.XtraEditors.Repository
 		public Size PopupFormSize { get; set; }
 		public Size PopupFormMinSize { get; set; }
 		public DefaultBoolean AllowNullInput { get; set; }
-		public bool CloseOnOuterMouseClick { get; set; } = true;
-		public event EventHandler Popup, QueryPopUp;
+		public event EventHandler Popup;
 		public event CloseUpEventHandler CloseUp;
 		public event EventHandler Closed;
 		internal void RaisePopup(object sender) { Popup?.Invoke(sender, EventArgs.Empty); }
@@ -190,7 +179,6 @@ namespace DevExpress.XtraEditors.Repository
 		public new virtual ImageComboBoxItemCollection Items => items;
 		public object SmallImages { get; set; }
 		public object LargeImages { get; set; }
-		public HorzAlignment GlyphAlignment { get; set; }
 		protected override BaseEdit CreateEditorCore() => new ImageComboBoxEdit();
 
 		public override string GetDisplayText(object editValue)
@@ -284,10 +272,8 @@ namespace DevExpress.XtraEditors.Repository
 		public CalendarView CalendarView { get; set; }
 		public DateTime MinValue { get; set; } = DateTime.MinValue;
 		public DateTime MaxValue { get; set; } = DateTime.MinValue;
-		public MaskProperties Mask { get; } = new MaskProperties();
-		public bool ShowClear { get; set; } = true;
+		internal override Type ValueType => typeof(DateTime);
 		public event DevExpress.XtraEditors.Calendar.CustomDrawDayNumberCellEventHandler DrawItem;
-		internal void RaiseDrawItem(object sender, DevExpress.XtraEditors.Calendar.CustomDrawDayNumberCellEventArgs e) { DrawItem?.Invoke(sender, e); }
 		protected override BaseEdit CreateEditorCore() => new DateEdit();
 	}
 
@@ -298,6 +284,7 @@ namespace DevExpress.XtraEditors.Repository
 			DisplayFormat.FormatType = EditFormat.FormatType = FormatType.DateTime;
 			DisplayFormat.FormatString = EditFormat.FormatString = "T";
 		}
+		internal override Type ValueType => typeof(DateTime);
 	}
 
 	public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
@@ -306,18 +293,19 @@ namespace DevExpress.XtraEditors.Repository
 		public decimal MaxValue { get; set; }
 		public decimal Increment { get; set; } = 1;
 		public bool IsFloatValue { get; set; } = true;
+		internal override Type ValueType => typeof(decimal);
 		protected override BaseEdit CreateEditorCore() => new SpinEdit();
 	}
 
 	public class RepositoryItemCalcEdit : RepositoryItemPopupBase
 	{
 		public int Precision { get; set; } = 6;
+		internal override Type ValueType => typeof(decimal);
 	}
 
 	public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
 	{
 		public PopupContainerControl PopupControl { get; set; }
-		public bool ShowPopupCloseButton { get; set; } = true;
 		protected override BaseEdit CreateEditorCore() => new PopupContainerEdit();
 	}
 
@@ -345,7 +333,6 @@ namespace DevExpress.XtraEditors.Repository
 		public int Minimum { get; set; }
 		public int Maximum { get; set; } = 100;
 		public int Step { get; set; } = 10;
-		public bool ShowTitle { get; set; }
 	}
 
 	public class RepositoryItemMarqueeProgressBar : RepositoryItem
@@ -359,8 +346,6 @@ namespace DevExpress.XtraEditors.Repository
 		public int Middle { get; set; }
 		public int Minimum { get; set; }
 		public int Maximum { get; set; } = 10;
-		public int SmallChange { get; set; } = 1;
-		public int LargeChange { get; set; } = 5;
 		public event EventHandler ValueChanged;
 		internal void RaiseValueChanged(object sender) { ValueChanged?.Invoke(sender, EventArgs.Empty); }
 		protected override BaseEdit CreateEditorCore() => new ZoomTrackBarControl();

@@ -13,10 +13,8 @@ namespace DevExpress.Utils
 	public enum HorzAlignment { Default, Near, Center, Far }
 	public enum VertAlignment { Default, Top, Center, Bottom }
 	public enum WordWrap { Default, Wrap, NoWrap }
-	public enum Trimming { Default, None, Character, Word, EllipsisCharacter, EllipsisWord, EllipsisPath }
 	public enum Locations { Default, Left, Top, Right, Bottom }
 	public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
-	public enum ToolTipType { Default, Standard, SuperTip }
 
 	public class FormatInfo
 	{
@@ -45,7 +43,6 @@ namespace DevExpress.Utils
 		public bool UseFont { get; set; }
 		public bool UseTextOptions { get; set; }
 		public bool UseBorderColor { get; set; }
-		public bool UseImage { get; set; }
 	}
 
 	public class TextOptions
@@ -53,7 +50,6 @@ namespace DevExpress.Utils
 		public HorzAlignment HAlignment { get; set; }
 		public VertAlignment VAlignment { get; set; }
 		public WordWrap WordWrap { get; set; }
-		public Trimming Trimming { get; set; }
 	}
 
 	/// <summary>Colors and font of a control part; the setters turn on the matching Use... option.</summary>
@@ -142,7 +138,6 @@ namespace DevExpress.Utils
 			get { return new ImageCollectionStreamer(this); }
 			set { if (value != null && value.Collection != this) Images.AddRange(value.Collection.Images); }
 		}
-		public void AddImage(Image image) { Images.Add(image); }
 		public void InsertGalleryImage(string name, string galleryPath, Image image, int index)
 		{
 			Images.SetKeyName(index, name);
@@ -157,26 +152,11 @@ namespace DevExpress.Utils
 		}
 	}
 
-	public class SuperToolTip
-	{
-		public List<object> Items { get; } = new List<object>();
-	}
-
 	public class ToolTipController : Component
 	{
-		readonly ToolTip tip = new ToolTip();
 		public ToolTipController() { }
 		public ToolTipController(IContainer container) { container?.Add(this); }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public ToolTipType ToolTipType { get; set; }
-		public bool Rounded { get; set; }
-		public bool ShowBeak { get; set; }
-		public int InitialDelay { get { return tip.InitialDelay; } set { tip.InitialDelay = value; } }
-		public int AutoPopDelay { get { return tip.AutoPopDelay; } set { tip.AutoPopDelay = value; } }
-		public void SetToolTip(Control c, string text) { tip.SetToolTip(c, text); }
-		public void ShowHint(string text, Point location) { tip.Show(text, Form.ActiveForm ?? (IWin32Window)new Form(), Form.ActiveForm?.PointToClient(location) ?? location); }
-		public void HideHint() { if (Form.ActiveForm != null) tip.Hide(Form.ActiveForm); }
-		protected override void Dispose(bool disposing) { if (disposing) tip.Dispose(); base.Dispose(disposing); }
 	}
 }
 
