@@ -10,5 +10,6 @@ namespace PriraTor
         Update,
         CreateNewAccount,
         CreateNewForAll,
+        Deactivate = Ignore, OriginalAccount = None, CorrectID = Update, NewAccount = CreateNewAccount, Global = CreateNewForAll,
     }
 }

@@ -14,6 +14,6 @@ namespace PriraTor
         AccountIDResult RequestAccountIDDiff(string currentAccountID, string statementAccountID);
 
         DialogResultEx RequestAnswer(string question);
-        DialogResultEx RequestTransfersForm(List<Transfer> transfer);
+        DialogResultEx RequestTransfersForm(List<PriraTor.Common.Import.ITransfer> transfer);
     }
 }

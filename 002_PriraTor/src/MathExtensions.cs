@@ -52,7 +52,7 @@ static class MathExtensions {
         catch { return null; }
     }
 
-    public static decimal GreatestCommonDivisor(decimal[] t) {
+    public static decimal GreatestCommonDivisor(this decimal[] t) {
         Func<decimal, decimal, decimal> gcd = null;
         // Euclid's step with decimal remainder: gcd(12.5, 7.5) gives 7.5 then 5 then 2.5 then 0,
         // so the result is 2.5.
@@ -60,6 +60,11 @@ static class MathExtensions {
         // Aggregate with no seed throws on an empty array and returns the single element
         // unchanged.
         return t.Aggregate(gcd);
+    }
+
+    // Least common multiple of the values, through the greatest common divisor above.
+    public static decimal LCM(this decimal[] t) {
+        return t.Aggregate((x, y) => x * y / new[] { x, y }.GreatestCommonDivisor());
     }
 
     public static decimal Mean(this IEnumerable<decimal> t) {

@@ -1028,7 +1028,7 @@ namespace ExcelBasedImporters
 
             // Expiration dates are always computed with the general algorithm for the given
             // ticker, month and year.
-            return FutureContracts.GetExpirationDate(ticker, iMonth, iYear, FutureContracts.ExpCalcMethod.ThirdFriday);
+            return FutureContracts.GetExpirationDate(ticker, iMonth, iYear, FutureContracts.ExpCalcMethod.ALGO_GENERAL);
         }
 
 

@@ -54,7 +54,7 @@ namespace ExcelBasedImporters
             // 
             // panelControlUp
             // 
-            this.panelControlUp.Appearance.BackColor = System.Drawing.Color.White;
+            this.panelControlUp.Appearance.BackColor = ((System.Drawing.Color)(resources.GetObject("panelControlUp.Appearance.BackColor")));
             this.panelControlUp.Appearance.Options.UseBackColor = true;
             this.panelControlUp.Controls.Add(this.labelStrategy);
             resources.ApplyResources(this.panelControlUp, "panelControlUp");

@@ -166,7 +166,7 @@ namespace ExcelBasedImporters
                         // fees is always 0 here, so the cost is the COMMISSION column alone. The
                         // transaction ID serves as the counter.
                         Trade trade = new Trade(date, tickerSymbol, description, quantity, multiplier, price, primaryCurrency,
-                            instrumentType, "", commission + fees, "", expiration, optionType, strike, transactionId);
+                            instrumentType, commission: commission + fees, expiration: expiration, optionType: optionType, strike: strike, counter: transactionId);
 
                         // Remembered so the next same-day trade under this key follows it by one
                         // minute.

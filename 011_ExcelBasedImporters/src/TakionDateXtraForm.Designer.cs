@@ -48,7 +48,7 @@ namespace ExcelBasedImporters
             // 
             // panelControlUp
             // 
-            this.panelControlUp.Appearance.BackColor = System.Drawing.Color.White;
+            this.panelControlUp.Appearance.BackColor = ((System.Drawing.Color)(resources.GetObject("panelControlUp.Appearance.BackColor")));
             this.panelControlUp.Appearance.Options.UseBackColor = true;
             this.panelControlUp.Controls.Add(this.labelStrategy);
             resources.ApplyResources(this.panelControlUp, "panelControlUp");
@@ -102,7 +102,7 @@ namespace ExcelBasedImporters
             resources.ApplyResources(this.dateEdit1, "dateEdit1");
             this.dateEdit1.Name = "dateEdit1";
             this.dateEdit1.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
-            new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
+            new DevExpress.XtraEditors.Controls.EditorButton(((DevExpress.XtraEditors.Controls.ButtonPredefines)(resources.GetObject("dateEdit1.Properties.Buttons"))))});
             this.dateEdit1.Properties.VistaTimeProperties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
             new DevExpress.XtraEditors.Controls.EditorButton()});
             this.dateEdit1.StyleController = this.layoutControl1;

@@ -253,7 +253,7 @@ namespace ExcelBasedImporters
 
                     // Commissions and fees are combined into one cost, with the signs they have in
                     // the file.
-                    statement.Add(new Trade(instrument, date, quantity, averagePrice, commissions + fees, "", importedLine));
+                    statement.Add(new Trade(instrument, date, quantity, averagePrice, commissions + fees, rawInformation: importedLine));
                 }
                 catch (Exception ex)
                 {

@@ -208,7 +208,7 @@ namespace ExcelBasedImporters
                 string ticker = $"{underlyingSymbol}{PriraTor.Plugin.Import.Utils.GetFutureMonth(expiry.Month)}{expiry.Year - 2000}";
                 // GetContractInformation result is used without a null check, so an unknown code
                 // ends the import with an exception.
-                var trade = new Statement.Trade(executionTime, ticker, productName, transactionSize, contract.Multiplier, price, (string)row[ColumnNames.CURRENCY], InstrumentType.Future, contract.Exchange, commission, "", line);
+                var trade = new Statement.Trade(executionTime, ticker, productName, transactionSize, contract.Multiplier, price, (string)row[ColumnNames.CURRENCY], InstrumentType.Future, contract.Exchange, commission, line: line);
                 statement.Trades.Add(trade);
             }
             return _Statements.Values.ToList();

@@ -569,10 +569,10 @@ namespace FXCM
                             DateTime.MinValue,
                             OptionType.NONE,
                             strike: 0,
-                            transactionID: orderId,
-                            orderType: Statement.Order.OrdrType.Stop,
-                            price: price, orderExpirationDate: DateTime.MinValue,
-                            openTradeTransactionID: string.Format("{0}_Open", date));
+                            brokerId: orderId,
+                            ordrType: Statement.Order.OrdrType.Stop,
+                            stopPrice: price,
+                            transactionId: string.Format("{0}_Open", date));
                         statement.Orders.Add(order);
                     }
                     if (direction == "L")
@@ -589,10 +589,10 @@ namespace FXCM
                             DateTime.MinValue,
                             OptionType.NONE,
                             strike: 0,
-                            transactionID: orderId,
-                            orderType: Statement.Order.OrdrType.Limit,
-                            price: price, orderExpirationDate: DateTime.MinValue,
-                            openTradeTransactionID: string.Format("{0}_Open", date));
+                            brokerId: orderId,
+                            ordrType: Statement.Order.OrdrType.Limit,
+                            stopPrice: price,
+                            transactionId: string.Format("{0}_Open", date));
                         statement.Orders.Add(order);
                     }
                 }

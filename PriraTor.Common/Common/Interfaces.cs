@@ -18,6 +18,7 @@ namespace PriraTor.Common
         string Exchange { get; }
         bool Benchmark { get; }
         bool UpdateHistory { get; }
+        long? ConId { get; }
     }
 
     /// <summary>One price bar of an instrument.</summary>

@@ -9,6 +9,7 @@ using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Utils;
 
+using StockChartXCommon;
 namespace PriraTor.Calculation
 {
     public class PositionSizer : INotifyPropertyChanged

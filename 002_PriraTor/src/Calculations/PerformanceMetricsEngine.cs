@@ -12,17 +12,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Common;
-using PriraTor.Core;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
-using PriraTor.Framework.Model;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
 using PriraTor.Framework.Utils;
 using PriraTor.View;
-using PriraTor.View.ModelExtension;
 using ICashTransaction = PriraTor.Database.Extensibility.Model.ICashTransaction;
 
 namespace PriraTor.Calculations
@@ -680,7 +677,7 @@ namespace PriraTor.Calculations
                     var factor = Math.Round(365 / (decimal)dateDiff.Days, 2);
                     // The power takes the absolute ratio and the sign is put back afterwards, so a
                     // negative ratio keeps its sign; a null power leaves the result null.
-                    var z = MathExtensions.Pow(Math.Abs(netGain), factor);
+                    var z = MathExtensions.Power(Math.Abs(netGain), factor);
                     if (z != null)
                         annualizedGain = (Math.Sign(netGain) * z.Value) - 1;
                 }
@@ -706,7 +703,7 @@ namespace PriraTor.Calculations
                 var sign = (decimal)Math.Sign(gain);
 
                 var y = Math.Round(oneYear / dateDiff.Days, 2);
-                var z = MathExtensions.Pow(Math.Abs(gain), y);
+                var z = MathExtensions.Power(Math.Abs(gain), y);
 
                 // If the power returns null, the lifted nullable arithmetic makes the result null
                 // too.

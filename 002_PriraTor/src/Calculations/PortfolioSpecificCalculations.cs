@@ -107,7 +107,7 @@ namespace PriraTor.Calculations
                     foreach (var measurementUnitSimple in _timeSeries)
                     {
                         if (measurementUnitSimple.PreviousUnit == null) continue;
-                        double? nullable = g.jj((double)measurementUnitSimple.Return - num2, 2.0);
+                        double? nullable = MathExtensions.Power((double)measurementUnitSimple.Return - num2, 2.0);
                         if (!nullable.HasValue) return new decimal?();
                         num3 += (double)nullable;
                     }
@@ -142,7 +142,7 @@ namespace PriraTor.Calculations
                 // The root is taken of the absolute multiple and the sign is put back afterwards,
                 // so a negative multiple still yields a signed result.
                 var decimal1 = (decimal)Math.Sign(TotalReturnMultiple);
-                var nullable = g.jj(Math.Abs(TotalReturnMultiple), d);
+                var nullable = MathExtensions.Power(Math.Abs(TotalReturnMultiple), d);
 
                 decimal? nullable1 = nullable.HasValue ? decimal1 * nullable.GetValueOrDefault() : new decimal?();
 

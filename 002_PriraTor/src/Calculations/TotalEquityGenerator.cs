@@ -2,7 +2,10 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ServiceModel;
 using PriraTor.ServiceModel;
+using PriraTor.Common;
 
+using PriraTor.Properties;
+using PriraTor.View;
 namespace PriraTor.Calculations
 {
   using System;
@@ -263,7 +266,7 @@ namespace PriraTor.Calculations
       if (!String.IsNullOrEmpty(_accountDatabaseService.MasterAccount().HistoricalDataModule) &&
         _accountDatabaseService.MasterAccount().HistoricalDataModule != "Excel_Historical")
       {
-        _quoteFeedService.StartDownload(false);
+        _quoteFeedService.StartDownload(false, false);
       }
 
       // For each weekday, the list of currency symbols that need a rate on that day.

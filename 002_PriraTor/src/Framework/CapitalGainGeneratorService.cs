@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Common;
-using PriraTor.Database.Extensibility;
+using Enums = PriraTor.Database.Extensibility.Enums;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Tax;

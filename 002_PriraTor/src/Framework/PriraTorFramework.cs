@@ -35,12 +35,13 @@ namespace PriraTor.Framework
 			_autofacContainer = autofacContainer;
 			// Services are created in this order with a partly built hub, so a service constructor
 			// that read a sibling property here would get null for any service created after it.
-			_importService = new ImportService(this);
-			_quoteFeedService = new QuoteFeedService(this);
-			_licenseService = new LicenseService(this);
-			_errorReportService = new ErrorReportingService(this);
-			_taxCurrencyRateService = new TaxCurrencyRateDownloadService(this);
-			_updateService = new UpdateService(this);
+			_importService = (ImportService)autofacContainer.Resolve<IImportService>();
+			_quoteFeedService = (QuoteFeedService)autofacContainer.Resolve<IQuoteFeedService>();
+			_licenseService = (LicenseService)autofacContainer.Resolve<PriraTor.Common.License.ILicenseService>();
+			_errorReportService = (ErrorReportingService)autofacContainer.Resolve<IErrorReportingService>();
+			_taxCurrencyRateService = (TaxCurrencyRateDownloadService)autofacContainer.Resolve<PriraTor.Database.Extensibility.Services.ITaxCurrencyRateDownloadService>();
+			_updateService = (UpdateService)autofacContainer.Resolve<IUpdateService>();
+			ObjectModelService = new ObjectModelService(this);
 		}
 
 		public void Initialize()
@@ -55,9 +56,6 @@ namespace PriraTor.Framework
 		public void InitializeUIBinding(IUIFeedbackService feedbackService)
 		{
 			_uiFeedbackService = feedbackService;
-			_importService.Initialize(feedbackService);
-			_quoteFeedService.InitializeUIBinding(feedbackService);
-			_licenseService.Initialize(feedbackService);
 		}
 
 		public T ResolveDependency<T>()
@@ -78,6 +76,12 @@ namespace PriraTor.Framework
 		public TaxCurrencyRateDownloadService TaxCurrencyRateService => _taxCurrencyRateService;
 
 		public UpdateService UpdateService => _updateService;
+
+		public ObjectModelService ObjectModelService { get; }
+
+		public IDatabaseService DatabaseService => ResolveDependency<IDatabaseService>();
+
+		public ISettingsService SettingsService => ResolveDependency<ISettingsService>();
 
 		public CancellationTokenSource CancellationTokenSource
 		{

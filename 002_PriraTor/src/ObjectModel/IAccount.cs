@@ -6,7 +6,6 @@
 namespace PriraTor.ObjectModel
 {
     using System;
-    using PriraTor.Database.Extensibility.Data;
     using PriraTor.Database.Extensibility.Enums;
     using PriraTor.Database.Extensibility.Model;
     using PriraTor.Database.Extensibility.Services;

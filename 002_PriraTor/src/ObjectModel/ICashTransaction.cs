@@ -9,7 +9,8 @@ using System;
 
 using PriraTor.Common;
 
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
 
     /// <summary>
@@ -38,6 +39,7 @@ namespace PriraTor.ObjectModel
         /// The (execution) date + time of the transaction
         /// </summary>
         DateTime Date { get; set; }
+        DateTime? ReportDate { get; set; }
 
         /// <summary>
         /// An additional description

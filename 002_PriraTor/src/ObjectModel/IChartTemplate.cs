@@ -2,7 +2,8 @@
  * A named chart template whose content is kept as a raw byte array and saved or removed through
  * IEntityBase.
  */
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface IChartTemplate : IEntityBase
     {

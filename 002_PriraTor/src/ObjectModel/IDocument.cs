@@ -5,7 +5,9 @@
  */
 using System;
 
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+using PriraTor.Database.Extensibility.Enums;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface IDocument : IEntityBase
     {
@@ -37,6 +39,6 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// The type of the document (trade, position, other).
         /// </summary>
-        Document.DocumentType Type { get; }
+        DocumentType Type { get; }
     }
 }

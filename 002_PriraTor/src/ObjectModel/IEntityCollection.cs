@@ -6,7 +6,7 @@ namespace PriraTor.ObjectModel
     /// Base class for all collections of CONTEXT LEVEL objects.
     /// </summary>
 
-    public interface IEntityCollection<TEnd> 
+    public interface IEntityCollection<TEnd> : IEnumerable<TEnd>
     {
 
         /// <summary>

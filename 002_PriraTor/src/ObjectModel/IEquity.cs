@@ -4,7 +4,8 @@
  */
 using System;
 
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface IEquity : IEntityBase
     {

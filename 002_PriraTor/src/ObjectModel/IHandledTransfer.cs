@@ -2,7 +2,9 @@
  * Marks a transfer as already processed for an account and direction. TransferID has only a
  * getter, so callers cannot reassign it through this interface.
  */
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+using PriraTor.Database.Extensibility.Enums;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface IHandledTransfer : IEntityBase
     {
@@ -14,7 +16,7 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// The direction of the transfer
         /// </summary>
-        HandledTransfer.Direction Dir { get; set; }
+        TransferDirection Dir { get; set; }
 
         /// <summary>
         /// The transfer id of the handled transfer.

@@ -8,7 +8,8 @@ using System;
 
 using PriraTor.Common;
 
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface IOrder : IEntityBase
     { 

@@ -2,7 +2,8 @@
  * Holds one named value for an account in both encrypted and plain form. AccountID has only a
  * getter, so a pair cannot be moved to another account through this interface.
  */
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface ISecureData : IEntityBase
     {
@@ -14,6 +15,7 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// The encrypted value
         /// </summary>
+        byte[] Content { get; }
         string EncryptedValue { get; set; }
 
         /// <summary>

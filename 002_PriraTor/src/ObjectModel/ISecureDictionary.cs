@@ -6,7 +6,8 @@
  */
 using System.Collections.Generic;
 
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     /// <summary>
     /// Because it declares a public GetEnumerator, C# foreach can loop over it by pattern even

@@ -2,7 +2,8 @@
  * Describes a split for one instrument on a date, with decimal From and To values as passed to
  * CreateSplitEvent, and a settable Fired flag.
  */
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     using System;
     using PriraTor.Database.Extensibility.Model;

@@ -3,7 +3,9 @@
  * callers change the plan's lines through the collection it returns. The interface also redeclares
  * ToString, which every object already has.
  */
-namespace PriraTor.ObjectModel
+using System.Collections.Generic;
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     public interface ITradingPlan : IEntityBase
     {
@@ -15,7 +17,7 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// Collection of line definitions that make up the trading plan
         /// </summary>
-        TradingPlanLineDefinitionCollection Lines { get; }
+        IEnumerable<ITradingPlanLineDefinition> Lines { get; }
 
         /// <summary>
         /// Name (string representation) of the trading plan

@@ -2,7 +2,8 @@
  * Describes one trading plan line for one open trade: the line definition it refers to and a
  * FulFilled flag, all read-only.
  */
-namespace PriraTor.ObjectModel
+using PriraTor.ObjectModel;
+namespace PriraTor.Database.Extensibility.Model
 {
     using PriraTor.Database.Extensibility.Model;
 	using PriraTor.Database.Extensibility.Services;

@@ -13,6 +13,8 @@ namespace PriraTor.ObjectModel
 
     public class PriceHistoryCollection : EntityCollection<Instrument, IDbPriceHistory>
     {
+        public PriceHistoryCollection(Instrument owner) : base(owner) { }
+
         protected override IDbPriceHistory[] GetCollection()
         {
             // Fills the collection from the store using the ID of the instrument that owns it.

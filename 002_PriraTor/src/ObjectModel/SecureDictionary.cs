@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 
+using PriraTor.Database.Extensibility.Model;
 namespace PriraTor.ObjectModel
 {
 	/// <summary>

@@ -21,7 +21,7 @@ namespace PriraTor.ServiceModel
         {
             // A Single change discards the whole position context; any other type keeps the
             // context and refreshes only the positions whose IDs come with the event.
-            if (e.Type == PositionsChangedType.Single)
+            if (e.Type == PositionChangeReason.All)
             {
                 _PositionWorkingContext = null;
             }

@@ -13,7 +13,6 @@ using PriraTor.Utils;
 
 namespace PriraTor.ServiceModel
 {
-    using PriraTor.ServiceModel.Entity;
 
     public class CurrencyRateServiceDownloadServiceBase
     {

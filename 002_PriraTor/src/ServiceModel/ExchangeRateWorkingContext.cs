@@ -33,7 +33,7 @@ namespace PriraTor.ServiceModel
             lock (syncRoot)
             {
                 // The binary search below requires these rates to be sorted by Date, ascending.
-                this.priceHistory[isoCurrencySymbol] = CurrencyRate.GetByIsoCurrencySymbol(isoCurrencySymbol, accountID).ToArray();
+                this.priceHistory[isoCurrencySymbol] = CurrencyRate.GetByIsoCurrencySymbol(isoCurrencySymbol, accountID).Cast<CurrencyRate>().ToArray();
             }
         }
 

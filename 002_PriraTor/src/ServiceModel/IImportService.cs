@@ -1,4 +1,3 @@
-using PriraTor.DependencyInjection;
 using PriraTor.Framework.ModelExtension;
 
 namespace PriraTor.ServiceModel

@@ -2,7 +2,6 @@ using PriraTor.Framework.ModelExtension;
 using PriraTor.ObjectModel;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
-using PriraTor.Presentation;
 using PriraTor.View;
 
 namespace PriraTor.ServiceModel

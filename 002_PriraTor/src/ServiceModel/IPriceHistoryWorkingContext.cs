@@ -1,7 +1,6 @@
 using PriraTor.Common;
 using PriraTor.Database.Extensibility;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.Database.Extensibility.Repositories;
 using PriraTor.Framework.ModelExtension;
 using System;
 

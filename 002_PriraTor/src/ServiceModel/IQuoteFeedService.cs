@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PriraTor.Common;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Plugin.Model;
-using PriraTor.Presentation;
 using PriraTor.View;
 
 namespace PriraTor.ServiceModel

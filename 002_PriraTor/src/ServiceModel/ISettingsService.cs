@@ -1,8 +1,6 @@
 using PriraTor.Common.Settings;
-using PriraTor.DependencyInjection;
 using PriraTor.Configuration;
 using PriraTor.Configuration.AppSettings;
-using PriraTor.Framework.Services;
 using PriraTor.Plugin;
 using System;
 

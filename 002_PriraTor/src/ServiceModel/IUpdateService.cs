@@ -1,5 +1,4 @@
 using System;
-using PriraTor.DependencyInjection;
 
 namespace PriraTor.ServiceModel
 {

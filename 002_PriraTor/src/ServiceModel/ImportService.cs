@@ -12,10 +12,8 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
-using PriraTor.Framework.Settings;
 using PriraTor.Plugin.Import;
 using IImportService = PriraTor.ServiceModel.IImportService;
-using Settings = PriraTor.Framework.Settings.Settings;
 
 namespace PriraTor.ServiceModel
 {

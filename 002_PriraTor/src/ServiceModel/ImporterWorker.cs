@@ -15,7 +15,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PriraTor;
 using PriraTor.Common;
-using PriraTor.Common.Utils;
 using PriraTor.Common.Import;
 using PriraTor.Common.Feedback;
 using PriraTor.Common.License;
@@ -428,7 +427,7 @@ namespace PriraTor.ServiceModel
         if (transfer.InAction == IAction.None) {
           // The cast holds because AddTransfers builds every item with new Transfer(tr); another
           // ITransfer type would throw InvalidCastException.
-          var originalTransfer = ((Transfer)transfer).GetOriginalTransfer();
+          var originalTransfer = ((Transfer)transfer).GetStatementTransfer();
           //neuen Trade eintragen
           InstrumentExt instrument = this.instrumentDatabaseService.Load(originalTransfer.Instrument.ID);
           this.tradeDatabaseService.Create(transfer.Quantity, transfer.Price, transfer.Date, transfer.TransferID, instrument, 0, string.Empty, account.ID, 128, originalTransfer.ExchangeRate, null, OpenCloseFlag.Open, "", null);
@@ -449,7 +448,7 @@ namespace PriraTor.ServiceModel
     /// </summary>
     private void ProcessOutgoingTransfers(IEnumerable<ITransfer> originalTransfers, ImportCacheWorkingContext cache, AccountExt account) {
       foreach (var transfer in originalTransfers) {
-        var originalTransfer = ((Transfer)transfer).GetOriginalTransfer();
+        var originalTransfer = ((Transfer)transfer).GetStatementTransfer();
         InstrumentExt instrument = this.instrumentDatabaseService.Load(originalTransfer.Instrument.ID);
         var lastAssignedPosition = this.lastAssignedCloseTradeDatabaseService.LoadByAccountAndInstrumentID(account.ID, instrument.ID);
         if (lastAssignedPosition != null) {
@@ -514,7 +513,7 @@ namespace PriraTor.ServiceModel
             trade.Shares = originalTrade.Quantity;
             // A Relative commission is divided by the rate and an Absolute one is kept. For
             // example, 2 at rate 0.5 gives 4 for Relative and 2 for Absolute.
-            trade.Commission = originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.Relative ? originalTrade.CommissionInBaseCurrency / exchangeRateToBase : originalTrade.CommissionInBaseCurrency;
+            trade.Commission = originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.InBaseCurrency ? originalTrade.CommissionInBaseCurrency / exchangeRateToBase : originalTrade.CommissionInBaseCurrency;
             // Temporary is copied from the statement, so a trade no longer marked temporary
             // becomes permanent. Its TransactionID is stored, so RemoveKnownTrades later drops it
             // from the statement and it is not inserted twice.
@@ -781,7 +780,7 @@ namespace PriraTor.ServiceModel
       // amount. For example, 3 at rate 1.5 gives 2, or -2 with the flag; an Absolute commission of
       // 3 stays 3 or becomes -3.
       decimal commission = convertToUSD ? (-1 * Math.Abs(originalTrade.CommissionInBaseCurrency) / exchangeRateToBase) : (originalTrade.CommissionInBaseCurrency / exchangeRateToBase);
-      if (originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.Absolute) {
+      if (originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.InTradeCurrency) {
         commission = convertToUSD ? (-1 * Math.Abs(originalTrade.CommissionInBaseCurrency)) : (originalTrade.CommissionInBaseCurrency);
       }
 

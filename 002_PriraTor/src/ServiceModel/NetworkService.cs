@@ -43,7 +43,7 @@ namespace PriraTor.ServiceModel
                     // goes through the named proxy without credentials.
                     try
                     {
-                        Utils.SecurityFramework.Decrypt(networkSettings.Password, "<encryption-key>");
+                        PriraTor.Utils.Security.Decrypt(networkSettings.Password, "<encryption-key>");
                         req.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, networkSettings.Password);
                     }
                     catch
@@ -71,7 +71,7 @@ namespace PriraTor.ServiceModel
                 {
                     try
                     {
-                        Utils.SecurityFramework.Decrypt(networkSettings.Password, "<encryption-key>");
+                        PriraTor.Utils.Security.Decrypt(networkSettings.Password, "<encryption-key>");
                         req.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, networkSettings.Password);
                     }
                     catch
@@ -87,7 +87,7 @@ namespace PriraTor.ServiceModel
         {
             // Proxy settings are set on the client itself, so every request it later makes uses
             // them.
-            var client = new CookieAwareWebClient();
+            var client = new CookieAwareWebClient(new CookieContainer());
             client.Proxy = WebRequest.DefaultWebProxy;
             client.Proxy.Credentials = CredentialCache.DefaultCredentials;
 
@@ -99,7 +99,7 @@ namespace PriraTor.ServiceModel
                 {
                     try
                     {
-                        Utils.SecurityFramework.Decrypt(networkSettings.Password, "<encryption-key>");
+                        PriraTor.Utils.Security.Decrypt(networkSettings.Password, "<encryption-key>");
                         client.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, networkSettings.Password);
                     }
                     catch

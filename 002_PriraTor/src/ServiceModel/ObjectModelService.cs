@@ -6,12 +6,7 @@
  */
 using System.Data.Common;
 
-using DBC = PriraTor.Database.DBConstants;
-using DB = PriraTor.Database.SystemDB;
 using DA = PriraTor.ObjectModel;
-using TradingDiary.Framework.Services;
-using LogMsg = TradingDiary.Plugin.LogMsg;
-using DBError = TradingDiary.Plugin.DBError;
 using PriraTor.Framework.DbServices;
 using PriraTor.Database.Extensibility.Services;
 
@@ -22,7 +17,7 @@ namespace PriraTor.ServiceModel
         private PriraTor.Framework.ModelExtension.AccountExt _CurrentAccount;
         private PriraTor.Framework.ModelExtension.AccountExt _masterAccount;
 
-        private PriraTor.Framework.DbServices.IAccountDatabaseService _accountDatabaseService;
+        private PriraTor.Database.Extensibility.Services.IAccountDatabaseService _accountDatabaseService;
         private ICashTransactionDatabaseService cashTransactionDatabaseService;
 
         internal ObjectModelService(PriraTor.Framework.PriraTorFramework framework)

@@ -8,7 +8,6 @@ using System.Linq;
 using PriraTor.Framework;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
-using PriraTor.Framework.Services;
 
 namespace PriraTor.ServiceModel
 {

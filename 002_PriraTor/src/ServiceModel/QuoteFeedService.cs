@@ -24,6 +24,7 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.Calculation;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
+using PriraTor.Database.Extensibility.Model;
 using PriraTor.Framework.ServiceModel;
 using PriraTor.Framework.Utils;
 using PriraTor.Plugin.Import;
@@ -160,7 +161,7 @@ namespace PriraTor.ServiceModel
                     _dataFeedPlugin = pluginView.Plugin;
 
                     var importContext =
-                      ImportService.Create(_accountDatabaseService.MasterAccount(), _uiFeedbackService, _currencyRateSeachService,
+                      ImportService.GetImportContext(_accountDatabaseService.MasterAccount(), _uiFeedbackService, _currencyRateSeachService,
                         _settingsService, _tradeDatabaseService, _instrumentDatabaseService, _positionDatabaseService,
                         _currencyRateDownloader, _accountDatabaseService, _orderDatabaseService);
                     _dataFeedPlugin.Initialize(importContext, this);
@@ -400,7 +401,7 @@ namespace PriraTor.ServiceModel
             var account = _accountDatabaseService.MasterAccount();
 
             plugin.Initialize(
-              ImportService.Create(account, _uiFeedbackService, _currencyRateSeachService, _settingsService, _tradeDatabaseService,
+              ImportService.GetImportContext(account, _uiFeedbackService, _currencyRateSeachService, _settingsService, _tradeDatabaseService,
                 _instrumentDatabaseService, _positionDatabaseService, _currencyRateDownloader, _accountDatabaseService, _orderDatabaseService),
               this);
 
@@ -434,7 +435,7 @@ namespace PriraTor.ServiceModel
             {
                 // On this status the instrument's UpdateHistory flag is turned off and saved, so
                 // later downloads skip it until that flag is set again.
-                if (ex.Status == ErrorStatus.ErrorPermId)
+                if (ex.Status == ErrorStatus.NoUpdate)
                 {
                     var instrument = _instrumentDatabaseService.Load(ex.InstrumentId);
                     instrument.UpdateHistory = false;
@@ -470,7 +471,7 @@ namespace PriraTor.ServiceModel
                     {
                         // Benchmarks and watchlist instruments use their own backfill length in
                         // years; all others use the positions setting.
-                        var backfillYears = (instrument.Benchmark || instrument.WatchList)
+                        var backfillYears = (instrument.Benchmark || ((InstrumentExt)instrument).WatchList)
                             ? _settingsService.HistoricalData.BenchmarksAndWatchlist
                             : _settingsService.HistoricalData.Positions;
                         start = today.AddYears(-backfillYears);
@@ -637,12 +638,12 @@ namespace PriraTor.ServiceModel
             get { return _realTimeSubscriptions; }
         }
 
-        public ISubject<IPriceHistory> HistoricalDataStream
+        public IObservable<IPriceHistory> HistoricalDataStream
         {
             get { return _chartDataStream; }
         }
 
-        public ISubject<IQuoteUpdateElement> RealTimeDataStream
+        public IObservable<IQuoteUpdateElement> RealTimeDataStream
         {
             get { return _realTimeDataStream; }
         }
@@ -697,7 +698,7 @@ namespace PriraTor.ServiceModel
                     var priceHistory = prices[i];
                     // This sets Source on the objects the cache handed back rather than on copies
                     // made here.
-                    priceHistory.Source = DataSource.Offline;
+                    if (priceHistory is IDbPriceHistory dbPriceHistory) dbPriceHistory.Source = DataSource.Offline;
                     PublishHistorical(priceHistory);
                 }
 

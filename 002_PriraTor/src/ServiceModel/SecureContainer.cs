@@ -6,16 +6,13 @@
  * machine.
  */
 using System.Collections.Generic;
-using PriraTor.Core.Extensibility;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor;
 using PriraTor.Framework.ModelExtension;
 using System.Globalization;
-using PriraTor.Database.Extensibility.Utils;
 using System.ComponentModel.Design;
 
-using PriraTor.Common.Types;
 using PriraTor.Plugin.Import;
 
 namespace PriraTor.ServiceModel

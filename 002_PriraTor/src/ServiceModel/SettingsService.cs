@@ -20,7 +20,6 @@ using PriraTor.Plugin.Import;
 using PriraTor;
 using PriraTor.Common;
 using PriraTor.Common.Settings;
-using PriraTor.Common.Types;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.Utils;
@@ -29,7 +28,6 @@ using PriraTor.Configuration.AppSettings;
 
 using System.IO;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.Core.Extensibility;
 using PriraTor.Framework.ModelExtension;
 
 

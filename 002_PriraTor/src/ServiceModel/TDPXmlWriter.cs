@@ -238,7 +238,7 @@ namespace PriraTor.ServiceModel
             m_xmlWriter.WriteEndElement();
         }
 
-        private void WriteSecureData(ObjectModel.ISecureData secureData)
+        private void WriteSecureData(Database.Extensibility.Model.ISecureData secureData)
         {
             m_xmlWriter.WriteStartElement("SecureData");
             WriteStartAttribute("Key", secureData.Name);
@@ -266,7 +266,7 @@ namespace PriraTor.ServiceModel
             m_xmlWriter.WriteEndElement();
         }
 
-        private void WriteConversionRate(ObjectModel.CurrencyRate conversionRate)
+        private void WriteConversionRate(Database.Extensibility.Model.ICurrencyRate conversionRate)
         {
             m_xmlWriter.WriteStartElement("ConversionRate");
             WriteStartAttribute("Currency", conversionRate.ISOCurrencySymbol);
@@ -287,7 +287,7 @@ namespace PriraTor.ServiceModel
             m_xmlWriter.WriteEndElement();
         }
 
-        private void WriteCashTransaction(PriraTor.ObjectModel.CashTransaction cashTransaction)
+        private void WriteCashTransaction(Database.Extensibility.Model.ICashTransaction cashTransaction)
         {
             m_xmlWriter.WriteStartElement("CashTransaction");
 

@@ -17,7 +17,6 @@ using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Common.Services;
 using PriraTor.Database.Extensibility.Skeletons;
-using PriraTor.Database.Extensibility.Utils;
 
 namespace PriraTor.ServiceModel
 {
@@ -106,7 +105,7 @@ namespace PriraTor.ServiceModel
                         status = CurrencyQueryResult.FAILURE;
                         break;
                     case 2:
-                        status = CurrencyQueryResult.CONNECTION_ERROR;
+                        status = CurrencyQueryResult.InternetConnectionError;
                         break;
                     default:
                         // An unknown status code ends this currency's task before CreateBulk, so

@@ -8,11 +8,9 @@ using System;
 
 using PriraTor;
 using PriraTor.Common;
-using PriraTor.Common.Types;
 using PriraTor.Common.Import;
 using PriraTor.Database.Extensibility.Extensions;
 
-using PriraTor.Plugin.Model.Statement;
 
 namespace PriraTor.ServiceModel
 {

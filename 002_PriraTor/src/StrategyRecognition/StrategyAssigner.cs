@@ -17,7 +17,6 @@ using System.Reflection;
 using System.Text;
 using PriraTor.Common;
 using PriraTor.Common.Feedback;
-using PriraTor.Common.Utils;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;

@@ -131,6 +131,12 @@ namespace PriraTor.Tax
             set { washSaleAdjustment = value; }
         }
 
+        public DateTime OpenDate => entryDate;
+        public DateTime CloseDate => exitDate;
+        public InstrumentExt InstrumentInfo => instrument;
+        public bool IsWashSale { get => isWashSale; set => isWashSale = value; }
+        public decimal WashSaleAdjustedShares { get => washSaleQuantity; set => washSaleQuantity = value; }
+
         public string WashSaleDescription
         {
 
@@ -285,6 +291,8 @@ namespace PriraTor.Tax
                 var profit = salesPrice - costBasis;
                 return profit;
             }
+            // Wash-sale adjustment moves gain between lots through the basis.
+            set { washSaleAdjustment += GainOrLoss - value; }
         }
     }
 

@@ -1,6 +1,5 @@
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Framework.ModelExtension;
-using PriraTor.Tax.Services;
 using System;
 using System.Collections.Generic;
 

@@ -4,7 +4,6 @@
  * either is saved. The old master is saved first, so between the two updates the store holds no
  * master rather than two.
  */
-using PriraTor.Common.Misc;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.DbServices;
 using PriraTor.Database.Extensibility.Services;

@@ -32,8 +32,8 @@ namespace PriraTor.Utils
             {
                 // Only the first processor returned is used and any others are ignored; the result
                 // is null when the query yields no processor.
-                foreach (ROOT.CIMV2.Processor processor in ROOT.CIMV2.Processor.GetInstances(new string[] { "ProcessorId" }))
-                    return processor.ProcessorId;
+                foreach (ManagementObject processor in new ManagementClass("Win32_Processor").GetInstances())
+                    return (string)processor["ProcessorId"];
                 return null;
             }
         }
@@ -64,15 +64,15 @@ namespace PriraTor.Utils
         {
             get
             {
-                foreach (ROOT.CIMV2.LogicalDisk disk in ROOT.CIMV2.LogicalDisk.GetInstances(new string[] { "VolumeSerialNumber" }))
+                foreach (ManagementObject disk in new ManagementClass("Win32_LogicalDisk").GetInstances())
                 {
                     // Compares against the drive letter of the system folder, e.g. a system
                     // directory of C:\Windows\system32 gives C:. If no disk matches, the loop ends
                     // and the exception below is thrown.
-                    if (disk.DeviceID != Environment.SystemDirectory.Substring(0, 2))
+                    if ((string)disk["DeviceID"] != Environment.SystemDirectory.Substring(0, 2))
                         continue;
 
-                    return disk.VolumeSerialNumber;
+                    return (string)disk["VolumeSerialNumber"];
                 }
 
                 throw new Exception("No system drive found!");

@@ -37,5 +37,27 @@ namespace PriraTor.Utils
             byte[] decryptedData = ms.ToArray();
             return decryptedData;
         }
+
+        // Text form used for stored secrets: the key and IV are derived from the password, the cipher text is Base64.
+        public static string Encrypt(string clearText, string password)
+        {
+            byte[] key, iv;
+            DeriveKey(password, out key, out iv);
+            return System.Convert.ToBase64String(Encrypt(System.Text.Encoding.UTF8.GetBytes(clearText), key, iv));
+        }
+
+        public static string Decrypt(string cipherText, string password)
+        {
+            byte[] key, iv;
+            DeriveKey(password, out key, out iv);
+            return System.Text.Encoding.UTF8.GetString(Decrypt(System.Convert.FromBase64String(cipherText), key, iv));
+        }
+
+        private static void DeriveKey(string password, out byte[] key, out byte[] iv)
+        {
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(password ?? string.Empty);
+            using (var sha = SHA256.Create()) key = sha.ComputeHash(bytes);
+            using (var md5 = MD5.Create()) iv = md5.ComputeHash(bytes);
+        }
     }
 }

@@ -11,7 +11,6 @@ using System.Linq;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
-using PriraTor.Framework.ApplicationServices;
 using PriraTor.Framework.ModelExtension;
 
 namespace PriraTor.View
@@ -21,6 +20,8 @@ namespace PriraTor.View
     /// </summary>
     public class AccountView : ViewBase<AccountExt>, IEditableObject
     {
+        public AccountView(AccountExt account) : base(account) { }
+
         /// <summary>
         /// Set by BeginEdit and cleared by CancelEdit or EndEdit; nothing else in the class reads
         /// it, and no property values are snapshotted alongside it.

@@ -20,7 +20,6 @@ using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
 using PriraTor.Framework.ServiceModel;
-using PriraTor.Framework.Services;
 using PriraTor.Framework.Utils;
 using PriraTor.ServiceModel;
 

@@ -20,14 +20,14 @@ using PriraTor.Framework.ServiceModel;
 using PriraTor.Framework.Utils;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
-using PriraTor.Database.Extensibility.Utils;
 using PriraTor.ObjectModel;
 using PriraTor.ServiceModel;
 using PriraTor.StrategyRecognition;
-using PriraTor.View.Positions;
 using System.Collections.Generic;
 using System.Text;
 
+using StockChartXCommon;
+using PriraTor.Properties;
 namespace PriraTor.View
 {
     /// <summary>
@@ -980,7 +980,7 @@ namespace PriraTor.View
                 }
                 else
                 {
-                    lastPrice = _priceHistoryWorkingContext.LastPrice(_position.Instrument.ID,
+                    lastPrice = (ILastPrice)_priceHistoryWorkingContext.LastPrice(_position.Instrument.ID,
                         _snapshot.Date);
                 }
                 if (lastPrice != null)
@@ -1043,7 +1043,7 @@ namespace PriraTor.View
             // Replacing the cached quote changes the results of LastPrice and UnrealizedProfit;
             // the notices below let bound views read them again. This runs on whatever thread the
             // stream delivers on.
-            _lastPrice = e;
+            _lastPrice = e as ILastPrice;
 
             PropertyChangedHelper.Notify(_propertyChanged, () => LastPrice);
             //Also notify the items that could have been changed

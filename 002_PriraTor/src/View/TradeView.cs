@@ -287,7 +287,7 @@ namespace PriraTor.View
                 // date, a buy, and the master account. Cancelling the new row does not remove it
                 // here.
                 var trade = new TradeView(
-                        _tradeDatabaseService.Create(100, 100, DateTime.Now, "", 1, "", dummy, TradeDirection.Buy, _accountDatabaseService.MasterAccount(), 1),
+                        _tradeDatabaseService.Create(100, 100, DateTime.Now, "", 1, "", dummy, 0, _accountDatabaseService.MasterAccount(), 1),
                         _instrumentDatabaseService, _tradeDatabaseService, _tagDatabaseService, _settingsService, _priceHistoryDatabaseService);
 
                 e.NewObject = trade;

@@ -199,7 +199,7 @@ namespace ExcelBasedImporters.NanoTrader
                         {
                             int month = FutureContracts.GetMonthByCode(futuresMatch.Groups["month"].Value[0]);
                             int opy = int.Parse(futuresMatch.Groups["year"].Value) + year;
-                            expirationDate = FutureContracts.GetExpirationDate(ticker, month, opy, FutureContracts.ExpCalcMethod.ThirdFriday);
+                            expirationDate = FutureContracts.GetExpirationDate(ticker, month, opy, FutureContracts.ExpCalcMethod.ThirdWeek);
                         }
 
                         IHistoricalInstrument instrument = this._ImportContext.DatabaseService.EnsureInstrument(

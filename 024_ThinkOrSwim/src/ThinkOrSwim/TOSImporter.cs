@@ -505,7 +505,7 @@ namespace ThinkOrSwim {
           // NoChange.
           TryParseString(POS_EFFECT, row, out posEffect);
 
-          Plugin.Model.Statement.Trade.OpenClose openClose = Plugin.Model.Statement.Trade.OpenClose.NA;
+          Plugin.Model.Statement.Trade.OpenClose openClose = Plugin.Model.Statement.Trade.OpenClose.NoChange;
 
           if (posEffect == "TO OPEN") {
             openClose = Plugin.Model.Statement.Trade.OpenClose.Open;
@@ -1272,7 +1272,7 @@ namespace ThinkOrSwim {
 
           //It's treasunity
           if(valueString.Contains("\'")) {
-            value = HelperFunctions.CalculateBondPrice(valueString, 32);
+            value = HelperFunctions.CalculateBondPrice(valueString);
             return true;
           }
 

@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Text;
 using PriraTor.Database.Extensibility;
 using PriraTor.Database.Extensibility.Enums;
-using PriraTor.ORMappers;
 
 
 namespace PriraTor.ObjectModel
@@ -41,6 +40,7 @@ namespace PriraTor.ObjectModel
         public ForexPositionSortingMethod AssigningMethod { get { return _AssigningMethod; } set { _AssigningMethod = value; } }
         public DateTime CreatedOn { get { return _CreatedOn; } }
         public AccountFlag Flags { get { return _Flags; } }
+        public bool Virtual { get { return (_Flags & AccountFlag.Virtual) != 0; } }
 
         #endregion Properties
 
@@ -85,7 +85,7 @@ namespace PriraTor.ObjectModel
         {
             UpdateEntity(Metadata.CommandTexts.Update, cmd =>
             {
-                DALHelper.AddParam(cmd, PriraTor.ORMappers.EntityBase.Metadata.Columns.ID, id);
+                DALHelper.AddParam(cmd, PriraTor.ObjectModel.EntityBase.Metadata.Columns.ID, id);
                 DALHelper.AddParam(cmd, Metadata.Columns.Name, name);
                 DALHelper.AddParam(cmd, Metadata.Columns.AccountID, accountId);
                 DALHelper.AddParam(cmd, Metadata.Columns.HolderName, holderName);

@@ -12,14 +12,13 @@ using PriraTor.Common;
 using PriraTor.Database.Extensibility;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Skeletons;
-using PriraTor.ORMappers;
 
 
 namespace PriraTor.ObjectModel
 {
     [DebuggerDisplay("CashTransaction Date={_Date}, Value={_Value}, Type={_Type}, ID={_ID}")]
     [Obfuscation(Feature = "properties renaming")]
-    class CashTransaction : EntityBase, ICashTransaction
+    public class CashTransaction : EntityBase, ICashTransaction
     {
         DateTime _Date;
         decimal _Value;
@@ -92,7 +91,7 @@ namespace PriraTor.ObjectModel
         {
             UpdateEntity(Metadata.CommandTexts.Update, cmd =>
             {
-                DALHelper.AddParam(cmd, PriraTor.ORMappers.EntityBase.Metadata.Columns.ID, id);
+                DALHelper.AddParam(cmd, PriraTor.ObjectModel.EntityBase.Metadata.Columns.ID, id);
                 DALHelper.AddParam(cmd, Metadata.Columns.Date, date);
                 DALHelper.AddParam(cmd, Metadata.Columns.Value, value);
                 DALHelper.AddParam(cmd, Metadata.Columns.Type, (int)type);
@@ -142,8 +141,8 @@ namespace PriraTor.ObjectModel
         public static void DeleteByTrade(long tradeID)
         {
             var cmd = DALHelper.CreateSqlCommand(Metadata.CommandTexts.DeleteByBindOpenTradeID);
-            PriraTor.ORMappers.DALHelper.AddParam(cmd, Metadata.Columns.BindOpenTradeID, tradeID);
-            ORMappers.DALHelper.ExecuteNonQuery(cmd);
+            DALHelper.AddParam(cmd, Metadata.Columns.BindOpenTradeID, tradeID);
+            DALHelper.ExecuteNonQuery(cmd);
         }
 
         public static void DeleteByAccountID(long accountID)

@@ -11,7 +11,7 @@ namespace PriraTor.ObjectModel
     /// one bar size.
     /// </summary>
     [Obfuscation(Feature = "properties renaming")]
-    internal class ChartObject
+    public class ChartObject
         : EntityBase
         , IChartObject
     {

@@ -10,7 +10,7 @@ namespace PriraTor.ObjectModel
     /// instruments.
     /// </summary>
     [Obfuscation(Feature = "properties renaming")]
-    internal class ChartTemplate
+    public class ChartTemplate
         : EntityBase
         , IChartTemplate
     {

@@ -10,7 +10,7 @@ namespace PriraTor.ObjectModel
     /// underlying.
     /// </summary>
     [Obfuscation(Feature = "properties renaming")]
-    internal class ComplexPosition
+    public class ComplexPosition
         : EntityBase
         , IComplexPosition
     {

@@ -11,7 +11,7 @@ namespace PriraTor.ObjectModel
     /// rows.
     /// </summary>
     [Obfuscation(Feature = "properties renaming")]
-    internal class ComplexPosition_X_OpenTradeID 
+    public class ComplexPosition_X_OpenTradeID 
         : EntityBase
         , IComplexPosition_X_OpenTradeID
     {

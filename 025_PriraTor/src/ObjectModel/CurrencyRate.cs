@@ -13,7 +13,7 @@ namespace PriraTor.ObjectModel
 {
     [Obfuscation(Feature = "properties renaming")]
     [DebuggerDisplay("{Date} {ISOCurrencySymbol} {Value}")]
-    internal class CurrencyRate : EntityBase, ICurrencyRate
+    public class CurrencyRate : EntityBase, ICurrencyRate
     {
         protected static class Metadata
         {

@@ -592,7 +592,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, String value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, String value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.String;
@@ -610,7 +610,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, System.IO.Stream value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, System.IO.Stream value)
         {
             System.Data.SqlClient.SqlParameter param = cmd.CreateParameter() as System.Data.SqlClient.SqlParameter;
             param.SqlDbType = System.Data.SqlDbType.VarBinary;
@@ -628,7 +628,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, byte[] value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, byte[] value)
         {
             SqlCeParameter param = cmd.CreateParameter() as SqlCeParameter;
             // Byte arrays are sent as Image; a null array becomes DBNull.
@@ -647,7 +647,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, String value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, String value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.String;
@@ -665,7 +665,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Int32? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Int32? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Int32;
@@ -683,7 +683,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Single? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Single? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Single;
@@ -701,7 +701,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Int64? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Int64? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Int64;
@@ -719,7 +719,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Double? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Double? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Double;
@@ -737,7 +737,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Decimal? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Decimal? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Decimal;
@@ -755,7 +755,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Boolean? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Boolean? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Boolean;
@@ -773,7 +773,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, DateTime? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, DateTime? value)
         {
             DbParameter param = cmd.CreateParameter();
             // IsNullable is set only for this overload; the value becomes DBNull when empty.
@@ -793,7 +793,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddNullableParam(DbCommand cmd, String name, Guid? value)
+        public static DbParameter AddNullableParam(this DbCommand cmd, String name, Guid? value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Guid;
@@ -811,7 +811,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Int64 value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Int64 value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Int64;
@@ -829,7 +829,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Single value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Single value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Single;
@@ -847,7 +847,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Double value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Double value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Double;
@@ -865,7 +865,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Decimal value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Decimal value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Decimal;
@@ -883,7 +883,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Int32 value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Int32 value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Int32;
@@ -901,7 +901,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Guid value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Guid value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Guid;
@@ -919,7 +919,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, Boolean value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, Boolean value)
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Boolean;
@@ -937,7 +937,7 @@ namespace PriraTor.ObjectModel
         /// <param name="name">Name of parameter.</param>
         /// <param name="value">Value of parameter.</param>
         /// <returns></returns>
-        public static DbParameter AddParam(DbCommand cmd, String name, DateTime value)
+        public static DbParameter AddParam(this DbCommand cmd, String name, DateTime value)
         {
             // Dates before year 1753 are raised to 1753-01-01, the lowest value the datetime type
             // accepts. Example: DateTime.MinValue is stored as 1753-01-01 00:00:00.
@@ -1062,7 +1062,7 @@ namespace PriraTor.ObjectModel
         /// <param name="reader">SQL reader.</param>
         /// <param name="column">Column name</param>
         /// <returns></returns>
-        public static String GetString(DbDataReader reader, String column)
+        public static String GetString(this DbDataReader reader, String column)
         {
             return GetString(reader, reader.GetOrdinal(column));
         }
@@ -1074,7 +1074,7 @@ namespace PriraTor.ObjectModel
         /// <param name="reader">SQL reader.</param>
         /// <param name="column">Column name</param>
         /// <returns></returns>
-        public static Int64? GetNullableInt64(DbDataReader reader, String column)
+        public static Int64? GetNullableInt64(this DbDataReader reader, String column)
         {
             return GetNullableInt64(reader, reader.GetOrdinal(column));
         }
@@ -1086,7 +1086,7 @@ namespace PriraTor.ObjectModel
         /// <param name="reader">SQL reader.</param>
         /// <param name="column">Column name</param>
         /// <returns></returns>
-        public static Int64 GetInt64(DbDataReader reader, String column)
+        public static Int64 GetInt64(this DbDataReader reader, String column)
         {
             return GetInt64(reader, reader.GetOrdinal(column));
         }
@@ -1098,7 +1098,7 @@ namespace PriraTor.ObjectModel
         /// <param name="reader">SQL reader.</param>
         /// <param name="column">Column name</param>
         /// <returns></returns>
-        public static Int32 GetInt32(DbDataReader reader, String column)
+        public static Int32 GetInt32(this DbDataReader reader, String column)
         {
             return GetInt32(reader, reader.GetOrdinal(column));
         }
@@ -1112,7 +1112,7 @@ namespace PriraTor.ObjectModel
         {
             return GetByteArray(reader, reader.GetOrdinal(column));
         }
-        public static byte[] GetNullableByteArray(DbDataReader reader, String column)
+        public static byte[] GetNullableByteArray(this DbDataReader reader, String column)
         {
             return GetNullableByteArray(reader, reader.GetOrdinal(column));
         }
@@ -1124,7 +1124,7 @@ namespace PriraTor.ObjectModel
         /// <param name="reader">SQL reader.</param>
         /// <param name="column">Column name</param>
         /// <returns></returns>
-        public static DateTime GetDateTime(DbDataReader reader, String column)
+        public static DateTime GetDateTime(this DbDataReader reader, String column)
         {
             return GetDateTime(reader, reader.GetOrdinal(column));
         }
@@ -1176,7 +1176,7 @@ namespace PriraTor.ObjectModel
         /// <param name="reader">SQL reader.</param>
         /// <param name="field">Column name.</param>
         /// <returns>Nullable DateTime.</returns>
-        public static DateTime? GetNullableDateTime(DbDataReader reader, String field)
+        public static DateTime? GetNullableDateTime(this DbDataReader reader, String field)
         {
             Object o = reader[field];
             // The unboxing cast requires the value to be a DateTime.
@@ -1265,7 +1265,7 @@ namespace PriraTor.ObjectModel
         /// </summary>
         /// <param name="reader">SQL reader.</param>
         /// <param name="field">Column name.</param>
-        public static Decimal GetDecimal(DbDataReader reader, String field)
+        public static Decimal GetDecimal(this DbDataReader reader, String field)
         {
             return GetDecimal(reader, reader.GetOrdinal(field));
         }

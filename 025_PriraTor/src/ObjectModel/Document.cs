@@ -11,7 +11,7 @@ namespace PriraTor.ObjectModel
     /// </summary>
     [global::System.Reflection.Obfuscation(Feature = "properties renaming")]
     [System.Diagnostics.DebuggerDisplay("Document Name={_Name}, ID={_ID}, Type={_Type.ToString()}, Content Size={_Content.Length}")]
-    internal class Document : EntityBase, IDocument
+    public class Document : EntityBase, IDocument
     {
         #region Metadata
 

@@ -51,10 +51,10 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// Gives default(T), null for these classes, when the query returns no rows.
         /// </summary>
-        protected static T LoadSingleByParams<T>(string sql, Func<long, T> create, Action<T, DbDataReader> fill, Action<DbCommand> addParams)
+        protected static T LoadSingleByParams<T>(string cmdText, Func<long, T> creator, Action<T, DbDataReader> init, Action<DbCommand> pCreator)
         {
-            var cmd = DALHelper.CreateSqlCommand(sql);
-            addParams(cmd);
+            var cmd = DALHelper.CreateSqlCommand(cmdText);
+            pCreator(cmd);
 
             using (var reader = DALHelper.ExecuteReader(cmd))
             {
@@ -62,8 +62,8 @@ namespace PriraTor.ObjectModel
                 {
                     // Every SELECT passed here must return an ID column, because the entity is
                     // built from it before fill runs.
-                    var item = create(DALHelper.GetInt64(reader, Metadata.Columns.ID));
-                    fill(item, reader);
+                    var item = creator(DALHelper.GetInt64(reader, Metadata.Columns.ID));
+                    init(item, reader);
                     return item;
                 }
             }
@@ -132,16 +132,16 @@ namespace PriraTor.ObjectModel
             ExecuteNonQuery(sql, cmd => DALHelper.AddParam(cmd, Metadata.Columns.ID, id));
         }
 
-        protected static T[] GetByID<T>(long byID, string sql, string column, Func<long, T> create, Action<T, DbDataReader> fill) where T : EntityBase
+        protected static T[] GetByID<T>(long id, string commandText, string idParamName, Func<long, T> createIObject, Action<T, DbDataReader> init) where T : EntityBase
         {
             List<T> list = new List<T>();
 
-            using (DbDataReader reader = DALHelper.CreateReader(sql, column, byID))
+            using (DbDataReader reader = DALHelper.CreateReader(commandText, idParamName, id))
             {
                 while (reader.Read())
                 {
-                    T entity = create(DALHelper.GetInt64(reader, Metadata.Columns.ID));
-                    fill(entity, reader);
+                    T entity = createIObject(DALHelper.GetInt64(reader, Metadata.Columns.ID));
+                    init(entity, reader);
                     list.Add(entity);
                 }
             }

@@ -12,7 +12,7 @@ namespace PriraTor.ObjectModel
     /// </summary>
     [global::System.Reflection.Obfuscation(Feature = "properties renaming")]
     [System.Diagnostics.DebuggerDisplay("Equity Date={_Date}, Value={_Value}, ID={_ID}")]
-    internal class Equity : EntityBase, IEquity
+    public class Equity : EntityBase, IEquity
     {
         #region Metadata
 

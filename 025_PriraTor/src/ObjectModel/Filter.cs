@@ -11,7 +11,7 @@ namespace PriraTor.ObjectModel
     /// </summary>
     [global::System.Reflection.Obfuscation(Feature = "properties renaming")]
     [System.Diagnostics.DebuggerDisplay("Filter Name={_Name}, Type={_Type}, Value={_Value}, ID={_ID}")]
-    internal class Filter : EntityBase, IFilter
+    public class Filter : EntityBase, IFilter
     {
         #region Metadata
 

@@ -2,11 +2,10 @@ using System.Data;
 using System.Data.Common;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.SqlServerCe;
 
 namespace PriraTor.ObjectModel
 {
-    class HandledTransfer : EntityBase, IHandledTransfer
+    public class HandledTransfer : EntityBase, IHandledTransfer
     {
         #region Constructors
         protected HandledTransfer(long id) : base(id) { }

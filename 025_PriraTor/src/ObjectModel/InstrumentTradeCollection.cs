@@ -3,7 +3,7 @@ namespace PriraTor.ObjectModel
     /// <summary>
     /// Lazily exposes the trades that belong to the owning instrument.
     /// </summary>
-    internal class InstrumentTradeCollection : EntityCollection<Instrument, Trade>
+    public class InstrumentTradeCollection : EntityCollection<Instrument, Trade>
     {
         public InstrumentTradeCollection(Instrument owner)
             : base(owner)

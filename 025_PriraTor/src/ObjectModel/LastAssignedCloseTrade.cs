@@ -7,7 +7,7 @@ namespace PriraTor.ObjectModel
     /// One row per account and instrument pair, holding the ID of the last closing trade assigned
     /// to it, or null when there is none.
     /// </summary>
-    internal class LastAssignedCloseTrade : EntityBase, ILastAssignedCloseTrade
+    public class LastAssignedCloseTrade : EntityBase, ILastAssignedCloseTrade
     {
         private long _AccountID;
         private long _InstrumentID;

@@ -16,7 +16,7 @@ namespace PriraTor.ObjectModel
     /// </summary>
     [DebuggerDisplay("Order Shares={_Shares}, Price={_Price}, ID={_ID}, Date={_Date}")]
     [Obfuscation(Feature = "properties renaming")]
-    internal class Order : EntityBase, IOrder
+    public class Order : EntityBase, IOrder
     {
         private long _InstrumentID;
         private decimal _Price;

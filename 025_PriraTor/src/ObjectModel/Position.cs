@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.Common;
 using System.Diagnostics;
-using RenleNo;
 using System.Reflection;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Model;
@@ -15,7 +14,7 @@ namespace PriraTor.ObjectModel
 {
     [DebuggerDisplay("Position Type={_Instrument.SpreadType_} StartDate={_StartDate}, EndDate={_EndDate}, Shares={_Shares}, Commission={_Commission}, Profit={_Profit}")]
     [Obfuscation(Feature = "properties renaming")]
-    class Position : EntityBase
+    public class Position : EntityBase
 	{
 		// Members
 		private Instrument			_Instrument;

@@ -3,7 +3,7 @@ namespace PriraTor.ObjectModel
   /// <summary>
   /// Trades belonging to one position, looked up by its ID.
   /// </summary>
-  class PositionPTradeCollection : EntityCollection<Position, PTrade>
+  public class PositionPTradeCollection : EntityCollection<Position, PTrade>
   {
     public PositionPTradeCollection(Position owner) : base(owner) { }
 

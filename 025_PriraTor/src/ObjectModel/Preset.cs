@@ -8,7 +8,6 @@ using Autofac;
 
 using PriraTor;
 using PriraTor.Common;
-using PriraTor.Framework.Enums;
 using PriraTor.Framework.Utils;
 
 using PriraTor.Database.Extensibility;
@@ -20,7 +19,7 @@ using PriraTor.Database.Extensibility.Services;
 namespace PriraTor.ObjectModel
 {
   [Obfuscation(Feature = "properties renaming")]
-  internal class Preset : EntityBase, IPreset
+  public class Preset : EntityBase, IPreset
   {
     /// <summary>
     /// Column, parameter and SQL names must match the Presets table exactly; renaming one here

@@ -13,7 +13,7 @@ namespace PriraTor.ObjectModel
     /// </summary>
     [Obfuscation(Feature = "properties renaming")]
     [System.Diagnostics.DebuggerDisplay("SecureData Name={_Name}, Value={_Value}, ID={_ID}")]
-    class SecureData : EntityBase, ISecureData
+    public class SecureData : EntityBase, ISecureData
     {
         #region Members
 

@@ -10,7 +10,7 @@ namespace PriraTor.ObjectModel
    /// </summary>
    [Obfuscation (Feature = "properties renaming")]
    [System.Diagnostics.DebuggerDisplay("Setting Name={_Name}, Value={_Value}, ID={_ID}")]
-   class Setting : EntityBase, ISetting
+   public class Setting : EntityBase, ISetting
    {
       private string _Name;
       private byte[] _Value;

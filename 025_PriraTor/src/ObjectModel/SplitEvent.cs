@@ -11,7 +11,7 @@ namespace PriraTor.ObjectModel
    /// Date. Fired records whether the event has already been applied.
    /// </summary>
    [Obfuscation (Feature = "properties renaming")]
-   class SplitEvent : EntityBase, ISplitEvent
+   public class SplitEvent : EntityBase, ISplitEvent
    {
       private long _InstrumentID;
       private decimal _From;

@@ -216,7 +216,7 @@ namespace PriraTor.ObjectModel
     /// Tag view of one trade. Nothing is held in memory: every enumeration, add and remove goes
     /// straight to the database.
     /// </summary>
-    class TradeTagCollection : ITradeTagCollection
+    public class TradeTagCollection : ITradeTagCollection
     {
         private readonly Trade _Owner;
 

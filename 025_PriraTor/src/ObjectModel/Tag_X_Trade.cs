@@ -7,7 +7,7 @@ namespace PriraTor.ObjectModel
     /// Read-only row of the tag-to-trade link table. It has no ID-based changes; links are added
     /// and removed through Tag.
     /// </summary>
-    class Tag_X_Trade : EntityBase, ITag_X_Trade
+    public class Tag_X_Trade : EntityBase, ITag_X_Trade
     {
         private Int64 _TradeID;
 

@@ -11,7 +11,7 @@ namespace PriraTor.ObjectModel
     /// Property names stay unrenamed so name-based access to them keeps working.
     /// </summary>
     [Obfuscation(Feature = "properties renaming")]
-    class TaxCurrencyRate : EntityBase
+    public class TaxCurrencyRate : EntityBase
     {
         private DateTime _Date;
 

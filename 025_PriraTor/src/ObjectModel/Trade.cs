@@ -9,9 +9,9 @@ using System.Linq;
 using PriraTor.Database.Extensibility.Skeletons;
 using Microsoft.SqlServer.Server;
 using System.Data.SqlServerCe;
-using PriraTor.Common.Utils;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.Utils;
 
 namespace PriraTor.ObjectModel
 {
@@ -20,7 +20,7 @@ namespace PriraTor.ObjectModel
 	/// </summary>
 	[DebuggerDisplay("Trade Shares={_Shares}, Price={_Price}, ID={_ID}, Date={_Date}")]
 	[Obfuscation(Feature = "properties renaming")]
-	internal class Trade : EntityBase, ITrade
+	public class Trade : EntityBase, ITrade
 	{
 		#region Fields
 

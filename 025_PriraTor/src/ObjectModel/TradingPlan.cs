@@ -9,7 +9,7 @@ namespace PriraTor.ObjectModel
 {
   [DebuggerDisplay("Tag Name={_Name}, ID={_ID}")]
   [Obfuscation(Feature = "properties renaming")]
-  internal class TradingPlan : EntityBase, ITradingPlan
+  public class TradingPlan : EntityBase, ITradingPlan
   {
     private string _Name;
     private string _Description;

@@ -8,7 +8,7 @@ namespace PriraTor.ObjectModel
   /// One fulfilled checklist item of an open trade: a row pairs an open trade with a line
   /// definition.
   /// </summary>
-  class TradingPlanLine : EntityBase, ITradingPlanLine
+  public class TradingPlanLine : EntityBase, ITradingPlanLine
   {
     private long _OpenTradeID;
     private long _TradingPlanDefinitionID;

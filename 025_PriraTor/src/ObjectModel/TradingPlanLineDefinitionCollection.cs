@@ -9,7 +9,7 @@ namespace PriraTor.ObjectModel
   /// Live view of a plan's line definitions: it holds only the owning plan and queries again on
   /// each enumeration.
   /// </summary>
-  class TradingPlanLineDefinitionCollection : ITradingPlanLineDefinitionCollection
+  public class TradingPlanLineDefinitionCollection : ITradingPlanLineDefinitionCollection
   {
     private readonly TradingPlan _Owner;
 

@@ -13,9 +13,9 @@ using PriraTor.Utils;
 using PriraTor.Framework.DbServices;
 using PriraTor.ServiceModel;
 using PriraTor.Winforms.Database;
+using PriraTor.Framework;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Database.Extensibility.Extensions;
-using PriraTor.Common.Utils;
 using PriraTor.Common.Feedback;
 
 namespace PriraTor.ServiceModel
@@ -1650,7 +1650,7 @@ CREATE TABLE [ComplexPositions_X_OpenTradeID] (
         /// </summary>
         private void ShowException(Exception ex, string dbVersion)
         {
-            this._UiFeedbackService.AddStatusText(string.Format(PriraTor.Winforms.Database.SR.DS_FailedToUpdateVersion, dbVersion), MessageType.Error);
+            this._UiFeedbackService.AddStatusText(string.Format(SR.DS_FailedToUpdateVersion, dbVersion), MessageType.Error);
             this._UiFeedbackService.AddStatusText(ex.Message, MessageType.Error);
         }
 

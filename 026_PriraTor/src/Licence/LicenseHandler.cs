@@ -10,8 +10,8 @@ using System.Globalization;
 using PriraTor.Common.License;
 using PriraTor.ServiceModel;
 using PriraTor.Common.Settings;
-using PriraTor.Winforms.Utils;
-using PriraTor.Winforms.Util.Resources;
+using PriraTor.Utils;
+using PriraTor.Framework;
 
 using CookComputing.XmlRpc;
 

@@ -6,8 +6,8 @@ using PriraTor.Licence;
 using PriraTor.Common.License;
 using PriraTor.Common.Settings;
 using PriraTor.Common.Feedback;
-using PriraTor.Winforms.Util.Resources;
-using PriraTor.Winforms.Utils;
+using PriraTor.Framework;
+using PriraTor.Utils;
 using PriraTor.Winforms.Util.Properties;
 
 namespace PriraTor.ServiceModel

@@ -16,6 +16,7 @@ using System.Runtime.Serialization;
 using PriraTor.Common;
 using PriraTor.Common.Settings;
 
+using StockChartXCommon;
 namespace PriraTor.Configuration.AppSettings
 {
     [Serializable]
@@ -149,7 +150,7 @@ namespace PriraTor.Configuration.AppSettings
         public bool TimeZoneOffsetEnabled
         {
             get { return _TimeZoneOffsetEnabled; }
-            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._TimeZoneOffsetEnabled, value, this, "TimeZoneOffsetEnabled"); }
+            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._TimeZoneOffsetEnabled, value, () => TimeZoneOffsetEnabled); }
         }
 
         /// <summary>
@@ -160,21 +161,21 @@ namespace PriraTor.Configuration.AppSettings
         public string LocalTimeZoneId
         {
             get { return _LocalTimeZoneId; }
-            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._LocalTimeZoneId, value, this, "LocalTimeZoneId"); }
+            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._LocalTimeZoneId, value, () => LocalTimeZoneId); }
         }
 
         private string _BrokersTimeZoneId = TimeZoneInfo.Local.Id;
         public string BrokersTimeZoneId
         {
             get { return _BrokersTimeZoneId; }
-            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._BrokersTimeZoneId, value, this, "BrokersTimeZoneId"); }
+            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._BrokersTimeZoneId, value, () => BrokersTimeZoneId); }
         }
 
         private bool _VerboseLog;
         public bool VerboseLog
         {
             get { return _VerboseLog; }
-            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._VerboseLog, value, this, "VerboseLog"); }
+            set { PropertyChangedHelper.ChangeAndNotify(this.PropertyChanged, ref this._VerboseLog, value, () => VerboseLog); }
         }
 
         /// <summary>

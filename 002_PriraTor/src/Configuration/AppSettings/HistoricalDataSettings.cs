@@ -11,10 +11,10 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
-using Charts = PriraTor.Common.Charts;
 using AS = PriraTor.Common.Settings;
 using PriraTor.Common;
 
+using PriraTor.Common.Settings;
 namespace PriraTor.Configuration.AppSettings
 {
     [Serializable]

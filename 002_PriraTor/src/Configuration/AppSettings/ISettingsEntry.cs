@@ -5,7 +5,7 @@
 using System;
 using System.ComponentModel;
 
-namespace PriraTor.Configuration.AppSettings
+namespace PriraTor.Common.Settings
 {
     public interface ISettingsEntry
     {

@@ -10,6 +10,7 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using AS = PriraTor.Common.Settings;
 
+using PriraTor.Common.Settings;
 namespace PriraTor.Configuration.AppSettings
 {
     [Serializable]
@@ -18,7 +19,8 @@ namespace PriraTor.Configuration.AppSettings
         public enum CalculationMethod
         {
             InBaseCurrency,
-            InOriginalCurrency
+            InOriginalCurrency,
+            InResultOfCurrencyTrade = InBaseCurrency
         }
 
         /// <summary>

@@ -13,7 +13,6 @@ using PriraTor.Common;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
-using PriraTor.Framework.ExchangeRelated;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
 using PriraTor.ObjectModel;
@@ -95,8 +94,8 @@ namespace PriraTor.Framework.Calculation
       // Uses each bar's Max, or its Close when Max is missing, and returns 0 when no trade info is
       // passed. Every date handed to the snapshot service comes from priceHistories, so the
       // dictionary lookup finds a key.
-      Func<DateTime, TradeInfo, decimal> tradeExtremeGetter = (DateTime d, TradeInfo t) => { return t != null ? tempPriceHistory[d].Max(e => e.Max.HasValue ? e.Max.Value : e.Close.Value) : 0; };
-      Func<DateTime, TradeInfo, decimal> tradeMinGetter = (DateTime d, TradeInfo t) => { return t != null ? tempPriceHistory[d].Min(e => e.Min.HasValue ? e.Min.Value : e.Close.Value) : 0; };
+      Func<DateTime, TradeInfo, decimal> tradeExtremeGetter = (DateTime d, TradeInfo t) => { return t != null ? tempPriceHistory[d].Max(e => e.Max.HasValue ? e.Max.Value : e.Close.Value) ?? 0 : 0; };
+      Func<DateTime, TradeInfo, decimal> tradeMinGetter = (DateTime d, TradeInfo t) => { return t != null ? tempPriceHistory[d].Min(e => e.Min.HasValue ? e.Min.Value : e.Close.Value) ?? 0 : 0; };
 
       // First pass: longs are valued at the daily high and shorts at the daily low, the favourable
       // side. The second pass swaps the getters to value the adverse side.
@@ -108,10 +107,10 @@ namespace PriraTor.Framework.Calculation
         position.LongOrShort == PositionDirection.Long ? tradeMinGetter : tradeExtremeGetter).ToArray();
 
       // Example: daily totals of 120, -50 and 30 in the first pass give an mfe of 120.
-      mfe = profitSummaries.Max(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase);
-      mae = profitSummaries2.Min(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase);
-      mfet = profitSummaries.Max(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit);
-      maet = profitSummaries2.Min(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit);
+      mfe = profitSummaries.Max(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase) ?? 0;
+      mae = profitSummaries2.Min(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase) ?? 0;
+      mfet = profitSummaries.Max(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit) ?? 0;
+      maet = profitSummaries2.Min(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit) ?? 0;
 
 
       // MFE is never negative and MAE never positive. If every day shows a loss, mfe becomes 0.

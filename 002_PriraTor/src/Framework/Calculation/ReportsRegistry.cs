@@ -50,7 +50,7 @@ namespace PriraTor.Framework.Calculation
                 .As<IInstrumentDistribution>()
                 .InstancePerDependency();
 
-            builder.RegisterType<Calculations.CloseExpiredOptions>()
+            builder.RegisterType<global::CloseExpiredOptions>()
                 .As<Calculations.ICloseExpiredOptions>()
                 .InstancePerLifetimeScope();
 

@@ -15,6 +15,7 @@ using PriraTor.Framework.ServiceModel;
 using PriraTor.ObjectModel;
 using PriraTor.ServiceModel;
 
+using PriraTor.View;
 namespace PriraTor.Framework.Calculation
 {
     public class RunningPnL

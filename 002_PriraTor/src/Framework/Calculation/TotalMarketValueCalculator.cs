@@ -7,12 +7,10 @@ using PriraTor.Database.Extensibility.Services;
 namespace PriraTor.Framework.Calculation
 {
     using PriraTor.Common.Utilities;
-    using PriraTor.Database.Extensibility.Contract;
     using PriraTor.ServiceModel;
     using PriraTor.ObjectModel;
     using PriraTor.Database.Extensibility;
     using PriraTor.Framework.ServiceModel;
-    using PriraTor.Database.Extensibility.Repository;
     using PriraTor.Database.Extensibility.Model;
 
     /// <summary>

@@ -2,9 +2,10 @@
  * Picks the master account: the first account flagged Master, or else the first account in the
  * list. It returns null when the bcg check on the list fails.
  */
+using System.Linq;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
-using MelbeLio.Plugins;
+using PriraTor.Database.Extensibility.Services;
 
 namespace PriraTor.Framework.DbServices
 {
@@ -14,7 +15,7 @@ namespace PriraTor.Framework.DbServices
 		{
 			// GetAll is called again below, and each call may reload the account cache if it was
 			// cleared in between.
-			if (accountDatabaseService.GetAll().bcg())
+			if (accountDatabaseService.GetAll().Any())
 			{
 				AccountExt[] all = accountDatabaseService.GetAll();
 				foreach (AccountExt accountExt in all)

@@ -6,14 +6,14 @@
 using System;
 using System.Collections.Generic;
 using PriraTor.Common;
-using PriraTor.Database.Extensibility.DomainObjects;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
+using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.View;
 
-namespace PriraTor.Framework.DbServices
+namespace PriraTor.Database.Extensibility.Services
 { 
     public interface IAccountDatabaseService : IEntityDatabaseServiceExt<AccountExt>
     {

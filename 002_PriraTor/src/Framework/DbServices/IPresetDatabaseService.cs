@@ -2,7 +2,6 @@
  * Stores named, typed presets as byte content.
  */
 using PriraTor.Database.Extensibility.Model;
-using DBMetadata = PriraTor.Database.Extensibility.DomainObjects;
 using PriraTor.Database.Extensibility.Skeletons;
 using PriraTor.Database.Extensibility.Enums;
 

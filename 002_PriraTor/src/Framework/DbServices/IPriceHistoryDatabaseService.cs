@@ -14,6 +14,7 @@ namespace PriraTor.Framework.DbServices
 { 
     public interface IPriceHistoryDatabaseService
     {
+        void Delete(long instrumentID);
 
         /// <summary>
         /// Price arguments run open, close, min, max, volume rather than open-high-low-close order,

@@ -1,5 +1,4 @@
 using PriraTor.Database.Extensibility.Services;
-using PriraTor.Framework.ExceptionHandling.Handlers;
 using PriraTor.Framework.DbServices;
 
 namespace PriraTor.Framework.ExceptionHandling

@@ -19,6 +19,11 @@ namespace PriraTor.Framework.ModelExtension
     [System.Diagnostics.DebuggerDisplay("{Ticker} {Type}")]
     public class InstrumentExt : IHistoricalInstrument
     {
+        public static readonly string DummyTicker = PriraTor.ObjectModel.Instrument.DummyTicker;
+
+        /// <summary>Value of one pip (the tick size, else 0.0001) for the given quantity.</summary>
+        public decimal PipCost(decimal shares) => Math.Abs(shares) * Multiplier * (TickSize != 0 ? TickSize : 0.0001m);
+
         // Services o instrument
         private readonly IOrderDatabaseService orderDatabaseService = null;
         private readonly IPositionDatabaseService positionDatabaseService = null;

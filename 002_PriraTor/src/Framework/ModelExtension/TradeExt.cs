@@ -18,6 +18,8 @@ namespace PriraTor.Framework.ModelExtension
 {
 	public class TradeExt
 	{
+		public static readonly int MaxNoteSize = 3900;
+
 		#region Private Fields
 
 		/// <summary>

@@ -222,7 +222,7 @@ namespace PriraTor.Framework.PositionAssignment
 					this._strategyAssigner.RestoreAssignedStrategies(account);
 					if (this._feedbackService != null)
 					{
-						this._feedbackService.AddStatusText(b.fz(), MessageType.Info);
+						this._feedbackService.AddStatusText(SR.IS_AllPositionsHaveBeenCreated, MessageType.Info);
 					}
 				}
 			}
@@ -244,7 +244,7 @@ namespace PriraTor.Framework.PositionAssignment
 		{
 			if (this._feedbackService != null)
 			{
-				this._feedbackService.ReportProgress(b.ga() + " " + group.Instrument.Ticker, (long)total, (long)progress);
+				this._feedbackService.ReportProgress(SR.IS_AssigningPositionsFor + " " + group.Instrument.Ticker, total, progress);
 				progress++;
 			}
 			TradeExt tradeExt = null;
@@ -473,7 +473,7 @@ namespace PriraTor.Framework.PositionAssignment
 				{
 					if (this._feedbackService != null)
 					{
-						this._feedbackService.AddStatusText(string.Concat(b.gi(), " ", tradeExt.Instrument.Ticker, "-", tradeExt.TransactionID, " ", b.gd()), MessageType.Error);
+						this._feedbackService.AddStatusText(string.Concat(SR.IS_TradeWithTransactionID, " ", tradeExt.Instrument.Ticker, "-", tradeExt.TransactionID, " ", SR.IS_IsACloseLeg), MessageType.Error);
 					}
 					tradeExt.Hidden = true;
 					this._tradeDatabaseService.Update(tradeExt);
@@ -554,7 +554,7 @@ namespace PriraTor.Framework.PositionAssignment
 			List<PositionExt> positionExts = new List<PositionExt>();
 			Dictionary<long, PositionAssignmentHelper> nums = new Dictionary<long, PositionAssignmentHelper>();
 			decimal num = new decimal();
-			List<Tuple<TradeExt, decimal>> tradeExts = new List<Tuple<TradeExt, decimal>>();
+			List<System.Tuple<TradeExt, decimal>> tradeExts = new List<System.Tuple<TradeExt, decimal>>();
 			TradeExt[] tradeExtArray = trades;
 			for (int i = 0; i < (int)tradeExtArray.Length; i++)
 			{
@@ -565,7 +565,7 @@ namespace PriraTor.Framework.PositionAssignment
 				num = tradeExt.Shares;
 				if (!splitPTradesByTrade.Contains(tradeExt.ID))
 				{
-					tradeExts.Add(new Tuple<TradeExt, decimal>(tradeExt, tradeExt.Shares));
+					tradeExts.Add(new System.Tuple<TradeExt, decimal>(tradeExt, tradeExt.Shares));
 				}
 				else
 				{
@@ -593,7 +593,7 @@ namespace PriraTor.Framework.PositionAssignment
 					{
 						continue;
 					}
-					tradeExts.Add(new Tuple<TradeExt, decimal>(tradeExt, num));
+					tradeExts.Add(new System.Tuple<TradeExt, decimal>(tradeExt, num));
 				}
 			}
 			// Open split positions never pass through a closing ApplyTrade, so their averages and
@@ -604,7 +604,7 @@ namespace PriraTor.Framework.PositionAssignment
 				value.Position.AverageClosePrice = (value.SumCloseShares == 0 ? new decimal(0) : value.SumCloseAmount / value.SumCloseShares);
 				value.Position.Shares = value.SumOpenShares;
 			}
-			foreach (Tuple<TradeExt, decimal> tradeExt1 in tradeExts)
+			foreach (System.Tuple<TradeExt, decimal> tradeExt1 in tradeExts)
 			{
 				TradeExt item1 = tradeExt1.Item1;
 				num = tradeExt1.Item2;

@@ -1,6 +1,4 @@
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.DependencyInjection;
-using PriraTor.Framework.Extensibility;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.View;
 using System;

@@ -1,6 +1,5 @@
 using PriraTor.Database.Extensibility;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.Database.Extensibility.Repositories;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.ObjectModel;
 

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.DependencyInjection;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.ObjectModel;
 using System;
 
+using PriraTor.View;
 namespace PriraTor.Framework.ServiceModel
 {
     public interface IPositionSnapshotService

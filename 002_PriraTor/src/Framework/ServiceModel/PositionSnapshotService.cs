@@ -20,6 +20,7 @@ using PriraTor.Framework.ModelExtension;
 using PriraTor.ObjectModel;
 using PriraTor.ServiceModel;
 
+using PriraTor.View;
 namespace PriraTor.Framework.ServiceModel
 {
     /// <summary>
@@ -704,9 +705,9 @@ namespace PriraTor.Framework.ServiceModel
                     var tri = history[FIFO ? 0 : history.Count - 1];
 
                     // The price difference is taken newPrice minus lot price on the matched
-                    // quantity, then multiplied by -1 when the position direction is Buy and by +1
+                    // quantity, then multiplied by -1 when the position direction is Sell and by +1
                     // otherwise.
-                    var sign = positionTradeDirection == TradeDirection.Buy ? -1 : 1;
+                    var sign = positionTradeDirection == TradeDirection.Sell ? -1 : 1;
 
                     var shareDifferenceForTri = (newPrice - tri.Price) * Math.Min(Math.Abs(remainingShares), Math.Abs(tri.Shares)) * sign;
 

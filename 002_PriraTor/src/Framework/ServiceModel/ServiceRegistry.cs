@@ -8,7 +8,6 @@
 using Autofac;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.ServiceModel;
-using PriraTor.ServiceModel.Interfaces;
 using PriraTor.StrategyRecognition;
 using PriraTor.Tax;
 using PriraTor.View;

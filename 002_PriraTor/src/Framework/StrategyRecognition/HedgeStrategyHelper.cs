@@ -65,6 +65,8 @@ namespace PriraTor.Framework.StrategyRecognition
                 yield return pos.Instrument.ID;
         }
 
+        public StratCUP[] CUPS => GetPositions().Select(p => new StratCUP { Pos = p }).ToArray();
+
         public PositionExt[] GetPositions()
         {
             return positions;

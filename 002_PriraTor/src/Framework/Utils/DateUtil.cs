@@ -13,17 +13,17 @@ namespace PriraTor.Framework.Utils
     {
         static Dictionary<DateTime, TimeSpan> Shifts = new Dictionary<DateTime, TimeSpan>();
 
-        public static DateTime? OffsetDateTime(DateTime? datetime, General generalSettings)
+        public static DateTime? OffsetDateTime(this DateTime? datetime, General generalSettings)
         {
             return datetime == null ? (DateTime?)null : datetime.Value + Offset(datetime.Value, generalSettings);
         }
 
-        public static DateTime OffsetDateTime(DateTime datetime, General generalSettings)
+        public static DateTime OffsetDateTime(this DateTime datetime, General generalSettings)
         {
             return datetime + Offset(datetime, generalSettings);
         }
 
-        public static TimeSpan Offset(DateTime datetime, General generalSettings)
+        public static TimeSpan Offset(this DateTime datetime, General generalSettings)
         {
             if (generalSettings.TimeZoneOffsetEnabled == false)
                 return TimeSpan.Zero;

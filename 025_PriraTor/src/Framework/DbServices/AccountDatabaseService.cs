@@ -11,6 +11,7 @@ using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.ServiceModel;
 
+using PriraTor.View;
 namespace PriraTor.Framework.DbServices
 {
     /// <summary>

@@ -35,6 +35,9 @@ namespace PriraTor.Framework.DbServices
             return this._AutoMapper.Map<PriraTor.ObjectModel.Position, PriraTor.Framework.ModelExtension.PositionExt>(PriraTor.ObjectModel.Position.Create(instrumentID, startDate, accountID, longorShort, openTradeID));
         }
 
+        public void DeleteByInstrument(PriraTor.ObjectModel.Instrument instrument)
+        { PriraTor.ObjectModel.Position.DeleteByInstrument(instrument.ID); }
+
         public void Delete(PriraTor.Framework.ModelExtension.PositionExt entity)
         {
             // A null entity is ignored, so deleting nothing is a no-op rather than an exception.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.Database.Extensibility.Utils;
 using PriraTor.Framework.ModelExtension;
 
 namespace PriraTor.Framework.DbServices
@@ -91,7 +90,7 @@ namespace PriraTor.Framework.DbServices
         public void CleanUpDailyBars(long instrumentId)
         {
             IDbPriceHistory[] priceHistories = GetByInstrumentIDDailyBarsOnly(instrumentId);
-            var distinctList = priceHistories.Distinct(new PriceHistoryComparer()).ToList();
+            var distinctList = priceHistories.Distinct(new PriraTor.ObjectModel.PriceHistoryComparer()).ToList();
 
             foreach (IDbPriceHistory priceHistory in priceHistories)
             {

@@ -5,7 +5,6 @@ using System.Linq;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
-using PriraTor.Framework.Services;
 using PriraTor.ObjectModel;
 
 namespace PriraTor.Framework.DbServices

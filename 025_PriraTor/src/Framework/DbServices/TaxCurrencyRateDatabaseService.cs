@@ -5,7 +5,6 @@ using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Database.Extensibility.Skeletons;
 using PriraTor.Framework.ServiceModel;
-using PriraTor.Framework.Services;
 
 namespace PriraTor.Framework.DbServices
 {
@@ -29,7 +28,7 @@ namespace PriraTor.Framework.DbServices
         #region INTERFACE
         public void DeleteAll()
         {
-            ObjectModel.TaxCurrencyRate.DeleteAll();
+            PriraTor.ObjectModel.TaxCurrencyRate.DeleteAll();
         }
 
         /// <summary>
@@ -38,12 +37,12 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         public void CreateBulk(IEnumerable<TaxCurrencySkeleton> source)
         {
-            ObjectModel.TaxCurrencyRate.CreateBulk(source);
+            PriraTor.ObjectModel.TaxCurrencyRate.CreateBulk(source);
         }
 
         public TaxCurrencyRateExt[] GetByCurrencyFrom(string currencyFrom)
         {
-            return _AutoMapper.MapEnumerable<ObjectModel.TaxCurrencyRate, TaxCurrencyRateExt>(ObjectModel.TaxCurrencyRate.GetByCurrencyFrom(currencyFrom)).ToArray();
+            return _AutoMapper.MapEnumerable<PriraTor.ObjectModel.TaxCurrencyRate, TaxCurrencyRateExt>(PriraTor.ObjectModel.TaxCurrencyRate.GetByCurrencyFrom(currencyFrom)).ToArray();
         }
         #endregion
     }

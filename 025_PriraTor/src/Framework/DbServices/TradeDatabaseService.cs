@@ -8,7 +8,6 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Database.Extensibility.Skeletons;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
-using PriraTor.Framework.Services;
 using PriraTor.ObjectModel;
 
 namespace PriraTor.Framework.DbServices

@@ -5,7 +5,6 @@ using PriraTor.Database.Extensibility.Skeletons;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.ServiceModel;
-using PriraTor.Framework.Services;
 using PriraTor.ObjectModel;
 using PriraTor.Framework.ModelExtension;
 
@@ -37,19 +36,19 @@ namespace PriraTor.Framework.DbServices
             // the clear and the insert can cache data without the new plan.
             ClearCaches();
 
-            return ObjectModel.TradingPlan.Create(name, description);
+            return PriraTor.ObjectModel.TradingPlan.Create(name, description);
         }
 
         public ITradingPlan Ensure(string name, string description)
         {
             ClearCaches();
 
-            return ObjectModel.TradingPlan.Ensure(name, description);
+            return PriraTor.ObjectModel.TradingPlan.Ensure(name, description);
         }
 
         public void Update(ITradingPlan plan)
         {
-            ObjectModel.TradingPlan.Update(plan.ID, plan.Name, plan.Description);
+            PriraTor.ObjectModel.TradingPlan.Update(plan.ID, plan.Name, plan.Description);
 
             ClearCaches();
         }
@@ -85,29 +84,29 @@ namespace PriraTor.Framework.DbServices
                                                             int completeness,
                                                             int orderID)
         {
-            return ObjectModel.TradingPlanLineDefinition.Create(description, completeness, tradingPlanID, orderID);
+            return PriraTor.ObjectModel.TradingPlanLineDefinition.Create(description, completeness, tradingPlanID, orderID);
         }
 
         public void DeleteTradingPlan(ITradingPlan plan)
         {
             ClearCaches();
 
-            ObjectModel.TradingPlan.Delete(plan.ID);
+            PriraTor.ObjectModel.TradingPlan.Delete(plan.ID);
         }
 
         public void DeleteTradingPlanLineDefinition(ITradingPlanLineDefinition entity)
         {
-            ObjectModel.TradingPlanLineDefinition.Delete(entity.ID);
+            PriraTor.ObjectModel.TradingPlanLineDefinition.Delete(entity.ID);
         }
 
         public int GetHighestOrderID(long tradingPlanID)
         {
-            return ObjectModel.TradingPlanLineDefinition.GetHighestOrderID(tradingPlanID);
+            return PriraTor.ObjectModel.TradingPlanLineDefinition.GetHighestOrderID(tradingPlanID);
         }
 
         public void Update(ITradingPlanLineDefinition tradingPlanLine)
         {
-            ObjectModel.TradingPlanLineDefinition.Update(tradingPlanLine.ID,
+            PriraTor.ObjectModel.TradingPlanLineDefinition.Update(tradingPlanLine.ID,
                                                         tradingPlanLine.Description,
                                                         tradingPlanLine.Completeness,
                                                         tradingPlanLine.TradingPlanID,
@@ -124,7 +123,7 @@ namespace PriraTor.Framework.DbServices
 
                 _TradingPlansByID = tradingPlans.ToDictionary(p => p.ID);
 
-                var tradingPlan_X_OpenTradeIDs = ObjectModel.TradingPlan_X_OpenTradeID.GetAll();
+                var tradingPlan_X_OpenTradeIDs = PriraTor.ObjectModel.TradingPlan_X_OpenTradeID.GetAll();
                 // ToDictionary throws if one open trade appears twice, and the lookup throws if a
                 // link points to a plan that is not in the plan list.
                 _TradingPlansByOpenTradeID = tradingPlan_X_OpenTradeIDs.ToDictionary(r => r.OpenTradeID,
@@ -162,21 +161,21 @@ namespace PriraTor.Framework.DbServices
 
         public ITradingPlanLine[] GetTradingPlanLinesByOpenTradeID(long openTradeID)
         {
-            return ObjectModel.TradingPlanLine.LoadByOpenTradeID(openTradeID);
+            return PriraTor.ObjectModel.TradingPlanLine.LoadByOpenTradeID(openTradeID);
         }
 
         public void SetTradingPlanToPosition(long tradingPlanID, long openTradeID)
         {
             ClearCaches();
 
-            ObjectModel.TradingPlan_X_OpenTradeID.SetTradingPlanToPosition(tradingPlanID, openTradeID);
+            PriraTor.ObjectModel.TradingPlan_X_OpenTradeID.SetTradingPlanToPosition(tradingPlanID, openTradeID);
         }
 
         public void DeleteByOpenTradeID(long openTradeID)
         {
             ClearCaches();
 
-            ObjectModel.TradingPlan_X_OpenTradeID.DeleteByOpenTradeID(openTradeID);
+            PriraTor.ObjectModel.TradingPlan_X_OpenTradeID.DeleteByOpenTradeID(openTradeID);
         }
 
         /// <summary>
@@ -186,14 +185,14 @@ namespace PriraTor.Framework.DbServices
         {
             ClearCaches();
 
-            ObjectModel.TradingPlanLine.SetConnection(openTradeID, lineDefinitionID);
+            PriraTor.ObjectModel.TradingPlanLine.SetConnection(openTradeID, lineDefinitionID);
         }
 
         public void RemoveConnection(long openTradeID, long lineDefinitionID)
         {
             ClearCaches();
 
-            ObjectModel.TradingPlanLine.RemoveConnection(openTradeID, lineDefinitionID);
+            PriraTor.ObjectModel.TradingPlanLine.RemoveConnection(openTradeID, lineDefinitionID);
         }
         #endregion
     }

@@ -10,7 +10,7 @@ namespace PriraTor.Framework.ObjectModel
   /// </summary>
   [System.Diagnostics.DebuggerDisplay("Position_X_String OpenTradeID={_OpenTradeID}, ID={_ID}")]
   [System.Reflection.Obfuscation(Feature = "properties renaming")]
-  class Position_X_String : EntityBase
+  public class Position_X_String : EntityBase
   {
     private long _OpenTradeID;
     private string _Value;

@@ -1,7 +1,7 @@
 using System;
 
 using PriraTor.Common.Settings;
-using PriraTor.Winforms.Util.Resources;
+using PriraTor.Framework;
 using PriraTor.Winforms.Util.Properties;
 
 namespace PriraTor.Configuration.AppSettings

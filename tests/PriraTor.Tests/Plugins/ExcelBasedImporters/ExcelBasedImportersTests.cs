@@ -244,6 +244,19 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void FCStoneFutureTakesTheExpiryRuleOfItsContract()
+        {
+            var statement = Assert.Single(Parse(new FCStone(), ".csv", Text(
+                "PRECID,PFIRM,POFFIC,PACCT,PCTYM,PCURSY,PSTYPE,PSUBTY,PSTRIK,PEXPDT,PTDATE,PQTY,PTPRIC,PBS,PSDSC1,PMULTF,PFC,PCOMM,PFEE1,PFEE2,PFEE3,PRECNO,PCLRID\r\n" +
+                "T,F1,O2,1234,201512,USD,F,,0,20151230,20151201,2,1070.5,1,GOLD,100,GC,2.5,0.3,1.2,0.05,123,45\r\n")));
+
+            var trade = Assert.Single(statement.Trades);
+            Assert.Equal("GCZ15", trade.Instrument.Ticker);
+            // Gold (GC) expires three business days before the month's end, not on the file's date.
+            Assert.Equal(new DateTime(2015, 12, 29), trade.Instrument.ExpirationDate);
+        }
+
+        [Fact]
         public void NanoTraderXmlPairsOpeningAndClosingRowsAndBooksDeposits()
         {
             var statement = Assert.Single(Parse(new ExcelBasedImporters.NanoTrader.NanoTraderImporter(), ".xml", Text(

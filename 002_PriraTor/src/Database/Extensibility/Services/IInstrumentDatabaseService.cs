@@ -72,10 +72,5 @@ namespace PriraTor.Database.Extensibility.Services
         InstrumentExt[] GetInstrumentByTickerCurrencyAssetCategory(string ticker, string currency, InstrumentType assetCategory);
 
         InstrumentExt[] GetDerivedInstruments(InstrumentExt instrument);
-        /// <summary>
-        /// Receives the UI feedback service together with the split event, so callers must supply
-        /// one.
-        /// </summary>
-        void Split(ObjectModel.ISplitEvent splitEvent, IUIFeedbackService feedbackService);
     }
 }

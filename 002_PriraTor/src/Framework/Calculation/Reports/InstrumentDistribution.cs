@@ -54,7 +54,7 @@ namespace PriraTor.Framework.Calculation.Reports
                         // keys.
                         foreach (var product in productList)
                         {
-                            if (product.GroupKey == descriptionOfPLProduct)
+                            if (product.GetIdentifier() == descriptionOfPLProduct)
                             {
                                 product.AddPL(position);
                                 exist = true;

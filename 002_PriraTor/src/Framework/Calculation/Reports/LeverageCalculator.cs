@@ -1,3 +1,4 @@
+using PriraTor.View;
 namespace PriraTor.Framework.Calculation.Reports
 {
     using System;
@@ -8,7 +9,6 @@ namespace PriraTor.Framework.Calculation.Reports
     using Database.Extensibility.Services;
     using Framework.ServiceModel;
     using ModelExtension;
-    using ModelExtension.Utils;
     using ObjectModel;
     using PriraTor.ServiceModel;
     using PriraTor.Framework.Utils;

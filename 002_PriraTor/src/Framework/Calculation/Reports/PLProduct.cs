@@ -158,7 +158,7 @@ namespace PriraTor.Framework.Calculation.Reports
 				return decimal.One;
 			}
 
-			return global::ae.qc(instrument, shares);
+			return instrument.PipCost(shares);
 		}
 	}
 }

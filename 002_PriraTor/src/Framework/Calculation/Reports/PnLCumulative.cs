@@ -12,15 +12,13 @@ using System.Linq;
 using Autofac;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Extensions;
-using PriraTor.Database.Extensibility.IoC;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
 using PriraTor.ObjectModel;
-using PriraTor.ObjectModel.Instruments;
 using PriraTor.ServiceModel;
-using PriraTor.Utility;
+using PriraTor.View;
 
 namespace PriraTor.Framework.Calculation.Reports
 {
@@ -46,9 +44,9 @@ namespace PriraTor.Framework.Calculation.Reports
         /// time. ToDictionary throws on duplicate account IDs, and the lookup throws if a
         /// position's account is missing.
         /// </summary>
-        private List<Tuple<PositionExt, ProfitInfo[]>> GetProfitsWithCommission(IEnumerable<PositionExt> positions, AccountExt virtualAccount)
+        private List<System.Tuple<PositionExt, ProfitInfo[]>> GetProfitsWithCommission(IEnumerable<PositionExt> positions, AccountExt virtualAccount)
         {
-            var result = new List<Tuple<PositionExt, ProfitInfo[]>>();
+            var result = new List<System.Tuple<PositionExt, ProfitInfo[]>>();
             var accounts = _accountDatabaseService.GetAll();
             var dicAccounts = accounts.ToDictionary(e=>e.ID);
 
@@ -76,7 +74,7 @@ namespace PriraTor.Framework.Calculation.Reports
                     profits.AddRange(snap.FifoProfitInfoList);
                 }
 
-                result.Add(new Tuple<PositionExt, ProfitInfo[]>(position, profits.ToArray()));
+                result.Add(new System.Tuple<PositionExt, ProfitInfo[]>(position, profits.ToArray()));
             }
 
             return result;

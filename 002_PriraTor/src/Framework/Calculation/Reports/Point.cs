@@ -5,14 +5,11 @@
 using Autofac;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Extensions;
-using PriraTor.Database.Extensibility.IoC;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.Database.Extensibility.Services.Model;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
 using PriraTor.ObjectModel;
 using PriraTor.ServiceModel;
-using PriraTor.Utility;
 using PriraTor.Database.Extensibility.Services;
 
 namespace PriraTor.Framework.Calculation.Reports

@@ -36,6 +36,11 @@ namespace PriraTor.Plugin.Import
             TwoDaysBeforeThirdWednesday,
             PriorMonthThirdFriday,
             FifthWednesdayRule,
+            FCStone,
+            ThirdWeek = ThirdFriday,
+            ALGO_GENERAL = ThirdFriday,
+            NASD = ThirdFriday,
+            Cme = ThirdFriday,
             /// <summary>
             /// ExpirationMethod returns this when Method is empty. Every GetExpirationDate overload
             /// returns DateTime.MaxValue for it.
@@ -272,6 +277,8 @@ namespace PriraTor.Plugin.Import
                         return ThDayOfWeek(priorMonth.Year, priorMonth.Month, 3, DayOfWeek.Friday);
                     case ExpCalcMethod.FifthWednesdayRule:
                         return ThDayOfWeek(year, month, 5, DayOfWeek.Wednesday);
+                    case ExpCalcMethod.FCStone:
+                        return GetExpirationDate(ticker, month, year, new FutureContracts().GetContractInformation(ticker).ExpirationMethod);
                 }
             }
             catch (Exception ex)

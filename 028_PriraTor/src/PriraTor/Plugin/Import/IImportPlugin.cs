@@ -7,7 +7,8 @@ namespace PriraTor.Plugin.Import
     {
         First,
         Second,
-        Third
+        Third,
+        Button2 = Second
     }
 
     /// <summary>

@@ -9,6 +9,10 @@ namespace PriraTor.Plugin.Model
         RemoveCandidate,
         Error,
         Timeout,
-        NoUpdate
+        NoUpdate,
+        Cancelled,
+        SKIP_DATA,
+        Skipped = SKIP_DATA,
+        Failed = Error
     }
 }

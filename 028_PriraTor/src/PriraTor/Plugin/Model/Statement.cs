@@ -493,6 +493,23 @@ namespace PriraTor.Plugin.Model
                 this.TransactionID = transactionID;
                 _Tags = new List<string>();
             }
+
+			public Trade(IHistoricalInstrument instrument, DateTime date, decimal quantity, decimal originalPrice, decimal commissionInBaseCurrency, string rawInformation)
+				: this(instrument, date, quantity, originalPrice, commissionInBaseCurrency, "", rawInformation)
+			{
+			}
+
+			public Trade(DateTime date, string ticker, string name, decimal quantity, decimal multiplier,
+				decimal originalPrice, string currency, InstrumentType type, string exchange, decimal comissionInBaseCurrency, string line)
+				: this(date, ticker, name, quantity, multiplier, originalPrice, currency, type, exchange, comissionInBaseCurrency, "", line)
+			{
+			}
+
+			public Trade(DateTime date, string ticker, string name, decimal quantity, decimal multiplier, decimal originalPrice, string currency,
+				InstrumentType type, decimal commission, DateTime expiration, OptionType optionType, decimal strike, string counter)
+				: this(date, ticker, name, quantity, multiplier, originalPrice, currency, type, "", commission, "", expiration, optionType, strike, counter)
+			{
+			}
             #region peroperty getters & setters
 
             /// <summary>
@@ -629,7 +646,12 @@ namespace PriraTor.Plugin.Model
 				/// </summary>
 				Open = 1,
 				Close,
-				NA
+				NA,
+				openClose_NA = NA,
+				OpenTrade = Open,
+				CloseTrade = Close,
+				Exit = Close,
+				NoChange = NA
 			}
 		}
 
@@ -861,6 +883,13 @@ namespace PriraTor.Plugin.Model
 				_OpenTradeTransactionID = openTradeTransactionID;
 			}
 
+			public Order(DateTime date, string ticker, string name, decimal quantity, decimal multiplier,
+				string currency, InstrumentType type, string exchange, DateTime expirationDate,
+				OptionType optionType, decimal strike, string brokerId, OrdrType ordrType, decimal stopPrice, string transactionId)
+				: this(date, ticker, name, quantity, multiplier, currency, type, exchange, expirationDate, optionType, strike, brokerId, ordrType, stopPrice, DateTime.MinValue, transactionId)
+			{
+			}
+
 			public decimal Price
 			{
 				get { return _Price; }
@@ -895,7 +924,7 @@ namespace PriraTor.Plugin.Model
 				Stop = 1,
 				Target = 3,
 				// The spellings the importers and the host use.
-				Default = 0, STP = Stop, Limit = 4, Market = 5, BUY = 6
+				Default = 0, STP = Stop, Limit = 4, Market = 5, BUY = 6, Stop_Limit = Stop, Gtc = 8
 			}
 		}
 
@@ -939,7 +968,9 @@ namespace PriraTor.Plugin.Model
 			public enum Type
 			{
 				In,
-				Out
+				Out,
+				IN = In,
+				OUT = Out
 			}
 		}
 
@@ -998,6 +1029,11 @@ namespace PriraTor.Plugin.Model
 
 			public CashTransaction(DateTime date, decimal value, CashTransactionType type, string description, string currency, decimal? conversionRate, bool temporary, string bindingProduct, DateTime bindingDate, string bindingOpenTradeTransactionID)
 				: this(date, value, type, description, currency, conversionRate, temporary, bindingProduct, bindingDate, bindingOpenTradeTransactionID, "")
+			{
+			}
+
+			public CashTransaction(DateTime date, decimal value, CashTransactionType type, string description, string currency, decimal? conversionRate, bool temporary, string bindingProduct, DateTime bindingDate)
+				: this(date, value, type, description, currency, conversionRate, temporary, bindingProduct, bindingDate, "")
 			{
 			}
 

@@ -23,6 +23,7 @@ namespace PriraTor.Plugin.Model
 		/// New order is opening a new position
 		/// </summary>
 		Open,
+		New = Open,
 		/// <summary>
 		/// New order is closing (wholely or partially an existing position
 		/// </summary>

@@ -31,5 +31,10 @@ namespace PriraTor.Plugin.Utils
 
             return bondPrice;
         }
+
+        public static decimal CalculateBondPrice(string priceStr)
+        {
+            return CalculateBondPrice(priceStr, 32);
+        }
     }
 }

@@ -1,5 +1,3 @@
-using PriraTor.Framework.Data;
-using PriraTor.Framework.Utility;
 using System;
 using System.Collections.Generic;
 

@@ -1,0 +1,11 @@
+// The one-argument AddStatusText plugins call (017's AccountParserV2): a status text of type Info.
+namespace PriraTor.Common.Feedback
+{
+    public static class FeedbackServiceExtensions
+    {
+        public static void AddStatusText(this IFeedbackService service, string message)
+        {
+            service.AddStatusText(message, MessageType.Info);
+        }
+    }
+}

@@ -1,0 +1,88 @@
+// Position assignment as the container joins it: the trades of an account become positions by the account's
+// assigning method (FIFO lots, or the links from closing trades to the trades they close).
+using System;
+using System.Linq;
+using Autofac;
+using PriraTor.Common;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Services;
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.PositionAssignment;
+using Xunit;
+
+namespace PriraTor.Tests.Framework
+{
+    public class PositionAssignmentTests : IClassFixture<JournalFixture>
+    {
+        private readonly JournalFixture _journal;
+
+        public PositionAssignmentTests(JournalFixture journal)
+        {
+            _journal = journal;
+        }
+
+        private PositionExt[] Assign(ForexPositionSortingMethod method, string ticker, Func<AccountExt, InstrumentExt, ITradeDatabaseService, int> addTrades)
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create(ticker, "", ticker, "", "", "", null, "USD", method, "");
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create(ticker, ticker, ticker, "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            addTrades(account, instrument, c.Resolve<ITradeDatabaseService>());
+            c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+            return c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID).OrderBy(p => p.StartDate).ToArray();
+        }
+
+        [Fact]
+        public void FifoMatchesASaleAgainstTheOldestLots()
+        {
+            var positions = Assign(ForexPositionSortingMethod.FirstInFirstOut, "FIFO", (account, instrument, trades) =>
+            {
+                trades.Create(100, 10, new DateTime(2020, 1, 2), "f1", 0, "", instrument, 0, account, 1);
+                trades.Create(100, 12, new DateTime(2020, 1, 3), "f2", 0, "", instrument, 0, account, 1);
+                trades.Create(-150, 15, new DateTime(2020, 1, 6), "f3", 0, "", instrument, 0, account, 1);
+                return 0;
+            });
+
+            var position = Assert.Single(positions);
+            Assert.False(position.IsClosed);
+            Assert.Equal(50m, position.ActualShares);
+            // 100 shares from 10 and 50 from 12, sold at 15.
+            Assert.Equal(650m, position.Profit);
+        }
+
+        [Fact]
+        public void FifoClosesThePositionWhenTheLotsAreSold()
+        {
+            var positions = Assign(ForexPositionSortingMethod.FirstInFirstOut, "FLAT", (account, instrument, trades) =>
+            {
+                trades.Create(100, 10, new DateTime(2020, 2, 3), "c1", 0, "", instrument, 0, account, 1);
+                trades.Create(-100, 11, new DateTime(2020, 2, 4), "c2", 0, "", instrument, 0, account, 1);
+                trades.Create(-50, 20, new DateTime(2020, 2, 5), "c3", 0, "", instrument, 0, account, 1);
+                trades.Create(50, 18, new DateTime(2020, 2, 6), "c4", 0, "", instrument, 0, account, 1);
+                return 0;
+            });
+
+            Assert.Equal(2, positions.Length);
+            Assert.All(positions, p => Assert.True(p.IsClosed));
+            Assert.Equal(100m, positions[0].Profit);
+            Assert.Equal(100m, positions[1].Profit);
+        }
+
+        [Fact]
+        public void OpenTradeLinksTieEachCloseToItsOpeningTrade()
+        {
+            var positions = Assign(ForexPositionSortingMethod.SingleInstrumentSorting, "LINK", (account, instrument, trades) =>
+            {
+                trades.Create(100, 10, new DateTime(2020, 3, 2), "l1", 0, "", instrument, 0, account, 1);
+                var second = trades.Create(100, 12, new DateTime(2020, 3, 3), "l2", 0, "", instrument, 0, account, 1);
+                trades.Create(-100, 15, new DateTime(2020, 3, 4), "l3", 0, "", instrument, account.ID, 0, 1, second.ID);
+                return 0;
+            });
+
+            Assert.Equal(2, positions.Length);
+            Assert.False(positions[0].IsClosed);
+            Assert.True(positions[1].IsClosed);
+            Assert.Equal(300m, positions[1].Profit);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+// A report and the capital gains of closed positions, computed by the framework's services as the container joins
+// them, over positions that position assignment built from trades.
+using System;
+using System.Linq;
+using Autofac;
+using PriraTor.Calculations;
+using PriraTor.Common;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Extensions;
+using PriraTor.Database.Extensibility.Model;
+using PriraTor.Database.Extensibility.Services;
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.PositionAssignment;
+using PriraTor.Tax;
+using Xunit;
+
+namespace PriraTor.Tests.Framework
+{
+    public class ReportAndTaxTests : IClassFixture<JournalFixture>
+    {
+        private readonly JournalFixture _journal;
+
+        public ReportAndTaxTests(JournalFixture journal)
+        {
+            _journal = journal;
+        }
+
+        // Three round trips: +100, -200 and +300.
+        private PositionExt[] ClosedPositions(string ticker)
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create(ticker, "", ticker, "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create(ticker, ticker, ticker, "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trades = c.Resolve<ITradeDatabaseService>();
+            var day = new DateTime(2021, 3, 1);
+            foreach (var (buy, sell) in new[] { (10m, 11m), (20m, 18m), (30m, 33m) })
+            {
+                trades.Create(100, buy, day, ticker + day.Day, 0, "", instrument, 0, account, 1);
+                trades.Create(-100, sell, day.AddDays(1), ticker + day.Day + "s", 0, "", instrument, 0, account, 1);
+                day = day.AddDays(7);
+            }
+            c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+            return c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID).OrderBy(p => p.StartDate).ToArray();
+        }
+
+        [Fact]
+        public void PerformanceFiguresOfClosedPositions()
+        {
+            var positions = ClosedPositions("PERF");
+            var result = _journal.Container.Resolve<IPerformanceMetricsEngine>().Calculate(positions, new IEquity[0], new CashTransactionExt[0],
+                null, new DateTime(2021, 1, 1), new DateTime(2021, 12, 31), true);
+
+            Assert.Equal(200m, result.PositionSummary.RealizedProfit);
+            Assert.Equal(200m, result.PositionSummary.RealizedNetProfit);
+            // No equity was recorded, so there is nothing to relate the profit to.
+            Assert.Null(result.PositionSummary.RealizedProfitPercentage);
+        }
+
+        [Fact]
+        public void CapitalGainsOfClosedPositions()
+        {
+            var positions = ClosedPositions("TAX");
+            var gains = _journal.Container.Resolve<ICapitalGainGeneratorService>()
+                .CalculateForPositions(new ShortTermOnly(), positions, new DateTime(2021, 1, 1), new DateTime(2021, 12, 31)).ToArray();
+
+            Assert.Equal(new[] { 100m, -200m, 300m }, gains.OrderBy(g => g.DateAcquired).Select(g => g.GainOrLoss));
+            Assert.Equal(1000m, gains.OrderBy(g => g.DateAcquired).First().CostBasis);
+        }
+
+        private sealed class ShortTermOnly : ICapitalGainsConfiguration
+        {
+            public bool LongTerm(DateTime entryDate, DateTime exitDate) { return false; }
+            public TimeSpan Offset(DateTime date) { return TimeSpan.Zero; }
+            public CalculationMethod Method { get { return CalculationMethod.Fifo; } }
+        }
+    }
+}
