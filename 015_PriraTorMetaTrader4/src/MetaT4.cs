@@ -5,7 +5,6 @@ using System.Text;
 
 using PriraTor.Plugin.Model;
 using PriraTor.Plugin.Import;
-using PriraTor.PluginModel.Context;
 using PriraTor.Common;
 using PriraTor.Common.Feedback;
 using PriraTor.Common.Import;

@@ -14,6 +14,7 @@ using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using static PriraTor.Plugin.Model.Statement;
+using Order = PriraTor.Plugin.Model.Statement.Order;
 
 namespace PriraTor.MetaTrader4
 {

@@ -54,5 +54,5 @@ namespace StockChartXCommon {
 	/// Direction of the stop line: Up or Down.
 	/// </summary>
 	public enum Restriction
-	{ Up, Down }
+	{ Up, Down, UP = Up, DOWN = Down }
 }

@@ -9,6 +9,8 @@ using PriraTor.Common;
 using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
+using InteractiveBrokers.HistoricalData.Utils;
+using Subscriptionstate = PriraTor.Plugin.Model.SubscriptionState;
 
 namespace InteractiveBrokers.HistoricalData
 {

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using PriraTor.Common;
+using PriraTor.MetaTrader4;
+using PriraTor.Plugin.Model;
+using Xunit;
+
+namespace PriraTor.Tests.Plugins
+{
+    public class MetaTrader4Tests
+    {
+        private static string Row(params string[] cells) => "<tr>" + string.Concat(cells.Select(c => "<td>" + c + "</td>")) + "</tr>\n";
+
+        [Fact]
+        public void DetailedStatementGivesRoundTripTradesDepositAndEquity()
+        {
+            var html = "<!DOCTYPE html>\n<html><head><title>Statement: 123456</title></head><link rel=\"icon\"><body><div align=\"center\">" +
+                "<div><b>Test Broker Ltd</b></div><br><table>\n" +
+                Row("Account: 123456", "Name: Test", "", "", "", "Currency: USD", "", "", "", "2021-03-31 23:59") +
+                Row("Closed Transactions:") +
+                Row("Ticket", "Open Time", "Type", "Size", "Item", "Price", "S / L", "T / P", "Close Time", "Price", "Commission", "Taxes", "Swap", "Profit") +
+                Row("1000", "2021.03.01 10:00:00", "balance", "Deposit", "5 000.00") +
+                Row("1001", "2021.03.02 10:00:00", "buy", "0.10", "eurusd", "1.2000", "1.1900", "0.0000", "2021.03.03 12:00:00", "1.2100", "-1.00", "0.00", "-0.50", "100.00") +
+                Row("Open Trades:") +
+                Row("Summary:") +
+                Row("") + Row("") + Row("") +
+                Row("Deposit/Withdrawal:", "", "5 000.00", "", "Credit Facility:", "", "0.00", "5 098.50", "", "", "", "5 098.50") +
+                "</table></div></body></html>";
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".htm");
+            File.WriteAllText(path, html);
+            try
+            {
+                var importer = new MetaTrader4Importer();
+                importer.Initialize(new PluginServices().Context());
+
+                var statement = importer.ParseFile(path);
+
+                Assert.Equal(new DateTime(2021, 3, 31, 23, 59, 0), statement.EndDate);
+                Assert.Collection(statement.Trades,
+                    open =>
+                    {
+                        Assert.Equal("eurusd", open.Ticker);
+                        Assert.Equal(new DateTime(2021, 3, 2, 10, 0, 0), open.Date);
+                        Assert.Equal(10000m, open.Quantity);
+                        Assert.Equal(1.2m, open.OriginalPrice);
+                        Assert.Equal("1001_buy", open.TransactionID);
+                    },
+                    exit =>
+                    {
+                        Assert.Equal(-10000m, exit.Quantity);
+                        Assert.Equal(1.21m, exit.OriginalPrice);
+                        Assert.Equal("1001_buy", exit.OpenTransactionID);
+                    });
+                Assert.Equal(new[] { CashTransactionType.Deposit, CashTransactionType.Swap }, statement.CashTransactions.Select(c => c.TransactionType).ToArray());
+                Assert.Equal(5000m, statement.CashTransactions[0].Value);
+                Assert.Equal(5098.50m, Assert.Single(statement.TotalEquity).Value);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
