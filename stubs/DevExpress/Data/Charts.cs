@@ -103,7 +103,6 @@ namespace DevExpress.XtraCharts
 	public class SeriesPointCollection : Collection<SeriesPoint>
 	{
 		public void AddRange(SeriesPoint[] points) { foreach (var p in points) Add(p); }
-		public SeriesPoint Add(object argument, params double[] values) { var p = new SeriesPoint(argument, values); Add(p); return p; }
 		public void BeginUpdate() { }
 		public void EndUpdate() { }
 	}
@@ -121,9 +120,6 @@ namespace DevExpress.XtraCharts
 	public class PointOptions
 	{
 		public NumericOptions ValueNumericOptions { get; } = new NumericOptions();
-		public NumericOptions ArgumentNumericOptions { get; } = new NumericOptions();
-		public DateTimeOptions ArgumentDateTimeOptions { get; } = new DateTimeOptions();
-		public string Pattern { get; set; }
 	}
 	public class ChartElement : ISupportInitialize
 	{
@@ -139,22 +135,23 @@ namespace DevExpress.XtraCharts
 		public Font Font { get; set; } = new Font("Tahoma", 8);
 		public Color TextColor { get; set; }
 		public Color BackColor { get; set; }
-		public DefaultBoolean LineVisibility { get; set; }
+		public DefaultBoolean LineVisibility { get; set; } = DefaultBoolean.Default;
 		public int LineLength { get; set; } = 10;
 		public bool Visible { get; set; } = true;
-		public ResolveOverlappingMode ResolveOverlappingMode { get; set; }
-		public int Angle { get; set; }
+		public PointOptions PointOptions { get; } = new PointOptions();
+		public BorderOptions Border { get; } = new BorderOptions();
 		internal string Format(SeriesPoint p, Series s, double percent)
 		{
 			if (string.IsNullOrEmpty(TextPattern)) return p.Values.Length > 0 ? p.Values[0].ToString("G", CultureInfo.CurrentCulture) : "";
 			return Pattern.Apply(TextPattern, p, s, percent);
 		}
 	}
-	public class SideBySideBarSeriesLabel : SeriesLabelBase { public BarSeriesLabelPosition Position { get; set; } public bool ShowForZeroValues { get; set; } }
+	public class SideBySideBarSeriesLabel : SeriesLabelBase { public BarSeriesLabelPosition Position { get; set; } }
 	public class StackedBarSeriesLabel : SideBySideBarSeriesLabel { }
 	public class FullStackedBarSeriesLabel : SideBySideBarSeriesLabel { }
 	public class PointSeriesLabel : SeriesLabelBase { }
-	public class PieSeriesLabel : SeriesLabelBase { public PieSeriesLabelPosition Position { get; set; } }
+	public class PieSeriesLabel : SeriesLabelBase { public PieSeriesLabelPosition Position { get; set; } public int ColumnIndent { get; set; } }
+	public class BorderOptions { public DefaultBoolean Visibility { get; set; } = DefaultBoolean.Default; public Color Color { get; set; } }
 	public class AreaSeriesLabel : PointSeriesLabel { }
 
 	static class Pattern
@@ -185,7 +182,7 @@ namespace DevExpress.XtraCharts
 	{
 		public int Size { get; set; } = 8;
 		public Color Color { get; set; }
-		public DefaultBoolean Visible { get; set; }
+		public DefaultBoolean Visible { get; set; } = DefaultBoolean.Default;
 	}
 	public class FillStyle
 	{
@@ -209,8 +206,32 @@ namespace DevExpress.XtraCharts
 		internal bool IsRange => Kind == ViewType.RangeBar || Kind == ViewType.SideBySideRangeBar || Kind == ViewType.RangeArea || Kind == ViewType.Gantt || Kind == ViewType.SideBySideGantt;
 		internal bool IsFinancial => Kind == ViewType.Stock || Kind == ViewType.CandleStick;
 	}
+	/// <summary>A line drawn over a series from its values, such as a moving average.</summary>
+	public abstract class Indicator : ChartElement
+	{
+		public string Name { get; set; }
+		public bool Visible { get; set; } = true;
+		public bool ShowInLegend { get; set; }
+		public Color Color { get; set; }
+		internal abstract List<PointF> Compute(List<PointF> values);
+	}
+	public class SimpleMovingAverage : Indicator
+	{
+		public int PointsCount { get; set; } = 5;
+		internal override List<PointF> Compute(List<PointF> v)
+		{
+			var r = new List<PointF>();
+			for (int i = PointsCount - 1; i < v.Count; i++) r.Add(new PointF(v[i].X, v.Skip(i - PointsCount + 1).Take(PointsCount).Average(p => p.Y)));
+			return r;
+		}
+	}
+	public class IndicatorCollection : Collection<Indicator>
+	{
+		public void AddRange(Indicator[] indicators) { foreach (var i in indicators) Add(i); }
+	}
 	public abstract class XYDiagram2DSeriesViewBase : SeriesViewBase
 	{
+		public IndicatorCollection Indicators { get; } = new IndicatorCollection();
 		public Axis AxisX { get; set; }
 		public Axis AxisY { get; set; }
 	}
@@ -221,7 +242,6 @@ namespace DevExpress.XtraCharts
 		internal override ViewType Kind => kind;
 		public double BarWidth { get; set; } = 0.6;
 		public FillStyle FillStyle { get; } = new FillStyle();
-		public bool ColorEach { get; set; }
 		public int Transparency { get; set; }
 	}
 	public class SideBySideBarSeriesView : BarSeriesView { }
@@ -233,26 +253,21 @@ namespace DevExpress.XtraCharts
 		internal ViewType kind = ViewType.Line;
 		internal override ViewType Kind => kind;
 		public LineStyle LineStyle { get; } = new LineStyle();
-		public MarkerOptions LineMarkerOptions { get; } = new MarkerOptions();
-		public DefaultBoolean MarkerVisibility { get; set; }
-		public bool ColorEach { get; set; }
+		public DefaultBoolean MarkerVisibility { get; set; } = DefaultBoolean.Default;
 	}
-	public class StepLineSeriesView : LineSeriesView { public StepLineSeriesView() { kind = ViewType.StepLine; } public bool InvertedStep { get; set; } }
+	public class StepLineSeriesView : LineSeriesView { public StepLineSeriesView() { kind = ViewType.StepLine; } }
 	public class SplineSeriesView : LineSeriesView { public SplineSeriesView() { kind = ViewType.Spline; } }
 	public class ScatterLineSeriesView : LineSeriesView { public ScatterLineSeriesView() { kind = ViewType.ScatterLine; } }
 	public class PointSeriesView : XYDiagram2DSeriesViewBase
 	{
 		internal override ViewType Kind => ViewType.Point;
-		public MarkerOptions PointMarkerOptions { get; } = new MarkerOptions();
-		public bool ColorEach { get; set; }
 	}
 	public class AreaSeriesView : XYDiagram2DSeriesViewBase
 	{
 		internal ViewType kind = ViewType.Area;
 		internal override ViewType Kind => kind;
 		public int Transparency { get; set; } = 135;
-		public DefaultBoolean MarkerVisibility { get; set; }
-		public MarkerOptions MarkerOptions { get; } = new MarkerOptions();
+		public DefaultBoolean MarkerVisibility { get; set; } = DefaultBoolean.Default;
 		public FillStyle FillStyle { get; } = new FillStyle();
 	}
 	public class StackedAreaSeriesView : AreaSeriesView { public StackedAreaSeriesView() { kind = ViewType.StackedArea; } }
@@ -260,14 +275,13 @@ namespace DevExpress.XtraCharts
 	public class StepAreaSeriesView : AreaSeriesView { public StepAreaSeriesView() { kind = ViewType.StepArea; } }
 	public class SplineAreaSeriesView : AreaSeriesView { public SplineAreaSeriesView() { kind = ViewType.SplineArea; } }
 	public class RangeAreaSeriesView : AreaSeriesView { public RangeAreaSeriesView() { kind = ViewType.RangeArea; } }
-	public class CandleStickSeriesView : XYDiagram2DSeriesViewBase { internal override ViewType Kind => ViewType.CandleStick; public Color ReductionColor { get; set; } }
+	public class CandleStickSeriesView : XYDiagram2DSeriesViewBase { internal override ViewType Kind => ViewType.CandleStick; }
 	public class StockSeriesView : XYDiagram2DSeriesViewBase { internal override ViewType Kind => ViewType.Stock; }
 	public class PieSeriesView : SeriesViewBase
 	{
 		internal ViewType kind = ViewType.Pie;
 		internal override ViewType Kind => kind;
 		public int HoleRadiusPercent { get; set; }
-		public DefaultBoolean RuntimeExploding { get; set; }
 	}
 	public class DoughnutSeriesView : PieSeriesView { public DoughnutSeriesView() { kind = ViewType.Doughnut; HoleRadiusPercent = 60; } }
 	public class Pie3DSeriesView : PieSeriesView { public Pie3DSeriesView() { kind = ViewType.Pie3D; } }
@@ -318,20 +332,17 @@ namespace DevExpress.XtraCharts
 		public SeriesLabelBase Label { get { return label; } set { label = value ?? label; } }
 		public string ArgumentDataMember { get; set; } = "";
 		public ValueDataMemberCollection ValueDataMembers { get; } = new ValueDataMemberCollection();
-		public string SeriesDataMember { get; set; }
 		public ScaleType ArgumentScaleType { get; set; } = ScaleType.Auto;
 		public ScaleType ValueScaleType { get; set; } = ScaleType.Numerical;
-		public DefaultBoolean LabelsVisibility { get; set; }
+		public DefaultBoolean LabelsVisibility { get; set; } = DefaultBoolean.Default;
 		public PointOptions LegendPointOptions { get; } = new PointOptions();
 		public PointOptions PointOptions { get; } = new PointOptions();
-		public string LegendTextPattern { get; set; }
 		public string ToolTipPointPattern { get; set; }
 		public bool CheckableInLegend { get; set; } = true;
 		public bool CheckedInLegend { get; set; } = true;
-		public DefaultBoolean ShowInLegend { get; set; }
+		public DefaultBoolean ShowInLegend { get; set; } = DefaultBoolean.Default;
 		public bool Visible { get; set; } = true;
-		public bool ShowInLegendBool => ShowInLegend != DefaultBoolean.False;
-		public void ChangeView(ViewType viewType) { View = Views.Create(viewType); if (View.IsPie) Label = new PieSeriesLabel(); }
+		public void ChangeView(ViewType viewType) { View = Views.Create(viewType); if (View is PieSeriesView) Label = new PieSeriesLabel(); }
 	}
 	public class SeriesTemplate : SeriesBase { }
 
@@ -387,7 +398,6 @@ namespace DevExpress.XtraCharts
 		public Font Font { get; set; } = new Font("Tahoma", 12);
 		public Color TextColor { get; set; }
 		public StringAlignment Alignment { get; set; } = StringAlignment.Center;
-		public int Indent { get; set; }
 		public bool WordWrap { get; set; }
 	}
 	public class ChartTitleCollection : Collection<ChartTitle>
@@ -405,9 +415,6 @@ namespace DevExpress.XtraCharts
 		public Font Font { get; set; } = new Font("Tahoma", 8);
 		public Color TextColor { get; set; }
 		public Color BackColor { get; set; }
-		public int MaxHorizontalPercentage { get; set; } = 100;
-		public int MaxVerticalPercentage { get; set; } = 100;
-		public bool EquallySpacedItems { get; set; }
 	}
 
 	public class AxisTitle : ChartElement
@@ -415,7 +422,6 @@ namespace DevExpress.XtraCharts
 		public string Text { get; set; } = "";
 		public DefaultBoolean Visibility { get; set; } = DefaultBoolean.Default;
 		public Font Font { get; set; } = new Font("Tahoma", 9);
-		public Color TextColor { get; set; }
 		public StringAlignment Alignment { get; set; } = StringAlignment.Center;
 	}
 	public class AxisLabel : ChartElement
@@ -423,49 +429,38 @@ namespace DevExpress.XtraCharts
 		public string TextPattern { get; set; } = "";
 		public Font Font { get; set; } = new Font("Tahoma", 8);
 		public Color TextColor { get; set; }
-		public int Angle { get; set; }
 		public bool Visible { get; set; } = true;
-		public bool Staggered { get; set; }
 		public NumericOptions NumericOptions { get; } = new NumericOptions();
-		public DateTimeOptions DateTimeOptions { get; } = new DateTimeOptions();
 	}
 	public class RangeBase
 	{
 		public bool Auto { get; set; } = true;
+		public double SideMarginsValue { get; set; }
+		public bool AutoSideMargins { get; set; } = true;
 		public object MinValue { get; set; }
 		public object MaxValue { get; set; }
-		public double MinValueInternal { get; set; }
-		public double MaxValueInternal { get; set; }
 		public void SetMinMaxValues(object min, object max) { MinValue = min; MaxValue = max; Auto = false; }
 	}
 	public class VisualRange : RangeBase { }
 	public class WholeRange : RangeBase
 	{
 		public bool AlwaysShowZeroLevel { get; set; } = true;
-		public double SideMarginsValue { get; set; }
-		public DefaultBoolean AutoSideMargins { get; set; }
 	}
 	public class DateTimeScaleOptions
 	{
 		public DateTimeMeasureUnit MeasureUnit { get; set; } = DateTimeMeasureUnit.Day;
-		public DateTimeGridAlignment GridAlignment { get; set; } = DateTimeGridAlignment.Day;
 		public AggregateFunction AggregateFunction { get; set; } = AggregateFunction.Average;
 		public ScaleMode ScaleMode { get; set; }
 		public bool WorkdaysOnly { get; set; }
-		public bool AutoGrid { get; set; } = true;
-		public double GridSpacing { get; set; } = 1;
 	}
 	public class NumericScaleOptions
 	{
 		public ScaleMode ScaleMode { get; set; } = ScaleMode.Continuous;
 		public AggregateFunction AggregateFunction { get; set; }
-		public bool AutoGrid { get; set; } = true;
-		public double GridSpacing { get; set; } = 1;
 	}
 	public class GridLines
 	{
 		public bool Visible { get; set; } = true;
-		public bool MinorVisible { get; set; }
 		public Color Color { get; set; }
 		public LineStyle LineStyle { get; } = new LineStyle();
 	}
@@ -475,7 +470,6 @@ namespace DevExpress.XtraCharts
 		public bool Visible { get; set; } = true;
 		public Font Font { get; set; } = new Font("Tahoma", 8);
 		public Color TextColor { get; set; }
-		public bool ShowBelowLine { get; set; }
 	}
 	public class ConstantLine : ChartElement
 	{
@@ -520,7 +514,6 @@ namespace DevExpress.XtraCharts
 		public VisualRange VisualRange { get; } = new VisualRange();
 		public WholeRange WholeRange { get; } = new WholeRange();
 		public DateTimeScaleOptions DateTimeScaleOptions { get; } = new DateTimeScaleOptions();
-		public NumericScaleOptions NumericScaleOptions { get; } = new NumericScaleOptions();
 		public GridLines GridLines { get; } = new GridLines();
 		public bool Interlaced { get; set; }
 		public Color InterlacedColor { get; set; } = Color.FromArgb(245, 245, 245);
@@ -550,7 +543,7 @@ namespace DevExpress.XtraCharts
 	public class SecondaryAxisYCollection : Collection<SecondaryAxisY> { }
 
 	public abstract class Diagram : ChartElement { }
-	public class SimpleDiagram : Diagram { public int Dimension { get; set; } = 3; }
+	public class SimpleDiagram : Diagram { }
 	public class SimpleDiagram3D : SimpleDiagram { }
 	public class XYDiagram2D : Diagram
 	{
@@ -558,21 +551,17 @@ namespace DevExpress.XtraCharts
 		public bool EnableAxisXScrolling { get; set; }
 		public bool EnableAxisYZooming { get; set; }
 		public bool EnableAxisYScrolling { get; set; }
-		public Color DefaultPaneBackColor { get; set; }
 	}
 	public class XYDiagram : XYDiagram2D
 	{
 		public AxisX AxisX { get; } = new AxisX();
 		public AxisY AxisY { get; } = new AxisY();
-		public SecondaryAxisYCollection SecondaryAxesY { get; } = new SecondaryAxisYCollection();
 		public bool Rotated { get; set; }
 	}
 	public class XYDiagram3D : Diagram
 	{
 		public AxisX3D AxisX { get; } = new AxisX3D();
 		public AxisY3D AxisY { get; } = new AxisY3D();
-		public bool RuntimeRotation { get; set; }
-		public bool RuntimeZooming { get; set; }
 	}
 	public class RadarDiagram : Diagram
 	{
@@ -586,12 +575,6 @@ namespace DevExpress.XtraCharts
 		public bool ShowValueLine { get; set; }
 		public bool ShowArgumentLabels { get; set; }
 		public bool ShowValueLabels { get; set; }
-		public bool ShowCrosshairLabels { get; set; } = true;
-		public bool ShowOnlyInFocusedPane { get; set; } = true;
-		public CrosshairSnapMode SnapMode { get; set; }
-		public string GroupHeaderPattern { get; set; }
-		public Color ArgumentLineColor { get; set; } = Color.Gray;
-		public Color ValueLineColor { get; set; } = Color.Gray;
 	}
 	public class ChartOptionsPrint
 	{
@@ -599,8 +582,8 @@ namespace DevExpress.XtraCharts
 		public PrintImageFormat ImageFormat { get; set; }
 	}
 
-	public class DrawOptions { public Color Color { get; set; } public Color ActualColor => Color; }
-	public class BarDrawOptions : DrawOptions { }
+	public class DrawOptions { public Color Color { get; set; } }
+	public class BarDrawOptions : DrawOptions { public FillStyle FillStyle { get; } = new FillStyle(); }
 	public class LineDrawOptions : DrawOptions { }
 	public class PointDrawOptions : DrawOptions { }
 	public class AreaDrawOptions : DrawOptions { }
@@ -611,18 +594,14 @@ namespace DevExpress.XtraCharts
 		public Series Series { get; }
 		public SeriesPoint SeriesPoint { get; }
 		public DrawOptions SeriesDrawOptions { get; }
-		public DrawOptions LegendDrawOptions => SeriesDrawOptions;
 		public string LabelText { get; set; }
 		public string LegendText { get; set; }
-		public string SecondLabelText { get; set; }
 	}
 	public delegate void CustomDrawSeriesPointEventHandler(object sender, CustomDrawSeriesPointEventArgs e);
 	public class CrosshairLabelElement
 	{
 		public string Text { get; set; }
-		public string HeaderText { get; set; }
 		public Color MarkerColor { get; set; }
-		public Color TextColor { get; set; }
 		public bool Visible { get; set; } = true;
 		public Font Font { get; set; }
 	}
@@ -646,7 +625,6 @@ namespace DevExpress.XtraCharts
 	{
 		internal CrosshairElementGroup(List<CrosshairElement> e) { CrosshairElements = e; }
 		public IList<CrosshairElement> CrosshairElements { get; }
-		public CrosshairGroupHeaderElement HeaderElement { get; } = new CrosshairGroupHeaderElement();
 	}
 	public class CrosshairGroupHeaderElement { public string Text { get; set; } public bool Visible { get; set; } = true; }
 	public class CustomDrawCrosshairEventArgs : EventArgs
@@ -662,7 +640,6 @@ namespace DevExpress.XtraCharts
 		public AxisBase Axis { get; }
 		public object AxisValue { get; }
 		public string Text { get; set; }
-		public Color TextColor { get; set; }
 	}
 	public class CustomDrawAxisLabelEventArgs : EventArgs
 	{
@@ -732,7 +709,6 @@ namespace DevExpress.XtraCharts
 		public string PaletteName { get; set; } = "Office";
 		public string AppearanceName { get; set; } = "Default";
 		public ChartOptionsPrint OptionsPrint { get; } = new ChartOptionsPrint();
-		public DevExpress.XtraEditors.Controls.BorderStyles BorderOptions { get; set; }
 		public event CustomDrawSeriesPointEventHandler CustomDrawSeriesPoint;
 		public event CustomDrawCrosshairEventHandler CustomDrawCrosshair;
 		public event CustomDrawAxisLabelEventHandler CustomDrawAxisLabel;
@@ -746,7 +722,6 @@ namespace DevExpress.XtraCharts
 		public void ClearCache() { Invalidate(); }
 		public void ShowPrintPreview() { ExportWriter.Preview(this); }
 		public void Print() { ExportWriter.Preview(this); }
-		public void ShowRibbonPrintPreview() { ExportWriter.Preview(this); }
 		public void ExportToImage(string path, ImageFormat format) { ExportWriter.Image(this, path, format); }
 		public void ExportToImage(Stream stream, ImageFormat format) { ExportWriter.Image(this, stream, format); }
 		public void ExportToPdf(string path) { ExportWriter.Pdf(path, TextLines()); }
@@ -1055,6 +1030,11 @@ namespace DevExpress.XtraCharts
 						var poly = line.Concat(Enumerable.Reverse(baseLine)).ToArray();
 						int alpha = 255 - Math.Min(255, Math.Max(0, (view as AreaSeriesView)?.Transparency ?? 0));
 						using (var b = new SolidBrush(Color.FromArgb(Math.Max(60, alpha), lc))) g.FillPolygon(b, poly);
+					}
+					foreach (var ind in (view as XYDiagram2DSeriesViewBase)?.Indicators.Where(i => i.Visible) ?? Enumerable.Empty<Indicator>())
+					{
+						var ip = ind.Compute(line);
+						if (ip.Count > 1) using (var pen = new Pen(ind.Color.IsEmpty ? ControlPaint.Dark(lc) : ind.Color) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash }) g.DrawLines(pen, ip.ToArray());
 					}
 					if (!view.IsPoint && line.Count > 1)
 						using (var pen = new Pen(lc, (view as LineSeriesView)?.LineStyle.Thickness ?? 2))

@@ -33,6 +33,7 @@ namespace DevExpress.XtraGrid
 	public class GridColumnSummaryItem : GridSummaryItem
 	{
 		public GridColumnSummaryItem() { }
+		public GridColumnSummaryItem(SummaryItemType summaryType) { SummaryType = summaryType; }
 		public GridColumnSummaryItem(SummaryItemType summaryType, string fieldName, string displayFormat) : base(summaryType, fieldName, displayFormat) { }
 	}
 	public class GridColumnSummaryItemCollection : Collection<GridSummaryItem>
@@ -54,18 +55,38 @@ namespace DevExpress.XtraGrid
 	{
 		public void AddRange(BaseView[] views) { foreach (var v in views) Add(v); }
 	}
-	public class ControlNavigator : Control { }
+	public class NavigatorButton { public bool Visible { get; set; } = true; public bool Enabled { get; set; } = true; }
+	public class NavigatorButtons
+	{
+		public NavigatorButton Append { get; } = new NavigatorButton();
+		public NavigatorButton Remove { get; } = new NavigatorButton();
+		public NavigatorButton Edit { get; } = new NavigatorButton();
+		public NavigatorButton EndEdit { get; } = new NavigatorButton();
+		public NavigatorButton CancelEdit { get; } = new NavigatorButton();
+	}
+	public class ControlNavigator : Control
+	{
+		public NavigatorButtons Buttons { get; } = new NavigatorButtons();
+		public bool ShowToolTips { get; set; }
+	}
 
 	/// <summary>Hosts the main view in a DataGridView.</summary>
-	public class GridControl : UserControl, ISupportInitialize
+	public class GridControl : DevExpress.XtraEditors.Container.EditorContainer, ISupportInitialize
 	{
-		public const int InvalidRowHandle = int.MinValue, NewItemRowHandle = int.MinValue + 1, AutoFilterRowHandle = int.MinValue + 2;
+		public const int InvalidRowHandle = int.MinValue;
 		internal readonly DataGridView Grid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersWidth = 24, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoGenerateColumns = false, BackgroundColor = SystemColors.Window };
 		object dataSource;
 		BaseView mainView;
+		internal readonly Label Footer = new Label { Dock = DockStyle.Bottom, Height = 20, Visible = false, TextAlign = ContentAlignment.MiddleLeft, BorderStyle = BorderStyle.FixedSingle };
 		public GridControl()
 		{
 			Controls.Add(Grid);
+			Controls.Add(Footer);
+			Grid.MouseDown += (s, e) => OnMouseDown(e);
+			Grid.MouseUp += (s, e) => OnMouseUp(e);
+			Grid.DoubleClick += (s, e) => OnDoubleClick(e);
+			Grid.Click += (s, e) => OnClick(e);
+			Grid.KeyDown += (s, e) => OnKeyDown(e);
 		}
 		public object DataSource { get { return dataSource; } set { dataSource = value; (mainView as ColumnView)?.Populate(); } }
 		public BaseView MainView
@@ -74,23 +95,20 @@ namespace DevExpress.XtraGrid
 			set { mainView = value; if (value != null) { value.GridControl = this; if (!ViewCollection.Contains(value)) ViewCollection.Add(value); (value as ColumnView)?.Populate(); } }
 		}
 		public BaseView FocusedView { get { return mainView; } set { } }
-		public BaseView DefaultView => mainView;
 		public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
 		public GridLevelNode LevelTree { get; } = new GridLevelNode();
-		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public ControlNavigator EmbeddedNavigator { get; } = new ControlNavigator();
 		public bool UseEmbeddedNavigator { get; set; }
 		public bool ShowOnlyPredefinedDetails { get; set; }
 		public object MenuManager { get; set; }
-		public void BeginInit() { }
-		public void EndInit() { (mainView as ColumnView)?.Populate(); }
+		internal int Locks;
+		public void BeginInit() { Locks++; }
+		public void EndInit() { if (Locks > 0) Locks--; (mainView as ColumnView)?.Populate(); }
 		public void RefreshDataSource() { (mainView as ColumnView)?.Populate(); }
-		public void ForceInitialize() { (mainView as ColumnView)?.Populate(); }
-		public void BeginUpdate() { }
-		public void EndUpdate() { RefreshDataSource(); }
+		public void BeginUpdate() { Locks++; }
+		public void EndUpdate() { if (Locks > 0) Locks--; RefreshDataSource(); }
 		public void ExportToXls(string path) { (mainView as ColumnView)?.ExportToXls(path); }
 		public void ExportToXlsx(string path) { (mainView as ColumnView)?.ExportToXlsx(path); }
-		public void ExportToCsv(string path) { (mainView as ColumnView)?.ExportToCsv(path); }
 		public void ExportToText(string path) { (mainView as ColumnView)?.ExportToText(path); }
 		public void ExportToHtml(string path) { (mainView as ColumnView)?.ExportToHtml(path); }
 		public void ExportToPdf(string path) { (mainView as ColumnView)?.ExportToPdf(path); }
@@ -110,24 +128,18 @@ namespace DevExpress.XtraGrid.Columns
 		public bool AllowFocus { get; set; } = true;
 		public bool AllowIncrementalSearch { get; set; } = true;
 		public bool AllowSort { get; set; } = true;
-		public DefaultBoolean AllowSortDef { get; set; }
 		public bool AllowGroup { get; set; } = true;
 		public bool AllowMove { get; set; } = true;
-		public bool AllowSize { get; set; } = true;
-		public bool AllowShowHide { get; set; } = true;
 		public bool AllowMoveToCustomizationForm { get; set; } = true;
 		public bool ShowInCustomizationForm { get; set; } = true;
 		public bool ShowInExpressionEditor { get; set; } = true;
 		public bool ShowCaption { get; set; } = true;
-		public bool FixedWidth { get; set; }
 		public bool TabStop { get; set; } = true;
 	}
 	public class OptionsColumnFilter
 	{
 		public bool AllowFilter { get; set; } = true;
 		public bool AllowAutoFilter { get; set; } = true;
-		public bool AllowFilterModeChanging { get; set; } = true;
-		public bool ImmediateUpdateAutoFilter { get; set; } = true;
 	}
 
 	public class GridColumn : Component
@@ -138,27 +150,21 @@ namespace DevExpress.XtraGrid.Columns
 		public string Name { get; set; }
 		public string FieldName { get { return fieldName; } set { fieldName = value ?? ""; } }
 		public string Caption { get { return caption ?? fieldName; } set { caption = value; } }
-		public string CustomizationCaption { get; set; }
 		public string ToolTip { get; set; }
 		public bool Visible { get { return visible; } set { visible = value; if (value && visibleIndex < 0) visibleIndex = View?.Columns.Count(c => c.visibleIndex >= 0 && c != this) ?? 0; if (!value) visibleIndex = -1; View?.Populate(); } }
 		public int VisibleIndex { get { return visibleIndex; } set { visibleIndex = value; visible = value >= 0; View?.Populate(); } }
-		public int AbsoluteIndex => View?.Columns.IndexOf(this) ?? -1;
 		public int Width { get; set; } = 75;
-		public int MinWidth { get; set; } = 20;
 		public int MaxWidth { get; set; }
 		public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
 		public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
 		public RepositoryItem ColumnEdit { get; set; }
-		public RepositoryItem RealColumnEdit => ColumnEdit;
 		public FormatInfo DisplayFormat { get; } = new FormatInfo();
 		public FormatInfo GroupFormat { get; } = new FormatInfo();
 		public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
 		public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
 		public ColumnView View { get; internal set; }
 		public UnboundColumnType UnboundType { get; set; }
-		public string UnboundExpression { get; set; }
 		public GridColumnSummaryItemCollection Summary { get; } = new GridColumnSummaryItemCollection();
-		public GridSummaryItem SummaryItem { get; } = new GridColumnSummaryItem();
 		public ColumnSortMode SortMode { get; set; }
 		public ColumnFilterMode FilterMode { get; set; }
 		public ColumnSortOrder SortOrder { get; set; }
@@ -166,7 +172,6 @@ namespace DevExpress.XtraGrid.Columns
 		public int GroupIndex { get; set; } = -1;
 		public object Tag { get; set; }
 		public Type ColumnType => View?.GetColumnType(this) ?? typeof(object);
-		public void BestFit() { }
 		public override string ToString() => Caption;
 	}
 
@@ -176,9 +181,7 @@ namespace DevExpress.XtraGrid.Columns
 		public GridColumnCollection(ColumnView view) { this.view = view; }
 		public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
 		public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
-		public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
 		public GridColumn AddField(string fieldName) { var c = new GridColumn { FieldName = fieldName }; Add(c); return c; }
-		public GridColumn AddVisible(string fieldName, string caption = null) { var c = AddField(fieldName); c.Caption = caption; c.Visible = true; return c; }
 		public void AddRange(GridColumn[] columns) { foreach (var c in columns) Add(c); }
 		protected override void InsertItem(int index, GridColumn item) { item.View = view; base.InsertItem(index, item); }
 	}
@@ -193,7 +196,7 @@ namespace DevExpress.XtraGrid.Columns
 	{
 		readonly ColumnView view;
 		internal GridColumnSortInfoCollection(ColumnView view) { this.view = view; }
-		public void ClearAndAddRange(GridColumnSortInfo[] infos) { ClearAndAddRange(infos, 0); }
+		public void AddRange(GridColumnSortInfo[] infos) { foreach (var i in infos) { Add(i); i.Column.SortOrder = i.SortOrder; } view.Populate(); }
 		public void ClearAndAddRange(GridColumnSortInfo[] infos, int groupCount)
 		{
 			Clear();
@@ -249,7 +252,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int ListSourceRowIndex { get; internal set; }
 		public object Row { get; internal set; }
 		public bool IsGetData { get; internal set; }
-		public bool IsSetData => !IsGetData;
 		public object Value { get; set; }
 	}
 	public delegate void CustomColumnDataEventHandler(object sender, CustomColumnDataEventArgs e);
@@ -262,20 +264,19 @@ namespace DevExpress.XtraGrid.Views.Base
 	}
 
 	/// <summary>A view of a GridControl: name, layout and the link to its control.</summary>
-	public abstract class BaseView : Component, DevExpress.Utils.Serializing.ISupportXtraSerializer
+	public abstract class BaseView : Component, ISupportInitialize, DevExpress.Utils.Serializing.ISupportXtraSerializer
 	{
 		GridControl grid;
 		public string Name { get; set; }
 		public GridControl GridControl { get { return grid; } set { if (value != grid) { grid = value; if (value != null) OnAttach(value); } } }
 		internal virtual void OnAttach(GridControl g) { }
 		public object Tag { get; set; }
+		internal int Locks;
 		public virtual void RefreshData() { }
-		public void BeginUpdate() { }
-		public void EndUpdate() { RefreshData(); }
-		public void BeginDataUpdate() { }
-		public void EndDataUpdate() { RefreshData(); }
-		public void BeginInit() { }
-		public void EndInit() { RefreshData(); }
+		public void BeginUpdate() { Locks++; }
+		public void EndUpdate() { if (Locks > 0) Locks--; RefreshData(); }
+		public void BeginInit() { BeginUpdate(); }
+		public void EndInit() { EndUpdate(); }
 		public void SaveLayoutToXml(string path) { using (var s = File.Create(path)) SaveLayoutToStream(s); }
 		public void RestoreLayoutFromXml(string path) { if (File.Exists(path)) using (var s = File.OpenRead(path)) RestoreLayoutFromStream(s); }
 		public void SaveLayoutToStream(Stream stream) { SaveLayout().Save(stream); }
@@ -298,7 +299,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		public GridColumnCollection Columns { get; }
 		public GridColumnSortInfoCollection SortInfo { get; }
 		public string ActiveFilterString { get; set; } = "";
-		public bool IsEditing => Grid?.IsCurrentCellInEditMode ?? false;
+		public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+		public void Invalidate() { Grid?.Invalidate(); }
 		public int RowCount => rows.Count;
 		public int DataRowCount => rows.Count;
 		public object DataSource => list;
@@ -311,9 +313,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		public event CustomColumnDataEventHandler CustomUnboundColumnData;
 		public event CancelEventHandler ShowingEditor;
 		public event EventHandler ShownEditor;
-		public event EventHandler HiddenEditor;
 		public event EventHandler SelectionChanged;
-		public event EventHandler ColumnFilterChanged;
 		public event EventHandler DoubleClick;
 		public event EventHandler Click;
 		public event KeyEventHandler KeyDown;
@@ -338,25 +338,13 @@ namespace DevExpress.XtraGrid.Views.Base
 			FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, handle));
 		}
 		public bool IsValidRowHandle(int rowHandle) => rowHandle >= 0 && rowHandle < rows.Count;
-		public bool IsDataRow(int rowHandle) => IsValidRowHandle(rowHandle);
-		public bool IsNewItemRow(int rowHandle) => rowHandle == GridControl.NewItemRowHandle;
-		public bool IsGroupRow(int rowHandle) => false;
-		public int GetDataSourceRowIndex(int rowHandle) => IsValidRowHandle(rowHandle) ? rows[rowHandle] : -1;
 		public int GetRowHandle(int dataSourceIndex) => rows.IndexOf(dataSourceIndex) is int i && i >= 0 ? i : GridControl.InvalidRowHandle;
-		public int GetVisibleIndex(int rowHandle) => rowHandle;
-		public int GetVisibleRowHandle(int visibleIndex) => visibleIndex;
 		public object GetRow(int rowHandle) => IsValidRowHandle(rowHandle) && rows[rowHandle] < list.Count ? list[rows[rowHandle]] : null;
 		public object GetFocusedRow() => GetRow(focused);
-		public object GetFocusedRowCellValue(GridColumn column) => GetRowCellValue(focused, column);
-		public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(focused, Columns[fieldName]);
 		public object GetRowCellValue(int rowHandle, string fieldName) => GetRowCellValue(rowHandle, Columns[fieldName] ?? new GridColumn { FieldName = fieldName });
 		public object GetRowCellValue(int rowHandle, GridColumn column) => IsValidRowHandle(rowHandle) && column != null ? GetValue(rows[rowHandle], column) : null;
 		public string GetRowCellDisplayText(int rowHandle, GridColumn column) => IsValidRowHandle(rowHandle) ? DisplayText(rows[rowHandle], column) : "";
-		public string GetRowCellDisplayText(int rowHandle, string fieldName) => GetRowCellDisplayText(rowHandle, Columns[fieldName]);
 		public void SetRowCellValue(int rowHandle, GridColumn column, object value) { if (IsValidRowHandle(rowHandle)) { SetValue(rows[rowHandle], column, value); RefreshRow(rowHandle); CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value)); } }
-		public void SetRowCellValue(int rowHandle, string fieldName, object value) { SetRowCellValue(rowHandle, Columns[fieldName], value); }
-		public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(focused, column, value); }
-		public void SetFocusedRowCellValue(string fieldName, object value) { SetRowCellValue(focused, Columns[fieldName], value); }
 		public int[] GetSelectedRows()
 		{
 			var g = Grid;
@@ -366,47 +354,46 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 		public int SelectedRowsCount => GetSelectedRows().Length;
 		public void SelectRow(int rowHandle) { var g = Grid; if (g != null && rowHandle >= 0 && rowHandle < g.Rows.Count) g.Rows[rowHandle].Selected = true; }
-		public void UnselectRow(int rowHandle) { var g = Grid; if (g != null && rowHandle >= 0 && rowHandle < g.Rows.Count) g.Rows[rowHandle].Selected = false; }
-		public void SelectAll() { Grid?.SelectAll(); }
 		public void ClearSelection() { Grid?.ClearSelection(); }
-		public void DeleteRow(int rowHandle) { if (IsValidRowHandle(rowHandle) && !list.IsReadOnly && !list.IsFixedSize) { list.RemoveAt(rows[rowHandle]); Populate(); } }
 		public void DeleteSelectedRows() { foreach (var h in GetSelectedRows().OrderByDescending(x => x)) if (IsValidRowHandle(h) && !list.IsFixedSize) list.RemoveAt(rows[h]); Populate(); }
-		public void AddNewRow() { if (list is IBindingList bl && bl.AllowNew) { bl.AddNew(); Populate(); FocusedRowHandle = rows.Count - 1; } }
-		public bool PostEditor() { Grid?.EndEdit(); return true; }
-		public void CloseEditor() { Grid?.EndEdit(); }
-		public void HideEditor() { Grid?.CancelEdit(); }
-		public void ShowEditor() { Grid?.BeginEdit(true); }
-		public bool UpdateCurrentRow() { Grid?.EndEdit(); return true; }
-		public void CancelUpdateCurrentRow() { Grid?.CancelEdit(); }
-		public void MoveFirst() { FocusedRowHandle = 0; }
-		public void MoveLast() { FocusedRowHandle = rows.Count - 1; }
 		public void MoveNext() { FocusedRowHandle = focused + 1; }
-		public void MovePrev() { FocusedRowHandle = focused - 1; }
-		public void ExpandAllGroups() { }
-		public void CollapseAllGroups() { }
-		public void ClearSorting() { foreach (var c in Columns) c.SortOrder = ColumnSortOrder.None; Populate(); }
-		public void ClearGrouping() { foreach (var c in Columns) c.GroupIndex = -1; Populate(); }
-		public void ClearColumnsFilter() { ActiveFilterString = ""; }
-		public void PopulateColumns() { if (props == null) Bind(); if (props == null) return; Columns.Clear(); foreach (PropertyDescriptor p in props) if (p.IsBrowsable) Columns.Add(new GridColumn { FieldName = p.Name, Caption = p.DisplayName, Name = "col" + p.Name, Visible = true }); Populate(); }
-		public void BestFitColumns() { Grid?.AutoResizeColumns(); }
 		public override void RefreshData() { Populate(); }
 		public void RefreshRow(int rowHandle)
 		{
 			var g = Grid;
-			if (g == null || !IsValidRowHandle(rowHandle) || rowHandle >= g.Rows.Count) return;
-			foreach (DataGridViewColumn dc in g.Columns) g.Rows[rowHandle].Cells[dc.Index].Value = CellValue(rows[rowHandle], (GridColumn)dc.Tag);
+			if (g == null || !IsValidRowHandle(rowHandle) || rowHandle >= g.Rows.Count || populating) return;
+			populating = true;
+			try { foreach (DataGridViewColumn dc in g.Columns) SetCell(g, rowHandle, dc.Index, CellValue(rows[rowHandle], (GridColumn)dc.Tag)); }
+			finally { populating = false; }
 		}
-		public void InvalidateRow(int rowHandle) { RefreshRow(rowHandle); }
-		public void LayoutChanged() { Populate(); }
+		static void SetCell(DataGridView g, int row, int col, object v)
+		{
+			if (g.Columns[col] is DataGridViewComboBoxColumn cc && !cc.Items.Contains(v)) cc.Items.Add(v);
+			g.Rows[row].Cells[col].Value = v;
+		}
 		public void Focus() { Grid?.Focus(); }
 		public GridColumn[] VisibleColumns => Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToArray();
 
 		void Bind()
 		{
 			var src = GridControl?.DataSource;
-			if (src == null) { list = new object[0]; props = null; return; }
-			list = ListBindingHelper.GetList(src) as IList ?? (src is IEnumerable e ? e.Cast<object>().ToList() : new List<object> { src });
+			if (src == null) { if (list is IBindingList ob0) ob0.ListChanged -= OnListChanged; list = new object[0]; props = null; return; }
+			var l = ListBindingHelper.GetList(src) as IList ?? (src is IEnumerable e ? e.Cast<object>().ToList() : new List<object> { src });
+			if (!ReferenceEquals(l, list))
+			{
+				if (list is IBindingList ob) ob.ListChanged -= OnListChanged;
+				if (l is IBindingList nb) nb.ListChanged += OnListChanged;
+			}
+			list = l;
 			props = ListBindingHelper.GetListItemProperties(list);
+		}
+		void OnListChanged(object sender, ListChangedEventArgs e)
+		{
+			if (populating) return;
+			var g = Grid;
+			if (g != null && g.InvokeRequired) { g.BeginInvoke((Action)(() => OnListChanged(sender, e))); return; }
+			if (e.ListChangedType == ListChangedType.ItemChanged && rows.Count == list.Count) RefreshRow(GetRowHandle(e.NewIndex));
+			else Populate();
 		}
 		internal object GetValue(int index, GridColumn c)
 		{
@@ -434,6 +421,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (c.UnboundType != UnboundColumnType.Bound) { CustomUnboundColumnData?.Invoke(this, new CustomColumnDataEventArgs { Column = c, ListSourceRowIndex = index, Row = row, Value = value }); return; }
 			var p = props?.Find(c.FieldName, true);
 			if (p == null || p.IsReadOnly) return;
+			if (value is string d && c.ColumnEdit is RepositoryItemImageComboBox ic) value = ic.Items.OfType<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().FirstOrDefault(i => i.Description == d)?.Value ?? value;
 			if (value != null && !p.PropertyType.IsInstanceOfType(value))
 			{
 				var t = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
@@ -445,12 +433,51 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal string DisplayText(int index, GridColumn c)
 		{
 			var v = GetValue(index, c);
-			var a = new CustomColumnDisplayTextEventArgs { Column = c, Value = v, ListSourceRowIndex = index, DisplayText = c.DisplayFormat.GetDisplayText(v) };
+			bool fmt = c.DisplayFormat.FormatType != FormatType.None || !string.IsNullOrEmpty(c.DisplayFormat.FormatString);
+			var text = c.ColumnEdit == null ? c.DisplayFormat.GetDisplayText(v) : fmt ? c.ColumnEdit.GetDisplayText(c.DisplayFormat, v) : c.ColumnEdit.GetDisplayText(v);
+			var a = new CustomColumnDisplayTextEventArgs { Column = c, Value = v, ListSourceRowIndex = index, DisplayText = text };
 			CustomColumnDisplayText?.Invoke(this, a);
 			return a.DisplayText;
 		}
 		object CellValue(int index, GridColumn c) => IsCheck(c) ? GetValue(index, c) as bool? ?? false : (object)DisplayText(index, c);
 		bool IsCheck(GridColumn c) => c.ColumnEdit is RepositoryItemCheckEdit || (c.ColumnEdit == null && GetColumnType(c) == typeof(bool));
+		/// <summary>The texts a combo box editor of the column offers, or null.</summary>
+		static object[] Choices(GridColumn c)
+		{
+			if (c.ColumnEdit is RepositoryItemImageComboBox ic) return ic.Items.OfType<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Select(i => (object)i.Description).Distinct().ToArray();
+			if (c.ColumnEdit is RepositoryItemComboBox cb) return cb.Items.Cast<object>().Select(i => (object)Convert.ToString(i)).Distinct().ToArray();
+			return null;
+		}
+		/// <summary>Shows the columns' summaries (sum, count, min, max, average) in the footer line below the grid.</summary>
+		void UpdateFooter(GridColumn[] vis)
+		{
+			var items = vis.SelectMany(c => c.Summary.Select(i => new { c, i })).Where(x => x.i.SummaryType != SummaryItemType.None).ToList();
+			var footer = GridControl.Footer;
+			footer.Visible = ShowFooter && items.Count > 0;
+			if (!footer.Visible) return;
+			footer.Text = string.Join("     ", items.Select(x =>
+			{
+				var col = string.IsNullOrEmpty(x.i.FieldName) ? x.c : Columns[x.i.FieldName] ?? x.c;
+				var vals = rows.Select(r => GetValue(r, col)).Where(v => v != null && !(v is DBNull)).ToList();
+				object v = null;
+				try
+				{
+					var d = vals.Select(o => Convert.ToDecimal(o, System.Globalization.CultureInfo.InvariantCulture)).ToList();
+					switch (x.i.SummaryType)
+					{
+						case SummaryItemType.Count: v = vals.Count; break;
+						case SummaryItemType.Sum: v = d.Sum(); break;
+						case SummaryItemType.Min: v = d.Count > 0 ? d.Min() : (object)null; break;
+						case SummaryItemType.Max: v = d.Count > 0 ? d.Max() : (object)null; break;
+						case SummaryItemType.Average: v = d.Count > 0 ? d.Average() : (object)null; break;
+					}
+				}
+				catch (Exception ex) when (ex is FormatException || ex is InvalidCastException) { v = x.i.SummaryType == SummaryItemType.Count ? vals.Count : (object)null; }
+				var f = string.IsNullOrEmpty(x.i.DisplayFormat) ? "{0}" : x.i.DisplayFormat.Contains("{") ? x.i.DisplayFormat : "{0:" + x.i.DisplayFormat + "}";
+				return x.c.Caption + ": " + string.Format(System.Globalization.CultureInfo.CurrentCulture, f, v);
+			}));
+		}
+		internal virtual bool ShowFooter => false;
 		internal virtual bool Editable => true;
 		internal virtual bool MultiSelect => false;
 		internal virtual bool ShowHeaders => true;
@@ -458,7 +485,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		/// <summary>Reads the data source, sorts it by the sorted/grouped columns and fills the DataGridView.</summary>
 		internal void Populate()
 		{
-			if (GridControl == null || populating) return;
+			if (GridControl == null || populating || Locks > 0 || GridControl.Locks > 0) return;
 			populating = true;
 			try
 			{
@@ -489,7 +516,9 @@ namespace DevExpress.XtraGrid.Views.Base
 					g.Columns.Clear();
 					foreach (var c in vis)
 					{
-						DataGridViewColumn dc = IsCheck(c) ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+						var choices = Choices(c);
+						DataGridViewColumn dc = IsCheck(c) ? new DataGridViewCheckBoxColumn() : choices != null ? new DataGridViewComboBoxColumn { DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing, FlatStyle = FlatStyle.Flat } : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+						if (choices != null) ((DataGridViewComboBoxColumn)dc).Items.AddRange(choices);
 						dc.HeaderText = c.OptionsColumn.ShowCaption ? c.Caption : ""; dc.Tag = c; dc.Width = Math.Max(c.Width, 20); dc.SortMode = DataGridViewColumnSortMode.Programmatic;
 						dc.ReadOnly = !Editable || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;
 						if (c.AppearanceCell.Options.UseBackColor) dc.DefaultCellStyle.BackColor = c.AppearanceCell.BackColor;
@@ -505,9 +534,15 @@ namespace DevExpress.XtraGrid.Views.Base
 				g.ColumnHeadersVisible = ShowHeaders;
 				g.MultiSelect = MultiSelect;
 				if (vis.Length > 0)
-					foreach (var r in rows) g.Rows.Add(vis.Select(c => CellValue(r, c)).ToArray());
+					foreach (var r in rows)
+					{
+						var cells = vis.Select(c => CellValue(r, c)).ToArray();
+						for (int i = 0; i < cells.Length; i++)
+							if (g.Columns[i] is DataGridViewComboBoxColumn cc && !cc.Items.Contains(cells[i])) cc.Items.Add(cells[i]);
+						g.Rows.Add(cells);
+					}
 				g.ResumeLayout();
-				focused = GridControl.InvalidRowHandle;
+				UpdateFooter(vis);
 				if (rows.Count > 0 && vis.Length > 0)
 				{
 					int f = prevFocus >= 0 && prevFocus < rows.Count ? prevFocus : 0;
@@ -522,7 +557,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal override void OnAttach(GridControl control)
 		{
 			var g = control.Grid;
-			g.CurrentCellChanged += (s, e) => { if (!populating && Grid == g) SetFocused(g.CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle); };
+			g.CurrentCellChanged += (s, e) => { if (!populating && Grid == g && (g.CurrentCell != null || g.Rows.Count == 0)) SetFocused(g.CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle); };
 			g.SelectionChanged += (s, e) => { if (!populating && Grid == g) SelectionChanged?.Invoke(this, EventArgs.Empty); };
 			g.CellBeginEdit += (s, e) => { if (Grid != g) return; var a = new CancelEventArgs(); ShowingEditor?.Invoke(this, a); e.Cancel = a.Cancel; };
 			g.EditingControlShowing += (s, e) => { if (Grid == g) ShownEditor?.Invoke(this, EventArgs.Empty); };
@@ -535,7 +570,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				try { SetValue(rows[e.RowIndex], c, v); }
 				catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is NotSupportedException) { }
 				populating = true;
-				try { g.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = CellValue(rows[e.RowIndex], c); } finally { populating = false; }
+				try { SetCell(g, e.RowIndex, e.ColumnIndex, CellValue(rows[e.RowIndex], c)); } finally { populating = false; }
 				var nv = GetValue(rows[e.RowIndex], c);
 				CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(e.RowIndex, c, nv));
 				CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(e.RowIndex, c, nv));
@@ -548,7 +583,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				if (!a.Valid) { e.Cancel = true; if (!string.IsNullOrEmpty(a.ErrorText)) MessageBox.Show(a.ErrorText); }
 				else RowUpdated?.Invoke(this, new RowObjectEventArgs(e.RowIndex, a.Row));
 			};
-			g.CellFormatting += (s, e) => { if (Grid == g && e.RowIndex >= 0) FormatCell(e.RowIndex, (GridColumn)g.Columns[e.ColumnIndex].Tag, e.CellStyle); };
+			g.CellFormatting += (s, e) => { if (Grid == g && e.RowIndex >= 0) FormatCell(e, (GridColumn)g.Columns[e.ColumnIndex].Tag); };
 			g.ColumnHeaderMouseClick += (s, e) =>
 			{
 				var c = (GridColumn)g.Columns[e.ColumnIndex].Tag;
@@ -566,7 +601,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.DataError += (s, e) => { e.ThrowException = false; };
 		}
 		internal virtual bool AllowSort => true;
-		internal virtual void FormatCell(int rowHandle, GridColumn c, DataGridViewCellStyle style) { }
+		internal virtual void FormatCell(DataGridViewCellFormattingEventArgs e, GridColumn c) { }
 		internal virtual void OnMouseUp(MouseEventArgs e) { }
 
 		internal string[] Headers => VisibleColumns.Select(c => c.Caption).ToArray();
@@ -582,7 +617,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public void ExportToPdf(string path) { DevExpress.XtraPrinting.ExportWriter.Pdf(path, new[] { Headers }.Concat(TextRows).Select(r => string.Join("  ", r))); }
 		public void ShowPrintPreview() { DevExpress.XtraPrinting.ExportWriter.Preview(GridControl); }
 		public void Print() { DevExpress.XtraPrinting.ExportWriter.Preview(GridControl); }
-		public void CopyToClipboard() { var sel = GetSelectedRows(); Clipboard.SetText(string.Join(Environment.NewLine, sel.Select(h => string.Join("\t", VisibleColumns.Select(c => GetRowCellDisplayText(h, c)))))); }
 
 		protected override XElement SaveLayout()
 		{
@@ -621,37 +655,24 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool ShowGroupPanel { get; set; } = true;
 		public bool ShowIndicator { get; set; } = true;
 		public bool ShowVerticalLines { get; set; } = true;
-		public DefaultBoolean ShowVerticalLinesDef { get; set; }
 		public bool ShowHorizontalLines { get; set; } = true;
 		public bool ShowGroupExpandCollapseButtons { get; set; } = true;
 		public bool ShowFooter { get; set; }
 		public bool ShowColumnHeaders { get; set; } = true;
 		public bool ShowBands { get; set; } = true;
-		public bool ShowAutoFilterRow { get; set; }
-		public bool ShowDetailButtons { get; set; } = true;
 		public bool ColumnAutoWidth { get; set; } = true;
 		public bool AutoScaleBands { get; set; }
-		public bool EnableAppearanceEvenRow { get; set; }
-		public bool EnableAppearanceOddRow { get; set; }
-		public bool RowAutoHeight { get; set; }
-		public bool ShowGroupedColumns { get; set; }
 		public NewItemRowPosition NewItemRowPosition { get; set; }
-		public GroupFooterShowMode GroupFooterShowMode { get; set; }
-		public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
 	}
 	public class GridOptionsBehavior
 	{
 		public bool Editable { get; set; } = true;
 		public bool ReadOnly { get; set; }
 		public bool AllowAddRows { get; set; } = true;
-		public DefaultBoolean AllowAddRowsDef { get; set; }
 		public bool AllowDeleteRows { get; set; } = true;
 		public bool AllowIncrementalSearch { get; set; }
 		public bool AlignGroupSummaryInGroupRow { get; set; }
 		public bool SmartVertScrollBar { get; set; } = true;
-		public bool AutoExpandAllGroups { get; set; }
-		public bool AllowFixedGroups { get; set; }
-		public bool ImmediateUpdateRowPosition { get; set; } = true;
 		public EditorShowMode EditorShowMode { get; set; }
 	}
 	public class GridOptionsCustomization
@@ -665,22 +686,17 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool AllowRowSizing { get; set; }
 		public bool AllowBandMoving { get; set; } = true;
 		public bool AllowBandResizing { get; set; } = true;
-		public bool AllowChangeColumnParent { get; set; }
 	}
 	public class GridOptionsSelection
 	{
 		public bool EnableAppearanceFocusedCell { get; set; } = true;
-		public bool EnableAppearanceFocusedRow { get; set; } = true;
-		public bool EnableAppearanceHideSelection { get; set; } = true;
 		public bool MultiSelect { get; set; }
 		public GridMultiSelectMode MultiSelectMode { get; set; }
-		public bool InvertSelection { get; set; }
 	}
 	public class OptionsColumnLayout
 	{
 		public bool AddNewColumns { get; set; } = true;
 		public bool RemoveOldColumns { get; set; } = true;
-		public bool StoreLayout { get; set; } = true;
 		public bool StoreAppearance { get; set; }
 		public bool StoreAllOptions { get; set; }
 	}
@@ -688,8 +704,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public bool StoreAppearance { get; set; }
 		public bool StoreAllOptions { get; set; }
-		public bool StoreDataSettings { get; set; } = true;
-		public bool StoreVisualOptions { get; set; } = true;
 		public bool StoreFormatRules { get; set; }
 		public OptionsColumnLayout Columns { get; } = new OptionsColumnLayout();
 	}
@@ -712,14 +726,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool ShowGroupSummaryEditorItem { get; set; }
 		public bool ShowConditionalFormattingItem { get; set; }
 		public bool ShowGroupSortSummaryItems { get; set; } = true;
-		public bool ShowAutoFilterRowItem { get; set; } = true;
 	}
 	public class GridOptionsDetail
 	{
 		public bool AllowZoomDetail { get; set; } = true;
 		public bool AllowExpandEmptyDetails { get; set; }
 		public bool EnableMasterViewMode { get; set; } = true;
-		public bool ShowDetailTabs { get; set; } = true;
 		public DetailExpandButtonMode SmartDetailExpandButtonMode { get; set; }
 	}
 	public class GridOptionsClipboard
@@ -728,36 +740,34 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public DefaultBoolean CopyCollapsedData { get; set; }
 		public DefaultBoolean AllowCopy { get; set; }
 		public DevExpress.Export.ClipboardMode ClipboardMode { get; set; }
-		public DefaultBoolean CopyColumnHeaders { get; set; }
 	}
 	public class GridOptionsFind
 	{
 		public bool AllowFindPanel { get; set; } = true;
-		public bool AlwaysVisible { get; set; }
 	}
 	public class GridViewAppearances
 	{
 		public AppearanceObject Row { get; } = new AppearanceObject();
-		public AppearanceObject EvenRow { get; } = new AppearanceObject();
-		public AppearanceObject OddRow { get; } = new AppearanceObject();
-		public AppearanceObject FocusedRow { get; } = new AppearanceObject();
-		public AppearanceObject FocusedCell { get; } = new AppearanceObject();
-		public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-		public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
 		public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
-		public AppearanceObject GroupRow { get; } = new AppearanceObject();
-		public AppearanceObject GroupPanel { get; } = new AppearanceObject();
-		public AppearanceObject FooterPanel { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
-		public AppearanceObject ViewCaption { get; } = new AppearanceObject();
 	}
 
+	public class RowCellCustomDrawEventArgs : EventArgs
+	{
+		internal RowCellCustomDrawEventArgs(int rowHandle, GridColumn column, object value, string text, AppearanceObject appearance) { RowHandle = rowHandle; Column = column; CellValue = value; DisplayText = text; Appearance = appearance; }
+		public int RowHandle { get; }
+		public GridColumn Column { get; }
+		public object CellValue { get; }
+		public string DisplayText { get; set; }
+		public AppearanceObject Appearance { get; }
+		public bool Handled { get; set; }
+	}
+	public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
 	public class RowStyleEventArgs : EventArgs
 	{
 		public RowStyleEventArgs(int rowHandle) { RowHandle = rowHandle; }
 		public int RowHandle { get; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public bool HighPriority { get; set; }
 	}
 	public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 	public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
@@ -795,22 +805,18 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public GridOptionsFind OptionsFind { get; } = new GridOptionsFind();
 		public GridViewAppearances Appearance { get; } = new GridViewAppearances();
 		public DrawFocusRectStyle FocusRectStyle { get; set; }
-		public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
 		public int ColumnPanelRowHeight { get; set; } = -1;
 		public int RowHeight { get; set; } = -1;
-		public int GroupCount => Columns.Count(c => c.GroupIndex >= 0);
-		public GridView SourceView => this;
 		public object SourceRow => GetFocusedRow();
-		public int SourceRowHandle => FocusedRowHandle;
-		public string ViewCaption { get; set; }
 		public string GroupFormat { get; set; }
-		public GridColumnSummaryItemCollection GroupSummary { get; } = new GridColumnSummaryItemCollection();
 		public event RowCellStyleEventHandler RowCellStyle;
+		public event RowCellCustomDrawEventHandler CustomDrawCell;
 		public event RowStyleEventHandler RowStyle;
 		public event InitNewRowEventHandler InitNewRow;
 		public event PopupMenuShowingEventHandler PopupMenuShowing;
 		public event EventHandler RowClick;
 		internal override bool Editable => OptionsBehavior.Editable && !OptionsBehavior.ReadOnly;
+		internal override bool ShowFooter => OptionsView.ShowFooter;
 		internal override bool MultiSelect => OptionsSelection.MultiSelect;
 		internal override bool ShowHeaders => OptionsView.ShowColumnHeaders;
 		internal override bool AllowSort => OptionsCustomization.AllowSort;
@@ -826,15 +832,25 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return h;
 		}
 		public ViewInfo.GridHitInfo CalcHitInfo(int x, int y) => CalcHitInfo(new Point(x, y));
-		internal override void FormatCell(int rowHandle, GridColumn c, DataGridViewCellStyle style)
+		internal override void FormatCell(DataGridViewCellFormattingEventArgs e, GridColumn c)
 		{
+			int rowHandle = e.RowIndex;
 			var rs = new RowStyleEventArgs(rowHandle);
 			RowStyle?.Invoke(this, rs);
-			Apply(rs.Appearance, style);
-			if (RowCellStyle == null) return;
-			var a = new RowCellStyleEventArgs { RowHandle = rowHandle, Column = c, CellValue = GetRowCellValue(rowHandle, c) };
-			RowCellStyle(this, a);
-			Apply(a.Appearance, style);
+			Apply(rs.Appearance, e.CellStyle);
+			if (RowCellStyle != null)
+			{
+				var a = new RowCellStyleEventArgs { RowHandle = rowHandle, Column = c, CellValue = GetRowCellValue(rowHandle, c) };
+				RowCellStyle(this, a);
+				Apply(a.Appearance, e.CellStyle);
+			}
+			if (CustomDrawCell != null && e.Value is string text)
+			{
+				var d = new RowCellCustomDrawEventArgs(rowHandle, c, GetRowCellValue(rowHandle, c), text, new AppearanceObject());
+				CustomDrawCell(this, d);
+				Apply(d.Appearance, e.CellStyle);
+				if (d.DisplayText != text) { e.Value = d.DisplayText; e.FormattingApplied = true; }
+			}
 		}
 		static void Apply(AppearanceObject a, DataGridViewCellStyle s)
 		{
@@ -874,11 +890,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 		public GridColumn Column { get; internal set; }
 		public GridHitTest HitTest { get; internal set; }
 		public bool InRow => RowHandle >= 0;
-		public bool InRowCell => HitTest == GridHitTest.RowCell;
 		public bool InColumn => HitTest == GridHitTest.Column;
-		public bool InColumnPanel => HitTest == GridHitTest.Column;
-		public bool InGroupPanel => false;
-		public bool IsValid => true;
 	}
 }
 
@@ -896,9 +908,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 {
 	public class BandedGridColumn : GridColumn
 	{
-		public GridBand OwnerBand { get; set; }
-		public int ColVIndex { get; set; }
-		public int RowIndex { get; set; }
 	}
 	public class BandedGridColumnCollection : Collection<BandedGridColumn>
 	{
@@ -912,7 +921,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 		public bool Visible { get; set; } = true;
 		public int Width { get; set; }
 		public BandedGridColumnCollection Columns { get; } = new BandedGridColumnCollection();
-		public GridBandCollection Children { get; } = new GridBandCollection();
 		public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
 	}
 	public class GridBandCollection : Collection<GridBand>
@@ -926,4 +934,15 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 		public BandedGridView(GridControl grid) : base(grid) { }
 		public GridBandCollection Bands { get; } = new GridBandCollection();
 	}
+}
+
+namespace DevExpress.XtraGrid.Views.Layout
+{
+	/// <summary>The card layout view, shown as a grid.</summary>
+	public class LayoutView : DevExpress.XtraGrid.Views.Grid.GridView { }
+}
+
+namespace DevExpress.XtraGrid.Views.Layout.ViewInfo
+{
+	public class LayoutViewHitInfo : DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitInfo { }
 }

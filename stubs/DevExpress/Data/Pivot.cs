@@ -49,21 +49,16 @@ namespace DevExpress.XtraPivotGrid
 		public bool HasFilter => Values.Count > 0 || FilterType == PivotFilterType.Included;
 		public void Clear() { Values.Clear(); FilterType = PivotFilterType.Excluded; }
 		public void Add(object value) { Values.Add(value); }
-		public void ValuesIncluded(object[] values) { Values.Clear(); Values.AddRange(values); FilterType = PivotFilterType.Included; }
 	}
 	public class PivotGridFieldToolTips
 	{
 		public string ValueText { get; set; }
-		public string HeaderText { get; set; }
 	}
 	public class PivotGridFieldOptions
 	{
 		public bool AllowEdit { get; set; } = true;
-		public bool AllowDrag { get; set; } = true;
 		public bool AllowFilter { get; set; } = true;
 		public bool AllowSort { get; set; } = true;
-		public bool ShowGrandTotal { get; set; } = true;
-		public bool ShowTotals { get; set; } = true;
 	}
 
 	/// <summary>A field: where it sits (area, index), how its values group and how the data area sums it.</summary>
@@ -86,16 +81,12 @@ namespace DevExpress.XtraPivotGrid
 		public PivotSortOrder SortOrder { get; set; }
 		public FormatInfo CellFormat { get; } = new FormatInfo();
 		public FormatInfo ValueFormat { get; } = new FormatInfo();
-		public FormatInfo TotalValueFormat { get; } = new FormatInfo();
-		public FormatInfo GrandTotalCellFormat { get; } = new FormatInfo();
 		public PivotGridCustomTotalCollection CustomTotals { get; } = new PivotGridCustomTotalCollection();
 		public PivotGridFieldFilterValues FilterValues { get; } = new PivotGridFieldFilterValues();
 		public PivotGridFieldToolTips ToolTips { get; } = new PivotGridFieldToolTips();
 		public PivotGridFieldOptions Options { get; } = new PivotGridFieldOptions();
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public RepositoryItem FieldEdit { get; set; }
 		public object Tag { get; set; }
-		public string UnboundExpression { get; set; }
 		public DevExpress.Data.UnboundColumnType UnboundType { get; set; }
 		public PivotGridControl PivotGrid { get; internal set; }
 		public override string ToString() => Caption;
@@ -142,20 +133,13 @@ namespace DevExpress.XtraPivotGrid
 	{
 		public bool ProvideDataByColumns { get; set; } = true;
 		public bool ProvideColumnGrandTotals { get; set; }
-		public bool ProvideRowGrandTotals { get; set; }
-		public bool ProvideColumnTotals { get; set; }
-		public bool ProvideRowTotals { get; set; }
 		public int UpdateDelay { get; set; }
-		public bool SelectionOnly { get; set; }
 	}
 	public class PivotGridOptionsView
 	{
 		public bool ShowColumnGrandTotals { get; set; } = true;
 		public bool ShowRowGrandTotals { get; set; } = true;
-		public bool ShowFilterHeaders { get; set; } = true;
-		public bool ShowDataHeaders { get; set; } = true;
 		public bool ShowColumnHeaders { get; set; } = true;
-		public bool ShowRowHeaders { get; set; } = true;
 	}
 
 	public class PivotDrillDownDataRow
@@ -239,7 +223,7 @@ namespace DevExpress.XtraPivotGrid
 	}
 
 	/// <summary>Groups the bound rows by the row and column fields and summarises each data field per cell, with grand totals.</summary>
-	public class PivotGridControl : UserControl, ISupportInitialize, ISupportXtraSerializer
+	public class PivotGridControl : DevExpress.XtraEditors.Container.EditorContainer, ISupportInitialize, ISupportXtraSerializer
 	{
 		readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, BackgroundColor = SystemColors.Window, SelectionMode = DataGridViewSelectionMode.CellSelect };
 		object dataSource;
@@ -273,7 +257,6 @@ namespace DevExpress.XtraPivotGrid
 		public string ActiveFilterString { get; set; } = "";
 		public PivotGridOptionsChartDataSource OptionsChartDataSource { get; } = new PivotGridOptionsChartDataSource();
 		public PivotGridOptionsView OptionsView { get; } = new PivotGridOptionsView();
-		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public object MenuManager { get; set; }
 		public event PivotGridCustomSummaryEventHandler CustomSummary;
 		public event PivotGridCustomFieldSortEventHandler CustomFieldSort;
@@ -364,11 +347,6 @@ namespace DevExpress.XtraPivotGrid
 			}
 		}
 		/// <summary>The summary for a row key and column key (null = grand total) of a data field.</summary>
-		public object GetCellValue(object[] rowKey, object[] colKey, PivotGridField dataField)
-		{
-			var rows = Enumerable.Range(0, list.Count).Where(i => Included(i) && (rowKey == null || KeyComparer.Instance.Equals(rowFields.Select(f => Key(i, f)).ToArray(), rowKey)) && (colKey == null || KeyComparer.Instance.Equals(colFields.Select(f => Key(i, f)).ToArray(), colKey))).ToList();
-			return Summary(dataField, rows, RF(rowKey), CF(colKey));
-		}
 		bool Included(int i)
 		{
 			foreach (var f in Fields)
@@ -498,7 +476,6 @@ namespace DevExpress.XtraPivotGrid
 		public void ExportToXlsx(string path) { ExportWriter.Xlsx(path, Headers, TextRows); }
 		public void ExportToXlsx(string path, XlsxExportOptions options) { ExportToXlsx(path); }
 		public void ExportToText(string path) { ExportWriter.Csv(path, Headers, TextRows, '\t'); }
-		public void ExportToCsv(string path) { ExportWriter.Csv(path, Headers, TextRows, ','); }
 		public void ExportToHtml(string path) { ExportWriter.Html(path, Headers, TextRows); }
 		public void ExportToMht(string path) { ExportWriter.Html(path, Headers, TextRows); }
 		public void ExportToRtf(string path) { ExportWriter.Rtf(path, Headers, TextRows); }

@@ -46,8 +46,6 @@ namespace DevExpress.XtraReports.UI
 		public bool UseBackColor { get; set; } = true;
 		public bool UseBorders { get; set; } = true;
 		public bool UseBorderColor { get; set; } = true;
-		public bool UseBorderWidth { get; set; } = true;
-		public bool UsePadding { get; set; } = true;
 	}
 	public class XRControlStyle : Component
 	{
@@ -95,7 +93,6 @@ namespace DevExpress.XtraReports.UI
 		public SummaryRunning Running { get; set; }
 		public SummaryFunc Func { get; set; }
 		public string FormatString { get; set; }
-		public bool IgnoreNullValues { get; set; }
 	}
 	public class XRControlCollection : Collection<XRControl>
 	{
@@ -107,7 +104,6 @@ namespace DevExpress.XtraReports.UI
 	{
 		public string Name { get; set; }
 		public virtual string Text { get; set; } = "";
-		public float Dpi { get; set; } = 100;
 		public PaddingInfo Padding { get; set; }
 		public string StyleName { get; set; }
 		public BorderSide Borders { get; set; }
@@ -119,9 +115,7 @@ namespace DevExpress.XtraReports.UI
 		public TextAlignment TextAlignment { get; set; }
 		public bool Visible { get; set; } = true;
 		public bool Multiline { get; set; }
-		public bool CanGrow { get; set; } = true;
 		public bool WordWrap { get; set; } = true;
-		public PointF LocationFloat { get; set; }
 		public SizeF SizeF { get; set; }
 		public StylePriority StylePriority { get; } = new StylePriority();
 		public XRBindingCollection DataBindings { get; } = new XRBindingCollection();
@@ -232,8 +226,6 @@ namespace DevExpress.XtraReports.UI
 		public ReportPrintOptions ReportPrintOptions { get; } = new ReportPrintOptions();
 		public bool RequestParameters { get; set; } = true;
 		public string Version { get; set; }
-		public Margins Margins { get; set; } = new Margins(100, 100, 100, 100);
-		public bool Landscape { get; set; }
 		public event PrintEventHandler BeforePrint;
 		public void CreateDocument()
 		{
@@ -280,6 +272,5 @@ namespace DevExpress.XtraReports.UI
 				f.ShowDialog();
 			}
 		}
-		public void ShowPreviewDialog() { ShowPreview(); }
 	}
 }

@@ -57,8 +57,6 @@ namespace DevExpress.XtraTreeList.Nodes
 		internal TreeListNodes(TreeList owner, TreeNodeCollection inner) { this.owner = owner; Inner = inner; }
 		public int Count => Inner.Count;
 		public TreeListNode this[int index] => (TreeListNode)Inner[index].Tag;
-		public TreeListNode FirstNode => Count > 0 ? this[0] : null;
-		public TreeListNode LastNode => Count > 0 ? this[Count - 1] : null;
 		public void Clear() { Inner.Clear(); }
 		public void Remove(TreeListNode node) { Inner.Remove(node.Inner); }
 		public IEnumerator<TreeListNode> GetEnumerator() => Inner.Cast<TreeNode>().Select(n => (TreeListNode)n.Tag).ToList().GetEnumerator();
@@ -74,13 +72,9 @@ namespace DevExpress.XtraTreeList.Nodes
 		public int Id { get; }
 		public object Tag { get; set; }
 		public TreeListNodes Nodes { get; }
-		public TreeListNode ParentNode => Inner.Parent?.Tag as TreeListNode;
-		public bool HasChildren => Inner.Nodes.Count > 0;
-		public int Level => Inner.Level;
 		public bool Expanded { get { return Inner.IsExpanded; } set { if (value) Inner.Expand(); else Inner.Collapse(); } }
 		public int ImageIndex { get { return Inner.ImageIndex; } set { Inner.ImageIndex = value; } }
 		public int SelectImageIndex { get { return Inner.SelectedImageIndex; } set { Inner.SelectedImageIndex = value; } }
-		public int StateImageIndex { get; set; }
 		public bool Visible { get; set; } = true;
 		public bool Checked { get { return Inner.Checked; } set { Inner.Checked = value; } }
 		public object GetValue(int columnIndex) => values.TryGetValue(columnIndex, out var v) ? v : null;
@@ -90,7 +84,6 @@ namespace DevExpress.XtraTreeList.Nodes
 		public void SetValue(int columnIndex, object value) { values[columnIndex] = value; if (columnIndex == 0) Inner.Text = Convert.ToString(value); }
 		public void SetValue(TreeListColumn column, object value) { if (column != null) SetValue(column.AbsoluteIndex, value); }
 		public void SetValue(string fieldName, object value) { SetValue(TreeList.Columns[fieldName], value); }
-		public void ExpandAll() { Inner.ExpandAll(); }
 		public override string ToString() => Inner.Text;
 	}
 }
@@ -103,16 +96,11 @@ namespace DevExpress.XtraTreeList
 		public bool ShowHorzLines { get; set; } = true;
 		public bool ShowVertLines { get; set; } = true;
 		public bool ShowIndicator { get; set; } = true;
-		public bool ShowRoot { get; set; } = true;
-		public bool ShowButtons { get; set; } = true;
 		public bool ShowFocusedFrame { get; set; } = true;
-		public bool ShowCheckBoxes { get; set; }
-		public bool AutoWidth { get; set; } = true;
 	}
 	public class TreeListOptionsSelection
 	{
 		public bool EnableAppearanceFocusedCell { get; set; } = true;
-		public bool EnableAppearanceFocusedRow { get; set; } = true;
 		public bool MultiSelect { get; set; }
 	}
 	public class TreeListOptionsBehavior
@@ -120,7 +108,6 @@ namespace DevExpress.XtraTreeList
 		public bool Editable { get; set; } = true;
 		public bool AllowExpandOnDblClick { get; set; } = true;
 		public bool ReadOnly { get; set; }
-		public bool AutoChangeParent { get; set; } = true;
 	}
 	public class FocusedNodeChangedEventArgs : EventArgs
 	{
@@ -151,15 +138,12 @@ namespace DevExpress.XtraTreeList
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
 		public object DataSource { get; set; }
-		public string KeyFieldName { get; set; }
-		public string ParentFieldName { get; set; }
 		public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 		public object SelectImageList
 		{
 			get { return selectImageList; }
 			set { selectImageList = value; ImageList = value as ImageList ?? (value as ImageCollection)?.ToImageList(); }
 		}
-		public object StateImageList { get; set; }
 		public TreeListNode FocusedNode
 		{
 			get { return focused; }
@@ -185,10 +169,8 @@ namespace DevExpress.XtraTreeList
 		static IEnumerable<TreeListNode> All(TreeListNodes nodes) => nodes.SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
 		public void BeginUnboundLoad() { BeginUpdate(); }
 		public void EndUnboundLoad() { EndUpdate(); }
-		public void ClearNodes() { base.Nodes.Clear(); SetFocused(null); }
 		public void BeginInit() { }
 		public void EndInit() { }
-		public TreeListNode CalcHitNode(Point p) => GetNodeAt(p)?.Tag as TreeListNode;
 	}
 }
 
@@ -214,7 +196,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public VGridRows ChildRows { get; } = new VGridRows();
 		public RowProperties Properties { get; set; } = new RowProperties();
-		public bool HasChildren => ChildRows.Count > 0;
 	}
 	public class CategoryRow : BaseRow
 	{
@@ -248,7 +229,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
 		public BaseRow Row { get; }
 		public AppearanceObject Appearance { get; }
 		public object CellValue => Row.Properties.Value;
-		public string CellText { get; set; }
 		public bool Handled { get; set; }
 	}
 	/// <summary>Saves and restores the expanded state of a vertical grid's rows as XML, keyed by caption path.</summary>
@@ -290,7 +270,6 @@ namespace DevExpress.XtraVerticalGrid
 		public AppearanceObject ReadOnlyRow { get; } = new AppearanceObject();
 		public AppearanceObject DisabledRecordValue { get; } = new AppearanceObject();
 		public AppearanceObject DisabledRow { get; } = new AppearanceObject();
-		public AppearanceObject RowHeaderPanel { get; } = new AppearanceObject();
 	}
 	public class VGridOptionsView
 	{
@@ -299,7 +278,7 @@ namespace DevExpress.XtraVerticalGrid
 		public bool ShowFocusedFrame { get; set; } = true;
 	}
 	/// <summary>Rows of caption and value: category rows (click to expand or collapse) over editor rows, in a two-column DataGridView.</summary>
-	public class VGridControl : UserControl, ISupportInitialize
+	public class VGridControl : DevExpress.XtraEditors.Container.EditorContainer, ISupportInitialize, DevExpress.Utils.Serializing.ISupportXtraSerializer
 	{
 		readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, ColumnHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, SelectionMode = DataGridViewSelectionMode.FullRowSelect, BackgroundColor = SystemColors.Window };
 		bool pending;
@@ -314,17 +293,16 @@ namespace DevExpress.XtraVerticalGrid
 		public VGridRows Rows { get; } = new VGridRows();
 		public VGridAppearances Appearance { get; } = new VGridAppearances();
 		public VGridOptionsView OptionsView { get; } = new VGridOptionsView();
-		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
-		public int RecordWidth { get; set; } = 100;
-		public int RowHeaderWidth { get; set; } = 100;
 		public event CustomDrawRowHeaderCellEventHandler CustomDrawRowHeaderCell;
 		public event CustomDrawRowValueCellEventHandler CustomDrawRowValueCell;
 		public void BeginInit() { }
 		public void EndInit() { Fill(); }
+		public void SaveLayoutToStream(System.IO.Stream stream) { var w = new System.IO.StreamWriter(stream); w.Write(LayoutStore.WriteXmlToString(this)); w.Flush(); }
+		public void RestoreLayoutFromStream(System.IO.Stream stream) { LayoutStore.ReadXmlFromString(this, new System.IO.StreamReader(stream).ReadToEnd()); }
+		public void SaveLayoutToXml(string xmlFile) { System.IO.File.WriteAllText(xmlFile, LayoutStore.WriteXmlToString(this)); }
+		public void RestoreLayoutFromXml(string xmlFile) { if (System.IO.File.Exists(xmlFile)) LayoutStore.ReadXmlFromString(this, System.IO.File.ReadAllText(xmlFile)); }
 		public void BeginUpdate() { }
 		public void EndUpdate() { Fill(); }
-		public void ExpandAllRows() { Set(Rows, true); Fill(); }
-		public void CollapseAllRows() { Set(Rows, false); Fill(); }
 		static void Set(VGridRows rows, bool x) { foreach (var r in rows) { r.Expanded = x; Set(r.ChildRows, x); } }
 		public new void Invalidate() { Fill(); base.Invalidate(); }
 		void Schedule()
