@@ -32,8 +32,16 @@ namespace PriraTor.Utils
             {
                 // Only the first processor returned is used and any others are ignored; the result
                 // is null when the query yields no processor.
-                foreach (ManagementObject processor in new ManagementClass("Win32_Processor").GetInstances())
-                    return (string)processor["ProcessorId"];
+                try
+                {
+                    foreach (ManagementObject processor in new ManagementClass("Win32_Processor").GetInstances())
+                        return (string)processor["ProcessorId"];
+                }
+                catch (NotImplementedException)
+                {
+                    // No WMI under mono: the machine's id stands in.
+                    return File.ReadAllText("/etc/machine-id").Trim();
+                }
                 return null;
             }
         }
@@ -64,7 +72,10 @@ namespace PriraTor.Utils
         {
             get
             {
-                foreach (ManagementObject disk in new ManagementClass("Win32_LogicalDisk").GetInstances())
+                ManagementObjectCollection disks;
+                try { disks = new ManagementClass("Win32_LogicalDisk").GetInstances(); }
+                catch (NotImplementedException) { return null; } // no WMI under mono; CPUID carries the machine's id
+                foreach (ManagementObject disk in disks)
                 {
                     // Compares against the drive letter of the system folder, e.g. a system
                     // directory of C:\Windows\system32 gives C:. If no disk matches, the loop ends

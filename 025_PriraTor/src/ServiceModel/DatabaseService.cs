@@ -180,13 +180,13 @@ namespace PriraTor.ServiceModel
             {
                 // A path that does not exist is not created as given. A file at a fixed name under
                 // the user's Documents folder is opened or created instead.
-                string dblocation = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\MelbeLio";
+                string dblocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "MelbeLio");
 
                 if (!Directory.Exists(dblocation))
                     Directory.CreateDirectory(dblocation);
 
                 // The built-in template is written to this path even when a file is already there.
-                return this.CreateNewAndOpenDatabase(dblocation + @"\MyTradingDiary.tdbx");
+                return this.CreateNewAndOpenDatabase(Path.Combine(dblocation, "MyTradingDiary.tdbx"));
             }
 
             return true;

@@ -1,5 +1,5 @@
 // A journal for the framework tests: the container joined as the program joins it (the framework's registries and a
-// silent feedback service) over a new journal file made from the template SQL and opened by DatabaseService.
+// silent feedback service) over a new journal that DatabaseService writes out from the embedded template.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -33,19 +33,6 @@ namespace PriraTor.Tests.Framework
                 providers.Rows.Add("SQL Server Compact", "SQL Server Compact stand-in", "System.Data.SqlServerCe.4.0", typeof(SqlCeProviderFactory).AssemblyQualifiedName);
 
             FileName = Path.Combine(Path.GetTempPath(), "framework-" + Guid.NewGuid().ToString("N") + ".tdbx");
-            using (var engine = new SqlCeEngine("Data Source=" + FileName))
-                engine.CreateDatabase();
-            var template = File.ReadAllText(Path.Combine(RepositoryRoot(), "002_PriraTor", "Database", "Trades.sql"));
-            using (var connection = new SqlCeConnection("Data Source=" + FileName))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    // The upgrade steps of an old journal expect at least one account (the program's first run makes one).
-                    command.CommandText = template + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Primary account', 'USD', CURRENT_TIMESTAMP);";
-                    command.ExecuteNonQuery();
-                }
-            }
 
             var builder = new ContainerBuilder();
             builder.RegisterModule(new ServiceRegistry());
@@ -55,11 +42,12 @@ namespace PriraTor.Tests.Framework
             builder.RegisterModule(new WinformsDatabaseServiceRegistry());
             builder.RegisterType<SilentFeedback>().As<IUIFeedbackService>().SingleInstance();
             Container = builder.Build();
-            if (!Container.Resolve<IDatabaseService>().LoadDatabase(FileName))
-                throw new InvalidOperationException("The journal did not open: " + SilentFeedback.Last);
+            // A new journal, written out from the template the framework embeds, as File > New does.
+            if (!Container.Resolve<IDatabaseService>().CreateNewAndOpenDatabase(FileName))
+                throw new InvalidOperationException("The journal was not created: " + SilentFeedback.Last);
         }
 
-        private static string RepositoryRoot()
+        internal static string RepositoryRoot()
         {
             var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(JournalFixture).Assembly.Location));
             while (!File.Exists(Path.Combine(dir.FullName, "PriraTor.sln")))
@@ -74,10 +62,11 @@ namespace PriraTor.Tests.Framework
             File.Delete(FileName);
         }
 
-        private sealed class SilentFeedback : IUIFeedbackService
+        internal sealed class SilentFeedback : IUIFeedbackService
         {
             public static string Last;
-            public void AddStatusText(string message, MessageType messageType) { if (messageType == MessageType.Error) Last = message; }
+            public static readonly List<string> Errors = new List<string>();
+            public void AddStatusText(string message, MessageType messageType) { if (messageType == MessageType.Error) Errors.Add(Last = message); }
             public void AddStatusText(string message, MessageType messageType, MessageCategory category) { AddStatusText(message, messageType); }
             public void ReportProgress(string prefix, int all, int current) { }
             public void StartProgress() { }

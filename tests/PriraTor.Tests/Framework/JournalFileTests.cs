@@ -1,0 +1,130 @@
+// Journal files through DatabaseService as the container joins it: a new journal keeps what is written to it across
+// close, reopen and backup; an older journal is brought forward by the upgrade steps; a file that is no journal is refused.
+using System;
+using System.Data.SqlServerCe;
+using System.IO;
+using System.Linq;
+using Autofac;
+using PriraTor.Common;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Services;
+using PriraTor.Database.Extensibility.Skeletons;
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ServiceModel;
+using PriraTor.ServiceModel;
+using Xunit;
+
+namespace PriraTor.Tests.Framework
+{
+    public class JournalFileTests : IClassFixture<JournalFixture>
+    {
+        private readonly JournalFixture _journal;
+        private readonly IDatabaseService _db;
+
+        public JournalFileTests(JournalFixture journal)
+        {
+            _journal = journal;
+            _db = journal.Container.Resolve<IDatabaseService>();
+        }
+
+        // Opens a file as the program does: load, then tell the services that cache rows.
+        private bool Open(string file)
+        {
+            var opened = _db.LoadDatabase(file);
+            _journal.Container.Resolve<IMessagingService>().DatabaseReloaded();
+            return opened;
+        }
+
+        private T Service<T>() { return _journal.Container.Resolve<T>(); }
+
+        [Fact]
+        public void ANewJournalKeepsItsAccountAndTradesAcrossCloseReopenAndBackup()
+        {
+            var account = Service<IAccountDatabaseService>().Create("Journal", "", "J1", "", "", "", null, "EUR", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = Service<IInstrumentDatabaseService>().Create("JRNL", "JRNL", "JRNL", "EUR", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trades = Service<ITradeDatabaseService>();
+            trades.Create(100, 10.5m, new DateTime(2021, 5, 3), "j1", 1.25m, "", instrument, 0, account, 1);
+            // The table-direct insert writes by column ordinal, as statement imports do.
+            trades.BulkInsert(new[] { new TradeSkeleton { Shares = -100, Price = 12.25m, Date = new DateTime(2021, 6, 1), Instrument = instrument, TransactionID = "j2", Commission = -2, Exchange = "", AccountID = account.ID, ExchangeRateToBase = 1 } });
+
+            _db.CloseDatabase();
+            Assert.False(_db.IsDatabaseOpen);
+            Assert.True(Open(_journal.FileName));
+            Assert.Equal("EUR", Service<IAccountDatabaseService>().GetAll().Single(a => a.ID == account.ID).BaseCurrency);
+            var read = Service<ITradeDatabaseService>().GetByAccountID(account.ID).OrderBy(t => t.Date).ToArray();
+            Assert.Equal(new[] { 100m, -100m }, read.Select(t => t.Shares));
+            Assert.Equal(new[] { 10.5m, 12.25m }, read.Select(t => t.Price));
+            Assert.Equal(new[] { -1.25m, -2m }, read.Select(t => t.Commission));
+            Assert.All(read, t => Assert.Equal(instrument.ID, t.Instrument.ID));
+
+            var backup = _journal.FileName + ".backup.tdbx";
+            try
+            {
+                _db.BackupTo(backup);
+                Assert.True(Open(backup));
+                Assert.Equal(2, Service<ITradeDatabaseService>().GetByAccountID(account.ID).Count());
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(backup);
+            }
+        }
+
+        [Fact]
+        public void AnOlderJournalIsBroughtToTheCurrentVersion()
+        {
+            var old = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            using (var engine = new SqlCeEngine("Data Source=" + old))
+                engine.CreateDatabase();
+            using (var connection = new SqlCeConnection("Data Source=" + old))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    // The base tables at 2.0.2000.0 with an account (step 2626 gives the orders of old journals its ID).
+                    command.CommandText = File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql"))
+                        + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Old account', 'USD', CURRENT_TIMESTAMP);";
+                    command.ExecuteNonQuery();
+                }
+            }
+            try
+            {
+                JournalFixture.SilentFeedback.Errors.Clear();
+                Assert.True(Open(old));
+                Assert.Empty(JournalFixture.SilentFeedback.Errors);
+                Assert.Equal(typeof(DatabaseService).Assembly.GetName().Version.ToString(), Service<ISettingDatabaseService>().GetByName("__DBVersion").ValueAsAsciiString);
+                // The old account, read with the columns the steps added, takes a trade with the columns they added.
+                var account = Service<IAccountDatabaseService>().GetAll().Single();
+                Assert.Equal(ForexPositionSortingMethod.FirstInFirstOut, account.AssigningMethod);
+                var instrument = Service<IInstrumentDatabaseService>().Create("OLD", "OLD", "OLD", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+                Service<ITradeDatabaseService>().Create(10, 5, new DateTime(2021, 1, 4), "o1", 0, "", instrument, 0, account, 1);
+                Assert.Single(Service<ITradeDatabaseService>().GetByAccountID(account.ID));
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(old);
+            }
+        }
+
+        [Fact]
+        public void AFileThatIsNoJournalIsRefusedAndKeptAsOld()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "nojournal-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            File.WriteAllText(file, "this is not a journal, but some text long enough to stand where a header would be");
+            try
+            {
+                Assert.False(Open(file));
+                Assert.False(_db.IsDatabaseOpen);
+                Assert.True(File.Exists(file + ".old"));
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(file);
+                File.Delete(file + ".old");
+            }
+        }
+    }
+}
