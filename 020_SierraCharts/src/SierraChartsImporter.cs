@@ -13,7 +13,7 @@ using PriraTor.Plugin.Utils;
 
 namespace SierraCharts
 {
-    public class SierraChartsImporter
+    public class SierraChartsImporter : IImportPlugin
     {
         /// <summary>
         /// en-US fixes how export dates and numbers are read, whatever the machine's regional
@@ -112,6 +112,11 @@ namespace SierraCharts
         }
 
         public bool ThirdButtonEnabled
+        {
+            get { return false; }
+        }
+
+        public bool Hidden
         {
             get { return false; }
         }

@@ -12,6 +12,7 @@ using System.Data;
 using System.Globalization;
 using System.Reflection;
 using PriraTor.Common;
+using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using PriraTor.Plugin.Utils;

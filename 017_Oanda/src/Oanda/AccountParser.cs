@@ -7,7 +7,6 @@ using Oanda.View;
 using PriraTor.Common;
 using PriraTor.Common.Feedback;
 using PriraTor.Common.Import;
-using PriraTor.Common.Reconciliation;
 using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using PM = PriraTor.Plugin.Model;

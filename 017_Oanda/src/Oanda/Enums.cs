@@ -12,6 +12,7 @@ namespace Oanda
     internal enum AuthorizationResult
     {
         Success,
+        Successful = Success,
         UserDenied,
         RandomDoesNotMatch,
         BrowserClosed
