@@ -1,10 +1,13 @@
 /*
  * The part of ImporterWorker that the worker thread runs: the plugin reads its statements for the clicked button,
- * and each statement is added to its account (asking about a differing account ID when the settings say so).
+ * and each statement is added to its account (asking about a differing account ID when the settings say so); the
+ * progress ends in any case, which makes the main window refresh. AssignPositions ends AddStatement: positions are
+ * built from the new trades and the bindings moved onto them.
  */
 using System;
 using PriraTor.Common.Feedback;
 using PriraTor.Framework;
+using PriraTor.Framework.ModelExtension;
 
 namespace PriraTor.ServiceModel
 {
@@ -12,6 +15,7 @@ namespace PriraTor.ServiceModel
     {
         private void WorkerThread()
         {
+            Context.FeedbackService.StartProgress();
             try
             {
                 var statements = ImportPlugin.DoImport(Context, (PriraTor.Plugin.Import.ImportButton)ImportButton);
@@ -32,6 +36,20 @@ namespace PriraTor.ServiceModel
             {
                 Context.FeedbackService.AddStatusText(SR.IS_ImportFailed + " " + ex.Message, MessageType.Error);
             }
+            finally
+            {
+                Context.FeedbackService.EndProgress();
+            }
+        }
+
+        private void AssignPositions(AccountExt account, PriraTor.Plugin.Model.Statement statement, ImportCacheWorkingContext cache)
+        {
+            positionAssignmentService.RepartitionPositionsAllByAccount(account, false);
+            UpdateLastAssigned(account);
+            UpdateCashTransactionBindings();
+            UpdateSplitBindings(statement, cache);
+            UpdateOrderBindings(account);
+            AssignStrategies(statement, cache, account);
         }
     }
 }

@@ -333,6 +333,7 @@ namespace PriraTor.ServiceModel
       // adds only new records.
       RemoveKnownData(account, statement, cache);
       ImportData(account, statement, cache, setCommissionAlwaysNegative);
+      AssignPositions(account, statement, cache);
       // DateTime.MinValue means the statement has no end date; LastImportDate is then left
       // unchanged.
       if (statement.EndDate != DateTime.MinValue) {

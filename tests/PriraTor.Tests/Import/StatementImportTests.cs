@@ -1,0 +1,147 @@
+// A broker statement through ImporterWorker into a new journal: the CSV importer's parser reads the file (its DoImport
+// opens a file dialog) and the worker's own import steps, those AddStatement takes after its licence check, write it.
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Autofac;
+using PriraTor.Common.Feedback;
+using PriraTor.Common.Import;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Services;
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.ServiceModel;
+using PriraTor.Plugin.Import;
+using PriraTor.Plugin.Model;
+using PriraTor.ServiceModel;
+using PriraTor.Tests.Framework;
+using PriraTor.Tests.Plugins;
+using Xunit;
+
+namespace PriraTor.Tests.Import
+{
+    public class StatementImportTests : IClassFixture<JournalFixture>
+    {
+        private const string Csv =
+            "B1,2024-03-01 10:00,ACME,Acme Corp,100,10,,gp,,USD,,,,,,,\r\n" +
+            "B2,2024-03-04 10:00,ACME,Acme Corp,50,12,,gp,,USD,,,,,,,\r\n" +
+            "S1,2024-03-05 10:00,ACME,Acme Corp,-150,13,,gp,,USD,,,,,,,\r\n" +
+            "B3,2024-03-06 10:00,ZETA,Zeta Inc,20,5,,gp,,USD,,,,,,,\r\n";
+
+        private readonly IContainer _c;
+
+        public StatementImportTests(JournalFixture journal)
+        {
+            _c = journal.Container;
+        }
+
+        private AccountExt NewAccount(string id)
+            => _c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", "CSVImporter", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+
+        private ImportContext Context(AccountExt account, IUIFeedbackService feedback)
+            => (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
+                account, feedback, _c.Resolve<ICurrencyRateSeachService>(), _c.Resolve<ISettingsService>(), _c.Resolve<ITradeDatabaseService>(),
+                _c.Resolve<IInstrumentDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<Common.Services.ICurrencyRateDownloader>(),
+                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>() });
+
+        private void Import(AccountExt account)
+        {
+            var context = Context(account, _c.Resolve<IUIFeedbackService>());
+            var plugin = new CSVImporter.CSVImporter();
+            plugin.Initialize(context);
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(path, Csv, new UTF8Encoding(false));
+            var statement = (Statement)Step(plugin, "ParseFile", path);
+            File.Delete(path);
+
+            var worker = _c.Resolve<IImporterWorker>();
+            worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
+            var cache = new ImportCacheWorkingContext(account, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>(),
+                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>());
+            Step(worker, "RequestConversionRates", statement);
+            Step(worker, "AddTransfers", account, statement, cache);
+            Step(worker, "UpdateTemporaryTrades", account, statement, cache);
+            Step(worker, "RemoveKnownData", account, statement, cache);
+            Step(worker, "ImportData", account, statement, cache, false);
+            Step(worker, "AssignPositions", account, statement, cache);
+        }
+
+        private static object Step(object target, string method, params object[] args)
+        {
+            try
+            {
+                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        [Fact]
+        public void BuysAndSellsBecomeTradesInstrumentsAndPositions()
+        {
+            var account = NewAccount("IMP1");
+            Import(account);
+
+            var trades = account.Trades.OrderBy(t => t.Date).ToArray();
+            Assert.Equal(new[] { "B1", "B2", "S1", "B3" }, trades.Select(t => t.TransactionID));
+            Assert.Equal(new[] { 100m, 50m, -150m, 20m }, trades.Select(t => t.Shares));
+            Assert.Equal(new[] { "ACME", "ACME", "ACME", "ZETA" }, trades.Select(t => t.Instrument.Ticker));
+
+            var positions = account.Positions.OrderBy(p => p.StartDate).ToArray();
+            Assert.Equal(2, positions.Length);
+            Assert.True(positions[0].IsClosed);
+            // 100 bought at 10 and 50 at 12, all sold at 13.
+            Assert.Equal(350m, positions[0].Profit);
+            Assert.False(positions[1].IsClosed);
+            Assert.Equal("ZETA", positions[1].Instrument.Ticker);
+            Assert.Equal(20m, positions[1].ActualShares);
+        }
+
+        [Fact]
+        public void ASecondImportOfTheSameFileAddsNothing()
+        {
+            var account = NewAccount("IMP2");
+            Import(account);
+            Import(account);
+
+            Assert.Equal(4, account.Trades.Count());
+            Assert.Equal(2, account.Positions.Count());
+            Assert.Equal(2, _c.Resolve<IInstrumentDatabaseService>().GetAll().Count(i => i.Ticker == "ACME" || i.Ticker == "ZETA"));
+        }
+
+        private sealed class UiServices : PluginServices, IUIFeedbackService
+        {
+            public AccountIDResult RequestAccountIDDiff(string currentAccountID, string statementAccountID) => AccountIDResult.OriginalAccount;
+            public DialogResultEx RequestAnswer(string question) => DialogResultEx.No;
+            public DialogResultEx RequestTransfersForm(List<ITransfer> transfer) => DialogResultEx.Cancel;
+        }
+
+        [Fact]
+        public void TheWorkerThreadImportsNothingWhileTheLicenceRefuses()
+        {
+            var account = NewAccount("IMP3");
+            var services = new UiServices { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv") };
+            File.WriteAllText(services.FileName, "Narration,Date,Type,Code,Units,Cost,Brokerage,Amount,Price,Ref\r\n" +
+                "CBAU,02/11/2016,BUY,CBA,100,75.00,19.95,7519.95,75.20,1410422\r\n");
+            var context = Context(account, services);
+            IImportPlugin plugin = new CommSec.CommSecImporter();
+            plugin.Initialize(context);
+            var worker = _c.Resolve<IImporterWorker>();
+            worker.Initialize(plugin, context, ImportService.ImportButton.First, account);
+            worker.Start();
+            while (worker.ImportRunning)
+                Thread.Sleep(20);
+            File.Delete(services.FileName);
+
+            Assert.Contains("The journal is in read-only mode: nothing is imported.", services.StatusTexts);
+            Assert.Contains("Import finished.", services.StatusTexts);
+            Assert.Empty(account.Trades);
+        }
+    }
+}
