@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using PriraTor.Common;
+using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Model;
 using PriraTor.Plugin.Utils;
 

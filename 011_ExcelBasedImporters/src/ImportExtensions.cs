@@ -1,8 +1,7 @@
-// Calls the importers make in a shorter form than the SDK declares: EnsureInstrument without an exchange (optional
-// arguments by name) and AddStatusText without a message type (all callers report a line they could not parse).
+// A call the importers make in a shorter form than the SDK declares: EnsureInstrument without an exchange (optional
+// arguments by name).
 using System;
 using PriraTor.Common;
-using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Import;
 
 namespace ExcelBasedImporters
@@ -13,11 +12,6 @@ namespace ExcelBasedImporters
             OptionType optionType = OptionType.None, DateTime? expiration = null, decimal multiplier = 1, decimal strikePrice = 0, string underlyingSymbol = null, string exchange = "")
         {
             return db.EnsureInstrument(symbol, instrumentName, currency, type, optionType, expiration, multiplier, strikePrice, underlyingSymbol, exchange);
-        }
-
-        public static void AddStatusText(this IFeedbackService feedback, string message)
-        {
-            feedback.AddStatusText(message, MessageType.Warning);
         }
     }
 }

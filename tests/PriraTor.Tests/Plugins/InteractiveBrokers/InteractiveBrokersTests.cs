@@ -67,11 +67,15 @@ namespace PriraTor.Tests.Plugins
             var statement = new Statement();
 
             plugin.ParseLine("ACT_INF|U7654321|Test Account|Individual", statement);
-            plugin.ParseLine("STK_TRD|U7654321|BUY|AAPL|AAPL|NASDAQ|LMT|20210302|10:15:30|USD|100|120.50|-1.00|-12050.00|1|1.0", statement);
+            plugin.ParseLine("STK_TRD|U7654321|AAPL|APPLE INC|NASDAQ|BUY|LMT|20210302|10:15:30|USD|100|1|120.50|-12050.00|-1.00|1.0", statement);
 
             Assert.Equal("U7654321", statement.AccountID);
             var trade = Assert.Single(statement.Trades);
+            Assert.Equal("AAPL", trade.Ticker);
             Assert.Equal(new DateTime(2021, 3, 2, 10, 15, 30), trade.Date);
+            Assert.Equal(100m, trade.Quantity);
+            Assert.Equal(120.50m, trade.OriginalPrice);
+            Assert.Equal(-1.00m, trade.CommissionInBaseCurrency);
             Assert.Equal("USD", trade.Currency);
             Assert.False(string.IsNullOrEmpty(trade.TransactionID));
             Assert.Throws<IBException>(() => plugin.ParseLine("BOND_TRD|U7654321|BUY|X|X|X|LMT|20210302|10:15:30|USD|1|1|0|1|1|1.0", statement));
