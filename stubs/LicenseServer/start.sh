@@ -1,0 +1,24 @@
+#!/bin/sh
+# Starts the local stand-in for the maker's licence service, which always refuses: builds it if needed, makes a
+# self-signed certificate for the service's hosts and has mono trust it (cert-sync --user), maps the hosts to
+# 127.0.0.1 in /etc/hosts, and runs the stand-in on 127.0.0.1:443 in the background (log: bin/Debug/server.log).
+set -e
+cd "$(dirname "$0")"
+out=bin/Debug
+hosts="license.journal-service.example license2.journal-service.example"
+[ -f $out/LicenseServer.exe ] || dotnet build -nologo -v q
+if [ ! -f $out/server.pfx ]; then
+	openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -keyout $out/server.key -out $out/server.crt \
+		-subj "/CN=license.journal-service.example" \
+		-addext "subjectAltName=DNS:license.journal-service.example,DNS:license2.journal-service.example" 2>/dev/null
+	openssl pkcs12 -export -in $out/server.crt -inkey $out/server.key -out $out/server.pfx -passout pass: \
+		-keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
+	# cert-sync's first pass only drops an older certificate of the same name; the pass below adds this one.
+	cert-sync --user $out/server.crt >/dev/null
+fi
+cert-sync --user $out/server.crt >/dev/null
+grep -q "license.journal-service.example" /etc/hosts || echo "127.0.0.1 $hosts" >> /etc/hosts
+if [ -f $out/server.pid ] && kill -0 "$(cat $out/server.pid)" 2>/dev/null; then exit 0; fi
+nohup mono $out/LicenseServer.exe $out/server.pfx > $out/server.log 2>&1 &
+echo $! > $out/server.pid
+sleep 1
