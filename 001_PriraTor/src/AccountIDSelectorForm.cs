@@ -176,7 +176,7 @@ internal sealed partial class AccountIdSelectorForm : XtraForm
         this.checkedListBoxControl1.CheckOnClick = true;
         resources.ApplyResources(this.checkedListBoxControl1, "checkedListBoxControl1");
         this.checkedListBoxControl1.Name = "checkedListBoxControl1";
-        this.checkedListBoxControl1.ItemCheck += new DevExpress.XtraEditors.Controls.ItemCheckEventHandler(this.checkedListBoxControl1_ItemCheck);
+        this.checkedListBoxControl1.ItemCheck += (s, e) => HandleItemCheck(e);
         // 
         // AccountIDSelectorForm
         // 

@@ -34,7 +34,7 @@ internal sealed class AccountIdLinkLabel : CompositeLinkLabel, IFlaggable
     }
     #region override
 
-    public override void DoClickAction(object sender)
+    public override void OnLinkClicked(object sender)
     {
         // Include and exclude modes edit separate lists in AccountIDSettings.
         var f = isIDExclude ? filterSettings.AccountIDSettings.Exclude : filterSettings.AccountIDSettings.Include;

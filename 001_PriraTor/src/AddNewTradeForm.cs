@@ -22,6 +22,11 @@ public sealed partial class AddNewTradeForm : DevExpress.XtraEditors.XtraForm {
     
     private AddNewTradeForm.FormMode type;
     
+    /// <summary>
+    /// BUY opens a new trade (New, AddNewSpecificOne), CLOSE closes an open position (Close, CreateNonSpreadExitTrade).
+    /// </summary>
+    public enum FormMode { BUY, CLOSE, Duplicate, New = BUY, AddNewSpecificOne = BUY, Close = CLOSE, CreateNonSpreadExitTrade = CLOSE }
+    
     private string exchange;
     
     private System.Nullable<decimal> price;

@@ -32,6 +32,7 @@ using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.Utils;
 using PriraTor.ServiceModel;
 using PriraTor.Utils;
+using Skins = AppState.dn;
 
 internal static partial class AppState
 {
@@ -103,6 +104,17 @@ internal static partial class AppState
     private static CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
 
     #region *** Skin handling ***
+
+    public enum dn
+    {
+        DevExpressStyle, DevExpressDarkStyle, Office2010Black, Office2010Blue, Office2010Silver, VisualStudio2013Dark, VisualStudio2013Light,
+        VisualStudio2013Blue, McSkin, Office2013, MetropolisDark, Metropolis, Office2016Dark, Office2016Colorful, Office2016Black
+    }
+
+    public enum StartupStep
+    {
+        InvalidLicense, LicenseExpired, TrialExpired, SubscriptionExpired, FilterManager, AccessExportPrint, AddNewFilter, RegisterWithTrial
+    }
 
     private static Dictionary<Skins, string> skinNames = new Dictionary<Skins, string>
     {
@@ -187,7 +199,7 @@ internal static partial class AppState
     public static void OpenDatabase( string filename )
     {
         cancellationTokenSource = new CancellationTokenSource();
-        selectionServiceRX.BackgroundSelectDispatcher();
+        selectionServiceRX.Initialize();
         if( filename.EndsWith( "tdb" ) )
         {
             UiFeedbackHost.ShowMessageBox( StringResources.GetGsCannotLoad13(), StringResources.GetGsNonvalidDbFormat(), MessageBoxButtons.OK, MessageBoxIcon.Information );
@@ -578,11 +590,11 @@ internal static partial class AppState
 				using( var dialog = new TrialDialog( step ) )
 				{
 					dialog.ShowDialog(MainForm);
-					if( dialog.MoreInformation )
+					if( dialog.IsPurchaseClicked() )
 					{
 						OpenPricesPage();
 					}
-					if( dialog.StartTrial )
+					if( dialog.IsStartTrialClicked() )
 					{
 						licensingService.RegisterTrial();
 					}
@@ -973,6 +985,26 @@ internal static partial class AppState
         return container.Resolve<T>();
     }
 
+    public static T con<T>()
+    {
+        return container.Resolve<T>();
+    }
+
+    public static T requestService<T>()
+    {
+        return container.Resolve<T>();
+    }
+
+    public static T GetService<T>()
+    {
+        return container.Resolve<T>();
+    }
+
+    public static T CreateForm<T>() where T : Form
+    {
+        return container.Resolve<T>();
+    }
+
     public static object ResolveNamed( string typeName )
     {
         return container.ResolveNamed<object>( typeName );
@@ -996,6 +1028,20 @@ internal static partial class AppState
         quoteFeedService = Resolve<IQuoteFeedService>();
         importService = Resolve<IImportService>();
         UpdateService = Resolve<IUpdateService>();
+
+        var framework = new PriraTorFramework( c );
+        framework.InitializeUIBinding( feedbackService );
+        PriraTor.ServiceContext.SetCurrentFrameworkProvider( new FrameworkContext { Framework = framework } );
+    }
+
+    private sealed class FrameworkContext : ICurrentFrameworkContextProvider
+    {
+        public PriraTorFramework Framework;
+
+        public PriraTorFramework GetCurrentFramework()
+        {
+            return Framework;
+        }
     }
     public static void InitializeDocking( DockManager manager, DevExpress.XtraBars.Docking2010.DocumentManager tabbedDockingManager, TabbedView tabbedView, DefaultLookAndFeel defaultLookAndFeel, MainForm mainForm, PropertiesDockContent properties )
     {

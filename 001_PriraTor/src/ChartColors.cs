@@ -82,6 +82,50 @@ public static class ChartColors {
         if  (invalidate == true)
             control.Invalidate(true);
     }
+    public static Color Background() {
+        return     WindowColor();
+    }
+    public static Color GetBackgroundColor() {
+        return     WindowColor();
+    }
+    public static Color GetHtmlBackground() {
+        return     WindowColor();
+    }
+    public static Color FontForeground() {
+        return     WindowTextColor();
+    }
+    public static Color GetZeroColor() {
+        return     WindowTextColor();
+    }
+    public static Color Active() {
+        return     HighlightColor();
+    }
+    public static Color GetBorderActive() {
+        return     HighlightColor();
+    }
+    public static Color GetBorder() {
+        return     ControlTextColor();
+    }
+    public static Color GetBackColor() {
+        return     ControlColor();
+    }
+    public static Color DefaultFlatColor() {
+        return     ControlColor();
+    }
+    public static Color FlatColor() {
+        return     ControlColor();
+    }
+    public static void Attach(Control control) {
+        RegisterControl(control);
+    }
+    public static void Detach(Control control) {
+        UnregisterControl(control);
+    }
+    public static void EnsureSplitterPosition(DevExpress.XtraEditors.SplitContainerControl splitContainer) {
+        // A splitter left outside the control (a layout saved on a larger screen) goes back to the middle.
+        if  (splitContainer.SplitterPosition <= 0 || splitContainer.SplitterPosition >= splitContainer.Width)
+            splitContainer.SplitterPosition = splitContainer.Width / 2;
+    }
     private static void OnSkinChanged(object sender, System.EventArgs e) {
         // Cleared before repainting so any brush requested during the repaint uses the new skin.
         brushes.Clear();

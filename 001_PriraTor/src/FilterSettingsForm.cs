@@ -93,7 +93,7 @@ internal sealed class FilterSettingsForm : XtraForm
         {
             foreach (var item in category.GetControls())
             {
-                this.filterSettingsViewControl1.FilterSettingsViewItems.Add(item);
+                this.filterSettingsViewControl1.Items.Add(item);
                 item.Apply();
             }
         }
@@ -387,7 +387,7 @@ internal sealed class FilterSettingsForm : XtraForm
         this.linkLabelHolderPanel2.Name = "linkLabelHolderPanel2";
 
         resources.ApplyResources(this.excludeTradingPlanLinkLabel, "excludeTradingPlanLinkLabel");
-        this.excludeTradingPlanLinkLabel.SetExclude(true);
+        this.excludeTradingPlanLinkLabel.SetExcludeMode(true);
         this.excludeTradingPlanLinkLabel.Name = "excludeTradingPlanLinkLabel";
         this.excludeTradingPlanLinkLabel.TabStop = true;
         this.excludeTradingPlanLinkLabel.UseCompatibleTextRendering = true;
@@ -429,13 +429,13 @@ internal sealed class FilterSettingsForm : XtraForm
         this.excludeLongOrShortLinkLabel.UseCompatibleTextRendering = true;
 
         resources.ApplyResources(this.excludeCurrencyLinkLabel, "excludeCurrencyLinkLabel");
-        this.excludeCurrencyLinkLabel.SetExclude(true);
+        this.excludeCurrencyLinkLabel.SetExcludeMode(true);
         this.excludeCurrencyLinkLabel.Name = "excludeCurrencyLinkLabel";
         this.excludeCurrencyLinkLabel.TabStop = true;
         this.excludeCurrencyLinkLabel.UseCompatibleTextRendering = true;
 
         resources.ApplyResources(this.excludeTagLinkLabel, "excludeTagLinkLabel");
-        this.excludeTagLinkLabel.SetExclude(true);
+        this.excludeTagLinkLabel.SetExcludeMode(true);
         this.excludeTagLinkLabel.Name = "excludeTagLinkLabel";
         this.excludeTagLinkLabel.TabStop = true;
         this.excludeTagLinkLabel.UseCompatibleTextRendering = true;
@@ -471,13 +471,13 @@ internal sealed class FilterSettingsForm : XtraForm
         this.includeLinkLabelHolderPanel1.Name = "includeLinkLabelHolderPanel1";
 
         resources.ApplyResources(this.includeTradingPlanLinkLabel, "includeTradingPlanLinkLabel");
-        this.includeTradingPlanLinkLabel.SetExclude(false);
+        this.includeTradingPlanLinkLabel.SetExcludeMode(false);
         this.includeTradingPlanLinkLabel.Name = "includeTradingPlanLinkLabel";
         this.includeTradingPlanLinkLabel.TabStop = true;
         this.includeTradingPlanLinkLabel.UseCompatibleTextRendering = true;
 
         resources.ApplyResources(this.includePortfolioLinkLabel, "includePortfolioLinkLabel");
-        this.includePortfolioLinkLabel.SetExclude(false);
+        this.includePortfolioLinkLabel.SetUseExclude(false);
         this.includePortfolioLinkLabel.Name = "includePortfolioLinkLabel";
         this.includePortfolioLinkLabel.TabStop = true;
         this.includePortfolioLinkLabel.UseCompatibleTextRendering = true;
@@ -519,13 +519,13 @@ internal sealed class FilterSettingsForm : XtraForm
         this.includeLongOrShortLinkLabel.UseCompatibleTextRendering = true;
 
         resources.ApplyResources(this.includeCurrencyLinkLabel, "includeCurrencyLinkLabel");
-        this.includeCurrencyLinkLabel.SetExclude(false);
+        this.includeCurrencyLinkLabel.SetExcludeMode(false);
         this.includeCurrencyLinkLabel.Name = "includeCurrencyLinkLabel";
         this.includeCurrencyLinkLabel.TabStop = true;
         this.includeCurrencyLinkLabel.UseCompatibleTextRendering = true;
 
         resources.ApplyResources(this.includeTagLinkLabel, "includeTagLinkLabel");
-        this.includeTagLinkLabel.SetExclude(false);
+        this.includeTagLinkLabel.SetExcludeMode(false);
         this.includeTagLinkLabel.Name = "includeTagLinkLabel";
         this.includeTagLinkLabel.TabStop = true;
         this.includeTagLinkLabel.UseCompatibleTextRendering = true;

@@ -32,6 +32,12 @@ public sealed class HistoricalDataSettingsEditor : XtraUserControl, ISettingsEnt
         InitializeComponent();
     }
 
+    PriraTor.Common.Settings.ISettingsEntry ISettingsEntryBindable.Entry
+    {
+        get { return (PriraTor.Configuration.AppSettings.HistoricalDataSettings)historicalDataSettingsBindingSource.DataSource; }
+        set { historicalDataSettingsBindingSource.DataSource = (PriraTor.Configuration.AppSettings.HistoricalDataSettings)value; }
+    }
+
     protected override void Dispose(bool disposing)
     {
         if (disposing && components != null)

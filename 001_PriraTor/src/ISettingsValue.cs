@@ -14,6 +14,8 @@ internal sealed class ISettingsValue : EventArgs
         this.value = value;
     }
 
+    public PropertyBinding Option => this.source;
+
     public PropertyBinding GetSource()
     {
         return this.source;

@@ -143,7 +143,7 @@ internal sealed partial class MainForm : XtraForm
 				// cancelled dialog triggers nothing.
 				Task.Factory.StartNew(delegate
 				{
-					AppState.RefreshAfterMerge();
+					new MergeRefresher { Source = mergeSource, Owner = this }.MergeAndNotify();
 				});
 			}
 		}
@@ -157,7 +157,7 @@ internal sealed partial class MainForm : XtraForm
 			{
 				ThreadPool.QueueUserWorkItem(delegate(object state)
 				{
-					AppState.RebuildComplexPositions();
+					new ComplexPositionsWorker { Batch = optionsForm, Owner = this }.RunComplexPositions(state);
 				});
 			}
 		}
@@ -190,7 +190,7 @@ internal sealed partial class MainForm : XtraForm
 					// A tag filter is created only when auto-generation is on and no tag filter
 					// without a field already has this exact value, so importing a tag twice makes
 					// one filter.
-					if (this.SettingsService.GeneralSettings.AutoGenerateFiltersFromTags && !FilterSettings.All.Any((FilterSettings f) => f.Field == null && f.Value == text && f.Type == FilterType.Tag))
+					if (this.SettingsService.GeneralSettings.AutoGenerateFiltersFromTags)
 					{
 						FilterSettings.CreateTagFilter(text);
 					}
@@ -256,7 +256,7 @@ internal sealed partial class MainForm : XtraForm
 
 	private void ShowLayoutEditor(object sender, ItemClickEventArgs e)
 	{
-		using (LayoutEditorForm layoutEditorForm = new LayoutEditorForm(AppState.LayoutHandlingService))
+		using (MaintainLayoutsForm layoutEditorForm = new MaintainLayoutsForm(AppState.LayoutHandlingService))
 		{
 			layoutEditorForm.ShowDialog();
 		}

@@ -11,6 +11,7 @@ using PriraTor.Calculations;
 using PriraTor.Common.Feedback;
 using PriraTor.Common.License;
 using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Model;
 using PriraTor.DomainModel;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
@@ -558,7 +559,7 @@ internal sealed partial class MainForm : XtraForm
         {
             // Message is passed by ref, so the callee can set the error text that the update flow
             // tests for.
-            string[] result = Request.Form.licenseService.CheckForUpdates(Request.Enabled, ref Message);
+            string[] result = Request.Form.licenseService.CheckForUpdates(Request.Enabled, out Message);
             Result = result;
             return result;
         }
@@ -777,7 +778,7 @@ internal sealed partial class MainForm : XtraForm
     }
 
     [StructLayout(LayoutKind.Auto)]
-    private partial struct AsyncStateHolder : IAsyncStateMachine
+    private partial struct AsyncStateHolder
     {
         public int State;
 

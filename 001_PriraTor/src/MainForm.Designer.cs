@@ -361,8 +361,8 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
                 if (result == DialogResult.OK)
                 {
                     UiFeedbackHost.ClearFeedbackMessages();
-                    var path = dlg.GetDbPath();
-                    var newTitle = dlg.GetDbName();
+                    var path = dlg.GetDatabasePath();
+                    var newTitle = dlg.GetDatabaseName();
                     AppState.CreateNewDatabase(path, newTitle);
                 }
             }

@@ -20,6 +20,7 @@ using DevExpress.XtraGrid.Columns;
 using PriraTor.Common;
 using PriraTor.DomainControls.RepositoryEditors;
 using PriraTor.ObjectModel;
+using PriraTor.Framework.ModelExtension;
 
 public sealed class OptionsAdjustmentForm : XtraForm
 {
@@ -29,7 +30,7 @@ public sealed class OptionsAdjustmentForm : XtraForm
 	/// </summary>
 	public class AdjustmentPositionCandidate
 	{
-		public AdjustmentPositionCandidate(Position position)
+		public AdjustmentPositionCandidate(PositionExt position)
 		{
 			m_position = position;
 		}
@@ -58,11 +59,11 @@ public sealed class OptionsAdjustmentForm : XtraForm
 		{
 			get { return m_position.Shares; }
 		}
-		public Position Position
+		public PositionExt Position
 		{
 			get { return m_position; }
 		}
-		private Position m_position;
+		private PositionExt m_position;
 		private bool m_adjust;
 	}
 
@@ -86,7 +87,7 @@ public sealed class OptionsAdjustmentForm : XtraForm
 	private GridColumn colContracts;
 	private GridColumn colAdjust;
 
-	public OptionsAdjustmentForm(Position[] longOpenPositions)
+	public OptionsAdjustmentForm(PositionExt[] longOpenPositions)
 	{
 		// Creates one candidate per position, in input order, with every flag starting false. An
 		// empty array gives an empty grid.
@@ -97,7 +98,7 @@ public sealed class OptionsAdjustmentForm : XtraForm
 		bindingSource1.DataSource = candidates;
 	}
 
-	public IEnumerable<Position> GetAdjustPositions()
+	public IEnumerable<PositionExt> GetAdjustPositions()
 	{
 		// Deferred query, so it reads the flags at the moment it is enumerated. For example, with
 		// three rows and only the second one checked, it yields just that row's Position.

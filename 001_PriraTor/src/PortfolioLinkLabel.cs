@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using PriraTor.Database.Extensibility.Services;
-using PriraTor.DomainModel.FilterSettings;
+using static PriraTor.DomainModel.FilterSettings;
 using System.Windows.Forms;
 
 internal sealed class PortfolioLinkLabel : CompositeLinkLabel, IFlaggable
@@ -27,7 +27,7 @@ internal sealed class PortfolioLinkLabel : CompositeLinkLabel, IFlaggable
     /// the side's items are replaced with the selected account ids. The "all" flag is updated only
     /// in include mode.
     /// </summary>
-    public override void OpenItemPopupList(object owner)
+    public override void OnLinkClicked(object owner)
     {
         PortfolioFilterSettings filter = exclude ?
                                             mappedFilter.PortfolioSettings.Exclude:

@@ -144,7 +144,7 @@ internal sealed partial class PortfolioSelectorForm : XtraForm
 		checkedListBoxControl.CheckOnClick = true;
 		componentResourceManager.ApplyResources(checkedListBoxControl, "checkedListBoxControl1");
 		checkedListBoxControl.Name = "checkedListBoxControl1";
-		checkedListBoxControl.ItemCheck += new DevExpress.XtraEditors.Controls.ItemCheckEventHandler(OnItemCheck);
+		checkedListBoxControl.ItemCheck += (s, e) => ApplySingleSelection(e);
 		AcceptButton = buttonOk;
 		componentResourceManager.ApplyResources(this, "$this");
 		AutoScaleMode = AutoScaleMode.Font;

@@ -345,7 +345,7 @@ public sealed class PositionGridController
 		{
 			if (strategyAdjustmentForm.ShowDialog() == DialogResult.OK)
 			{
-			    var adjustedPositions = strategyAdjustmentForm.SelectAdjustedPositions().ToArray();
+			    var adjustedPositions = strategyAdjustmentForm.GetAdjustPositions().ToArray();
 			    Task.Factory.StartNew(() =>
 			    {
                     _strategyAssigner.AdjustComplexPosition(_adjustablePosition.Position, adjustedPositions);

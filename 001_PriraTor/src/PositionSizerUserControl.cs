@@ -10,7 +10,7 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
 using PriraTor.ServiceModel;
 using PriraTor.View;
-using static PriraTor.Common.PropertyChangedHelper;
+using static StockChartXCommon.PropertyChangedHelper;
 using StopTargetHandler = StockChartXDevExpress.StockChartXtraUserControl.StopTargetHandler;
 
 public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.XtraUserControl
@@ -166,7 +166,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
             // The method list is filled on Load. A second Load would add every enum value again.
             foreach (object sizingMethod in Enum.GetValues(typeof(PositionSizerTypes)))
             {
-                imageComboBoxEditMethod.Properties.Items.Add(new ImageComboBoxItem(EnumDisplay.GetDisplayText((Enum)sizingMethod), sizingMethod));
+                imageComboBoxEditMethod.Properties.Items.Add(new ImageComboBoxItem(EnumDisplay.ToDisplayString((Enum)sizingMethod), sizingMethod));
             }
         }
     }
@@ -252,7 +252,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
             // The Update button is re-enabled only here, after a click disabled it. So one price
             // fetch is allowed per instrument selection.
             simpleButtonUpdate.Enabled = true;
-            _chartUserControl.SetSecurity(_positionSizer.Instrument);
+            _chartUserControl.SetInstrument(_positionSizer.Instrument);
             // Unsubscribe before CleanUp so a handler being torn down cannot push a price back
             // into the sizer.
             if (_StopTargetHandler != null)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using PriraTor.Common;
-using PriraTor.DomainModel.FilterSettings;
+using static PriraTor.DomainModel.FilterSettings;
 
 /// <summary>
 /// Selection dialog for instrument types. Outside gauge mode, an "all" entry sits before the type

@@ -174,7 +174,7 @@ internal sealed partial class PresetFilterSelectorForm : XtraForm
         this.checkedListBoxControl1.CheckOnClick = true;
         resources.ApplyResources(this.checkedListBoxControl1, "checkedListBoxControl1");
         this.checkedListBoxControl1.Name = "checkedListBoxControl1";
-        this.checkedListBoxControl1.ItemCheck += new DevExpress.XtraEditors.Controls.ItemCheckEventHandler(this.OnCheckedListItemCheck);
+        this.checkedListBoxControl1.ItemCheck += (s, e) => checkedListBoxControl1_ItemCheck(e);
         // 
         // PresetFilterSelectorForm
         // 

@@ -68,6 +68,16 @@ public sealed class PresetManager : ILayoutRepository
         else _presets[name] = _dock_layout_database_service.Create(name, PresetType.DockLayout, _dockManager.SaveLayoutToXml());
     }
 
+    public void Initialize() => Load();
+
+    public void LoadLayout(string name) => LoadDockLayout(name);
+
+    public void SaveLayout(string name) => SelectLayout(name);
+
+    public string GetCurrentLayout() => GetCurrentLayoutName();
+
+    public void ApplyPreset(string name) => SelectLayout(name);
+
     public void DeleteLayout(string name)
     {
         if (_presets.TryGetValue(name, out var preset))

@@ -66,6 +66,14 @@ public abstract class PresetMenuBase
         InitializeMenu();
     }
 
+    protected PresetMenuBase(PopupMenu presetMenu, PresetType presetType, IPresetDatabaseService presetService)
+    {
+        this.presetMenu = presetMenu;
+        this.presetType = presetType;
+        this.presetService = presetService;
+        InitializeMenu();
+    }
+
     private void InitializeMenu()
     {
         newItemButton = new BarButtonItem();
@@ -320,7 +328,7 @@ public abstract class PresetMenuBase
                 // existing default only has its content replaced.
                 if (nev == "DEFAULT_PRESET")
                 {
-                    res.Predefined = true;
+                    res.Flags |= PresetFlagType.Predefined;
                     presetService.Update(res);
                 }
                 return;
@@ -344,7 +352,7 @@ public abstract class PresetMenuBase
 
         // Applies the stored default only when one exists; otherwise the current layout is left as
         // it is.
-        if (presets.IsNotNullORemptyCollection())
+        if (presets != null && presets.Length > 0)
         {
             OnPresetLoaded(presets.First());
         }

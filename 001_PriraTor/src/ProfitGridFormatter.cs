@@ -6,7 +6,6 @@ using System.Linq;
 using PriraTor;
 using PriraTor.Configuration.AppSettings;
 using PriraTor.Database;
-using PriraTor.Database.Misc;
 using PriraTor.ServiceModel;
 using PriraTor.View;
 

@@ -189,6 +189,7 @@ internal static class Program
         {
             var fbea = Registry.LocalMachine.OpenSubKey
                 (@"Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl\\FEATURE_BROWSER_EMULATION", true);
+            if (fbea == null) return; // no such key (mono)
             var s = Path.GetFileName(Assembly.GetExecutingAssembly().Location);
             var fbeav = fbea.GetValue(s);
             // Writes only when the value is missing or different, so repeated starts do not

@@ -125,8 +125,21 @@ internal class SettingsEditorBase : XtraUserControl, ISettingsEntryBindable
         set
         {
             this.settingsEntry = value;
-            this.RefreshGrid();
+            this.InitializeDataBindings();
         }
+    }
+
+    protected object Instance => this.settingsEntry;
+
+    protected SettingsPropertyGrid PropertyGridControl => this.propertyGridControl1;
+
+    /// <summary>
+    /// Editors add their rows and handlers to PropertyGridControl, then call this to show them.
+    /// </summary>
+    protected virtual void InitializeDataBindings()
+    {
+        this.propertyBag.SetGrid(this.propertyGridControl1);
+        this.RefreshGrid();
     }
 
     protected virtual void RefreshGrid()

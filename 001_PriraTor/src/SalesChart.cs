@@ -7,6 +7,14 @@ using System.Linq;
 /// </summary>
 public sealed class SalesChart : ChartHostBase, ICloneable
 {
+    public SalesChart()
+    {
+    }
+
+    public SalesChart(DevExpress.XtraCharts.ChartControl chart) : base(chart)
+    {
+    }
+
     #region ICloneable Members
 
     /// <summary>

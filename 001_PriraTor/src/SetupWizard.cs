@@ -69,7 +69,7 @@ public sealed partial class SetupWizard : DevExpress.XtraEditors.XtraForm
 
     private void FillPlugins()
     {
-        System.Collections.Generic.IEnumerator<PriraTor.ServiceModel.ImportPluginView> enumerator = this.importService.ImportPluginViews.GetEnumerator();
+        System.Collections.Generic.IEnumerator<PriraTor.ServiceModel.ImportPluginView> enumerator = ((System.Collections.Generic.IEnumerable<PriraTor.ServiceModel.ImportPluginView>)this.importService.ImportPluginViews).GetEnumerator();
         try
         {
             while (enumerator.MoveNext())
@@ -484,6 +484,21 @@ public sealed partial class SetupWizard : DevExpress.XtraEditors.XtraForm
         this.pictureEdit1.Visible = false;
         this.simpleButtonRegister.Enabled = true;
         this.labelControlLicenseState.Text = AppState.GetLicenseStatusText();
+    }
+
+    private void OnTrial(object state)
+    {
+        AppState.InvokeOnUi(new System.Action(this.ShowTrialProgress));
+        try
+        {
+            this.licenseService.RegisterTrial();
+            this.licenseService.Validate();
+        }
+        catch (System.Exception ex)
+        {
+            UiFeedbackHost.ShowExceptionReport(ex);
+        }
+        AppState.InvokeOnUi(new System.Action(this.HideTrialProgress));
     }
 
     private void OnRegister()

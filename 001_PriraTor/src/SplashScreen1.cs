@@ -26,6 +26,8 @@ public sealed partial class SplashScreen : DevExpress.XtraSplashScreen.SplashScr
             this.defaultLookAndFeel1.LookAndFeel.SetSkinStyle(Settings.Default.SkinName);
     }
 
+    public enum SplashScreenCommand { LoadMsg }
+
     public override void ProcessCommand(Enum cmd, object arg)
     {
         base.ProcessCommand(cmd, arg);

@@ -17,7 +17,6 @@ using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.ServiceModel;
 using PriraTor.Utils;
-using PriraTor.Utils.WinForms;
 using PriraTor.View;
 
 /// <summary>

@@ -72,7 +72,7 @@ internal sealed class TagLinkLabel : CompositeLinkLabel, IFlaggable
         return this.filterSettings.TagSettings.Include.IsEnabled();
     }
 
-    public override void PerformMouseButtonAction(object sender)
+    public override void OnLinkClicked(object sender)
     {
         FilterSettings.TagFilterSettings tagSettings = this.isExclude ? this.filterSettings.TagSettings.Exclude : this.filterSettings.TagSettings.Include;
         bool value = this.isExclude;

@@ -53,6 +53,10 @@ public sealed class TradeSnapshotPublisher : IAccountDataSource
     {
         refreshRequests.OnNext(pageType);
     }
+    public void Initialize() => InitializeReactive();
+
+    public void SetValueHolder(AccountValueHolder valueHolder) => ForceRefresh(valueHolder);
+
     public void Reset()
     {
         // Runs at once without the throttle; lastRequest may be null, which falls back to all

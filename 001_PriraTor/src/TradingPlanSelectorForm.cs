@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using PriraTor.Database.Extensibility.Model;
-using PriraTor.DomainModel.FilterSettings;
+using static PriraTor.DomainModel.FilterSettings;
 using PriraTor.Framework.DbServices;
 
 /// <summary>
@@ -201,7 +201,7 @@ internal sealed partial class TradingPlanSelectorForm : XtraForm
         checkedListBoxControl.CheckOnClick = true;
         resources.ApplyResources(checkedListBoxControl, "checkedListBoxControl1");
         checkedListBoxControl.Name = "checkedListBoxControl1";
-        checkedListBoxControl.ItemCheck += _checkedListBoxControlItemCheck;
+        checkedListBoxControl.ItemCheck += (s, e) => _chcListBoxControlItemCheck(e);
         AcceptButton = closeButton;
 
         resources.ApplyResources(this, "$this");

@@ -284,6 +284,16 @@ internal static class UiFeedbackHost
             ShowExceptionReport(ex);
         }
 
+        public DialogResult ShowDialog(CommonDialog dialog)
+        {
+            return AppState.ShowCommonDialog(dialog);
+        }
+
+        public DialogResult ShowForm(Form form)
+        {
+            return AppState.ShowFormDialog(form);
+        }
+
         public System.Globalization.CultureInfo GetUICulture()
         {
             return Settings.Default.Language;

@@ -92,7 +92,7 @@ body {
         /// Attributes are queued before RenderBeginTag so they land on this tag. Null attributes
         /// are allowed. Dispose writes the matching end tag, so scopes must be nested with using.
         /// </summary>
-        public HtmlTagScope(HtmlTextWriter writer, HtmlTextWriterTag beginTag, IEnumerable<AttributePair> attrs)
+        public HtmlTagScope(HtmlTextWriter writer, HtmlTextWriterTag beginTag, IEnumerable<AttributePair> attrs = null)
         {
             this.writer = writer;
             if (attrs != null)

@@ -8,7 +8,7 @@ namespace PriraTor.Common.License
     {
         Invalid, Trial, Valid, TrialExpired, SubscriptionExpiredNonValid, SubscriptionExpiredValid, Postponed, NotRegistered, NotConnected, Validating,
         Ok = Valid, Licensed = Valid, TrialRunning = Trial,
-        Unknown, Expired, FailExpired, HardwareChangeExpired, LicenseExpired, MailCheckExpired, MustDowngrade, PossiblyActivated, Subscription, TrialNotStarted
+        Unknown = 20, Expired, FailExpired, HardwareChangeExpired, LicenseExpired, MailCheckExpired, MustDowngrade, PossiblyActivated, Subscription, TrialNotStarted
     }
 
     public enum ValidationCode

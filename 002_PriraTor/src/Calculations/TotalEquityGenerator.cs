@@ -150,7 +150,9 @@ namespace PriraTor.Calculations
       public enum ExceptionType
       {
         NoInitialDeposit=1,
-        InitialDepositMustBeEarlier=2
+        InitialDepositMustBeEarlier=2,
+        ResultTotalEquityIsNaN=NoInitialDeposit,
+        PreviousDayIsNaN=InitialDepositMustBeEarlier
       }
 
       public ExceptionType ExType { get { return _type; } }

@@ -12,6 +12,15 @@ namespace PriraTor.ServiceModel
         Risk,
         SpreadType,
         TradingPlan,
+        MaeMfeRecalculated = MaeMfe,
+        StrategyModified = SpreadType,
+        CashTransactionCategoryChanged = All,
+        CleanUp = MaeMfe,
+        RiskNumberChanged = Risk,
+        SpreadTypeChanged = SpreadType,
+        NewTradingPlanAssigned = SpreadType,
+        TradingPlanChanged = TradingPlan,
+        TradingPlanDeleted = TradingPlan,
     }
 
     /// <summary>

@@ -42,6 +42,7 @@ namespace PriraTor.View
         public DateTime Date => _trade.Date.OffsetDateTime(_settingsService.GeneralSettings);
         public decimal Shares => _pTrade.Shares * _quantityModifier.Percentage;
         public decimal Price => _trade.Price;
+        public string Exchange => _trade.Exchange;
         public decimal Commission => _trade.Commission * _quantityModifier.Percentage;
         public decimal ExchangeRateToBase => _trade.ExchangeRateToBase;
         public string TransactionID => _trade.TransactionID;

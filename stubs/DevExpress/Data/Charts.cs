@@ -69,7 +69,7 @@ namespace DevExpress.XtraCharts
 
 	public class ValueDataMemberCollection : Collection<string>
 	{
-		public void AddRange(string[] members) { foreach (var m in members) Add(m); }
+		public void AddRange(params string[] members) { foreach (var m in members) Add(m); }
 		public string[] ToArray() => this.ToList().ToArray();
 	}
 
@@ -719,6 +719,8 @@ namespace DevExpress.XtraCharts
 		public void BeginInit() { }
 		public void EndInit() { Invalidate(); }
 		public void RefreshData() { BoundDataChanged?.Invoke(this, EventArgs.Empty); Invalidate(); }
+		/// <summary>A chart of the same look, without series (the caller adds its own).</summary>
+		public object Clone() => new ChartControl { Size = Size, BackColor = BackColor, Font = Font, CrosshairEnabled = CrosshairEnabled, CacheToMemory = CacheToMemory, PaletteName = PaletteName, PaletteBaseColorNumber = PaletteBaseColorNumber, AppearanceName = AppearanceName };
 		public void ClearCache() { Invalidate(); }
 		public void ShowPrintPreview() { ExportWriter.Preview(this); }
 		public void Print() { ExportWriter.Preview(this); }

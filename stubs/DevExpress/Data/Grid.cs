@@ -127,8 +127,8 @@ namespace DevExpress.XtraGrid.Columns
 		public bool ReadOnly { get; set; }
 		public bool AllowFocus { get; set; } = true;
 		public bool AllowIncrementalSearch { get; set; } = true;
-		public bool AllowSort { get; set; } = true;
-		public bool AllowGroup { get; set; } = true;
+		public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;
+		public DefaultBoolean AllowGroup { get; set; } = DefaultBoolean.Default;
 		public bool AllowMove { get; set; } = true;
 		public bool AllowMoveToCustomizationForm { get; set; } = true;
 		public bool ShowInCustomizationForm { get; set; } = true;
@@ -584,10 +584,18 @@ namespace DevExpress.XtraGrid.Views.Base
 				else RowUpdated?.Invoke(this, new RowObjectEventArgs(e.RowIndex, a.Row));
 			};
 			g.CellFormatting += (s, e) => { if (Grid == g && e.RowIndex >= 0) FormatCell(e, (GridColumn)g.Columns[e.ColumnIndex].Tag); };
+			g.CellPainting += (s, e) =>
+			{
+				if (Grid != g || e.RowIndex < 0 || e.ColumnIndex < 0 || !(((GridColumn)g.Columns[e.ColumnIndex].Tag).ColumnEdit is RepositoryItemAnyControl a) || a.Control == null) return;
+				e.PaintBackground(e.CellBounds, false);
+				a.Control.EditValue = GetRowCellValue(e.RowIndex, (GridColumn)g.Columns[e.ColumnIndex].Tag);
+				a.Control.Draw(e.Graphics, e.CellBounds);
+				e.Handled = true;
+			};
 			g.ColumnHeaderMouseClick += (s, e) =>
 			{
 				var c = (GridColumn)g.Columns[e.ColumnIndex].Tag;
-				if (e.Button != MouseButtons.Left || !c.OptionsColumn.AllowSort || !AllowSort) return;
+				if (e.Button != MouseButtons.Left || c.OptionsColumn.AllowSort == DefaultBoolean.False || !AllowSort) return;
 				var o = c.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
 				foreach (var x in Columns) if (x.GroupIndex < 0) x.SortOrder = ColumnSortOrder.None;
 				c.SortOrder = o;
@@ -654,8 +662,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public bool ShowGroupPanel { get; set; } = true;
 		public bool ShowIndicator { get; set; } = true;
-		public bool ShowVerticalLines { get; set; } = true;
-		public bool ShowHorizontalLines { get; set; } = true;
+		public DefaultBoolean ShowVerticalLines { get; set; } = DefaultBoolean.Default;
+		public DefaultBoolean ShowHorizontalLines { get; set; } = DefaultBoolean.Default;
 		public bool ShowGroupExpandCollapseButtons { get; set; } = true;
 		public bool ShowFooter { get; set; }
 		public bool ShowColumnHeaders { get; set; } = true;
@@ -668,10 +676,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public bool Editable { get; set; } = true;
 		public bool ReadOnly { get; set; }
-		public bool AllowAddRows { get; set; } = true;
-		public bool AllowDeleteRows { get; set; } = true;
+		public DefaultBoolean AllowAddRows { get; set; } = DefaultBoolean.Default;
+		public DefaultBoolean AllowDeleteRows { get; set; } = DefaultBoolean.Default;
 		public bool AllowIncrementalSearch { get; set; }
-		public bool AlignGroupSummaryInGroupRow { get; set; }
+		public DefaultBoolean AlignGroupSummaryInGroupRow { get; set; } = DefaultBoolean.Default;
 		public bool SmartVertScrollBar { get; set; } = true;
 		public EditorShowMode EditorShowMode { get; set; }
 	}

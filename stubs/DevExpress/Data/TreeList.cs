@@ -193,7 +193,7 @@ namespace DevExpress.XtraVerticalGrid.Rows
 		public bool Expanded { get; set; } = true;
 		public bool Visible { get; set; } = true;
 		public int Height { get; set; } = -1;
-		public AppearanceObject Appearance { get; } = new AppearanceObject();
+		public AppearanceObjectEx Appearance { get; } = new AppearanceObjectEx();
 		public VGridRows ChildRows { get; } = new VGridRows();
 		public RowProperties Properties { get; set; } = new RowProperties();
 	}
@@ -346,5 +346,34 @@ namespace DevExpress.XtraVerticalGrid
 			if (a.Options.UseForeColor && !a.ForeColor.IsEmpty) e.CellStyle.ForeColor = a.ForeColor;
 			if (a.Options.UseBackColor && !a.BackColor.IsEmpty) e.CellStyle.BackColor = a.BackColor;
 		}
+	}
+}
+
+namespace DevExpress.XtraVerticalGrid
+{
+	/// <summary>The property grid of the selected object: a Windows Forms PropertyGrid.</summary>
+	public class PropertyGridControl : PropertyGrid, ISupportInitialize
+	{
+		public PropertyGridControl() { ToolbarVisible = false; }
+		public VGridOptionsView OptionsView { get; } = new VGridOptionsView();
+		public void BeginInit() { }
+		public void EndInit() { }
+	}
+
+	/// <summary>Shows the description of the property focused in its PropertyGrid.</summary>
+	public class PropertyDescriptionControl : Label
+	{
+		PropertyGridControl grid;
+		public PropertyGridControl PropertyGrid
+		{
+			get { return grid; }
+			set
+			{
+				if (grid != null) grid.SelectedGridItemChanged -= OnItemChanged;
+				grid = value;
+				if (grid != null) { grid.HelpVisible = false; grid.SelectedGridItemChanged += OnItemChanged; }
+			}
+		}
+		void OnItemChanged(object sender, SelectedGridItemChangedEventArgs e) { Text = e.NewSelection?.PropertyDescriptor?.Description ?? ""; }
 	}
 }

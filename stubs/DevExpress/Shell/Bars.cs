@@ -549,8 +549,10 @@ namespace DevExpress.XtraBars
 		public Size DefaultLargeGlyphSize { get; set; } = new Size(32, 32);
 	}
 
-	public class BarAndDockingController : Component
+	public class BarAndDockingController : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public BarAndDockingController() { }
 		public BarAndDockingController(IContainer container) { container?.Add(this); }
 		public BarAndDockingControllerPropertiesBar PropertiesBar { get; } = new BarAndDockingControllerPropertiesBar();

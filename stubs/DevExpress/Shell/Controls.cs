@@ -48,7 +48,9 @@ namespace DevExpress.XtraEditors.Controls
 	public class EditorButtonCollection : Collection<EditorButton>
 	{
 		public event EventHandler CollectionChanged;
-		public void AddRange(EditorButton[] buttons) { foreach (var b in buttons) Add(b); }
+		internal bool Defaults;
+		/// <summary>The designer lists every button: its list replaces the editor's default button.</summary>
+		public void AddRange(EditorButton[] buttons) { if (Defaults) Clear(); Defaults = false; foreach (var b in buttons) Add(b); }
 		protected override void InsertItem(int index, EditorButton item) { base.InsertItem(index, item); CollectionChanged?.Invoke(this, EventArgs.Empty); }
 		protected override void RemoveItem(int index) { base.RemoveItem(index); CollectionChanged?.Invoke(this, EventArgs.Empty); }
 		protected override void ClearItems() { base.ClearItems(); CollectionChanged?.Invoke(this, EventArgs.Empty); }

@@ -61,6 +61,7 @@ namespace DevExpress.XtraBars.Docking
 		bool tabbed;
 		string text = "";
 		string tabText;
+		int index = -1;
 
 		public DockPanel() { DoubleBuffered = true; ResizeRedraw = true; }
 
@@ -131,6 +132,13 @@ namespace DevExpress.XtraBars.Docking
 		public DockPanel AddPanel()
 		{
 			var child = DockManager != null ? DockManager.CreatePanel(DockingStyle.Fill) : new DockPanel(true, DockingStyle.Fill, null);
+			MakeContainer();
+			Controls.Add(child);
+			return child;
+		}
+
+		void MakeContainer()
+		{
 			if (!ChildPanels.Any() && ControlContainer != null)
 			{
 				var first = DockManager != null ? DockManager.CreatePanel(DockingStyle.Fill) : new DockPanel(true, DockingStyle.Fill, null);
@@ -141,8 +149,35 @@ namespace DevExpress.XtraBars.Docking
 				first.Controls.Add(content);
 				Controls.Add(first);
 			}
-			Controls.Add(child);
-			return child;
+		}
+
+		/// <summary>The place of the panel among its parent's panels (the tab order); set before docking, it applies on DockAsTab.</summary>
+		public int Index
+		{
+			get { return ParentPanel != null ? ParentPanel.ChildPanels.ToList().IndexOf(this) : index; }
+			set { index = value; if (ParentPanel != null) ParentPanel.Controls.SetChildIndex(this, Math.Min(value, ParentPanel.Controls.Count - 1)); }
+		}
+
+		/// <summary>Makes the panel a tab of the given panel (of its tab container when it is one already).</summary>
+		public void DockAsTab(DockPanel panel)
+		{
+			var target = panel.IsTab ? panel.ParentPanel : panel;
+			Detach();
+			target.MakeContainer();
+			target.Controls.Add(this);
+			if (index >= 0) Index = index;
+			target.Tabbed = true;
+			target.ActiveChild = this;
+			Visibility = DockVisibility.Visible;
+		}
+
+		internal void Detach()
+		{
+			if (FloatForm != null) { var f = FloatForm; FloatForm = null; f.Controls.Remove(this); f.Dispose(); }
+			if (Document != null) Document.View.RemoveDocument(Document);
+			Parent?.Controls.Remove(this);
+			DockManager?.RootPanels.Remove(this);
+			DockManager?.HiddenPanels.Remove(this);
 		}
 
 		public void Show() { Visibility = DockVisibility.Visible; DockManager?.ShowPanel(this); }
@@ -379,6 +414,14 @@ namespace DevExpress.XtraBars.Docking
 			return panel;
 		}
 
+		/// <summary>Takes the panel out of the manager.</summary>
+		public void RemovePanel(DockPanel panel)
+		{
+			panel.Detach();
+			Panels.Remove(panel);
+			if (activePanel == panel) ActivePanel = null;
+		}
+
 		public DockPanel AddPanel(Point floatLocation) { var p = CreatePanel(DockingStyle.Float); p.FloatLocation = floatLocation; return AddPanel(DockingStyle.Float, p); }
 
 		internal void DockOnForm(DockPanel panel)
@@ -543,7 +586,7 @@ namespace DevExpress.XtraBars.Docking2010
 
 		public BarAndDockingController BarAndDockingController { get; set; }
 		public object MenuManager { get; set; }
-		public Collection<BaseView> ViewCollection { get; } = new ViewCollectionList();
+		public ViewCollectionList ViewCollection { get; } = new ViewCollectionList();
 		public Control ContainerControl
 		{
 			get { return container; }
@@ -552,18 +595,13 @@ namespace DevExpress.XtraBars.Docking2010
 		public BaseView View { get { return view; } set { view = value; if (container != null) view?.Attach(container); } }
 		public void BeginInit() { }
 		public void EndInit() { }
-		class ViewCollectionList : Collection<BaseView> { }
+		public class ViewCollectionList : Collection<BaseView> { public void AddRange(BaseView[] items) { foreach (var v in items) Add(v); } }
 	}
 }
 
 namespace DevExpress.XtraBars.Docking2010.Views
 {
 	using DevExpress.XtraBars.Docking;
-
-	public static class ViewCollectionExtensions
-	{
-		public static void AddRange(this Collection<BaseView> views, BaseView[] items) { foreach (var v in items) views.Add(v); }
-	}
 
 	public interface IBaseDocumentProperties { bool UseFormIconAsDocumentImage { get; set; } }
 

@@ -233,6 +233,7 @@ namespace DevExpress.XtraEditors
 			Properties.Buttons.Clear();
 			Properties.Buttons.Add(new EditorButton(ButtonPredefines.Plus));
 			Properties.Buttons.Add(new EditorButton(ButtonPredefines.Minus));
+			Properties.Buttons.Defaults = false;
 			base.EditValue = 0m;
 		}
 		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemSpinEdit();
@@ -407,8 +408,10 @@ namespace DevExpress.XtraEditors
 	}
 
 	/// <summary>The panel a PopupContainerEdit shows as its drop-down.</summary>
-	public class PopupContainerControl : Panel
+	public class PopupContainerControl : Panel, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public PopupContainerEdit OwnerEdit { get; internal set; }
 		public void ClosePopup() { OwnerEdit?.ClosePopup(); }
 	}
@@ -566,15 +569,19 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	public class ListBoxControl : ListBox
+	public class ListBoxControl : ListBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public object StyleController { get; set; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 	}
 
 	/// <summary>A CheckedListBox whose items are CheckedListBoxItem objects; ItemCheck comes after the item's state has changed.</summary>
-	public class CheckedListBoxControl : CheckedListBox
+	public class CheckedListBoxControl : CheckedListBox, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		bool syncing;
 
 		public CheckedListBoxControl()
@@ -646,6 +653,8 @@ namespace DevExpress.XtraEditors
 		public XtraScrollableControl() { AutoScroll = true; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public bool AllowTouchScroll { get; set; }
+		public new event XtraScrollEventHandler Scroll;
+		protected override void OnScroll(ScrollEventArgs se) { base.OnScroll(se); Scroll?.Invoke(this, new XtraScrollEventArgs(se.Type, se.NewValue)); }
 		protected override void OnCreateControl() { Appearance.ApplyTo(this); base.OnCreateControl(); }
 	}
 
@@ -661,6 +670,7 @@ namespace DevExpress.XtraEditors
 	{
 		public XtraScrollEventArgs(ScrollEventType type, int newValue) : base(type, newValue) { }
 	}
+	public delegate void XtraScrollEventHandler(object sender, XtraScrollEventArgs e);
 
 	public class SplitGroupPanel : Panel { }
 

@@ -66,8 +66,10 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 	}
 
 	/// <summary>Shows error icons beside controls through a Windows Forms ErrorProvider.</summary>
-	public class DXErrorProvider : Component
+	public class DXErrorProvider : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly ErrorProvider provider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
 		readonly HashSet<Control> withErrors = new HashSet<Control>();
 		public DXErrorProvider() { }
@@ -83,8 +85,10 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 	}
 
 	/// <summary>Checks the controls' values against their rules; failing ones get an error icon.</summary>
-	public class DXValidationProvider : Component
+	public class DXValidationProvider : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		readonly Dictionary<Control, ValidationRule> rules = new Dictionary<Control, ValidationRule>();
 		readonly ErrorProvider provider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
 		public DXValidationProvider() { }

@@ -4,3 +4,5 @@ namespace DevExpress.XtraBars.Ribbon { internal static class NamespaceMarker { }
 namespace DevExpress.XtraBars.Ribbon.Helpers { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraBars.Navigation { internal static class NamespaceMarker { } }
 namespace DevExpress.Utils.Localization.Internal { internal static class NamespaceMarker { } }
+namespace DevExpress.Printing { internal static class NamespaceMarker { } }
+namespace DevExpress.XtraBars.Docking2010.Base { internal static class NamespaceMarker { } }

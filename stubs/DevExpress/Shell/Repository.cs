@@ -132,7 +132,7 @@ namespace DevExpress.XtraEditors.Repository
 
 	public class RepositoryItemButtonEdit : RepositoryItemTextEdit
 	{
-		public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); }
+		public RepositoryItemButtonEdit() { Buttons.Add(new EditorButton()); Buttons.Defaults = true; }
 		public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
 		public TextEditStyles TextEditStyle { get; set; }
 		public event ButtonPressedEventHandler ButtonClick;
@@ -145,7 +145,7 @@ namespace DevExpress.XtraEditors.Repository
 
 	public class RepositoryItemPopupBase : RepositoryItemButtonEdit
 	{
-		public RepositoryItemPopupBase() { Buttons.Clear(); Buttons.Add(new EditorButton(ButtonPredefines.Combo)); }
+		public RepositoryItemPopupBase() { Buttons.Clear(); Buttons.Add(new EditorButton(ButtonPredefines.Combo)); Buttons.Defaults = true; }
 		public ShowDropDown ShowDropDown { get; set; }
 		public Size PopupFormSize { get; set; }
 		public Size PopupFormMinSize { get; set; }

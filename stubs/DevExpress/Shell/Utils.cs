@@ -126,8 +126,10 @@ namespace DevExpress.Utils
 		}
 	}
 
-	public class ImageCollection : Component
+	public class ImageCollection : Component, ISupportInitialize
 	{
+		public void BeginInit() { }
+		public void EndInit() { }
 		public ImageCollection() { }
 		public ImageCollection(IContainer container) { container?.Add(this); }
 		public Images Images { get; } = new Images();

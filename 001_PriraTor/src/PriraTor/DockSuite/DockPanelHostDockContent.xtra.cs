@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-using DevExpress.XtraBars.Docking2010.Base;
 
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Model;
@@ -17,8 +16,6 @@ using PriraTor.Framework.ServiceModel;
 using PriraTor.ServiceModel;
 using System.Runtime.Remoting.Messaging;
 using DevExpress.XtraBars;
-using PriraTor.Framework.Diagnostics;
-using PriraTor.DockPanels.PriraTorPanel;
 using DevExpress.UserSkins;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
@@ -92,7 +89,7 @@ namespace PriraTor.DockSuite
 			this._DockingService.Initialize( this.dockManager1, this.documentManager1, this.tabbedView1 );
 			this._DockingService.AddPanelSelectionChanged( new System.EventHandler<System.EventArgs>( this.DockingServiceActivePanelChanged ) );
 
-			ChartColors.Attach( this );
+			ChartColors.RegisterControl( this );
 
 			// The button is created here rather than in the designer, so
 			// barButtonItemChartSettings stays null until Initialize runs.
@@ -155,7 +152,7 @@ namespace PriraTor.DockSuite
 				panel.CleanUp();
 			}
 
-			ChartColors.Detach( this );
+			ChartColors.UnregisterControl( this );
 		}
 
 
@@ -298,6 +295,13 @@ namespace PriraTor.DockSuite
 	    {
 	        this.EndProgress();
 	    }
+
+		/// <summary>
+		/// The host keeps no cache of its own, so this does nothing.
+		/// </summary>
+		public void ClearCache()
+		{
+		}
 
 #endregion
 	}

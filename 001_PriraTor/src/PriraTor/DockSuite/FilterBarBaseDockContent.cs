@@ -250,7 +250,7 @@ namespace PriraTor.DockSuite
                 var valueHolder = new AccountValueHolder();
                 valueHolder.SetValueFactory(GetSelection);
 
-                AppState.SelectionServiceRX.SetSelection(valueHolder);
+                AppState.SelectionServiceRX.SetValueHolder(valueHolder);
             }
         }
 
@@ -421,6 +421,36 @@ namespace PriraTor.DockSuite
             }
         }
 
+        private void barEditItemDateStart_EditValueChanged(object sender, EventArgs e)
+        {
+            OnDateEdited();
+        }
+
+        private void barEditItemDateEnd_EditValueChanged(object sender, EventArgs e)
+        {
+            OnDateEdited();
+        }
+
+        /// <summary>
+        /// A date entered by hand switches the interval to Custom without opening the dialog, then
+        /// refreshes; dates written by the interval selector or Prev/Next are left to them.
+        /// </summary>
+        private void OnDateEdited()
+        {
+            if (_IsInItializing || _IsInDateIntervalSelector || _IsPrevNext || _IsInDateTimeChanged)
+                return;
+            try
+            {
+                _IsInDateTimeChanged = true;
+                barEditItemDates.EditValue = new DateTypesLocalized(DateIntervalTypes.Custom);
+            }
+            finally
+            {
+                _IsInDateTimeChanged = false;
+            }
+            FireFilterChanged();
+        }
+
         /// <summary>
         /// A FilterSettings value selects that filter. Any other value is treated as a string, and
         /// only the "create new filter" entry opens the filter dialog.
@@ -446,12 +476,12 @@ namespace PriraTor.DockSuite
                 {
                     using (var form = AppState.CreateForm<FilterDialog>())
                     {
-                        form.FormInitializing(true);
-                        if (form.ShowDialog(this) == DialogResult.OK && form.SelectedFilter != null)
+                        form.SetAutoRefresh(true);
+                        if (form.ShowDialog(this) == DialogResult.OK && form.GetSelectedFilter() != null)
                         {
                             // The list is rebuilt so the new filter appears, and it is selected by
                             // name. Other panels are notified through the update service.
-                            FillFiltersComboBox(form.SelectedFilter, barEditItemFilters, repositoryItemComboBoxFilters);
+                            FillFiltersComboBox(form.GetSelectedFilter(), barEditItemFilters, repositoryItemComboBoxFilters);
                             FireFilterChanged();
                             _UpdateService.RaiseFilterChanged();
                         }
@@ -502,7 +532,18 @@ namespace PriraTor.DockSuite
             return positions.Where(p => settings == null || settings.IsMatch(p));
         }
 
-        protected internal virtual IEnumerable<PositionExt> FilterPositions(bool noCache = false)
+        /// <summary>
+        /// Without includeVirtual the positions booked on virtual accounts are left out.
+        /// </summary>
+        protected internal IEnumerable<PositionExt> FilterPositions(bool noCache = false, bool includeVirtual = true)
+        {
+            if (includeVirtual)
+                return FilterPositions(noCache);
+            var virtualAccounts = new HashSet<long>(_AccountDatabaseService.GetAll().Where(a => a.Virtual).Select(a => a.ID));
+            return FilterPositions(noCache).Where(p => !virtualAccounts.Contains(p.AccountID));
+        }
+
+        protected internal virtual IEnumerable<PositionExt> FilterPositions(bool noCache)
         {
             // Taken once so that every open position, which has no EndDate, is compared against
             // the same instant in EndDate mode.
@@ -528,7 +569,7 @@ namespace PriraTor.DockSuite
         {
             var settings = barEditItemFilters.EditValue as FilterSettings;
             // The result of this call is discarded.
-            settings?.PortfolioSettings.Include.ToList();
+            settings?.PortfolioSettings.Include.GetItems();
             return FilterByDate(positions, getDate)
                 .Where(p => (settings == null || settings.IsMatch(p)));
         }
@@ -795,7 +836,7 @@ namespace PriraTor.DockSuite
             {
                 var fs = barEditItemFilters.EditValue as FilterSettings;
                 if (fs != null)
-                    return fs.CreateGeneralStatistics(FilterPositions().ToArray(), dateEnd: FilterDateEnd);
+                    return fs.CreateGeneralStatistics(FilterPositions().ToArray(), false, FilterDateEnd);
             }
 
             return null;
@@ -940,9 +981,9 @@ namespace PriraTor.DockSuite
                 if (_LastFilterSettings == null)
                     return null;
 
-                var num = _LastFilterSettings.PortfolioSettings.Include.Count();
+                var num = _LastFilterSettings.PortfolioSettings.Include.GetItems().Count;
 
-                foreach (Int64 id in _LastFilterSettings.PortfolioSettings.Include)
+                foreach (Int64 id in _LastFilterSettings.PortfolioSettings.Include.GetItems())
                 {
                     var account_ = _AccountDatabaseService.Load(id);
 

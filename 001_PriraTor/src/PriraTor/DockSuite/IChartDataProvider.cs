@@ -4,6 +4,7 @@
  */
 using System;
 using PriraTor.ObjectModel;
+using PriraTor.Database.Extensibility.Model;
 
 namespace PriraTor.DockSuite
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using DevExpress.XtraBars.Docking;
-using StockChartXDevExpress.StockChartXtraUserControl;
+using static StockChartXDevExpress.StockChartXtraUserControl;
 using PriraTor.Common;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
@@ -22,6 +22,9 @@ public interface ILayoutRepository
     string GetCurrentLayoutName();
     void Initialize();
     void SelectLayout(string name);
+    void LoadLayout(string name);
+    string GetCurrentLayout();
+    void ApplyPreset(string name);
 }
 
 /// <summary>
@@ -86,7 +89,8 @@ namespace PriraTor.DockSuite.Charts.Controls
         Percent,
         Price,
         DateTime,
-        Number
+        Number,
+        Pips
     }
 }
 
@@ -122,6 +126,15 @@ public interface IDockPanelManager : IDockLayoutState
     PriraTor.DockPanels.PriraTorBaseDockPanel AddDockPanel<T>(Image image) where T: PriraTor.DockPanels.PriraTorDockBaseUserControl;
     PriraTor.DockPanels.PriraTorBaseDockPanel GetActivePanel();
     void AddSubDockContent<T>(Image image) where T : PriraTor.DockSuite.PriraTorSubDockContentBase;
+    void ShowDockContent<T>(Image image) where T : PriraTor.DockPanels.PriraTorDockBaseUserControl;
+    void ShowDocumentDockContent<T>(Image image) where T : PriraTor.DockPanels.PriraTorDockBaseUserControl;
+    void ShowChartDockContent<T>(Image image) where T : PriraTor.DockSuite.PriraTorSubDockContentBase;
+    void ShowNewChartContainer(Image image);
+    void CloseAllDocuments();
+    PriraTor.DockPanels.PriraTorBaseDockPanel GetActiveDocument();
+    PriraTor.DockPanels.PriraTorBaseDockPanel[] GetRegisteredPanels();
+    byte[] SaveLayoutToXml();
+    void LoadLayoutFromXml(byte[] data);
     void ShowAll();
 }
 

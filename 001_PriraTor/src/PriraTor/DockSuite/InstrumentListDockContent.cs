@@ -330,11 +330,11 @@ namespace PriraTor.DockSuite
         {
             try
             {
-                if (e.EventType == StockChartXtraUserControl.TemplateChangedEventArgs.Type.Create)
+                if (e.EventType == StockChartXtraUserControl.TemplateChangedEventArgs.Type.New)
                 {
                     _ChartTemplateDatabaseService.Create(e.Template.Name, e.Template.Data);
                 }
-                else if (e.EventType == StockChartXtraUserControl.TemplateChangedEventArgs.Type.Update)
+                else if (e.EventType == StockChartXtraUserControl.TemplateChangedEventArgs.Type.Modified)
                 {
                     // An update for a template that no longer exists in the database recreates it
                     // under the same name.
@@ -930,7 +930,7 @@ namespace PriraTor.DockSuite
                 {
                     using (AddNewTradeForm t = AppState.Resolve<AddNewTradeForm>())
                     {
-                        t.Initialize(AddNewTradeForm.FormMode.AddNewSpecificOne, view);
+                        t.Setup(AddNewTradeForm.FormMode.AddNewSpecificOne, view);
                         t.ShowDialog();
                     }
                 }

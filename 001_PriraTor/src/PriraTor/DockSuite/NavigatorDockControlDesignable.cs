@@ -6,18 +6,9 @@ using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraLayout.Utils;
-using PriraTor.ApplicationShell;
-using PriraTor.DataItemTypes;
-using PriraTor.DataItems;
-using PriraTor.DataTypes;
 using PriraTor.DockPanels;
-using PriraTor.Events;
 using PriraTor.Framework;
-using PriraTor.Interfaces;
 using PriraTor.Utils;
-using PriraTor.Winforms.Controls;
-using PriraTor.Winforms.Dock;
-using MelbeLio.Menus;
 
 namespace PriraTor.DockSuite
 {

@@ -355,7 +355,7 @@ namespace PriraTor.DockSuite
             var gridView = gridControl1.FocusedView as GridView;
             if (gridView == null) return;
 
-            tagsSelectorControl1.SetAvailableTags(_TagDatabaseService.GetAll()
+            tagsSelectorControl1.SetAllTags(_TagDatabaseService.GetAll()
                 .Select(p => p.Name).ToArray());
             var row = gridView.GetFocusedRow() as OpenPositionView;
             if (row != null)
@@ -639,7 +639,7 @@ namespace PriraTor.DockSuite
                     {
                         using (var frm = AppState.Resolve<AddNewTradeForm>())
                         {
-                            frm.Init(AddNewTradeForm.FormMode.CreateNonSpreadExitTrade, view);
+                            frm.Setup(AddNewTradeForm.FormMode.CreateNonSpreadExitTrade, view);
                             frm.ShowDialog();
                         }
                     }
@@ -1374,7 +1374,7 @@ namespace PriraTor.DockSuite
             // tagsSelectorControl1
             // 
             this.tagsSelectorControl1.AllowDrop = true;
-            this.tagsSelectorControl1.SetAvailableTags(new string[0]);
+            this.tagsSelectorControl1.SetAllTags(new string[0]);
             resources.ApplyResources(this.tagsSelectorControl1, "tagsSelectorControl1");
             this.tagsSelectorControl1.Name = "tagsSelectorControl1";
             this.tagsSelectorControl1.SetSelectedTags(new string[0]);

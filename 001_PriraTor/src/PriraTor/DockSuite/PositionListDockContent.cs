@@ -20,7 +20,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using PriraTor.Configuration.AppSettings;
-using PriraTor.Data.SpreadRecognition;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework;
@@ -28,35 +27,16 @@ using PriraTor.Framework.Calculation;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
-using PriraTor.Framework.PrintService;
 using PriraTor.Framework.ServiceModel;
-using PriraTor.Framework.ServiceModel.Extensibility.Calculation;
 using PriraTor.StrategyRecognition;
 using PriraTor.View;
 using PriraTor.DomainControls.RepositoryEditors;
 using PriraTor.Configuration;
-using PriraTor.Common.Enums;
-using PriraTor.Common.ExtensionMethods;
-using PriraTor.Common.ExtensionMethods.DevExpress.XtraEditors.Repository;
 using PriraTor.Common.License;
-using PriraTor.Common.Printing;
-using PriraTor.Common.Util;
-using PriraTor.Database.Extensibility.DBTable;
-using PriraTor.Database.Extensibility.DBTable.Abstract;
 using PriraTor.DockPanels;
-using PriraTor.Framework.DbServices.Filters.TradeFilter.Operations.StopTargetFilterOperation;
-using PriraTor.Framework.DbServices.Filters.TradeFilter.Operations.TradableTypeFilterOperations;
-using PriraTor.MessageBoxes;
 using PriraTor.ServiceModel;
 using PriraTor.Utils;
-using PriraTor.ExtensionMethods;
-using PriraTor.Forms;
-using PriraTor.Settings;
-using PriraTor.Util;
-using PriraTor.WinForms.DevExpressExtension.XtraGridExtension;
 using PriraTor.DomainControls;
-using PriraTor.DomainControls.UserControls;
-using PriraTor.WinForms.DevExpressExtension;
 using TagExt = PriraTor.Framework.ModelExtension.TagExt;
 
 namespace PriraTor.DockSuite
@@ -510,7 +490,7 @@ namespace PriraTor.DockSuite
                     {
                         using (AddNewTradeForm form = AppState.CreateForm<AddNewTradeForm>())
                         {
-                            form.InitializeForm(AddNewTradeForm.FormMode.Close, position);
+                            form.Setup(AddNewTradeForm.FormMode.Close, position);
                             form.ShowDialog();
                         }
                     }
@@ -571,21 +551,21 @@ namespace PriraTor.DockSuite
             {
                 // Tag choices are reloaded from the database every time the popup opens, so new
                 // tags show without a panel reload.
-                tagsSelectorControl1.SetAvailableTags(_TagDatabaseService
+                tagsSelectorControl1.SetAllTags(_TagDatabaseService
                                                                 .GetAll()
                                                                 .Select(p => p.Name)
                                                                 .ToArray());
                 var row = focusedGrid.GetFocusedRow() as PositionView;
                 if (row is not null)
                 {
-                    tagsSelectorControl1.UpdateControlWithTags(row.TagsAsArray);
+                    tagsSelectorControl1.SetSelectedTags(row.TagsAsArray);
                 }
                 else
                 {
                     var row2 = focusedGrid.GetFocusedRow() as PTradeView;
                     if (row2 is not null)
                     {
-                        tagsSelectorControl1.UpdateControlWithTags(row2.TagsAsArray);
+                        tagsSelectorControl1.SetSelectedTags(row2.TagsAsArray);
                     }
                 }
             }
@@ -1303,10 +1283,10 @@ namespace PriraTor.DockSuite
             // tagsSelectorControl1
             // 
             tagsSelectorControl1.AllowDrop = true;
-            tagsSelectorControl1.SetAvailableTags(new string[0]);
+            tagsSelectorControl1.SetAllTags(new string[0]);
             resources.ApplyResources(tagsSelectorControl1, "tagsSelectorControl1");
             tagsSelectorControl1.Name = "tagsSelectorControl1";
-            tagsSelectorControl1.UpdateControlWithTags(new string[0]);
+            tagsSelectorControl1.SetSelectedTags(new string[0]);
             // 
             // colNotes
             // 

@@ -43,7 +43,7 @@ namespace PriraTor.DockSuite
             var trade = gridViewTrades.GetRow(gridViewTrades.FocusedRowHandle) as TradeView;
             if (trade != null)
             {
-                tagsSelectorControl1.SetAvailableTags(_TagDatabaseService.GetAll().Select(p => p.Name).ToArray());
+                tagsSelectorControl1.SetAllTags(_TagDatabaseService.GetAll().Select(p => p.Name).ToArray());
                 tagsSelectorControl1.SetSelectedTags(trade.TagsAsArray);
             }
         }
@@ -176,7 +176,7 @@ namespace PriraTor.DockSuite
             {
                 using (var f = AppState.Resolve<AddNewTradeForm>())
                 {
-                    f.SetEditTradeViewRecord(AddNewTradeForm.FormMode.Duplicate, trade);
+                    f.Setup(AddNewTradeForm.FormMode.Duplicate, trade);
                     f.ShowDialog();
                 }
             }
@@ -779,9 +779,9 @@ namespace PriraTor.DockSuite
             var trade = gridViewTrades.GetRow(gridViewTrades.FocusedRowHandle) as TradeView;
             if (trade != null)
             {
-                if (!trade.TagsAsArray.SequenceEqual(tagsSelectorControl1.SelectedTags()))
+                if (!trade.TagsAsArray.SequenceEqual(tagsSelectorControl1.GetSelectedTags()))
                 {
-                    trade.TagsAsArray = tagsSelectorControl1.SelectedTags();
+                    trade.TagsAsArray = tagsSelectorControl1.GetSelectedTags();
                     using (_InInternalRefresh.CreateNewScope(true))
                     {
                         _UpdateService.RaiseTradesChanged();
@@ -1455,7 +1455,7 @@ namespace PriraTor.DockSuite
             // tagsSelectorControl1
             // 
             this.tagsSelectorControl1.AllowDrop = true;
-            this.tagsSelectorControl1.SetAvailableTags(new string[0]);
+            this.tagsSelectorControl1.SetAllTags(new string[0]);
             resources.ApplyResources(this.tagsSelectorControl1, "tagsSelectorControl1");
             this.tagsSelectorControl1.Name = "tagsSelectorControl1";
             this.tagsSelectorControl1.SetSelectedTags(new string[0]);

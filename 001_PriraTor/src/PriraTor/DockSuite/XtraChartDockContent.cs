@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using PriraTor.Common.License;
 using PriraTor.DockSuite.Charts;
 using PriraTor.DockSuite.Charts.ChartSettings;
+using PriraTor.DockSuite.Charts.ChartSettingsControls;
 using PriraTor.DockSuite.Charts.Controls;
 using PriraTor.ServiceModel;
 

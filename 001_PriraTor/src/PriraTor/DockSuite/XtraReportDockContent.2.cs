@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using PriraTor.Common;
 using PriraTor.DockPanels;
 using PriraTor.DockSuite.Charts.ChartSettings;
+using PriraTor.DockSuite.Charts.ChartSettingsControls;
 using PriraTor.DockSuite.Charts.Controls;
 using PriraTor.ServiceModel;
 

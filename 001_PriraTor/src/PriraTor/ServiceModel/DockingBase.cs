@@ -22,6 +22,7 @@ namespace PriraTor.ServiceModel
         protected BaseView DocumentView;
         protected DocumentManager DocumentManager;
         protected PriraTorBaseDockPanel ActivePanel;
+        protected DockManager DockManager { get { return this.dockingManager; } }
         private EventHandler<EventArgs> panelSelectionChanged;
 
         public void AddPanelSelectionChanged(EventHandler<EventArgs> handler)

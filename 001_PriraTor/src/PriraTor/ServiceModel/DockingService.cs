@@ -183,6 +183,57 @@ namespace PriraTor.ServiceModel
 			return dockPanel;
 		}
 
+		public void ShowDockContent<T>(Image logo = null) where T : PriraTorDockBaseUserControl
+		{
+			this.AddDocumentPanel<T>(logo);
+		}
+
+		public void ShowDocumentDockContent<T>(Image logo = null) where T : PriraTorDockBaseUserControl
+		{
+			this.AddDockPanel<T>(logo);
+		}
+
+		public void ShowChartDockContent<T>(Image logo = null) where T : PriraTorSubDockContentBase
+		{
+			this.ShowDockableContent<T>(logo);
+		}
+
+		public void AddSubDockContent<T>(Image logo = null) where T : PriraTorSubDockContentBase
+		{
+			this.ShowDockableContent<T>(logo);
+		}
+
+		public void ShowNewChartContainer(Image logo = null)
+		{
+			this.GetPanelHost(logo);
+		}
+
+		public void ClosePanel(PriraTorBaseDockPanel panel)
+		{
+			panel.Close();
+		}
+
+		public void CloseAllDocuments()
+		{
+			foreach (var panel in this.GetRegisteredPanels())
+				panel.Close();
+		}
+
+		public PriraTorBaseDockPanel GetActiveDocument()
+		{
+			return this.GetActivePanel();
+		}
+
+		public byte[] SaveLayoutToXml()
+		{
+			return this.SaveLayout();
+		}
+
+		public void LoadLayoutFromXml(byte[] data)
+		{
+			this.RestoreLayout(data);
+		}
+
 		private PriraTorBaseDockPanel GetInstance<T>()
 		{
 			// Matches on the wrapped control type, so only the first panel of type T is ever
@@ -243,7 +294,7 @@ namespace PriraTor.ServiceModel
 
 			// A null selection leaves the previous selection in the properties panel.
 			if (selection != null)
-				this._PropertyContainer.SetSelection(selection);
+				this._PropertyContainer.SetValueHolder(selection);
 		}
 
 		public void ShowAll()

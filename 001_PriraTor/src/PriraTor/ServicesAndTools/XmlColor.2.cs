@@ -2,8 +2,6 @@ using System;
 using System.Drawing.Design;
 using System.Xml.Serialization;
 using DC = System.Drawing.Color;
-using PriraTor.Common.Core;
-using PriraTor.Framework.UserInterface;
 using XC = PriraTor.ServicesAndTools.XmlColor;
 using System.Windows.Forms;
 using System.Drawing;

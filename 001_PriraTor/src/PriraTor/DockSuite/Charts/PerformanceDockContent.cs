@@ -499,13 +499,13 @@ namespace PriraTor.DockSuite.Charts
                     TimeSpan maxperiodbase = TimeSpan.Zero, maxperiodlong = TimeSpan.Zero, maxperiodshort = TimeSpan.Zero, maxperiodspread = TimeSpan.Zero;
                     // The holding-time figures get the full position list together with the
                     // date-range settings, so they are not limited to closed positions.
-                    _PerformanceMetricsEngine.GetLongestPositionHoldingTime(ref maxperiodbase, ref maxperiodlong, ref maxperiodshort, ref maxperiodspread, positionListAll, DataProvider.IsAllDateSelected, DataProvider.EndDate);
+                    _PerformanceMetricsEngine.GetLongestPositionHoldingTime(out maxperiodbase, out maxperiodlong, out maxperiodshort, out maxperiodspread, positionListAll, DataProvider.IsAllDateSelected, DataProvider.EndDate);
                     WriteDetailReportTableRow(writer, StringResources.GetPfLongestPositionHoldingTime(), TimeSpanToString(maxperiodbase), TimeSpanToString(maxperiodlong), TimeSpanToString(maxperiodshort), TimeSpanToString(maxperiodspread), false, _FlatColor, spreadPresent);
 
                     TimeSpan averageperiodbase = TimeSpan.Zero, averageperiodlong = TimeSpan.Zero, averageperiodspread = TimeSpan.Zero, averageperiodshort = TimeSpan.Zero;
                     // This call takes its out arguments in the order base, long, spread, short.
                     // The row below writes them in the order long, short, spread.
-                    _PerformanceMetricsEngine.GetAveragePositionHoldingTime(ref averageperiodbase, ref averageperiodlong, ref averageperiodspread, ref averageperiodshort, positionListAll, DataProvider.IsAllDateSelected, DataProvider.EndDate);
+                    _PerformanceMetricsEngine.GetAveragePositionHoldingTime(out averageperiodbase, out averageperiodlong, out averageperiodspread, out averageperiodshort, positionListAll, DataProvider.IsAllDateSelected, DataProvider.EndDate);
                     WriteDetailReportTableRow(writer, StringResources.GetPfAveragePositionsHoldingTime(), TimeSpanToString(averageperiodbase), TimeSpanToString(averageperiodlong), TimeSpanToString(averageperiodshort), TimeSpanToString(averageperiodspread), false, _FlatColor, spreadPresent);
 
                     decimal ExpectationBase = _PerformanceMetricsEngine.Expectation(positionList);
@@ -646,7 +646,7 @@ namespace PriraTor.DockSuite.Charts
                     int maxnumconsequtiveresultsSpread = 0;
                     // The last argument selects the kind of streak: true here, false for the
                     // losing streak further down.
-                    _PerformanceMetricsEngine.MaxConsecutiveWins(ref maxnumconsequtiveresults, ref maxnumconsequtiveresultsLong, ref maxnumconsequtiveresultsShort, ref maxnumconsequtiveresultsSpread, positionList, true);
+                    _PerformanceMetricsEngine.MaxConsecutiveWins(out maxnumconsequtiveresults, out maxnumconsequtiveresultsLong, out maxnumconsequtiveresultsShort, out maxnumconsequtiveresultsSpread, positionList, true);
                     WriteDetailReportTableRow(writer, StringResources.GetPfMaxConsecutive(), maxnumconsequtiveresults.ToString(), maxnumconsequtiveresultsLong.ToString(), maxnumconsequtiveresultsShort.ToString(), maxnumconsequtiveresultsSpread.ToString(), false, _FlatColor, spreadPresent);
 
                     WriteDetailReportTableRow(writer, StringResources.GetPfAverageRMultipleWin(), DecimalToString(averageWinMultBase, "F02", _Format), DecimalToString(averageWinMultLong, "F02", _Format), DecimalToString(averageWinMultShort, "F02", _Format), DecimalToString(averageWinMultSpread, "F02", _Format), false, _FlatColor, spreadPresent);
@@ -763,7 +763,7 @@ namespace PriraTor.DockSuite.Charts
                     int maxnumconsequtivelossesLong = 0;
                     int maxnumconsequtivelossesShort = 0;
                     int maxnumconsequtivelossesSpread = 0;
-                    _PerformanceMetricsEngine.MaxConsecutiveWins(ref maxnumconsequtivelosses, ref maxnumconsequtivelossesLong, ref maxnumconsequtivelossesShort, ref maxnumconsequtivelossesSpread, positionList, false);
+                    _PerformanceMetricsEngine.MaxConsecutiveWins(out maxnumconsequtivelosses, out maxnumconsequtivelossesLong, out maxnumconsequtivelossesShort, out maxnumconsequtivelossesSpread, positionList, false);
                     WriteDetailReportTableRow(writer, StringResources.GetPfMaxConsecutive(), maxnumconsequtivelosses.ToString(), maxnumconsequtivelossesLong.ToString(), maxnumconsequtivelossesShort.ToString(), maxnumconsequtivelossesSpread.ToString(), false, _FlatColor, spreadPresent);
                     WriteDetailReportTableRow(writer, StringResources.GetPfAverageRMultipleLoss(), DecimalToString(averageLossMultBase, "F02", _Format), DecimalToString(averageLossMultLong, "F02", _Format), DecimalToString(averageLossMultShort, "F02", _Format), DecimalToString(averageLossMultSpread, "F02", _Format), false, _FlatColor, spreadPresent);
                     WriteDetailReportTableRow(writer, "", " ", " ", " ", " ", false, _FlatColor, spreadPresent);

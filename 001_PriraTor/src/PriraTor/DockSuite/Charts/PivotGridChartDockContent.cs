@@ -126,32 +126,32 @@ namespace PriraTor.DockSuite.Charts
             {
                 if (e.Value is PositionDirection)
                 {
-                    e.DisplayText = EnumDisplay.GetEnumDisplayString((PositionDirection)e.Value);
+                    e.DisplayText = EnumDisplay.ToDisplayString((PositionDirection)e.Value);
                     return;
                 }
                 if (e.Value is ProfitOrLoss)
                 {
-                    e.DisplayText = EnumDisplay.GetEnumDisplayString((ProfitOrLoss)e.Value);
+                    e.DisplayText = EnumDisplay.ToDisplayString((ProfitOrLoss)e.Value);
                     return;
                 }
                 if (e.Value is Special)
                 {
-                    e.DisplayText = EnumDisplay.GetEnumDisplayString((Special)e.Value);
+                    e.DisplayText = EnumDisplay.ToDisplayString((Special)e.Value);
                     return;
                 }
                 if (e.Value is InstrumentType)
                 {
-                    e.DisplayText = EnumDisplay.GetEnumDisplayString((InstrumentType)e.Value);
+                    e.DisplayText = EnumDisplay.ToDisplayString((InstrumentType)e.Value);
                     return;
                 }
                 if (e.Value is SpreadType)
                 {
-                    e.DisplayText = EnumDisplay.GetEnumDisplayString((SpreadType)e.Value);
+                    e.DisplayText = EnumDisplay.ToDisplayString((SpreadType)e.Value);
                     return;
                 }
                 if (e.Value is OptionType)
                 {
-                    e.DisplayText = EnumDisplay.GetEnumDisplayString((OptionType)e.Value);
+                    e.DisplayText = EnumDisplay.ToDisplayString((OptionType)e.Value);
                 }
             }
         }
@@ -304,7 +304,7 @@ namespace PriraTor.DockSuite.Charts
             this.flyoutPanel1.SuspendLayout();
             this.flyoutPanelControl1.BeginInit();
             this.pivotGridControl1.BeginInit();
-            this.positionViewBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.positionViewBindingSource).BeginInit();
             this.chartControl1.BeginInit();
             sideBySideBarSeriesLabel.BeginInit();
             this.popupMenu1.BeginInit();
@@ -515,7 +515,7 @@ namespace PriraTor.DockSuite.Charts
             this.flyoutPanel1.ResumeLayout(false);
             this.flyoutPanelControl1.EndInit();
             this.pivotGridControl1.EndInit();
-            this.positionViewBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.positionViewBindingSource).EndInit();
             sideBySideBarSeriesLabel.EndInit();
             this.chartControl1.EndInit();
             this.popupMenu1.EndInit();

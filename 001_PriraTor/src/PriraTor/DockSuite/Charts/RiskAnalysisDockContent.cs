@@ -10,7 +10,7 @@ using DevExpress.Utils;
 using DevExpress.Utils.Win;
 using DevExpress.XtraCharts;
 using DevExpress.XtraEditors;
-using PriraTor.Calculations.PMPT;
+using static PriraTor.Calculations.PMPT;
 using PriraTor.DockPanels;
 using PriraTor.DockSuite.Charts.ChartSettings;
 using PriraTor.DockSuite.Charts.ChartSettingsControls;
@@ -82,9 +82,6 @@ namespace PriraTor.DockSuite.Charts
             _CommonChartSettings = new CommonChartSettings(settingsService);
 
             InitializeComponent();
-            // Paired with RestoreDesignerMergedCollapsedPanel in CleanUp.
-            splitContainerControl1.FixupDesignerMergedCollapsedPanel();
-            splitContainerControl2.FixupDesignerMergedCollapsedPanel();
             _RiskAnalysisSetting = new RiskAnalysisSettings();
             _RiskMetricsControl = new RiskMetricsControl(riskAnalysisProvider);
             _VamiChartControl = new VamiChartControl(riskAnalysisProvider, settingsService);
@@ -233,15 +230,15 @@ namespace PriraTor.DockSuite.Charts
             {
                 // The axis unit follows the annualization period. Any other period leaves the
                 // current unit unchanged.
-                if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Year)
+                if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Yearly)
                 {
                     _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Year;
                 }
-                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Month)
+                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Monthly)
                 {
                     _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Month;
                 }
-                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Quarter)
+                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Weekly)
                 {
                     _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Week;
                 }
@@ -327,10 +324,6 @@ namespace PriraTor.DockSuite.Charts
         {
             base.CleanUp();
             _RiskMetricsControl.CleanUp();
-            // Undoes the fixups applied in the constructor, after the base and child cleanup have
-            // run.
-            splitContainerControl1.RestoreDesignerMergedCollapsedPanel();
-            splitContainerControl2.RestoreDesignerMergedCollapsedPanel();
         }
 
         protected override void Dispose(bool disposing)

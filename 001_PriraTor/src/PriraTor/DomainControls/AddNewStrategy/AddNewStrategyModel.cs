@@ -14,7 +14,6 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
-using PriraTor.Framework.ViewAssignment;
 using PriraTor.ServiceModel;
 using PriraTor.View;
 
@@ -176,16 +175,16 @@ namespace PriraTor.DomainControls.AddNewStrategy
                     if (instrument == null)
                         instrument = instrumentDatabaseService.Ensure(GetSymbol(row, underlying.Ticker), underlying.Ticker, underlying.Ticker, underlying.ISOCurrencySymbol, underlying.Type == InstrumentType.IndexOption ? InstrumentType.Currency : InstrumentType.FuturesCompound, row.Multiplier, row.ExpirationDate, GetCUP(row.CUP), row.Strike, model.InstrumentId, String.Empty);
                     tradeDatabaseService.Create(
-                        quantity: row.Quantity,
-                        price: row.Price,
-                        tradeDate: row.TradeDate,
-                        id: Guid.NewGuid().ToString(),
-                        commission: Math.Abs(row.Commission) * -1,
-                        note: String.Empty,
-                        instrument: instrument,
-                        source: 0,
-                        account: account,
-                        positionID: 1
+                        row.Quantity,
+                        row.Price,
+                        row.TradeDate,
+                        Guid.NewGuid().ToString(),
+                        Math.Abs(row.Commission) * -1,
+                        String.Empty,
+                        instrument,
+                        0,
+                        account,
+                        1
                     );
                 }
             }

@@ -131,7 +131,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
       {
          // The name must match EditorTypeName.
          EditorRegistrationInfo.Default.Editors.Add(
-            new EditorClassInfo("(TDP) Price TextEdit", typeof(PriceTextEdit),
+            new EditorClassInfo("(TDP) Price TextEdit", typeof(MyTextEdit),
                typeof(RepositoryItemPriceTextEdit), typeof(TextEditViewInfo),
                new TextEditPainter(), true, null, typeof(DevExpress.Accessibility.TextEditAccessible))
             );

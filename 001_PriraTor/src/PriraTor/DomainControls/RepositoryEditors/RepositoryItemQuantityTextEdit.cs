@@ -113,7 +113,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
       {
          // The name must match EditorTypeName.
          EditorRegistrationInfo.Default.Editors.Add(
-            new EditorClassInfo("(TDP) Quantity TextEdit", typeof (PriceTextEdit),
+            new EditorClassInfo("(TDP) Quantity TextEdit", typeof (MyTextEdit),
                typeof (RepositoryItemQuantityTextEdit), typeof (TextEditViewInfo),
                new TextEditPainter(), true, null, typeof (DevExpress.Accessibility.TextEditAccessible))
             );

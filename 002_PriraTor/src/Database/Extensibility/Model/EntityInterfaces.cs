@@ -73,9 +73,9 @@ namespace PriraTor.Database.Extensibility.Model
 
     public interface IFilter : IEntityBase
     {
-        string Name { get; }
+        string Name { get; set; }
         int Type { get; }
-        byte[] Value { get; }
+        byte[] Value { get; set; }
     }
 
     public interface IChartObject : IEntityBase

@@ -1,5 +1,5 @@
 using System;
-using PriraTor.Calculations.PMPT;
+using static PriraTor.Calculations.PMPT;
 using PriraTor.ServicesAndTools;
 
 namespace PriraTor.DockSuite.Charts.ChartSettings
@@ -13,7 +13,7 @@ namespace PriraTor.DockSuite.Charts.ChartSettings
         /// <summary>
         /// Annualisation defaults to yearly and the custom parameters tree state to its default.
         /// </summary>
-        private CalculationPeriod _Annualize = CalculationPeriod.Year;
+        private CalculationPeriod _Annualize = CalculationPeriod.Yearly;
         private TreeState _CustomParametersState = TreeState.Default;
 
         /// <summary>

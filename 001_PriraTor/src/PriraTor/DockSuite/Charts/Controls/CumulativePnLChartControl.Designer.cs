@@ -250,7 +250,7 @@ namespace PriraTor.DockSuite.Charts.Controls
         {
             base._CommonChartSettings_PropertyChanged(sender, e);
 
-            if (e.PropertyName == nameof(Settings.CommonChartSettings.DateTimeMeasurementUnit))
+            if (e.PropertyName == nameof(ChartSettings.CommonChartSettings.DateTimeMeasurementUnit))
             {
                 if (IsIntraday(_PreviousMeasurementUnit) != IsIntraday(_CommonChartSettings.DateTimeMeasurementUnit))
                 {

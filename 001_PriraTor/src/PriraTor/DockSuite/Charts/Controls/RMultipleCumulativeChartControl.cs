@@ -10,7 +10,6 @@ using PriraTor.DockSuite.Charts.ChartSettings;
 using PriraTor.Framework.Calculation;
 using PriraTor.Framework.Calculation.Reports;
 using PriraTor.ServiceModel;
-using PriraTor.ServiceModel.DataContracts;
 using Task = System.Threading.Tasks.Task;
 using TaskScheduler = System.Threading.Tasks.TaskScheduler;
 

@@ -2,9 +2,7 @@ using DevExpress.Data.Utils;
 using DevExpress.XtraCharts;
 using DevExpress.XtraPrinting;
 using PriraTor.Calculations;
-using PriraTor.Calculations.PMPT;
-using PriraTor.DockSuite.Util;
-using PriraTor.Framework.AppLogic;
+using static PriraTor.Calculations.PMPT;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -13,7 +11,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.Framework.ModelExtension;
 using System.Windows.Forms;
-using PriraTor.Framework.DataOperation;
 using PriraTor.DockSuite.Charts;
 using PriraTor.ServiceModel;
 using PriraTor.Winforms.Util;
@@ -89,7 +86,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
                         // The monthly title is the default for any period other than Y1 and
                         // Weekly.
-                        if (_SpecificSettings.Annualize == CalculationPeriod.Y1)
+                        if (_SpecificSettings.Annualize == CalculationPeriod.Yearly)
                             title = StringResources.GetRaYearlyEquityReturn();
                         else if (_SpecificSettings.Annualize == CalculationPeriod.Weekly)
                             title = StringResources.GetRaWeeklyEquityReturn();
@@ -199,7 +196,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             if (_SpecificSettings.Annualize == CalculationPeriod.Weekly)
                 return base.GetProperArgument(seriesPoint, DateTimeMeasureUnit.Week);
 
-            if (_SpecificSettings.Annualize == CalculationPeriod.Y1)
+            if (_SpecificSettings.Annualize == CalculationPeriod.Yearly)
                 return base.GetProperArgument(seriesPoint, DateTimeMeasureUnit.Year);
 
             return base.GetProperArgument(seriesPoint, DateTimeMeasureUnit.Day);

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Web.UI;
 using System.Windows.Forms;
 using PriraTor.Calculations;
-using PriraTor.Calculations.PMPT;
+using static PriraTor.Calculations.PMPT;
 using PriraTor.DockSuite.Charts.ChartSettings;
 using PriraTor.Framework;
 using PriraTor.Framework.ModelExtension;

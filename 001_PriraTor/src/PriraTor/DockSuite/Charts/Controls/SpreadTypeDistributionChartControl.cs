@@ -9,8 +9,6 @@ using System.Windows.Forms;
 using DevExpress.XtraCharts;
 using PriraTor.Common;
 using PriraTor.DockSuite.Charts.ChartSettings;
-using PriraTor.DockSuite.TradeList;
-using PriraTor.Framework.Extensions;
 using PriraTor.ServiceModel;
 using PriraTor.StrategyRecognition;
 using PriraTor.View;

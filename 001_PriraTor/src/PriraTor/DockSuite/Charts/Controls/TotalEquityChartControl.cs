@@ -43,7 +43,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             _Chart.Series.Clear();
             // Indexing accounts by ID below throws KeyNotFoundException if an equity refers to an
             // account that GetAll does not return.
-            Dictionary<long, ModelExtension.AccountExt> accounts = _AccountDatabaseService.GetAll().ToDictionary(a => a.ID);
+            Dictionary<long, Framework.ModelExtension.AccountExt> accounts = _AccountDatabaseService.GetAll().ToDictionary(a => a.ID);
             Dictionary<long, IEquity[]> equities = _DataProvider.FilterEquities()
                                                                          .GroupBy(e => e.AccountID)
                                                                          .ToDictionary(g => g.Key, g => g.ToArray());

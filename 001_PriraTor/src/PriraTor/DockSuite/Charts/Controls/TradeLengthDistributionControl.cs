@@ -27,8 +27,8 @@ namespace PriraTor.DockSuite.Charts.Controls
             InitializeComponent();
             // Bucket labels are strings, so the X axis treats them as categories rather than a
             // time scale.
-            this._XAxisType = PriraTor.DockSuite.Charts.Controls.XtraChartBaseControl<PriraTor.DockSuite.Charts.ChartSettings.TradeLengthDistributionChartSettings>.AxisType.Qualitative;
-            this._YAxisType = PriraTor.DockSuite.Charts.Controls.XtraChartBaseControl<PriraTor.DockSuite.Charts.ChartSettings.TradeLengthDistributionChartSettings>.AxisType.Price;
+            this._XAxisType = AxisType.Qualitative;
+            this._YAxisType = AxisType.Price;
             this._UseOwnColoring = true;
         }
 
@@ -112,15 +112,15 @@ namespace PriraTor.DockSuite.Charts.Controls
                         data2.Argument = StringResources.GetTlcOneMin();
                         break;
 
-                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.TwoMins:
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.TwoMin:
                         data2.Argument = StringResources.GetTlcTwoMins();
                         break;
 
-                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FiveMins:
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FiveMin:
                         data2.Argument = StringResources.GetTlcFiveMins();
                         break;
 
-                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FifteenMins:
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.Fifteen:
                         data2.Argument = StringResources.GetTlcFifteen();
                         break;
 
@@ -128,11 +128,11 @@ namespace PriraTor.DockSuite.Charts.Controls
                         data2.Argument = StringResources.GetTlcOneHour();
                         break;
 
-                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FourHours:
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FourHour:
                         data2.Argument = StringResources.GetTlcFourHour();
                         break;
 
-                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneDay:
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.Oneday:
                         data2.Argument = StringResources.GetTlcOneDay();
                         break;
 
@@ -144,7 +144,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                         data2.Argument = StringResources.GetTlcOneMonth();
                         break;
 
-                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.ThreeMonths:
+                    case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.ThreeMonth:
                         data2.Argument = StringResources.GetTlcThreeMonth();
                         break;
 

@@ -10,6 +10,7 @@ using PriraTor.Framework;
 using PriraTor.Framework.Calculation;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.ServiceModel;
+using DateAndValue = PriraTor.Framework.Calculation.DateAndValue;
 
 namespace PriraTor.DockSuite.Charts.Controls
 {
@@ -75,7 +76,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             Task runTaskCompletion = runTask.ContinueWith(o =>
             {
                 string title = StringResources.GetChVami();
-                if (_SpecificSettings.Annualize == PMPT.CalculationPeriod.Year)
+                if (_SpecificSettings.Annualize == PMPT.CalculationPeriod.Yearly)
                     title = StringResources.GetChVawi();
                 else if (_SpecificSettings.Annualize == PMPT.CalculationPeriod.Monthly)
                     title = StringResources.GetChVayi();

@@ -62,6 +62,29 @@ namespace PriraTor.DockSuite.Charts.Controls
         #endregion
 
 
+        protected XtraChartBaseControl(ISettingsService settingsService)
+        {
+            _SettingsService = settingsService;
+            InitializeComponent();
+            _UIScheduler = TaskScheduler.FromCurrentSynchronizationContext();
+            _GlobalSettings = settingsService?.EnsureSettings(typeof(LookAndFeelSettings)) as LookAndFeelSettings ?? new LookAndFeelSettings();
+            _Culture = _GlobalSettings.FormatCulture ?? System.Globalization.CultureInfo.CurrentCulture;
+            _ChartTitle = new ChartTitle();
+            _Chart = new ChartControl { Dock = DockStyle.Fill };
+            _Chart.Titles.Add(_ChartTitle);
+            _Chart.CustomDrawSeriesPoint += _Chart_CustomDrawSeriesPoint;
+            _Chart.CustomDrawCrosshair += _Chart_CustomDrawCrosshair;
+            _Chart.CustomDrawAxisLabel += _Chart_CustomDrawAxisLabel;
+            Controls.Add(_Chart);
+            _Chart.BringToFront();
+            barManager1.SetPopupContextMenu(_Chart, popupMenu1);
+            exportData = new string[,] { { "PDF", "PDF (*.pdf)|*.pdf", "pdf" }, { "HTML", "HTML (*.htm)|*.htm", "htm" }, { "MHT", "MHT (*.mht)|*.mht", "mht" },
+                { "RTF", "RTF (*.rtf)|*.rtf", "rtf" }, { "XLS", "Excel (*.xls)|*.xls", "xls" }, { "XLSX", "Excel (*.xlsx)|*.xlsx", "xlsx" } };
+            saveImageAs = new string[,] { { "PNG", "PNG (*.png)|*.png", "png" }, { "BMP", "BMP (*.bmp)|*.bmp", "bmp" }, { "JPEG", "JPEG (*.jpg)|*.jpg", "jpg" } };
+            CreateExportMenues();
+            _Initialized = true;
+        }
+
         protected abstract Task OnRedraw();
 
         #region Abstract and virtual methods

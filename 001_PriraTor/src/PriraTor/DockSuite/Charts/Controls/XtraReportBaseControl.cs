@@ -6,7 +6,7 @@ using PriraTor.DockSuite.Charts.Providers;
 
 namespace PriraTor.DockSuite.Charts.Controls
 {
-	public abstract class XtraReportBaseControl<T> : XtraUserControl where T : ChartSettingsBase
+	public abstract class XtraReportBaseControl<T> : XtraUserControl, ISupportInitialize where T : ChartSettingsBase
 	{
 		protected T _Settings;
 
@@ -74,6 +74,14 @@ namespace PriraTor.DockSuite.Charts.Controls
 		}
 
 		protected abstract void OnRedraw();
+
+		public void BeginInit()
+		{
+		}
+
+		public void EndInit()
+		{
+		}
 
 		protected override void Dispose(bool disposing)
 		{

@@ -1,0 +1,134 @@
+// Readable twin of MainForm.5.cs: the same code calling the readable members where MainForm.5.cs calls hashed names; MainForm.5.cs stays out of the build.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Autofac;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using PriraTor;
+using PriraTor.Configuration.AppSettings;
+using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.PositionAssignment;
+
+internal sealed partial class MainForm : XtraForm
+{
+    private async void HandleOptionsClick(object sender, ItemClickEventArgs e)
+    {
+        // Snapshot each per-asset-class profit method before the dialog so changes can be detected
+        // and, if the user declines a rebuild, restored.
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency2 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency3 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency4 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency5 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD;
+        CultureInfo formatCulture = ((LookAndFeelSettings)(object)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture;
+        float fontDelta = AppState.FontDelta;
+        using (SettingsForm dialog = this.container.Resolve<SettingsForm>())
+        {
+            dialog.ShowDialog(this);
+            this.SettingsService.Save();
+            // Reference comparison: the culture is reset whenever the dialog leaves a different
+            // CultureInfo instance, even one with the same name.
+            if ((object)((LookAndFeelSettings)(object)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture != (object)formatCulture)
+            {
+                AppState.ResetCulture();
+            }
+            this.updateService.RaiseSettingsChanged();
+            // The rebuild prompt appears only when trades exist and at least one of the five
+            // asset-class methods differs from its snapshot; an empty database keeps the new
+            // methods without asking.
+            if (this.tradeDatabase.GetCount() > 0 && (plcalcOfNonBasecurrency != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock || plcalcOfNonBasecurrency2 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future || plcalcOfNonBasecurrency3 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option || plcalcOfNonBasecurrency4 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex || plcalcOfNonBasecurrency5 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD))
+            {
+                if (XtraMessageBox.Show(this, StringResources.GetMfProfitCalculationChanged(), StringResources.GetMfRebuildPositions(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                {
+                    // Repartitioning runs off the UI thread; the change notifications after it
+                    // fire only once it has finished, so listeners see rebuilt positions.
+                    await Task.Factory.StartNew(new Action(this.RepartitionPositions));
+                    this.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                    this.updateService.RaisePositionsChanged();
+                }
+                else
+                {
+                    // Declining restores the snapshotted methods in memory only; the new values
+                    // were already persisted by Save above, so the old ones stay on disk only if
+                    // something saves again later.
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock = plcalcOfNonBasecurrency;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future = plcalcOfNonBasecurrency2;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option = plcalcOfNonBasecurrency3;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex = plcalcOfNonBasecurrency4;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD = plcalcOfNonBasecurrency5;
+                }
+            }
+            // The font delta is compared against its pre-dialog value; any change triggers a
+            // restart request.
+            if (fontDelta != AppState.FontDelta)
+            {
+                AppState.AskRestart();
+            }
+        }
+    }
+
+    private async void HandleAccountItemClick(object sender, ItemClickEventArgs e)
+    {
+        ItemClickContext context = new ItemClickContext();
+        context.ClickArgs = e;
+        context.Owner = this;
+        context.Account = context.ClickArgs.Item.Tag as AccountExt;
+        // Items whose Tag is not an AccountExt are ignored.
+        if (context.Account != null)
+        {
+            await Task.Factory.StartNew(new Action(context.Generate2));
+            // The item is re-enabled after the background work returns to the UI context.
+            context.ClickArgs.Item.Enabled = true;
+            AppState.SelectionServiceRX.Reset();
+        }
+    }
+
+    private sealed class ErrorMessageHolder
+    {
+        public string Message;
+
+        internal void Notify()
+        {
+            UiFeedbackHost.ShowMessage2(this.Message, StringResources.GetTgGenerationFailed());
+        }
+    }
+
+    private sealed class AccountChangeSet
+    {
+        public List<AccountExt> Accounts;
+
+        public MainForm Form;
+
+        /// <summary>
+        /// An exception skips EndProgress and the remaining accounts; it is reported instead of
+        /// propagated.
+        /// </summary>
+        internal void RepartitionAccounts()
+        {
+            try
+            {
+                IUIFeedbackService feedback = UiFeedbackHost.GetUiFeedbackService();
+                feedback.StartProgress();
+                foreach (AccountExt account in this.Accounts)
+                {
+                    this.Form.container.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+                }
+                feedback.EndProgress();
+            }
+            catch (Exception ex)
+            {
+                UiFeedbackHost.ShowExceptionReport(ex);
+            }
+        }
+    }
+
+    private sealed class ClickContext
+    {
+        public MainForm Form;
+
+        public bool Enabled;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PriraTor.DockSuite.Charts.ChartSettings
+{
+    [Serializable]
+    public class RMultipleCumulativeChartSettings : ChartSettingsBase
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using PriraTor.DockSuite.Charts.ChartSettings;
+using PriraTor.DockSuite.Charts.ChartSettingsControls;
+using PriraTor.DockSuite.Charts.Controls;
+using PriraTor.ServiceModel;
+
+namespace PriraTor.DockSuite.Charts
+{
+    public class ProfitDistributionXtraChartDockContent : XtraChartDockContent<PnLDistributionChartSettings>
+    {
+        public ProfitDistributionXtraChartDockContent(PnLDistributionChartControl control, ISettingsService settingsService, IUpdateService updateService)
+            : base(control, new SpecificChartSettingsBaseControl<PnLDistributionChartSettings>(), new CommonChartSettings(settingsService), new PnLDistributionChartSettings(), false, settingsService, updateService)
+        {
+            Name = "ProfitDistributionXtraChartDockContent";
+            Text = StringResources.GetNgDistribution();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using PriraTor.DockSuite.Charts.ChartSettings;
+using PriraTor.DockSuite.Charts.ChartSettingsControls;
+using PriraTor.DockSuite.Charts.Controls;
+using PriraTor.ServiceModel;
+
+namespace PriraTor.DockSuite.Charts
+{
+    /// <summary>
+    /// Non-generic layer over XtraChartDockContent&lt;T&gt;, so the designer can open the panel.
+    /// </summary>
+    public class SpreadTypeDistributionXtraChartDockContentDesignable : XtraChartDockContent<SpreadTypeDistributionChartSettings>
+    {
+        public SpreadTypeDistributionXtraChartDockContentDesignable(SpreadTypeDistributionChartControl control, ISettingsService settingsService, IUpdateService updateService)
+            : base(control, new SpecificChartSettingsBaseControl<SpreadTypeDistributionChartSettings>(), new CommonChartSettings(settingsService), new SpreadTypeDistributionChartSettings(), false, settingsService, updateService)
+        {
+        }
+    }
+}
