@@ -328,7 +328,7 @@ public abstract class PresetMenuBase
                 // existing default only has its content replaced.
                 if (nev == "DEFAULT_PRESET")
                 {
-                    res.Flags |= PresetFlagType.Predefined;
+                    res.Predefined = true;
                     presetService.Update(res);
                 }
                 return;
@@ -352,7 +352,7 @@ public abstract class PresetMenuBase
 
         // Applies the stored default only when one exists; otherwise the current layout is left as
         // it is.
-        if (presets != null && presets.Length > 0)
+        if (presets.IsNotNullORemptyCollection())
         {
             OnPresetLoaded(presets.First());
         }

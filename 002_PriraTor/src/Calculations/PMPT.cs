@@ -63,7 +63,11 @@ namespace PriraTor.Calculations
             Daily,
             Monthly,
             Weekly,
-            Yearly
+            Yearly,
+            Year = Yearly,
+            Y1 = Yearly,
+            Month = Monthly,
+            Quarter
         }
 
         public Dictionary<AccountExt, PortfolioSpecificCalculations> TotalEquityPortfolio

@@ -514,7 +514,7 @@ namespace PriraTor.ServiceModel
             trade.Shares = originalTrade.Quantity;
             // A Relative commission is divided by the rate and an Absolute one is kept. For
             // example, 2 at rate 0.5 gives 4 for Relative and 2 for Absolute.
-            trade.Commission = originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.InBaseCurrency ? originalTrade.CommissionInBaseCurrency / exchangeRateToBase : originalTrade.CommissionInBaseCurrency;
+            trade.Commission = originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.Relative ? originalTrade.CommissionInBaseCurrency / exchangeRateToBase : originalTrade.CommissionInBaseCurrency;
             // Temporary is copied from the statement, so a trade no longer marked temporary
             // becomes permanent. Its TransactionID is stored, so RemoveKnownTrades later drops it
             // from the statement and it is not inserted twice.
@@ -781,7 +781,7 @@ namespace PriraTor.ServiceModel
       // amount. For example, 3 at rate 1.5 gives 2, or -2 with the flag; an Absolute commission of
       // 3 stays 3 or becomes -3.
       decimal commission = convertToUSD ? (-1 * Math.Abs(originalTrade.CommissionInBaseCurrency) / exchangeRateToBase) : (originalTrade.CommissionInBaseCurrency / exchangeRateToBase);
-      if (originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.InTradeCurrency) {
+      if (originalTrade.CommissionType_ == Plugin.Model.Statement.Trade.CommissionType.Absolute) {
         commission = convertToUSD ? (-1 * Math.Abs(originalTrade.CommissionInBaseCurrency)) : (originalTrade.CommissionInBaseCurrency);
       }
 

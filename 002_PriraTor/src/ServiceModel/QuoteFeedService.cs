@@ -435,7 +435,7 @@ namespace PriraTor.ServiceModel
             {
                 // On this status the instrument's UpdateHistory flag is turned off and saved, so
                 // later downloads skip it until that flag is set again.
-                if (ex.Status == ErrorStatus.NoUpdate)
+                if (ex.Status == ErrorStatus.ErrorPermId)
                 {
                     var instrument = _instrumentDatabaseService.Load(ex.InstrumentId);
                     instrument.UpdateHistory = false;

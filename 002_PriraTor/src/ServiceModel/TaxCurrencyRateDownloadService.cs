@@ -105,7 +105,7 @@ namespace PriraTor.ServiceModel
                         status = CurrencyQueryResult.FAILURE;
                         break;
                     case 2:
-                        status = CurrencyQueryResult.InternetConnectionError;
+                        status = CurrencyQueryResult.CONNECTION_ERROR;
                         break;
                     default:
                         // An unknown status code ends this currency's task before CreateBulk, so

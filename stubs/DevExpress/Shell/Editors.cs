@@ -495,6 +495,14 @@ namespace DevExpress.XtraEditors
 		protected override void UpdateDisplay() { bar.MarqueeAnimationSpeed = Properties.Stopped ? 0 : 100; }
 	}
 
+	public class ProgressBarControl : BaseEdit
+	{
+		readonly ProgressBar bar = new ProgressBar();
+		public ProgressBarControl() { Host(bar); }
+		protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemProgressBar();
+		protected override void UpdateDisplay() { var p = (RepositoryItemProgressBar)Properties; bar.Minimum = p.Minimum; bar.Maximum = p.Maximum; bar.Value = Math.Max(p.Minimum, Math.Min(p.Maximum, Convert.ToInt32(EditValue ?? p.Minimum))); }
+	}
+
 	public class TrackBarControl : BaseEdit
 	{
 		readonly TrackBar bar = new TrackBar { TickStyle = TickStyle.None };

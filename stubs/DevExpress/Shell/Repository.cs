@@ -333,12 +333,14 @@ namespace DevExpress.XtraEditors.Repository
 		public int Minimum { get; set; }
 		public int Maximum { get; set; } = 100;
 		public int Step { get; set; } = 10;
+		protected override BaseEdit CreateEditorCore() => new ProgressBarControl();
 	}
 
 	public class RepositoryItemMarqueeProgressBar : RepositoryItem
 	{
 		public bool Stopped { get; set; }
 		public override string GetDisplayText(object editValue) => "";
+		protected override BaseEdit CreateEditorCore() => new MarqueeProgressBarControl();
 	}
 
 	public class RepositoryItemZoomTrackBar : RepositoryItem

@@ -89,7 +89,7 @@ namespace PriraTor.DockSuite
 			this._DockingService.Initialize( this.dockManager1, this.documentManager1, this.tabbedView1 );
 			this._DockingService.AddPanelSelectionChanged( new System.EventHandler<System.EventArgs>( this.DockingServiceActivePanelChanged ) );
 
-			ChartColors.RegisterControl( this );
+			ChartColors.Attach( this );
 
 			// The button is created here rather than in the designer, so
 			// barButtonItemChartSettings stays null until Initialize runs.
@@ -152,7 +152,7 @@ namespace PriraTor.DockSuite
 				panel.CleanUp();
 			}
 
-			ChartColors.UnregisterControl( this );
+			ChartColors.Detach( this );
 		}
 
 

@@ -90,7 +90,8 @@ namespace PriraTor.DockSuite.Charts.Controls
         Price,
         DateTime,
         Number,
-        Pips
+        Pips,
+        Pip = Pips
     }
 }
 

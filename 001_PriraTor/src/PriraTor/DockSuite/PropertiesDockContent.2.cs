@@ -45,7 +45,7 @@ namespace PriraTor.DockSuite
 
             // Selection updates are observed on the dispatcher so the grid is rebuilt on the UI
             // thread.
-            _SelectionService.GetAccountSubject().ObserveOnDispatcher().Subscribe(Observer);
+            _SelectionService.GetAccountSubject().ObserveOn(System.Threading.SynchronizationContext.Current).Subscribe(Observer);
         }
 
         private void Observer(Dictionary<AccountExt, Dictionary<string, object>> data)

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using PriraTor.Framework.ModelExtension;
 using System.Threading.Tasks;
 
+using TDPExtension.Framework;
 using PriraTor.Configuration.AppSettings;
 using PriraTor.DockPanels;
 using PriraTor.Database.Extensibility.Services;
@@ -61,6 +62,7 @@ namespace PriraTor.DockSuite.Charts
             this.chartControl1.CustomDrawSeriesPoint += this.chartControl1_CustomDrawSeriesPoint;
             this.chartControl1.CustomDrawCrosshair += this.chartControl1_CustomDrawCrosshair;
             this.chartControl1.CustomDrawAxisLabel += this.chartControl1_CustomDrawAxisLabel;
+            this.splitContainerControl1.ImplementSaveState();
         }
 
         private void chartControl1_CustomDrawAxisLabel(object sender, DevExpress.XtraCharts.CustomDrawAxisLabelEventArgs e)
@@ -321,6 +323,8 @@ namespace PriraTor.DockSuite.Charts
         public override void CleanUp()
         {
             base.CleanUp();
+            // Undoes the ImplementSaveState registration made in the constructor.
+            this.splitContainerControl1.RemoveSaveState();
         }
 
         protected override void Dispose(bool disposing)

@@ -82,6 +82,9 @@ namespace PriraTor.DockSuite.Charts
             _CommonChartSettings = new CommonChartSettings(settingsService);
 
             InitializeComponent();
+            // Paired with RestoreDesignerMergedCollapsedPanel in CleanUp.
+            splitContainerControl1.FixupDesignerMergedCollapsedPanel();
+            splitContainerControl2.FixupDesignerMergedCollapsedPanel();
             _RiskAnalysisSetting = new RiskAnalysisSettings();
             _RiskMetricsControl = new RiskMetricsControl(riskAnalysisProvider);
             _VamiChartControl = new VamiChartControl(riskAnalysisProvider, settingsService);
@@ -230,15 +233,15 @@ namespace PriraTor.DockSuite.Charts
             {
                 // The axis unit follows the annualization period. Any other period leaves the
                 // current unit unchanged.
-                if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Yearly)
+                if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Year)
                 {
                     _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Year;
                 }
-                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Monthly)
+                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Month)
                 {
                     _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Month;
                 }
-                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Weekly)
+                else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Quarter)
                 {
                     _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Week;
                 }
@@ -324,6 +327,10 @@ namespace PriraTor.DockSuite.Charts
         {
             base.CleanUp();
             _RiskMetricsControl.CleanUp();
+            // Undoes the fixups applied in the constructor, after the base and child cleanup have
+            // run.
+            splitContainerControl1.RestoreDesignerMergedCollapsedPanel();
+            splitContainerControl2.RestoreDesignerMergedCollapsedPanel();
         }
 
         protected override void Dispose(bool disposing)

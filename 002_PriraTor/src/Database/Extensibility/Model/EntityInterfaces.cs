@@ -69,6 +69,7 @@ namespace PriraTor.Database.Extensibility.Model
         PresetType Type { get; set; }
         byte[] Content { get; set; }
         PresetFlagType Flags { get; set; }
+        bool Predefined { get; set; }
     }
 
     public interface IFilter : IEntityBase

@@ -13,7 +13,7 @@ namespace PriraTor.Plugin.Import
         Unknown = UnknownCurrency, NotFound = UnknownCurrency, NoSource = UnknownCurrency,
         DBError = DbError, DatabaseError = DbError,
         Error, Fail = Error, Failed = Error, Failure = Error, FAILURE = Error,
-        InternetConnectionError, CONNECTION = InternetConnectionError,
+        InternetConnectionError, CONNECTION = InternetConnectionError, CONNECTION_ERROR = InternetConnectionError,
         BadMonth,
         Continue
     }

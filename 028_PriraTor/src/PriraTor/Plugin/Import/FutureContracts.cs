@@ -37,8 +37,8 @@ namespace PriraTor.Plugin.Import
             PriorMonthThirdFriday,
             FifthWednesdayRule,
             FCStone,
+            ALGO_GENERAL,
             ThirdWeek = ThirdFriday,
-            ALGO_GENERAL = ThirdFriday,
             NASD = ThirdFriday,
             Cme = ThirdFriday,
             /// <summary>
@@ -278,6 +278,7 @@ namespace PriraTor.Plugin.Import
                     case ExpCalcMethod.FifthWednesdayRule:
                         return ThDayOfWeek(year, month, 5, DayOfWeek.Wednesday);
                     case ExpCalcMethod.FCStone:
+                    case ExpCalcMethod.ALGO_GENERAL:
                         return GetExpirationDate(ticker, month, year, new FutureContracts().GetContractInformation(ticker).ExpirationMethod);
                 }
             }

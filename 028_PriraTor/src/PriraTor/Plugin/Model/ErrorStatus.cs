@@ -12,6 +12,7 @@ namespace PriraTor.Plugin.Model
         NoUpdate,
         Cancelled,
         SKIP_DATA,
+        ErrorPermId,
         Skipped = SKIP_DATA,
         Failed = Error
     }

@@ -635,7 +635,9 @@ namespace PriraTor.Plugin.Model
 				/// The explicit values start at 1, so the default value 0 matches no named member.
 				/// </summary>
 				InBaseCurrency = 1,
-				InTradeCurrency
+				InTradeCurrency,
+				Relative = InBaseCurrency,
+				Absolute = InTradeCurrency
 			}
 
 			public enum OpenClose

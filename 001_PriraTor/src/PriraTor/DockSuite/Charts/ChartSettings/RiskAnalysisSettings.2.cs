@@ -13,7 +13,7 @@ namespace PriraTor.DockSuite.Charts.ChartSettings
         /// <summary>
         /// Annualisation defaults to yearly and the custom parameters tree state to its default.
         /// </summary>
-        private CalculationPeriod _Annualize = CalculationPeriod.Yearly;
+        private CalculationPeriod _Annualize = CalculationPeriod.Year;
         private TreeState _CustomParametersState = TreeState.Default;
 
         /// <summary>

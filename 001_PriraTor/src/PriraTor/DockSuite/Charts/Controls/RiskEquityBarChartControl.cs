@@ -86,7 +86,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
                         // The monthly title is the default for any period other than Y1 and
                         // Weekly.
-                        if (_SpecificSettings.Annualize == CalculationPeriod.Yearly)
+                        if (_SpecificSettings.Annualize == CalculationPeriod.Y1)
                             title = StringResources.GetRaYearlyEquityReturn();
                         else if (_SpecificSettings.Annualize == CalculationPeriod.Weekly)
                             title = StringResources.GetRaWeeklyEquityReturn();
@@ -196,7 +196,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             if (_SpecificSettings.Annualize == CalculationPeriod.Weekly)
                 return base.GetProperArgument(seriesPoint, DateTimeMeasureUnit.Week);
 
-            if (_SpecificSettings.Annualize == CalculationPeriod.Yearly)
+            if (_SpecificSettings.Annualize == CalculationPeriod.Y1)
                 return base.GetProperArgument(seriesPoint, DateTimeMeasureUnit.Year);
 
             return base.GetProperArgument(seriesPoint, DateTimeMeasureUnit.Day);

@@ -123,7 +123,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             // error UI are touched from the UI thread. "Day" must name a member of each
             // DayOfWeekDistribution row.
             loadTask.ContinueWith(result => BindChart(title, result.Result, "Day", UiStrings.DayOfWeek()), ServiceLocator.CancellationToken, TaskContinuationOptions.OnlyOnRanToCompletion, uiScheduler);
-            loadTask.ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), ServiceLocator.CancellationToken, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
+            loadTask.ContinueWith(result => AppServices.HandleException(result.Exception), ServiceLocator.CancellationToken, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
         }
 
         private void PlotDayOfMonth(TaskScheduler uiScheduler, string title)
@@ -146,7 +146,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
             // "DayOfMonth" names the argument member of each DayOfMonthDistribution row.
             loadTask.ContinueWith(result => BindChart(title, result.Result, "DayOfMonth", UiStrings.DayOfMonth()), ServiceLocator.CancellationToken, TaskContinuationOptions.OnlyOnRanToCompletion, uiScheduler);
-            loadTask.ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), ServiceLocator.CancellationToken, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
+            loadTask.ContinueWith(result => AppServices.HandleException(result.Exception), ServiceLocator.CancellationToken, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
         }
 
         private void PlotHourOfDay(TaskScheduler uiScheduler, string title)
@@ -176,7 +176,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                             , TaskContinuationOptions.OnlyOnRanToCompletion
                             , uiScheduler
                         )
-                .ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
+                .ContinueWith(result => AppServices.HandleException(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
         }
 
         private void PlotMonthOfYear(TaskScheduler uiScheduler, string title)
@@ -204,7 +204,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                             , TaskContinuationOptions.OnlyOnRanToCompletion
                             , uiScheduler
                         )
-                .ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
+                .ContinueWith(result => AppServices.HandleException(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             }
             else
             {
-                this._YAxisType = this._SpecificSettings.InPips ? AxisType.Pips : AxisType.Price;
+                this._YAxisType = this._SpecificSettings.InPips ? AxisType.Pip : AxisType.Price;
                 this.BindNormalChart(title, dataSource, argumentMemberName, xAxisTitle);
             }
         }

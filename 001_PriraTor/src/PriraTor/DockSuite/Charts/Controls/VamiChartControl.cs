@@ -76,7 +76,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             Task runTaskCompletion = runTask.ContinueWith(o =>
             {
                 string title = StringResources.GetChVami();
-                if (_SpecificSettings.Annualize == PMPT.CalculationPeriod.Yearly)
+                if (_SpecificSettings.Annualize == PMPT.CalculationPeriod.Year)
                     title = StringResources.GetChVawi();
                 else if (_SpecificSettings.Annualize == PMPT.CalculationPeriod.Monthly)
                     title = StringResources.GetChVayi();
