@@ -53,6 +53,8 @@ namespace PriraTor.Framework.StrategyRecognition
 		Call,
 
 		Put,
+
+		Stock = Underlying,
 	}
 
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18060")]

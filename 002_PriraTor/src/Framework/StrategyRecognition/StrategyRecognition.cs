@@ -307,7 +307,7 @@ namespace PriraTor.Framework.StrategyRecognition
         {
             if (position.Instrument.Type == InstrumentType.Stock)
             {
-                if (cup.type == CUP_Enum.Underlying)
+                if (cup.type == CUP_Enum.Stock)
                 {
                     return true;
                 }

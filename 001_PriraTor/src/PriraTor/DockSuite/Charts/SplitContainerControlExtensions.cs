@@ -31,8 +31,8 @@ namespace TDPExtension.Framework
             };
             state.Resized = (s, e) =>
             {
-                state.Size = split.Size;
                 split.SplitterPosition = state.Position;
+                state.Size = split.Size;
             };
             split.Panel1.SizeChanged += state.PanelResized;
             split.SizeChanged += state.Resized;
