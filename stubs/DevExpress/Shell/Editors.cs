@@ -302,7 +302,7 @@ namespace DevExpress.XtraEditors
 		public int SelectedIndex
 		{
 			get { return IndexOfValue(EditValue); }
-			set { EditValue = value >= 0 && value < SourceItems.Count ? ItemValue(SourceItems[value]) : null; }
+			set { int old = SelectedIndex; EditValue = value >= 0 && value < SourceItems.Count ? ItemValue(SourceItems[value]) : null; if (SelectedIndex != old) OnSelectedIndexChanged(EventArgs.Empty); }
 		}
 
 		public object SelectedItem
@@ -450,7 +450,7 @@ namespace DevExpress.XtraEditors
 			set { Checked = value == CheckState.Checked; }
 		}
 
-		public override string Text { get { return Properties.Caption; } set { Properties.Caption = value; UpdateDisplay(); } }
+		public override string Text { get { return Properties?.Caption ?? ""; } set { Properties.Caption = value; UpdateDisplay(); } }
 
 		protected override void UpdateDisplay()
 		{

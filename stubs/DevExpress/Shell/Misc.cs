@@ -166,11 +166,13 @@ namespace DevExpress.XtraWizard
 	{
 		public BaseWizardPage() { Dock = DockStyle.Fill; }
 		public bool AllowBack { get; set; } = true;
+		/// <summary>The introduction or finish text of the welcome and completion pages, at the page's top.</summary>
+		internal Label Body;
+		internal Label EnsureBody() { if (Body == null) Controls.Add(Body = new Label { Dock = DockStyle.Top, Height = 80, Padding = new Padding(8) }); return Body; }
 	}
-
 	public class WizardPage : BaseWizardPage { }
-	public class WelcomeWizardPage : BaseWizardPage { public string IntroductionText { get; set; } }
-	public class CompletionWizardPage : BaseWizardPage { public string FinishText { get; set; } }
+	public class WelcomeWizardPage : BaseWizardPage { public string IntroductionText { get { return Body?.Text; } set { EnsureBody().Text = value; } } }
+	public class CompletionWizardPage : BaseWizardPage { public string FinishText { get { return Body?.Text; } set { EnsureBody().Text = value; } } }
 
 	public enum Direction { Forward, Backward }
 
@@ -192,6 +194,7 @@ namespace DevExpress.XtraWizard
 	public class WizardControl : Control, ISupportInitialize
 	{
 		readonly Panel buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
+		readonly Label header = new Label { Dock = DockStyle.Top, Height = 36, Padding = new Padding(8, 0, 0, 0), TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Window };
 		readonly Button back = new Button { Text = "< Back", Width = 80 }, next = new Button { Text = "Next >", Width = 80 }, cancel = new Button { Text = "Cancel", Width = 80 };
 		BaseWizardPage selected;
 
@@ -201,6 +204,8 @@ namespace DevExpress.XtraWizard
 			buttons.Controls.AddRange(new Control[] { back, next, cancel });
 			buttons.Resize += (s, e) => { cancel.Location = new Point(buttons.Width - 90, 8); next.Location = new Point(buttons.Width - 180, 8); back.Location = new Point(buttons.Width - 265, 8); };
 			Controls.Add(buttons);
+			Controls.Add(header);
+			header.Font = new Font(header.Font.FontFamily, 11f, FontStyle.Bold);
 			back.Click += (s, e) => Move(-1);
 			next.Click += (s, e) => { if (IsLast) Finish(); else Move(1); };
 			cancel.Click += (s, e) => { var f = FindForm(); if (f != null) { f.DialogResult = DialogResult.Cancel; f.Close(); } };
@@ -229,6 +234,7 @@ namespace DevExpress.XtraWizard
 			if (page.Parent != this) Controls.Add(page);
 			page.Visible = true;
 			page.BringToFront();
+			header.Text = page.Text;
 			UpdateButtons();
 			SelectedPageChanged?.Invoke(this, new WizardPageChangedEventArgs(old, page, direction));
 			UpdateButtons();
