@@ -447,6 +447,8 @@ internal static partial class AppState
         {
             PriraTor.Properties.Settings.Default.RecentList.RemoveAt( 0 );
         }
+        // Assigned back so the changed list is marked for saving (an in-place change is not saved under mono).
+        PriraTor.Properties.Settings.Default.RecentList = PriraTor.Properties.Settings.Default.RecentList;
     }
 
     #region *** Backup ***

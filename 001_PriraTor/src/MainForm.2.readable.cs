@@ -265,6 +265,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             if (UiFeedbackHost.ConfirmYesNo(this))
             {
                 Settings.Default.RecentList.Remove(e.Item.Tag.ToString());
+                Settings.Default.RecentList = Settings.Default.RecentList;
                 Settings.Default.Save();
             }
         }
