@@ -152,7 +152,7 @@ namespace PriraTor.DockSuite.Charts
                                                                                    if (this.webBrowser.Document == null)
                                                                                    {
                                                                                        this.webBrowser.DocumentText = "<HTML>Empty</HTML>";
-                                                                                       this.webBrowser.Document.OpenNew(false);
+                                                                                       this.webBrowser.Document?.OpenNew(false);
                                                                                    }
                                                                                    // The writer is flushed so that the StringWriter
                                                                                    // holds all of the markup before its text is read.

@@ -280,7 +280,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                     if (webBrowser.Document == null)
                     {
                         webBrowser.DocumentText = "<HTML>Empty</HTML>";
-                        webBrowser.Document.OpenNew(false);
+                        webBrowser.Document?.OpenNew(false);
                     }
                     // Buffered output is flushed first so the string read below holds the whole
                     // table.
