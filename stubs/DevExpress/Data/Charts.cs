@@ -775,13 +775,14 @@ namespace DevExpress.XtraCharts
 		}
 
 		Color SeriesColor(Series s, int index) => !s.View.Color.IsEmpty ? s.View.Color : Palette[(index + PaletteBaseColorNumber) % Palette.Length];
+		string lastLegend;
 		Color PointColor(Series s, SeriesPoint p, Color c, string label, out string text)
 		{
 			var o = s.View.IsBar ? new BarDrawOptions() : s.View.IsArea ? new AreaDrawOptions() : s.View.IsPie ? new PieDrawOptions() : s.View.IsPoint ? new PointDrawOptions() : (DrawOptions)new LineDrawOptions();
 			o.Color = p.Color.IsEmpty ? c : p.Color;
 			var e = new CustomDrawSeriesPointEventArgs(s, p, o, label);
 			CustomDrawSeriesPoint?.Invoke(this, e);
-			text = e.LabelText;
+			text = e.LabelText; lastLegend = e.LegendText == s.Name ? p.Argument : e.LegendText;
 			return o.Color.IsEmpty ? c : o.Color;
 		}
 		string AxisText(AxisBase axis, object value, string text)
@@ -840,6 +841,18 @@ namespace DevExpress.XtraCharts
 
 		void DrawPies(Graphics g, RectangleF area, List<Tuple<Series, List<SeriesPoint>>> series)
 		{
+			if (Legend.Visibility != DefaultBoolean.False)
+			{
+				var items = series.SelectMany(t => t.Item2.Where(p => p.Values.Length > 0 && p.Values[0] > 0).Select((p, i) => Tuple.Create(PointColor(t.Item1, p, Palette[(i + PaletteBaseColorNumber) % Palette.Length], "", out _), lastLegend))).ToList();
+				float lw = items.Select(i => g.MeasureString(i.Item2, Legend.Font).Width + 26).DefaultIfEmpty(0).Max(), h = Legend.Font.Height + 4;
+				using (var tb = new SolidBrush(Legend.TextColor.IsEmpty ? Color.Black : Legend.TextColor))
+					for (int i = 0; i < items.Count; i++)
+					{
+						using (var b = new SolidBrush(items[i].Item1)) g.FillRectangle(b, area.Right - lw + 2, area.Y + i * h + 3, 12, h - 6);
+						g.DrawString(items[i].Item2, Legend.Font, tb, area.Right - lw + 20, area.Y + i * h + 2);
+					}
+				area.Width -= lw;
+			}
 			float w = area.Width / series.Count;
 			for (int k = 0; k < series.Count; k++)
 			{
@@ -870,6 +883,21 @@ namespace DevExpress.XtraCharts
 			}
 		}
 
+		static DateTime Floor(DateTime d, DateTimeMeasureUnit u)
+		{
+			switch (u)
+			{
+				case DateTimeMeasureUnit.Year: return new DateTime(d.Year, 1, 1);
+				case DateTimeMeasureUnit.Quarter: return new DateTime(d.Year, (d.Month - 1) / 3 * 3 + 1, 1);
+				case DateTimeMeasureUnit.Month: return new DateTime(d.Year, d.Month, 1);
+				case DateTimeMeasureUnit.Week: return d.Date.AddDays(-(((int)d.DayOfWeek + 6) % 7));
+				case DateTimeMeasureUnit.Day: return d.Date;
+				case DateTimeMeasureUnit.Hour: return new DateTime(d.Year, d.Month, d.Day, d.Hour, 0, 0);
+				case DateTimeMeasureUnit.Minute: return new DateTime(d.Year, d.Month, d.Day, d.Hour, d.Minute, 0);
+				default: return d;
+			}
+		}
+		static double Combine(AggregateFunction f, List<double> v) => f == AggregateFunction.Sum ? v.Sum() : f == AggregateFunction.Minimum ? v.Min() : f == AggregateFunction.Maximum ? v.Max() : f == AggregateFunction.Count ? v.Count : v.Average();
 		static double Num(object v)
 		{
 			if (v is DateTime d) return d.ToOADate();
@@ -881,6 +909,10 @@ namespace DevExpress.XtraCharts
 			var d = Diagram;
 			AxisBase ax = d is XYDiagram xy ? xy.AxisX : d is XYDiagram3D x3 ? (AxisBase)x3.AxisX : ((RadarDiagram)d).AxisX;
 			AxisBase ay = d is XYDiagram xy2 ? xy2.AxisY : d is XYDiagram3D y3 ? (AxisBase)y3.AxisY : ((RadarDiagram)d).AxisY;
+			// Dates in a manual scale are grouped by the measure unit and combined by the aggregate function.
+			var o = ax.DateTimeScaleOptions;
+			if (o.ScaleMode == ScaleMode.Manual && o.AggregateFunction != AggregateFunction.None && series.SelectMany(s => s.Item2).All(p => p.ArgumentObject is DateTime))
+				series = series.Select(s => Tuple.Create(s.Item1, s.Item2.GroupBy(p => Floor(p.DateTimeArgument, o.MeasureUnit)).Select(g => new SeriesPoint(g.Key, Combine(o.AggregateFunction, g.Select(p => p.Values.FirstOrDefault()).ToList())) { Series = s.Item1, Tag = g.First().Tag, Color = g.First().Color }).ToList())).ToList();
 			var pts = series.SelectMany(s => s.Item2).ToList();
 			// Arguments: categories for text, numbers or dates otherwise.
 			bool qualitative = series.Any(s => s.Item1.ArgumentScaleType == ScaleType.Qualitative) || pts.Any(p => p.ArgumentObject != null && !(p.ArgumentObject is DateTime) && (p.ArgumentObject is string || p.ArgumentObject is Enum || p.ArgumentObject is bool));
@@ -889,7 +921,10 @@ namespace DevExpress.XtraCharts
 			Func<SeriesPoint, double> argOf = p => qualitative ? cats.IndexOf(p.Argument) : p.NumericalArgument;
 			double xmin = pts.Count == 0 ? 0 : pts.Min(argOf), xmax = pts.Count == 0 ? 1 : pts.Max(argOf);
 			bool anyBar = series.Any(s => s.Item1.View.IsBar);
-			if (qualitative || anyBar) { xmin -= 0.5; xmax += 0.5; }
+			var args = pts.Select(argOf).Distinct().OrderBy(v => v).ToList();
+			double slot = qualitative ? 1 : args.Zip(args.Skip(1), (u, w) => w - u).DefaultIfEmpty(1).Min();
+			double side = qualitative || anyBar ? slot / 2 : series.Any(s => s.Item1.View.IsPoint) ? (xmax - xmin) * 0.05 : 0;
+			xmin -= side; xmax += side;
 			if (!ax.VisualRange.Auto && ax.VisualRange.MinValue != null && ax.VisualRange.MaxValue != null) { xmin = Num(ax.VisualRange.MinValue); xmax = Num(ax.VisualRange.MaxValue); }
 			if (xmax <= xmin) { xmin -= 1; xmax += 1; }
 			// Values: stacked series add up per argument; full-stacked show shares.
@@ -976,7 +1011,6 @@ namespace DevExpress.XtraCharts
 			var clip = g.Clip; g.SetClip(plot);
 			// Series.
 			int bars = series.Count(s => s.Item1.View.IsBar && !s.Item1.View.IsStacked) + (series.Any(s => s.Item1.View.IsBar && s.Item1.View.IsStacked) ? 1 : 0);
-			double slot = qualitative ? 1 : pts.Select(argOf).Distinct().OrderBy(v => v).Zip(pts.Select(argOf).Distinct().OrderBy(v => v).Skip(1), (a, b) => b - a).DefaultIfEmpty(xmax - xmin).Min();
 			float slotPx = Math.Max(2, (float)(slot / (xmax - xmin) * plot.Width));
 			int barIndex = 0; bool stackedBarPlaced = false; int stackedBarIndex = 0;
 			for (int k = 0; k < series.Count; k++)

@@ -70,7 +70,7 @@ namespace DevExpress.XtraPivotGrid
 		public string Name { get; set; }
 		public string FieldName { get; set; }
 		public string Caption { get { return caption ?? FieldName; } set { caption = value; } }
-		public PivotArea Area { get; set; }
+		public PivotArea Area { get; set; } = PivotArea.FilterArea;
 		public int AreaIndex { get; set; }
 		public bool Visible { get; set; } = true;
 		public int Width { get; set; } = 100;

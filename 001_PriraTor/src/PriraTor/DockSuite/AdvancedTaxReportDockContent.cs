@@ -28,7 +28,7 @@ namespace PriraTor.DockSuite
             _CapitalGainGenerator = capitalGainGenerator;
             gridControl.MainView = gridView;
             gridView.OptionsBehavior.Editable = false;
-            foreach (var field in new[] { "InstrumentInfo", "Quantity", "DateAcquired", "DateSold", "SalesPrice", "CostBasis", "GainOrLoss", "LongTerm" })
+            foreach (var field in new[] { "Ticker", "Quantity", "DateAcquired", "DateSold", "SalesPrice", "CostBasis", "GainOrLoss", "LongTerm" })
                 gridView.Columns.AddField(field).Visible = true;
             Controls.Add(gridControl);
             gridControl.BringToFront();
