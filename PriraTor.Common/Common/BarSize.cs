@@ -1,20 +1,21 @@
 namespace PriraTor.Common
 {
-    /// <summary>The length of one price bar; each spelling the parts use is a member of the same value.</summary>
+    /// <summary>The length of one price bar; each spelling the parts use is a member of the same value. The numbers are
+    /// the stored ones: 0 to 5 as in the plugin SDK's HistoricalData.BarSize, and the daily queries take 0 and 6.</summary>
     public enum BarSize
     {
-        Unspecified = 0, NotSet = Unspecified, Default = Unspecified, InvalidOrNoBar = Unspecified,
-        Tick = 1,
-        Snapshot = 2,
-        OneSec = 3,
-        TwentyFiveSeconds = 4,
-        ThirtySeconds = 5,
+        Day = 0, Daily = Day, OneDay = Day, EOD = Day, EndOfDay = Day, END_OF_DAY = Day, DALY = Day, Days = Day, DailyHistory = Day, TwentyFourHours = Day,
+        Unspecified = Day, NotSet = Unspecified, Default = Unspecified, InvalidOrNoBar = Unspecified,
+        OneHour = 1, Hour = OneHour, Hourly = OneHour, BarH1 = OneHour, HR = OneHour,
+        ThirtyMinutes = 2, Min30 = ThirtyMinutes, Min_30 = ThirtyMinutes, Minut30 = ThirtyMinutes, M30 = ThirtyMinutes, BarM30 = ThirtyMinutes, TH = ThirtyMinutes,
+        FifteenMinutes = 3, Min15 = FifteenMinutes, Min_15 = FifteenMinutes, Minut15 = FifteenMinutes, M15 = FifteenMinutes, BarM15 = FifteenMinutes, FIF = FifteenMinutes,
+        FiveMinutes = 4, Minute_5 = FiveMinutes, Min5 = FiveMinutes, Min_5 = FiveMinutes, Minut5 = FiveMinutes, M5 = FiveMinutes, BarM5 = FiveMinutes, _5_M = FiveMinutes, FIV = FiveMinutes,
+        Snapshot = 5,
         OneMinute = 6, Minute = OneMinute, Minute1 = OneMinute, Minut1 = OneMinute, Min = OneMinute, MIN = OneMinute, BarM1 = OneMinute,
-        FiveMinutes = 7, Minute_5 = FiveMinutes, Min5 = FiveMinutes, Min_5 = FiveMinutes, Minut5 = FiveMinutes, M5 = FiveMinutes, BarM5 = FiveMinutes, _5_M = FiveMinutes, FIV = FiveMinutes,
-        FifteenMinutes = 8, Min15 = FifteenMinutes, Min_15 = FifteenMinutes, Minut15 = FifteenMinutes, M15 = FifteenMinutes, BarM15 = FifteenMinutes, FIF = FifteenMinutes,
-        ThirtyMinutes = 9, Min30 = ThirtyMinutes, Min_30 = ThirtyMinutes, Minut30 = ThirtyMinutes, M30 = ThirtyMinutes, BarM30 = ThirtyMinutes, TH = ThirtyMinutes,
-        OneHour = 10, Hour = OneHour, Hourly = OneHour, BarH1 = OneHour, HR = OneHour,
-        Day = 11, Daily = Day, OneDay = Day, EOD = Day, EndOfDay = Day, END_OF_DAY = Day, DALY = Day, Days = Day, DailyHistory = Day, TwentyFourHours = Day,
+        Tick = 7,
+        OneSec = 8,
+        TwentyFiveSeconds = 9,
+        ThirtySeconds = 10,
         Week = 12, OneWeek = Week,
         Month = 13,
         Quarter = 14,

@@ -1,0 +1,141 @@
+// The filters the filter dialogs and the tag import set, applied to positions of a journal as the program joins it
+// (AppState given the container as Program.Main gives it).
+using System;
+using System.Linq;
+using System.Reflection;
+using Autofac;
+using PriraTor.Common;
+using PriraTor.Database.Extensibility.Extensions;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Services;
+using PriraTor.DomainModel;
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.PositionAssignment;
+using PriraTor.ServiceModel;
+using PriraTor.Tests.Framework;
+using Xunit;
+
+namespace PriraTor.Tests.Program
+{
+    public class FilterJobsTests : IClassFixture<JournalFixture>
+    {
+        private readonly IContainer _c;
+
+        public FilterJobsTests(JournalFixture journal)
+        {
+            _c = journal.Container;
+            FormDriver.UseContainer(_c);
+        }
+
+        // Two closed round trips of 100 shares, the first at a profit of 100, the second at a loss of 200.
+        private PositionExt[] Positions(string ticker, Action<TradeExt> eachOpening = null)
+        {
+            var account = _c.Resolve<IAccountDatabaseService>().Create(ticker, "", ticker, "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = _c.Resolve<IInstrumentDatabaseService>().Create(ticker, ticker, ticker, "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trades = _c.Resolve<ITradeDatabaseService>();
+            var opening = trades.Create(100, 10, new DateTime(2021, 4, 1), ticker + "1", 0, "", instrument, 0, account, 1);
+            trades.Create(-100, 11, new DateTime(2021, 4, 2), ticker + "2", 0, "", instrument, 0, account, 1);
+            trades.Create(100, 20, new DateTime(2021, 4, 5), ticker + "3", 0, "", instrument, 0, account, 1);
+            trades.Create(-100, 18, new DateTime(2021, 4, 6), ticker + "4", 0, "", instrument, 0, account, 1);
+            eachOpening?.Invoke(opening);
+            _c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+            return _c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID).OrderBy(p => p.StartDate).ToArray();
+        }
+
+        private static FilterSettings NewFilter()
+        {
+            return new FilterSettings(null, null, null, null, null);
+        }
+
+        [Fact]
+        public void ProfitOrLossFilterKeepsTheLosersAndExcludesTheWinners()
+        {
+            var positions = Positions("PNL");
+            var losers = NewFilter();
+            losers.ProfitOrLossSettings.Include.SetEnabled(true);
+            losers.ProfitOrLossSettings.Include.GetItems().Add(ProfitOrLoss.Loss);
+            Assert.Equal(new[] { false, true }, positions.Select(losers.IsMatch));
+
+            var allButWinners = NewFilter();
+            allButWinners.TickerSettings.Include.SetEnabled(true);
+            allButWinners.TickerSettings.Include.SetAll(true);
+            allButWinners.ProfitOrLossSettings.Exclude.SetEnabled(true);
+            allButWinners.ProfitOrLossSettings.Exclude.GetItems().Add(ProfitOrLoss.Profit);
+            Assert.Equal(new[] { false, true }, positions.Select(allButWinners.IsMatch));
+        }
+
+        [Fact]
+        public void PortfolioFilterKeepsThePositionsBookedOnThePortfolio()
+        {
+            var positions = Positions("PORT");
+            var accounts = _c.Resolve<IAccountDatabaseService>();
+            var portfolio = accounts.Create("Portfolio", "", "P1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            portfolio.Virtual = true;
+            accounts.Update(portfolio);
+            accounts.CreateVirtualPosition(positions[1].OpenTradeID, portfolio.ID, 100);
+
+            var filter = NewFilter();
+            filter.PortfolioSettings.Include.SetEnabled(true);
+            filter.PortfolioSettings.Include.GetItems().Add(portfolio.ID);
+            Assert.Equal(new[] { false, true }, positions.Select(filter.IsMatch));
+        }
+
+        [Fact]
+        public void ImportedTagsAreAddedOnceWithOneFilterEachThatKeepsTheTaggedPositions()
+        {
+            var tags = _c.Resolve<ITagDatabaseService>();
+            var positions = Positions("TAGS", opening => tags.AddTrade(opening, "Breakout"));
+            _c.Resolve<ISettingsService>().GeneralSettings.AutoGenerateFiltersFromTags = true;
+            // What MainForm does with the tags of the Import tags dialog, twice.
+            for (var i = 0; i < 2; i++)
+                foreach (var text in new[] { "Breakout", "Swing" })
+                {
+                    tags.Ensure(text);
+                    if (_c.Resolve<ISettingsService>().GeneralSettings.AutoGenerateFiltersFromTags)
+                        FilterSettings.CreateTagFilter(text);
+                }
+
+            Assert.Single(tags.GetAll(), t => t.Name == "Swing");
+            Assert.Single(tags.GetAll(), t => t.Name == "Breakout");
+            var filter = Assert.Single(FilterSettings.All, f => f.Name == "Breakout");
+            Assert.Single(FilterSettings.All, f => f.Name == "Swing");
+            Assert.Equal(new[] { true, false }, positions.Select(filter.IsMatch));
+        }
+
+        [Fact]
+        public void AFilterSavedToTheJournalIsReadBackWithItsCriteria()
+        {
+            var positions = Positions("SAVE");
+            FilterSettings.CreateTagFilter("Saved filter");
+            var filter = FilterSettings.All.Single(f => f.Name == "Saved filter");
+            filter.TagSettings.Include.SetEnabled(false);
+            filter.ProfitOrLossSettings.Include.SetEnabled(true);
+            filter.ProfitOrLossSettings.Include.GetItems().Add(ProfitOrLoss.Loss);
+            filter.DurationSettings.Exclude.SetEnabled(true);
+            filter.DurationSettings.Exclude.GetItems().Add(new FilterSettings.DurationFilterSettings.Duration());
+            filter.DurationSettings.Exclude.GetItems()[0].SetFrom(TimeSpan.FromDays(10));
+            filter.DurationSettings.Exclude.GetItems()[0].SetTo(TimeSpan.FromDays(20));
+            typeof(FilterSettings).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(filter, new object[] { _c.Resolve<IFilterDatabaseService>() });
+
+            var read = FilterSettings.All.Single(f => f.Name == "Saved filter");
+            Assert.Equal(ProfitOrLoss.Loss, read.ProfitOrLossSettings.Include.GetItems().Single());
+            Assert.Equal(TimeSpan.FromDays(20), read.DurationSettings.Exclude.GetItems().Single().GetTo());
+            Assert.Equal(new[] { false, true }, positions.Select(read.IsMatch));
+        }
+
+        [Fact]
+        public void CashTransactionsPassWithoutAccountFilterAndExclusionWinsOverInclusion()
+        {
+            var cash = new CashTransactionExt(1) { AccountID = 1 };
+            var filter = NewFilter();
+            Assert.True(filter.IsMatch(cash));
+
+            filter.AccountIDSettings.Include.SetEnabled(true);
+            filter.AccountIDSettings.Include.GetItems().Add(1);
+            filter.AccountIDSettings.Exclude.SetEnabled(true);
+            filter.AccountIDSettings.Exclude.GetItems().Add(1);
+            Assert.False(filter.IsMatch(cash));
+        }
+    }
+}

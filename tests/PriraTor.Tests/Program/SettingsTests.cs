@@ -1,0 +1,64 @@
+// The settings job (Tools > Options: SettingsForm and its editors, then SettingsService.Save): every entry of the tree
+// the form shows has an editor, and all of them are stored in the journal and read back with the values edited.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Autofac;
+using PriraTor.Common.Settings;
+using PriraTor.Configuration.AppSettings;
+using PriraTor.Framework.DbServices;
+using PriraTor.ServiceModel;
+using PriraTor.ServicesAndTools.AppSettings.LookAndFeel;
+using PriraTor.Tests.Framework;
+using Xunit;
+
+namespace PriraTor.Tests.Program
+{
+    public class SettingsTests : IClassFixture<JournalFixture>
+    {
+        private readonly Autofac.IContainer _c;
+
+        public SettingsTests(JournalFixture journal)
+        {
+            _c = journal.Container;
+        }
+
+        private ISettingsService Load()
+        {
+            var settings = new SettingsService(_c.Resolve<ISettingDatabaseService>(), _c.Resolve<IUIFeedbackService>(), _c.Resolve<INetworkSettings>(), _c.Resolve<IGeneralSettings>());
+            settings.Initialize();
+            return settings;
+        }
+
+        // The entries of the form's tree: those below the root and below each ensured entry, through their properties.
+        private static ISettingsEntry[] Tree(ISettingsService settings)
+        {
+            Func<ISettingsEntry, IEnumerable<ISettingsEntry>> below = null;
+            below = e => e.GetType().GetProperties().Select(p => p.GetValue(e, null) as ISettingsEntry).Where(c => c != null).SelectMany(c => new[] { c }.Concat(below(c)));
+            return below(settings.Root).Concat(settings.Entries.SelectMany(e => new[] { e }.Concat(below(e)))).ToArray();
+        }
+
+        [Fact]
+        public void EveryEntryOfTheOptionsHasAnEditorAndIsSavedAndReadBack()
+        {
+            var settings = Load();
+            // The entries the program ensures.
+            foreach (var type in new[] { typeof(ChartCommonSettings), typeof(LookAndFeelSettings), typeof(RiskAnalysisSettings), typeof(TaxSettings) })
+                settings.EnsureSettings(type);
+            Dictionary<Type, Type> editors;
+            using (var form = new SettingsForm(settings))
+                editors = (Dictionary<Type, Type>)typeof(SettingsForm).GetField("settings_to_form_map", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            var types = Tree(settings).Select(e => e.GetType()).ToArray();
+            Assert.Empty(types.Except(editors.Keys));
+            ((MarketsSettings)Tree(settings).Single(e => e is MarketsSettings)).TradedMarkets = TradedMarkets.Forex;
+            settings.GeneralSettings.AutoGenerateFiltersFromTags = !settings.GeneralSettings.AutoGenerateFiltersFromTags;
+            settings.Save();
+
+            var read = Load();
+            Assert.Equal(types, Tree(read).Select(e => e.GetType()));
+            Assert.Equal(TradedMarkets.Forex, ((MarketsSettings)Tree(read).Single(e => e is MarketsSettings)).TradedMarkets);
+            Assert.Equal(settings.GeneralSettings.AutoGenerateFiltersFromTags, read.GeneralSettings.AutoGenerateFiltersFromTags);
+        }
+    }
+}
