@@ -167,6 +167,18 @@ namespace DevExpress.XtraTreeList
 		public TreeListNode AppendNode(object nodeData, int parentNodeId) => AppendNode(nodeData, parentNodeId < 0 ? null : FindNodeByID(parentNodeId));
 		public TreeListNode FindNodeByID(int id) => All(Nodes).FirstOrDefault(n => n.Id == id);
 		static IEnumerable<TreeListNode> All(TreeListNodes nodes) => nodes.SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+		int lastDown, downGap;
+		/// <summary>Focuses the clicked node first, as its Click and DoubleClick handlers read FocusedNode.</summary>
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			downGap = Environment.TickCount - lastDown;
+			lastDown = Environment.TickCount;
+			var n = GetNodeAt(e.Location);
+			if (n != null && e.X >= n.Bounds.Left - (ImageList != null ? ImageList.ImageSize.Width + 3 : 0)) FocusedNode = (TreeListNode)n.Tag;
+			base.OnMouseDown(e);
+		}
+		/// <summary>Only two clicks in the double-click time make a double-click (mono counts a click whose release a dialog took).</summary>
+		protected override void OnDoubleClick(EventArgs e) { if (downGap <= SystemInformation.DoubleClickTime) base.OnDoubleClick(e); }
 		public void BeginUnboundLoad() { BeginUpdate(); }
 		public void EndUnboundLoad() { EndUpdate(); }
 		public void BeginInit() { }

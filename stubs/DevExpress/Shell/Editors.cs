@@ -35,7 +35,7 @@ namespace DevExpress.XtraEditors
 		public BorderStyles BorderStyle { get; set; }
 		public virtual void BeginInit() { }
 		public virtual void EndInit() { UpdateDisplay(); }
-		public bool ReadOnly => properties.ReadOnly;
+		public bool ReadOnly { get { return properties.ReadOnly; } set { properties.ReadOnly = value; UpdateDisplay(); } }
 
 		internal void SetProperties(RepositoryItem item)
 		{
@@ -166,6 +166,11 @@ namespace DevExpress.XtraEditors
 
 		protected virtual void OnButtonClick(EditorButton button) { Properties.RaiseButtonClick(this, button); }
 		public void PerformClick(EditorButton button) { OnButtonClick(button); }
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			foreach (Control b in buttonPanel.Controls) b.Size = new Size(22, Math.Max(1, ClientSize.Height));
+			base.OnLayout(e);
+		}
 	}
 
 	/// <summary>A button editor whose drop-down button opens a popup form under the editor.</summary>
@@ -410,6 +415,7 @@ namespace DevExpress.XtraEditors
 	/// <summary>The panel a PopupContainerEdit shows as its drop-down.</summary>
 	public class PopupContainerControl : Panel, ISupportInitialize
 	{
+		public PopupContainerControl() { Visible = false; }
 		public void BeginInit() { }
 		public void EndInit() { }
 		public PopupContainerEdit OwnerEdit { get; internal set; }
@@ -699,7 +705,10 @@ namespace DevExpress.XtraEditors
 		public SplitGroupPanel Panel1 { get; }
 		public SplitGroupPanel Panel2 { get; }
 		public bool Horizontal { get { return split.Orientation == Orientation.Vertical; } set { split.Orientation = value ? Orientation.Vertical : Orientation.Horizontal; } }
-		public int SplitterPosition { get { return split.SplitterDistance; } set { if (value > 0) try { split.SplitterDistance = value; } catch (InvalidOperationException) { } } }
+		int position; bool placed;
+		public int SplitterPosition { get { return placed || position <= 0 ? split.SplitterDistance : position; } set { position = value; placed = false; Place(); } }
+		void Place() { if (!placed && position > 0 && (Horizontal ? split.Width : split.Height) > position + split.SplitterWidth) try { split.SplitterDistance = position; placed = true; } catch (InvalidOperationException) { } }
+		protected override void OnLayout(LayoutEventArgs e) { base.OnLayout(e); Place(); }
 		public void BeginInit() { }
 		public void EndInit() { }
 	}

@@ -1,5 +1,6 @@
 // Stand-in for DevExpress (DevExpress.XtraLayout): a layout control that places each item's control, with the item's text as
-// a label beside it, at the item's designed bounds (stretched to the width), or one under the other when no bounds were set.
+// a label beside it, at the item's designed bounds scaled to the control's size (each item at least one text line tall), or one
+// under the other when no bounds were set.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -60,6 +61,10 @@ namespace DevExpress.XtraLayout
 		public virtual void BeginInit() { }
 		public virtual void EndInit() { }
 		internal virtual void Arrange(LayoutControl owner, Rectangle bounds) { }
+		/// <summary>The least vertical scale of the designed height that leaves room for the item's content.</summary>
+		internal virtual double Need(LayoutControl owner) => 0;
+		/// <summary>Whether the item takes more height than its designed one (grids, lists, trees...).</summary>
+		internal virtual bool Grows => false;
 	}
 
 	public class LayoutControlItem : BaseLayoutItem
@@ -68,6 +73,10 @@ namespace DevExpress.XtraLayout
 		public LayoutControlItem() { }
 		public LayoutControlItem(LayoutControl layoutControl, Control control) { Control = control; layoutControl.Root.Items.Add(this); }
 		public Control Control { get { return control; } set { control = value; Owner?.PerformLayout(); } }
+
+		internal bool Line => control is TextBox t && !t.Multiline || control is ComboBox || control is DevExpress.XtraEditors.BaseEdit && !(control is DevExpress.XtraEditors.PictureEdit);
+		internal override bool Grows => control != null && !IsHidden && !Line && !(control is ButtonBase) && !(control is Label);
+		internal override double Need(LayoutControl owner) => control == null || IsHidden || Height <= 0 ? 0 : (owner.LineHeight + Padding.Top + Padding.Bottom + 4 + (TextVisible && Text.Length > 0 && TextLocation == Locations.Top ? owner.Font.Height + 2 : 0)) / (double)Height;
 
 		internal override void Arrange(LayoutControl owner, Rectangle r)
 		{
@@ -80,21 +89,20 @@ namespace DevExpress.XtraLayout
 			control.Visible = !hidden;
 			if (hidden) return;
 			r = new Rectangle(r.X + Padding.Left + 2, r.Y + Padding.Top + 2, Math.Max(1, r.Width - Padding.Left - Padding.Right - 4), Math.Max(1, r.Height - Padding.Top - Padding.Bottom - 4));
-			if (!showText) { control.Bounds = r; return; }
+			if (showText && TextLocation == Locations.Top)
+			{
+				label.Text = Text;
+				int th = owner.Font.Height + 2;
+				label.Bounds = new Rectangle(r.X, r.Y, r.Width, th);
+				r = new Rectangle(r.X, r.Y + th, r.Width, Math.Max(1, r.Height - th));
+			}
+			int h = Line ? Math.Min(r.Height, owner.LineHeight) : r.Height, y = r.Y;
+			if (!showText || TextLocation == Locations.Top) { control.Bounds = new Rectangle(r.X, y, r.Width, h); return; }
 			label.Text = Text;
 			var gap = Parent?.OptionsItemText.TextToControlDistance ?? TextToControlDistance;
-			if (TextLocation == Locations.Top)
-			{
-				int th = label.PreferredHeight;
-				label.Bounds = new Rectangle(r.X, r.Y, r.Width, th);
-				control.Bounds = new Rectangle(r.X, r.Y + th + 2, r.Width, Math.Max(1, r.Height - th - 2));
-			}
-			else
-			{
-				int tw = Math.Min(r.Width / 2, TextSize.Width > 0 ? TextSize.Width : Math.Max(label.PreferredWidth, Parent?.labelWidth ?? 0));
-				label.Bounds = new Rectangle(r.X, r.Y, tw, Math.Min(r.Height, control.Height));
-				control.Bounds = new Rectangle(r.X + tw + gap, r.Y, Math.Max(1, r.Width - tw - gap), control is TextBoxBase || control is DevExpress.XtraEditors.BaseEdit ? Math.Min(r.Height, Math.Max(control.Height, 20)) : r.Height);
-			}
+			int tw = Math.Min(r.Width / 2, Math.Max(label.PreferredWidth, Parent?.labelWidth ?? 0));
+			label.Bounds = new Rectangle(r.X, y, tw, h);
+			control.Bounds = new Rectangle(r.X + tw + gap, y, Math.Max(1, r.Width - tw - gap), h);
 		}
 	}
 
@@ -117,7 +125,7 @@ namespace DevExpress.XtraLayout
 		protected override void InsertItem(int index, BaseLayoutItem item) { item.Parent = owner; base.InsertItem(index, item); owner.Owner?.PerformLayout(); }
 	}
 
-	/// <summary>A group of items; with designed bounds the items keep them, else they go one under the other.</summary>
+	/// <summary>A group of items; with designed bounds these are scaled to the group, else the items go one under the other.</summary>
 	public class LayoutControlGroup : BaseLayoutItem
 	{
 		public LayoutControlGroup() { Items = new LayoutItemCollection(this); }
@@ -130,20 +138,45 @@ namespace DevExpress.XtraLayout
 
 		internal bool ShowsBorder => GroupBordersVisible && Parent != null;
 		internal int labelWidth;
+		internal Rectangle bounds;
+		int Border => ShowsBorder ? (TextVisible ? 22 : 8) : 0;
+		internal bool Designed => Items.Any(i => i.Size.Width > 0 && i.Size.Height > 0);
+		int DesignedHeight => Math.Max(1, Items.Max(i => i.Location.Y + i.Size.Height));
+		internal override bool Grows => !IsHidden && Items.Any(i => i.Grows);
+		internal override double Need(LayoutControl owner) => IsHidden || Height <= 0 || !Designed ? 0 : MinHeight(owner) / (double)Height;
+		internal int MinHeight(LayoutControl owner) => Border + (int)Rows(owner).Sum(x => x.len * x.min);
+
+		/// <summary>The designed rows between the items' top and bottom edges, each with its least scale; a row beside a growing item grows.</summary>
+		List<(int y, int len, bool grow, double min)> Rows(LayoutControl owner)
+		{
+			var shown = Items.Where(i => !i.IsHidden).ToList();
+			var ys = Items.SelectMany(i => new[] { i.Location.Y, i.Location.Y + i.Height }).Concat(new[] { 0 }).Distinct().OrderBy(y => y).ToList();
+			return ys.Zip(ys.Skip(1), (a, b) =>
+			{
+				var over = shown.Where(i => i.Location.Y <= a && i.Location.Y + i.Height >= b).ToList();
+				return (a, b - a, over.Any(i => i.Grows), over.Select(i => i.Need(owner)).DefaultIfEmpty(0).Max());
+			}).ToList();
+		}
 
 		internal override void Arrange(LayoutControl owner, Rectangle r)
 		{
-			if (ShowsBorder) r = new Rectangle(r.X + 4, r.Y + (TextVisible ? 18 : 4), Math.Max(1, r.Width - 8), Math.Max(1, r.Height - (TextVisible ? 22 : 8)));
+			bounds = r;
+			if (ShowsBorder) r = new Rectangle(r.X + 4, r.Y + Border - 4, Math.Max(1, r.Width - 8), Math.Max(1, r.Height - Border));
 			var visible = Items.Where(i => !i.IsHidden || i is LayoutControlItem).ToList();
 			labelWidth = visible.OfType<LayoutControlItem>().Where(i => i.TextVisible && i.Text.Length > 0 && i.TextLocation != Locations.Top).Select(i => TextRenderer.MeasureText(i.Text, owner.Font).Width + 2).DefaultIfEmpty(0).Max();
-			if (Items.Any(i => i.Size.Width > 0 && i.Size.Height > 0))
+			if (Designed)
 			{
 				int designedWidth = Math.Max(1, Items.Max(i => i.Location.X + i.Size.Width));
-				double sx = Math.Max(1.0, r.Width / (double)designedWidth);
+				var rows = Rows(owner);
+				double sx = r.Width / (double)designedWidth, fill = Math.Min(1, r.Height / (double)DesignedHeight), growLen = rows.Where(x => x.grow).Sum(x => x.len);
+				double sg = growLen > 0 ? (r.Height - rows.Where(x => !x.grow).Sum(x => x.len * Math.Max(x.min, fill))) / growLen : 0, at = 0;
+				var edge = new Dictionary<int, double> { [0] = 0 };
+				foreach (var x in rows) edge[x.y + x.len] = at += x.len * Math.Max(x.min, x.grow ? sg : fill);
 				foreach (var i in visible)
 				{
 					int x = (int)(i.Location.X * sx), right = (int)((i.Location.X + i.Size.Width) * sx);
-					i.Arrange(owner, new Rectangle(r.X + x, r.Y + i.Location.Y, right - x, i.Size.Height));
+					int y = (int)edge[i.Location.Y], bottom = (int)edge[i.Location.Y + i.Size.Height];
+					i.Arrange(owner, new Rectangle(r.X + x, r.Y + y, right - x, bottom - y));
 				}
 			}
 			else
@@ -161,12 +194,13 @@ namespace DevExpress.XtraLayout
 
 	public class TabbedControlGroup : LayoutControlGroup { }
 
-	/// <summary>Places its items' controls; the root group fills the control.</summary>
+	/// <summary>Places its items' controls; the root group fills the control, which scrolls when the items need more height.</summary>
 	public class LayoutControl : ContainerControl, ISupportInitialize
 	{
 		LayoutControlGroup root;
 		readonly Dictionary<LayoutControlItem, Label> labels = new Dictionary<LayoutControlItem, Label>();
 		int initializing;
+		Point scrolled;
 
 		public LayoutControl() { Root = new LayoutControlGroup { GroupBordersVisible = false }; }
 		public LayoutControlGroup Root { get { return root; } set { root = value; if (root != null) root.ownerControl = this; PerformLayout(); } }
@@ -177,6 +211,7 @@ namespace DevExpress.XtraLayout
 		public void EndInit() { if (--initializing <= 0) { initializing = 0; PerformLayout(); } }
 		public void BeginUpdate() { initializing++; }
 		public void EndUpdate() { EndInit(); }
+		internal int LineHeight => Font.Height + 9;
 
 		static IEnumerable<BaseLayoutItem> AllItems(LayoutControlGroup g)
 		{
@@ -200,9 +235,18 @@ namespace DevExpress.XtraLayout
 
 		protected override void OnLayout(LayoutEventArgs e)
 		{
+			if (initializing == 0 && root != null && (IsHandleCreated || Parent != null)) Arrange();
 			base.OnLayout(e);
-			if (initializing > 0 || root == null || !IsHandleCreated && Parent == null) return;
-			root.Arrange(this, new Rectangle(Padding.Left, Padding.Top, Math.Max(1, ClientSize.Width - Padding.Horizontal), Math.Max(1, ClientSize.Height - Padding.Vertical)));
+		}
+
+		void Arrange()
+		{
+			int need = (root.Designed ? root.MinHeight(this) : 0) + Padding.Vertical, width = Width - (need > Height ? SystemInformation.VerticalScrollBarWidth : 0);
+			AutoScroll = need > Height;
+			AutoScrollMinSize = new Size(0, AutoScroll ? need : 0);
+			scrolled = AutoScrollPosition;
+			root.Arrange(this, new Rectangle(Padding.Left + scrolled.X, Padding.Top + scrolled.Y, Math.Max(1, width - Padding.Horizontal), Math.Max(1, Math.Max(Height, need) - Padding.Vertical)));
+			Invalidate();
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
@@ -210,11 +254,8 @@ namespace DevExpress.XtraLayout
 			base.OnPaint(e);
 			foreach (var g in AllItems(root).OfType<LayoutControlGroup>().Where(x => x.ShowsBorder && !x.IsHidden))
 			{
-				var first = AllItems(g).OfType<LayoutControlItem>().Select(i => i.Control).Where(c => c != null && c.Visible).ToList();
-				if (first.Count == 0) continue;
-				var r = first.Select(c => c.Bounds).Aggregate(Rectangle.Union);
-				r.Inflate(6, 6);
-				r = Rectangle.FromLTRB(r.Left, r.Top - (g.TextVisible ? 14 : 0), r.Right, r.Bottom);
+				var r = Rectangle.FromLTRB(g.bounds.Left + 1, g.bounds.Top + 1, g.bounds.Right - 2, g.bounds.Bottom - 2);
+				r.Offset(AutoScrollPosition.X - scrolled.X, AutoScrollPosition.Y - scrolled.Y);
 				e.Graphics.DrawRectangle(SystemPens.ControlDark, r);
 				if (g.TextVisible) TextRenderer.DrawText(e.Graphics, g.Text, Font, new Point(r.X + 4, r.Y + 2), ForeColor);
 			}
