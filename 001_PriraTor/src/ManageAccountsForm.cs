@@ -9,7 +9,8 @@ using PriraTor.Framework.ModelExtension;
 internal sealed class ManageAccountsForm : XtraForm
 {
     private readonly IAccountDatabaseService accountDatabase;
-    private readonly ListBoxControl listBoxAccounts = new ListBoxControl { Dock = DockStyle.Left, Width = 180, DisplayMember = "Name" };
+    private readonly ListBoxControl listBoxAccounts = new ListBoxControl { Dock = DockStyle.Fill, DisplayMember = "Name" };
+    private readonly CurrencyFlagComboBox newAccountCurrency = new CurrencyFlagComboBox { Dock = DockStyle.Bottom };
     private readonly PropertyGrid propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false };
 
     public ManageAccountsForm(IAccountDatabaseService accountDatabase)
@@ -24,8 +25,7 @@ internal sealed class ManageAccountsForm : XtraForm
         SimpleButton newButton = DialogLayout.Button("New", DialogResult.None);
         newButton.Click += (sender, e) =>
         {
-            AccountExt master = accountDatabase.MasterAccount();
-            AccountExt account = accountDatabase.Create("New account", "", "", "", "", null, null, master == null ? "USD" : master.BaseCurrency, ForexPositionSortingMethod.FirstInFirstOut, "");
+            AccountExt account = accountDatabase.Create("New account", "", "", "", "", null, null, (string)newAccountCurrency.EditValue, ForexPositionSortingMethod.FirstInFirstOut, "");
             FillAccounts();
             listBoxAccounts.SelectedItem = listBoxAccounts.Items.Count > 0 ? FindAccount(account.ID) : null;
         };
@@ -42,9 +42,15 @@ internal sealed class ManageAccountsForm : XtraForm
                 FillAccounts();
             }
         };
+        AccountExt masterAccount = accountDatabase.MasterAccount();
+        newAccountCurrency.EditValue = masterAccount == null ? "USD" : masterAccount.BaseCurrency;
+        Panel accounts = new Panel { Dock = DockStyle.Left, Width = 180 };
+        accounts.Controls.Add(listBoxAccounts);
+        accounts.Controls.Add(new LabelControl { Text = "Base currency of a new account:", Dock = DockStyle.Bottom });
+        accounts.Controls.Add(newAccountCurrency);
         Panel body = new Panel();
         body.Controls.Add(propertyGrid);
-        body.Controls.Add(listBoxAccounts);
+        body.Controls.Add(accounts);
         DialogLayout.Arrange(this, "Manage accounts", body, DialogLayout.Button("Close", DialogResult.OK), deleteButton, newButton);
         ClientSize = new System.Drawing.Size(640, 480);
         FillAccounts();

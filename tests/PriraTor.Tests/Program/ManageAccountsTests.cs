@@ -1,6 +1,6 @@
 // The Manage accounts job (ManageAccountsForm, run headless): New writes an account, an edit in its property grid is
-// stored, and the journal gives back the importer module, the base currency New gave (the master account's, fixed once
-// written) and the assigning method after a reopen.
+// stored, and the journal gives back the importer module, the base currency picked for New (fixed once written) and the
+// assigning method after a reopen.
 using System;
 using System.IO;
 using System.Linq;
@@ -31,10 +31,10 @@ namespace PriraTor.Tests.Program
         {
             var accounts = _journal.Container.Resolve<IAccountDatabaseService>();
             var before = accounts.GetAll().Select(a => a.ID).ToArray();
-            var baseCurrency = accounts.MasterAccount()?.BaseCurrency ?? "USD";
             var formType = typeof(SettingsForm).Assembly.GetType("ManageAccountsForm");
             using (var form = (Form)Activator.CreateInstance(formType, accounts))
             {
+                FormDriver.Find<CurrencyFlagComboBox>(form, c => true).EditValue = "EUR";
                 FormDriver.Click(form, "New");
                 var grid = FormDriver.Find<PropertyGrid>(form, g => true);
                 var account = (AccountExt)grid.SelectedObject;
@@ -51,7 +51,7 @@ namespace PriraTor.Tests.Program
             _journal.Container.Resolve<IMessagingService>().DatabaseReloaded();
             var saved = accounts.GetAll().Single(a => a.Name == "Edited");
             Assert.Equal("CSVImporter", saved.ImporterModule);
-            Assert.Equal(baseCurrency, saved.BaseCurrency);
+            Assert.Equal("EUR", saved.BaseCurrency);
             Assert.Equal(ForexPositionSortingMethod.SingleInstrumentSorting, saved.AssigningMethod);
         }
 
