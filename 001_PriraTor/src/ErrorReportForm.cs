@@ -9,7 +9,7 @@ internal sealed class ErrorReportForm : XtraForm
 {
     public ErrorReportForm(Exception exception, ILicenseService licenseService, IErrorReportingService errorReportingService)
     {
-        TextBox textBoxError = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Text = exception.ToString() };
+        TextBox textBoxError = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Height = 200, Text = exception.ToString() };
         TextBox textBoxNote = new TextBox { Multiline = true, Height = 60 };
         SimpleButton sendButton = DialogLayout.Button("Send report", DialogResult.OK);
         sendButton.Click += (sender, e) =>
