@@ -127,7 +127,7 @@ namespace DevExpress.XtraBars
 
 	static class ToolStripExtensions
 	{
-		/// <summary>Fills a ToolStrip item list from links: a separator before a link that begins a group.</summary>
+		/// <summary>Fills a ToolStrip item list from links: a separator before a link that begins a group; right-aligned links keep their order from the right end.</summary>
 		public static void Fill(ToolStripItemCollection target, BarItemLinkCollection links, bool inMenu)
 		{
 			target.Clear();
@@ -137,6 +137,7 @@ namespace DevExpress.XtraBars
 				if (link.BeginGroup && target.Count > 0) target.Add(new ToolStripSeparator());
 				target.Add(link.Item.CreateView(link, inMenu));
 			}
+			foreach (var v in target.Cast<ToolStripItem>().Where(i => i.Alignment == ToolStripItemAlignment.Right).Reverse().ToList()) { target.Remove(v); target.Add(v); }
 		}
 	}
 
@@ -255,7 +256,7 @@ namespace DevExpress.XtraBars
 			return host;
 		}
 
-		protected override void UpdateView(ToolStripItem v) { base.UpdateView(v); ((ToolStripControlHost)v).Control.Enabled = Enabled; }
+		protected override void UpdateView(ToolStripItem v) { base.UpdateView(v); ((ToolStripControlHost)v).Control.Enabled = Enabled; ((ToolStripControlHost)v).Control.Visible = v.Available; }
 	}
 
 	/// <summary>A list of strings shown as menu items; clicking one raises ListItemClick with its index.</summary>
@@ -295,6 +296,7 @@ namespace DevExpress.XtraBars
 		public bool Visible { get; set; } = true;
 		public object Data { get; set; }
 		public string Caption => Item?.Caption;
+		internal bool FromInfo;
 	}
 
 	public class BarButtonItemLink : BarItemLink
@@ -319,6 +321,8 @@ namespace DevExpress.XtraBars
 		public BarItemLink Add(BarItem item, bool beginGroup) { var l = Add(item); l.BeginGroup = beginGroup; return l; }
 		public BarItemLink Insert(int index, BarItem item)
 		{
+			var p = this.FirstOrDefault(x => x.Item == item && x.FromInfo);
+			if (p != null) { p.FromInfo = false; return p; }
 			var l = item.CreateLink();
 			Insert(index < 0 ? Count : index, l);
 			return l;
@@ -342,7 +346,7 @@ namespace DevExpress.XtraBars
 		public bool BeginGroup { get; set; }
 	}
 
-	/// <summary>The designer's list of links: each one added becomes a link of the owner.</summary>
+	/// <summary>The designer's list of links: each one added becomes a link of the owner, which a following ItemLinks.Add of the item reuses.</summary>
 	public class LinksInfo : Collection<LinkPersistInfo>
 	{
 		readonly ILinksOwner owner;
@@ -351,7 +355,9 @@ namespace DevExpress.XtraBars
 		protected override void InsertItem(int index, LinkPersistInfo item)
 		{
 			base.InsertItem(index, item);
-			if (item.Item != null) owner.ItemLinks.Add(item.Item, item.BeginGroup);
+			var l = item.Item == null ? null : owner.ItemLinks.FirstOrDefault(x => x.Item == item.Item);
+			if (l != null) l.BeginGroup |= item.BeginGroup;
+			else if (item.Item != null) owner.ItemLinks.Add(item.Item, item.BeginGroup).FromInfo = true;
 		}
 	}
 
@@ -367,7 +373,7 @@ namespace DevExpress.XtraBars
 	/// <summary>A toolbar (or the main menu or status bar of its manager), shown as a ToolStrip docked on the manager's form.</summary>
 	public class Bar : ILinksOwner
 	{
-		bool visible = true;
+		bool visible = true, changed;
 		int updating;
 		internal ToolStrip strip;
 
@@ -389,12 +395,12 @@ namespace DevExpress.XtraBars
 		public bool IsStatusBar => Manager != null && Manager.StatusBar == this;
 
 		public void BeginUpdate() { updating++; }
-		public void EndUpdate() { if (--updating <= 0) { updating = 0; Rebuild(); } }
-		void ILinksOwner.OnLinksChanged() { if (updating == 0) Rebuild(); }
+		public void EndUpdate() { if (--updating <= 0) { updating = 0; if (changed) Rebuild(); } }
+		void ILinksOwner.OnLinksChanged() { if (updating == 0) Rebuild(); else changed = true; }
 
 		internal ToolStrip CreateStrip()
 		{
-			strip = IsMainMenu ? new MenuStrip() : IsStatusBar ? (ToolStrip)new StatusStrip() : new ToolStrip { GripStyle = OptionsBar.DrawDragBorder ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden };
+			strip = IsMainMenu ? new MenuStrip() : IsStatusBar ? (ToolStrip)new StatusStrip { LayoutStyle = ToolStripLayoutStyle.HorizontalStackWithOverflow } : new ToolStrip { GripStyle = OptionsBar.DrawDragBorder ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden };
 			strip.Text = Text ?? BarName;
 			strip.Dock = DockStyle == BarDockStyle.Bottom ? System.Windows.Forms.DockStyle.Bottom : DockStyle == BarDockStyle.Left ? System.Windows.Forms.DockStyle.Left : DockStyle == BarDockStyle.Right ? System.Windows.Forms.DockStyle.Right : System.Windows.Forms.DockStyle.Top;
 			strip.Visible = visible;
@@ -404,6 +410,7 @@ namespace DevExpress.XtraBars
 
 		internal void Rebuild()
 		{
+			changed = false;
 			if (strip == null) return;
 			strip.SuspendLayout();
 			ToolStripExtensions.Fill(strip.Items, ItemLinks, IsMainMenu);

@@ -93,10 +93,11 @@ namespace DevExpress.XtraBars.Docking
 		internal DevExpress.XtraBars.Docking2010.Views.BaseDocument Document { get; set; }
 		internal Form FloatForm { get; set; }
 
+		/// <summary>Where the panel docks; Fill is refused for a panel on a form whose documents fill it.</summary>
 		public new DockingStyle Dock
 		{
 			get { return dock; }
-			set { dock = value; if (Parent != null && !(Parent is DockPanel) && Document == null) ApplyDock(); }
+			set { if (value == DockingStyle.Fill && DocumentManager.FromContainer(Parent) != null) return; dock = value; if (Parent != null && !(Parent is DockPanel) && Document == null) ApplyDock(); }
 		}
 
 		public bool Tabbed { get { return tabbed; } set { tabbed = value; ArrangeChildren(); } }
@@ -128,27 +129,23 @@ namespace DevExpress.XtraBars.Docking
 			foreach (var c in ChildPanels) if (c.DockManager == null) c.Register(manager);
 		}
 
-		/// <summary>Adds a new child panel to this one; the first child takes the panel's content with it.</summary>
+		/// <summary>Adds a new panel beside this one: to a container its child, else both go into a new container in its place.</summary>
 		public DockPanel AddPanel()
 		{
 			var child = DockManager != null ? DockManager.CreatePanel(DockingStyle.Fill) : new DockPanel(true, DockingStyle.Fill, null);
-			MakeContainer();
-			Controls.Add(child);
+			(ControlContainer == null ? this : Wrap()).Controls.Add(child);
 			return child;
 		}
 
-		void MakeContainer()
+		/// <summary>Puts the panel into a new container panel that takes its place; returns the container.</summary>
+		DockPanel Wrap()
 		{
-			if (!ChildPanels.Any() && ControlContainer != null)
-			{
-				var first = DockManager != null ? DockManager.CreatePanel(DockingStyle.Fill) : new DockPanel(true, DockingStyle.Fill, null);
-				first.Text = Text;
-				var content = ControlContainer;
-				first.Controls.Remove(first.ControlContainer);
-				Controls.Remove(content);
-				first.Controls.Add(content);
-				Controls.Add(first);
-			}
+			var c = new DockPanel(false, dock, DockManager) { OriginalSize = OriginalSize };
+			var parent = ParentPanel;
+			if (parent != null) { int i = parent.Controls.GetChildIndex(this); parent.Controls.Add(c); parent.Controls.SetChildIndex(c, i); }
+			else if (DockManager != null && Parent != null && Document == null && FloatForm == null) { Detach(); DockManager.AddPanel(dock, c); }
+			c.Controls.Add(this);
+			return c;
 		}
 
 		/// <summary>The place of the panel among its parent's panels (the tab order); set before docking, it applies on DockAsTab.</summary>
@@ -161,9 +158,8 @@ namespace DevExpress.XtraBars.Docking
 		/// <summary>Makes the panel a tab of the given panel (of its tab container when it is one already).</summary>
 		public void DockAsTab(DockPanel panel)
 		{
-			var target = panel.IsTab ? panel.ParentPanel : panel;
+			var target = panel.IsTab ? panel.ParentPanel : panel.ControlContainer == null ? panel : panel.Wrap();
 			Detach();
-			target.MakeContainer();
 			target.Controls.Add(this);
 			if (index >= 0) Index = index;
 			target.Tabbed = true;
@@ -210,15 +206,24 @@ namespace DevExpress.XtraBars.Docking
 		protected override void OnControlAdded(ControlEventArgs e)
 		{
 			base.OnControlAdded(e);
+			if (!(e.Control is DockPanel) && !(e.Control is ControlContainer) && ControlContainer != null) { ControlContainer.Controls.Add(e.Control); return; }
 			if (e.Control is DockPanel p)
 			{
+				if (ControlContainer != null && ControlContainer.Controls.Count == 0) Controls.Remove(ControlContainer);
 				if (DockManager != null && p.DockManager == null) p.Register(DockManager);
 				ArrangeChildren();
 			}
 			UpdatePadding();
 		}
 
-		protected override void OnControlRemoved(ControlEventArgs e) { base.OnControlRemoved(e); if (e.Control is DockPanel) ArrangeChildren(); }
+		/// <summary>A container left without panels goes away.</summary>
+		protected override void OnControlRemoved(ControlEventArgs e)
+		{
+			base.OnControlRemoved(e);
+			if (!(e.Control is DockPanel)) return;
+			if (ControlContainer == null && !ChildPanels.Any() && DockManager != null && !Disposing && !IsDisposed) DockManager.RemovePanel(this);
+			else ArrangeChildren();
+		}
 
 		void UpdatePadding() { Padding = new Padding(0, HasCaption ? CaptionHeight : 0, 0, HasTabs ? TabHeight : 0); }
 
@@ -236,16 +241,14 @@ namespace DevExpress.XtraBars.Docking
 			}
 			else
 			{
-				SuspendLayout();
-				int h = Math.Max(1, (ClientSize.Height - Padding.Vertical) / children.Count);
-				for (int i = children.Count - 1; i >= 0; i--)
+				var r = new Rectangle(Padding.Left, Padding.Top, Math.Max(1, ClientSize.Width - Padding.Horizontal), Math.Max(1, ClientSize.Height - Padding.Vertical));
+				int h = Math.Max(1, r.Height / children.Count);
+				for (int i = 0; i < children.Count; i++)
 				{
 					children[i].Visible = true;
-					children[i].base_Dock(i == children.Count - 1 ? DockStyle.Fill : DockStyle.Top);
-					children[i].Height = h;
-					if (i == children.Count - 1) children[i].BringToFront(); else children[i].SendToBack();
+					children[i].base_Dock(DockStyle.None);
+					children[i].SetBounds(r.X, r.Y + i * h, r.Width, i == children.Count - 1 ? r.Height - i * h : h);
 				}
-				ResumeLayout();
 			}
 			Invalidate();
 		}
@@ -255,7 +258,7 @@ namespace DevExpress.XtraBars.Docking
 		protected override void OnResize(EventArgs eventargs)
 		{
 			base.OnResize(eventargs);
-			if (!tabbed && ChildPanels.Count() > 1) ArrangeChildren();
+			if (!tabbed && ChildPanels.Any()) ArrangeChildren();
 		}
 
 		IEnumerable<Tuple<DockPanel, Rectangle>> TabRects()
@@ -430,7 +433,7 @@ namespace DevExpress.XtraBars.Docking
 			panel.Parent?.Controls.Remove(panel);
 			if (panel.FloatForm != null) { var f = panel.FloatForm; panel.FloatForm = null; f.Controls.Remove(panel); f.Dispose(); }
 			var docs = DocumentManager.FromContainer(form);
-			if (panel.DockedAsTabbedDocument && docs?.View != null) { docs.View.AddDocument(panel); return; }
+			if (panel.DockedAsTabbedDocument && docs?.View != null) { if (!RootPanels.Contains(panel)) RootPanels.Add(panel); docs.View.AddDocument(panel); return; }
 			if (panel.Dock == DockingStyle.Float || form == null)
 			{
 				var f = new Form { Text = panel.Text, FormBorderStyle = FormBorderStyle.SizableToolWindow, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual, Location = panel.FloatLocation, ClientSize = panel.FloatSize };
@@ -454,7 +457,7 @@ namespace DevExpress.XtraBars.Docking
 		void ArrangeZOrder()
 		{
 			foreach (var p in RootPanels.Where(p => p.Parent == form)) p.BringToFront();
-			foreach (Control c in form.Controls.Cast<Control>().Where(c => c.Dock == DockStyle.Fill && !(c is DockPanel)).ToArray()) c.BringToFront();
+			foreach (Control c in form.Controls.Cast<Control>().Where(c => c.Dock == DockStyle.Fill && !(c is DockPanel)).Reverse().ToArray()) c.BringToFront();
 			foreach (Control c in form.Controls.Cast<Control>().Where(c => c is BarDockControl || c is ToolStrip).ToArray()) c.SendToBack();
 		}
 
@@ -528,6 +531,7 @@ namespace DevExpress.XtraBars.Docking
 		void RestorePanel(XtraPropertyInfo info, DockPanel parent)
 		{
 			Func<string, string> attr = n => Convert.ToString(info.ChildProperties["@" + n]?.Value);
+			Func<string, bool> flag = n => string.Equals(attr(n), "True", StringComparison.OrdinalIgnoreCase);
 			Guid id;
 			Guid.TryParse(attr("ID"), out id);
 			var dock = (DockingStyle)Enum.Parse(typeof(DockingStyle), attr("Dock"));
@@ -542,15 +546,15 @@ namespace DevExpress.XtraBars.Docking
 				var v = info.ChildProperties[prop.Name];
 				if (v != null) prop.SetValue(panel, prop.PropertyType == typeof(string) ? v.Value : TypeDescriptor.GetConverter(prop.PropertyType).ConvertFromInvariantString((string)v.Value), null);
 			}
-			panel.Tabbed = attr("Tabbed") == "True";
+			panel.Tabbed = flag("Tabbed");
 			if (parent != null)
 			{
 				if (panel.Parent != parent) { panel.Parent?.Controls.Remove(panel); parent.Controls.Add(panel); }
-				if (attr("Active") == "True") parent.ActiveChild = panel;
+				if (flag("Active")) parent.ActiveChild = panel;
 			}
 			else
 			{
-				panel.DockedAsTabbedDocument = attr("Document") == "True";
+				panel.DockedAsTabbedDocument = flag("Document");
 				panel.Dock = dock;
 				if (panel.Parent == null || panel.Parent is DockPanel || panel.Document == null && panel.DockedAsTabbedDocument) DockOnForm(panel);
 			}
@@ -679,7 +683,7 @@ namespace DevExpress.XtraBars.Docking2010.Views
 		internal void RemoveDocument(BaseDocument d)
 		{
 			if (!documents.Remove(d)) return;
-			if (d.Control is DockPanel p) p.Document = null;
+			if (d.Control is DockPanel p) { p.Document = null; p.DockManager?.RootPanels.Remove(p); }
 			d.Page.Controls.Remove(d.Control);
 			tabs.TabPages.Remove(d.Page);
 			tabs.Visible = documents.Count > 0;
