@@ -32,8 +32,8 @@ namespace Oanda
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Left = 455, Top = 315 };
             start.Click += (s, e) => StartAuthorization();
             load.Click += (s, e) => LoadAccounts();
-            Controls.AddRange(new Control[] { new Label { Text = "Demo/Live", Left = 10, Top = 13 }, _AccountType,
-                new Label { Text = "Token", Left = 10, Top = 43 }, _Token, start, load, _Accounts, _Feedback, _Ok, cancel });
+            Controls.AddRange(new Control[] { new Label { Text = "Demo/Live", Left = 10, Top = 13, AutoSize = true }, _AccountType,
+                new Label { Text = "Token", Left = 10, Top = 43, AutoSize = true }, _Token, start, load, _Accounts, _Feedback, _Ok, cancel });
             AcceptButton = _Ok;
             CancelButton = cancel;
         }

@@ -481,6 +481,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal virtual bool Editable => true;
 		internal virtual bool MultiSelect => false;
 		internal virtual bool ShowHeaders => true;
+		internal virtual bool AutoWidth => false;
 
 		/// <summary>Reads the data source, sorts it by the sorted/grouped columns and fills the DataGridView.</summary>
 		internal void Populate()
@@ -511,6 +512,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				g.SuspendLayout();
 				g.Rows.Clear();
 				var vis = VisibleColumns;
+				g.AutoSizeColumnsMode = AutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
 				if (g.Columns.Count != vis.Length || vis.Where((c, i) => g.Columns[i].Tag != c || (g.Columns[i] is DataGridViewCheckBoxColumn) != IsCheck(c)).Any())
 				{
 					g.Columns.Clear();
@@ -519,7 +521,7 @@ namespace DevExpress.XtraGrid.Views.Base
 						var choices = Choices(c);
 						DataGridViewColumn dc = IsCheck(c) ? new DataGridViewCheckBoxColumn() : choices != null ? new DataGridViewComboBoxColumn { DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing, FlatStyle = FlatStyle.Flat } : (DataGridViewColumn)new DataGridViewTextBoxColumn();
 						if (choices != null) ((DataGridViewComboBoxColumn)dc).Items.AddRange(choices);
-						dc.HeaderText = c.OptionsColumn.ShowCaption ? c.Caption : ""; dc.Tag = c; dc.Width = Math.Max(c.Width, 20); dc.SortMode = DataGridViewColumnSortMode.Programmatic;
+						dc.HeaderText = c.OptionsColumn.ShowCaption ? c.Caption : ""; dc.Tag = c; dc.Width = Math.Max(c.Width, 20); dc.FillWeight = dc.Width; dc.SortMode = DataGridViewColumnSortMode.Programmatic;
 						dc.ReadOnly = !Editable || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;
 						if (c.AppearanceCell.Options.UseBackColor) dc.DefaultCellStyle.BackColor = c.AppearanceCell.BackColor;
 						if (c.AppearanceCell.Options.UseForeColor) dc.DefaultCellStyle.ForeColor = c.AppearanceCell.ForeColor;
@@ -562,6 +564,15 @@ namespace DevExpress.XtraGrid.Views.Base
 			g.CellBeginEdit += (s, e) => { if (Grid != g) return; var a = new CancelEventArgs(); ShowingEditor?.Invoke(this, a); e.Cancel = a.Cancel; };
 			g.EditingControlShowing += (s, e) => { if (Grid == g) ShownEditor?.Invoke(this, EventArgs.Empty); };
 			g.CurrentCellDirtyStateChanged += (s, e) => { if (Grid == g && g.CurrentCell is DataGridViewCheckBoxCell) g.CommitEdit(DataGridViewDataErrorContexts.Commit); };
+			g.CellMouseClick += (s, e) =>
+			{
+				if (Grid != g || e.RowIndex < 0 || e.ColumnIndex < 0 || e.Button != MouseButtons.Left || !(g[e.ColumnIndex, e.RowIndex] is DataGridViewCheckBoxCell c) || c.ReadOnly || c.ContentBounds.Contains(e.Location)) return;
+				var a = new CancelEventArgs();
+				ShowingEditor?.Invoke(this, a);
+				if (a.Cancel) return;
+				g.EndEdit();
+				c.Value = !(c.Value as bool? ?? false);
+			};
 			g.CellValueChanged += (s, e) =>
 			{
 				if (populating || Grid != g || e.RowIndex < 0 || !IsValidRowHandle(e.RowIndex)) return;
@@ -827,6 +838,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		internal override bool ShowFooter => OptionsView.ShowFooter;
 		internal override bool MultiSelect => OptionsSelection.MultiSelect;
 		internal override bool ShowHeaders => OptionsView.ShowColumnHeaders;
+		internal override bool AutoWidth => OptionsView.ColumnAutoWidth;
 		internal override bool AllowSort => OptionsCustomization.AllowSort;
 		public ViewInfo.GridHitInfo CalcHitInfo(Point pt)
 		{

@@ -141,20 +141,20 @@ namespace DevExpress.XtraLayout
 		internal Rectangle bounds;
 		int Border => ShowsBorder ? (TextVisible ? 22 : 8) : 0;
 		internal bool Designed => Items.Any(i => i.Size.Width > 0 && i.Size.Height > 0);
-		int DesignedHeight => Math.Max(1, Items.Max(i => i.Location.Y + i.Size.Height));
 		internal override bool Grows => !IsHidden && Items.Any(i => i.Grows);
 		internal override double Need(LayoutControl owner) => IsHidden || Height <= 0 || !Designed ? 0 : MinHeight(owner) / (double)Height;
 		internal int MinHeight(LayoutControl owner) => Border + (int)Rows(owner).Sum(x => x.len * x.min);
 
-		/// <summary>The designed rows between the items' top and bottom edges, each with its least scale; a row beside a growing item grows.</summary>
-		List<(int y, int len, bool grow, double min)> Rows(LayoutControl owner)
+		/// <summary>The designed rows between the items' top and bottom edges, each with its least scale; a row beside a growing item grows,
+		/// a row with no shown item closes up.</summary>
+		List<(int y, int len, bool grow, double min, bool used)> Rows(LayoutControl owner)
 		{
 			var shown = Items.Where(i => !i.IsHidden).ToList();
 			var ys = Items.SelectMany(i => new[] { i.Location.Y, i.Location.Y + i.Height }).Concat(new[] { 0 }).Distinct().OrderBy(y => y).ToList();
 			return ys.Zip(ys.Skip(1), (a, b) =>
 			{
 				var over = shown.Where(i => i.Location.Y <= a && i.Location.Y + i.Height >= b).ToList();
-				return (a, b - a, over.Any(i => i.Grows), over.Select(i => i.Need(owner)).DefaultIfEmpty(0).Max());
+				return (a, b - a, over.Any(i => i.Grows), over.Select(i => i.Need(owner)).DefaultIfEmpty(0).Max(), over.Count > 0);
 			}).ToList();
 		}
 
@@ -168,10 +168,10 @@ namespace DevExpress.XtraLayout
 			{
 				int designedWidth = Math.Max(1, Items.Max(i => i.Location.X + i.Size.Width));
 				var rows = Rows(owner);
-				double sx = r.Width / (double)designedWidth, fill = Math.Min(1, r.Height / (double)DesignedHeight), growLen = rows.Where(x => x.grow).Sum(x => x.len);
-				double sg = growLen > 0 ? (r.Height - rows.Where(x => !x.grow).Sum(x => x.len * Math.Max(x.min, fill))) / growLen : 0, at = 0;
+				double sx = r.Width / (double)designedWidth, fill = Math.Min(1, r.Height / Math.Max(1.0, rows.Where(x => x.used).Sum(x => x.len))), growLen = rows.Where(x => x.grow).Sum(x => x.len);
+				double sg = growLen > 0 ? (r.Height - rows.Where(x => !x.grow && x.used).Sum(x => x.len * Math.Max(x.min, fill))) / growLen : 0, at = 0;
 				var edge = new Dictionary<int, double> { [0] = 0 };
-				foreach (var x in rows) edge[x.y + x.len] = at += x.len * Math.Max(x.min, x.grow ? sg : fill);
+				foreach (var x in rows) edge[x.y + x.len] = at += x.used ? x.len * Math.Max(x.min, x.grow ? sg : fill) : 0;
 				foreach (var i in visible)
 				{
 					int x = (int)(i.Location.X * sx), right = (int)((i.Location.X + i.Size.Width) * sx);
