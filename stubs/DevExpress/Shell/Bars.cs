@@ -439,7 +439,15 @@ namespace DevExpress.XtraBars
 		internal BarManagerItemsCollection(BarManager manager) { this.manager = manager; }
 		public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
 		public BarItem this[string name] => this.FirstOrDefault(i => i.Name == name);
-		protected override void InsertItem(int index, BarItem item) { item.Manager = manager; base.InsertItem(index, item); }
+		protected override void InsertItem(int index, BarItem item) { if (Contains(item)) return; item.Manager = manager; base.InsertItem(index, item); }
+
+		/// <summary>An item taken out of the manager loses its links in the bars and menus.</summary>
+		protected override void RemoveItem(int index)
+		{
+			var item = this[index];
+			base.RemoveItem(index);
+			foreach (var o in manager.Bars.Cast<ILinksOwner>().Concat(this.OfType<ILinksOwner>())) o.ItemLinks.Remove(item);
+		}
 	}
 
 	public class BarDockControlsCollection : Collection<BarDockControl>

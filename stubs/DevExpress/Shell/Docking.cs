@@ -179,11 +179,14 @@ namespace DevExpress.XtraBars.Docking
 		public void Show() { Visibility = DockVisibility.Visible; DockManager?.ShowPanel(this); }
 		public void Hide() { Visibility = DockVisibility.Hidden; }
 
-		/// <summary>Hides the panel and raises the manager's ClosedPanel; a closed panel is listed in HiddenPanels.</summary>
+		/// <summary>Hides the panel and raises the manager's ClosedPanel; a closed panel is listed in HiddenPanels,
+		/// a closed tabbed document is then taken out of the manager and disposed.</summary>
 		public void Close()
 		{
+			bool document = Document != null;
 			Visibility = DockVisibility.Hidden;
 			DockManager?.OnClosedPanel(this);
+			if (document) { DockManager?.RemovePanel(this); Dispose(); }
 		}
 
 
