@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using PriraTor.DockSuite.Charts.Providers;
 using PriraTor.ServiceModel;
 
@@ -17,9 +18,21 @@ namespace PriraTor.DockSuite
         {
         }
 
+        private ISubPanelDataProvider _DataProvider;
+
         /// <summary>
-        /// Set by the docking service to the host's content before the view is shown.
+        /// Set by the docking service to the host's content before the view is shown; a view that a saved layout
+        /// restores finds the host it sits in.
         /// </summary>
-        public ISubPanelDataProvider DataProvider { get; set; }
+        public ISubPanelDataProvider DataProvider
+        {
+            get
+            {
+                for (Control parent = Parent; _DataProvider == null && parent != null; parent = parent.Parent)
+                    _DataProvider = parent as ISubPanelDataProvider;
+                return _DataProvider;
+            }
+            set { _DataProvider = value; }
+        }
     }
 }
