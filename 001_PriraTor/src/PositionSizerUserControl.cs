@@ -66,6 +66,8 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
         // design-time type.
         positionSizerBindingSource.DataSource = _positionSizer;
         _positionSizer.PropertyChanged += positionSizer_PropertyChanged;
+        // Mono's bindings do not follow PropertyChanged: the source pushes each change to the editors.
+        _positionSizer.PropertyChanged += (s, e) => positionSizerBindingSource.ResetBindings(false);
         _updateService.EquityChanged += _updateService_EquityChanged;
         _updateService.InstrumentsChanged += _updateService_InstrumentsChanged;
     }
