@@ -48,13 +48,13 @@ namespace PriraTor.Tests.Import
                 _c.Resolve<IInstrumentDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<Common.Services.ICurrencyRateDownloader>(),
                 _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>() });
 
-        private void Import(AccountExt account)
+        private void Import(AccountExt account, string csv = Csv)
         {
             var context = Context(account, _c.Resolve<IUIFeedbackService>());
             var plugin = new CSVImporter.CSVImporter();
             plugin.Initialize(context);
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
-            File.WriteAllText(path, Csv, new UTF8Encoding(false));
+            File.WriteAllText(path, csv, new UTF8Encoding(false));
             var statement = (Statement)Step(plugin, "ParseFile", path);
             File.Delete(path);
 
@@ -66,7 +66,8 @@ namespace PriraTor.Tests.Import
             Step(worker, "AddTransfers", account, statement, cache);
             Step(worker, "UpdateTemporaryTrades", account, statement, cache);
             Step(worker, "RemoveKnownData", account, statement, cache);
-            Step(worker, "ImportData", account, statement, cache, false);
+            // true: what the worker thread passes to AddStatement.
+            Step(worker, "ImportData", account, statement, cache, true);
             Step(worker, "AssignPositions", account, statement, cache);
         }
 
@@ -113,6 +114,15 @@ namespace PriraTor.Tests.Import
             Assert.Equal(4, account.Trades.Count());
             Assert.Equal(2, account.Positions.Count());
             Assert.Equal(2, _c.Resolve<IInstrumentDatabaseService>().GetAll().Count(i => i.Ticker == "ACME" || i.Ticker == "ZETA"));
+        }
+
+        [Fact]
+        public void APositiveFeeInTheStatementIsStoredNegative()
+        {
+            var account = NewAccount("IMP4");
+            Import(account, "F1,2024-03-01 10:00,ACME,Acme Corp,100,10,5,gp,,USD,,,,,,,\r\n");
+
+            Assert.Equal(-5m, Assert.Single(account.Trades).Commission);
         }
 
         private sealed class UiServices : PluginServices, IUIFeedbackService
