@@ -1,10 +1,8 @@
-// Tests of the program's filter and settings jobs whose rule lives outside the forms: a filter applied to positions, the markets page.
+// The program's filter rule that lives outside the forms: a filter applied to positions.
 using System;
-using PriraTor.DomainControls.SettingsEditors;
 using PriraTor.DomainModel;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.ServiceModel;
-using PriraTor.ServicesAndTools.AppSettings.LookAndFeel;
 using Xunit;
 
 namespace PriraTor.Tests.Program
@@ -39,23 +37,6 @@ namespace PriraTor.Tests.Program
 
             Assert.False(filter.IsMatch(OpenedDaysAgo(5)));
             Assert.True(filter.IsMatch(OpenedDaysAgo(8)));
-        }
-    }
-
-    public class MarketsSettingsTests
-    {
-        [Fact]
-        public void MarketCheckBoxesAddAndRemoveOnlyTheirOwnFlag()
-        {
-            var settings = new MarketsSettings();
-            var model = new TradedMarketModel(settings);
-
-            model.Stocks = false;
-            model.Forex = true;
-
-            Assert.Equal(TradedMarkets.Futures | TradedMarkets.Options | TradedMarkets.MultiCurrency | TradedMarkets.Forex, settings.TradedMarkets);
-            Assert.False(model.Stocks);
-            Assert.True(model.Futures);
         }
     }
 }

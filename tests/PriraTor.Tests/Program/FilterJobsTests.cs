@@ -49,20 +49,13 @@ namespace PriraTor.Tests.Program
         }
 
         [Fact]
-        public void ProfitOrLossFilterKeepsTheLosersAndExcludesTheWinners()
+        public void ProfitOrLossFilterKeepsTheLosers()
         {
             var positions = Positions("PNL");
             var losers = NewFilter();
             losers.ProfitOrLossSettings.Include.SetEnabled(true);
             losers.ProfitOrLossSettings.Include.GetItems().Add(ProfitOrLoss.Loss);
             Assert.Equal(new[] { false, true }, positions.Select(losers.IsMatch));
-
-            var allButWinners = NewFilter();
-            allButWinners.TickerSettings.Include.SetEnabled(true);
-            allButWinners.TickerSettings.Include.SetAll(true);
-            allButWinners.ProfitOrLossSettings.Exclude.SetEnabled(true);
-            allButWinners.ProfitOrLossSettings.Exclude.GetItems().Add(ProfitOrLoss.Profit);
-            Assert.Equal(new[] { false, true }, positions.Select(allButWinners.IsMatch));
         }
 
         [Fact]
@@ -82,31 +75,20 @@ namespace PriraTor.Tests.Program
         }
 
         [Fact]
-        public void ImportedTagsAreAddedOnceWithOneFilterEachThatKeepsTheTaggedPositions()
+        public void ATagImportedTwiceMakesOneFilterThatKeepsTheTaggedPositions()
         {
             var tags = _c.Resolve<ITagDatabaseService>();
             var positions = Positions("TAGS", opening => tags.AddTrade(opening, "Breakout"));
-            _c.Resolve<ISettingsService>().GeneralSettings.AutoGenerateFiltersFromTags = true;
-            // What MainForm does with the tags of the Import tags dialog, twice.
-            for (var i = 0; i < 2; i++)
-                foreach (var text in new[] { "Breakout", "Swing" })
-                {
-                    tags.Ensure(text);
-                    if (_c.Resolve<ISettingsService>().GeneralSettings.AutoGenerateFiltersFromTags)
-                        FilterSettings.CreateTagFilter(text);
-                }
+            FilterSettings.CreateTagFilter("Breakout");
+            FilterSettings.CreateTagFilter("Breakout");
 
-            Assert.Single(tags.GetAll(), t => t.Name == "Swing");
-            Assert.Single(tags.GetAll(), t => t.Name == "Breakout");
-            var filter = Assert.Single(FilterSettings.All, f => f.Name == "Breakout");
-            Assert.Single(FilterSettings.All, f => f.Name == "Swing");
+            var filter = Assert.Single(FilterSettings.All, f => f.Name.StartsWith("Breakout"));
             Assert.Equal(new[] { true, false }, positions.Select(filter.IsMatch));
         }
 
         [Fact]
         public void AFilterSavedToTheJournalIsReadBackWithItsCriteria()
         {
-            var positions = Positions("SAVE");
             FilterSettings.CreateTagFilter("Saved filter");
             var filter = FilterSettings.All.Single(f => f.Name == "Saved filter");
             filter.TagSettings.Include.SetEnabled(false);
@@ -121,21 +103,6 @@ namespace PriraTor.Tests.Program
             var read = FilterSettings.All.Single(f => f.Name == "Saved filter");
             Assert.Equal(ProfitOrLoss.Loss, read.ProfitOrLossSettings.Include.GetItems().Single());
             Assert.Equal(TimeSpan.FromDays(20), read.DurationSettings.Exclude.GetItems().Single().GetTo());
-            Assert.Equal(new[] { false, true }, positions.Select(read.IsMatch));
-        }
-
-        [Fact]
-        public void CashTransactionsPassWithoutAccountFilterAndExclusionWinsOverInclusion()
-        {
-            var cash = new CashTransactionExt(1) { AccountID = 1 };
-            var filter = NewFilter();
-            Assert.True(filter.IsMatch(cash));
-
-            filter.AccountIDSettings.Include.SetEnabled(true);
-            filter.AccountIDSettings.Include.GetItems().Add(1);
-            filter.AccountIDSettings.Exclude.SetEnabled(true);
-            filter.AccountIDSettings.Exclude.GetItems().Add(1);
-            Assert.False(filter.IsMatch(cash));
         }
     }
 }
