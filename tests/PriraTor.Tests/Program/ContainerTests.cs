@@ -21,18 +21,10 @@ namespace PriraTor.Tests.Program
 {
     public class ContainerTests
     {
-        [Fact]
-        public void ContainerResolvesMainFormServicesWithThePluginsOfThePluginsFolder()
+        // The modules Program.Main registers.
+        internal static ContainerBuilder ProgramModules()
         {
             var builder = new ContainerBuilder();
-            // The plugin scan of Program.SetPluginDependencies, over the Plugins folder beside the built program.
-            foreach (var file in new DirectoryInfo(Path.Combine(JournalFixture.RepositoryRoot(), "bin", "Debug", "Plugins")).GetFiles("*.dll"))
-            {
-                if (file.Name.StartsWith("System") || file.Name.Contains("DevExpress")) continue;
-                var assembly = Assembly.LoadFile(file.FullName);
-                builder.RegisterAssemblyTypes(assembly).Where(a => a.GetInterfaces().Any(t => t.Name == "IImportPlugin")).As(a => a.GetInterfaces().First(t => t.Name == "IImportPlugin"));
-                builder.RegisterAssemblyTypes(assembly).Where(a => a.GetInterfaces().Any(t => t.Name == "IDataFeedPlugin")).As(a => a.GetInterfaces().First(t => t.Name == "IDataFeedPlugin"));
-            }
             builder.RegisterModule(new PriraTor.Framework.ServiceModel.ServiceRegistry());
             builder.RegisterModule(new PluginServiceRegistry());
             builder.RegisterModule((Autofac.Module)Activator.CreateInstance(typeof(PluginServiceRegistry).Assembly.GetType("PriraTor.DockSuite.DockSuiteServiceRegistry"), true));
@@ -41,6 +33,21 @@ namespace PriraTor.Tests.Program
             builder.RegisterModule(new DatabaseExtensibilityServiceRegistry());
             builder.RegisterModule(new WinformsDatabaseServiceRegistry());
             builder.RegisterInstance(new CommandLineOptions()).As<ILayoutLoadGuard>();
+            return builder;
+        }
+
+        [Fact]
+        public void ContainerResolvesMainFormServicesWithThePluginsOfThePluginsFolder()
+        {
+            var builder = ProgramModules();
+            // The plugin scan of Program.SetPluginDependencies, over the Plugins folder beside the built program.
+            foreach (var file in new DirectoryInfo(Path.Combine(JournalFixture.RepositoryRoot(), "bin", "Debug", "Plugins")).GetFiles("*.dll"))
+            {
+                if (file.Name.StartsWith("System") || file.Name.Contains("DevExpress")) continue;
+                var assembly = Assembly.LoadFile(file.FullName);
+                builder.RegisterAssemblyTypes(assembly).Where(a => a.GetInterfaces().Any(t => t.Name == "IImportPlugin")).As(a => a.GetInterfaces().First(t => t.Name == "IImportPlugin"));
+                builder.RegisterAssemblyTypes(assembly).Where(a => a.GetInterfaces().Any(t => t.Name == "IDataFeedPlugin")).As(a => a.GetInterfaces().First(t => t.Name == "IDataFeedPlugin"));
+            }
 
             using (var container = builder.Build())
             {

@@ -1,0 +1,56 @@
+// Layout save and load (View > Layouts): the dock layout of the main window is written to the journal under a name, and
+// loading that name in another window, as the next start does, opens the panels it held.
+using System;
+using System.Windows.Forms;
+using Autofac;
+using DevExpress.XtraBars.Docking;
+using DevExpress.XtraBars.Docking2010;
+using DevExpress.XtraBars.Docking2010.Views.Tabbed;
+using PriraTor.DockSuite;
+using PriraTor.Tests.Framework;
+using Xunit;
+
+namespace PriraTor.Tests.Program
+{
+    // The fixture's journal is the open one; the container of the program's own modules stores the layouts in it.
+    public class LayoutTests : IClassFixture<JournalFixture>
+    {
+        // A main window's docking as MainForm's designer makes it and AppState.InitializeDocking joins it.
+        private static ILifetimeScope Window(IContainer container, Form form)
+        {
+            var scope = container.BeginLifetimeScope();
+            var dockManager = (DockManager)Activator.CreateInstance(typeof(SettingsForm).Assembly.GetType("PriraTor.DockPanels.PriraTorDockManager"), true);
+            dockManager.Form = form;
+            var view = new TabbedView();
+            var documents = new DocumentManager { ContainerControl = form, View = view };
+            scope.Resolve<IDockPanelManager>().Initialize(dockManager, documents, view, null, null, container);
+            return scope;
+        }
+
+        [Fact]
+        public void ASavedLayoutOpensItsPanelsInAnotherWindow()
+        {
+            using (var container = ContainerTests.ProgramModules().Build())
+            using (var first = new Form())
+            using (var second = new Form())
+            {
+                FormDriver.UseContainer(container);
+                using (var scope = Window(container, first))
+                {
+                    scope.Resolve<IDockPanelManager>().ShowDockContent<JournalDockContent>(null);
+                    var layouts = scope.Resolve<ILayoutRepository>();
+                    layouts.Initialize();
+                    layouts.SaveLayout("Mine");
+                }
+                using (var scope = Window(container, second))
+                {
+                    var layouts = scope.Resolve<ILayoutRepository>();
+                    layouts.Initialize();
+                    layouts.LoadLayout("Mine");
+
+                    Assert.Contains(scope.Resolve<IDockPanelManager>().GetRegisteredPanels(), p => p.ControlType == typeof(JournalDockContent));
+                }
+            }
+        }
+    }
+}
