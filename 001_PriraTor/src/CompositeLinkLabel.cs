@@ -152,7 +152,7 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
 
     private bool addWholeString;
 
-    protected List<LinkLabel.Link> LinkList;
+    protected List<LinkLabel.Link> LinkList = new List<LinkLabel.Link>();
 
     protected string PlainText;
 
@@ -353,13 +353,29 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
         UpdateLinks();
     }
 
+    /// <summary>
+    /// Rebuilds the links from the filter settings the label shows.
+    /// </summary>
+    public void Apply()
+    {
+        try
+        {
+            InLayout = true;
+            UpdateLinks();
+        }
+        finally
+        {
+            InLayout = false;
+        }
+    }
+
     public override string ToString()
     {
         return Text;
     }
 
     /// <summary>
-    /// The trade enums go through EnumDisplay.cde for their display names. Other values use
+    /// The trade enums go through EnumDisplay.ToDisplayString for their display names. Other values use
     /// ToString, and a null value throws on GetType.
     /// </summary>
     private static string GetDisplayText(object obj)
@@ -368,17 +384,17 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
         // ToString.
         if (obj.GetType() == typeof(InstrumentType))
         {
-            return EnumDisplay.cde((System.Enum)(InstrumentType)obj);
+            return EnumDisplay.ToDisplayString((System.Enum)(InstrumentType)obj);
         }
 
         if (obj.GetType() == typeof(ProfitOrLoss))
         {
-            return EnumDisplay.cde((System.Enum)(ProfitOrLoss)obj);
+            return EnumDisplay.ToDisplayString((System.Enum)(ProfitOrLoss)obj);
         }
 
         if (obj.GetType() == typeof(PositionDirection))
         {
-            return EnumDisplay.cde((System.Enum)(PositionDirection)obj);
+            return EnumDisplay.ToDisplayString((System.Enum)(PositionDirection)obj);
         }
 
         return obj.ToString();
@@ -425,7 +441,7 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
 
     #endregion
 
-    public virtual void __nfeaff88bc7847696bf6a1d57(object a) { }
+    public virtual void OnLinkClicked(object a) { }
 
     public sealed class TextSegment
     {

@@ -116,7 +116,7 @@ public sealed class CustomPositionAssignmentForm : XtraForm
         // thread, so the grid and button are updated there.
         await Task.Factory.StartNew(() => candidates = this.customPositionAssignmentService.GenerateCandidates(arguments.Tags, arguments.From.Value));
 
-        this.simpleButtonCreate.Enabled = ArrayHelper.st<AssignmentPositionCandidate>(candidates);
+        this.simpleButtonCreate.Enabled = ArrayHelper.IsNotEmpty<AssignmentPositionCandidate>(candidates);
         this.gridControl.DataSource = candidates;
 
         SplashScreenManager.CloseForm(false);

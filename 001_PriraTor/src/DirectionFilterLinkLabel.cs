@@ -31,7 +31,7 @@ sealed class DirectionFilterLinkLabel : CompositeLinkLabel, IFlaggable
     /// <summary>
     /// Opens the direction picker at the current mouse position to edit the selected list.
     /// </summary>
-    public override void __nfeaff88bc7847696bf6a1d57(object sender)
+    public override void OnLinkClicked(object sender)
     {
         Point location = Control.MousePosition;
         if (!excluded)
@@ -52,15 +52,15 @@ sealed class DirectionFilterLinkLabel : CompositeLinkLabel, IFlaggable
                 {
                     // Marks Include before editing it, as SetFlag does. The Exclude branch does
                     // not do this.
-                    filterSettings.LongOrShortSettings.Include.MarkChanged(false);
+                    filterSettings.LongOrShortSettings.Include.SetAll(false);
                     // Clear then AddRange replaces the whole list with the picker's choice.
                     filterSettings.LongOrShortSettings.Include.GetItems().Clear();
-                    filterSettings.LongOrShortSettings.Include.GetItems().AddRange(picker.foj());
+                    filterSettings.LongOrShortSettings.Include.GetItems().AddRange(picker.GetSelectedDirections());
                 }
                 else
                 {
                     filterSettings.LongOrShortSettings.Exclude.GetItems().Clear();
-                    filterSettings.LongOrShortSettings.Exclude.GetItems().AddRange(picker.foj());
+                    filterSettings.LongOrShortSettings.Exclude.GetItems().AddRange(picker.GetSelectedDirections());
                 }
                 try
                 {
@@ -99,9 +99,9 @@ sealed class DirectionFilterLinkLabel : CompositeLinkLabel, IFlaggable
     {
         if (excluded)
         {
-            return filterSettings.LongOrShortSettings.Exclude.GetFlag();
+            return filterSettings.LongOrShortSettings.Exclude.IsEnabled();
         }
-        return filterSettings.LongOrShortSettings.Include.GetFlag();
+        return filterSettings.LongOrShortSettings.Include.IsEnabled();
     }
 
     /// <summary>
@@ -111,11 +111,11 @@ sealed class DirectionFilterLinkLabel : CompositeLinkLabel, IFlaggable
     {
         if (excluded)
         {
-            filterSettings.LongOrShortSettings.Exclude.MarkChanged(false);
-            filterSettings.LongOrShortSettings.Exclude.SetFlag(flag);
+            filterSettings.LongOrShortSettings.Exclude.SetAll(false);
+            filterSettings.LongOrShortSettings.Exclude.SetEnabled(flag);
             return;
         }
-        filterSettings.LongOrShortSettings.Include.MarkChanged(false);
-        filterSettings.LongOrShortSettings.Include.SetFlag(flag);
+        filterSettings.LongOrShortSettings.Include.SetAll(false);
+        filterSettings.LongOrShortSettings.Include.SetEnabled(flag);
     }
 }

@@ -203,7 +203,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         }
 
         bool flag = true;
-        foreach (PriraTorBaseDockPanel dockPanel in AppState.DockingService.__nef952ab856a08c2d9be7a1ad())
+        foreach (PriraTorBaseDockPanel dockPanel in AppState.DockingService.GetRegisteredPanels())
         {
             var barButtonItem = new BarButtonItem();
             barButtonItem.Caption = dockPanel.TabText;
@@ -264,6 +264,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             if (UiFeedbackHost.ConfirmYesNo(this))
             {
                 Settings.Default.RecentList.Remove(e.Item.Tag.ToString());
+                Settings.Default.RecentList = Settings.Default.RecentList; // marks the list changed: mono saves no in-place change
                 Settings.Default.Save();
             }
         }
@@ -336,9 +337,9 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // The bar always starts at 0, so the reported maximum sets the scale of each progress
         // update.
         progressBarRepository.Minimum = 0;
-        progressBarRepository.Maximum = e.fry;
-        progressItem.Caption = e.frx;
-        progressItem.EditValue = e.frz;
+        progressBarRepository.Maximum = e.FirstIndex;
+        progressItem.Caption = e.Text;
+        progressItem.EditValue = e.LastIndex;
     }
 
     private void OnProgressStarted(object sender, EventArgs e)
@@ -361,7 +362,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         updateService.RaiseInstrumentsChanged(null, null);
         updateService.RaiseEquityChanged(false);
         updateService.RaiseCashTransactionsChanged(false);
-        AppState.SelectionServiceRX.__n0a0010eddceb3570d5993c3f();
+        AppState.SelectionServiceRX.Reset();
         RefreshStatusBar();
     }
 
@@ -403,7 +404,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
                     (from x in tagDatabase.GetAll()
                             select x)
                         .ToDictionary(a => a.Name);
-                foreach (string item in tagSelectionDialog.irn())
+                foreach (string item in tagSelectionDialog.CollectMarkedTags())
                 {
                     if (dictionary.TryGetValue(item, out var tag))
                     {
@@ -436,7 +437,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         PriraTorBaseDockPanel panel = e.Item.Tag as PriraTorBaseDockPanel;
         if (panel != null)
         {
-            AppState.DockingService.__na35adbd2180c8d9de9c53f87(panel);
+            AppState.DockingService.SetActivePanel(panel);
         }
     }
 
@@ -485,7 +486,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
 
     private void OnZoomChanged(object sender, EventArgs e)
     {
-        PriraTorBaseDockPanel panel = AppState.DockingService.__n2f4467710c54339d8b56846b();
+        PriraTorBaseDockPanel panel = AppState.DockingService.GetActivePanel();
         // The edit value is a percentage, so 150 becomes a zoom factor of 1.5.
         panel.Zoom = Convert.ToSingle(zoomItem.EditValue) / 100f;
     }
@@ -559,7 +560,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
     {
         using (AddNewTradeForm addNewTradeForm = ResolutionExtensions.Resolve<AddNewTradeForm>(container))
         {
-            addNewTradeForm.bqr(AddNewTradeForm.FormMode.New, null);
+            addNewTradeForm.Setup(AddNewTradeForm.FormMode.New, (PriraTor.View.TradeView)null);
             addNewTradeForm.ShowDialog();
         }
     }
@@ -593,10 +594,10 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // menus above follow the same open state.
         if (isDatabaseOpen)
         {
-            AppState.DockingService.__n84e6f3074942b70628bec170();
+            AppState.DockingService.HideAll();
             return;
         }
 
-        AppState.DockingService.__n5d2e20ac620f67db8d88f44c();
+        AppState.DockingService.ShowAll();
     }
 }

@@ -81,7 +81,7 @@ internal sealed partial class MainForm : XtraForm
             await Task.Factory.StartNew(new Action(context.Generate2));
             // The item is re-enabled after the background work returns to the UI context.
             context.ClickArgs.Item.Enabled = true;
-            AppState.SelectionServiceRX.__n0a0010eddceb3570d5993c3f();
+            AppState.SelectionServiceRX.Reset();
         }
     }
 

@@ -248,7 +248,7 @@ internal sealed partial class MainForm : XtraForm
 
       // Both trade changes and docking changes refresh the status bar, so the counts and the zoom
       // slider follow the active panel.
-      AppState.DockingService.__nce147e518b9a41edd8bea422( new System.EventHandler<System.EventArgs>( ( object source, System.EventArgs args ) =>
+      AppState.DockingService.AddPanelSelectionChanged( new System.EventHandler<System.EventArgs>( ( object source, System.EventArgs args ) =>
       {
         RefreshStatusBar();
       } ) );
@@ -277,11 +277,11 @@ internal sealed partial class MainForm : XtraForm
     {
       progressBarRepository.Minimum = 0;
 
-      progressBarRepository.Maximum = progress.fry;
+      progressBarRepository.Maximum = progress.FirstIndex;
 
-      progressItem.Caption = progress.frx;
+      progressItem.Caption = progress.Text;
 
-      progressItem.EditValue = progress.frz;
+      progressItem.EditValue = progress.LastIndex;
     } ) );
 
     // A stored zero width or X means nothing has been saved yet; a stored size or position is also
@@ -420,10 +420,10 @@ internal sealed partial class MainForm : XtraForm
     {
       // Ctrl, Shift and Alt with Print Screen capture the full screen, a region and the active
       // window.
-      this.hotKeyManager.cmc( HotKeyModifier.Control, Keys.Snapshot, new System.Action( OnCaptureFullScreen ) );
-      this.hotKeyManager.cmc( HotKeyModifier.Shift, Keys.Snapshot, new System.Action( OnCaptureRegion ) );
+      this.hotKeyManager.Register( HotKeyModifier.Control, Keys.Snapshot, new System.Action( OnCaptureFullScreen ) );
+      this.hotKeyManager.Register( HotKeyModifier.Shift, Keys.Snapshot, new System.Action( OnCaptureRegion ) );
 
-      this.hotKeyManager.cmc( HotKeyModifier.Alt, Keys.Snapshot, () =>
+      this.hotKeyManager.Register( HotKeyModifier.Alt, Keys.Snapshot, () =>
       {
         // The pause before capturing lets the user switch to the window to be captured after
         // pressing the keys.
@@ -444,13 +444,13 @@ internal sealed partial class MainForm : XtraForm
     {
       // The chosen importer is saved on the account before the matching historical plugin is
       // selected, so the account update does not depend on a plugin being found.
-      if( dialog.ShowDialog( this ) == DialogResult.OK && dialog.ewx() != null )
+      if( dialog.ShowDialog( this ) == DialogResult.OK && dialog.GetSelectedModule() != null )
       {
-        account.ImporterModule = dialog.ewx().ID;
+        account.ImporterModule = dialog.GetSelectedModule().ID;
 
         this.accountDatabase.Update( account );
 
-        SelectHistoricalPlugin( dialog.ewx().ID );
+        SelectHistoricalPlugin( dialog.GetSelectedModule().ID );
       }
     }
     finally
@@ -510,18 +510,18 @@ internal sealed partial class MainForm : XtraForm
 
       // Zoom is shown only when the active docked content supports it; the value is stored as a
       // factor and shown as a percentage, so 1.25 is displayed as 125.
-      if( AppState.DockingService.__n2f4467710c54339d8b56846b() != null )
+      if( AppState.DockingService.GetActivePanel() != null )
       {
-        zoomItem.Visibility = ( ( AppState.DockingService.__n2f4467710c54339d8b56846b().SupportZoom ) ? BarItemVisibility.Always : BarItemVisibility.Never );
+        zoomItem.Visibility = ( ( AppState.DockingService.GetActivePanel().SupportZoom ) ? BarItemVisibility.Always : BarItemVisibility.Never );
       }
       else
       {
         zoomItem.Visibility = BarItemVisibility.Never;
       }
 
-      if( AppState.DockingService.__n2f4467710c54339d8b56846b() != null && AppState.DockingService.__n2f4467710c54339d8b56846b().SupportZoom )
+      if( AppState.DockingService.GetActivePanel() != null && AppState.DockingService.GetActivePanel().SupportZoom )
       {
-        zoomItem.EditValue = AppState.DockingService.__n2f4467710c54339d8b56846b().Zoom * 100f;
+        zoomItem.EditValue = AppState.DockingService.GetActivePanel().Zoom * 100f;
       }
     }
     else

@@ -89,7 +89,7 @@ public sealed class TradeSnapshotPublisher : IAccountDataSource
 
                     // Bail out before any database read while the database is closing or the flag
                     // on the main form is set; subscribers then get no result for this request.
-                    if (AppState.DBUnderClose || AppState.MainForm.asb)
+                    if (AppState.DBUnderClose || AppState.MainForm.isAutoStart)
                     {
                         return;
                     }

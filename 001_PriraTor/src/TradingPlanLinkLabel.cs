@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.DomainModel;
 using PriraTor.Framework.DbServices;
+using PriraTor.ObjectModel;
 
 internal sealed class TradingPlanLinkLabel : CompositeLinkLabel, IFlaggable
 {
@@ -26,7 +27,7 @@ internal sealed class TradingPlanLinkLabel : CompositeLinkLabel, IFlaggable
 		excludeMode = a;
 	}
 
-	public override void __nfeaff88bc7847696bf6a1d57(object a)
+	public override void OnLinkClicked(object a)
 	{
 		FilterSettings.TradingPlanFilterSettings tradingPlanFilterSettings = (excludeMode ? filterSettings.TradingPlanSettings.Exclude : filterSettings.TradingPlanSettings.Include);
 		Point mousePosition = Control.MousePosition;

@@ -51,7 +51,7 @@ namespace PriraTor.DockSuite
 			this.colBenchmark.Visible = false;
 			this.colWatchList.Visible = false;
 
-			_GridExtension.eft(Database.Extensibility.Enums.PresetType.BenchmarksSummaryPreset);
+			_GridExtension.LoadLayout(Database.Extensibility.Enums.PresetType.BenchmarksSummaryPreset);
 			this.ManualModification(true);
 		}
 

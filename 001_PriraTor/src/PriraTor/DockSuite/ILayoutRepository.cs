@@ -126,6 +126,7 @@ public interface IDockPanelManager : IDockLayoutState
     PriraTor.DockPanels.PriraTorBaseDockPanel AddDocumentPanel<T>(Image image) where T: PriraTor.DockPanels.PriraTorDockBaseUserControl;
     PriraTor.DockPanels.PriraTorBaseDockPanel AddDockPanel<T>(Image image) where T: PriraTor.DockPanels.PriraTorDockBaseUserControl;
     PriraTor.DockPanels.PriraTorBaseDockPanel GetActivePanel();
+    void SetActivePanel(PriraTor.DockPanels.PriraTorBaseDockPanel panel);
     void AddSubDockContent<T>(Image image) where T : PriraTor.DockSuite.PriraTorSubDockContentBase;
     void ShowDockContent<T>(Image image) where T : PriraTor.DockPanels.PriraTorDockBaseUserControl;
     void ShowDocumentDockContent<T>(Image image) where T : PriraTor.DockPanels.PriraTorDockBaseUserControl;

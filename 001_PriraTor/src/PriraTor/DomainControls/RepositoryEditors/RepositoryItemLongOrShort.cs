@@ -128,9 +128,9 @@ namespace PriraTor.DomainControls.RepositoryEditors
          // second, flat the third.
          Items.AddRange(new[]
          {
-           new ImageComboBoxItem(ActionCaptions.gcz(), PositionDirection.LongPosn, xOffset),
-           new ImageComboBoxItem(ActionCaptions.gdb(), PositionDirection.ShortPosn, 1+xOffset),
-           new ImageComboBoxItem(ActionCaptions.gda(), PositionDirection.FlatPosn, 2+xOffset)
+           new ImageComboBoxItem(ActionCaptions.PositionDirectionLong(), PositionDirection.LongPosn, xOffset),
+           new ImageComboBoxItem(ActionCaptions.PositionDirectionShort(), PositionDirection.ShortPosn, 1+xOffset),
+           new ImageComboBoxItem(ActionCaptions.PositionDirectionNa(), PositionDirection.FlatPosn, 2+xOffset)
          });
       }
 

@@ -109,9 +109,9 @@ namespace PriraTor.DomainControls.RepositoryEditors
          // shows call, put, none.
          Items.AddRange(new[]
          {
-           new ImageComboBoxItem(ActionCaptions.gcn(), OptionType.Call, 1+xOffset),
-           new ImageComboBoxItem(ActionCaptions.gcp(), OptionType.Put, 2+xOffset),
-           new ImageComboBoxItem(ActionCaptions.gco(), OptionType.None, 0+xOffset)
+           new ImageComboBoxItem(ActionCaptions.OptTypeCall(), OptionType.Call, 1+xOffset),
+           new ImageComboBoxItem(ActionCaptions.OptTypePut(), OptionType.Put, 2+xOffset),
+           new ImageComboBoxItem(ActionCaptions.OptTypeNA(), OptionType.None, 0+xOffset)
          });
       }
 

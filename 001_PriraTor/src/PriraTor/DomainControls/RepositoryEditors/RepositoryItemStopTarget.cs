@@ -115,8 +115,8 @@ namespace PriraTor.DomainControls.RepositoryEditors
          int offsx = xOffset *= offset;
          Items.AddRange(new[]
          {
-             new ImageComboBoxItem(ActionCaptions.gcq(), OrdrType.Stop, offsx),
-             new ImageComboBoxItem(ActionCaptions.gcr(), OrdrType.Target, 1+offsx)
+             new ImageComboBoxItem(ActionCaptions.OrdrTypeStop(), OrdrType.Stop, offsx),
+             new ImageComboBoxItem(ActionCaptions.OrdrTypeTarget(), OrdrType.Target, 1+offsx)
          });
       }
 
