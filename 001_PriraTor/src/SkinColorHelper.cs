@@ -2,7 +2,7 @@
  * Reads colours from the active DevExpress skin of UserLookAndFeel.Default and applies the control
  * background and text colours to controls and list items. Controls passed to RegisterControl are
  * kept in a list. When OnSkinChanged runs, it clears the brush cache and recolours every control
- * in that list. The static constructor hands that handler to ServiceLocator.cwd. Brushes are built
+ * in that list. The static constructor hands that handler to AppState.AddSkinChangedHandler. Brushes are built
  * on first request for each colour key and reused until the next OnSkinChanged.
  */
 using System;
@@ -32,7 +32,7 @@ public static class SkinColorHelper
 	{
 		registeredControls = new List<Control>();
 		brushCache = new Dictionary<string, SolidBrush>();
-		ServiceLocator.cwd(new EventHandler<EventArgs>(OnSkinChanged));
+		AppState.AddSkinChangedHandler(new EventHandler<EventArgs>(OnSkinChanged));
 	}
 
 	public static void RegisterControl(Control control)
