@@ -97,6 +97,19 @@ namespace WebServices
 					for (int read = 0; read < request.Body.Length;)
 						read += stream.Read(request.Body, read, request.Body.Length - read);
 				}
+				else if (request.Headers.TryGetValue("Transfer-Encoding", out string encoding) && encoding.Contains("chunked"))
+				{
+					// Each chunk: its size in hex on a line, the bytes, a line end; size 0 ends the body.
+					var body = new MemoryStream();
+					for (int size; (size = Convert.ToInt32(ReadLine(stream).Split(';')[0].Trim(), 16)) > 0; ReadLine(stream))
+					{
+						var chunk = new byte[size];
+						for (int read = 0; read < size;)
+							read += stream.Read(chunk, read, size - read);
+						body.Write(chunk, 0, size);
+					}
+					request.Body = body.ToArray();
+				}
 				var target = new Uri(first[1].StartsWith("http") ? first[1] : "http://host" + first[1]);
 				request.Path = target.AbsolutePath;
 				request.Query = Request.Parse(target.Query.TrimStart('?'));

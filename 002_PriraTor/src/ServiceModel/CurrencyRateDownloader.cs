@@ -1,6 +1,6 @@
 /*
  * The currency-rate server's calls (ICurrencyRateDownloader) over the XML-RPC proxy that
- * CurrencyRateServiceDownloadServiceBase sets up; the proxy is made on the first call.
+ * CurrencyRateServiceDownloadServiceBase sets up; the proxy is made once, on the first call.
  */
 using System;
 using PriraTor.Common.Services;
@@ -17,8 +17,10 @@ namespace PriraTor.ServiceModel
         {
             get
             {
-                if (_ExchangeRateProxy == null)
-                    Initialize();
+                // Callers on several threads at once (the tax rate download) wait for the one proxy.
+                lock (this)
+                    if (_ExchangeRateProxy == null)
+                        Initialize();
                 return _ExchangeRateProxy;
             }
         }
