@@ -388,7 +388,7 @@ namespace Oanda
                 if (histVal != null)
                 {
                     histVal.InstrumentID = command.Instrument.ID;
-                    histVal.LastElement = data.candles.Count - 1 == index;
+                    histVal.LastElement = data.candles.Count == index;
                     _Channels.PublishHistorical(histVal);
                 }                
             }
