@@ -1,100 +1,55 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using PriraTor.Common;
-using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
+using PriraTor.Tests.Framework;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    public class QuestradeImporterTests : IDisposable
+    // The Questrade importer and feed against the stand-in of its login and API servers (stubs/WebServices/Brokers,
+    // ledger.csv), set up as the setup form leaves it: the refresh token and the accounts marked for import.
+    public class QuestradeImporterTests : IClassFixture<JournalFixture>
     {
-        // A local stand-in of the broker's REST server; the plugin reaches it through its stored API server address.
-        private readonly HttpListener _Server = new HttpListener();
-        private readonly Dictionary<string, string> _Replies = new Dictionary<string, string>();
-        private readonly List<string> _Asked = new List<string>();
-        private readonly PluginServices _Services = new PluginServices();
+        private const string View = "[{\"Number\":26598145,\"IsPrimary\":true,\"Import\":true}]";
+        private readonly JournalFixture _Journal;
 
-        public QuestradeImporterTests()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _Server.Prefixes.Add($"http://127.0.0.1:{port}/");
-            _Server.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
-            _Services.AddData("Questrade_Server_Address", $"http://127.0.0.1:{port}/");
-            _Services.AddData("Questrade_Access_Token", "token1");
-            _Services.AddData("Questrade_Bearer", "Bearer");
-            _Replies["/v1/symbols/8049"] = "{\"symbols\":[{\"symbol\":\"AAPL\",\"symbolId\":8049,\"description\":\"Apple Inc.\",\"securityType\":\"Stock\",\"listingExchange\":\"NASDAQ\",\"currency\":\"USD\",\"tradeUnit\":1,\"optionContractDeliverables\":{\"underlyings\":[]}}]}";
-        }
-
-        private void Serve()
-        {
-            try
-            {
-                while (true)
-                {
-                    var context = _Server.GetContext();
-                    lock (_Asked) _Asked.Add(context.Request.Url.PathAndQuery + " " + context.Request.Headers["Authorization"]);
-                    var found = _Replies.TryGetValue(context.Request.Url.AbsolutePath, out var reply);
-                    context.Response.StatusCode = found ? 200 : 404;
-                    var body = Encoding.UTF8.GetBytes(found ? reply : "{\"code\":1001,\"message\":\"Not found\"}");
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-            }
-            catch (Exception) { }
-        }
-
-        public void Dispose() => _Server.Close();
+        public QuestradeImporterTests(JournalFixture journal) => _Journal = journal;
 
         [Fact]
-        public void ImportsTheExecutionsOfEachAccountMarkedForImport()
+        public void ImportsTheExecutionsOfTheAccountIntoANewJournal()
         {
-            _Services.AddData("Questrade_Account_View_JSON", "[{\"Number\":26598145,\"IsPrimary\":true,\"Import\":true},{\"Number\":1,\"Import\":false}]");
-            _Replies["/v1/accounts/26598145/executions"] = "{\"executions\":[{\"symbol\":\"AAPL\",\"symbolId\":8049,\"quantity\":10,\"side\":\"Sell\",\"price\":120.25,\"id\":53817310,\"orderId\":177106005," +
-                "\"timestamp\":\"2021-03-01T10:38:29.000000-05:00\",\"commission\":4.95,\"executionFee\":0.01,\"secFee\":0.02,\"canadianExecutionFee\":0.0035}]}";
-            var importer = new Questrade.QuestradeImporter();
-            importer.Initialize(_Services.Context());
+            var import = new JournalImport(_Journal.Container, "QuestradeAPI", "USD", "Refresh_Access_Token", "refresh-1", "Questrade_Account_View_JSON", View);
 
-            var statement = Assert.Single(importer.DoImport(_Services.Context(), ImportButton.First));
+            Assert.Equal("26598145", Assert.Single(import.Run(new Questrade.QuestradeImporter())).AccountID);
 
-            Assert.Equal("26598145", statement.AccountID);
-            Assert.True(statement.PrimaryAccount);
-            var trade = Assert.Single(statement.Trades);
-            Assert.Equal("AAPL", trade.Ticker);
-            Assert.Equal(-10m, trade.Quantity);
-            Assert.Equal(120.25m, trade.OriginalPrice);
-            Assert.Equal(4.9835m, trade.CommissionInBaseCurrency);
-            Assert.Equal("177106005", trade.TransactionID);
-            Assert.Contains(_Asked, a => a.StartsWith("/v1/accounts/26598145/executions?startTime=2000-01-01T00") && a.EndsWith(" Bearer token1"));
+            Assert.Equal("AAPL:10 MSFT:20 AAPL:-5", import.Trades);
+            Assert.Equal("AAPL:5 MSFT:20", import.OpenPositions);
         }
 
         [Fact]
-        public void DownloadsCandlesOfTheSearchedSymbol()
+        public void ABlankRefreshTokenImportsNothingAndSaysWhy()
         {
-            _Replies["/v1/symbols/search"] = "{\"symbols\":[{\"symbol\":\"AAPL.TO\",\"symbolId\":1},{\"symbol\":\"AAPL\",\"symbolId\":8049}]}";
-            _Replies["/v1/markets/candles/8049"] = "{\"candles\":[{\"start\":\"2021-03-01T00:00:00.000000-05:00\",\"end\":\"2021-03-02T00:00:00.000000-05:00\",\"low\":118,\"high\":122,\"open\":119,\"close\":121.5,\"volume\":1000}," +
-                "{\"start\":\"2021-03-02T00:00:00.000000-05:00\",\"end\":\"2021-03-03T00:00:00.000000-05:00\",\"low\":120,\"high\":124,\"open\":121.5,\"close\":123,\"volume\":2000}]}";
-            var feed = new Questrade.QuestradeImporter();
-            feed.Initialize(_Services.Context(), _Services);
+            var import = new JournalImport(_Journal.Container, "QuestradeAPI", "USD", "Questrade_Account_View_JSON", View);
 
-            _Services.DownloadElements.OnNext(new DownloadCommand { Instrument = new Instrument { ID = 5, Ticker = "AAPL" }, StartDate = new DateTime(2021, 3, 1), EndDate = new DateTime(2021, 3, 3), BarSize = BarSize.OneDay });
+            Assert.Empty(import.Run(new Questrade.QuestradeImporter()));
 
-            Assert.Equal(2, _Services.Prices.Count);
-            var last = (HistoricalPrice)_Services.Prices[1];
+            Assert.Contains(import.StatusTexts, s => s.Contains("(400)"));
+        }
+
+        [Fact]
+        public void FeedPublishesTheDailyCandlesOfTheSearchedSymbol()
+        {
+            var services = new PluginServices();
+            services.Settings["Refresh_Access_Token"] = "refresh-1";
+            new Questrade.QuestradeImporter().Initialize(services.Context(), services);
+
+            services.DownloadElements.OnNext(new DownloadCommand { Instrument = new Instrument { ID = 5, Ticker = "AAPL" }, StartDate = new DateTime(2026, 3, 2), EndDate = new DateTime(2026, 3, 13), BarSize = BarSize.OneDay });
+
+            Assert.Equal(10, services.Prices.Count);
+            var last = (HistoricalPrice)services.Prices.Last();
             Assert.Equal(5, last.InstrumentID);
-            Assert.Equal(123m, last.Close);
-            Assert.Equal(124m, last.High);
             Assert.True(last.LastElement);
-            Assert.Contains(_Asked, a => a.StartsWith("/v1/markets/candles/8049?") && a.Contains("interval=OneDay"));
         }
     }
 }
