@@ -57,7 +57,11 @@ namespace PriraTor.Tests.Import
             File.WriteAllText(path, Csv, new UTF8Encoding(false));
             var statement = (Statement)Step(plugin, "ParseFile", path);
             File.Delete(path);
+            Store(account, plugin, context, statement);
+        }
 
+        private void Store(AccountExt account, IImportPlugin plugin, ImportContext context, Statement statement)
+        {
             var worker = _c.Resolve<IImporterWorker>();
             worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
             var cache = new ImportCacheWorkingContext(account, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>(),
@@ -113,6 +117,25 @@ namespace PriraTor.Tests.Import
             Assert.Equal(4, account.Trades.Count());
             Assert.Equal(2, account.Positions.Count());
             Assert.Equal(2, _c.Resolve<IInstrumentDatabaseService>().GetAll().Count(i => i.Ticker == "ACME" || i.Ticker == "ZETA"));
+        }
+
+        [Fact]
+        public void TheMt4ConnectorBringsTheTerminalsClosedOrders()
+        {
+            // The terminal stand-in (stubs/WebServices/Prices, started by stubs/start.sh) answers from its ledger.
+            var account = NewAccount("IMP4");
+            var context = Context(account, _c.Resolve<IUIFeedbackService>());
+            context.SecureContainer.AddData("MT4_N_SetupFinished_Once", "True");
+            var plugin = new PriraTor.MetaTrader4.MetaTrader4ConnectorImporter();
+            plugin.Initialize(context);
+            Store(account, plugin, context, plugin.DoImport(context, ImportButton.First).Single());
+
+            var trades = account.Trades.OrderBy(t => t.Date).ToArray();
+            Assert.Equal(new[] { "5002_buy", "5002_sell", "5003_sell", "5003_buy", "5005_sell", "5005_buy" }, trades.Select(t => t.TransactionID));
+            Assert.Equal(new[] { 10000m, -10000m, -20000m, 20000m, -5000m, 5000m }, trades.Select(t => t.Shares));
+            Assert.Equal(new[] { "EURUSD", "GBPUSD" }, trades.Select(t => t.Instrument.Ticker).Distinct());
+            Assert.Equal(3, account.Positions.Count(p => p.IsClosed));
+            Assert.Contains(account.CashTransactions, c => c.Value == 10000m);
         }
 
         private sealed class UiServices : PluginServices, IUIFeedbackService

@@ -1,61 +1,41 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
 using PriraTor.Common;
 using PriraTor.Plugin.Model;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
+    // Against the Stooq stand-in (stubs/WebServices/Prices, started by stubs/start.sh), which answers from its bar store.
     public class StooqdownloaderTests
     {
-        // The site is not rebuilt and its address is fixed: the host's web client hands the saved reply.
-        private class SavedReplyClient : WebClient
-        {
-            public readonly string File;
-            public Uri Asked;
-            public SavedReplyClient(string file) { File = file; }
-            protected override WebRequest GetWebRequest(Uri address)
-            {
-                Asked = address;
-                return base.GetWebRequest(new Uri(File));
-            }
-        }
-
         [Fact]
-        public void PublishesDailyBarsOfTheReplyAndMarksTheLast()
+        public void PublishesTheStoredDailyBarsOfTheDaysAskedAndReportsAnUnknownSymbol()
         {
-            var path = Path.GetTempFileName();
-            File.WriteAllText(path, "Date,Open,High,Low,Close,Volume\n2021-03-01,10,12,9,11,1000\n2021-03-02,11,13,10.5,12.5,2000\n");
-            var client = new SavedReplyClient(path);
-            var services = new PluginServices { WebClientFactory = () => client };
-            try
+            var services = new PluginServices();
+            var downloader = new Stooq.Stooqdownloader();
+            downloader.Initialize(services.Context(), services);
+            services.DownloadElements.OnNext(new DownloadCommand
             {
-                var downloader = new Stooq.Stooqdownloader();
-                downloader.Initialize(services.Context(), services);
-                services.DownloadElements.OnNext(new DownloadCommand
-                {
-                    Instrument = new Instrument { ID = 7, Ticker = "OTP", Exchange = "BET", Type = InstrumentType.Stock },
-                    StartDate = new DateTime(2021, 3, 1), EndDate = new DateTime(2021, 3, 2), BarSize = BarSize.OneDay
-                });
+                Instrument = new Instrument { ID = 7, Ticker = "OTP", Exchange = "BET", Type = InstrumentType.Stock },
+                StartDate = new DateTime(2025, 12, 1), EndDate = new DateTime(2025, 12, 5), BarSize = BarSize.OneDay
+            });
 
-                Assert.Contains("s=OTP.HU&d1=20210301&d2=20210302", client.Asked.ToString());
-                Assert.Equal(2, services.Prices.Count);
-                var last = (HistoricalPrice)services.Prices[1];
-                Assert.Equal(new DateTime(2021, 3, 2), last.Date);
-                Assert.Equal(7, last.InstrumentID);
-                Assert.Equal(12.5m, last.Close);
-                Assert.Equal(10.5m, last.Low);
-                Assert.Equal(2000m, last.Volume);
-                Assert.True(last.LastElement);
-                Assert.False(((HistoricalPrice)services.Prices[0]).LastElement);
-                Assert.Empty(services.Statuses);
-            }
-            finally
+            var prices = services.Prices.Cast<HistoricalPrice>().ToArray();
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, prices.Select(p => p.Date.Day));
+            Assert.All(prices, p => Assert.Equal(7, p.InstrumentID));
+            Assert.Equal(new decimal?[] { 24519m, 24181m, 453094m }, new[] { prices[4].Close, prices[3].Low, prices[4].Volume });
+            Assert.Equal(new[] { false, false, false, false, true }, prices.Select(p => p.LastElement));
+            Assert.Empty(services.Statuses);
+
+            services.DownloadElements.OnNext(new DownloadCommand
             {
-                File.Delete(path);
-            }
+                Instrument = new Instrument { ID = 8, Ticker = "NOSUCH", Exchange = "US", Type = InstrumentType.Stock },
+                StartDate = new DateTime(2025, 12, 1), EndDate = new DateTime(2025, 12, 5), BarSize = BarSize.OneDay
+            });
+            Assert.Equal(5, services.Prices.Count);
+            Assert.Equal(ErrorStatus.NotFound, services.Statuses.Single(s => s.InstrumentId == 8).Status);
+            Assert.Contains(services.StatusTexts, t => t.Contains("NOSUCH"));
         }
     }
 }

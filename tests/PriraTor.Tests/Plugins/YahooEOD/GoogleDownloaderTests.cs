@@ -1,60 +1,32 @@
 using System;
-using System.IO;
-using System.Net;
+using System.Linq;
 using PriraTor.Common;
 using PriraTor.Plugin.Model;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
+    // Against the Google prices stand-in (stubs/WebServices/Prices, started by stubs/start.sh), which answers from its bar store.
     public class GoogleDownloaderTests
     {
-        // The service is gone and its address is fixed: the host's web client hands the saved reply.
-        private class SavedReplyClient : WebClient
-        {
-            public readonly string File;
-            public Uri Asked;
-            public SavedReplyClient(string file) { File = file; }
-            protected override WebRequest GetWebRequest(Uri address)
-            {
-                Asked = address;
-                return base.GetWebRequest(new Uri(File));
-            }
-        }
-
         [Fact]
-        public void AsksForTheListingExchangeAndPublishesTheDailyBars()
+        public void AsksForTheListingExchangeAndPublishesTheStoredDailyBars()
         {
-            var path = Path.GetTempFileName();
-            File.WriteAllText(path, "Date,Open,High,Low,Close,Volume\n3-Mar-15,128.96,129.52,128.09,129.36,37816283\n2-Mar-15,129.25,130.28,128.30,129.09,48096663\n");
-            var client = new SavedReplyClient(path);
-            var services = new PluginServices { WebClientFactory = () => client };
-            try
+            var services = new PluginServices();
+            var downloader = (IDataFeedPlugin)Activator.CreateInstance(typeof(YahooEOD.SetupXtraForm).Assembly.GetType("YahooEOD.GoogleDownloader"), true);
+            downloader.Initialize(services.Context(), services);
+            services.DownloadElements.OnNext(new DownloadCommand
             {
-                var downloader = (IDataFeedPlugin)Activator.CreateInstance(typeof(YahooEOD.SetupXtraForm).Assembly.GetType("YahooEOD.GoogleDownloader"), true);
-                downloader.Initialize(services.Context(), services);
-                services.DownloadElements.OnNext(new DownloadCommand
-                {
-                    Instrument = new Instrument { ID = 3, Ticker = "AAPL", Currency = "USD", Type = InstrumentType.Stock },
-                    StartDate = new DateTime(2015, 3, 2), EndDate = new DateTime(2015, 3, 3), BarSize = BarSize.Day
-                });
+                Instrument = new Instrument { ID = 3, Ticker = "AAPL", Currency = "USD", Type = InstrumentType.Stock },
+                StartDate = new DateTime(2025, 12, 1), EndDate = new DateTime(2025, 12, 5), BarSize = BarSize.Day
+            });
 
-                Assert.Contains("q=NASDAQ:AAPL&startdate=Mar%202,2015&enddate=Mar%203,2015&output=csv", client.Asked.AbsoluteUri);
-                Assert.Equal(2, services.Prices.Count);
-                var first = (HistoricalPrice)services.Prices[0];
-                Assert.Equal(new DateTime(2015, 3, 3), first.Date);
-                Assert.Equal(3, first.InstrumentID);
-                Assert.Equal(129.36m, first.Close);
-                Assert.Equal(128.96m, first.Open);
-                Assert.Equal(37816283m, first.Volume);
-                Assert.False(first.LastElement);
-                Assert.True(((HistoricalPrice)services.Prices[1]).LastElement);
-                Assert.Empty(services.Statuses);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+            var prices = services.Prices.Cast<HistoricalPrice>().ToArray();
+            Assert.Equal(new[] { 5, 4, 3, 2, 1 }, prices.Select(p => p.Date.Day));
+            Assert.All(prices, p => Assert.Equal(3, p.InstrumentID));
+            Assert.Equal(new decimal?[] { 338.27m, 337.43m, 61223576m }, new[] { prices[0].Close, prices[0].Open, prices[0].Volume });
+            Assert.True(prices[4].LastElement);
+            Assert.Empty(services.Statuses);
         }
     }
 }

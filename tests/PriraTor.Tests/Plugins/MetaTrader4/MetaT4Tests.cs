@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using PriraTor.Common;
+using PriraTor.MetaTrader4;
+using PriraTor.Plugin.Model;
+using Xunit;
+
+namespace PriraTor.Tests.Plugins
+{
+    // The MT4 data feed against the terminal stand-in (stubs/WebServices/Prices, started by stubs/start.sh), which
+    // answers the daily series from its bar store.
+    public class MetaT4Tests
+    {
+        [Fact]
+        public void PublishesTheTerminalsDailySeriesAndReportsAnUnknownSymbol()
+        {
+            var services = new PluginServices();
+            var feed = new MetaT4();
+            feed.Initialize(services.Context(), services);
+            Assert.True(feed.Connect());
+            services.DownloadElements.OnNext(new DownloadCommand
+            {
+                Instrument = new Instrument { ID = 4, Ticker = "AAPL", Type = InstrumentType.Stock },
+                StartDate = new DateTime(2025, 12, 1), EndDate = new DateTime(2025, 12, 5), BarSize = BarSize.EOD
+            });
+
+            var prices = services.Prices.Cast<HistoricalPrice>().ToArray();
+            Assert.Equal(new DateTime(2025, 1, 2), prices.Last().Date);
+            Assert.True(prices.Last().LastElement);
+            Assert.InRange(prices.First().Date, DateTime.Today.AddDays(-4), DateTime.Today);
+            Assert.Equal(338.27m, prices.Single(p => p.Date == new DateTime(2025, 12, 5)).Close);
+            Assert.Empty(services.Statuses);
+
+            services.DownloadElements.OnNext(new DownloadCommand
+            {
+                Instrument = new Instrument { ID = 5, Ticker = "NOSUCH", Type = InstrumentType.Stock },
+                StartDate = new DateTime(2025, 12, 1), EndDate = new DateTime(2025, 12, 5), BarSize = BarSize.EOD
+            });
+            Assert.Equal(ErrorStatus.Error, services.Statuses.Single().Status);
+            Assert.Contains("Failed to update NOSUCH", services.StatusTexts);
+        }
+    }
+}
