@@ -230,7 +230,7 @@ namespace ExcelBasedImporters
                     }
                     if (strAssetCategory.ToLower().StartsWith("stock"))
                     {
-                        assetCategory = InstrumentType.StockOption;
+                        assetCategory = InstrumentType.Stock;
                     }
                     if (strAssetCategory.ToLower().StartsWith("cfd"))
                     {
@@ -278,7 +278,7 @@ namespace ExcelBasedImporters
                     success = success && TryParseString(c.EntryReason, iRow, out openPositionReason, false);
                     success = success && TryParseString(c.ExitReason, iRow, out closePositionReason, false);
 
-                    if (assetCategory == InstrumentType.CFD || assetCategory == InstrumentType.StockOption)
+                    if (assetCategory == InstrumentType.CFD || assetCategory == InstrumentType.Stock)
                     {
                         // Double the currency magic: This Q&D solution calculates PnL in the exit currency. If both pnls are matching we assume
                         // the PnL is in the account currency for the srategy, otherwise we asume it's in the exit currency.

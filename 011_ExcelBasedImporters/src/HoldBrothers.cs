@@ -40,11 +40,6 @@ namespace ExcelBasedImporters
             _ShortDescription = "Hold Brothers";
         }
 
-        /// <summary>
-        /// Every field of each row is parsed and validated, but no trade is added to the statement,
-        /// so the result is always a single statement with no trades. Parse errors are still
-        /// reported.
-        /// </summary>
         protected override List<Statement> ProcessDataTable(DataTable table, bool xlsx)
         {
             // all trades belong to a single account
@@ -80,6 +75,8 @@ namespace ExcelBasedImporters
 
                     if (quan.ToLower() == "s")
                         quantity *= -1;
+
+                    statement.Add(new Statement.Trade(_ImportContext.DatabaseService.EnsureInstrument(tic, tic, currency, InstrumentType.Stock, default(OptionType), null, 1, 0, tic, ""), dim, quantity, price, commissions + sec + nasd + nyse, "", rowStr));
                 }
                 catch (Exception e)
                 {

@@ -99,6 +99,8 @@ namespace ExcelBasedImporters
 
                     if (valid)
                     {
+                        if (row[ColumnNames.Type].ToString().ToLower().StartsWith("s"))
+                            quantity = -Math.Abs(quantity);
                         var historicalInstrument = _ImportContext.DatabaseService.EnsureInstrument(code, company, "AUD", InstrumentType.Stock, default(OptionType), null, decimal.One, decimal.Zero, code, "ASX");
                         trades.Add(new Statement.Trade(historicalInstrument, dateOfTrade, quantity, unitPrice, brokerageGST, "", contractNote));
                     }

@@ -27,7 +27,8 @@ namespace PriraTor.Tests.Plugins
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             try
             {
-                importer.Initialize(new PluginServices().Context());
+                var services = new PluginServices();
+                importer.Initialize(services.Context());
                 var result = importer.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, new object[] { path });
                 return result as List<Statement> ?? new List<Statement> { (Statement)result };
             }
@@ -37,6 +38,16 @@ namespace PriraTor.Tests.Plugins
                 File.Delete(path);
             }
         }
+
+        // One line a trade: ticker, type, quantity, price, commission, date and time, expiry.
+        private static string[] Lines(Statement statement) => statement.Trades.Select(t => string.Join(" ", t.Instrument?.Ticker ?? t.Ticker, T(t.Instrument?.Type ?? t.Type),
+            N(t.Quantity), N(t.OriginalPrice), N(t.CommissionInBaseCurrency), t.Date.ToString("yyyy-MM-dd HH:mm"), (t.Instrument?.ExpirationDate ?? t.ExpirationDate) is DateTime e && e > DateTime.MinValue ? e.ToString("yyyy-MM-dd") : "").Trim()).ToArray();
+
+        private static string T(InstrumentType t) => (int)t < 7 ? new[] { "None", "Stock", "Option", "Future", "FOP", "Forex", "CFD" }[(int)t] : t.ToString();
+
+        private static string N(decimal d) => d.ToString("0.#####", CultureInfo.InvariantCulture);
+
+        private static string[] Csv(IImportPlugin importer, string content, string extension = ".csv") => Lines(Assert.Single(Parse(importer, extension, Text(content))));
 
         private static Action<string> Text(string content) => path => File.WriteAllText(path, content, new UTF8Encoding(false));
 
@@ -59,9 +70,12 @@ namespace PriraTor.Tests.Plugins
                     var rows = sheets[s].Rows;
                     for (int r = 0; r < rows.Length; r++)
                         data.Append($"<row r=\"{r + 1}\">" + string.Concat(rows[r].Select((c, i) => $"<c r=\"{(char)('A' + i)}{r + 1}\"" +
-                            (c is string t ? $" t=\"inlineStr\"><is><t>{t}</t></is></c>" : $"><v>{Convert.ToString(c, CultureInfo.InvariantCulture)}</v></c>"))) + "</row>");
+                            (c is string t ? $" t=\"inlineStr\"><is><t>{t}</t></is></c>" : c is DateTime d ? $" s=\"1\"><v>{d.ToOADate().ToString(CultureInfo.InvariantCulture)}</v></c>" : $"><v>{Convert.ToString(c, CultureInfo.InvariantCulture)}</v></c>"))) + "</row>");
                     Write(sheet, $"<worksheet xmlns=\"{main}\"><sheetData>{data}</sheetData></worksheet>");
                 }
+                var styles = package.CreatePart(new Uri("/xl/styles.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml");
+                workbook.CreateRelationship(styles.Uri, TargetMode.Internal, rel + "/styles", "rIdS");
+                Write(styles, $"<styleSheet xmlns=\"{main}\"><cellXfs count=\"2\"><xf numFmtId=\"0\"/><xf numFmtId=\"22\" applyNumberFormat=\"1\"/></cellXfs></styleSheet>");
                 Write(workbook, $"<workbook xmlns=\"{main}\" xmlns:r=\"{rel}\"><sheets>{names}</sheets></workbook>");
             }
         };
@@ -279,5 +293,69 @@ namespace PriraTor.Tests.Plugins
             // 100 profit over 50 points on 2 contracts.
             Assert.Equal(1m, close.Instrument.Multiplier);
         }
+            [Fact]
+        public void HoldBrothersSellsOfColumnOAAreNegative() => Assert.Equal(new[] { "AAPL Stock -100 121 1.5 2021-03-01 10:00", "AAPL Stock 100 120.5 1.5 2021-03-01 09:30" }, Csv(new HoldBrothers(),
+            "Date,Time,Stock,OA,Price,Qty,MMID,SEC,NASD,NYSE,Comm.\r\n03/01/2021,09:30:00,AAPL,B,$120.50,100,ARCA,0,0.5,0,1.00\r\n03/01/2021,10:00:00,AAPL,S,$121.00,100,ARCA,0,0.5,0,1.00\r\n"));
+
+        [Fact]
+        public void WestpacSellsAreNegativeAndOldestFirst() => Assert.Equal(new[] { "BHP Stock 100 40.5 19.95 2021-03-01 00:00", "BHP Stock -100 42 19.95 2021-03-02 00:00" }, Csv(new Westpac(),
+            "Code,Company,Date,Type,Quantity,Unit Price ($),Trade Value ($),Brokerage+GST ($),GST ($),Contract Note,Total Value ($)\r\n" +
+            "BHP,BHP GROUP,03/02/2021,Sell,100,42.00,4200.00,19.95,1.81,C2,4180.05\r\nBHP,BHP GROUP,03/01/2021,Buy,100,40.50,4050.00,19.95,1.81,C1,4069.95\r\n"));
+
+        [Fact]
+        public void ZerodhaTradebookXlsxJoinsDateAndTime()
+        {
+            var statement = Assert.Single(Parse(new Zerodha(), ".xlsx", Xlsx(("Tradebook", new[]
+            {
+                new object[] { "Tradebook for 2021" },
+                new object[] { "", "Trade date", "Trade time", "Exchange", "Symbol", "Type", "Qty", "Rate", "Order no", "Trade no" },
+                new object[] { "", "01-03-2021", new DateTime(1899, 12, 30, 9, 15, 0), "NSE", "INFY", "B", 10, 1300.5, "O1", "T1" },
+                new object[] { "", "02-03-2021", new DateTime(1899, 12, 30, 14, 5, 0), "NSE", "INFY", "S", 10, 1320, "O2", "T2" },
+            }))));
+            Assert.Equal(new[] { "INFY Stock 10 1300.5 0 2021-03-01 09:15", "INFY Stock -10 1320 0 2021-03-02 14:05" }, Lines(statement));
+        }
+
+        [Fact]
+        public void AgenaTraderRowGivesOpenAndCloseTradesWithHalfTheCommission()
+        {
+            var statement = Assert.Single(Parse(new AgenaTrader(), ".csv", Text(
+                "Account,Exchange,Type,Symbol,Instrument Name,Direction,Entry Time,Entry Price,Exit Time,Exit Price,Volume,Exit Currency,P&L,Commissions,Entry Reason,Exit Reason\r\n" +
+                "A1,CME,Future,ES,E-mini,Short,03/01/2021 09:30,3850,03/01/2021 10:00,3840,1,USD,500,4,Breakout,Target\r\n" +
+                "A1,NASDAQ,Stock,AAPL,Apple,Long,03/02/2021 09:30,120,03/02/2021 15:00,121,10,USD,10,2,,\r\n")));
+            Assert.Equal(new[] { "ES Future -1 3850 2 2021-03-01 09:30", "ES Future 1 3840 2 2021-03-01 10:00", "AAPL Stock 10 120 1 2021-03-02 09:30", "AAPL Stock -10 121 1 2021-03-02 15:00" }, Lines(statement));
+            Assert.Equal(50m, statement.Trades[0].Multiplier);
+            Assert.Equal(new[] { "Breakout" }, statement.Trades[0].Tags);
+        }
+
+        [Fact]
+        public void ApexClearingTradesTakeMultiplierFromPrincipalAndOptionsFromTheSymbol() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.25 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new ApexClearing(),
+            "AccountNumber,OfficeCode,TradeDate,ExecutionTime,TradeNumber,BuySellCode,Symbol,Quantity,Price,PrincipalAmount,CommissionGrossCalculated,OtherCommission,NetAmount,Currencycode\r\n" +
+            "A1,O1,03/01/2021,093000,T1,B,AAPL - APPLE INC,100,120.50,12050,1,0.25,12051.25,USD\r\nA1,O1,03/02/2021,100500,T2,S,- AAPL Mar '21 @ 130 CALL,-2,3.10,-620,1,0.30,618.70,USD\r\n"));
+
+        [Fact]
+        public void BellDirectTakesCompletedOrdersOldestFirstAndGstAsCommission()
+        {
+            var statement = Assert.Single(Parse(new BellDirect(), ".csv", Text(
+                "Date Created,Date Transacted,Order ID,Description,Buy/Sell,Code,Qty,Qty Filled,Brokerage,GST,Average Transacted Price,Status,Contract Details\r\n" +
+                "03/02/2021,03/02/2021,O3,BHP,Sell,BHP,100,100,15,1.5,42.00,Completed,C3\r\n03/02/2021,03/02/2021,O2,CBA,Buy,CBA,5,0,15,1.5,90.00,Cancelled,C2\r\n" +
+                "03/01/2021,03/01/2021,O1,BHP,Buy,BHP,100,100,15,1.5,40.50,Completed,C1\r\n")));
+            Assert.Equal(new[] { "BHP Stock 100 40.5 15 2021-03-01 00:00", "BHP Stock -100 42 15 2021-03-02 00:00" }, Lines(statement));
+            Assert.Equal(new[] { 1.5m, 1.5m }, statement.CashTransactions.Select(c => c.Value));
+        }
+
+        [Fact]
+        public void CommSecCsvSellsAreNegativeWithDatesDayFirst() => Assert.Equal(new[] { "CBA Stock 100 90 19.95 2021-03-01 00:00", "CBA Stock -100 95 19.95 2021-03-15 00:00" }, Csv(new ExcelBasedImporters.CommSec(),
+            "Confirmation Number,Order Number,Trade Date,Buy/ Sell,Security,Units,Average Price ($),Brokerage (inc GST.),Net Proceeds ($),Settlement Date,Confirmation Status\r\n" +
+            "C1,O1,01/03/2021,B,CBA,100,90.00,19.95,9019.95,03/03/2021,Confirmed\r\nC2,O2,15/03/2021,S,CBA,100,95.00,19.95,9480.05,17/03/2021,Confirmed\r\n"));
+
+        [Fact]
+        public void LmaxForexQuantityIsInUnitsAndCfdKeepsItsMultiplier() => Assert.Equal(new[] { "EUR/USD Forex 10000 1.2 -0.25 2021-03-01 14:30", "UK 100 Cash CFD -2 6500 -1 2021-03-02 09:05" }, Csv(new LMAX(),
+            "Order date,Order ID,Instrument,Currency,Order direction,Order type,Order quantity,Average fill price,Traded value,Commission (full precision),Status\r\n" +
+            "03/01/2021 02:30:00 PM,1,EUR/USD,USD,Buy,Market,1,1.2,12000,-0.25,Filled\r\n03/02/2021 09:05:00 AM,2,UK 100 Cash,GBP,Sell,Market,-2,6500,13000,-1,Filled\r\n"));
+
+        [Fact]
+        public void LightSpeedTradeRowsGiveStocksAndOptionsWithExpiryFromTheSymbol() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.02 2021-03-01 09:30", "AAPL 20210319C130 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new LightSpeed2(),
+            "Account Number,Trade Date,Execution Time,Buy/Sell,Symbol,Security Type,Currency Code,Trade Number,Price,Qty,Principal Amount,Commission Amount,FeeSEC,FeeTAF,Raw Exec. Time,Transtype\r\n" +
+            "A1,03/01/2021,09:30,B,AAPL,Equity,USD,T1,120.50,100,12050,1,0.01,0.01,03/01/2021 09:30:00,Trade\r\nA1,03/02/2021,10:05,S,AAPL 20210319C130,Call,USD,T2,3.10,-2,-620,1.3,0,0,03/02/2021 10:05:00,Trade\r\n"));
     }
 }
