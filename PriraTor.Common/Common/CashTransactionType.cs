@@ -1,6 +1,7 @@
 namespace PriraTor.Common
 {
-    /// <summary>The kind of a cash transaction; each spelling the parts use is a member of the same value.</summary>
+    /// <summary>The kind of a cash transaction; a spelling is an alias of the value its callers mean, one that the
+    /// cash transaction editor lists beside another kind has a value of its own.</summary>
     public enum CashTransactionType
     {
         Unknown = 0, UNKNOWN = Unknown,
@@ -43,14 +44,14 @@ namespace PriraTor.Common
         OtherIncome = 37,
         OtherExpense = 38,
         Margin = 39,
-        Rebate = 40, LenderRebate = Rebate, IBKRLendingRebate = Rebate,
+        Rebate = 40, IBKRLendingRebate = Rebate,
         Promotion = 41, CorporateBonus = Promotion,
         Profit = 42,
         Compensation = 43,
         Accrual = 44,
-        Borrow = 45, CreditFacility = Borrow,
-        Credit = 46,
-        CreditCard = 47, DebitCard = CreditCard,
+        Borrow = 45,
+        Credit = 46, CreditFacility = Credit,
+        CreditCard = 47,
         CreditCardFee = 48,
         OptionExercise = 49, OptionExerciseAssignmentExpiration = OptionExercise,
         OptionDistribution = 50,
@@ -59,5 +60,7 @@ namespace PriraTor.Common
         IPO = 53,
         BondEarlyRedemption = 54,
         Fnd = 55,
+        LenderRebate = 56,
+        DebitCard = 57,
     }
 }

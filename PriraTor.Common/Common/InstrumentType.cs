@@ -1,21 +1,21 @@
 namespace PriraTor.Common
 {
     /// <summary>
-    /// The kind of an instrument. The parts spell the same kind in several ways; each spelling is a
-    /// member of the same value.
+    /// The kind of an instrument. The parts spell the same kind in several ways; a spelling is an alias of
+    /// the value its callers mean, and one no caller ties to another kind has a value of its own.
     /// </summary>
     public enum InstrumentType
     {
         Unknown = 0, Undefined = Unknown, None = Unknown,
-        Stock = 1, Stocks = Stock, STOCK = Stock, STK = Stock, Share = Stock, Shares = Stock, SHARE = Stock, Equity = Stock, EqCash = Stock, CustomStock = Stock,
+        Stock = 1, Stocks = Stock, STOCK = Stock, STK = Stock, Share = Stock, Shares = Stock, SHARE = Stock, Equity = Stock,
         Option = 2, Options = Option, OPTION = Option, OptionT1 = Option, StdOption = Option, StockOption = Option, OptionContract = Option,
-        Future = 3, Futures = Future, FUTURE = Future, FuturesContract = Future, Feature = Future, ContinuousFuture = Future, FutureCommodity = Future,
+        Future = 3, Futures = Future, FUTURE = Future, FuturesContract = Future, Feature = Future,
         FutureOption = 4, FuturesOption = FutureOption, FOP = FutureOption, FUTURE_OPTION = FutureOption,
-        Forex = 5, FX = Forex, FXSpot = Forex, FxSpot = Forex, SpotCurrency = Forex, ForexPair = Forex, Currency = Forex, FAST_FOREX = Forex, CashSpot = Forex,
+        Forex = 5, FX = Forex, FXSpot = Forex, FxSpot = Forex, SpotCurrency = Forex, ForexPair = Forex, Currency = Forex, FAST_FOREX = Forex, CashSpot = Forex, EqCash = Forex,
         CFD = 6, Cfd = CFD, MarginCFD = CFD,
         Warrant = 7, WARRANT = Warrant, Warrent = Warrant,
         Index = 8, INDEX = Index, IND = Index,
-        Bond = 9, Bonds = Bond, BOND = Bond, Trend = Bond,
+        Bond = 9, Bonds = Bond, BOND = Bond,
         Fund = 10, FUND = Fund, Mutual = Fund,
         ETF = 11, Etf = ETF, ExchangeTradedFund = ETF,
         IndexOption = 12,
@@ -24,21 +24,24 @@ namespace PriraTor.Common
         ComplexInstrument = 15,
         CBBC = 16,
         Metals = 17,
-        Commodity = 18,
+        Commodity = 18, FutureCommodity = Commodity,
         CryptoCurrency = 19, Bitcoin = CryptoCurrency,
         SplitEvent = 20,
         Other = 21, Others = Other, OTHER = Other,
         Cash = 22,
         IndividualFutureOption = 23,
         Call = 24, CallOption = Call, CallOptions = Call,
-        Put = 25, PutOption = Put, PutOptions = Put, Sell = Put,
+        Put = 25, PutOption = Put, PutOptions = Put,
         Xtra = 26,
         UnListedOption = 27,
         NKDOption = 28,
         BinaryOption = 29,
         Certificate = 30,
         REIT = 31,
-        PrivateCompany = 32,
+        PrivateCompany = 32, CustomStock = PrivateCompany,
         FuturesCompound = 33,
+        Trend = 34,
+        ContinuousFuture = 35,
+        Sell = 36,
     }
 }

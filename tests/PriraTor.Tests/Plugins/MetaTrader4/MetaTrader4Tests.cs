@@ -1,21 +1,73 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Autofac;
 using PriraTor.Common;
+using PriraTor.Common.Feedback;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Database.Extensibility.Services;
+using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.ServiceModel;
 using PriraTor.MetaTrader4;
+using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
+using PriraTor.ServiceModel;
+using PriraTor.Tests.Framework;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    public class MetaTrader4Tests
+    /// <summary>
+    /// The import steps ImporterWorker.AddStatement takes after its licence check (as Import/StatementImportTests runs
+    /// them): a statement the plugin's parser reads, written into a new account of the journal.
+    /// </summary>
+    internal static class StatementImport
     {
+        public static AccountExt Run(IContainer c, IImportPlugin plugin, Func<ImportContext, Statement> parse)
+        {
+            var id = Guid.NewGuid().ToString("N");
+            var account = c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", plugin.ID, "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var context = (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
+                account, c.Resolve<IUIFeedbackService>(), c.Resolve<ICurrencyRateSeachService>(), c.Resolve<ISettingsService>(), c.Resolve<ITradeDatabaseService>(),
+                c.Resolve<IInstrumentDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<Common.Services.ICurrencyRateDownloader>(),
+                c.Resolve<IAccountDatabaseService>(), c.Resolve<IOrderDatabaseService>() });
+            plugin.Initialize(context);
+            var statement = parse(context);
+            var worker = c.Resolve<IImporterWorker>();
+            worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
+            var cache = new ImportCacheWorkingContext(account, c.Resolve<ITradeDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<IInstrumentDatabaseService>(),
+                c.Resolve<IAccountDatabaseService>(), c.Resolve<IOrderDatabaseService>());
+            foreach (var step in new[] { "RequestConversionRates", "AddTransfers", "UpdateTemporaryTrades", "RemoveKnownData", "ImportData", "AssignPositions" })
+            {
+                var method = worker.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic);
+                var args = new object[] { account, statement, cache, false }.Take(method.GetParameters().Length).ToArray();
+                try
+                {
+                    method.Invoke(worker, step == "RequestConversionRates" ? new object[] { statement } : args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    throw e.InnerException;
+                }
+            }
+            return account;
+        }
+    }
+
+    public class MetaTrader4Tests : IClassFixture<JournalFixture>
+    {
+        private readonly IContainer _c;
+
+        public MetaTrader4Tests(JournalFixture journal)
+        {
+            _c = journal.Container;
+        }
+
         private static string Row(params string[] cells) => "<tr>" + string.Concat(cells.Select(c => "<td>" + c + "</td>")) + "</tr>\n";
 
-        [Fact]
-        public void DetailedStatementGivesRoundTripTradesDepositAndEquity()
-        {
-            var html = "<!DOCTYPE html>\n<html><head><title>Statement: 123456</title></head><link rel=\"icon\"><body><div align=\"center\">" +
+        private static readonly string Html = "<!DOCTYPE html>\n<html><head><title>Statement: 123456</title></head><link rel=\"icon\"><body><div align=\"center\">" +
                 "<div><b>Test Broker Ltd</b></div><br><table>\n" +
                 Row("Account: 123456", "Name: Test", "", "", "", "Currency: USD", "", "", "", "2021-03-31 23:59") +
                 Row("Closed Transactions:") +
@@ -27,9 +79,25 @@ namespace PriraTor.Tests.Plugins
                 Row("") + Row("") + Row("") +
                 Row("Deposit/Withdrawal:", "", "5 000.00", "", "Credit Facility:", "", "0.00", "5 098.50", "", "", "", "5 098.50") +
                 "</table></div></body></html>";
+
+        private static T WithFile<T>(Func<string, T> read)
+        {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".htm");
-            File.WriteAllText(path, html);
+            File.WriteAllText(path, Html);
             try
+            {
+                return read(path);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void DetailedStatementGivesRoundTripTradesDepositAndEquity()
+        {
+            WithFile(path =>
             {
                 var importer = new MetaTrader4Importer();
                 importer.Initialize(new PluginServices().Context());
@@ -55,11 +123,21 @@ namespace PriraTor.Tests.Plugins
                 Assert.Equal(new[] { CashTransactionType.Deposit, CashTransactionType.Swap }, statement.CashTransactions.Select(c => c.TransactionType).ToArray());
                 Assert.Equal(5000m, statement.CashTransactions[0].Value);
                 Assert.Equal(5098.50m, Assert.Single(statement.TotalEquity).Value);
-            }
-            finally
+                return statement;
+            });
+        }
+
+        [Fact]
+        public void ACurrencyPairOfTheStatementLandsAsForex()
+        {
+            var account = WithFile(path => StatementImport.Run(_c, new MetaTrader4FileImporterPlugin(), context =>
             {
-                File.Delete(path);
-            }
+                var importer = new MetaTrader4Importer();
+                importer.Initialize(context);
+                return importer.ParseFile(path);
+            }));
+
+            Assert.Equal(new[] { InstrumentType.Forex, InstrumentType.Forex }, account.Trades.Select(t => t.Instrument.Type).ToArray());
         }
     }
 }
