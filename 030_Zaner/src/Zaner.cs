@@ -334,7 +334,7 @@ namespace Zaner
             if (p != 0)
             {
                 return new Statement.Trade(dt, symbol, cdi.Description, q, cdi.Multiplier, p, "USD", InstrumentType.Future,
-                                            cdi.Exchange, -1 * Math.Abs(q * Commission), "", UID);
+                                            cdi.Exchange, -1 * Math.Abs(q * Commission), "", expDate, UID);
             }
             return null;
         }

@@ -3,14 +3,23 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Autofac;
 using PriraTor.Common;
 using PriraTor.Plugin.Import;
+using PriraTor.Tests.Framework;
 using Xunit;
 
 namespace PriraTor.Tests.Plugins
 {
-    public class ZanerTests
+    public class ZanerTests : IClassFixture<JournalFixture>
     {
+        private readonly IContainer _c;
+
+        public ZanerTests(JournalFixture journal)
+        {
+            _c = journal.Container;
+        }
+
         [Fact]
         public void LoadsFilledFuturesTradesWithCommissionAndBondPrices()
         {
@@ -43,6 +52,32 @@ namespace PriraTor.Tests.Plugins
                 // Bond futures are quoted in 32nds: 160'16 is 160.5.
                 Assert.Equal(160.5m, zb.OriginalPrice);
                 Assert.Equal("2.14", services.GetData("ZanerCommission"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void TwoExpiriesOfOneFutureLandOnTwoInstruments()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2021.csv");
+            File.WriteAllText(path,
+                "OrderID,Status,Symbol,Month,Year,IsBuy,FilledQuantity,FilledPrice,FilledTime,ExpirationDate\r\n" +
+                "2001,Filled,ES,3,2021,B,1,3900.25,03/10/2021 10:15:00,03/19/2021\r\n" +
+                "2002,Filled,ES,6,2021,B,1,3890.50,03/10/2021 10:20:00,06/18/2021\r\n");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var zaner = new Zaner.Zaner();
+                var account = StatementImport.Run(_c, zaner, context => zaner.LoadFile(path));
+
+                Assert.Equal(new DateTime?[] { new DateTime(2021, 3, 19), new DateTime(2021, 6, 18) },
+                    account.Trades.OrderBy(t => t.Date).Select(t => t.Instrument.ExpirationDate));
+                Assert.Equal(2, account.Positions.Count());
             }
             finally
             {
