@@ -25,10 +25,11 @@ namespace PriraTor.Tests.Plugins
     /// </summary>
     internal static class StatementImport
     {
-        public static AccountExt Run(IContainer c, IImportPlugin plugin, Func<ImportContext, Statement> parse)
+        public static AccountExt Run(IContainer c, IImportPlugin plugin, Func<ImportContext, Statement> parse, bool rolloverFutures = false)
         {
             var id = Guid.NewGuid().ToString("N");
             var account = c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", plugin.ID, "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            account.RolloverFutures = rolloverFutures;
             var context = (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
                 account, c.Resolve<IUIFeedbackService>(), c.Resolve<ICurrencyRateSeachService>(), c.Resolve<ISettingsService>(), c.Resolve<ITradeDatabaseService>(),
                 c.Resolve<IInstrumentDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<Common.Services.ICurrencyRateDownloader>(),

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading;
 using Autofac;
 using PriraTor.Common;
+using PriraTor.Database.Extensibility.Enums;
+using PriraTor.Framework.ModelExtension;
 using PriraTor.Plugin.Import;
 using PriraTor.Tests.Framework;
 using Xunit;
@@ -60,30 +62,45 @@ namespace PriraTor.Tests.Plugins
             }
         }
 
-        [Fact]
-        public void TwoExpiriesOfOneFutureLandOnTwoInstruments()
+        private AccountExt Import(string rows, bool rolloverFutures = false)
         {
             var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2021.csv");
-            File.WriteAllText(path,
-                "OrderID,Status,Symbol,Month,Year,IsBuy,FilledQuantity,FilledPrice,FilledTime,ExpirationDate\r\n" +
-                "2001,Filled,ES,3,2021,B,1,3900.25,03/10/2021 10:15:00,03/19/2021\r\n" +
-                "2002,Filled,ES,6,2021,B,1,3890.50,03/10/2021 10:20:00,06/18/2021\r\n");
+            File.WriteAllText(path, "OrderID,Status,Symbol,Month,Year,IsBuy,FilledQuantity,FilledPrice,FilledTime,ExpirationDate\r\n" + rows);
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             try
             {
                 var zaner = new Zaner.Zaner();
-                var account = StatementImport.Run(_c, zaner, context => zaner.LoadFile(path));
-
-                Assert.Equal(new DateTime?[] { new DateTime(2021, 3, 19), new DateTime(2021, 6, 18) },
-                    account.Trades.OrderBy(t => t.Date).Select(t => t.Instrument.ExpirationDate));
-                Assert.Equal(2, account.Positions.Count());
+                return StatementImport.Run(_c, zaner, context => zaner.LoadFile(path), rolloverFutures);
             }
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void TwoExpiriesOfOneFutureLandOnTwoInstruments()
+        {
+            var account = Import("2001,Filled,ES,3,2021,B,1,3900.25,03/10/2021 10:15:00,03/19/2021\r\n" +
+                "2002,Filled,ES,6,2021,B,1,3890.50,03/10/2021 10:20:00,06/18/2021\r\n");
+
+            Assert.Equal(new DateTime?[] { new DateTime(2021, 3, 19), new DateTime(2021, 6, 18) },
+                account.Trades.OrderBy(t => t.Date).Select(t => t.Instrument.ExpirationDate));
+            Assert.Equal(2, account.Positions.Count());
+        }
+
+        [Fact]
+        public void AnAccountThatRollsFuturesOverJoinsTheClosedContractToTheNextOne()
+        {
+            var account = Import("3001,Filled,ES,3,2021,B,1,3900.25,03/10/2021 10:15:00,03/19/2021\r\n" +
+                "3002,Filled,ES,3,2021,S,1,3905.00,03/10/2021 11:00:00,03/19/2021\r\n" +
+                "3003,Filled,ES,6,2021,B,1,3895.00,03/10/2021 11:00:00,06/18/2021\r\n", true);
+
+            var position = Assert.Single(account.Positions);
+            Assert.Equal(Special.FuturesRollover, position.SpecialType);
+            Assert.Equal(3, position.Trades.Count());
         }
     }
 }
