@@ -18,7 +18,7 @@ internal sealed class MergeSource : XtraForm
         listBoxSource.Items.AddRange(instruments);
         listBoxTarget.Items.AddRange(instruments);
         listBoxSource.DisplayMember = listBoxTarget.DisplayMember = "Ticker";
-        SimpleButton okButton = DialogLayout.Button("Merge", DialogResult.OK);
+        SimpleButton okButton = DialogLayout.Button("Merge", DialogResult.None);
         okButton.Click += (sender, e) =>
         {
             InstrumentExt source = listBoxSource.SelectedItem as InstrumentExt;
@@ -26,16 +26,17 @@ internal sealed class MergeSource : XtraForm
             if (source == null || target == null || source.ID == target.ID)
             {
                 XtraMessageBox.Show(this, "Select two different instruments.", Text);
-                DialogResult = DialogResult.None;
                 return;
             }
             sourceId = source.ID;
             targetId = target.ID;
+            DialogResult = DialogResult.OK;
         };
         DialogLayout.Arrange(this, "Merge instruments", DialogLayout.Fields(
             new LabelControl { Text = "Merge this instrument" }, listBoxSource,
             new LabelControl { Text = "into this instrument" }, listBoxTarget),
             DialogLayout.Button("Cancel", DialogResult.Cancel), okButton);
+        AcceptButton = okButton;
     }
 
     public long GetSource()
