@@ -1,17 +1,25 @@
 // The merge instruments job (Trading tools > Merge instruments: MergeSource picks the two, MainForm merges them): the
-// trades and daily prices of the one merged go to the other, which gets its positions anew, and the merged one is deleted.
+// trades and daily prices of the one merged go to the other, which gets its positions anew, and the merged one is deleted;
+// a view reading its positions while the merge's thread clears their cache gets them, never null.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Autofac;
 using DevExpress.XtraEditors;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Services;
+using PriraTor.DockSuite;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.ServiceModel;
+using PriraTor.ServiceModel;
 using PriraTor.Tests.Framework;
+using PriraTor.View;
 using Xunit;
 
 namespace PriraTor.Tests.Program
@@ -54,6 +62,30 @@ namespace PriraTor.Tests.Program
             Assert.Equal(2, trades.GetByInstrumentID(target.ID).Count());
             Assert.Equal(11, Assert.Single(prices.GetByInstrumentIDDailyBarsOnly(target.ID)).Close);
             Assert.True(Assert.Single(_c.Resolve<IPositionDatabaseService>().GetByInstrumentID(target.ID)).IsClosed);
+        }
+
+        [Fact]
+        public void PositionsReadWhileTheMergeThreadClearsTheirCacheAreNeverNull()
+        {
+            FormDriver.UseContainer(_c);
+            var updates = _c.Resolve<IUpdateService>();
+            using (var view = new EquityListDockContent(_c.Resolve<IEquityDatabaseService>(), _c.Resolve<ICashTransactionDatabaseService>(), _c.Resolve<ITradeDatabaseService>(),
+                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IFilterDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<ISettingsService>(), updates, _c.Resolve<IViewFactory>()))
+            {
+                var read = typeof(FilterBarBaseDockContent).GetMethod("FilterPositions", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool), typeof(bool) }, null);
+                var done = false;
+                var merge = Task.Run(() => { while (!Volatile.Read(ref done)) updates.RaisePositionsChanged(); });
+                try
+                {
+                    for (var i = 0; i < 2000; i++)
+                        ((IEnumerable<PositionExt>)read.Invoke(view, new object[] { false, false })).Count();
+                }
+                finally
+                {
+                    Volatile.Write(ref done, true);
+                    merge.Wait();
+                }
+            }
         }
     }
 }

@@ -551,9 +551,10 @@ namespace PriraTor.DockSuite
 
             // The cache is filled under the lock and reused until a filter change or an update
             // event clears it. The non-short-circuit "|" only decides whether to rebuild; noCache
-            // forces a reload from the database. The array is returned outside the lock, so a
-            // caller may hold a set that a later rebuild has replaced.
+            // forces a reload from the database. The array is read under the lock too, so a
+            // clear on another thread cannot hand the caller null.
             lock (_FilterPositionsLock)
+            {
                 if ((_FilteredPositions == null) | noCache)
                 {
                     // Only StartDate mode keys on the opening date. EndDate and Both key on the
@@ -562,7 +563,8 @@ namespace PriraTor.DockSuite
                         .ToArray();
                 }
 
-            return _FilteredPositions;
+                return _FilteredPositions;
+            }
         }
 
         private IEnumerable<PositionExt> FilterPositions(IEnumerable<PositionExt> positions, Func<PositionExt, DateTime> getDate)
