@@ -32,6 +32,13 @@ namespace PriraTor.DockSuite
             gridControl.BringToFront();
             Name = "EquityListDockContent";
             Text = StringResources.GetNgEquity();
+            if (!DesignMode)
+                _UpdateService.EquityChanged += UpdateService_EquityChanged;
+        }
+
+        private void UpdateService_EquityChanged(object sender, System.EventArgs e)
+        {
+            AppState.InvokeOnUi(OnFiltersChanged);
         }
 
         public override void UIShown()
@@ -45,6 +52,12 @@ namespace PriraTor.DockSuite
             base.OnFiltersChanged();
             if (_ViewFactory != null)
                 gridControl.DataSource = _ViewFactory.CreateEquityViewBindingList(FilterEquities().OrderByDescending(e => e.Date), FilterCashTransactions(true));
+        }
+
+        public override void CleanUp()
+        {
+            base.CleanUp();
+            _UpdateService.EquityChanged -= UpdateService_EquityChanged;
         }
     }
 }
