@@ -35,9 +35,9 @@ namespace PriraTor.Framework
                 IEnumerable<CapitalGain> capitalGains = CalculateForAPosition(configuration, position, exchangeRateProvider);
                 foreach (CapitalGain capitalGain in capitalGains)
                 {
-                    // Only gains whose OpenDate lies strictly between fromDate and toDate are
-                    // returned. Gains on either boundary are excluded.
-                    if (capitalGain.OpenDate > fromDate && capitalGain.OpenDate < toDate)
+                    // Only gains whose OpenDate lies between fromDate and toDate are
+                    // returned. Gains on either boundary are included.
+                    if (capitalGain.OpenDate >= fromDate && capitalGain.OpenDate <= toDate)
                         yield return capitalGain;
                 }
             }

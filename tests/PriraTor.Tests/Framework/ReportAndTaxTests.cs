@@ -68,6 +68,16 @@ namespace PriraTor.Tests.Framework
             Assert.Equal(1000m, gains.OrderBy(g => g.DateAcquired).First().CostBasis);
         }
 
+        [Fact]
+        public void CapitalGainsOpenedOnEitherBoundaryOfTheRangeAreKept()
+        {
+            var positions = ClosedPositions("EDGE");
+            var gains = _journal.Container.Resolve<ICapitalGainGeneratorService>()
+                .CalculateForPositions(new ShortTermOnly(), positions, positions.First().StartDate, positions.Last().StartDate);
+
+            Assert.Equal(new[] { 100m, -200m, 300m }, gains.OrderBy(g => g.DateAcquired).Select(g => g.GainOrLoss));
+        }
+
         private sealed class ShortTermOnly : ICapitalGainsConfiguration
         {
             public bool LongTerm(DateTime entryDate, DateTime exitDate) { return false; }
