@@ -244,7 +244,7 @@ namespace DevExpress.XtraEditors.Repository
 		public override string GetDisplayText(object editValue)
 		{
 			var row = GetRowByKeyValue(editValue);
-			return row != null ? Convert.ToString(GetMember(row, DisplayMember)) : base.GetDisplayText(editValue);
+			return row != null ? Convert.ToString(GetMember(row, DisplayMember)) : base.GetDisplayText(null);
 		}
 	}
 
