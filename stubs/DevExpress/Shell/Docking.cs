@@ -54,8 +54,9 @@ namespace DevExpress.XtraBars.Docking
 	/// or as tabs when Tabbed is set.</summary>
 	public class DockPanel : Panel
 	{
-		const int CaptionHeight = 20, TabHeight = 22;
+		const int CaptionHeight = 20, TabHeight = 22, SplitterHeight = 4;
 		DockingStyle dock = DockingStyle.Left;
+		int share, dragSplit = -1;
 		DockVisibility visibility;
 		DockPanel activeChild;
 		bool tabbed;
@@ -245,12 +246,15 @@ namespace DevExpress.XtraBars.Docking
 			else
 			{
 				var r = new Rectangle(Padding.Left, Padding.Top, Math.Max(1, ClientSize.Width - Padding.Horizontal), Math.Max(1, ClientSize.Height - Padding.Vertical));
-				int h = Math.Max(1, r.Height / children.Count);
+				// The children share the height by the sizes a dragged splitter gave them, equally until then.
+				int free = Math.Max(children.Count, r.Height - (children.Count - 1) * SplitterHeight), sum = children.Sum(c => c.share), y = r.Y;
 				for (int i = 0; i < children.Count; i++)
 				{
+					int h = i == children.Count - 1 ? r.Bottom - y : children.All(c => c.share > 0) ? free * children[i].share / sum : free / children.Count;
 					children[i].Visible = true;
 					children[i].base_Dock(DockStyle.None);
-					children[i].SetBounds(r.X, r.Y + i * h, r.Width, i == children.Count - 1 ? r.Height - i * h : h);
+					children[i].SetBounds(r.X, y, r.Width, Math.Max(1, h));
+					y += h + SplitterHeight;
 				}
 			}
 			Invalidate();
@@ -303,8 +307,33 @@ namespace DevExpress.XtraBars.Docking
 			if (HasTabs)
 				foreach (var t in TabRects())
 					if (t.Item2.Contains(e.Location)) { ActiveChild = t.Item1; if (DockManager != null) DockManager.ActivePanel = t.Item1; return; }
+			if ((dragSplit = SplitAt(e.Y)) >= 0) return;
 			if (DockManager != null) DockManager.ActivePanel = this;
 		}
+
+		/// <summary>The gap between two children one above the other is a splitter: dragging it moves height from one to the other.</summary>
+		int SplitAt(int y)
+		{
+			var children = tabbed ? new List<DockPanel>() : ChildPanels.Where(p => p.visibility != DockVisibility.Hidden).ToList();
+			for (int i = 0; i + 1 < children.Count; i++) if (y >= children[i].Bottom && y < children[i + 1].Top) return i;
+			return -1;
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			Cursor = dragSplit >= 0 || SplitAt(e.Y) >= 0 ? Cursors.HSplit : Cursors.Default;
+			if (dragSplit < 0 || e.Button != MouseButtons.Left) return;
+			var children = ChildPanels.Where(p => p.visibility != DockVisibility.Hidden).ToList();
+			if (dragSplit + 1 >= children.Count) return;
+			foreach (var c in children) c.share = c.Height;
+			int delta = Math.Max(20 - children[dragSplit].share, Math.Min(children[dragSplit + 1].share - 20, e.Y - children[dragSplit].Bottom - SplitterHeight / 2));
+			children[dragSplit].share += delta;
+			children[dragSplit + 1].share -= delta;
+			ArrangeChildren();
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); dragSplit = -1; }
 
 		protected override void OnEnter(EventArgs e)
 		{
