@@ -751,14 +751,19 @@ namespace DevExpress.XtraBars.Docking2010.Views
 		public void RestoreLayoutFromStream(Stream stream)
 		{
 			var x = XDocument.Load(stream).Root;
-			int i = 0;
+			// Each saved name takes the first document of that name not placed yet; the pages are then put back in that
+			// order at once (pages moved one by one under mono showed other captions than their panels).
+			var rest = tabs.TabPages.Cast<TabPage>().ToList();
+			var order = new List<TabPage>();
 			foreach (var name in x.Elements("Document").Select(e => (string)e.Attribute("Name")))
 			{
-				var d = documents.FirstOrDefault(doc => doc.Control.Name == name);
-				if (d == null) continue;
-				tabs.TabPages.Remove(d.Page);
-				tabs.TabPages.Insert(Math.Min(i++, tabs.TabPages.Count), d.Page);
+				var page = rest.FirstOrDefault(pg => ((BaseDocument)pg.Tag).Control.Name == name);
+				if (page == null) continue;
+				rest.Remove(page);
+				order.Add(page);
 			}
+			tabs.TabPages.Clear();
+			tabs.TabPages.AddRange(order.Concat(rest).ToArray());
 			var a = documents.FirstOrDefault(doc => doc.Control.Name == (string)x.Attribute("Active"));
 			if (a != null) tabs.SelectedTab = a.Page;
 		}
