@@ -116,7 +116,7 @@ namespace ExcelBasedImporters
                         if (inst == null && m.Success)
                         {
                             var underlying = m.Groups["ticker"].Value;
-                            var expirationDate = GetExpirationDate(underlying, m.Groups["month"].Value, m.Groups["year"].Value);
+                            var expirationDate = PriraTor.Plugin.Import.Utils.GetExpirationDateUsOption(new DateTime(2000 + int.Parse(m.Groups["year"].Value), _MonthCodes[m.Groups["month"].Value.ToUpper()], 1));
                             var strike = decimal.Parse(m.Groups["strike"].Value);
                             // Any put/call word starting with "c" is a call; everything else is a
                             // put.

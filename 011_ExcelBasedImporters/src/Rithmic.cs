@@ -149,7 +149,8 @@ namespace ExcelBasedImporters
                                     // A single year digit is mapped into the 2010s, so "7" becomes
                                     // 2017. If the symbol does not match the pattern, the
                                     // expiration stays at MaxValue.
-                                    int yearCode = int.Parse(m.Groups["year"].Value) + 2010;
+                                    int yearCode = int.Parse(m.Groups["year"].Value) + date.Year / 10 * 10;
+                                    if (yearCode < date.Year) yearCode += 10;
                                     expirationDate = FutureContracts.GetExpirationDate(symbol, monthCode, yearCode, contract.ExpirationMethod);
                                 }
 

@@ -103,8 +103,7 @@ namespace ExcelBasedImporters
                     DateTime expDate = DateTime.MinValue;
                     // The expiry date is only taken when every earlier field parsed. Otherwise
                     // expirationDate keeps DateTime.MinValue.
-                    result = result && TryParseDate(ColumnNames.ExpiryDate, row, out expDate);
-                    if (result)
+                    if (result && TryParseDate(ColumnNames.ExpiryDate, row, out expDate))
                         expirationDate = expDate;
 
                     string venueDetail = string.Empty;
@@ -177,7 +176,7 @@ namespace ExcelBasedImporters
             }
             else if (productType.Contains("cfd"))
             {
-                return InstrumentType.Future;
+                return InstrumentType.CFD;
             }
             else if (productType.StartsWith("fx"))
             {

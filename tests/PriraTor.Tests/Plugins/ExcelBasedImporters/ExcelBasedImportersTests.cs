@@ -357,5 +357,50 @@ namespace PriraTor.Tests.Plugins
         public void LightSpeedTradeRowsGiveStocksAndOptionsWithExpiryFromTheSymbol() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.02 2021-03-01 09:30", "AAPL 20210319C130 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new LightSpeed2(),
             "Account Number,Trade Date,Execution Time,Buy/Sell,Symbol,Security Type,Currency Code,Trade Number,Price,Qty,Principal Amount,Commission Amount,FeeSEC,FeeTAF,Raw Exec. Time,Transtype\r\n" +
             "A1,03/01/2021,09:30,B,AAPL,Equity,USD,T1,120.50,100,12050,1,0.01,0.01,03/01/2021 09:30:00,Trade\r\nA1,03/02/2021,10:05,S,AAPL 20210319C130,Call,USD,T2,3.10,-2,-620,1.3,0,0,03/02/2021 10:05:00,Trade\r\n"));
+            [Fact]
+        public void OptionNetExplorerTradeRowsJoinTheirPositionPerAccount()
+        {
+            var statement = Assert.Single(Parse(new OptionNetExplorer(), ".csv", Text(
+                ",Trade Id,Trade Name,Underlying,Status,Expiration,Trade Type,Open Date,Close Date,DTE,DIT,Max Margin\r\nAccount:ACC1,,,,,,,,,,,\r\n" +
+                ",1,IC 1,SPX,Closed,03/19/2021,Iron Condor,03/01/2021,03/10/2021,18,9,5000\r\n,,Date,Action,Quantity,Symbol,Expiration,Description,,Price,Commission,\r\n" +
+                ",,3/1/2021 9:45:00 AM,Sell,2,SPXW210319C3900,03/19/2021,SPX Mar 19 21 3900 Call,,3.5,1.3,\r\n,,3/10/2021 2:00:00 PM,Buy,2,SPXW210319C3900,03/19/2021,SPX Mar 19 21 3900 Call,,1.25,1.3,\r\n")));
+            Assert.Equal("ACC1", statement.AccountID);
+            Assert.Equal(new[] { "SPXW210319C3900 Option -2 3.5 1.3 2021-03-01 09:45 2021-03-19", "SPXW210319C3900 Option 2 1.25 1.3 2021-03-10 14:00 2021-03-19" }, Lines(statement));
+            Assert.Equal(2, statement.ComplexPositions.Single().ComponentIDs.Count());
+        }
+
+        [Fact]
+        public void OptionsXpressSellsAreNegativeAndOptionsTakeTheirExpiry() => Assert.Equal(new[] { "AAPL Stock 100 120.5 8.95 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 9.95 2021-03-02 10:05 2021-03-19" }, Csv(new OptionsExpress(),
+            "Execution Date,Order Number,Action Description,Quantity,Description,Price,Commission,Reg Fees,Total Cost\r\n" +
+            "03/01/2021 09:30,1,Buy,100,AAPL - APPLE INC,120.50,8.95,0,12058.95\r\n03/02/2021 10:05,2,Sell to Open,2,AAPL Mar21 130 Call,3.10,9.95,0.02,610.03\r\n"));
+
+        [Fact]
+        public void OptionsHouseRowsOldestFirstWithOptionMultiplierFromTheAmount() => Assert.Equal(new[] { "AAPL Stock 100 120.5 4.95 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new OptionsHouse(),
+            "Date,Time,TransactionID,Description,Symbol,Type,Side,Quantity,Price per unit,Amount,Commission,Fee,Type,Expiration Date,Strike,Underlier Symbol\r\n" +
+            "2-Mar-21,10:05:00,T2,Sell to open,AAPL,Option,Sell,2,3.10,618.70,1.30,0,Call,19-Mar-21,130,AAPL\r\n1-Mar-21,9:30:00,T1,Buy,AAPL,Stock,Buy,100,120.50,-12054.95,4.95,0,,,,\r\n"));
+
+        [Fact]
+        public void QuestTradeTradesPerAccountWithOptionsFromTheSymbol()
+        {
+            var importer = (IImportPlugin)Activator.CreateInstance(typeof(Westpac).Assembly.GetType("ExcelBasedImporters.QuestTrade"), true);
+            Assert.Equal(new[] { "SHOP Stock 10 1500 -4.95 2021-03-01 00:00", "AAPL Option -2 3.1 -1.3 2021-03-02 00:00 2021-03-19" }, Csv(importer,
+                "TransactionDate,Action,Symbol,Description,Quantity,Price,GrossAmount,Commission,NetAmount,CurrencyDisplay,AccountNumber,ActivityType\r\n" +
+                "2021-03-01,Buy,SHOP.TO,SHOPIFY,10,1500,-15000,-4.95,-15004.95,USD,A1,Trades\r\n2021-03-02,Sell,AAPL19Mar21C130.00,AAPL CALL,-2,3.10,620,-1.30,618.70,USD,A1,Trades\r\n"));
+        }
+            [Fact]
+        public void RithmicFilledOrdersGiveFuturesExpiringInTheDecadeOfTheTrade() => Assert.Equal(new[] { "ESH1 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "ESH1 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new Rithmic(),
+            "Completed Orders\r\nAccount,Status,Buy/Sell,Qty To Fill,Symbol,Avg Fill Price,Update Time (EST),Order Number\r\n" +
+            "A1,Filled,B,1,ESH1,3840,03/01/2021 09:30:00,1\r\nA1,Cancelled,S,1,ESH1,3860,03/01/2021 09:45:00,2\r\nA1,Filled,S,1,ESH1,3850.25,03/01/2021 10:00:00,3\r\n"));
+
+        [Fact]
+        public void SaxoSharesWithoutExpiryLandAndSoldAmountsAreNegative() => Assert.Equal(new[] { "AAPL:xnas Stock 100 120.5 0 2021-03-01 09:30", "GER30 CFD -2 14000 0 2021-03-02 10:00" }, Csv(new SaxoTrader(),
+            "Account,Product,Instrument,B/S,Amount,Instrument currency,[VenueDetail],Trade ID,Trade Time,Price,Strike,Expiry Date,Figure Size\r\n" +
+            "A1,Shares,AAPL:xnas,Bought,100,USD,XNAS,T1,03/01/2021 09:30,120.50,0,,1\r\nA1,CfdOnIndex,GER30,Sold,2,EUR,OTC,T2,03/02/2021 10:00,14000,0,,1\r\n"));
+
+        [Fact]
+        public void ScottradeTradesOldestFirstAtTenAndOptionsFromTheDescription() => Assert.Equal(new[] { "AAPL Stock 100 120.5 7 2021-03-01 10:00", "AAPL Stock -100 121 7 2021-03-01 10:01", "AAPL Option -2 3.1 8.5 2021-03-02 10:00 2021-03-19" }, Csv(new Scottrade(),
+            "RecordType,TradeDate,ActionNameUS,Symbol,Description,Quantity,Price,Commission,Fees,Interest,Amount\r\n" +
+            "Trade,03/02/2021,Sell,AAPL,CALL OPTION AAPL 210319C130000 APPLE,-2,3.10,8.00,0.50,0,611.50\r\nTrade,03/01/2021,Sell,AAPL,APPLE INC,-100,121.00,7.00,0,0,12093\r\n" +
+            "Trade,03/01/2021,Buy,AAPL,APPLE INC,100,120.50,7.00,0,0,-12057\r\n"));
     }
 }
