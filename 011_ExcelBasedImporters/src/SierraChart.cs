@@ -169,7 +169,8 @@ namespace ExcelBasedImporters
                                 int monthCode = FutureContracts.GetMonthByCode(match.Groups["month"].Value[0]);
                                 // The single year digit is mapped into 2010–2019, so "4" becomes
                                 // 2014.
-                                int yearCode = int.Parse(match.Groups["year"].Value) + 2010;
+                                int yearCode = int.Parse(match.Groups["year"].Value) + createDate.Year / 10 * 10;
+                                if (yearCode < createDate.Year) yearCode += 10;
                                 expirationDate = FutureContracts.GetExpirationDate(instrumentCode, monthCode, yearCode, contract.ExpirationMethod);
                             }
                             Statement.Trade trade = new Statement.Trade(createDate, instrumentCode, contract.Description,

@@ -170,8 +170,6 @@ namespace ExcelBasedImporters
                     _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}  message: {1}",
                         (object)textLine, (object)ex.Message), PriraTor.Common.Feedback.MessageType.Error);
                 }
-                openByTicker.Clear();
-
             }
 
 

@@ -41,7 +41,7 @@ namespace PriraTor.Tests.Plugins
 
         // One line a trade: ticker, type, quantity, price, commission, date and time, expiry.
         private static string[] Lines(Statement statement) => statement.Trades.Select(t => string.Join(" ", t.Instrument?.Ticker ?? t.Ticker, T(t.Instrument?.Type ?? t.Type),
-            N(t.Quantity), N(t.OriginalPrice), N(t.CommissionInBaseCurrency), t.Date.ToString("yyyy-MM-dd HH:mm"), (t.Instrument?.ExpirationDate ?? t.ExpirationDate) is DateTime e && e > DateTime.MinValue ? e.ToString("yyyy-MM-dd") : "").Trim()).ToArray();
+            N(t.Quantity), N(t.OriginalPrice), N(t.CommissionInBaseCurrency), t.Date.ToString("yyyy-MM-dd HH:mm"), (t.Instrument?.ExpirationDate ?? t.ExpirationDate) is DateTime e && e > DateTime.MinValue && e.Year < 9999 ? e.ToString("yyyy-MM-dd") : "").Trim()).ToArray();
 
         private static string T(InstrumentType t) => (int)t < 7 ? new[] { "None", "Stock", "Option", "Future", "FOP", "Forex", "CFD" }[(int)t] : t.ToString();
 
@@ -402,5 +402,23 @@ namespace PriraTor.Tests.Plugins
             "RecordType,TradeDate,ActionNameUS,Symbol,Description,Quantity,Price,Commission,Fees,Interest,Amount\r\n" +
             "Trade,03/02/2021,Sell,AAPL,CALL OPTION AAPL 210319C130000 APPLE,-2,3.10,8.00,0.50,0,611.50\r\nTrade,03/01/2021,Sell,AAPL,APPLE INC,-100,121.00,7.00,0,0,12093\r\n" +
             "Trade,03/01/2021,Buy,AAPL,APPLE INC,100,120.50,7.00,0,0,-12057\r\n"));
+            [Fact]
+        public void SierraChartFillsGiveFuturesExpiringInTheDecadeOfTheTrade()
+        {
+            var statement = Assert.Single(Parse(new SierraChart(), ".csv", Text(
+                "ActivityType,DateTime,Symbol,ServiceOrderID,BuySell,OrderStatus,FilledQuantity,FillPrice\r\n" +
+                "Fill,2021-03-01 09:30:00,ESH1,1,Buy,Filled,2,3840\r\nOrder,2021-03-01 09:40:00,ESH1,2,Sell,Canceled,2,\r\nFill,2021-03-01 10:00:00,ESH1,3,Sell,Filled,2,3850.25\r\n")));
+            Assert.Equal(new[] { "ESH1 Future 2 3840 0 2021-03-01 09:30 2021-03-19", "ESH1 Future -2 3850.25 0 2021-03-01 10:00 2021-03-19" }, Lines(statement));
+        }
+
+        [Fact]
+        public void SpeedTraderSellsAreNegative() => Assert.Equal(new[] { "AAPL Stock 100 120.5 0.3 2021-03-01 09:30", "AAPL Stock -100 121 0.3 2021-03-01 10:00" }, Csv(new SpeedTrader(),
+            "Account,Side,Order ID,Size,Price,Symbol,Exchange,ECN Fee,Execution Time\r\nA1,Buy,1,100,120.50,AAPL,ARCA,0.30,03/01/2021 09:30:00\r\nA1,Sell,2,100,121.00,AAPL,ARCA,0.30,03/01/2021 10:00:00\r\n"));
+
+        [Fact]
+        public void SpeedTraderNewTradesOfADayFollowByAMinuteAndOptionsTakeTheirExpiry() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.01 2021-03-01 10:00", "AAPL Stock -100 121 1.01 2021-03-01 10:01", "AAPL031921C130 Option -2 3.1 1.3 2021-03-02 10:00 2021-03-19" }, Csv(new SpeedTraderNew(),
+            "action,amount,commission,customer,description,fees,held_currency_code,price,quantity,security_type,Symbol,transaction_date,principal\r\n" +
+            "buy,-12051.01,1,C1,APPLE,0.01,USD,120.50,100,E,EQUITY AAPL,03/01/2021 ET,-12050\r\nsell,12098.99,1,C1,APPLE,0.01,USD,121.00,-100,E,EQUITY AAPL,03/01/2021 ET,12100\r\n" +
+            "sell,618.70,1,C1,AAPL CALL,0.30,USD,3.10,-2,O,OPTION AAPL031921C130,03/02/2021 ET,620\r\n"));
     }
 }
