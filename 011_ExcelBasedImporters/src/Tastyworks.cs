@@ -209,6 +209,7 @@ namespace ExcelBasedImporters
                     }
                     else if (instrumentType.ToLowerInvariant().Contains("equity"))
                     {
+                        instrumentCategoryType = InstrumentType.Stock;
                         multiplier = 1;
                     }
 

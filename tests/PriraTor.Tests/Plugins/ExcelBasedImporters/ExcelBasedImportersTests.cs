@@ -19,7 +19,7 @@ namespace PriraTor.Tests.Plugins
     public class ExcelBasedImportersTests
     {
         // The importer as the host joins it (Initialize), then its file parser on a file the test writes.
-        private static List<Statement> Parse(IImportPlugin importer, string extension, Action<string> write, string method = "ParseFile")
+        private static List<Statement> Parse(IImportPlugin importer, string extension, Action<string> write, string method = "ParseFile", params object[] more)
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
             write(path);
@@ -29,7 +29,7 @@ namespace PriraTor.Tests.Plugins
             {
                 var services = new PluginServices();
                 importer.Initialize(services.Context());
-                var result = importer.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, new object[] { path });
+                var result = importer.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, new object[] { path }.Concat(more).ToArray());
                 return result as List<Statement> ?? new List<Statement> { (Statement)result };
             }
             finally
@@ -420,5 +420,22 @@ namespace PriraTor.Tests.Plugins
             "action,amount,commission,customer,description,fees,held_currency_code,price,quantity,security_type,Symbol,transaction_date,principal\r\n" +
             "buy,-12051.01,1,C1,APPLE,0.01,USD,120.50,100,E,EQUITY AAPL,03/01/2021 ET,-12050\r\nsell,12098.99,1,C1,APPLE,0.01,USD,121.00,-100,E,EQUITY AAPL,03/01/2021 ET,12100\r\n" +
             "sell,618.70,1,C1,AAPL CALL,0.30,USD,3.10,-2,O,OPTION AAPL031921C130,03/02/2021 ET,620\r\n"));
+            [Fact]
+        public void Stage5StatementRowsGiveFuturesOfTheirContract() => Assert.Equal(new[] { "ESH1 Future 1 1300 -2.5 2011-03-01 09:30 2011-03-18", "ESH1 Future -1 1310.25 -2.5 2011-03-01 10:00 2011-03-18" }, Csv(new Stage5Trading(),
+            "Date,Time,Side,Type,Symbol,Qty,Price,Commission,Order\r\nAccount : A1\r\n03/01/11,09:30:00,Buy,F,ESH1,1,1300,-2.5,1\r\n03/01/11,10:00:00,Sell,F,ESH1,1,1310.25,-2.5,2\r\n"));
+
+        [Fact]
+        public void SureTraderTradesPerAccountAtTheirExecutionTime() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.1 2021-03-01 09:30", "AAPL Stock -100 121 1.1 2021-03-01 10:00" }, Csv(new SureTrader(),
+            "Account,Trade Date,B/S,Symbol,Quantity,Price,Exec Time,Commission,Trade Fee 1,Trade Fee 2,Trade Fee 3,Currency\r\n" +
+            "A1,03/01/2021,Buy,AAPL,100,120.50,09:30:00,1,0.1,0,0,USD\r\nA1,03/01/2021,Sell,AAPL,100,121.00,10:00:00,1,0.1,0,0,USD\r\n"));
+            [Fact]
+        public void TakionFillsTakeTheDayChosenInTheDialogAndShortSalesAreNegative() => Assert.Equal(new[] { "AAPL Stock 100 120.5 0 2021-03-01 09:30", "AAPL Stock -100 121 0 2021-03-01 10:00" },
+            Lines(Assert.Single(Parse(new Takion(), ".csv", Text("Symbol,Side,Size,OrdSize,Price,Sent,ExecMM,OrderId\r\nAAPL,B,100,100,120.50,09:30:00,ARCA,1\r\nAAPL,T,100,100,121.00,10:00:00,ARCA,2\r\n"), "ParseFile", new DateTime(2021, 3, 1)))));
+
+        [Fact]
+        public void TastyworksEquitiesAreStocksAndOptionsTakePriceFromTheValue() => Assert.Equal(new[] { "AAPL Stock 100 120.5 -1 2021-03-01 09:30", "AAPL  210319C00130000 Option -2 3.1 -1.3 2021-03-02 10:05 2021-03-19" }, Csv(new Tastyworks(),
+            "Date,Type,Action,Symbol,Instrument Type,Description,Value,Quantity,Average Price,Commissions,Fees,Multiplier,Underlying Symbol,Expiration Date,Strike Price,Call or Put\r\n" +
+            "2021-03-02T10:05:00,Trade,SELL_TO_OPEN,AAPL  210319C00130000,Equity Option,Sold 2 AAPL,620.00,2,310.00,-1.00,-0.30,100,AAPL,03/19/2021,130,CALL\r\n" +
+            "2021-03-01T09:30:00,Trade,BUY_TO_OPEN,AAPL,Equity,Bought 100 AAPL,-12050.00,100,-120.50,-1.00,0,1,AAPL,,,\r\n"));
     }
 }
