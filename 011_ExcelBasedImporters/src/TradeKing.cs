@@ -174,7 +174,7 @@ namespace ExcelBasedImporters
 
                             // Only month and year are passed, and the day parsed from the
                             // description is not used.
-                            DateTime expirationDate = GetExpirationDate(underlyingSymbol, match.Groups["month"].Value, match.Groups["year"].Value);
+                            DateTime expirationDate = DateTime.ParseExact(match.Groups["month"].Value + " " + match.Groups["day"].Value + " " + match.Groups["year"].Value, new[] { "MMM d yy", "MMM d yyyy" }, _Culture, System.Globalization.DateTimeStyles.None);
 
                             strikePrice = decimal.Parse(match.Groups["strike"].Value);
                             pc = match.Groups["pc"].Value.ToLower().StartsWith("c") ? OptionType.Call : OptionType.Put;
@@ -183,7 +183,7 @@ namespace ExcelBasedImporters
 
                             // The instrument is keyed by the standard OCC-style option ticker, not
                             // by the broker's symbol. The multiplier passed here is 1.
-                            inst = _ImportContext.DatabaseService.EnsureInstrument(tdproid, description, "USD", InstrumentType.Options, pc, expirationDate, contractMultiple, strikePrice, underlyingSymbol, "");
+                            inst = _ImportContext.DatabaseService.EnsureInstrument(tdproid, description, "USD", InstrumentType.Options, pc, expirationDate, 100m, strikePrice, underlyingSymbol, "");
                             
                         }
                         else

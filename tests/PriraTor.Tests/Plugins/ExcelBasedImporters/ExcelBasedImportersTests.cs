@@ -437,5 +437,19 @@ namespace PriraTor.Tests.Plugins
             "Date,Type,Action,Symbol,Instrument Type,Description,Value,Quantity,Average Price,Commissions,Fees,Multiplier,Underlying Symbol,Expiration Date,Strike Price,Call or Put\r\n" +
             "2021-03-02T10:05:00,Trade,SELL_TO_OPEN,AAPL  210319C00130000,Equity Option,Sold 2 AAPL,620.00,2,310.00,-1.00,-0.30,100,AAPL,03/19/2021,130,CALL\r\n" +
             "2021-03-01T09:30:00,Trade,BUY_TO_OPEN,AAPL,Equity,Bought 100 AAPL,-12050.00,100,-120.50,-1.00,0,1,AAPL,,,\r\n"));
+            [Fact]
+        public void TjsRowGivesEntryAndExitWithHalfTheFeesEach() => Assert.Equal(new[] { "AAPL Stock -100 121 1 2021-03-01 09:30", "AAPL Stock 100 120.5 1 2021-03-01 10:00" }, Lines(Assert.Single(Parse(new TJS(), ".csv", Text(
+            "Account,Class,Symbol,Long / Short,Entry Date,Entry Time (Optional),ENTRY QTY,ENTRY Price,EXIT Price,Exit Date,Exit Time (Optional),Fees (-),Tag(s) (optional)\r\n" +
+            "A1,Stock,AAPL,Short,03/01/2021,09:30:00,100,121.00,120.50,03/01/2021,10:00:00,2,scalp\r\n")))));
+
+        [Fact]
+        public void TradeKingOptionsExpireOnTheDayOfTheirDescriptionWithMultiplier100()
+        {
+            var statement = Assert.Single(Parse(new TradeKing(), ".csv", Text(
+                "Date,Activity,Quantity,Symbol,Description,Price,Comm.,Fees,Amount\r\n03/02/2021,Sold To Open,-2,AAPL Call,AAPL Mar 19 2021 130.00 Call,3.10,1.30,0.02,618.68\r\n" +
+                "03/01/2021,Bought,100,AAPL,APPLE INC,120.50,4.95,0,-12054.95\r\n")));
+            Assert.Equal(new[] { "AAPL Stock 100 120.5 4.95 2021-03-01 10:00", "AAPL210319C00130000 Option -2 3.1 1.32 2021-03-02 10:00 2021-03-19" }, Lines(statement));
+            Assert.Equal(100m, statement.Trades[1].Instrument.Multiplier);
+        }
     }
 }
