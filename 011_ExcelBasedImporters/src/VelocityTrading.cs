@@ -194,7 +194,7 @@ namespace ExcelBasedImporters
                 decimal commission = 0;
                 // Short quantity is used only when long quantity is zero. The size is never
                 // negated, so sells are not given a negative quantity here.
-                decimal transactionSize = boughtQty == 0 ? soldQty : boughtQty;
+                decimal transactionSize = boughtQty == 0 ? -Math.Abs(soldQty) : boughtQty;
                 if (ce != null)
                 {
                     // Commission is always non-positive: rate times size as a cost, e.g. 2.50 per
@@ -209,6 +209,7 @@ namespace ExcelBasedImporters
                 // GetContractInformation result is used without a null check, so an unknown code
                 // ends the import with an exception.
                 var trade = new Statement.Trade(executionTime, ticker, productName, transactionSize, contract.Multiplier, price, (string)row[ColumnNames.CURRENCY], InstrumentType.Future, contract.Exchange, commission, line: line);
+                trade.ExpirationDate = expiry;
                 statement.Trades.Add(trade);
             }
             return _Statements.Values.ToList();

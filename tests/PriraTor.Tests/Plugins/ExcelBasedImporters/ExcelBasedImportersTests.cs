@@ -451,5 +451,9 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(new[] { "AAPL Stock 100 120.5 4.95 2021-03-01 10:00", "AAPL210319C00130000 Option -2 3.1 1.32 2021-03-02 10:00 2021-03-19" }, Lines(statement));
             Assert.Equal(100m, statement.Trades[1].Instrument.Multiplier);
         }
+            [Fact]
+        public void VelocitySoldQuantitiesAreNegativeAndFuturesKeepTheirExpiry() => Assert.Equal(new[] { "ESH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "ESH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Lines(Assert.Single(Parse(new VelocityTrading(), ".csv", Text(
+            "Account Code,Execution Time (CST),Code,Product Name,Expiry,Long Qty,Short Qty,PRICE,Currency,TradeIdentifier\r\n" +
+            "A1,03/01/2021 09:30:00,ES,E-mini S&P,03/19/2021,1,0,3840,USD,1\r\nA1,03/01/2021 10:00:00,ES,E-mini S&P,03/19/2021,0,1,3850.25,USD,2\r\n")))));
     }
 }
