@@ -43,7 +43,8 @@ namespace PriraTor.Tests.Plugins
         private static string[] Lines(Statement statement) => statement.Trades.Select(t => string.Join(" ", t.Instrument?.Ticker ?? t.Ticker, T(t.Instrument?.Type ?? t.Type),
             N(t.Quantity), N(t.OriginalPrice), N(t.CommissionInBaseCurrency), t.Date.ToString("yyyy-MM-dd HH:mm"), (t.Instrument?.ExpirationDate ?? t.ExpirationDate) is DateTime e && e > DateTime.MinValue && e.Year < 9999 ? e.ToString("yyyy-MM-dd") : "").Trim()).ToArray();
 
-        private static string T(InstrumentType t) => (int)t < 7 ? new[] { "None", "Stock", "Option", "Future", "FOP", "Forex", "CFD" }[(int)t] : t.ToString();
+        private static string T(InstrumentType t) => t switch { InstrumentType.None => "None", InstrumentType.Stock => "Stock", InstrumentType.Option => "Option",
+            InstrumentType.Future => "Future", InstrumentType.FutureOption => "FOP", InstrumentType.Forex => "Forex", InstrumentType.CFD => "CFD", _ => t.ToString() };
 
         private static string N(decimal d) => d.ToString("0.#####", CultureInfo.InvariantCulture);
 
