@@ -42,11 +42,7 @@ namespace PriraTor.Tests.Import
         private AccountExt NewAccount(string id)
             => _c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", "CSVImporter", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
 
-        private ImportContext Context(AccountExt account, IUIFeedbackService feedback)
-            => (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
-                account, feedback, _c.Resolve<ICurrencyRateSeachService>(), _c.Resolve<ISettingsService>(), _c.Resolve<ITradeDatabaseService>(),
-                _c.Resolve<IInstrumentDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<Common.Services.ICurrencyRateDownloader>(),
-                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>() });
+        private ImportContext Context(AccountExt account, IUIFeedbackService feedback) => JournalImport.ContextFor(_c, account, feedback);
 
         private void Import(AccountExt account, string csv = Csv)
         {
@@ -61,19 +57,7 @@ namespace PriraTor.Tests.Import
         }
 
         private void Store(AccountExt account, IImportPlugin plugin, ImportContext context, Statement statement)
-        {
-            var worker = _c.Resolve<IImporterWorker>();
-            worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
-            var cache = new ImportCacheWorkingContext(account, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>(),
-                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>());
-            Step(worker, "RequestConversionRates", statement);
-            Step(worker, "AddTransfers", account, statement, cache);
-            Step(worker, "UpdateTemporaryTrades", account, statement, cache);
-            Step(worker, "RemoveKnownData", account, statement, cache);
-            // true: what the worker thread passes to AddStatement.
-            Step(worker, "ImportData", account, statement, cache, true);
-            Step(worker, "AssignPositions", account, statement, cache);
-        }
+            => JournalImport.Store(_c, account, plugin, context, statement);
 
         private static object Step(object target, string method, params object[] args)
         {

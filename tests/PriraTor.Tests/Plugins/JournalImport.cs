@@ -31,10 +31,7 @@ namespace PriraTor.Tests.Plugins
             _c = container;
             string id = plugin.Substring(0, 4) + Guid.NewGuid().ToString("N").Substring(0, 6);
             Account = _c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", plugin, "", null, currency, ForexPositionSortingMethod.FirstInFirstOut, "");
-            ImportContext = (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
-                Account, this, _c.Resolve<ICurrencyRateSeachService>(), _c.Resolve<ISettingsService>(), _c.Resolve<ITradeDatabaseService>(),
-                _c.Resolve<IInstrumentDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<Common.Services.ICurrencyRateDownloader>(),
-                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>() });
+            ImportContext = ContextFor(_c, Account, this);
             for (int i = 0; i < settings.Length; i += 2)
                 ImportContext.SecureContainer.AddData(settings[i], settings[i + 1]);
         }
@@ -43,21 +40,33 @@ namespace PriraTor.Tests.Plugins
         {
             plugin.Initialize(ImportContext);
             var statements = plugin.DoImport(ImportContext, ImportButton.First);
-            var worker = _c.Resolve<IImporterWorker>();
-            worker.Initialize(plugin, ImportContext, ImportService.ImportButton.First, Account, true);
             foreach (var statement in statements)
-            {
-                var cache = new ImportCacheWorkingContext(Account, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>(),
-                    _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>());
-                foreach (var step in new[] { "RequestConversionRates", "AddTransfers", "UpdateTemporaryTrades", "RemoveKnownData", "ImportData", "AssignPositions" })
-                {
-                    var method = worker.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic);
-                    var args = step == "RequestConversionRates" ? new object[] { statement } : step == "ImportData" ? new object[] { Account, statement, cache, false } : new object[] { Account, statement, cache };
-                    try { method.Invoke(worker, args); }
-                    catch (TargetInvocationException e) { throw e.InnerException; }
-                }
-            }
+                Store(_c, Account, plugin, ImportContext, statement);
             return statements;
+        }
+
+        /// <summary>The context the program gives a plugin of the account.</summary>
+        public static ImportContext ContextFor(IContainer c, AccountExt account, IUIFeedbackService feedback)
+            => (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
+                account, feedback, c.Resolve<ICurrencyRateSeachService>(), c.Resolve<ISettingsService>(), c.Resolve<ITradeDatabaseService>(),
+                c.Resolve<IInstrumentDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<Common.Services.ICurrencyRateDownloader>(),
+                c.Resolve<IAccountDatabaseService>(), c.Resolve<IOrderDatabaseService>() });
+
+        /// <summary>Writes a statement into the account with the steps AddStatement takes after its licence check, passing
+        /// setCommissionAlwaysNegative as the worker thread does.</summary>
+        public static void Store(IContainer c, AccountExt account, IImportPlugin plugin, ImportContext context, Statement statement)
+        {
+            var worker = c.Resolve<IImporterWorker>();
+            worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
+            var cache = new ImportCacheWorkingContext(account, c.Resolve<ITradeDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<IInstrumentDatabaseService>(),
+                c.Resolve<IAccountDatabaseService>(), c.Resolve<IOrderDatabaseService>());
+            foreach (var step in new[] { "RequestConversionRates", "AddTransfers", "UpdateTemporaryTrades", "RemoveKnownData", "ImportData", "AssignPositions" })
+            {
+                var method = worker.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic);
+                var args = step == "RequestConversionRates" ? new object[] { statement } : step == "ImportData" ? new object[] { account, statement, cache, true } : new object[] { account, statement, cache };
+                try { method.Invoke(worker, args); }
+                catch (TargetInvocationException e) { throw e.InnerException; }
+            }
         }
 
         /// <summary>The tickers of the account's trades, oldest first, and of its open positions with their quantities.</summary>

@@ -46,10 +46,7 @@ namespace PriraTor.Tests.Services
         private AccountExt ImportAtas(string id, string ticker, Feedback feedback)
         {
             var account = _c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", "ATAS", "", null, "EUR", ForexPositionSortingMethod.FirstInFirstOut, "");
-            var context = (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
-                account, feedback, _c.Resolve<ICurrencyRateSeachService>(), _c.Resolve<ISettingsService>(), _c.Resolve<ITradeDatabaseService>(),
-                _c.Resolve<IInstrumentDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<Common.Services.ICurrencyRateDownloader>(),
-                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>() });
+            var context = JournalImport.ContextFor(_c, account, feedback);
             var plugin = new ExcelBasedImporters.Atas();
             ((IImportPlugin)plugin).Initialize(context);
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
@@ -62,21 +59,10 @@ namespace PriraTor.Tests.Services
             Thread.CurrentThread.CurrentCulture = culture;
             File.Delete(path);
 
-            var worker = _c.Resolve<IImporterWorker>();
-            worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
-            var cache = new ImportCacheWorkingContext(account, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>(),
-                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IOrderDatabaseService>());
             foreach (var statement in statements)
-            {
-                Step(worker, "RequestConversionRates", statement);
-                Step(worker, "RemoveKnownData", account, statement, cache);
-                Step(worker, "ImportData", account, statement, cache, false);
-            }
+                JournalImport.Store(_c, account, plugin, context, statement);
             return account;
         }
-
-        private static void Step(object target, string method, params object[] args)
-            => target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
 
         [Fact]
         public void AnAtasTradeInDollarsTakesTheContractAndTheTablesRateToEuros()

@@ -30,29 +30,10 @@ namespace PriraTor.Tests.Plugins
             var id = Guid.NewGuid().ToString("N");
             var account = c.Resolve<IAccountDatabaseService>().Create(id, "", id, "", plugin.ID, "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
             account.RolloverFutures = rolloverFutures;
-            var context = (ImportContext)typeof(ImportService).GetMethod("GetImportContext", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] {
-                account, c.Resolve<IUIFeedbackService>(), c.Resolve<ICurrencyRateSeachService>(), c.Resolve<ISettingsService>(), c.Resolve<ITradeDatabaseService>(),
-                c.Resolve<IInstrumentDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<Common.Services.ICurrencyRateDownloader>(),
-                c.Resolve<IAccountDatabaseService>(), c.Resolve<IOrderDatabaseService>() });
+            var context = JournalImport.ContextFor(c, account, c.Resolve<IUIFeedbackService>());
             plugin.Initialize(context);
             var statement = parse(context);
-            var worker = c.Resolve<IImporterWorker>();
-            worker.Initialize(plugin, context, ImportService.ImportButton.First, account, true);
-            var cache = new ImportCacheWorkingContext(account, c.Resolve<ITradeDatabaseService>(), c.Resolve<IPositionDatabaseService>(), c.Resolve<IInstrumentDatabaseService>(),
-                c.Resolve<IAccountDatabaseService>(), c.Resolve<IOrderDatabaseService>());
-            foreach (var step in new[] { "RequestConversionRates", "AddTransfers", "UpdateTemporaryTrades", "RemoveKnownData", "ImportData", "AssignPositions" })
-            {
-                var method = worker.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic);
-                var args = new object[] { account, statement, cache, false }.Take(method.GetParameters().Length).ToArray();
-                try
-                {
-                    method.Invoke(worker, step == "RequestConversionRates" ? new object[] { statement } : args);
-                }
-                catch (TargetInvocationException e)
-                {
-                    throw e.InnerException;
-                }
-            }
+            JournalImport.Store(c, account, plugin, context, statement);
             return account;
         }
     }
