@@ -195,8 +195,8 @@ namespace ExcelBasedImporters
                         }
                     }
                     // The first trade of a ticker on a day is placed at 10:00 when the activity
-                    // time has no time of day; a parsed time part is shifted by ten hours.
-                    if (!sameDay)
+                    // time has no time of day; a parsed time of day is kept.
+                    if (!sameDay && tradedDate.TimeOfDay == TimeSpan.Zero)
                     {
                         tradedDate = tradedDate.AddHours(10);
                     }

@@ -282,10 +282,11 @@ namespace ExcelBasedImporters
                         InstrumentType instrumentType = InstrumentType.Stock;
                         string exchange = (string)row[ColumnNames.ExchangeName];
 
+                        DateTime contractDate = DateTime.MinValue;
                         if (!string.IsNullOrEmpty(contratDate))
                         {
                             Contract ct = FuturesContracts.GetContractInformation(ticker);
-                            DateTime contractDate = GetExpirationDate(ticker, contratDate, ct.ExpirationMethod);
+                            contractDate = GetExpirationDate(ticker, contratDate, ct.ExpirationMethod);
                             multiplier = ct.Multiplier;
                             identifier = ct.Description;
                             instrumentType = InstrumentType.Future;
@@ -299,6 +300,7 @@ namespace ExcelBasedImporters
                         }
                         Statement.Trade trade = new Statement.Trade(date, ticker + contratDate, identifier, quantity, multiplier, price, "USD", instrumentType, exchange, Commission, "", tradeId);
 
+                        trade.ExpirationDate = contractDate;
                         trade.Tags.Add((string)row[ColumnNames.OrderType]);
                         stmnt.Trades.Add(trade);
                     }

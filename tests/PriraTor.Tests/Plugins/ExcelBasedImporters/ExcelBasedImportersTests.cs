@@ -43,7 +43,9 @@ namespace PriraTor.Tests.Plugins
         private static string[] Lines(Statement statement) => statement.Trades.Select(t => string.Join(" ", t.Instrument?.Ticker ?? t.Ticker, T(t.Instrument?.Type ?? t.Type),
             N(t.Quantity), N(t.OriginalPrice), N(t.CommissionInBaseCurrency), t.Date.ToString("yyyy-MM-dd HH:mm"), (t.Instrument?.ExpirationDate ?? t.ExpirationDate) is DateTime e && e > DateTime.MinValue && e.Year < 9999 ? e.ToString("yyyy-MM-dd") : "").Trim()).ToArray();
 
-        private static string T(InstrumentType t) => (int)t < 7 ? new[] { "None", "Stock", "Option", "Future", "FOP", "Forex", "CFD" }[(int)t] : t.ToString();
+        private static readonly InstrumentType[] Types = { InstrumentType.None, InstrumentType.Stock, InstrumentType.Option, InstrumentType.Future, InstrumentType.FOP, InstrumentType.Forex, InstrumentType.CFD };
+
+        private static string T(InstrumentType t) => Array.IndexOf(Types, t) >= 0 ? new[] { "None", "Stock", "Option", "Future", "FOP", "Forex", "CFD" }[Array.IndexOf(Types, t)] : ((int)t).ToString();
 
         private static string N(decimal d) => d.ToString("0.#####", CultureInfo.InvariantCulture);
 
@@ -455,5 +457,24 @@ namespace PriraTor.Tests.Plugins
         public void VelocitySoldQuantitiesAreNegativeAndFuturesKeepTheirExpiry() => Assert.Equal(new[] { "ESH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "ESH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Lines(Assert.Single(Parse(new VelocityTrading(), ".csv", Text(
             "Account Code,Execution Time (CST),Code,Product Name,Expiry,Long Qty,Short Qty,PRICE,Currency,TradeIdentifier\r\n" +
             "A1,03/01/2021 09:30:00,ES,E-mini S&P,03/19/2021,1,0,3840,USD,1\r\nA1,03/01/2021 10:00:00,ES,E-mini S&P,03/19/2021,0,1,3850.25,USD,2\r\n")))));
+
+        [Fact]
+        public void TradeStationOldFormatSellsAreNegativeAndOptionsAreContractsOf100() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1 2021-03-01 09:30", "AAPL210319C130 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new TradeStationOldFormat(),
+            "Account Number,Transaction,Quantity,Symbol,UnderlyingSymbol,CallPut,ExpireDate,StrikePrice,Activity Time,Price,Amount,CurrencyCode,Commission,Description,Order ID\r\n" +
+            "A1,Sell,200,AAPL210319C130,AAPL,Call,03/19/2021,130,03/02/2021 10:05,3.10,620,USD,1.3,AAPL CALL,2\r\nA1,Buy,100,AAPL,,,,,03/01/2021 09:30,120.50,-12050,USD,1,APPLE,1\r\n"));
+
+        [Fact]
+        public void VisionFuturesKeepTheExpiryOfTheirContractDate() => Assert.Equal(new[] { "ESH5. Future 1 1200 2.14 2005-03-01 09:30 2005-03-18", "ESH5. Future -1 1210.25 2.14 2005-03-01 10:00 2005-03-18" }, Csv(new VisionFinancial(),
+            "Time,OrderID,State,TradeType,OrderType,ContractName,ContractDate,ExchangeName,nFilled,FillPrice\r\n" +
+            "03/01/2005 09:30:00,1,Filled,Long,Market,ES,H5.,CME,1,1200\r\n03/01/2005 10:00:00,2,Filled,Short,Limit,ES,H5.,CME,1,1210.25\r\n"));
+
+        [Fact]
+        public void TTTraderSellsAreNegativeAndFuturesExpireByTheirContract() => Assert.Equal(new[] { "ESH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "ESH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.TT_Trader.TT_Trader(),
+            "Product,Product Type,B/S,Order Date,Order Time,Order GW,Contract,Price,Qty\r\nES,Future,B,01Mar21,09:30:00:000,CME,ES Mar21,3840,1\r\nES,Future,S,01Mar21,10:00:00:000,CME,ES Mar21,3850.25,1\r\n"));
+
+        [Fact]
+        public void ScotiaSummaryTradesAtHalfPastNineWithFeesInTheAccountCurrency() => Assert.Equal(new[] { "BNS Stock 100 70 9.99 2021-03-01 09:30", "BNS Stock -100 72 9.99 2021-03-01 09:31" }, Csv(new ExcelBasedImporters.Scotia.Scotia(),
+            "Description,Symbol,Transaction Date,Settlement Date,Type,Quantity,Currency of Price,Price,Settlement Amount *,Commissions *,Gross Amount *,F/X Rate\r\n" +
+            "BANK OF NS,BNS,01-Mar-21,03-Mar-21,Buy,100,CAD,70,-7009.99,9.99,-7000,1\r\nBANK OF NS,BNS,01-Mar-21,03-Mar-21,Sell,-100,CAD,72,7190.01,9.99,7200,1\r\n"));
     }
 }
