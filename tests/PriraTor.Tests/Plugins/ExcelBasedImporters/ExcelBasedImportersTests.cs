@@ -476,5 +476,15 @@ namespace PriraTor.Tests.Plugins
         public void ScotiaSummaryTradesAtHalfPastNineWithFeesInTheAccountCurrency() => Assert.Equal(new[] { "BNS Stock 100 70 9.99 2021-03-01 09:30", "BNS Stock -100 72 9.99 2021-03-01 09:31" }, Csv(new ExcelBasedImporters.Scotia.Scotia(),
             "Description,Symbol,Transaction Date,Settlement Date,Type,Quantity,Currency of Price,Price,Settlement Amount *,Commissions *,Gross Amount *,F/X Rate\r\n" +
             "BANK OF NS,BNS,01-Mar-21,03-Mar-21,Buy,100,CAD,70,-7009.99,9.99,-7000,1\r\nBANK OF NS,BNS,01-Mar-21,03-Mar-21,Sell,-100,CAD,72,7190.01,9.99,7200,1\r\n"));
+
+        [Fact]
+        public void QTradeRowsOldestFirstAtTenAndOptionsFromTheDescription() => Assert.Equal(new[] { "RY Stock 100 120.5 6.95 2021-03-01 10:00", "AAPL Option -2 3.1 9.95 2021-03-02 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.QTrade.QTradeImporter(),
+            "Entry Date,Sett. Date,Action,Quantity,Symbol,Description,Price,Commission,Net Amount\r\n" +
+            "03/02/2021,03/04/2021,SELL,-2,AAPL,CALL 100 AAPL 03/19/21 130,3.10,9.95,610.05\r\n03/01/2021,03/03/2021,BUY,100,RY,ROYAL BANK,120.50,6.95,-12056.95\r\n"));
+
+        [Fact]
+        public void MultiChartsFilledOrdersGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.MultiChartsImporter(),
+            "Generated,Filled\\Canceled,Instrument,Action,Qty Filled,State,Filled,Account,Broker Order ID\r\n" +
+            "03/01/2021,09:30:00,EPH21,Buy,1,Filled,3840,A1,1\r\n03/01/2021,09:45:00,EPH21,Sell,1,Cancelled,3860,A1,2\r\n03/01/2021,10:00:00,EPH21,Sell,1,Filled,3850.25,A1,3\r\n"));
     }
 }
