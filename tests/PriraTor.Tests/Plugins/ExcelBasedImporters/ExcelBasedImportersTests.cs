@@ -486,5 +486,20 @@ namespace PriraTor.Tests.Plugins
         public void MultiChartsFilledOrdersGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.MultiChartsImporter(),
             "Generated,Filled\\Canceled,Instrument,Action,Qty Filled,State,Filled,Account,Broker Order ID\r\n" +
             "03/01/2021,09:30:00,EPH21,Buy,1,Filled,3840,A1,1\r\n03/01/2021,09:45:00,EPH21,Sell,1,Cancelled,3860,A1,2\r\n03/01/2021,10:00:00,EPH21,Sell,1,Filled,3850.25,A1,3\r\n"));
+
+        [Fact]
+        public void SierraCqgFillsGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 2 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -2 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.SierraCQG(),
+            "ActivityType,DateTime,Symbol,ServiceOrderID,BuySell,OrderStatus,FilledQuantity,FillPrice\r\n" +
+            "Fill,2021-03-01 09:30:00,F.US.EPH21,1,Buy,Filled,2,3840\r\nOrder,2021-03-01 09:40:00,F.US.EPH21,2,Sell,Canceled,2,\r\nFill,2021-03-01 10:00:00,F.US.EPH21,3,Sell,Filled,2,3850.25\r\n"));
+
+        [Fact]
+        public void NanoTraderCqgPastedFilledOrdersTakeTheDayOfTheirHeader()
+        {
+            var importer = new ExcelBasedImporters.NanoTrader.NanoTraderCQG();
+            ((IImportPlugin)importer).Initialize(new PluginServices().Context());
+            Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Lines(Assert.Single(importer.ProcessData(
+                "Orders from 03.01.21\nOrderId Symbol Status Volume Filled Dir. Type AvgPrice Price1 Price2 Time\n1 F.US.EPH21 Filled 1 1 Buy Market 3840 0 0 09:30:00\n" +
+                "2 F.US.EPH21 Cancelled 1 0 Sell Limit 0 3860 0 09:45:00\n3 F.US.EPH21 Filled 1 1 Sell Market 3850.25 0 0 10:00:00\n"))));
+        }
     }
 }
