@@ -501,5 +501,9 @@ namespace PriraTor.Tests.Plugins
                 "Orders from 03.01.21\nOrderId Symbol Status Volume Filled Dir. Type AvgPrice Price1 Price2 Time\n1 F.US.EPH21 Filled 1 1 Buy Market 3840 0 0 09:30:00\n" +
                 "2 F.US.EPH21 Cancelled 1 0 Sell Limit 0 3860 0 09:45:00\n3 F.US.EPH21 Filled 1 1 Sell Market 3850.25 0 0 10:00:00\n"))));
         }
+
+        [Fact]
+        public void ZanerV2ReadsTheTableFromItsDateHeaderAndSellsAreNegative() => Assert.Equal(new[] { "ESH1 Future 1 3840 -2.5 2021-03-01 09:30", "ESH1 Future -1 3850.25 -2.5 2021-03-01 10:00" }, Csv(new ZanerInfinity(),
+            "Account A1,,,,,,,,\r\nDate,Time,Buy/Sell,Long/Short,Ticker,Shares,Price,Comm,Amount\r\n03/01/21,09:30:00,Buy,Long,ESH1,1,3840,-2.5,0\r\n03/01/21,10:00:00,Sell,Long,ESH1,1,3850.25,-2.5,0\r\n"));
     }
 }
