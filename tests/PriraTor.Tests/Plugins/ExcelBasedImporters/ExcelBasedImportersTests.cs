@@ -505,5 +505,14 @@ namespace PriraTor.Tests.Plugins
         [Fact]
         public void ZanerV2ReadsTheTableFromItsDateHeaderAndSellsAreNegative() => Assert.Equal(new[] { "ESH1 Future 1 3840 -2.5 2021-03-01 09:30", "ESH1 Future -1 3850.25 -2.5 2021-03-01 10:00" }, Csv(new ZanerInfinity(),
             "Account A1,,,,,,,,\r\nDate,Time,Buy/Sell,Long/Short,Ticker,Shares,Price,Comm,Amount\r\n03/01/21,09:30:00,Buy,Long,ESH1,1,3840,-2.5,0\r\n03/01/21,10:00:00,Sell,Long,ESH1,1,3850.25,-2.5,0\r\n"));
+
+        [Fact]
+        public void GftUserActivityLogStopOrdersBecomeOrdersOfTheirInstrument()
+        {
+            var statement = new GFTForex.GFTForexParser(new PluginServices().Context()).ParseUserActivityLog("<html><body><div id=\"user-reports\"><div id=\"reports\"><div class=\"report-table\"><table>" +
+                "<tr><td>Date</td></tr><tr><td>03/01/2021 10:00</td><td>Placed</td><td></td><td></td><td>Sell STOP 10 AAPL.OQ @ 118.50</td></tr>" +
+                "<tr><td>03/01/2021 10:05</td><td>Login</td><td></td><td></td><td>User logged in</td></tr><tr><td>03/02/2021 09:30</td><td>Placed</td><td></td><td></td><td>Buy STOP 5 MSFT.OQ @ 235.00</td></tr></table></div></div></div></body></html>");
+            Assert.Equal(new[] { "AAPL.OQ 2021-03-01 10:00 118.5 Stop", "MSFT.OQ 2021-03-02 09:30 235 Stop" }, statement.Orders.Select(o => $"{o.Ticker} {o.Date:yyyy-MM-dd HH:mm} {N(o.Price)} {o.OrderType}"));
+        }
     }
 }
