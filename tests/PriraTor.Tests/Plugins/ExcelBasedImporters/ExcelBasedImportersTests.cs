@@ -43,8 +43,9 @@ namespace PriraTor.Tests.Plugins
         private static string[] Lines(Statement statement) => statement.Trades.Select(t => string.Join(" ", t.Instrument?.Ticker ?? t.Ticker, T(t.Instrument?.Type ?? t.Type),
             N(t.Quantity), N(t.OriginalPrice), N(t.CommissionInBaseCurrency), t.Date.ToString("yyyy-MM-dd HH:mm"), (t.Instrument?.ExpirationDate ?? t.ExpirationDate) is DateTime e && e > DateTime.MinValue && e.Year < 9999 ? e.ToString("yyyy-MM-dd") : "").Trim()).ToArray();
 
-        private static string T(InstrumentType t) => t switch { InstrumentType.None => "None", InstrumentType.Stock => "Stock", InstrumentType.Option => "Option",
-            InstrumentType.Future => "Future", InstrumentType.FutureOption => "FOP", InstrumentType.Forex => "Forex", InstrumentType.CFD => "CFD", _ => t.ToString() };
+        private static readonly InstrumentType[] Types = { InstrumentType.None, InstrumentType.Stock, InstrumentType.Option, InstrumentType.Future, InstrumentType.FOP, InstrumentType.Forex, InstrumentType.CFD };
+
+        private static string T(InstrumentType t) => Array.IndexOf(Types, t) >= 0 ? new[] { "None", "Stock", "Option", "Future", "FOP", "Forex", "CFD" }[Array.IndexOf(Types, t)] : ((int)t).ToString();
 
         private static string N(decimal d) => d.ToString("0.#####", CultureInfo.InvariantCulture);
 
@@ -456,5 +457,62 @@ namespace PriraTor.Tests.Plugins
         public void VelocitySoldQuantitiesAreNegativeAndFuturesKeepTheirExpiry() => Assert.Equal(new[] { "ESH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "ESH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Lines(Assert.Single(Parse(new VelocityTrading(), ".csv", Text(
             "Account Code,Execution Time (CST),Code,Product Name,Expiry,Long Qty,Short Qty,PRICE,Currency,TradeIdentifier\r\n" +
             "A1,03/01/2021 09:30:00,ES,E-mini S&P,03/19/2021,1,0,3840,USD,1\r\nA1,03/01/2021 10:00:00,ES,E-mini S&P,03/19/2021,0,1,3850.25,USD,2\r\n")))));
+
+        [Fact]
+        public void TradeStationOldFormatSellsAreNegativeAndOptionsAreContractsOf100() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1 2021-03-01 09:30", "AAPL210319C130 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new TradeStationOldFormat(),
+            "Account Number,Transaction,Quantity,Symbol,UnderlyingSymbol,CallPut,ExpireDate,StrikePrice,Activity Time,Price,Amount,CurrencyCode,Commission,Description,Order ID\r\n" +
+            "A1,Sell,200,AAPL210319C130,AAPL,Call,03/19/2021,130,03/02/2021 10:05,3.10,620,USD,1.3,AAPL CALL,2\r\nA1,Buy,100,AAPL,,,,,03/01/2021 09:30,120.50,-12050,USD,1,APPLE,1\r\n"));
+
+        [Fact]
+        public void VisionFuturesKeepTheExpiryOfTheirContractDate() => Assert.Equal(new[] { "ESH5. Future 1 1200 2.14 2005-03-01 09:30 2005-03-18", "ESH5. Future -1 1210.25 2.14 2005-03-01 10:00 2005-03-18" }, Csv(new VisionFinancial(),
+            "Time,OrderID,State,TradeType,OrderType,ContractName,ContractDate,ExchangeName,nFilled,FillPrice\r\n" +
+            "03/01/2005 09:30:00,1,Filled,Long,Market,ES,H5.,CME,1,1200\r\n03/01/2005 10:00:00,2,Filled,Short,Limit,ES,H5.,CME,1,1210.25\r\n"));
+
+        [Fact]
+        public void TTTraderSellsAreNegativeAndFuturesExpireByTheirContract() => Assert.Equal(new[] { "ESH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "ESH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.TT_Trader.TT_Trader(),
+            "Product,Product Type,B/S,Order Date,Order Time,Order GW,Contract,Price,Qty\r\nES,Future,B,01Mar21,09:30:00:000,CME,ES Mar21,3840,1\r\nES,Future,S,01Mar21,10:00:00:000,CME,ES Mar21,3850.25,1\r\n"));
+
+        [Fact]
+        public void ScotiaSummaryTradesAtHalfPastNineWithFeesInTheAccountCurrency() => Assert.Equal(new[] { "BNS Stock 100 70 9.99 2021-03-01 09:30", "BNS Stock -100 72 9.99 2021-03-01 09:31" }, Csv(new ExcelBasedImporters.Scotia.Scotia(),
+            "Description,Symbol,Transaction Date,Settlement Date,Type,Quantity,Currency of Price,Price,Settlement Amount *,Commissions *,Gross Amount *,F/X Rate\r\n" +
+            "BANK OF NS,BNS,01-Mar-21,03-Mar-21,Buy,100,CAD,70,-7009.99,9.99,-7000,1\r\nBANK OF NS,BNS,01-Mar-21,03-Mar-21,Sell,-100,CAD,72,7190.01,9.99,7200,1\r\n"));
+
+        [Fact]
+        public void QTradeRowsOldestFirstAtTenAndOptionsFromTheDescription() => Assert.Equal(new[] { "RY Stock 100 120.5 6.95 2021-03-01 10:00", "AAPL Option -2 3.1 9.95 2021-03-02 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.QTrade.QTradeImporter(),
+            "Entry Date,Sett. Date,Action,Quantity,Symbol,Description,Price,Commission,Net Amount\r\n" +
+            "03/02/2021,03/04/2021,SELL,-2,AAPL,CALL 100 AAPL 03/19/21 130,3.10,9.95,610.05\r\n03/01/2021,03/03/2021,BUY,100,RY,ROYAL BANK,120.50,6.95,-12056.95\r\n"));
+
+        [Fact]
+        public void MultiChartsFilledOrdersGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.MultiChartsImporter(),
+            "Generated,Filled\\Canceled,Instrument,Action,Qty Filled,State,Filled,Account,Broker Order ID\r\n" +
+            "03/01/2021,09:30:00,EPH21,Buy,1,Filled,3840,A1,1\r\n03/01/2021,09:45:00,EPH21,Sell,1,Cancelled,3860,A1,2\r\n03/01/2021,10:00:00,EPH21,Sell,1,Filled,3850.25,A1,3\r\n"));
+
+        [Fact]
+        public void SierraCqgFillsGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 2 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -2 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.SierraCQG(),
+            "ActivityType,DateTime,Symbol,ServiceOrderID,BuySell,OrderStatus,FilledQuantity,FillPrice\r\n" +
+            "Fill,2021-03-01 09:30:00,F.US.EPH21,1,Buy,Filled,2,3840\r\nOrder,2021-03-01 09:40:00,F.US.EPH21,2,Sell,Canceled,2,\r\nFill,2021-03-01 10:00:00,F.US.EPH21,3,Sell,Filled,2,3850.25\r\n"));
+
+        [Fact]
+        public void NanoTraderCqgPastedFilledOrdersTakeTheDayOfTheirHeader()
+        {
+            var importer = new ExcelBasedImporters.NanoTrader.NanoTraderCQG();
+            ((IImportPlugin)importer).Initialize(new PluginServices().Context());
+            Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Lines(Assert.Single(importer.ProcessData(
+                "Orders from 03.01.21\nOrderId Symbol Status Volume Filled Dir. Type AvgPrice Price1 Price2 Time\n1 F.US.EPH21 Filled 1 1 Buy Market 3840 0 0 09:30:00\n" +
+                "2 F.US.EPH21 Cancelled 1 0 Sell Limit 0 3860 0 09:45:00\n3 F.US.EPH21 Filled 1 1 Sell Market 3850.25 0 0 10:00:00\n"))));
+        }
+
+        [Fact]
+        public void ZanerV2ReadsTheTableFromItsDateHeaderAndSellsAreNegative() => Assert.Equal(new[] { "ESH1 Future 1 3840 -2.5 2021-03-01 09:30", "ESH1 Future -1 3850.25 -2.5 2021-03-01 10:00" }, Csv(new ZanerInfinity(),
+            "Account A1,,,,,,,,\r\nDate,Time,Buy/Sell,Long/Short,Ticker,Shares,Price,Comm,Amount\r\n03/01/21,09:30:00,Buy,Long,ESH1,1,3840,-2.5,0\r\n03/01/21,10:00:00,Sell,Long,ESH1,1,3850.25,-2.5,0\r\n"));
+
+        [Fact]
+        public void GftUserActivityLogStopOrdersBecomeOrdersOfTheirInstrument()
+        {
+            var statement = new GFTForex.GFTForexParser(new PluginServices().Context()).ParseUserActivityLog("<html><body><div id=\"user-reports\"><div id=\"reports\"><div class=\"report-table\"><table>" +
+                "<tr><td>Date</td></tr><tr><td>03/01/2021 10:00</td><td>Placed</td><td></td><td></td><td>Sell STOP 10 AAPL.OQ @ 118.50</td></tr>" +
+                "<tr><td>03/01/2021 10:05</td><td>Login</td><td></td><td></td><td>User logged in</td></tr><tr><td>03/02/2021 09:30</td><td>Placed</td><td></td><td></td><td>Buy STOP 5 MSFT.OQ @ 235.00</td></tr></table></div></div></div></body></html>");
+            Assert.Equal(new[] { "AAPL.OQ 2021-03-01 10:00 118.5 Stop", "MSFT.OQ 2021-03-02 09:30 235 Stop" }, statement.Orders.Select(o => $"{o.Ticker} {o.Date:yyyy-MM-dd HH:mm} {N(o.Price)} {o.OrderType}"));
+        }
     }
 }
