@@ -273,6 +273,19 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void AdvantageFuturesRowsTakeExpiryAndDescriptionFromTheContractService()
+        {
+            var statement = Assert.Single(Parse(new AdvantageFutures(), ".csv", Text(
+                "TRADE DATE,ACCOUNT,BUY/SELL,QTY,FUTURES CODE,YYYY/MM,TRADE PRICE,COMMISSION,FEE 1 (CLEARING),CURRENCY CODE,CONTRACT NAME,MULTIPLIER\r\n" +
+                "20241105,A1,1,2,ES,202412,5750.25,2.5,0.5,USD,E-MINI S&P,50\r\n20241106,A1,2,2,ES,202412,5760.5,2.5,0.5,USD,E-MINI S&P,50\r\n")));
+
+            // The service's third Friday of December 2024, not the first of the month the file names.
+            Assert.Equal(new[] { "ES Future 2 5750.25 3 2024-11-05 10:00 2024-12-20", "ES Future -2 5760.5 3 2024-11-06 10:00 2024-12-20" }, Lines(statement));
+            Assert.Equal(50m, statement.Trades[1].Instrument.Multiplier);
+            Assert.Equal("E-mini S&P 500", statement.Trades[1].Instrument.Description);
+        }
+
+        [Fact]
         public void NanoTraderXmlPairsOpeningAndClosingRowsAndBooksDeposits()
         {
             var statement = Assert.Single(Parse(new ExcelBasedImporters.NanoTrader.NanoTraderImporter(), ".xml", Text(
