@@ -42,7 +42,7 @@ namespace PriraTor.ServiceModel
         private readonly ISubject<SubscriptionChange> _realTimeSubscriptions = new Subject<SubscriptionChange>();
         /// <summary>
         /// Every published historical bar passes through here, both cached replays marked Offline
-        /// and plugin data; Initialize subscribes only to the Online ones.
+        /// and plugin data; Initialize subscribes to all but the Offline ones.
         /// </summary>
         private readonly ISubject<IPriceHistory> _chartDataStream = new Subject<IPriceHistory>();
 
@@ -176,9 +176,9 @@ namespace PriraTor.ServiceModel
         {
             // Bars are grouped into batches that close after five seconds or at 5000 items,
             // whichever comes first, and empty windows are dropped, so each database write is bulk
-            // rather than per bar. Filtering on Online keeps cached replays from being written
+            // rather than per bar. Filtering out Offline keeps cached replays from being written
             // back.
-            this._chartDataStream.Where(e => e.Source == DataSource.Online).Buffer(TimeSpan.FromSeconds(5), 5000).Where(e => e.Any()).Subscribe(OnNextImportHistory);
+            this._chartDataStream.Where(e => e.Source != DataSource.Offline).Buffer(TimeSpan.FromSeconds(5), 5000).Where(e => e.Any()).Subscribe(OnNextImportHistory);
             // Status messages are handled on the publisher's thread as they arrive.
             this._downloadStatusMessages.Subscribe(OnNextStatus);
         }
@@ -607,7 +607,7 @@ namespace PriraTor.ServiceModel
 
         /// <summary>
         /// Entry point for plugins and for the cache replay; bars reach storage only through the
-        /// Online filter and the five-second buffer.
+        /// Offline filter and the five-second buffer.
         /// </summary>
         public void PublishHistorical(IPriceHistory element)
         {
