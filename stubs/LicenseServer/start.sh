@@ -13,9 +13,9 @@ if [ ! -f $out/server.pfx ]; then
 		-addext "subjectAltName=DNS:license.journal-service.example,DNS:license2.journal-service.example" 2>/dev/null
 	openssl pkcs12 -export -in $out/server.crt -inkey $out/server.key -out $out/server.pfx -passout pass: \
 		-keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
-	# cert-sync's first pass only drops an older certificate of the same name; the pass below adds this one.
-	cert-sync --user $out/server.crt >/dev/null
 fi
+# cert-sync's first pass only drops an older certificate of the same name (another checkout's); the second adds this one.
+cert-sync --user $out/server.crt >/dev/null
 cert-sync --user $out/server.crt >/dev/null
 grep -q "license.journal-service.example" /etc/hosts || echo "127.0.0.1 $hosts" >> /etc/hosts
 if [ -f $out/server.pid ] && kill -0 "$(cat $out/server.pid)" 2>/dev/null; then exit 0; fi

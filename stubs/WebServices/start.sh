@@ -15,9 +15,9 @@ if [ ! -f $out/server.pfx ] || [ "$(cat $out/server.hosts 2>/dev/null)" != "$hos
 	openssl pkcs12 -export -in $out/server.crt -inkey $out/server.key -out $out/server.pfx -passout pass: \
 		-keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
 	echo "$hosts" > $out/server.hosts
-	# cert-sync's first pass only drops an older certificate of the same name; the pass below adds this one.
-	cert-sync --user $out/server.crt >/dev/null
 fi
+# cert-sync's first pass only drops an older certificate of the same name (another checkout's); the second adds this one.
+cert-sync --user $out/server.crt >/dev/null
 cert-sync --user $out/server.crt >/dev/null
 for h in $hosts; do
 	sed -i "/[[:space:]]$h\$/d" /etc/hosts
