@@ -108,7 +108,9 @@ namespace DevExpress.XtraBars
 		{
 			if (!(v is ToolStripControlHost)) v.Text = Caption;
 			v.Enabled = Enabled;
-			v.Available = Visibility != BarItemVisibility.Never && Visibility != BarItemVisibility.OnlyInCustomizing && (!(v.Tag is BarItemLink l) || l.Visible);
+			bool available = Visibility != BarItemVisibility.Never && Visibility != BarItemVisibility.OnlyInCustomizing && (!(v.Tag is BarItemLink l) || l.Visible);
+			// A strip lays out again only when told: an item shown or hidden later (the status bar's progress) needs it.
+			if (v.Available != available) { v.Available = available; v.Owner?.PerformLayout(); }
 			v.ToolTipText = Hint;
 			var img = GetImage();
 			if (img != null) v.Image = img;
