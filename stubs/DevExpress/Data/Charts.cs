@@ -334,7 +334,8 @@ namespace DevExpress.XtraCharts
 		public ValueDataMemberCollection ValueDataMembers { get; } = new ValueDataMemberCollection();
 		public ScaleType ArgumentScaleType { get; set; } = ScaleType.Auto;
 		public ScaleType ValueScaleType { get; set; } = ScaleType.Numerical;
-		public DefaultBoolean LabelsVisibility { get; set; } = DefaultBoolean.Default;
+		DefaultBoolean labelsVisibility = DefaultBoolean.Default;
+		public DefaultBoolean LabelsVisibility { get { return labelsVisibility; } set { labelsVisibility = value; (this as Series)?.Owner?.Invalidate(); } }
 		public PointOptions LegendPointOptions { get; } = new PointOptions();
 		public PointOptions PointOptions { get; } = new PointOptions();
 		public string ToolTipPointPattern { get; set; }
@@ -614,7 +615,7 @@ namespace DevExpress.XtraCharts
 	}
 	public class CrosshairElement
 	{
-		internal CrosshairElement(Series s, SeriesPoint p, string text, Color color) { Series = s; SeriesPoint = p; LabelElement = new CrosshairLabelElement { Text = text, MarkerColor = color }; }
+		internal CrosshairElement(Series s, SeriesPoint p, string text, Color color) { Series = s; SeriesPoint = p; LabelElement = new CrosshairLabelElement { Text = text, MarkerColor = color }; AxisLabelElement.AxisValue = p.Values.Length > 0 ? p.Values[0] : 0d; }
 		public Series Series { get; }
 		public SeriesPoint SeriesPoint { get; }
 		public CrosshairLabelElement LabelElement { get; }
@@ -865,12 +866,14 @@ namespace DevExpress.XtraCharts
 				{
 					var p = pts[i];
 					float sweep = (float)(p.Values[0] / total * 360);
-					var c = PointColor(s, p, Palette[(i + PaletteBaseColorNumber) % Palette.Length], s.Label.Format(p, s, p.Values[0] / total), out string text);
+					string format = s.Label.Format(p, s, p.Values[0] / total);
+					var c = PointColor(s, p, Palette[(i + PaletteBaseColorNumber) % Palette.Length], format, out string text);
 					using (var b = new SolidBrush(c)) g.FillPie(b, r.X, r.Y, r.Width, r.Height, start, sweep);
 					g.DrawPie(Pens.White, r.X, r.Y, r.Width, r.Height, start, sweep);
 					double mid = (start + sweep / 2) * Math.PI / 180;
 					var lp = new PointF(r.X + r.Width / 2 + (float)Math.Cos(mid) * d * 0.6f, r.Y + r.Height / 2 + (float)Math.Sin(mid) * d * 0.6f);
-					string label = s.LabelsVisibility == DefaultBoolean.False ? null : p.Argument + (string.IsNullOrEmpty(text) ? "" : ": " + text);
+					// A label text that the custom-draw handler set replaces the whole label.
+					string label = s.LabelsVisibility == DefaultBoolean.False ? null : text != format ? text : p.Argument + (string.IsNullOrEmpty(text) ? "" : ": " + text);
 					if (label != null) { var sz = g.MeasureString(label, s.Label.Font); g.DrawString(label, s.Label.Font, Brushes.Black, lp.X - sz.Width / 2, lp.Y - sz.Height / 2); }
 					drawn.Add(Tuple.Create(s, p, lp, c));
 					start += sweep;

@@ -87,7 +87,17 @@ namespace DevExpress.XtraGrid
 			Grid.DoubleClick += (s, e) => OnDoubleClick(e);
 			Grid.Click += (s, e) => OnClick(e);
 			Grid.KeyDown += (s, e) => OnKeyDown(e);
+			// A row focused before the grid is first drawn (at its first, small size) would scroll it for good: the focus
+			// is applied to the grid once it is drawn at its laid-out size.
+			Grid.Paint += (s, e) =>
+			{
+				if (Drawn) return;
+				Drawn = true;
+				if (mainView is ColumnView v && v.IsValidRowHandle(v.FocusedRowHandle)) BeginInvoke(new Action(() => v.FocusedRowHandle = v.FocusedRowHandle));
+			};
 		}
+		internal bool Drawn;
+		internal bool Undrawn => Grid.IsHandleCreated && !Drawn;
 		public object DataSource { get { return dataSource; } set { dataSource = value; (mainView as ColumnView)?.Populate(); } }
 		public BaseView MainView
 		{
@@ -329,7 +339,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int FocusedRowHandle
 		{
 			get { return focused; }
-			set { var g = Grid; if (g != null && value >= 0 && value < g.Rows.Count && g.Columns.Count > 0) g.CurrentCell = g.Rows[value].Cells[Math.Max(0, g.CurrentCell?.ColumnIndex ?? 0)]; else SetFocused(value); }
+			set { var g = Grid; if (g != null && !GridControl.Undrawn && value >= 0 && value < g.Rows.Count && g.Columns.Count > 0) g.CurrentCell = g.Rows[value].Cells[Math.Max(0, g.CurrentCell?.ColumnIndex ?? 0)]; SetFocused(value); }
 		}
 		void SetFocused(int handle)
 		{
@@ -548,7 +558,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				if (rows.Count > 0 && vis.Length > 0)
 				{
 					int f = prevFocus >= 0 && prevFocus < rows.Count ? prevFocus : 0;
-					g.CurrentCell = g.Rows[f].Cells[0];
+					if (!GridControl.Undrawn) g.CurrentCell = g.Rows[f].Cells[0];
 					SetFocused(f);
 				}
 				else SetFocused(GridControl.InvalidRowHandle);
@@ -559,7 +569,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal override void OnAttach(GridControl control)
 		{
 			var g = control.Grid;
-			g.CurrentCellChanged += (s, e) => { if (!populating && Grid == g && (g.CurrentCell != null || g.Rows.Count == 0)) SetFocused(g.CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle); };
+			g.CurrentCellChanged += (s, e) => { if (!populating && Grid == g && !control.Undrawn && (g.CurrentCell != null || g.Rows.Count == 0)) SetFocused(g.CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle); };
 			g.SelectionChanged += (s, e) => { if (!populating && Grid == g) SelectionChanged?.Invoke(this, EventArgs.Empty); };
 			g.CellBeginEdit += (s, e) => { if (Grid != g) return; var a = new CancelEventArgs(); ShowingEditor?.Invoke(this, a); e.Cancel = a.Cancel; };
 			g.EditingControlShowing += (s, e) => { if (Grid == g) ShownEditor?.Invoke(this, EventArgs.Empty); };

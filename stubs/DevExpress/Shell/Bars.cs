@@ -111,6 +111,9 @@ namespace DevExpress.XtraBars
 			bool available = Visibility != BarItemVisibility.Never && Visibility != BarItemVisibility.OnlyInCustomizing && (!(v.Tag is BarItemLink l) || l.Visible);
 			// A strip lays out again only when told: an item shown or hidden later (the status bar's progress) needs it.
 			if (v.Available != available) { v.Available = available; v.Owner?.PerformLayout(); }
+			// The separator that Fill put before a link beginning a group shows only with its item.
+			int index = v.Owner?.Items.IndexOf(v) ?? -1;
+			if (index > 0 && v.Owner.Items[index - 1] is ToolStripSeparator separator) separator.Available = available;
 			v.ToolTipText = Hint;
 			var img = GetImage();
 			if (img != null) v.Image = img;
@@ -136,8 +139,11 @@ namespace DevExpress.XtraBars
 			foreach (var link in links)
 			{
 				if (link.Item == null) continue;
-				if (link.BeginGroup && target.Count > 0) target.Add(new ToolStripSeparator());
-				target.Add(link.Item.CreateView(link, inMenu));
+				var separator = link.BeginGroup && target.Count > 0 ? new ToolStripSeparator() : null;
+				if (separator != null) target.Add(separator);
+				var view = link.Item.CreateView(link, inMenu);
+				target.Add(view);
+				if (separator != null) separator.Available = view.Available;
 			}
 			foreach (var v in target.Cast<ToolStripItem>().Where(i => i.Alignment == ToolStripItemAlignment.Right).Reverse().ToList()) { target.Remove(v); target.Add(v); }
 		}

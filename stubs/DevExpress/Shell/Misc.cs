@@ -384,10 +384,33 @@ namespace DevExpress.Utils
 			if (owner != null) Bounds = new Rectangle(Options.HorzIndent, 0, Math.Max(50, owner.ClientSize.Width - 2 * Options.HorzIndent), Height);
 			Visible = true;
 			BringToFront();
+			if (Options.CloseOnOuterClick && outerClick == null) Application.AddMessageFilter(outerClick = new OuterClick(this));
 			Shown?.Invoke(this, EventArgs.Empty);
 		}
 
-		public void HidePopup() { Visible = false; Hidden?.Invoke(this, EventArgs.Empty); }
+		public void HidePopup()
+		{
+			if (outerClick != null) { Application.RemoveMessageFilter(outerClick); outerClick = null; }
+			Visible = false;
+			Hidden?.Invoke(this, EventArgs.Empty);
+		}
+
+		OuterClick outerClick;
+
+		/// <summary>Hides the panel on a mouse press outside it, as CloseOnOuterClick asks.</summary>
+		sealed class OuterClick : IMessageFilter
+		{
+			readonly FlyoutPanel panel;
+			public OuterClick(FlyoutPanel panel) { this.panel = panel; }
+			public bool PreFilterMessage(ref Message m)
+			{
+				const int LeftButtonDown = 0x201, NonClientLeftButtonDown = 0xA1;
+				if (m.Msg != LeftButtonDown && m.Msg != NonClientLeftButtonDown) return false;
+				var target = Control.FromChildHandle(m.HWnd);
+				if (target != null && target != panel && !panel.Contains(target)) panel.HidePopup();
+				return false;
+			}
+		}
 	}
 
 	public class FlyoutPanelControl : Panel, ISupportInitialize
