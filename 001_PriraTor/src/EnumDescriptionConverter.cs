@@ -1,4 +1,4 @@
-// Shows an enum value as the text of its [Description] attribute and reads it back; values without one show their name.
+// Shows an enum value as the text of its [Description] attribute and reads it back; values without one show their first declared name.
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -14,10 +14,13 @@ public class EnumDescriptionConverter : EnumConverter
     {
         if (destinationType == typeof(string) && value != null && value.GetType().IsEnum)
         {
-            FieldInfo field = value.GetType().GetField(value.ToString());
+            // The first name declared for the value: an enum with aliases gives ToString whichever name the runtime picks.
+            FieldInfo field = Array.Find(value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static), f => Equals(f.GetValue(null), value));
             DescriptionAttribute attribute = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
             if (attribute != null)
                 return attribute.Description;
+            if (field != null)
+                return field.Name;
         }
         return base.ConvertTo(context, culture, value, destinationType);
     }

@@ -341,8 +341,6 @@ namespace PriraTor.DomainModel
 
                 var openPositions = this.CreateOpenPositions(source.Where(p => !p.IsClosed && p.AccountID == account.ID), endDate);
 
-                decimal leverageAmount = 0;
-
                 var netProfit = source
                     .Where(p => p.IsClosed && p.AccountID == account.ID)
                     .Select(p => p.NetProfitInBase)
@@ -379,7 +377,7 @@ namespace PriraTor.DomainModel
 
                     if (accountSize != 0)
                     {
-                        var totalLeverage = Math.Round((leverageAmount / accountSize), 2);
+                        var totalLeverage = Math.Round((grossExposure / accountSize), 2);
                         statsCollection[StringResources.GetGsTotalLeverage()] = new ValueHolder(totalLeverage.ToString("P", currentCulture));
                     }
                 }

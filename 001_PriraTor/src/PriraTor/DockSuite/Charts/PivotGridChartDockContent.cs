@@ -95,7 +95,7 @@ namespace PriraTor.DockSuite.Charts
         {
             // Zero counts as profit. The value is unboxed straight to decimal, so the series
             // point's first value must hold a boxed decimal.
-            if ((decimal)e.SeriesPoint.Values[0] >= 0m && this._Settings.ColoringState != TreeState.Default)
+            if ((decimal)e.SeriesPoint.Values[0] >= 0m)
             {
                 e.SeriesDrawOptions.Color = ((this._Settings.ColoringState == TreeState.Default) ? ((LookAndFeelSettings)this._SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).ProfitColor : this._Settings.ProfitColor);
                 return;
