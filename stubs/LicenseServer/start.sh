@@ -14,9 +14,11 @@ if [ ! -f $out/server.pfx ]; then
 	openssl pkcs12 -export -in $out/server.crt -inkey $out/server.key -out $out/server.pfx -passout pass: \
 		-keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
 fi
-# cert-sync's first pass only drops an older certificate of the same name (another checkout's); the second adds this one.
-cert-sync --user $out/server.crt >/dev/null
-cert-sync --user $out/server.crt >/dev/null
+# cert-sync keeps only the certificates of the list it is given, so the list holds every stand-in's; its first pass
+# drops a same-named certificate another checkout left, the second adds this one.
+cat ../*/bin/Debug/server.crt > $out/trusted.crt
+cert-sync --user $out/trusted.crt >/dev/null
+cert-sync --user $out/trusted.crt >/dev/null
 grep -q "license.journal-service.example" /etc/hosts || echo "127.0.0.1 $hosts" >> /etc/hosts
 if [ -f $out/server.pid ] && kill -0 "$(cat $out/server.pid)" 2>/dev/null; then exit 0; fi
 nohup mono $out/LicenseServer.exe $out/server.pfx > $out/server.log 2>&1 &

@@ -16,9 +16,11 @@ if [ ! -f $out/server.pfx ] || [ "$(cat $out/server.hosts 2>/dev/null)" != "$hos
 		-keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
 	echo "$hosts" > $out/server.hosts
 fi
-# cert-sync's first pass only drops an older certificate of the same name (another checkout's); the second adds this one.
-cert-sync --user $out/server.crt >/dev/null
-cert-sync --user $out/server.crt >/dev/null
+# cert-sync keeps only the certificates of the list it is given, so the list holds every stand-in's; its first pass
+# drops a same-named certificate another checkout left, the second adds this one.
+cat ../*/bin/Debug/server.crt > $out/trusted.crt
+cert-sync --user $out/trusted.crt >/dev/null
+cert-sync --user $out/trusted.crt >/dev/null
 for h in $hosts; do
 	sed -i "/[[:space:]]$h\$/d" /etc/hosts
 	echo "$address $h" >> /etc/hosts

@@ -104,5 +104,26 @@ namespace PriraTor.Tests.Program
             Assert.Equal(ProfitOrLoss.Loss, read.ProfitOrLossSettings.Include.GetItems().Single());
             Assert.Equal(TimeSpan.FromDays(20), read.DurationSettings.Exclude.GetItems().Single().GetTo());
         }
+
+        [Fact]
+        public void TotalLeverageIsTheOpenExposureOverTheLastEquity()
+        {
+            var account = _c.Resolve<IAccountDatabaseService>().Create("LEV", "", "LEV", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = _c.Resolve<IInstrumentDatabaseService>().Create("LEV", "LEV", "LEV", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            _c.Resolve<ITradeDatabaseService>().Create(100, 10, new DateTime(2021, 4, 1), "LEV1", 0, "", instrument, 0, account, 1);
+            _c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+            _c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 4, 1), 4000, account.ID);
+            // The figures are formatted in the base currency's culture, which AppState finds through the services
+            // AppState.Initialize gives it.
+            var appState = typeof(SettingsForm).Assembly.GetType("AppState");
+            appState.GetField("settingsService", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, _c.Resolve<ISettingsService>());
+            appState.GetField("accountService", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, _c.Resolve<IAccountDatabaseService>());
+            var filter = new FilterSettings(null, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IAccountDatabaseService>(), null, _c.Resolve<PriraTor.View.IViewFactory>());
+
+            var statistics = filter.CreateGeneralStatistics(_c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID).ToArray(), true, new DateTime(2021, 4, 2));
+
+            var leverage = (ValueHolder)statistics.Single(a => a.Key.ID == account.ID).Value[StringResources.GetGsTotalLeverage()];
+            Assert.Equal("25.00 %", leverage.ReadOnlyValue);
+        }
     }
 }
