@@ -20,7 +20,8 @@ cat ../*/bin/Debug/server.crt > $out/trusted.crt
 cert-sync --user $out/trusted.crt >/dev/null
 cert-sync --user $out/trusted.crt >/dev/null
 grep -q "license.journal-service.example" /etc/hosts || echo "127.0.0.1 $hosts" >> /etc/hosts
-if [ -f $out/server.pid ] && kill -0 "$(cat $out/server.pid)" 2>/dev/null; then exit 0; fi
+# The server of another checkout would hold the port with a certificate no longer trusted.
+pkill -f "LicenseServer.exe" && sleep 1 || true
 nohup mono $out/LicenseServer.exe $out/server.pfx > $out/server.log 2>&1 &
 echo $! > $out/server.pid
 sleep 1

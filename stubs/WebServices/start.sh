@@ -25,7 +25,8 @@ for h in $hosts; do
 	sed -i "/[[:space:]]$h\$/d" /etc/hosts
 	echo "$address $h" >> /etc/hosts
 done
-if [ -f $out/server.pid ] && kill -0 "$(cat $out/server.pid)" 2>/dev/null; then kill "$(cat $out/server.pid)"; sleep 1; fi
+# The server of another checkout (the CI's clean clone, say) would hold the ports with a certificate no longer trusted.
+pkill -f "WebServices.exe" && sleep 1 || true
 nohup mono $out/WebServices.exe $out/server.pfx > $out/server.log 2>&1 &
 echo $! > $out/server.pid
 sleep 1
