@@ -23,5 +23,4 @@ grep -q "license.journal-service.example" /etc/hosts || echo "127.0.0.1 $hosts" 
 # The server of another checkout would hold the port with a certificate no longer trusted.
 pkill -f "LicenseServer.exe" && sleep 1 || true
 nohup mono $out/LicenseServer.exe $out/server.pfx > $out/server.log 2>&1 &
-echo $! > $out/server.pid
 sleep 1

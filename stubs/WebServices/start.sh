@@ -28,5 +28,4 @@ done
 # The server of another checkout (the CI's clean clone, say) would hold the ports with a certificate no longer trusted.
 pkill -f "WebServices.exe" && sleep 1 || true
 nohup mono $out/WebServices.exe $out/server.pfx > $out/server.log 2>&1 &
-echo $! > $out/server.pid
 sleep 1
