@@ -20,7 +20,11 @@ cat ../*/bin/Debug/server.crt > $out/trusted.crt
 cert-sync --user $out/trusted.crt >/dev/null
 cert-sync --user $out/trusted.crt >/dev/null
 grep -q "license.journal-service.example" /etc/hosts || echo "127.0.0.1 $hosts" >> /etc/hosts
-# The server of another checkout would hold the port with a certificate no longer trusted.
-pkill -f "LicenseServer.exe" && sleep 1 || true
+# The server a start of this script left running, from any checkout (the CI's clean clone, say), would hold the
+# ports with a certificate no longer trusted: its pid is kept in one fixed file outside the checkout.
+pidfile=/tmp/stand-in-license-server.pid
+pid=$(cat $pidfile 2>/dev/null || true)
+if [ -n "$pid" ] && grep -qa "LicenseServer.exe" /proc/$pid/cmdline 2>/dev/null; then kill $pid; sleep 1; fi
 nohup mono $out/LicenseServer.exe $out/server.pfx > $out/server.log 2>&1 &
+echo $! > $pidfile
 sleep 1

@@ -25,7 +25,11 @@ for h in $hosts; do
 	sed -i "/[[:space:]]$h\$/d" /etc/hosts
 	echo "$address $h" >> /etc/hosts
 done
-# The server of another checkout (the CI's clean clone, say) would hold the ports with a certificate no longer trusted.
-pkill -f "WebServices.exe" && sleep 1 || true
+# The server a start of this script left running, from any checkout (the CI's clean clone, say), would hold the
+# ports with a certificate no longer trusted: its pid is kept in one fixed file outside the checkout.
+pidfile=/tmp/stand-in-web-services.pid
+pid=$(cat $pidfile 2>/dev/null || true)
+if [ -n "$pid" ] && grep -qa "WebServices.exe" /proc/$pid/cmdline 2>/dev/null; then kill $pid; sleep 1; fi
 nohup mono $out/WebServices.exe $out/server.pfx > $out/server.log 2>&1 &
+echo $! > $pidfile
 sleep 1
