@@ -366,8 +366,8 @@ namespace PriraTor.ServiceModel
         }
 
         /// <summary>
-        /// Stores the choice on the master account and drops the active plugin only when the ID
-        /// actually changes, so setting the same module again does nothing.
+        /// Stores the choice on the master account and disconnects and drops the active plugin only
+        /// when the ID actually changes, so setting the same module again does nothing.
         /// </summary>
         public void SetHistoricalPlugin(string pluginId)
         {
@@ -376,6 +376,7 @@ namespace PriraTor.ServiceModel
             {
                 account.HistoricalDataModule = pluginId;
                 _accountDatabaseService.Update(account);
+                _dataFeedPlugin?.Disconnect();
                 _dataFeedPlugin = null;
                 QuoteDownloadModuleChanged?.Invoke(this, new EventArgs());
             }

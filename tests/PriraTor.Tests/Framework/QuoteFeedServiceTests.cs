@@ -1,5 +1,7 @@
-// A data feed's downloaded bars, published as the plugins publish them, reach the journal's price history.
+// A data feed's downloaded bars, published as the plugins publish them, reach the journal's price history; after a
+// switch of the quote module only the new module downloads.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Autofac;
@@ -7,6 +9,7 @@ using PriraTor.Common;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
+using PriraTor.Framework.ModelExtension;
 using PriraTor.Plugin.Model;
 using PriraTor.ServiceModel;
 using Xunit;
@@ -30,6 +33,34 @@ namespace PriraTor.Tests.Framework
             var prices = c.Resolve<IPriceHistoryDatabaseService>();
             for (var i = 0; i < 100 && prices.GetByInstrumentID(instrument.ID).Length == 0; i++) Thread.Sleep(100);
             Assert.Equal(11m, prices.GetByInstrumentID(instrument.ID).Single().Close);
+        }
+
+        // Quotes > Select quotes import module, then Update price history, against the price stand-ins (stubs/start.sh):
+        // Stooq, plugged in as Program registers the Plugins folder, updates AAPL; after Google Finance is chosen, MSFT's
+        // days come from Google alone.
+        [Fact]
+        public void AfterTheQuoteModuleIsSwitchedOnlyTheNewModuleDownloads()
+        {
+            using (var scope = _journal.Container.BeginLifetimeScope(b => b.RegisterAssemblyTypes(typeof(Stooq.Stooqdownloader).Assembly, typeof(YahooEOD.SetupXtraForm).Assembly)
+                .Where(t => t.GetInterfaces().Any(i => i.Name == "IDataFeedPlugin")).As(t => t.GetInterfaces().First(i => i.Name == "IDataFeedPlugin"))))
+            {
+                scope.Resolve<IAccountDatabaseService>().Create("Master", "", "Master", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+                var instruments = scope.Resolve<IInstrumentDatabaseService>();
+                Func<string, InstrumentExt[]> stock = t => new[] { instruments.Create(t, t, t, "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m) };
+                var feed = scope.Resolve<IQuoteFeedService>();
+                var bars = new List<IPriceHistory>();
+                ((PriraTor.Common.Interfaces.IStockChartDataProvider)feed).HistoricalDataStream.Subscribe(bars.Add);
+
+                feed.SetHistoricalPlugin("Stooq_EOD");
+                feed.StartDownload(stock("AAPL"), false, false);
+                feed.SetHistoricalPlugin("GOOGLE_FINANCE");
+                var msft = stock("MSFT");
+                feed.StartDownload(msft, false, false);
+
+                var days = bars.Where(p => p.InstrumentID == msft[0].ID).Select(p => p.Date).ToArray();
+                Assert.NotEmpty(days);
+                Assert.Equal(days.Distinct().Count(), days.Length);
+            }
         }
     }
 }
