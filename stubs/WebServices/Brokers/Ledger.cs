@@ -1,5 +1,5 @@
-// Part of the broker stand-ins (IbFlex.cs, Oanda.cs, Questrade.cs, RandomCapital.cs): reads ledger.csv, the accounts,
-// instruments, trades, cash movements, daily prices and Flex queries they answer from, and works out what the four
+// Part of the broker stand-ins (IbFlex.cs, Oanda.cs, Questrade.cs, RandomCapital.cs, Fxcm.cs): reads ledger.csv, the accounts,
+// instruments, trades, cash movements, daily prices and Flex queries they answer from, and works out what the five
 // share: an account's trades and cash in a date range, the lots each trade opens or closes (first in, first out) and
 // the positions still open. The file is read again on every request, so an edit counts at once.
 using System;
@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace WebServices.Brokers
 {
-	public class LedgerAccount { public string Broker, Id, Name, Currency; }
+	public class LedgerAccount { public string Broker, Id, Name, Currency, User, Password; }
 	public class LedgerInstrument { public string Symbol, Description, Type, Currency, Exchange; public decimal Multiplier; public int Id; }
 	public class LedgerTrade { public string Account, Id, Symbol; public DateTime Time; public decimal Quantity, Price, Commission; public LedgerInstrument Instrument; }
 	public class LedgerCash { public string Account, Type, Description, Symbol; public DateTime Time; public decimal Amount; }
@@ -39,7 +39,7 @@ namespace WebServices.Brokers
 				string[] f = line.Split(',').Select(s => s.Trim()).ToArray();
 				switch (f[0])
 				{
-					case "account": ledger.Accounts.Add(new LedgerAccount { Broker = f[1], Id = f[2], Name = f[3], Currency = f[4] }); break;
+					case "account": ledger.Accounts.Add(new LedgerAccount { Broker = f[1], Id = f[2], Name = f[3], Currency = f[4], User = f.Length > 5 ? f[5] : null, Password = f.Length > 6 ? f[6] : null }); break;
 					case "instrument": ledger.Instruments.Add(new LedgerInstrument { Symbol = f[1], Description = f[2], Type = f[3], Currency = f[4], Exchange = f[5], Multiplier = Number(f[6]), Id = 1000 + ledger.Instruments.Count }); break;
 					case "trade": ledger.Trades.Add(new LedgerTrade { Account = f[1], Id = f[2], Time = Time(f[3]), Symbol = f[4], Quantity = Number(f[5]), Price = Number(f[6]), Commission = Number(f[7]) }); break;
 					case "cash": ledger.Cash.Add(new LedgerCash { Account = f[1], Time = Time(f[2]), Type = f[3], Amount = Number(f[4]), Description = f[5], Symbol = f.Length > 6 ? f[6] : "" }); break;
