@@ -461,7 +461,7 @@ namespace PriraTor.MetaTrader4
                 if (stopPrice != decimal.Zero)
                 {
                     var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
-                        tradeType, "OTC", DateTime.MinValue, OptionType.Call,
+                        tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_stop", Order.OrdrType.Stop, stopPrice, exitTime, trade1.TransactionID);
                     statement.Orders.Add(order);
                 }
@@ -469,7 +469,7 @@ namespace PriraTor.MetaTrader4
                 if (targetPrice != decimal.Zero)
                 {
                     var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
-                        tradeType, "OTC", DateTime.MinValue, OptionType.Call,
+                        tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_target", Order.OrdrType.Limit, targetPrice, exitTime, trade1.TransactionID);
                     statement.Orders.Add(order);
                 }
@@ -631,7 +631,7 @@ namespace PriraTor.MetaTrader4
 
                 // The current price of an open position is recorded at the statement end date. It
                 // is taken from the order's close price.
-                var instrumentPrice = new InstrumentPrice(statement.EndDate, ticker, ticker, multiplier, currency, tradeType, DateTime.MinValue, OptionType.Call, decimal.Zero, ticket, exitPrice, conversionRate, ticker);
+                var instrumentPrice = new InstrumentPrice(statement.EndDate, ticker, ticker, multiplier, currency, tradeType, DateTime.MinValue, OptionType.Unknown, decimal.Zero, ticket, exitPrice, conversionRate, ticker);
                 statement.InstrumentPrices.Add(instrumentPrice);
 
                 if (swaps != decimal.Zero)
@@ -655,7 +655,7 @@ namespace PriraTor.MetaTrader4
                 if (stopPrice != decimal.Zero)
                 {
                     var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
-                        tradeType, "OTC", DateTime.MinValue, OptionType.Call,
+                        tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_stop", Order.OrdrType.Stop, stopPrice, DateTime.MaxValue, trade1.TransactionID);
                     statement.Orders.Add(order);
                 }
@@ -663,7 +663,7 @@ namespace PriraTor.MetaTrader4
                 if (targetPrice != decimal.Zero)
                 {
                     var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
-                        tradeType, "OTC", DateTime.MinValue, OptionType.Call,
+                        tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_target", Order.OrdrType.Limit, targetPrice, DateTime.MaxValue, trade1.TransactionID);
                     statement.Orders.Add(order);
                 }

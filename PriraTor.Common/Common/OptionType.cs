@@ -4,8 +4,8 @@ namespace PriraTor.Common
     public enum OptionType
     {
         None = 0, NONE = None, NotAnOption = None, NoOption = None, NotApplicable = None, NA = None, Underlying = None,
+        Unknown = None, Undefined = None,
         Call = 1, CALL = Call, Buy = Call,
         Put = 2, PUT = Put, Sell = Put,
-        Unknown = 3, Undefined = Unknown,
     }
 }

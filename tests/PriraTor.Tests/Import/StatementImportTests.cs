@@ -130,6 +130,8 @@ namespace PriraTor.Tests.Import
             Assert.Equal(new[] { "EURUSD", "GBPUSD" }, trades.Select(t => t.Instrument.Ticker).Distinct());
             Assert.Equal(3, account.Positions.Count(p => p.IsClosed));
             Assert.Contains(account.CashTransactions, c => c.Value == 10000m);
+            // The stop and target orders sit on the instrument of the trade they belong to.
+            Assert.All(_c.Resolve<IOrderDatabaseService>().GetByAccountID(account.ID), o => Assert.Equal(trades.Single(t => t.ID == o.BindOpenTradeID).Instrument.ID, o.InstrumentID));
         }
 
         private sealed class UiServices : PluginServices, IUIFeedbackService

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using Autofac;
 using PriraTor.Common;
+using PriraTor.Framework.DbServices;
 using PriraTor.Plugin.Model;
 using PriraTor.Tests.Framework;
 using Xunit;
@@ -28,7 +30,8 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal("GBP_USD:5000", import.OpenPositions);
             Assert.Equal(50m, import.Account.Positions.Single(p => p.IsClosed).Profit);
             Assert.Equal(new[] { 10000m, -0.35m }, import.Cash);
-            Assert.Equal(10, import.Prices("EUR_USD"));
+            // The daily prices sit on the instrument of the pair's trades.
+            Assert.Equal(10, _Journal.Container.Resolve<IPriceHistoryDatabaseService>().GetByInstrumentID(import.Account.Trades.First().Instrument.ID).Length);
         }
 
         [Fact]
