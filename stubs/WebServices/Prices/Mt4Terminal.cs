@@ -1,8 +1,9 @@
 // Stands in for the MT4 terminal (with its MtApi expert) that 016's MT4Connector reaches through stubs/MtApi on the
 // bridge port 8222, in that stub's line format: one call a line, one answer a line ("!text" for a failure). It answers
-// the account, the order pools and the daily bar series that 015 asks for: orders come from the ledger
-// Prices/Mt4Ledger.csv (one order a line; no close time = an open order, the rest the history), bars from the bar store
-// (BarStore.cs), newest first as a terminal's series are. A symbol the store lacks fails as unknown (error 4106).
+// the account, the order pools and the daily bar series that 015 asks for: the account and the orders come from the
+// ledger Prices/Mt4Ledger.csv (one order a line with its account; no close time = an open order, the rest the history),
+// bars from the bar store (BarStore.cs), newest first as a terminal's series are. A symbol the store lacks fails as
+// unknown (error 4106).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,8 +16,6 @@ namespace WebServices
 	{
 		private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 		private const string DateFormat = "yyyy.MM.dd HH:mm:ss";
-		private const int AccountNumber = 1234567;
-		private const string AccountCurrency = "USD";
 		private static readonly string[] Types = { "buy", "sell", "buy limit", "sell limit", "buy stop", "sell stop", "balance", "credit" };
 
 		public IEnumerable<int> Ports => new[] { 8222 };
@@ -51,8 +50,9 @@ namespace WebServices
 			Func<string, List<string[]>> pool = p => ledger.Where(o => (o[8].Length > 0) == (p == "1")).ToList();
 			switch (f[0])
 			{
-				case "AccountNumber": return AccountNumber.ToString(Inv);
-				case "AccountCurrency": return AccountCurrency;
+				// The account of the orders: every line names it.
+				case "AccountNumber": return ledger[0][15];
+				case "AccountCurrency": return ledger[0][16];
 				case "AccountEquity": return Number(ledger.Sum(o => decimal.Parse(o[10], Inv) + decimal.Parse(o[11], Inv) + decimal.Parse(o[12], Inv)));
 				case "OrdersTotal": return pool("0").Count.ToString(Inv);
 				case "OrdersHistoryTotal": return pool("1").Count.ToString(Inv);
