@@ -15,7 +15,7 @@ namespace ExcelBasedImporters
     /// Imports Rithmic order reports. Tables are split at the "Working Orders" and "Completed
     /// Orders" headings, and only completed orders become trades.
     /// </summary>
-    public class Rithmic : ExcelImporterBaseClass
+    public class Rithmic : ExcelImporterBaseClass, IImportPlugin
     {
         #region Private Fields
 
@@ -146,9 +146,10 @@ namespace ExcelBasedImporters
                                 if (m.Success)
                                 {
                                     int monthCode = FutureContracts.GetMonthByCode(m.Groups["month"].Value[0]);
-                                    // A single year digit is mapped into the 2010s, so "7" becomes
-                                    // 2017. If the symbol does not match the pattern, the
-                                    // expiration stays at MaxValue.
+                                    // A single year digit is taken in the decade of the trade date,
+                                    // or in the next one when that year is already past: "1" traded
+                                    // in 2021 gives 2021, "0" gives 2030. If the symbol does not
+                                    // match the pattern, the expiration stays at MaxValue.
                                     int yearCode = int.Parse(m.Groups["year"].Value) + date.Year / 10 * 10;
                                     if (yearCode < date.Year) yearCode += 10;
                                     expirationDate = FutureContracts.GetExpirationDate(symbol, monthCode, yearCode, contract.ExpirationMethod);
@@ -197,6 +198,16 @@ namespace ExcelBasedImporters
         private decimal _Commission = 0m;
 
         #endregion
+
+        /// <summary>
+        /// The commission stored by the setup is read back when the plugin is initialised.
+        /// </summary>
+        void IImportPlugin.Initialize(ImportContext services)
+        {
+            _ImportContext = services;
+            decimal.TryParse(services.SecureContainer.GetData(_CommissionKey), out _Commission);
+        }
+
         /// <summary>
         /// Exposes a setup dialog for the per-contract commission used on every Rithmic trade.
         /// </summary>
