@@ -394,7 +394,7 @@ namespace ExcelBasedImporters
 						{
 							// normal trade
 							Statement.Trade t = new Statement.Trade(iReal,
-								date, quantity2, price, commission,
+								date, quantity2, price, commission + fees,
 								"", rowStr);
 							statement.Add(t);
 							_LastInsertedTrades[symbol] = t;
