@@ -31,6 +31,8 @@ namespace PriraTor.Tests.Plugins
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
             File.WriteAllText(path, content, new UTF8Encoding(false));
+            // Mono's dialog opens on the desktop when the folder it remembers is gone, and stops on a message if that is missing.
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Desktop"));
             EventHandler fill = null;
             fill = (s, e) =>
             {
