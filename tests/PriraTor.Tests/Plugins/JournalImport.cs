@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Autofac;
 using PriraTor.Common.Feedback;
 using PriraTor.Common.Import;
@@ -43,6 +44,21 @@ namespace PriraTor.Tests.Plugins
             foreach (var statement in statements)
                 Store(_c, Account, plugin, ImportContext, statement);
             return statements;
+        }
+
+        /// <summary>Answers the next dialog of type T that matches, once it is open, as a user does.</summary>
+        public static void Answer<T>(Func<T, bool> match, Action<T> answer) where T : Form
+        {
+            EventHandler fill = null;
+            fill = (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(match);
+                if (form == null)
+                    return;
+                Application.Idle -= fill;
+                answer(form);
+            };
+            Application.Idle += fill;
         }
 
         /// <summary>The context the program gives a plugin of the account.</summary>

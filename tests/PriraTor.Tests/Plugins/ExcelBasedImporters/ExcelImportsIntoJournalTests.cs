@@ -33,17 +33,11 @@ namespace PriraTor.Tests.Plugins
             File.WriteAllText(path, content, new UTF8Encoding(false));
             // Mono's dialog opens on the desktop when the folder it remembers is gone, and stops on a message if that is missing.
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Desktop"));
-            EventHandler fill = null;
-            fill = (s, e) =>
+            JournalImport.Answer<Form>(f => f.Text == "Open", form =>
             {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open");
-                if (form == null)
-                    return;
-                Application.Idle -= fill;
                 Program.FormDriver.Find<ComboBox>(form, b => b.GetType() == typeof(ComboBox) && b.Text == "").Text = path;
                 Program.FormDriver.Find<Button>(form, b => b.Text == "Open").PerformClick();
-            };
-            Application.Idle += fill;
+            });
             return path;
         }
 

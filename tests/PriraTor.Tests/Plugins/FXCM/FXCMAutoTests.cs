@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using System.Windows.Forms;
 using PriraTor.Tests.Framework;
 using Xunit;
@@ -14,22 +12,13 @@ namespace PriraTor.Tests.Plugins
 
         public FXCMAutoTests(JournalFixture journal) => _Journal = journal;
 
-        private static void Answer(string user, string password)
+        private static void Answer(string user, string password) => JournalImport.Answer<FXCM.LoginForm>(f => true, form =>
         {
-            EventHandler fill = null;
-            fill = (s, e) =>
-            {
-                var form = Application.OpenForms.OfType<FXCM.LoginForm>().FirstOrDefault();
-                if (form == null)
-                    return;
-                Application.Idle -= fill;
-                var boxes = Program.FormDriver.FindAll<TextBox>(form, b => true);
-                boxes[0].Text = user;
-                boxes[1].Text = password;
-                form.DialogResult = DialogResult.OK;
-            };
-            Application.Idle += fill;
-        }
+            var boxes = Program.FormDriver.FindAll<TextBox>(form, b => true);
+            boxes[0].Text = user;
+            boxes[1].Text = password;
+            form.DialogResult = DialogResult.OK;
+        });
 
         [Fact]
         public void ImportsTheLedgersTradesAndDepositIntoANewJournal()

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows.Forms;
 using PriraTor.Tests.Framework;
 using Xunit;
@@ -14,23 +13,14 @@ namespace PriraTor.Tests.Plugins
 
         public RandomImporterTests(JournalFixture journal) => _Journal = journal;
 
-        private static void Answer(string user, string password)
+        private static void Answer(string user, string password) => JournalImport.Answer<RandomCapital.UserDataXtraForm>(f => true, form =>
         {
-            EventHandler fill = null;
-            fill = (s, e) =>
-            {
-                var form = Application.OpenForms.OfType<RandomCapital.UserDataXtraForm>().FirstOrDefault();
-                if (form == null)
-                    return;
-                Application.Idle -= fill;
-                var boxes = Program.FormDriver.FindAll<TextBox>(form, b => true);
-                boxes[0].Text = user;
-                boxes[1].Text = password;
-                Program.FormDriver.Find<DateTimePicker>(form, d => true).Value = new DateTime(2026, 3, 1);
-                form.DialogResult = DialogResult.OK;
-            };
-            Application.Idle += fill;
-        }
+            var boxes = Program.FormDriver.FindAll<TextBox>(form, b => true);
+            boxes[0].Text = user;
+            boxes[1].Text = password;
+            Program.FormDriver.Find<DateTimePicker>(form, d => true).Value = new DateTime(2026, 3, 1);
+            form.DialogResult = DialogResult.OK;
+        });
 
         [Fact]
         public void ImportsTradesAndMoneyMovementsIntoANewJournal()
