@@ -167,17 +167,18 @@ public sealed partial class AddNewTradeForm : DevExpress.XtraEditors.XtraForm {
         if (this.shares.HasValue) {
             this.textEditShares.EditValue = this.shares.Value.ToString("G29");
         }
-        // The master account is the default choice. A matching instrument currency fixes the rate
-        // at 1; otherwise a rate lookup is queued.
-        if ((this.dataSource.MasterAccount() != null)) {
-            this.gridLookUpEdit2.EditValue = this.dataSource.MasterAccount().ID;
+        // The trade's account, or else the master account, is the default choice. A matching
+        // instrument currency fixes the rate at 1; otherwise a rate lookup is queued.
+        PriraTor.Framework.ModelExtension.AccountExt defaultAccount = (this.currentAccount ?? this.dataSource.MasterAccount());
+        if ((defaultAccount != null)) {
+            this.gridLookUpEdit2.EditValue = defaultAccount.ID;
             if (((this.currentInstrument != null) 
-                        && (this.dataSource.MasterAccount().BaseCurrency == this.currentInstrument.ISOCurrencySymbol))) {
+                        && (defaultAccount.BaseCurrency == this.currentInstrument.ISOCurrencySymbol))) {
                 this.textEditExchangeRate.EditValue = "1";
                 this.textEditExchangeRate.Enabled = false;
             }
             else {
-                this.Ensure(this.dataSource.MasterAccount());
+                this.Ensure(defaultAccount);
             }
         }
     }
@@ -438,17 +439,21 @@ public sealed partial class AddNewTradeForm : DevExpress.XtraEditors.XtraForm {
             return;
         }
         if ((this.currentInstrument != null)) {
-            PriraTor.Framework.ModelExtension.AccountExt account = this.dataSource.Load(((long)(this.gridLookUpEdit2.EditValue)));
-            this.Ensure(account);
+            PriraTor.Framework.ModelExtension.AccountExt account = null;
+            if ((this.gridLookUpEdit2.EditValue is long)) {
+                account = this.dataSource.Load(((long)(this.gridLookUpEdit2.EditValue)));
+            }
             // Matching currencies pin the rate at 1 and lock the field. A different currency
             // re-enables it so the queued or typed rate is used.
-            if ((this.currentInstrument.ISOCurrencySymbol == account.BaseCurrency)) {
+            if (((account != null) 
+                        && (this.currentInstrument.ISOCurrencySymbol == account.BaseCurrency))) {
                 this.textEditExchangeRate.EditValue = "1";
                 this.textEditExchangeRate.Enabled = false;
             }
             else {
                 this.textEditExchangeRate.Enabled = true;
             }
+            this.Ensure(account);
             // The last known daily close is fetched in the background and written over the price
             // field.
             ThreadPool.QueueUserWorkItem(this.LoadLastPrice);
@@ -480,10 +485,12 @@ public sealed partial class AddNewTradeForm : DevExpress.XtraEditors.XtraForm {
     private PriraTor.ServiceModel.CurrencyRateService GetCurrencyRateProgramQuery() {
         try {
             PriraTor.Framework.ModelExtension.AccountExt account = this.dataSource.Load(((long)(this.gridLookUpEdit2.EditValue)));
-            if ((this.currencyRateProgramQueries.ContainsKey(account) == false)) {
-                this.currencyRateProgramQueries[account] = new PriraTor.ServiceModel.CurrencyRateService(account, this.currencyRateSearch, this.settingsService, this.currencyRateDownloader);
+            lock (this.currencyRateProgramQueries) {
+                if ((this.currencyRateProgramQueries.ContainsKey(account) == false)) {
+                    this.currencyRateProgramQueries[account] = new PriraTor.ServiceModel.CurrencyRateService(account, this.currencyRateSearch, this.settingsService, this.currencyRateDownloader);
+                }
+                return this.currencyRateProgramQueries[account];
             }
-            return this.currencyRateProgramQueries[account];
         }
         catch {
             return null;
@@ -504,7 +511,9 @@ public sealed partial class AddNewTradeForm : DevExpress.XtraEditors.XtraForm {
                         var currencyMessge = service.GetCurrencyRate(((System.DateTime)(this.dateEditTradeDate.EditValue)), this.currentInstrument.ISOCurrencySymbol, account.BaseCurrency);
                         if ((currencyMessge.Message == PriraTor.Plugin.Import.CurrencyQueryResult.ExchangeFound)) {
                             AppState.InvokeOnUi(() => {
-                                this.textEditExchangeRate.EditValue = currencyMessge.Value.ToString();
+                                if (this.textEditExchangeRate.Enabled) {
+                                    this.textEditExchangeRate.EditValue = currencyMessge.Value.ToString();
+                                }
                             });
                         }
                     }
