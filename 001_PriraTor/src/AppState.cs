@@ -285,7 +285,7 @@ internal static partial class AppState
         SettingExt setting = settingService.GetByName( persistLayoutKey );
         if( setting != null )
         {
-            using( FileStream s = File.OpenWrite( filename ) )
+            using( FileStream s = File.Create( filename ) )
             {
             s.Write(
     setting.Value,
@@ -309,11 +309,11 @@ internal static partial class AppState
                     formatter.Binder = binder;
                     state = (SavedState)formatter.Deserialize(m);
                 }
-                using( FileStream s = File.OpenWrite( filename ) )
+                using( FileStream s = File.Create( filename ) )
                 {
                     s.Write( state.LayoutData, 0, state.LayoutData.Count() );
                 }
-                using( FileStream s = File.OpenWrite( AppendPostfix( filename, "tabbed" ) ) )
+                using( FileStream s = File.Create( AppendPostfix( filename, "tabbed" ) ) )
                 {
                     s.Write( state.PanelData, 0, state.PanelData.Count() );
                 }
@@ -323,12 +323,13 @@ internal static partial class AppState
 
     private static string AppendPostfix( string filename, string postfix )
     {
-        string[] parts = filename.Split( new char[] { '.' }, 2 );
+        string directory = Path.GetDirectoryName( filename ) ?? string.Empty;
+        string[] parts = Path.GetFileName( filename ).Split( new char[] { '.' }, 2 );
         if( parts.Count() == 1 )
         {
-            return string.Format( "{0}_{1}", parts[0], postfix );
+            return Path.Combine( directory, string.Format( "{0}_{1}", parts[0], postfix ) );
         }
-        return string.Format( "{0}_{1}.{2}", parts[0], postfix, parts[1] );
+        return Path.Combine( directory, string.Format( "{0}_{1}.{2}", parts[0], postfix, parts[1] ) );
     }
 
 
@@ -799,7 +800,7 @@ internal static partial class AppState
             catch
             {
                 UiFeedbackHost.GetUiFeedbackService().AddStatusText( "Culture not found: " + culture.EnglishName, MessageType.Error );
-                return new CultureInfo( "en-US" );
+                continue;
             }
         }
         return null;
