@@ -180,8 +180,19 @@ public sealed class AssignmentForm : XtraForm
         if (assignmentTradeList.Count != 0)
         {
             // CreateSplitPosition runs on a thread-pool thread. The button's DialogResult of OK
-            // closes the dialog without waiting for that work to finish.
-            ThreadPool.QueueUserWorkItem(CreateSplitPosition);
+            // closes the dialog without waiting for that work to finish, so an error is reported
+            // instead of escaping the thread-pool callback.
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                try
+                {
+                    CreateSplitPosition(state);
+                }
+                catch (Exception ex)
+                {
+                    UiFeedbackHost.ShowExceptionReport(ex);
+                }
+            });
         }
     }
 
@@ -735,7 +746,8 @@ public sealed class AssignmentForm : XtraForm
             splitEventDatabaseService.AssignTradeToSplitPosition(splitPosition, item.Trade, item.AssignedShares);
         }
         // Positions for the instrument are recalculated only after all assignments exist. Views
-        // are then notified via RaisePositionsChanged.
+        // are then notified via RaisePositionsChanged, which hands the change event to the UI
+        // thread.
         positionAssignmentService.RepartitionPositions(true,
             tradeView.Trade.Instrument);
         updateService.RaisePositionsChanged();
