@@ -64,10 +64,16 @@ public sealed class ClosePositionDialog : XtraForm
 	/// <summary>
 	/// The click starts the save on a thread-pool task and returns at once. Because buttonOk's
 	/// DialogResult is OK, the dialog closes without waiting, so the save can still be running
-	/// after it closes.
+	/// after it closes; an error in it is reported.
 	/// </summary>
 	private void buttonOk_Click(object sender, System.EventArgs e) {
-		System.Threading.Tasks.Task.Factory.StartNew(new System.Action(this.SaveTrades));
+		System.Threading.Tasks.Task.Factory.StartNew(() => {
+			try {
+				this.SaveTrades();
+			} catch (System.Exception ex) {
+				UiFeedbackHost.ShowExceptionReport(ex);
+			}
+		});
 	}
 
 	protected override void Dispose(bool disposing) {

@@ -423,8 +423,15 @@ public sealed class CustomPositionAssignmentForm : XtraForm
     private void AssignCandidates()
     {
         // Positions are applied before the change signal, so listeners reacting to it see the new
-        // assignments.
-        this.customPositionAssignmentService.Assign((AssignmentPositionCandidate[])this.gridControl.DataSource);
-        this.updateService.RaisePositionsChanged();
+        // assignments. The task is not observed, so an error is reported here.
+        try
+        {
+            this.customPositionAssignmentService.Assign((AssignmentPositionCandidate[])this.gridControl.DataSource);
+            this.updateService.RaisePositionsChanged();
+        }
+        catch (Exception ex)
+        {
+            UiFeedbackHost.ShowExceptionReport(ex);
+        }
     }
 }
