@@ -157,8 +157,8 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
     protected string PlainText;
 
     /// <summary>
-    /// Rebuilds the text and link list from the current Links, but the result stays in locals and
-    /// is not stored anywhere.
+    /// Rebuilds the text and link list from the current Links and stores them in PlainText and
+    /// LinkList.
     /// </summary>
     protected virtual void BuildSegments()
     {
@@ -182,6 +182,9 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
 
                 start += part.Text.Length;
             }
+
+            LinkList = links;
+            PlainText = text;
         }
     }
 
