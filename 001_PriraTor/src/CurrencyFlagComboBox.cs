@@ -90,7 +90,7 @@ public sealed class CurrencyFlagComboBox : ImageComboBoxEdit
 						// Builds the flag name from the region's English name. For example,
 						// "United States" becomes "flag_united_states.png". Names that differ from
 						// the image keys are remapped in NormalizeFlagFile.
-						entry.SetFlagFile("flag_" + regionInfo.EnglishName.ToLower().Replace(' ', '_') + ".png");
+						entry.SetFlagFile("flag_" + regionInfo.EnglishName.ToLowerInvariant().Replace(' ', '_') + ".png");
 						entry.SetCurrencyName(regionInfo.CurrencyEnglishName);
 						entry.SetSymbol(regionInfo.CurrencySymbol);
 						this.currencies[regionInfo.ISOCurrencySymbol] = entry;

@@ -351,7 +351,7 @@ public sealed class NewDatabaseControl : XtraUserControl
                 // and spaces become underscores. For example, "New Zealand" becomes
                 // "flag_new_zealand.png". A region whose name differs from the image key, even
                 // after FlagNameCorrection, gets no flag.
-                other.SetFlagImageName("flag_" + info.EnglishName.ToLower().Replace(' ', '_') + ".png");
+                other.SetFlagImageName("flag_" + info.EnglishName.ToLowerInvariant().Replace(' ', '_') + ".png");
                 other.SetCurrencyName(info.CurrencyEnglishName);
                 other.SetSymbol(info.CurrencySymbol);
                 this.currencies[info.ISOCurrencySymbol] = other;
