@@ -23,6 +23,8 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 
 	private BindingList<ExpiredOptions> expiredOptions = new BindingList<ExpiredOptions>();
 
+	private readonly System.Threading.ManualResetEvent closePricesLoaded = new System.Threading.ManualResetEvent(false);
+
 	public ExpiredOptionsForm(ICloseExpiredOptions closeExpiredOptions, IPriceHistoryWorkingContext priceHistoryContext, IInstrumentDatabaseService instrumentDatabaseService, IQuoteFeedService quoteFeedService, IUpdateService updateService)
 	{
 		this.instrumentDatabaseService = instrumentDatabaseService;
@@ -145,6 +147,10 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 			// callback.
 			UiFeedbackHost.ShowExceptionReport(ex);
 		}
+		finally
+		{
+			this.closePricesLoaded.Set();
+		}
 	}
 
 	private void ShowDownloadingLabel()
@@ -161,6 +167,7 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 	{
 		try
 		{
+			this.closePricesLoaded.WaitOne();
 			this.closeExpiredOptions.Close(this.expiredOptions, UiFeedbackHost.GetUiFeedbackService());
 			// Trades-changed is raised on the UI thread, and only after Close returns without
 			// throwing.
