@@ -203,6 +203,7 @@ internal sealed class FilterDialog : DevExpress.XtraEditors.XtraForm
             var dialogResult = AppState.EditFilterSettings(_createFilterSettings, this);
             if (dialogResult == DialogResult.OK)
             {
+                RefreshListView();
                 HandleAddNew(_createFilterSettings);
             }
             else
