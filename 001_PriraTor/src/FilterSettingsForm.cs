@@ -233,7 +233,7 @@ internal sealed class FilterSettingsForm : XtraForm
     public FilterSettings GetFilterSettings()
     {
         // The same instance passed to the constructor is returned, and the form changes it in
-        // place; its Text is set on closing.
+        // place; its Name and Text are set on closing.
         return _filterSettings;
     }
 
@@ -248,6 +248,11 @@ internal sealed class FilterSettingsForm : XtraForm
         if (disposing && (this.components != null))
         {
             this.components.Dispose();
+        }
+
+        if (disposing)
+        {
+            _fontUnderline.Dispose();
         }
 
         base.Dispose(disposing);
@@ -571,6 +576,7 @@ internal sealed class FilterSettingsForm : XtraForm
                 }
             }
             _filterSettings.Text = sb.ToString().Trim(); 
+            _filterSettings.Name = this.textBoxFilterName.Text;
         };
         this.HelpRequested += (a, c) => AppState.ShowHelpForForm(this, "Modify filter");
         ((System.ComponentModel.ISupportInitialize)(this.panel1)).EndInit();

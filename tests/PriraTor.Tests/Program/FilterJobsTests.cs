@@ -106,6 +106,20 @@ namespace PriraTor.Tests.Program
         }
 
         [Fact]
+        public void ANameEditedInTheFilterEditorGoesIntoTheFilterOnClosing()
+        {
+            FilterSettings.CreateTagFilter("Before rename");
+            var filter = FilterSettings.All.Single(f => f.Name == "Before rename");
+            using (var form = (System.Windows.Forms.Form)Activator.CreateInstance(typeof(SettingsForm).Assembly.GetType("FilterSettingsForm"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { filter }, null))
+            {
+                FormDriver.Find<System.Windows.Forms.Control>(form, c => c.Name == "textBoxFilterName").Text = "After rename";
+                FormDriver.Raise(form, "OnFormClosing", new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false));
+            }
+
+            Assert.Equal("After rename", filter.Name);
+        }
+
+        [Fact]
         public void TotalLeverageIsTheOpenExposureOverTheLastEquity()
         {
             var account = _c.Resolve<IAccountDatabaseService>().Create("LEV", "", "LEV", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
