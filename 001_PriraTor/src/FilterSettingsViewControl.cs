@@ -44,15 +44,20 @@ internal sealed class FilterSettingsViewControl : XtraUserControl
 
     private static SizeF MeasureStringRange(Graphics g, string str, Font font)
     {
-        StringFormat format = new StringFormat();
-        RectangleF rect = new RectangleF(0.0f, 0.0f, 1000f, 1000f);
-        CharacterRange[] ranges = new CharacterRange[1]
+        using (StringFormat format = new StringFormat())
         {
-            new CharacterRange(0, str.Length)
-        };
-        format.SetMeasurableCharacterRanges(ranges);
-        rect = g.MeasureCharacterRanges(str, font, rect, format)[0].GetBounds(g);
-        return rect.Size;
+            RectangleF rect = new RectangleF(0.0f, 0.0f, 1000f, 1000f);
+            CharacterRange[] ranges = new CharacterRange[1]
+            {
+                new CharacterRange(0, str.Length)
+            };
+            format.SetMeasurableCharacterRanges(ranges);
+            Region[] regions = g.MeasureCharacterRanges(str, font, rect, format);
+            rect = regions[0].GetBounds(g);
+            foreach (Region region in regions)
+                region.Dispose();
+            return rect.Size;
+        }
     }
 
     private void Draw(Graphics g, CompositeLinkLabel[] labels)
@@ -142,6 +147,8 @@ internal sealed class FilterSettingsViewControl : XtraUserControl
     {
         if (disposing && this.components != null)
             this.components.Dispose();
+        if (disposing && this._plainFont != null)
+            this._plainFont.Dispose();
         base.Dispose(disposing);
     }
 
