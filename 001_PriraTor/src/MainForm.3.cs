@@ -222,8 +222,18 @@ internal sealed partial class MainForm : XtraForm
 
 	private void RebuildLayoutMenu(object sender, EventArgs e)
 	{
-		// Existing links are dropped before the names are read again, so each rebuild shows the
-		// current list once.
+		// Existing layout items and links are dropped before the names are read again, so each
+		// rebuild shows the current list once.
+		foreach (BarItemLink oldLink in this.layoutsMenu.ItemLinks.Cast<BarItemLink>().ToList())
+		{
+			BarItem oldItem = oldLink.Item;
+			if (oldItem is BarButtonItem && oldItem.Tag is string)
+			{
+				oldItem.ItemClick -= this.OnLayoutItemClick;
+				this.layoutBar.Manager.Items.Remove(oldItem);
+			}
+		}
+		this.layoutsMenu.LinksPersistInfo.Clear();
 		this.layoutsMenu.ItemLinks.Clear();
 		this.layoutBar.BeginUpdate();
 		foreach (string text in AppState.LayoutHandlingService.GetLayoutNames(true))
@@ -266,10 +276,9 @@ internal sealed partial class MainForm : XtraForm
 	{
 		foreach (Screen screen in Screen.AllScreens)
 		{
-			// Only the horizontal extent is tested, and with strict inequalities: a point whose X
-			// lies strictly inside any screen's working area counts as on screen whatever its Y,
-			// and an X exactly on a left edge does not count.
-			if (screen.WorkingArea.Location.X < point.X && screen.WorkingArea.Location.X + screen.WorkingArea.Width > point.X)
+			// A point counts as on screen when it lies within any screen's working area, edges
+			// on the left and top included.
+			if (screen.WorkingArea.Contains(point))
 			{
 				return true;
 			}
