@@ -37,13 +37,19 @@ internal sealed partial class MainForm : XtraForm
     {
         try
         {
-            // EndProgress is not reached if repartitioning throws; the exception goes to the
-            // report instead.
+            // EndProgress is reached even if repartitioning throws; the exception then goes to the
+            // report.
             IFeedbackService feedback = (IFeedbackService)UiFeedbackHost.GetUiFeedbackService();
             feedback.StartProgress();
-            // Repartitions positions for every account.
-            container.Resolve<IPositionAssignmentService>().RepartitionPositionsAll(true);
-            feedback.EndProgress();
+            try
+            {
+                // Repartitions positions for every account.
+                container.Resolve<IPositionAssignmentService>().RepartitionPositionsAll(true);
+            }
+            finally
+            {
+                feedback.EndProgress();
+            }
         }
         catch (Exception ex)
         {
@@ -295,6 +301,7 @@ internal sealed partial class MainForm : XtraForm
                 }
                 catch (UriFormatException)
                 {
+                    UiFeedbackHost.ShowMessageBox(StringResources.GetUsNotConnected(), StringResources.GetUsError(), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 catch (Exception ex)
                 {

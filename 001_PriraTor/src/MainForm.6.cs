@@ -101,6 +101,7 @@ internal sealed partial class MainForm : XtraForm
         }
         catch (UriFormatException)
         {
+            UiFeedbackHost.ShowMessageBox(StringResources.GetUsNotConnected(), StringResources.GetUsError(), MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
         catch (Exception ex)
         {
