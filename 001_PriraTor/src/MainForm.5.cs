@@ -50,14 +50,14 @@ internal sealed partial class MainForm : XtraForm
                 }
                 else
                 {
-                    // Declining restores the snapshotted methods in memory only; the new values
-                    // were already persisted by Save above, so the old ones stay on disk only if
-                    // something saves again later.
+                    // Declining restores the snapshotted methods and saves them again, so the
+                    // stored settings match the unrebuilt positions.
                     this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock = plcalcOfNonBasecurrency;
                     this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future = plcalcOfNonBasecurrency2;
                     this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option = plcalcOfNonBasecurrency3;
                     this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex = plcalcOfNonBasecurrency4;
                     this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD = plcalcOfNonBasecurrency5;
+                    this.SettingsService.Save();
                 }
             }
             // The font delta is compared against its pre-dialog value; any change triggers a
@@ -102,8 +102,7 @@ internal sealed partial class MainForm : XtraForm
         public MainForm Form;
 
         /// <summary>
-        /// An exception skips EndProgress and the remaining accounts; it is reported instead of
-        /// propagated.
+        /// An exception skips the remaining accounts; it is reported instead of propagated.
         /// </summary>
         internal void RepartitionAccounts()
         {
@@ -111,11 +110,17 @@ internal sealed partial class MainForm : XtraForm
             {
                 IUIFeedbackService feedback = UiFeedbackHost.GetUiFeedbackService();
                 feedback.StartProgress();
-                foreach (AccountExt account in this.Accounts)
+                try
                 {
-                    this.Form.container.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+                    foreach (AccountExt account in this.Accounts)
+                    {
+                        this.Form.container.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+                    }
                 }
-                feedback.EndProgress();
+                finally
+                {
+                    feedback.EndProgress();
+                }
             }
             catch (Exception ex)
             {
