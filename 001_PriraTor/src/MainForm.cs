@@ -185,13 +185,12 @@ internal sealed partial class MainForm : XtraForm
       AppState.Initialize( container );
       // A throwaway control supplies a Graphics object only to read the screen DPI before the
       // form's own handle exists.
-      Control control = new Control();
-      System.Drawing.Graphics graphics = control.CreateGraphics();
-
-      // DPI scale is relative to the 96 DPI baseline, so 144 DPI gives 1.5 and 96 DPI gives 1.0.
-      AppState.ScaleFactor = graphics.DpiX / 96f;
-
-      graphics.Dispose();
+      using( Control control = new Control() )
+      using( System.Drawing.Graphics graphics = control.CreateGraphics() )
+      {
+        // DPI scale is relative to the 96 DPI baseline, so 144 DPI gives 1.5 and 96 DPI gives 1.0.
+        AppState.ScaleFactor = graphics.DpiX / 96f;
+      }
 
       // A saved "de-DE" language is rewritten to the neutral "de" culture and saved at once, so
       // this conversion runs only once per settings file.
@@ -636,12 +635,16 @@ internal sealed partial class MainForm : XtraForm
       {
         foreach( AccountExt profile in array )
         {
-          // The per-account sub-menus are not recorded in menuItemEntries, so ClearMenuButtons
-          // only unlinks them through exportMenu and does not remove them from the manager.
+          // The per-account sub-menus are recorded in menuItemEntries, so ClearMenuButtons
+          // unlinks them through exportMenu and removes them from the manager.
           BarSubItem barSubItem;
           barSubItem = new BarSubItem( barManager, profile.Name );
 
           barManager.Items.Add( barSubItem );
+
+          MenuEntry subEntry = new MenuEntry();
+          subEntry.SetItem( barSubItem );
+          this.menuItemEntries.Add( subEntry );
 
           exportMenu.ItemLinks.Add( barSubItem );
 
