@@ -125,7 +125,7 @@ public sealed class MarketsSettingsEditor : XtraUserControl, ISettingsEntryBinda
         // 
         // checkEditMultiCurrency
         // 
-        checkEditMultiCurrency.DataBindings.Add(new Binding("EditValue", tradedMarketModelBindingSource, "MultiCurrency", true));
+        checkEditMultiCurrency.DataBindings.Add(new Binding("EditValue", tradedMarketModelBindingSource, "MultiCurrency", true, DataSourceUpdateMode.OnPropertyChanged));
         checkEditMultiCurrency.Location = new System.Drawing.Point(24, 194);
         checkEditMultiCurrency.Name = "checkEditMultiCurrency";
         checkEditMultiCurrency.Properties.Caption = "Multi currency";
