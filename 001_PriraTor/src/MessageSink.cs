@@ -7,7 +7,7 @@ using DevExpress.Utils;
 using DevExpress.XtraEditors;
 
 /// <summary>
-/// Import status window. Closing is cancelled and the form is only hidden, so one instance is
+/// Import status window. Closing by the user is cancelled and the form is only hidden, so one instance is
 /// reused and the user's close never disposes it.
 /// </summary>
 public sealed class MessageSink : XtraForm
@@ -63,6 +63,10 @@ public sealed class MessageSink : XtraForm
         base.ShowInTaskbar = false;
         base.FormClosing += delegate(object g, FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                return;
+            }
             e.Cancel = true;
             this.Hide();
         };
