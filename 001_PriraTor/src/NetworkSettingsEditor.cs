@@ -84,9 +84,11 @@ public sealed class NetworkSettingsEditor : XtraUserControl, ISettingsEntryBinda
             checkBoxUseProxy.Checked = networkSettings.UseProxy;
             checkEditUpdateToBeta.Checked = networkSettings.UpdateToBeta;
             textBoxProxyServer.Text = networkSettings.ProxyName;
-            // A port of zero or less leaves the box as it was rather than clearing it.
+            // A port of zero or less clears the box.
             if (networkSettings.ProxyPort > 0)
                 textBoxPort.Text = networkSettings.ProxyPort.ToString();
+            else
+                textBoxPort.Text = string.Empty;
             string text = "";
             // A password that fails to decrypt shows as empty instead of stopping the load.
             try
@@ -196,10 +198,10 @@ public sealed class NetworkSettingsEditor : XtraUserControl, ISettingsEntryBinda
     private void ValidatePort()
     {
         int result;
-        // Only a positive integer is stored, e.g. "8080". Text such as "0", "-1" or "abc" shows
-        // the error and keeps the previous ProxyPort.
+        // Only a valid port number is stored, e.g. "8080". Text such as "0", "-1", "70000" or
+        // "abc" shows the error and keeps the previous ProxyPort.
         bool success = int.TryParse(textBoxPort.Text, out result);
-        if (success && result > 0)
+        if (success && result > 0 && result <= System.Net.IPEndPoint.MaxPort)
         {
             errorProvider.SetError(textBoxPort, string.Empty);
             networkSettings.ProxyPort = result;
