@@ -9,10 +9,10 @@ public sealed class NewDatabaseDialog : XtraForm
     {
         InitializeComponent();
         // Replaces the sample path set by InitializeComponent.
-        this.newDatabaseControl.ResetToDefaultPath();
-        // Subscribed after the reset, so changes made by the reset don't reach this handler.
+        // Subscribed before the reset, so changes made by the reset reach this handler.
         // Create is then enabled only while the control reports a true state.
         this.newDatabaseControl.AddChangedHandler(new NewDatabaseControl.ChangedHandler(this.newDatabaseControl_Changed));
+        this.newDatabaseControl.ResetToDefaultPath();
     }
 
     private void newDatabaseControl_Changed(object sender, NewDatabaseControl.StateChangedEventArgs e)
@@ -41,6 +41,7 @@ public sealed class NewDatabaseDialog : XtraForm
     private void NewDatabaseForm_HelpButtonClicked(object sender, CancelEventArgs e)
     {
         AppState.ShowHelpForForm(this, "File menu");
+        e.Cancel = true;
     }
 
     private void NewDatabaseForm_HelpRequested(object sender, HelpEventArgs hlpevent)
