@@ -347,6 +347,7 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
     private decimal _price;
     private DateTime _defaultDate;
     private decimal _defaultPrice;
+    private int _rateRequest;
 
     public SetLastPricesView(InstrumentExt instrument, ICurrencyRateSeachService erwc, IAccountDatabaseService accountDatabaseService, ICurrencyRateDatabaseService currencyRateDatabaseService, IPriceHistoryDatabaseService priceHistoryDatabaseService, ISettingsService settingsService, ICurrencyRateDownloader currencyRateDownloader)
     {
@@ -412,6 +413,7 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       }
       set
       {
+        Interlocked.Increment(ref _rateRequest);
         _exchangeRate = value;
         RaisePropertyChanged("ExchangeRate");
       }
@@ -454,11 +456,12 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       // 1.
       if (_instrument.ISOCurrencySymbol == _accountDatabaseService.MasterAccount().BaseCurrency )
         return;
-      ThreadPool.QueueUserWorkItem(UpdateItemWorker);
+      ThreadPool.QueueUserWorkItem(UpdateItemWorker, Interlocked.Increment(ref _rateRequest));
     }
 
     private void UpdateItemWorker(object state)
     {
+      int request = (int)state;
       if (_currencyRateService != null)
       {
         // Date is read when the worker runs, so the rate matches the date in effect then, not at
@@ -467,7 +470,7 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
         // Any result other than Succeeded leaves the previous rate; the assignment is passed to
         // ServiceLocator.UIFormat rather than made on the worker thread.
         if (cr.Message == CurrencyQueryResult.Succeeded)
-          ServiceLocator.UIFormat(() => { ExchangeRate = cr.Value; });
+          ServiceLocator.UIFormat(() => { if (request == Thread.VolatileRead(ref _rateRequest)) { _exchangeRate = cr.Value; RaisePropertyChanged("ExchangeRate"); } });
       }
     }
   }
