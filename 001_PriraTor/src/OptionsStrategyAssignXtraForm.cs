@@ -86,8 +86,8 @@ public sealed class OptionsStrategyAssignXtraForm : XtraForm
     private BindingList<ComplexPositionHelperView> GetViews()
     {
         // Valid only after Load has bound a list. Until then DataSource holds the designer's Type
-        // object and this cast throws.
-        return (BindingList<ComplexPositionHelperView>)(bindingSource1.DataSource);
+        // object and an empty list is returned.
+        return (bindingSource1.DataSource as BindingList<ComplexPositionHelperView>) ?? new BindingList<ComplexPositionHelperView>();
     }
 
     private void simpleButtonSelectAll_Click(object sender, EventArgs e)
