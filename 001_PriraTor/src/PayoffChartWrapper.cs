@@ -148,7 +148,7 @@ public sealed class PayoffChartWrapper : ChartHostBase, ICloneable
             // Keeps zero in range so the break-even level stays visible even when every PnL is
             // positive or every PnL is negative.
             valueAxis.WholeRange.AlwaysShowZeroLevel = true;
-            XYDiagram d = this.GetChartControl().Diagram as XYDiagram;
+            XYDiagram d = ch.Diagram as XYDiagram;
             if (d != null)
             {
                 d.EnableAxisXZooming = true;
