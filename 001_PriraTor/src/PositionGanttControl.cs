@@ -199,7 +199,7 @@ public sealed class PositionGanttControl : XtraScrollableControl
             }
             if (this.endDateToShow < position.Position.StartDate)
             {
-                this.endDateToShow = position.Position.StartDate.Date;
+                this.endDateToShow = position.Position.StartDate;
             }
             if (position.Position.EndDate.HasValue)
             {
@@ -209,7 +209,7 @@ public sealed class PositionGanttControl : XtraScrollableControl
                 }
                 if (this.endDateToShow < position.Position.EndDate.Value)
                 {
-                    this.endDateToShow = position.Position.EndDate.Value.Date;
+                    this.endDateToShow = position.Position.EndDate.Value;
                 }
             }
         }// foreach
@@ -671,7 +671,10 @@ public sealed class PositionGanttControl : XtraScrollableControl
                 return;
             }
             Rectangle bounds = renderer.GetContentBounds();
-            g.DrawLine(new Pen(ChartColors.WindowColor(), AppState.ScaleFloat(1f)), (float)bounds.Left, (float)top, (float)bounds.Right, (float)top);
+            using (Pen linePen = new Pen(ChartColors.WindowColor(), AppState.ScaleFloat(1f)))
+            {
+                g.DrawLine(linePen, (float)bounds.Left, (float)top, (float)bounds.Right, (float)top);
+            }
             SizeF size = g.MeasureString(instrument.Ticker, renderer.GetLabelFont());
             g.DrawString(instrument.Ticker, renderer.GetLabelFont(), ChartColors.ControlTextBrush(), new PointF(bounds.Left - 3 - size.Width - 12f, (float)(top - 6)));
             Image icon = GetTypeIcon(instrument.Type);
@@ -1148,7 +1151,7 @@ public sealed class PositionGanttControl : XtraScrollableControl
         {
             // The caption sits at the bottom left, above the horizontal scroll bar when it is
             // visible.
-            Rectangle box = new Rectangle(scrollControl.Left,
+            Rectangle box = new Rectangle(scrollControl.ClientRectangle.Left,
                 scrollControl.Height - (scrollControl.HorizontalScroll.Visible ? 16 : 0) - 20, 240, 18);
             using (Brush background = new LinearGradientBrush(box, Color.FromArgb(255, 234, 217), Color.FromArgb(255, 190, 135), 90f))
             using (Pen border = new Pen(Color.FromArgb(246, 146, 64)))
