@@ -193,7 +193,7 @@ public sealed class PositionGridController
 
 	    if (currentView.FocusedColumn.FieldName == "SpreadType" || currentView.FocusedColumn.FieldName == "Ticker")
 	    {
-	        var position = this._gridViewPosition.GetRow(selectedRowHandles[0]) as IPositionView;
+	        var position = currentView.GetRow(currentView.FocusedRowHandle) as IPositionView;
 
 	        if (position != null && position.Position.Instrument.Type == InstrumentType.FutureSpread)
 	        {
@@ -358,8 +358,8 @@ public sealed class PositionGridController
 
     /// <summary>
     /// Despite the name, this detaches the order grid handlers and attaches the position grid
-    /// handlers again. The constructor already attached the position handlers, so calling this adds
-    /// a second subscription and each edit is handled twice.
+    /// handlers again. The constructor already attached the position handlers, so they are detached
+    /// first to keep a single subscription.
     /// </summary>
     public void ReplaceOrderGridHandlers()
     {
@@ -374,6 +374,8 @@ public sealed class PositionGridController
 
         if (_gridViewPosition != null)
         {
+            _gridViewPosition.ShowingEditor -= _gridViewPosition_ShowingEditor;
+            _gridViewPosition.CellValueChanged -= _gridViewPosition_CellValueChanged;
             _gridViewPosition.ShowingEditor += _gridViewPosition_ShowingEditor;
             _gridViewPosition.CellValueChanged += _gridViewPosition_CellValueChanged;
         }
@@ -396,9 +398,9 @@ public sealed class PositionGridController
         }
 
         _positionDatabaseService.AssignOrder(positionView.GetPosition(), orderView.GetOrder());
-        // EntryDate is read without a HasValue check, so a parent position with no entry date
-        // throws here.
-        orderView.Date = positionView.EntryDate.Value.AddMinutes(5);
+        // The date is set only when the parent position has an entry date.
+        if (positionView.EntryDate.HasValue)
+            orderView.Date = positionView.EntryDate.Value.AddMinutes(5);
         orderView.AccountID = positionView.AccountID;
 
         if (positionView.LongOrShort == PositionDirection.Long)
@@ -440,8 +442,8 @@ public sealed class PositionGridController
     }
 
     /// <summary>
-    /// Row is invalid until every check passes. The order is written to the database before
-    /// validation, so a rejected row has already been saved.
+    /// Row is invalid until every check passes. The order is written to the database only after
+    /// validation passes.
     /// </summary>
     private void _gridViewOrder_ValidateRow(object sender, ValidateRowEventArgs e)
     {
@@ -450,8 +452,6 @@ public sealed class PositionGridController
 
         var orderView = e.Row as OrderView;
         var positionView = view.SourceRow as IPositionView;
-
-        _orderDatabaseService.Update(orderView.Entity);
 
         // Future spreads skip the price checks because a spread price may be zero or negative; the
         // date range check below still applies to them.
@@ -506,6 +506,8 @@ public sealed class PositionGridController
             e.ErrorText = StringResources.GetSlOrderMustBeBetweenDateValues();
             return;
         }
+
+        _orderDatabaseService.Update(orderView.Entity);
 
         // Position values that depend on orders are refreshed, and the grid is repainted before
         // the row is accepted.
@@ -657,6 +659,12 @@ public sealed class PositionGridController
                 }
             }
 
+            if (selectedRowHandles.Count() == 2 && allPositions.Count == 2 &&
+                allPositions.All(p => p.Instrument.Type == InstrumentType.Future))
+            {
+                this._barButtonItemFuturesRollOver.Visibility = BarItemVisibility.Always;
+            }
+
             var complexList = this.GetComplexPositions(allPositions);
 
             _barButtonItemAssignStrategy.Visibility = BarItemVisibility.Always;
@@ -702,16 +710,14 @@ public sealed class PositionGridController
         else
         {
             var iPositionView = this._gridViewPosition.GetRow(selectedRowHandles[0]) as IPositionView;
-            // With one row, the position is added before the null check, so a row that is not an
-            // IPositionView throws here.
-            allPositions.Add(iPositionView.GetPosition());
-
+            // With one row, the position is added only when the row is an IPositionView.
             if (iPositionView != null)
             {
+                allPositions.Add(iPositionView.GetPosition());
                 this._barButtonItemDestroySpecialPosition.Visibility = iPositionView.GetPosition().IsSplitPosition ? BarItemVisibility.Always : BarItemVisibility.Never;
             }
 
-            if (iPositionView.GetPosition().Instrument.Type == InstrumentType.FutureSpread)
+            if (iPositionView != null && iPositionView.GetPosition().Instrument.Type == InstrumentType.FutureSpread)
             {
                 this._barButtonItemUnassignStrategy.Visibility = BarItemVisibility.Always;
 
@@ -842,9 +848,10 @@ public sealed class PositionGridController
         freeEntryRequest.SetRemoval(false);
         freeEntryRequest.SetPercentage(null);
         freeEntryRequest.SetVirtualPosition(savedPercentage);
-        // The spin editor is shared by every account submenu, so its Tag ends up holding the
-        // request of the last account built. A free entry is always applied to that account.
+        // The spin editor is shared by every account submenu, so its Tag is pointed at this
+        // account's request whenever this account's submenu opens.
         this._spinPortfolioPercentage.Tag = freeEntryRequest;
+        accountSubItem.Popup += (s, args) => this._spinPortfolioPercentage.Tag = freeEntryRequest;
      
         minItem.Name = "BarEditItem";
         accountSubItem.AddItem(minItem).BeginGroup = true;

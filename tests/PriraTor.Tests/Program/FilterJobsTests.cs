@@ -4,6 +4,10 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Autofac;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Enums;
@@ -11,7 +15,10 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.DomainModel;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.Calculation;
 using PriraTor.Framework.PositionAssignment;
+using PriraTor.Framework.ServiceModel;
+using PriraTor.StrategyRecognition;
 using PriraTor.ServiceModel;
 using PriraTor.Tests.Framework;
 using Xunit;
@@ -72,6 +79,37 @@ namespace PriraTor.Tests.Program
             filter.PortfolioSettings.Include.SetEnabled(true);
             filter.PortfolioSettings.Include.GetItems().Add(portfolio.ID);
             Assert.Equal(new[] { false, true }, positions.Select(filter.IsMatch));
+        }
+
+        [Fact]
+        public void APercentTypedInAPortfoliosSubmenuBooksThePositionOnThatPortfolio()
+        {
+            var positions = Positions("BOOK");
+            var accounts = _c.Resolve<IAccountDatabaseService>();
+            var portfolios = new[] { "Book A", "Book B" }.Select(name =>
+            {
+                var portfolio = accounts.Create(name, "", name, "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+                portfolio.Virtual = true;
+                accounts.Update(portfolio);
+                return portfolio;
+            }).ToArray();
+            var grid = new GridView();
+            new GridControl { MainView = grid, DataSource = _c.Resolve<PriraTor.View.IViewFactory>().CreatePositionViewBindingList(positions.Take(1), -1) };
+            grid.FocusedRowHandle = 0;
+            var menu = new PopupMenu { Manager = new BarManager() };
+            var controller = new PositionGridController(grid, null, null, menu, _c.Resolve<IStrategyAssigner>(), _c.Resolve<IPositionAssignmentService>(),
+                _c.Resolve<IPositionCalculationService>(), _c.Resolve<IMaeMfeCalculator>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IOrderDatabaseService>(),
+                accounts, _c.Resolve<ISplitEventDatabaseService>(), _c.Resolve<IUpdateService>());
+            Action<string, object[]> call = (method, args) => typeof(PositionGridController).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, args);
+
+            // The user opens the menu, then the first portfolio's submenu, and types 30 into its custom value.
+            call("contextMenuPosition_BeforePopup", new object[] { menu, new System.ComponentModel.CancelEventArgs() });
+            var submenu = menu.Manager.Items.OfType<BarSubItem>().Single(i => i.Caption == "Book A");
+            ((EventHandler)typeof(BarSubItem).GetField("Popup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(submenu))?.Invoke(submenu, EventArgs.Empty);
+            call("_spinPortfolioPercentage_EditValueChanged", new object[] { new SpinEdit { Value = 30 }, EventArgs.Empty });
+
+            Assert.Equal(0.3m, accounts.LoadVirtualPositionByOpenTradeID(portfolios[0].ID, positions[0].OpenTradeID)?.Percentage);
+            Assert.Null(accounts.LoadVirtualPositionByOpenTradeID(portfolios[1].ID, positions[0].OpenTradeID));
         }
 
         [Fact]
