@@ -324,7 +324,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
     private void simpleButtonUpdate_Click(object sender, EventArgs e)
     {
         simpleButtonUpdate.Enabled = false;
-        Task.Factory.StartNew(Download1SecondBarAsync).ContinueWith(loadLastPrice, AppState.CancellationToken, TaskContinuationOptions.OnlyOnRanToCompletion, _uiTaskScheduler);
+        Task.Factory.StartNew(Download1SecondBarAsync).ContinueWith(loadLastPrice, AppState.CancellationToken, TaskContinuationOptions.None, _uiTaskScheduler);
     }
 
     private void textEditTargetPrice_EditValueChanged(object sender, EventArgs e)
@@ -356,6 +356,12 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
 
     private void loadLastPrice(Task obj)
     {
+        if (obj.IsFaulted)
+        {
+            simpleButtonUpdate.Enabled = true;
+            DevExpress.XtraEditors.XtraMessageBox.Show(obj.Exception.GetBaseException().Message);
+            return;
+        }
         _positionSizer.LoadLastPrice();
     }
 }
