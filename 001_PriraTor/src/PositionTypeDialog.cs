@@ -67,15 +67,23 @@ internal sealed class PositionTypeDialog : DevExpress.XtraEditors.XtraForm
     /// </summary>
     private void checkedListBoxControl1_ItemCheck(object sender, DevExpress.XtraEditors.Controls.ItemCheckEventArgs e)
     {
-        if (!_isForGauges)
+        if (!_isForGauges && !_internalChange)
         {
             if (e.Index == 0)
             {
                 if (e.State == System.Windows.Forms.CheckState.Checked)
                 {
-                    for (int i = 1; i < checkedListBoxControl1.Items.Count; i++)
+                    _internalChange = true;
+                    try
                     {
-                        checkedListBoxControl1.Items[i].CheckState = System.Windows.Forms.CheckState.Unchecked;
+                        for (int i = 1; i < checkedListBoxControl1.Items.Count; i++)
+                        {
+                            checkedListBoxControl1.Items[i].CheckState = System.Windows.Forms.CheckState.Unchecked;
+                        }
+                    }
+                    finally
+                    {
+                        _internalChange = false;
                     }
                 }
             }
