@@ -44,7 +44,7 @@ public static class PositionViewNotifier
                 // always null.
                 PositionViewEventArgs args = new PositionViewEventArgs();
                 args.SetPositionView(positionView);
-                PositionViewChanged(null, args);
+                PositionViewChanged?.Invoke(null, args);
             });
         }
     }
