@@ -115,7 +115,7 @@ public abstract class PresetMenuBase
         // 
         exportPresetsMenu.Caption = StringResources.GetGeExportTo();
         exportPresetsMenu.Id = itemIdCounter++;
-        exportPresetsMenu.Name = "barSubItemDeleteTemplate";
+        exportPresetsMenu.Name = "barSubItemExport";
         // 
         // createPresetButton
         // 
@@ -151,7 +151,7 @@ public abstract class PresetMenuBase
         {
             string format = (string)exportFormats.GetValue(i, 0);
             // Reads presetType during construction, before SetPresetType can be called, so this
-            // check sees only the default value, not the type set later.
+            // check sees only the default value; SetPresetType hides the entry for a type set later.
             if ((presetType == PresetType.Char) && (format == "CSV"))
                 continue; //skip adding...
             BarButtonItem item = new BarButtonItem();
@@ -171,6 +171,23 @@ public abstract class PresetMenuBase
     public void SetPresetType(PresetType presetType)
     {
         this.presetType = presetType;
+        foreach (BarItemLink link in exportPresetsMenu.ItemLinks)
+        {
+            if (link.Item.Name == "CSV")
+                link.Item.Visibility = presetType == PresetType.Char ? BarItemVisibility.Never : BarItemVisibility.Always;
+        }
+    }
+
+    private void ClearSubItems(BarSubItem menu)
+    {
+        BarItem[] oldItems = menu.ItemLinks.Cast<BarItemLink>().Select(l => l.Item).ToArray();
+        menu.ItemLinks.Clear();
+        menu.LinksPersistInfo.Clear();
+        foreach (BarItem old in oldItems)
+        {
+            presetMenu.Manager.Items.Remove(old);
+            old.Dispose();
+        }
     }
 
     private string Export(string ext, string filter)
@@ -208,8 +225,8 @@ public abstract class PresetMenuBase
         presetMenu.Manager.BeginUpdate();
         presetMenu.BeginUpdate();
 
-        loadPresetsMenu.ItemLinks.Clear();
-        deletePresetsMenu.ItemLinks.Clear();
+        ClearSubItems(loadPresetsMenu);
+        ClearSubItems(deletePresetsMenu);
 
         foreach (IPreset preset in presets)
         {
@@ -370,11 +387,13 @@ public abstract class PresetMenuBase
         {
             try
             {
-                System.Diagnostics.Process proc = new System.Diagnostics.Process();
-                proc.StartInfo.FileName = filePath;
-                proc.StartInfo.Verb = "Open";
-                proc.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
-                proc.Start();
+                using (System.Diagnostics.Process proc = new System.Diagnostics.Process())
+                {
+                    proc.StartInfo.FileName = filePath;
+                    proc.StartInfo.Verb = "Open";
+                    proc.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
+                    proc.Start();
+                }
             }
             catch
             {
