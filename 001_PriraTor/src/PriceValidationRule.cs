@@ -9,7 +9,7 @@ public sealed class PriceValidationRule : ValidationRule
     }
 
     /// <summary>
-    /// Decimal values pass directly; strings must parse as a decimal in the current culture and be
+    /// Decimal values must be zero or more; strings must parse as a decimal in the current culture and be
     /// zero or more.
     /// </summary>
     public override bool Validate(Control control, object value)
@@ -17,7 +17,7 @@ public sealed class PriceValidationRule : ValidationRule
         bool isValid;
         if (value is decimal)
         {
-            isValid = true;
+            isValid = (decimal) value >= 0;
         }
         else
         {
