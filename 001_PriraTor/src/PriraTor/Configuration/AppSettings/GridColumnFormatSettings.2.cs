@@ -212,9 +212,8 @@ namespace PriraTor.Configuration.AppSettings
         }
 
         /// <summary>
-        /// Resets the flags to the same values the field initializers give, except Commission,
-        /// CommissionInBase, UnrealizedProfit and UnrealizedProfitInBase, which this method leaves
-        /// as they are.
+        /// Resets the flags to the same values the field initializers give, except Commission and
+        /// CommissionInBase, which this method leaves as they are.
         /// </summary>
         public void SetDefault()
         {
@@ -229,6 +228,8 @@ namespace PriraTor.Configuration.AppSettings
             ProfitInBase = true;
             NetProfit = true;
             NetProfitInBase = true;
+            UnrealizedProfit = true;
+            UnrealizedProfitInBase = true;
             UnrealizedNetProfit = true;
             UnrealizedNetProfitInBase = true;
             RealizedProfit = true;
