@@ -226,9 +226,9 @@ namespace PriraTor.Configuration.AppSettings
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Assigns the same values as the field initializers, but it skips UnrealizedProfit,
-        /// UnrealizedProfitInBase, Commission and CommissionInBase, which keep their current
-        /// values. It raises no PropertyChanged for the values it changes.
+        /// Assigns the same values as the field initializers, but it skips Commission and
+        /// CommissionInBase, which keep their current values. It raises no PropertyChanged for
+        /// the values it changes.
         /// </summary>
         public void SetDefault()
         {
@@ -242,6 +242,8 @@ namespace PriraTor.Configuration.AppSettings
             ProfitInBase = true;
             NetProfit = true;
             NetProfitInBase = true;
+            UnrealizedProfit = true;
+            UnrealizedProfitInBase = true;
             UnrealizedNetProfit = true;
             UnrealizedNetProfitInBase = true;
             RealizedProfit = true;
