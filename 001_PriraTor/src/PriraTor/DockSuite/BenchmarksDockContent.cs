@@ -84,7 +84,8 @@ namespace PriraTor.DockSuite
 					  this.instrumentViewBindingSource.DataSource = list;
 					  this.Invalidate(true);
 				  }));
-			  });
+			  }).ContinueWith(t => UiFeedbackHost.ShowExceptionReport(t.Exception),
+				  TaskContinuationOptions.OnlyOnFaulted);
 		}
 
 		protected override void gridViewInstruments_InitNewRow(object sender,
