@@ -322,16 +322,16 @@ namespace PriraTor.DockSuite
 					}
 
 					// Only contained within the range.
-					if (position.StartDate >= this.GetFilterEndDate() || (null != position.EndDate && position.EndDate.Value <= this.GetFilterEndDate()))
+					if (position.StartDate >= this.GetFilterEndDate() || (null != position.EndDate && position.EndDate.Value <= this.GetFilterStartDate()))
 					{
 						// Otherwise a position is dropped if it starts at or after the filter end
-						// date, or has an end date at or before it. With the end at day 10, a
-						// position from day 3 to day 8 is dropped and one started on day 3 with no
-						// end date is kept.
+						// date, or has an end date at or before the filter start date. With the
+						// range from day 5 to day 10, a position from day 3 to day 8 is kept and
+						// one from day 1 to day 4 is dropped.
 						continue;
 					}
-					// When undocked the end date is DateTime.MaxValue, so any position with an end
-					// date is dropped and only those without one are yielded.
+					// When undocked the range runs from DateTime.MinValue to DateTime.MaxValue, so
+					// positions are kept whatever their dates.
 					yield return position;
 				}
 			}
