@@ -26,8 +26,6 @@ namespace PriraTor.DockSuite.Charts.ChartSettings
             get => _AreaLine;
             set
             {
-                // The check compares the raw value before clamping, so setting 300 when 255 is
-                // stored still raises a notification although the stored value stays 255.
                 if (_AreaLine != value)
                 {
                     _AreaLine = value;
@@ -44,11 +42,11 @@ namespace PriraTor.DockSuite.Charts.ChartSettings
             get => _Transparency;
             set
             {
+                // Clamp to 0 to 255, e.g. 300 becomes 255 and -5 becomes 0.
+                if (value > 255) value = 255;
+                else if (value < 0) value = 0;
                 if (_Transparency != value)
                 {
-                    // Clamp to 0 to 255, e.g. 300 becomes 255 and -5 becomes 0.
-                    if (value > 255) value = 255;
-                    else if (value < 0) value = 0;
                     _Transparency = value;
                     OnPropertyChanged(nameof(Transparency));
                 }

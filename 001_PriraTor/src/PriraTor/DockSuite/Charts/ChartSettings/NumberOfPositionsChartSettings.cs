@@ -40,7 +40,7 @@ namespace PriraTor.DockSuite.Charts.ChartSettings
                 }
 
                 // Transparency is held to 0..255. For example, 300 is stored as 255 and -5 as 0,
-                // and the notification is then raised.
+                // and the notification is raised only if the stored value changes.
                 if (value > 255)
                 {
                     value = 255;
@@ -48,6 +48,10 @@ namespace PriraTor.DockSuite.Charts.ChartSettings
                 else if (value < 0)
                 {
                     value = 0;
+                }
+                if (_Transparency == value)
+                {
+                    return;
                 }
                 _Transparency = value;
                 OnPropertyChanged("Transparency");
