@@ -1,7 +1,8 @@
 // The screens under a filter bar, over a journal: the cash transactions screen with a custom date range picked in
 // DateRangeDialog and an account filter lists the account's cash transactions of the whole days picked; the equity
 // screen lists the filtered account's equity with its gain from the day before; the tax report splits the gains of
-// closed positions into long and short term by the period of the tax settings.
+// closed positions into long and short term by the period of the tax settings; the cumulative profit chart of the
+// screen groups its running line by the measure unit of the chart settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -143,6 +144,16 @@ namespace PriraTor.Tests.Program
                 taxSettings.Days = 30;
                 Assert.Equal(new[] { true, true }, longTerm());
             }
+        }
+
+        [Fact]
+        public void TheCumulativeProfitChartGroupsItsRunningLineByTheMillisecond()
+        {
+            var date = new DateTime(2021, 4, 1, 10, 20, 30, 456);
+
+            var point = PriraTor.DockSuite.Charts.Controls.CumulativePnLChartControl.GetPointDate(date.AddTicks(10), DevExpress.XtraCharts.DateTimeMeasureUnit.Millisecond);
+
+            Assert.Equal(date, point);
         }
     }
 }

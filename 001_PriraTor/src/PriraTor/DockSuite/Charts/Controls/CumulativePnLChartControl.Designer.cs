@@ -229,6 +229,9 @@ namespace PriraTor.DockSuite.Charts.Controls
                 case DateTimeMeasureUnit.Year:
                     return new DateTime(dateTime.Year, 1, 1);
 
+                case DateTimeMeasureUnit.Millisecond:
+                    return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Millisecond);
+
                 default:
                     throw new ArgumentException();
             }
@@ -306,6 +309,8 @@ namespace PriraTor.DockSuite.Charts.Controls
                     prefix += StringResources.GetChDailyProfitLoss();
                     break;
 
+                case DateTimeMeasureUnit.Millisecond:
+                case DateTimeMeasureUnit.Second:
                 case DateTimeMeasureUnit.Minute:
                 case DateTimeMeasureUnit.Hour:
                     prefix += StringResources.GetChProfitLoss();
