@@ -58,7 +58,10 @@ namespace PriraTor.DockSuite.Charts.Controls
                  // Cancellation can also arrive after the calculation finished but before this UI
                  // continuation runs. In that case the existing series stay as they are.
                  if (AppState.CancellationToken.IsCancellationRequested)
+                 {
+                     _DataProvider.EndProgress();
                      return;
+                 }
 
                  _Chart.Series.Clear();
 
@@ -137,13 +140,14 @@ namespace PriraTor.DockSuite.Charts.Controls
             // isn't met, so both end once runTask ends.
             var faultTask = runTask.ContinueWith(result =>
             {
-                UiFeedbackHost.ShowExceptionReport(result.Exception);
+                if (result.IsFaulted)
+                    UiFeedbackHost.ShowExceptionReport(result.Exception);
                 _DataProvider.EndProgress();
-            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
+            }, CancellationToken.None, TaskContinuationOptions.NotOnRanToCompletion, _UIScheduler);
 
             // WaitAny runs on a pool thread, so the returned task completes after the UI work
-            // without blocking the UI thread. If runTask is cancelled, both continuations are
-            // cancelled and WaitAny still returns.
+            // without blocking the UI thread. If runTask is cancelled, the second continuation
+            // ends the progress and WaitAny still returns.
             return Task.Factory.StartNew(() => Task.WaitAny(fatTask, faultTask));
         }
 
