@@ -50,7 +50,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 			var virtualAccount = _DataProvider.VirtualAccount;
 
 			// Every path below must reach EndProgress: the success continuation calls it even
-			// after a caught error, and the fault continuation covers a failed calculation.
+			// after a caught error, and the fault continuation covers a failed or cancelled calculation.
 			_DataProvider.StartProgress ();
 
 			var calculationTask = Task<Dictionary<AccountExt, List<DateAndValue>>>.Factory.StartNew
@@ -59,8 +59,8 @@ namespace PriraTor.DockSuite.Charts.Controls
 				{
 					var data = _LeverageCalculator.Calculate (_DataProvider.FilterPositions (), _DataProvider.FilterEquities ().ToArray (), virtualAccount);
 
-					// A cancel after the calculation ends the task as cancelled, so neither
-					// continuation runs and the chart is left untouched.
+					// A cancel after the calculation ends the task as cancelled, so only the
+					// fault continuation runs and the chart is left untouched.
 					AppState.CancellationToken.ThrowIfCancellationRequested ();
 
 					return data;
@@ -123,7 +123,10 @@ namespace PriraTor.DockSuite.Charts.Controls
 						{
 							UiFeedbackHost.ShowExceptionReport (error);
 						}
-						_DataProvider.EndProgress ();
+						finally
+						{
+							_DataProvider.EndProgress ();
+						}
 					},
 					CancellationToken.None,
 					TaskContinuationOptions.OnlyOnRanToCompletion,
@@ -134,17 +137,18 @@ namespace PriraTor.DockSuite.Charts.Controls
 			(
 				result =>
 				{
-					UiFeedbackHost.ShowExceptionReport (result.Exception);
+					if (result.IsFaulted)
+						UiFeedbackHost.ShowExceptionReport (result.Exception);
 					_DataProvider.EndProgress ();
 				},
 				CancellationToken.None,
-				TaskContinuationOptions.OnlyOnFaulted,
+				TaskContinuationOptions.NotOnRanToCompletion,
 				_UIScheduler
 			);
 
-			// Only one of the two continuations ever runs; waiting on either avoids blocking on
-			// the one that is cancelled.
-			return Task.Factory.StartNew (() => {Task.WaitAny(runTask, faultTask);});
+			// Only one of the two continuations ever runs and the other is cancelled; waiting for
+			// both to complete covers whichever path was taken.
+			return Task.Factory.ContinueWhenAll (new[] { runTask, faultTask }, _ => { });
 		}
 
 		#endregion
