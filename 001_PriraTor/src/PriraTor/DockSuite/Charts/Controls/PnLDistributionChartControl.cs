@@ -62,9 +62,9 @@ namespace PriraTor.DockSuite.Charts.Controls
                     Title = _SpecificSettings.UseNetPnL ? StringResources.GetChNetProfitDistribution() : StringResources.GetChProfitDistribution();
 
                     var series = new Series(Title, ViewType.Bar);
-                    // Results are wrapped in ProfitAndValueExt so the argument is a currency
+                    // Results are wrapped in ProfitAndValueExt so the argument is a formatted
                     // string and the draw handlers can read the profit back from the point tag.
-                    series.DataSource = result.Result.Select(element => new ProfitAndValueExt() { Profit = element.Profit, Value = element.Value }).ToList();
+                    series.DataSource = result.Result.Select(element => new ProfitAndValueExt() { Profit = element.Profit, Value = element.Value, InPips = _SpecificSettings.InPips }).ToList();
                     // A string argument makes the axis treat each profit range as a separate
                     // category.
                     series.ArgumentDataMember = "ProfitExt";
@@ -101,7 +101,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
             // Wait for all the stuff to finish
-            return Task.Factory.StartNew(() => Task.WaitAny(navigateTask, handlerTask));
+            return Task.Factory.ContinueWhenAll(new[] { navigateTask, handlerTask }, tasks => { });
         }
         protected override void ReloadSpecificSettings(string propertyName = "")
         {
@@ -119,8 +119,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
             if (result != null)
             {
-                // Zero profit counts as profit here but as loss in the crosshair marker below, so
-                // a zero bucket can show two colours.
+                // Zero profit counts as profit here and in the crosshair marker below.
                 if (_SpecificSettings.ColoringState == TreeState.SpecificSettings)
                 {
                     e.SeriesDrawOptions.Color = result.Profit >= 0 ? _SpecificSettings.ProfitColor : _SpecificSettings.LossColor;
@@ -155,13 +154,13 @@ namespace PriraTor.DockSuite.Charts.Controls
 
                 if (_SpecificSettings.ColoringState == TreeState.SpecificSettings)
                 {
-                    element.LabelElement.MarkerColor = result.Profit > 0 ? _SpecificSettings.ProfitColor : _SpecificSettings.LossColor;
+                    element.LabelElement.MarkerColor = result.Profit >= 0 ? _SpecificSettings.ProfitColor : _SpecificSettings.LossColor;
                     continue;
                 }
                 
                 if (_SpecificSettings.ColoringState == TreeState.Default)
                 {
-                    if (result.Profit > 0)
+                    if (result.Profit >= 0)
                     {
                         element.LabelElement.MarkerColor = ProfitColorDefault;
                     }
@@ -196,11 +195,13 @@ namespace PriraTor.DockSuite.Charts.Controls
         #endregion
         private class ProfitAndValueExt : ProfitAndValue
         {
+            public bool InPips { get; set; }
+
             public string ProfitExt
             {
-                // Formatted as currency in the app's base culture; with InPips on, the label still
-                // shows a currency sign.
-                get { return this.Profit.ToString("C", AppState.BaseFormatCulture); }
+                // Formatted as currency in the app's base culture; with InPips on, the label is a
+                // plain number.
+                get { return InPips ? this.Profit.ToString(AppState.BaseFormatCulture) : this.Profit.ToString("C", AppState.BaseFormatCulture); }
             }
         }
     }
