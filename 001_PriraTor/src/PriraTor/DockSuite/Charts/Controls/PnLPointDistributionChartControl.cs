@@ -95,9 +95,8 @@ namespace PriraTor.DockSuite.Charts.Controls
         }
         protected override void ReloadSpecificSettings(string propertyName = "")
         {
-            // InPips does not trigger a redraw here, so changing it has no effect until the next
-            // redraw for another reason.
-            if (propertyName == "MergePositionProfits" || propertyName == "UseNetPnL")
+            // Settings that change the calculated values trigger a redraw here.
+            if (propertyName == "MergePositionProfits" || propertyName == "UseNetPnL" || propertyName == "InPips")
                 Redraw();
         }
 
