@@ -66,21 +66,24 @@ namespace PriraTor.DockSuite.Charts.Controls
                 if (AppState.CancellationToken.IsCancellationRequested) return;
                 _Chart.Series.Clear();
                 Title = StringResources.GetChDiversificationPositionsToEachOther();
-                PieSeriesLabel label = new PieSeriesLabel();
-                label.BackColor = Color.Transparent;
-                label.Border.Visibility = DefaultBoolean.False;
-                label.ColumnIndent = 20;
-                label.Font = new Font("Tahoma", 8, FontStyle.Bold);
-                label.LineLength = 30;
-                label.TextPattern = "{A}: {VP:P2}";
-                label.Position = PieSeriesLabelPosition.TwoColumns;
 
                 foreach (var account in result.Result)
                 {
+                    // Each series gets its own label, so the font scaling applied per series
+                    // after the redraw is not applied twice to a shared one.
+                    PieSeriesLabel label = new PieSeriesLabel();
+                    label.BackColor = Color.Transparent;
+                    label.Border.Visibility = DefaultBoolean.False;
+                    label.ColumnIndent = 20;
+                    label.Font = new Font("Tahoma", 8, FontStyle.Bold);
+                    label.LineLength = 30;
+                    label.TextPattern = "{A}: {VP:P2}";
+                    label.Position = PieSeriesLabelPosition.TwoColumns;
                     // In combined mode the engine result is labelled with the shared "all" caption
                     // instead of an account name.
                     var series = new Series(_SpecificSettings.CombinedMode ? StringResources.GetFsAll() : account.AccountName,
                     ViewType.Pie);
+                    series.Label = label;
                     foreach(var pos in account.Elements)
                     {
                         // Pie slices use the absolute value, so short positions still get a
