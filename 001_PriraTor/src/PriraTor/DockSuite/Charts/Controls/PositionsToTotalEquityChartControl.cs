@@ -66,22 +66,24 @@ namespace PriraTor.DockSuite.Charts.Controls
                 Title = StringResources.GetChDiversificationPositionsToTotalEquity();
 
                 _Chart.Series.Clear();
-                // Tracks the largest bar or equity value so the Y axis can be fixed to fit all of
-                // them; starting at zero keeps the axis from going below zero.
+                // Tracks the largest and smallest bar or equity value so the Y axis can be fixed to
+                // fit all of them; starting at zero keeps zero within the axis range.
                 var maxValue = .0m;
+                var minValue = .0m;
                 foreach(var account in result.Result)
                 {
                     var series = new Series(account.AccountName, ViewType.Bar);
                     foreach (var pos in account.Elements)
                     {
                         // Signed value is used here, so short positions become bars below zero,
-                        // while the axis range set below starts at zero.
+                        // and the axis range set below extends down to include them.
                         var point = new SeriesPoint(pos.Ticker, pos.ValueInBase);
                         point.Tag = pos;
                         series.Points.Add(point);
                         // Example: positions 400 and 900 with equity 1500 give a maximum of 1500,
                         // so the axis runs from 0 to 1500.
                         maxValue = maxValue < pos.ValueInBase ? pos.ValueInBase : maxValue;
+                        minValue = minValue > pos.ValueInBase ? pos.ValueInBase : minValue;
                     }
                     _Chart.Series.Add(series);
                 }
@@ -112,8 +114,8 @@ namespace PriraTor.DockSuite.Charts.Controls
                     diagram.AxisY.Title.Visibility = DefaultBoolean.True;
                     // Both the visible and the whole range are set, so the equity lines stay in
                     // view and the axis is not auto-scaled to the bars alone.
-                    diagram.AxisY.VisualRange.SetMinMaxValues(0, maxValue);
-                    diagram.AxisY.WholeRange.SetMinMaxValues(0, maxValue);
+                    diagram.AxisY.VisualRange.SetMinMaxValues(minValue, maxValue);
+                    diagram.AxisY.WholeRange.SetMinMaxValues(minValue, maxValue);
                     diagram.AxisY.WholeRange.AlwaysShowZeroLevel = true;
                 }
             }, CancellationToken.None,
