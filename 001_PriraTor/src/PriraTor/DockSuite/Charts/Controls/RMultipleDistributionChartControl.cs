@@ -150,9 +150,9 @@ namespace PriraTor.DockSuite.Charts.Controls
 
                     if (_SpecificSettings.ColoringState == TreeState.SpecificSettings)
                     {
-                        // Here a Profit of exactly zero counts as a loss, while the bar coloring
-                        // above uses >= 0, so a zero bar and its marker get different colors.
-                        if (order.Profit > 0)
+                        // Here a Profit of zero or more counts as a profit, as in the bar coloring
+                        // above, so a zero bar and its marker get the same color.
+                        if (order.Profit >= 0)
                         {
                             element.LabelElement.MarkerColor = _SpecificSettings.ProfitColor;
                         }
@@ -163,7 +163,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                     }
                     else if (_SpecificSettings.ColoringState == TreeState.Default)
                     {
-                        if (order.Profit > 0)
+                        if (order.Profit >= 0)
                         {
                             element.LabelElement.MarkerColor = ProfitColorDefault;
                         }
