@@ -204,6 +204,10 @@ namespace PriraTor.DockSuite.Charts.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _dataProvider.LegendCheckChanged -= _dataProvider_LegendCheckChanged;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();

@@ -6,6 +6,10 @@ namespace PriraTor.DockSuite.Charts.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _DataProvider.LegendCheckChanged -= _DataProvider_LegendCheckChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
