@@ -86,9 +86,9 @@ namespace PriraTor.DockSuite.Charts.Controls
             TaskContinuationOptions.OnlyOnFaulted,
             _UIScheduler);
 
-            // The returned task finishes once either continuation has run; a cancelled calculation
-            // skips both, and WaitAny returns as soon as one of them is cancelled.
-            return Task.Factory.StartNew(() => Task.WaitAny(runTask, faultTask));
+            // The returned task finishes once both continuations have run or been skipped; a
+            // cancelled calculation skips both.
+            return Task.Factory.StartNew(() => Task.WaitAll(runTask.ContinueWith(t => { }), faultTask.ContinueWith(t => { })));
         }
 
         protected override void ReloadSpecificSettings(string propertyName = "")
