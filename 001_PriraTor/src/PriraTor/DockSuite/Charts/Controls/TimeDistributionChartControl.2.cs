@@ -99,6 +99,8 @@ namespace PriraTor.DockSuite.Charts.Controls
         {
             ITimeDistribution tdist = _TimeDistributionEngine;
 
+            if (_DataProvider == null) { return; }
+
             var virtualAccount = _DataProvider.VirtualAccount;
 
             var plotorTask = Task<System.Collections.Generic.List<Framework.Calculation.Reports.TimeDistribution.DayOfMonthDistribution>>.Factory.StartNew(() => tdist.CreateDayOfMonthDistribution(_DataProvider.FilterPositions(), _SpecificSettings.UseNetPnL, _SpecificSettings.UseOpenDate, _SpecificSettings.InPips, virtualAccount), AppState.CancellationToken);
@@ -111,13 +113,16 @@ namespace PriraTor.DockSuite.Charts.Controls
             const string sArgumentMemberName = "Hour";
             string sXAxisTitle = StringResources.GetChHourlyProfitLoss();
 
+            if (_DataProvider == null) { return; }
+
             var virtualAccount = _DataProvider.VirtualAccount;
 
             var bindingTask = Task<System.Collections.Generic.List<Framework.Calculation.Reports.TimeDistribution.HourOfDayDistribution>>.Factory.StartNew(() => _TimeDistributionEngine.CreateHourOfDayDistribution(_DataProvider.FilterPositions(), _SpecificSettings.UseNetPnL, _SpecificSettings.UseOpenDate, _SpecificSettings.InPips, virtualAccount), AppState.CancellationToken);
             bindingTask
                 .ContinueWith(result => BindChart(title, result.Result, sArgumentMemberName, sXAxisTitle), CancellationToken.None,
-                    TaskContinuationOptions.OnlyOnRanToCompletion, uiScheduler).
-                ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), CancellationToken.None,
+                    TaskContinuationOptions.OnlyOnRanToCompletion, uiScheduler);
+            bindingTask
+                .ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), CancellationToken.None,
                     TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
             return;
         }
@@ -127,11 +132,15 @@ namespace PriraTor.DockSuite.Charts.Controls
             const string sArgumentMemberName = "Month";
             string sXAxisTitle = StringResources.GetChMonthOfYear();
 
+            if (_DataProvider == null) { return; }
+
             var virtualAccount = _DataProvider.VirtualAccount;
 
-            Task<System.Collections.Generic.List<Framework.Calculation.Reports.TimeDistribution.MonthOfYearDistribution>>.Factory.StartNew(() => _TimeDistributionEngine.CreateMonthOfYearDistribution(_DataProvider.FilterPositions(), _SpecificSettings.UseNetPnL, _SpecificSettings.UseOpenDate, _SpecificSettings.InPips, virtualAccount), AppState.CancellationToken).
+            var plotorTask = Task<System.Collections.Generic.List<Framework.Calculation.Reports.TimeDistribution.MonthOfYearDistribution>>.Factory.StartNew(() => _TimeDistributionEngine.CreateMonthOfYearDistribution(_DataProvider.FilterPositions(), _SpecificSettings.UseNetPnL, _SpecificSettings.UseOpenDate, _SpecificSettings.InPips, virtualAccount), AppState.CancellationToken);
+            plotorTask.
                 ContinueWith(result => BindChart(title, result.Result, sArgumentMemberName, sXAxisTitle), CancellationToken.None,
-                TaskContinuationOptions.OnlyOnRanToCompletion, uiScheduler).
+                TaskContinuationOptions.OnlyOnRanToCompletion, uiScheduler);
+            plotorTask.
                 ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), CancellationToken.None,
                 TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
             return;
