@@ -173,10 +173,10 @@ namespace PriraTor.DockSuite.Charts.Controls
                         (
                             result => BindChart(title, result.Result, "Hour", UiStrings.HourOfDay())
                             , CancellationToken.None
-                            , TaskContinuationOptions.OnlyOnRanToCompletion
+                            , TaskContinuationOptions.NotOnCanceled
                             , uiScheduler
                         )
-                .ContinueWith(result => AppServices.HandleException(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
+                .ContinueWith(result => AppServices.HandleException(result.Exception.Flatten()), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
         }
 
         private void PlotMonthOfYear(TaskScheduler uiScheduler, string title)
@@ -201,10 +201,10 @@ namespace PriraTor.DockSuite.Charts.Controls
                         (
                             result => this.BindChart(title, result.Result, "Month", UiStrings.MonthOfYear())
                             , CancellationToken.None
-                            , TaskContinuationOptions.OnlyOnRanToCompletion
+                            , TaskContinuationOptions.NotOnCanceled
                             , uiScheduler
                         )
-                .ContinueWith(result => AppServices.HandleException(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
+                .ContinueWith(result => AppServices.HandleException(result.Exception.Flatten()), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, uiScheduler);
         }
 
         /// <summary>
