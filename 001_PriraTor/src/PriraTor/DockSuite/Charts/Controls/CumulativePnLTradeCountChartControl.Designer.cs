@@ -114,10 +114,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport(result.Exception);
             }, System.Threading.CancellationToken.None, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
-            return System.Threading.Tasks.Task.Factory.StartNew(() =>
-            {
-                System.Threading.Tasks.Task.WaitAny(runTask, faultTask);
-            });
+            return System.Threading.Tasks.Task.Factory.ContinueWhenAll(new[] { runTask, faultTask }, tasks => { });
         }
 
         protected override void ReloadSpecificSettings(string propertyName = "")

@@ -79,12 +79,9 @@ namespace PriraTor.DockSuite.Charts.Controls
 			{
 				UiFeedbackHost.ShowExceptionReport(result.Exception);
 			}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
-			// The returned task completes once either continuation has finished. If the query was
-			// cancelled, WaitAny never returns because both continuations are cancelled too.
-			return Task.Factory.StartNew(delegate
-			{
-				Task.WaitAny(runTask, faultTask);
-			});
+			// The returned task completes once both continuations have run or been cancelled. If
+			// the query was cancelled, both continuations are cancelled too.
+			return Task.Factory.ContinueWhenAll(new[] { runTask, faultTask }, delegate { });
 		}
 
 		private Series CreateRunningSeries(DateAndValue[] data, ScaleMode scaleMode, DateTimeMeasureUnit unit)

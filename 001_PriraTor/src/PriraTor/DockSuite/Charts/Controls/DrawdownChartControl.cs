@@ -145,10 +145,10 @@ namespace PriraTor.DockSuite.Charts.Controls
                 _DataProvider.EndProgress();
             }, CancellationToken.None, TaskContinuationOptions.NotOnRanToCompletion, _UIScheduler);
 
-            // WaitAny runs on a pool thread, so the returned task completes after the UI work
-            // without blocking the UI thread. If runTask is cancelled, the second continuation
-            // ends the progress and WaitAny still returns.
-            return Task.Factory.StartNew(() => Task.WaitAny(fatTask, faultTask));
+            // The returned task completes once both continuations have run or been cancelled,
+            // so after the UI work, without blocking the UI thread. If runTask is cancelled, the
+            // second continuation ends the progress.
+            return Task.Factory.ContinueWhenAll(new[] { fatTask, faultTask }, tasks => { });
         }
 
         protected override void ReloadSpecificSettings (string propertyName = "")

@@ -99,8 +99,8 @@ namespace PriraTor.DockSuite.Charts.Controls
             var faultTask = runTask.ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
             // The returned task completes once whichever continuation matches runTask's outcome
-            // has finished.
-            return Task.Factory.StartNew(() => Task.WaitAny(fatTask, faultTask));
+            // has finished and the other has been cancelled.
+            return Task.Factory.ContinueWhenAll(new[] { fatTask, faultTask }, tasks => { });
         }
 
         protected override void ReloadSpecificSettings (string propertyName = "")

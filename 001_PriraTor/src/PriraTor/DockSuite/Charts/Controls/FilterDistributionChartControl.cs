@@ -63,17 +63,13 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport( result.Exception );
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler );
 
-            // Completes when either continuation finishes. The continuation whose condition fails
-            // is cancelled and does not end the wait early. After a cancellation both are
+            // Completes when both continuations have run or been cancelled, so the one whose
+            // condition fails does not end the wait early. After a cancellation both are
             // cancelled, so this completes at once.
-            var completedTask = Task.Factory.StartNew( () =>
+            var completedTask = Task.Factory.ContinueWhenAll( new []
             {
-                var tasks = new []
-                {
-                    runTask, faultTask
-                };
-                var winIndex = Task.WaitAny( tasks );
-            } );
+                runTask, faultTask
+            }, tasks => { } );
 
             return completedTask;
         }

@@ -106,16 +106,13 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport( result.Exception );
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler );
 
-            // Finishes once either the bind or the fault report has run. A cancelled calculation
-            // cancels both continuations, which also ends the wait.
-            var completedTask = Task.Factory.StartNew( () =>
+            // Finishes once the bind or the fault report has run and the other has been
+            // cancelled. A cancelled calculation cancels both continuations, which also ends the
+            // wait.
+            var completedTask = Task.Factory.ContinueWhenAll( new[]
             {
-                var tasks = new[]
-                {
-                    runTask, faultTask
-                };
-                var winIndex = Task.WaitAny( tasks );
-            } );
+                runTask, faultTask
+            }, tasks => { } );
 
             return completedTask;
         }

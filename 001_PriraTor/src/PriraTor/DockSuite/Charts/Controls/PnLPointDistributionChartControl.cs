@@ -91,7 +91,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
             // Wait for all the stuff to finish
-            return Task.Factory.StartNew(() => Task.WaitAny(navigateTask, handlerTask));
+            return Task.Factory.ContinueWhenAll(new[] { navigateTask, handlerTask }, tasks => { });
         }
         protected override void ReloadSpecificSettings(string propertyName = "")
         {

@@ -98,7 +98,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                TaskContinuationOptions.OnlyOnRanToCompletion,
                _UIScheduler);
             // Only one of the two continuations runs; a cancelled calculation runs neither, and
-            // both are then cancelled too, so WaitAny below still returns.
+            // both are then cancelled too, so the task returned below still completes.
             var faultTask = calculationTask.ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception),
                 CancellationToken.None,
                 TaskContinuationOptions.OnlyOnFaulted,
@@ -106,7 +106,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
             // Returns a task that completes once drawing or error reporting is over, without
             // blocking the UI thread on it.
-            return Task.Factory.StartNew(() => Task.WaitAny(runTask, faultTask));
+            return Task.Factory.ContinueWhenAll(new[] { runTask, faultTask }, tasks => { });
         }
 
         protected override void ReloadSpecificSettings(string propertyName = "")

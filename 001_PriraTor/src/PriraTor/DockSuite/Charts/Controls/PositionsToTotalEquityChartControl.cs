@@ -127,7 +127,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 TaskContinuationOptions.OnlyOnFaulted,
                 _UIScheduler);
 
-            return Task.Factory.StartNew(() => Task.WaitAny(runTask, faultTask));
+            return Task.Factory.ContinueWhenAll(new[] { runTask, faultTask }, tasks => { });
         }
 
 

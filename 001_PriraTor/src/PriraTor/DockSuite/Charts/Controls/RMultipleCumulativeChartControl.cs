@@ -121,9 +121,9 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport(result.Exception);
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
-            // Completes when either continuation finishes; on cancellation both are cancelled and
-            // WaitAny still returns.
-            return Task.Factory.StartNew(() => Task.WaitAny(assignToChart, errorCatcher));
+            // Completes when both continuations have run or been cancelled; on cancellation both
+            // are cancelled and it still completes.
+            return Task.Factory.ContinueWhenAll(new[] { assignToChart, errorCatcher }, tasks => { });
         }
 
         /// <summary>

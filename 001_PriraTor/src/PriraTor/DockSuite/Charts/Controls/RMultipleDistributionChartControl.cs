@@ -105,8 +105,8 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport(result.Exception);
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
 
-            // Completes once either continuation has finished.
-            return Task.Factory.StartNew(() => Task.WaitAny(assignToChart, errorCatcher));
+            // Completes once both continuations have run or been cancelled.
+            return Task.Factory.ContinueWhenAll(new[] { assignToChart, errorCatcher }, tasks => { });
         }
 
         /// <summary>

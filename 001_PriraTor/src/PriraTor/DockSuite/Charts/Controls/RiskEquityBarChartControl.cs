@@ -155,14 +155,9 @@ namespace PriraTor.DockSuite.Charts.Controls
                 new CancellationToken(), TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
 
-            // The returned task completes once either continuation finishes. If the load is
-            // cancelled, both continuations are cancelled, and WaitAny then returns at once.
-            return Task.Factory.StartNew(() =>
-            {
-                // WaitAny returns on the first completed task, cancelled ones included, so the
-                // caller is not left blocked.
-                Task.WaitAny(runTask, faultTask);
-            });
+            // The returned task completes once both continuations have run or been cancelled. If
+            // the load is cancelled, both continuations are cancelled, and it completes at once.
+            return Task.Factory.ContinueWhenAll(new[] { runTask, faultTask }, tasks => { });
         }
 
         protected override void _Chart_CustomDrawSeriesPoint(object sender, CustomDrawSeriesPointEventArgs e)

@@ -118,12 +118,12 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport(result.Exception);
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
-            // The returned task finishes when either continuation ends. If the wait is cancelled,
-            // both continuations are cancelled too, and this task finishes only because WaitAny
-            // also returns for cancelled tasks.
+            // The returned task finishes when both continuations have ended, run or cancelled. If
+            // the wait is cancelled, both continuations are cancelled too, and WaitAll's report of
+            // the cancelled tasks is absorbed here.
             return Task.Factory.StartNew(delegate
             {
-                Task.WaitAny(runTaskCompletion, runTaskFaulted);
+                try { Task.WaitAll(runTaskCompletion, runTaskFaulted); } catch (AggregateException) { }
             });
         }
 
@@ -154,6 +154,8 @@ namespace PriraTor.DockSuite.Charts.Controls
         }
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                _dataProvider.LegendCheckChanged -= _dataProvider_LegendCheckChanged;
             if ((disposing && (components != null)))
             {
                 components.Dispose();
