@@ -189,12 +189,12 @@ namespace PriraTor.DockSuite.Charts.Controls
             var xyaSpedcificSettings = _SpecificSettings as PnLColoringChartSettingsBase;
             if (xyaSpedcificSettings != null && !_UseOwnColoring)
             {
-                // The crosshair marker uses a strict > 0 test, so a value of exactly zero gets the
-                // loss colour here even though the point itself is drawn with the profit colour.
+                // The crosshair marker uses the same >= 0 test as the point, so a value of exactly
+                // zero gets the profit colour in both.
                 var pnlValue = _ColorByArgumentX ? element.SeriesPoint.NumericalArgument : element.SeriesPoint.Values[0];
                 if (xyaSpedcificSettings.ColoringState == TreeState.SpecificSettings)
                 {
-                    if (pnlValue > 0)
+                    if (pnlValue >= 0)
                     {
                         element.LabelElement.MarkerColor = xyaSpedcificSettings.ProfitColor;
                     }
@@ -205,7 +205,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 }
                 else if (xyaSpedcificSettings.ColoringState == TreeState.Default)
                 {
-                    if (pnlValue > 0)
+                    if (pnlValue >= 0)
                     {
                         element.LabelElement.MarkerColor = ProfitColorDefault;
                     }
@@ -269,6 +269,8 @@ namespace PriraTor.DockSuite.Charts.Controls
             protected get { return _CommonChartSettings; }
             set
             {
+                if (_CommonChartSettings != null)
+                    _CommonChartSettings.PropertyChanged -= _CommonChartSettings_PropertyChanged;
                 _CommonChartSettings = value;
                 if (_CommonChartSettings != null)
                 {
@@ -294,13 +296,14 @@ namespace PriraTor.DockSuite.Charts.Controls
             protected get { return _SpecificSettings; }
             set
             {
+                if (_SpecificSettings != null)
+                    _SpecificSettings.PropertyChanged -= _SpecificSettings_PropertyChanged;
                 _SpecificSettings = value;
                 if (_SpecificSettings != null)
                 {
                     // Same pattern as the common settings: unsubscribe then subscribe, so
                     // reassigning the same instance never doubles the handler. A previously
-                    // assigned, different instance keeps its subscription; UnsubscribeEvents only
-                    // detaches the current ones.
+                    // assigned, different instance is unsubscribed before the new one is stored.
                     _SpecificSettings.PropertyChanged -= _SpecificSettings_PropertyChanged;
                     _SpecificSettings.PropertyChanged += _SpecificSettings_PropertyChanged;
                 }
@@ -475,7 +478,8 @@ namespace PriraTor.DockSuite.Charts.Controls
             {
                 axisY.Label.TextPattern = "{V:P0}";
             }
-            ((XYDiagram)_Chart.Diagram).Rotated = _CommonChartSettings.Rotated;
+            if (_Chart.Diagram is XYDiagram)
+                ((XYDiagram)_Chart.Diagram).Rotated = _CommonChartSettings.Rotated;
             #endregion
         }
         protected virtual void ReloadSpecificSettings(string propertyName = "")
@@ -639,7 +643,8 @@ namespace PriraTor.DockSuite.Charts.Controls
                 using (MemoryStream stream = new MemoryStream())
                 {
                     // The chart is rendered into memory as a BMP and decoded into a Bitmap before
-                    // being placed on the clipboard.
+                    // being placed on the clipboard. The Bitmap is not disposed: under mono the
+                    // clipboard keeps it and reads it only when it is pasted.
                     _Chart.ExportToImage(stream, ImageFormat.Bmp);
                     Bitmap image = new Bitmap(stream);
                     Clipboard.SetImage(image);
@@ -731,7 +736,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             if (ext == "png")
                 exportView.ExportToImage(filename, System.Drawing.Imaging.ImageFormat.Png);
             if (ext == "bmp")
-                exportView.ExportToImage(filename, System.Drawing.Imaging.ImageFormat.MemoryBmp);
+                exportView.ExportToImage(filename, System.Drawing.Imaging.ImageFormat.Bmp);
             if (ext == "jpg")
                 exportView.ExportToImage(filename, System.Drawing.Imaging.ImageFormat.Jpeg);
 
