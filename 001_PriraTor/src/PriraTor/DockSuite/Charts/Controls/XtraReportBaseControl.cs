@@ -29,12 +29,16 @@ namespace PriraTor.DockSuite.Charts.Controls
 			}
 			set
 			{
+				if (_Settings != null)
+				{
+					_Settings.PropertyChanged -= SettingsPropertyChanged;
+				}
 				_Settings = value;
 				if (_Settings != null)
 				{
 					// Removing before adding keeps one handler when the same settings object is
-					// assigned twice. The previous settings object is never unsubscribed, so it
-					// can still trigger Redraw.
+					// assigned twice. The previous settings object is unsubscribed before the
+					// new one is stored.
 					_Settings.PropertyChanged -= SettingsPropertyChanged;
 					_Settings.PropertyChanged += SettingsPropertyChanged;
 				}
@@ -85,6 +89,10 @@ namespace PriraTor.DockSuite.Charts.Controls
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && _Settings != null)
+			{
+				_Settings.PropertyChanged -= SettingsPropertyChanged;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
