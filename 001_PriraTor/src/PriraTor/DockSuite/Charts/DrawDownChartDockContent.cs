@@ -4,7 +4,7 @@
  * chart through UIHelper.Invoke and loads and filters equities and cash transactions. For each
  * account it builds points either from daily equity plus that day's cash flow or from closed
  * positions, then turns the points into drawdown values. It hands the finished series to the chart
- * through UIHelper.Invoke and appends recovered drawdowns to drawdownPeriods along the way. The
+ * through UIHelper.Invoke, along with the recovered drawdowns it collected for drawdownPeriods. The
  * closed-positions toggle is saved with the window settings and reloads the chart when changed.
  */
 using System;
@@ -90,9 +90,9 @@ namespace PriraTor.DockSuite.Charts
                         && (cashTransaction.Date.Day == equity.Date.Day))
                     {
                         if (cashTransaction.Type == CashTransaction.CashTransactionType.WithdrawCash)
-                            todayCashFlow = (-1 * Math.Abs(cashTransaction.ValueInBase));
+                            todayCashFlow += (-1 * Math.Abs(cashTransaction.ValueInBase));
                         if (cashTransaction.Type == CashTransaction.CashTransactionType.AddCash)
-                            todayCashFlow = Math.Abs(cashTransaction.ValueInBase);
+                            todayCashFlow += Math.Abs(cashTransaction.ValueInBase);
                     }
                 }
 
@@ -284,6 +284,7 @@ namespace PriraTor.DockSuite.Charts
                 Dictionary<long, Account> accounts = Account.GetAll().ToDictionary(account => account.ID);
 
                 SeriesCollection seriesCollection = new dotnetCHARTING.WinForms.SeriesCollection();
+                List<DrawdownPeriod> periods = new List<DrawdownPeriod>();
                 foreach (long accountId in accountIds)
                 {
                     Equity[] equities = allEquities
@@ -343,7 +344,7 @@ namespace PriraTor.DockSuite.Charts
                             period.SetStartDate(oldAcLnDt);
                             period.SetEndDate(equityValue.GetDate());
                             period.SetDepth(topDd);
-                            this.drawdownPeriods.Add(period);
+                            periods.Add(period);
                             oldAcLnDt = equityValue.GetDate();
                             topDd = new decimal(0);
                         }
@@ -378,6 +379,7 @@ namespace PriraTor.DockSuite.Charts
                     {
                         this.DNChart.SeriesCollection.Clear();
                         this.DNChart.SeriesCollection.Add(seriesCollection);
+                        this.drawdownPeriods = periods;
 
                         this.DNChart.XAxis.TimeInterval = TimeInterval.Day;
                         this.DNChart.ChartArea.XAxis.FormatString = @"d";
