@@ -144,7 +144,7 @@ namespace PriraTor.DockSuite.Charts
                             _theChart.LegendBox.Template = "%icon %name";
 
                             _theChart.XAxis.Label.Text = bq.bdw(); /*"Date";*/
-                            _theChart.ChartArea.XAxis.FormatString = "d";
+                            ApplyXAxisResolution(_chartRes);
 
                             _theChart.YAxis.Label.Text = bq.bec();//"Equity gain/loss";
                             _theChart.YAxis.FormatString = "currency";
@@ -192,6 +192,39 @@ namespace PriraTor.DockSuite.Charts
         #region More Helper method
 
         /// <summary>
+        /// Sets the x-axis interval and format for the given resolution. Call on the UI thread
+        /// under _chartLock.
+        /// </summary>
+        private void ApplyXAxisResolution(ChartResolution res)
+        {
+            switch (res)
+            {
+                case ChartResolution.Daily:
+                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Day;
+                    _theChart.ChartArea.XAxis.FormatString = "d";
+                    break;
+                case ChartResolution.Weekly:
+                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Week;
+                    // Weekly intervals start on Friday, matching the weekly sampling, which
+                    // keeps Fridays.
+                    _theChart.XAxis.TimeIntervalAdvanced.StartDayOfWeek = (int)(DayOfWeek.Friday);
+                    _theChart.ChartArea.XAxis.FormatString = "d";
+                    break;
+                case ChartResolution.Monthly:
+                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Months;
+                    _theChart.ChartArea.XAxis.FormatString = "Y";
+                    break;
+                case ChartResolution.Yearly:
+                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Year;
+                    _theChart.ChartArea.XAxis.FormatString = "Y";
+                    break;
+                default:
+                    _theChart.ChartArea.XAxis.FormatString = "d";
+                    break;
+            }
+        }
+
+        /// <summary>
         /// Walks a sequence with a three-item window and calls act(previous, current, next) once
         /// per item, with null where a neighbour is missing. For [a, b, c] the calls are (null, a,
         /// b), (a, b, c), (b, c, null); [a] gives (null, a, null); an empty sequence gives no call.
@@ -232,7 +265,7 @@ namespace PriraTor.DockSuite.Charts
 
         /// <summary>
         /// Builds one series of gain/loss elements from an account's equity records, taken in the
-        /// order given. It also sets the x-axis interval and format for _chartRes and tracks the
+        /// order given. It also tracks the
         /// lowest and highest plotted value in minY and maxY, both starting at zero.
         /// </summary>
         private void _GenerateChartEquity(string _chartTitle, out Series serEquity, out Series serFillRegion,
@@ -254,26 +287,15 @@ namespace PriraTor.DockSuite.Charts
             {
                 case ChartResolution.Daily:
                     _chartTitle = bq.bdv();/*"Equity gain/loss (Daily)";*/
-                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Day;
-                    _theChart.ChartArea.XAxis.FormatString = "d";
                     break;
                 case ChartResolution.Weekly:
                     _chartTitle = bq.bfw();/*"Equity gain/loss (Weekly)";*/
-                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Week;
-                    // Weekly intervals start on Friday, matching the weekly sampling below, which
-                    // keeps Fridays.
-                    _theChart.XAxis.TimeIntervalAdvanced.StartDayOfWeek = (int)(DayOfWeek.Friday);
-                    _theChart.ChartArea.XAxis.FormatString = "d";
                     break;
                 case ChartResolution.Monthly:
                     _chartTitle = bq.ben();/*"Equity gain/loss (Monthly)";*/
-                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Months;
-                    _theChart.ChartArea.XAxis.FormatString = "Y";
                     break;
                 case ChartResolution.Yearly:
                     _chartTitle =bq.bfx();/* "Equity gain/loss (Yearly)";*/
-                    _theChart.XAxis.TimeInterval = dotnetCHARTING.WinForms.TimeInterval.Year;
-                    _theChart.ChartArea.XAxis.FormatString = "Y";
                     break;
                 default:
                     break;
