@@ -2,7 +2,8 @@
 // DateRangeDialog and an account filter lists the account's cash transactions of the whole days picked; the equity
 // screen lists the filtered account's equity with its gain from the day before; the tax report splits the gains of
 // closed positions into long and short term by the period of the tax settings; the cumulative profit chart of the
-// screen groups its running line by the measure unit of the chart settings.
+// screen groups its running line by the measure unit of the chart settings; the equity pivot table has a row for
+// each month up to the last and counts a deposit in one month only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -154,6 +155,32 @@ namespace PriraTor.Tests.Program
             var point = PriraTor.DockSuite.Charts.Controls.CumulativePnLChartControl.GetPointDate(date.AddTicks(10), DevExpress.XtraCharts.DateTimeMeasureUnit.Millisecond);
 
             Assert.Equal(date, point);
+        }
+
+        [Fact]
+        public void EquityPivotTableHasTheLastMonthAndCountsADepositOnce()
+        {
+            var accounts = _c.Resolve<IAccountDatabaseService>();
+            var equity = _c.Resolve<IEquityDatabaseService>();
+            var mine = accounts.Create("Pivot", "", "PV1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            equity.Create(new DateTime(2021, 8, 2, 12, 0, 0), 1000, mine.ID);
+            equity.Create(new DateTime(2021, 8, 31, 12, 0, 0), 1200, mine.ID);
+            equity.Create(new DateTime(2021, 9, 30, 12, 0, 0), 1320, mine.ID);
+            _c.Resolve<ICashTransactionDatabaseService>().Create(new DateTime(2021, 8, 31, 12, 0, 0), 100, CashTransactionType.Deposit, mine.ID, "deposit", "USD", null, false, 1, "deposit");
+
+            using (var host = new DockPanelHostDockContent(_c.Resolve<IEquityDatabaseService>(), _c.Resolve<ICashTransactionDatabaseService>(), _c.Resolve<ITradeDatabaseService>(),
+                _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IFilterDatabaseService>(), _c.Resolve<ISettingsService>(), _c.Resolve<IUpdateService>()))
+            {
+                ((DevExpress.XtraBars.BarEditItem)Field(host, "barEditItemFilters")).EditValue = AccountFilter(mine.ID);
+                var type = typeof(DockPanelHostDockContent).Assembly.GetType("PriraTor.DockSuite.Charts.EquityPivotGridChartDockContent");
+                using (var pivot = (PriraTorSubDockContentBase)Activator.CreateInstance(type, _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IDatabaseCalculationService>(), _c.Resolve<ISettingsService>(), _c.Resolve<IUpdateService>()))
+                {
+                    pivot.DataProvider = host;
+                    var rows = (System.Collections.IEnumerable)type.GetMethod("CreateBindingList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pivot, null);
+                    // August: (1200 - 1000 - 100) / 1000; September starts after the deposit: (1320 - 1200) / 1200.
+                    Assert.Equal(new[] { 0.1m, 0.1m }, rows.Cast<object>().Select(r => (decimal)r.GetType().GetProperty("ROI").GetValue(r)));
+                }
+            }
         }
     }
 }

@@ -294,9 +294,9 @@ namespace PriraTor.DockSuite.Charts
                             // Each month starts from the previous month's closing equity, so
                             // consecutive months chain together with no gap.
                             equityStart = equityEnd;
-                            startingDate = previousDate;
+                            startingDate = previousDate.Value.AddTicks(1);
                         }
-                        else if (last == eq)
+                        if (last == eq)
                         {
                             list.Add(new EquityPivotData
                             {
@@ -306,10 +306,10 @@ namespace PriraTor.DockSuite.Charts
                                 AccountName = dic[accountId].Name,
                                 Offset = cashTransactions.Where(ct =>
                                 ct.AccountID == accountId
-                                && ct.Date >= previousDate.Value
-                                && ct.Date <= previousDate.Value
+                                && ct.Date >= startingDate.Value
+                                && ct.Date <= last.Date
                                 && (ct.Type == CashTransactionType.Deposit || ct.Type == CashTransactionType.Withdraw)
-                                ).Sum(p => p.Value)
+                                ).Sum(p => p.ValueInBase)
                             });
                         }
                         equityEnd = eq.Value;
