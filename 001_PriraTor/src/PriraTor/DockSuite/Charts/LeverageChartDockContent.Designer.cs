@@ -245,7 +245,10 @@ namespace PriraTor.DockSuite.Charts
                                 }
                             }
 
-                            this.DNChart.YAxis.ScaleRange = new ScaleRange(minLeverage * 0.9m, maxLeverage * 1.1m);
+                            if (minLeverage <= maxLeverage)
+                            {
+                                this.DNChart.YAxis.ScaleRange = new ScaleRange(minLeverage * 0.9m, maxLeverage * 1.1m);
+                            }
 
                             this.DNChart.NoDataLabel = new global::dotnetCHARTING.WinForms.Label(Resources.NoData);
 
