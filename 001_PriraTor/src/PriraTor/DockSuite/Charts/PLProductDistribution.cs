@@ -268,8 +268,7 @@ namespace PriraTor.DockSuite.Charts
             public Instrument.InstrumentType InstrType { get; private set; }
             /// <summary>
             /// Chooses between NetProfitInBase and ProfitInBase for each position added through
-            /// SumProfit; the first position, passed to the constructor, always contributes
-            /// ProfitInBase.
+            /// SumProfit; the first position, passed to the constructor, is chosen the same way.
             /// </summary>
             private bool m_fSumByUnderlying { get; set; }
             private decimal m_fProfit;
@@ -283,7 +282,7 @@ namespace PriraTor.DockSuite.Charts
             /// Fallback for tickers with a three-letter upper-case month between white space and
             /// two digits; it returns the text before the white space that precedes the month.
             /// </summary>
-            static Regex rgxFuturesPart = new Regex(@"(?<ticker>.*?)\s+(JAN|FEB|MAR|APR|MAY|JUN|JUL|AUG|SEP|OKT|NOV|DEC)\s\d{2}");
+            static Regex rgxFuturesPart = new Regex(@"(?<ticker>.*?)\s+(JAN|FEB|MAR|APR|MAY|JUN|JUL|AUG|SEP|OCT|OKT|NOV|DEC)\s\d{2}");
             public P(Position p, bool fMSumByUnderlying)
             {
                 m_fSumByUnderlying = fMSumByUnderlying;
@@ -295,7 +294,7 @@ namespace PriraTor.DockSuite.Charts
                 }
                 StrCurrency = p.Instrument.ISOCurrencySymbol;
                 InstrType = p.Instrument.Type;
-                m_fProfit = p.ProfitInBase;
+                m_fProfit = m_fSumByUnderlying ? p.NetProfitInBase : p.ProfitInBase;
             }
 
             public void SumProfit(Position p)

@@ -37,7 +37,7 @@ namespace PriraTor.Framework.Calculation.Reports
         /// Tried only when the first pattern fails; takes the text before a month abbreviation and
         /// a two-digit year, so "CL DEC 24" gives "CL".
         /// </summary>
-        private static Regex patternTickerCodeIBKR1 = new Regex(@"(?<ticker>.*?)\s+(JAN|FEB|MAR|APR|MAY|JUN|JUL|AUG|SEP|OKT|NOV|DEC)\s\d{2}");
+        private static Regex patternTickerCodeIBKR1 = new Regex(@"(?<ticker>.*?)\s+(JAN|FEB|MAR|APR|MAY|JUN|JUL|AUG|SEP|OCT|OKT|NOV|DEC)\s\d{2}");
 
         /// <summary>
         /// Positions with zero or negative P&amp;L go to the loss total, so LossAbs includes

@@ -23,7 +23,7 @@ namespace PriraTor.Framework.Calculation.Reports
 		/// Fallback for tickers such as CL DEC 07: it captures the text before the whitespace, the
 		/// three-letter month and the two digits.
 		/// </summary>
-		private static Regex futuresMonthRegex = new Regex("(?<ticker>.*?)\\s+(JAN|FEB|MAR|APR|MAY|JUN|JUL|AUG|SEP|OKT|NOV|DEC)\\s\\d{2}");
+		private static Regex futuresMonthRegex = new Regex("(?<ticker>.*?)\\s+(JAN|FEB|MAR|APR|MAY|JUN|JUL|AUG|SEP|OCT|OKT|NOV|DEC)\\s\\d{2}");
 
 		private decimal profit;
 
