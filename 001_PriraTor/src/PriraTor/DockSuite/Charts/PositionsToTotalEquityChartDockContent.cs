@@ -178,7 +178,20 @@ namespace PriraTor.DockSuite.Charts
                         {
                             // Several accounts stack their series on the value axis.
                             if (result.Count() > 1)
+                            {
                                 this.dnChart.YAxis.Scale = Scale.Stacked;
+                                // Stacked bars for the same ticker add up, so the bounds also cover
+                                // each ticker's summed positive and negative amounts.
+                                foreach (var tickerGroup in result.SelectMany(r => r.Positions).GroupBy(p => p.Ticker))
+                                {
+                                    double positiveSum = tickerGroup.Select(p => Convert.ToDouble(p.OpenAmountInBase)).Where(v => v > 0).Sum();
+                                    double negativeSum = tickerGroup.Select(p => Convert.ToDouble(p.OpenAmountInBase)).Where(v => v < 0).Sum();
+                                    if (positiveSum > 0 && positiveSum > maxAmount)
+                                        maxAmount = positiveSum;
+                                    if (negativeSum < 0 && negativeSum < minAmount)
+                                        minAmount = negativeSum;
+                                }
+                            }
 
                             this.dnChart.SeriesCollection.Clear();
                             this.dnChart.YAxis.Markers.Clear();
