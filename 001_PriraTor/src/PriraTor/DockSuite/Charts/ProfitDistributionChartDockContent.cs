@@ -33,11 +33,11 @@ namespace PriraTor.DockSuite.Charts
         /// </summary>
         private bool showSummaryTradePositions = false;
         /// <summary>
-        /// Upper limit on the number of histogram bins. UpdateChart lowers it to the value count
-        /// when there are fewer values, and because it is a field, the lowered limit carries over
-        /// to every later refresh.
+        /// Upper limit on the number of histogram bins. UpdateChart uses the value count instead
+        /// when there are fewer values, for that refresh only.
         /// </summary>
         private int barCount = 20;
+        private int updateVersion;
         private BarCheckItem barCheckItemShowSummaryTradePositions = new BarCheckItem();
 
         #endregion
@@ -190,7 +190,7 @@ namespace PriraTor.DockSuite.Charts
         {
             // Runs the overload that takes a state object on a pool thread, so collecting
             // snapshots does not block the UI.
-            ThreadPool.QueueUserWorkItem(this.UpdateContent);
+            ThreadPool.QueueUserWorkItem(this.UpdateContent, Interlocked.Increment(ref this.updateVersion));
         }
 
         private void AddMenuItem()
@@ -304,13 +304,13 @@ namespace PriraTor.DockSuite.Charts
         }
 
         /// <summary>
-        /// The search is seeded at 100, so the result is never above 100. For profits 150 and 300
-        /// it returns 100; for -50 and 20 it returns -50.
+        /// Returns the smallest profit in the list. For profits 150 and 300 it returns 150; for
+        /// -50 and 20 it returns -50.
         /// </summary>
         private static double GetSmallestValue(List<ChartBaseDockContent.ProfitInfo> list)
         {
             ChartBaseDockContent.ProfitInfo current = default(ChartBaseDockContent.ProfitInfo);
-            double min = 100;
+            double min = double.MaxValue;
             foreach (var pd in list)
             {
                 if (min >= (double)pd.Profit)
@@ -323,13 +323,12 @@ namespace PriraTor.DockSuite.Charts
         }
 
         /// <summary>
-        /// The search is seeded at 100, so the result is never below 100. For profits -50 and 20 it
-        /// returns 100.
+        /// Returns the greatest profit in the list. For profits -50 and 20 it returns 20.
         /// </summary>
         private static double GetGreatestValue(List<ChartBaseDockContent.ProfitInfo> list)
         {
             ChartBaseDockContent.ProfitInfo current = default(ChartBaseDockContent.ProfitInfo);
-            double max = 100;
+            double max = double.MinValue;
             foreach (var pd in list)
             {
                 if (max <= (double)pd.Profit)
@@ -373,11 +372,18 @@ namespace PriraTor.DockSuite.Charts
             try
             {
                 // Runs on a pool thread. Only the computed list crosses back to the UI thread.
+                int version = (int)state;
                 List<ChartBaseDockContent.ProfitInfo> pList = this.GetProfitDistribution(this.FilterPositions(Position.GetAll()));
 
                 // The chart is touched only on the window's own thread, and only while the window
                 // is still open.
-                DockContentExtensions.InvokeIfDockContentIsNotDisposed(() => this.UpdateChart(pList));
+                DockContentExtensions.InvokeIfDockContentIsNotDisposed(() =>
+                {
+                    if (version == Thread.VolatileRead(ref this.updateVersion))
+                    {
+                        this.UpdateChart(pList);
+                    }
+                });
             }
             catch (Exception exc)
             {
@@ -427,21 +433,26 @@ namespace PriraTor.DockSuite.Charts
                 var min = GetSmallestValue(state_);
                 var range = max - min;
 
-                if (state_.Count < this.barCount)
+                var barCount = this.barCount;
+                if (state_.Count < barCount)
                 {
-                    this.barCount = state_.Count;
+                    barCount = state_.Count;
                 }
 
                 // Bin edges are whole multiples of barWidth. For profits -50, 20 and 80: max is
-                // 100 (the seed), min is -50, barCount drops to 3, width is 50, scopes are -1 and
-                // 2, and the edges are -50, 0, 50 and 100.
-                var barWidth = range / this.barCount;
+                // 80, min is -50, barCount drops to 3, width is 130 / 3, scopes are -2 and 2, and
+                // the edges run from about -86.67 to about 86.67.
+                var barWidth = range / barCount;
 
-                var scopeIn = Math.Round(max / barWidth);
-                var scopeOut = Math.Round(min / barWidth);
+                var scopeIn = Math.Ceiling(max / barWidth);
+                var scopeOut = Math.Floor(min / barWidth);
 
                 //create value list.
-                for (double i = scopeOut; i <= scopeIn; i++)
+                if (range <= 0)
+                {
+                    l.Add(min);
+                }
+                for (double i = scopeOut; range > 0 && i <= scopeIn; i++)
                 {
                     l.Add(i * barWidth);
                 }
