@@ -205,9 +205,8 @@ namespace PriraTor.DockSuite.Charts
                         piIn.XDateTime = new DateTime(currentPosition.GetDate().Year, currentPosition.GetDate().Month, 1, 0, 0, 0);
                         break;
                     case ChartResolution.Yearly:
-                        // The bucket ends Dec 31 at 17:00; subtracting 364 days gives Jan 1 at
-                        // 17:00 in a 365-day year, but Jan 2 in a leap year.
-                        piIn.XDateTime = currentPosition.GetDate().AddDays(-364);
+                        // Yearly points sit on Jan 1, although the bucket ends Dec 31 at 17:00.
+                        piIn.XDateTime = new DateTime(currentPosition.GetDate().Year, 1, 1, 0, 0, 0);
                         break;
                     default:
                         piIn.XDateTime = new DateTime(currentPosition.GetDate().Year, currentPosition.GetDate().Month,
