@@ -242,6 +242,11 @@ namespace PriraTor.DockSuite.Charts
         /// </summary>
         private decimal range = 0.5m;
 
+        /// <summary>
+        /// Width used by the histogram worker; written and read only while ChartSyncRoot is held.
+        /// </summary>
+        private decimal histogramRange;
+
         public RMultipleNormalDistributionChartdockContent()
         {
             InitializeComponent();
@@ -281,7 +286,8 @@ namespace PriraTor.DockSuite.Charts
             base.RefreshChart();
             dnChart.Title = global::FunctionUtil.RMultipleDistributionTitle();
             dnChart.LegendBox.Template = "%icon %name";
-            dnChart.XAxis.Interval = (double) range;
+            var width = range;
+            dnChart.XAxis.Interval = (double) width;
             dnChart.YAxis.Label.Text = global::FunctionUtil.TradeCountLabel();
             dnChart.XAxis.Label.Text = global::FunctionUtil.RMultipleLabel();
             dnChart.TitleBox.Position = TitleBoxPosition.BottomRight;
@@ -295,13 +301,14 @@ namespace PriraTor.DockSuite.Charts
                     // never build series at the same time.
                     lock(ChartSyncRoot)
                     {
+                        histogramRange = width;
                         double avg, deviation;
                         var positions = FilterPositions(Position.GetAll());
                         CalculateDistribution(positions, out avg, out deviation);
                         var seriesCollection = new SeriesCollection();
                         seriesCollection.Add(BuildHistogramSeries(positions));
                         DispatcherUityEx.InvokeOnUiThread(() =>{
-                            dnChart.Title = string.Format(global::FunctionUtil.RMultipleDistributionTitleFormat(), range, Math.Round(avg, 2), Math.Round(deviation, 2));
+                            dnChart.Title = string.Format(global::FunctionUtil.RMultipleDistributionTitleFormat(), width, Math.Round(avg, 2), Math.Round(deviation, 2));
                             dnChart.SeriesCollection.Clear();
                             dnChart.SeriesCollection.Add(seriesCollection);
                             Invalidate(true);
@@ -386,6 +393,7 @@ namespace PriraTor.DockSuite.Charts
                 if (position.RMultiple != null)
                     rmultiples.Add(position.RMultiple.Value);
             }
+            var range = histogramRange;
             var dictionary = CountByBucket(rmultiples, range);
 
             foreach (decimal key in dictionary.Keys)
