@@ -118,6 +118,7 @@ namespace PriraTor.DockSuite.Charts
             var chart = new ChartControl();
             _CommonChartSettingsControl.AppearanceNames = chart.GetAppearanceNames();
             _CommonChartSettingsControl.PaletteNames = chart.GetPaletteNames();
+            chart.Dispose();
 
             // The editor binds straight to the shared settings instance. Its edits raise
             // PropertyChanged and so reach the handler below.
@@ -243,7 +244,7 @@ namespace PriraTor.DockSuite.Charts
                 }
                 else if (_RiskAnalysisSetting.Annualize == CalculationPeriod.Quarter)
                 {
-                    _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Week;
+                    _CommonChartSettings.DateTimeMeasurementUnit = DateTimeMeasureUnit.Quarter;
                 }
 
                 ReDraw();
