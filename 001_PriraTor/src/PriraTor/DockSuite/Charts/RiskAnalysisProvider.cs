@@ -24,6 +24,7 @@ namespace PriraTor.DockSuite.Charts
         /// </summary>
         readonly ManualResetEventSlim _ResetEvent = new ManualResetEventSlim(false);
         readonly object _PmptLock = new object();
+        int _Generation;
 
         readonly IAccountDatabaseService _AccountDatabaseService;
         readonly ICashTransactionDatabaseService _CashTransactionDatabaseService;
@@ -66,6 +67,7 @@ namespace PriraTor.DockSuite.Charts
         {
             // Reset before the task starts so that a reader arriving right after this call waits
             // for this run instead of reading the previous results.
+            var generation = Interlocked.Increment(ref _Generation);
             _ResetEvent.Reset();
 
             Task.Factory.StartNew(
@@ -108,8 +110,9 @@ namespace PriraTor.DockSuite.Charts
                     }
                     finally
                     {
-                        // Set even on failure, so waiting readers are always released.
-                        _ResetEvent.Set();
+                        // Set even on failure by the latest run, so waiting readers are always released.
+                        if (generation == Thread.VolatileRead(ref _Generation))
+                            _ResetEvent.Set();
                     }
                 })
                 .ContinueWith(
@@ -153,7 +156,9 @@ namespace PriraTor.DockSuite.Charts
                 lock (_PmptLock)
                 {
                     // Returns a copy so callers can enumerate it while a later run replaces _Pmpt.
-                    return new Dictionary<AccountExt, PortfolioSpecificCalculations>(_Pmpt.TotalEquityPortfolio);
+                    return _Pmpt == null
+                        ? new Dictionary<AccountExt, PortfolioSpecificCalculations>()
+                        : new Dictionary<AccountExt, PortfolioSpecificCalculations>(_Pmpt.TotalEquityPortfolio);
                 }
             }
         }
@@ -166,7 +171,9 @@ namespace PriraTor.DockSuite.Charts
 
                 lock (_PmptLock)
                 {
-                    return new Dictionary<InstrumentExt, PortfolioSpecificCalculations>(_Pmpt.BenchmarkPortfolios);
+                    return _Pmpt == null
+                        ? new Dictionary<InstrumentExt, PortfolioSpecificCalculations>()
+                        : new Dictionary<InstrumentExt, PortfolioSpecificCalculations>(_Pmpt.BenchmarkPortfolios);
                 }
             }
         }
