@@ -51,6 +51,7 @@ namespace PriraTor.DockSuite.Charts
         /// read leaves it null.
         /// </summary>
         private long? _benchmarkID = null;
+        private bool _benchmarkDrawn;
 
         /// <summary>
         /// InitializeComponent must run first, because the setters called below touch the bar items
@@ -179,6 +180,8 @@ namespace PriraTor.DockSuite.Charts
 
             DateTime latestDate = DateTime.MinValue;
             DateTime earliestDate = DateTime.MaxValue;
+            // The benchmark is queried once, so its date range covers all equities from the start.
+            if (equities.Length > 0) { earliestDate = equities.Min(eq => eq.Date); latestDate = equities.Max(eq => eq.Date); }
 
             // html annotation and legend breaks this component...
             chart.LegendBox.Visible = false;
@@ -204,6 +207,7 @@ namespace PriraTor.DockSuite.Charts
 
             // Draw one chart per account
             chart.SeriesCollection.Clear();
+            _benchmarkDrawn = false;
             // Iterates only accounts that have equity points. An account with cash transactions
             // but no equity gets no series.
             foreach (long accountID in accountEquities.Keys)
@@ -234,7 +238,7 @@ namespace PriraTor.DockSuite.Charts
             // Index 1 is the second series added. DrawSeriesForAccount adds the first account's
             // equity series and then its benchmark series, and the benchmark range gets the same
             // 10% padding.
-            if (_benchmarkID != null) chart.SeriesCollection[1].YAxis.ScaleRange = new ScaleRange(benchmarkLowestValue * 0.9, benchmarkHighestValue * 1.1);
+            if (_benchmarkID != null && benchmarkLowestValue <= benchmarkHighestValue) chart.SeriesCollection[1].YAxis.ScaleRange = new ScaleRange(benchmarkLowestValue * 0.9, benchmarkHighestValue * 1.1);
 
             // Adds five days of margin on each side of the first and last equity points. For
             // example, points on day 10 and day 40 give an axis from day 5 to day 45.
@@ -350,12 +354,13 @@ namespace PriraTor.DockSuite.Charts
 
             // Benchmark support
             Axis benchmarkYAxis = new Axis();
-            if (_benchmarkID != null)
+            if (_benchmarkID != null && !_benchmarkDrawn)
             {
+                _benchmarkDrawn = true;
                 benchmarkYAxis.Orientation = dotnetCHARTING.WinForms.Orientation.Right;
 
-                // The price query covers earliestDate to latestDate as accumulated so far, so for
-                // later accounts the range also includes dates from earlier accounts.
+                // The price query covers the dates of all equities, set by DrawChart before the
+                // first account is drawn, and runs only for the first account.
                 var benchmark = Instrument.Load((long)_benchmarkID);
                 var priceHistory = PriceHistory.GetByInstrumentIDOnDateRangeDailyOnly(benchmark.ID, earliestDate, latestDate).ToList();
                 if (priceHistory.Count > 0)
@@ -387,8 +392,8 @@ namespace PriraTor.DockSuite.Charts
                 }
             }
 
-            // Each account adds its own collection. With a benchmark selected, each account's
-            // collection carries its own copy of the benchmark series.
+            // Each account adds its own collection. With a benchmark selected, only the first
+            // account's collection carries the benchmark series.
             _chart.SeriesCollection.Add(sc);
         }
 
@@ -558,6 +563,10 @@ namespace PriraTor.DockSuite.Charts
         {
             int id = 100;
 
+            foreach (DevExpress.XtraBars.LinkPersistInfo info in this._barSubItemBenchmarks.LinksPersistInfo)
+            {
+                if (info.Item != this._barButtonItem1) this.barConcreteTradesPopupMenu.Items.Remove(info.Item);
+            }
             this._barSubItemBenchmarks.LinksPersistInfo.Clear();
 
             var intruments = Instrument.GetAll();
