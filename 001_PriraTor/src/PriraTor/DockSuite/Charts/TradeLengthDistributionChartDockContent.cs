@@ -98,7 +98,7 @@ namespace PriraTor.DockSuite.Charts
 
 						Position[] positions = FilterDataset(Position.GetAll()).ToArray();
 
-						cachingChartControl.SeriesCollection.Clear();
+						UIHelper.InvokeOnUIThread(() => cachingChartControl.SeriesCollection.Clear());
 						// With no positions the empty collection is still posted, so the chart
 						// clears and shows its no-data text.
 						if (positions.Length > 0)
