@@ -490,8 +490,9 @@ namespace PriraTor.DockSuite
                     }
                 }
 
-                // In this branch settings is null, so the remembered filter is cleared.
-                _LastFilterSettings = settings;
+                // The dialog may have selected a filter through a nested change. Otherwise the
+                // remembered filter is kept.
+                _LastFilterSettings = barEditItemFilters.EditValue as FilterSettings ?? _LastFilterSettings;
             }
         }
 
