@@ -560,13 +560,13 @@ namespace PriraTor.DockSuite
 
         private void FocusedRowChanged(int prevFocusedRowHandle, int focusedRowHandle)
         {
-            // A row handle of Int32.MinValue denotes no valid row, so the chart is neither saved
-            // nor switched.
-            if (prevFocusedRowHandle == Int32.MinValue || focusedRowHandle == Int32.MinValue)
+            // A row handle of Int32.MinValue denotes no valid row. Without a valid focused row the
+            // chart is not switched, and without a valid previous row nothing is saved.
+            if (focusedRowHandle == Int32.MinValue)
                 return;
 
             var focusedView = gridViewInstruments.GetRow(focusedRowHandle) as InstrumentView;
-            var prevFocusedView = gridViewInstruments.GetRow(prevFocusedRowHandle) as InstrumentView;
+            var prevFocusedView = prevFocusedRowHandle == Int32.MinValue ? null : gridViewInstruments.GetRow(prevFocusedRowHandle) as InstrumentView;
             if (prevFocusedView != null)
             {
                 // The previous instrument's drawings are saved before the chart switches, while
@@ -659,11 +659,8 @@ namespace PriraTor.DockSuite
                 tradeIcons.Add(tradeIcon);
             }
 
-            // An empty trade list leaves the chart's existing TradeIcons untouched.
-            if (tradeIcons.Count > 0)
-            {
-                stockChartXtraUserControl.TradeIcons = tradeIcons.ToArray();
-            }
+            // The chart's TradeIcons are replaced even when the trade list is empty.
+            stockChartXtraUserControl.TradeIcons = tradeIcons.ToArray();
         }
 
         public String FormatPrice(Decimal price, String currency)
