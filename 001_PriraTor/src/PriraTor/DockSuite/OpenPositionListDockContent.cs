@@ -325,7 +325,7 @@ namespace PriraTor.DockSuite
                 }));
             }
             else
-                UpdateDatasource();
+                AppState.InvokeOnUi(new Action(UpdateDatasource));
         }
 
         /// <summary>
