@@ -86,23 +86,24 @@ namespace PriraTor.DockSuite
                                                      // fcb picks both the bucket size and the matching
                                                      // x-axis label; any other value leaves the series
                                                      // with no elements.
+                                                     string xAxisLabel = null;
                                                      switch (fcb)
                                                      {
                                                          case ChartResolution.Daily:
                                                              FillHours(series, positions);
-                                                             fcl.XAxis.Label.Text = bq.bfa();
+                                                             xAxisLabel = bq.bfa();
                                                              break;
                                                          case ChartResolution.Weekly:
                                                              FillWeekdays(series, positions);
-                                                             fcl.XAxis.Label.Text = bq.bez();
+                                                             xAxisLabel = bq.bez();
                                                              break;
                                                          case ChartResolution.Monthly:
                                                              FillDaysOfMonth(series, positions);
-                                                             fcl.XAxis.Label.Text = bq.bey();
+                                                             xAxisLabel = bq.bey();
                                                              break;
                                                          case ChartResolution.Yearly:
                                                              FillMonths(series, positions);
-                                                             fcl.XAxis.Label.Text = bq.beo();
+                                                             xAxisLabel = bq.beo();
                                                              break;
                                                      }
                                                      es.dms(
@@ -117,6 +118,10 @@ namespace PriraTor.DockSuite
                                                                  fcl.SeriesCollection.Clear();
                                                                  seriesCollection.Add(series);
                                                                  fcl.SeriesCollection.Add(seriesCollection);
+                                                                 if (xAxisLabel != null)
+                                                                 {
+                                                                     fcl.XAxis.Label.Text = xAxisLabel;
+                                                                 }
                                                                  fcl.NoDataText = bq.bei();
                                                                  Invalidate(true);
                                                              });
