@@ -400,7 +400,11 @@ namespace PriraTor.DockSuite
             // arrive from a background thread.
             AppState.InvokeOnUi(() =>
                                                   {
-                                                      var positions = DataSource;
+                                                      var positions = positionBindingSource.DataSource as BindingList<IPositionView>;
+                                                      if (positions is null)
+                                                      {
+                                                          return;
+                                                      }
                                                       foreach (var positionView in positions)
                                                       {
                                                           // Only rows whose position ID is in the event are
