@@ -45,7 +45,7 @@ namespace PriraTor.DockSuite
 
             // Selection updates are observed on the dispatcher so the grid is rebuilt on the UI
             // thread.
-            _SelectionService.GetAccountSubject().ObserveOn(System.Threading.SynchronizationContext.Current).Subscribe(Observer);
+            _SelectionSubscription = _SelectionService.GetAccountSubject().ObserveOn(System.Threading.SynchronizationContext.Current).Subscribe(Observer);
         }
 
         private void Observer(Dictionary<AccountExt, Dictionary<string, object>> data)
@@ -108,6 +108,7 @@ namespace PriraTor.DockSuite
         const string _DBItem = "DBITEM";
         const string _GSItem = "GSITEM";
         private IAccountDataSource _SelectionService;
+        private IDisposable _SelectionSubscription;
 
         /// <summary>
         /// Kept so a skin change can rebuild the same view.
@@ -125,6 +126,8 @@ namespace PriraTor.DockSuite
         private void SetSelection(Dictionary<AccountExt, Dictionary<string, object>> selection)
         {
         	_LastSelection = selection;
+            if (vGridControl1.IsDisposed)
+                return;
 
             // This must run before Rows.Clear, because the expansion state is read from the rows
             // currently shown.
@@ -132,9 +135,6 @@ namespace PriraTor.DockSuite
 
             vGridControl1.Rows.Clear();
 
-            if (vGridControl1.IsDisposed)
-                return;
-            
             if (selection != null)
             {
                 foreach (var account in selection.Keys)
@@ -300,6 +300,11 @@ namespace PriraTor.DockSuite
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && _SelectionSubscription != null)
+            {
+                _SelectionSubscription.Dispose();
+                _SelectionSubscription = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -55,6 +55,7 @@ namespace PriraTor.DockSuite
         /// </summary>
         List<Expand> _Expands = new List<Expand>();
         IPriceFeed _SelectionService;
+        IDisposable _SelectionSubscription;
         /// <summary>
         /// Most recent selection, replayed by GUIServiceLookAndFeelChanged; null until the first
         /// selection.
@@ -95,7 +96,7 @@ namespace PriraTor.DockSuite
         public void Initialize(IPriceFeed selectionService)
         {
             _SelectionService = selectionService;
-            _SelectionService.SelectedAccountChanged
+            _SelectionSubscription = _SelectionService.SelectedAccountChanged
                 .ObserveOnDispatcher()
                 .Subscribe(Observer);
         }
@@ -148,11 +149,11 @@ namespace PriraTor.DockSuite
         private void SetSelection(Dictionary<AccountExt, Dictionary<string, object>> selection)
         {
             _LastSelection = selection;
+            if (vGridControl1.IsDisposed) return;
             SaveExpandState();
 
             vGridControl1.Rows.Clear();
 
-            if (vGridControl1.IsDisposed) return;
             if (selection != null)
             {
                 foreach (var account in selection.Keys)
@@ -321,6 +322,11 @@ namespace PriraTor.DockSuite
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && _SelectionSubscription != null)
+            {
+                _SelectionSubscription.Dispose();
+                _SelectionSubscription = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
