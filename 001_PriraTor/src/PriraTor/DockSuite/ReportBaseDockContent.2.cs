@@ -26,11 +26,14 @@ namespace PriraTor.DockSuite
         public override void CleanUp()
         {
             base.CleanUp();
-            _UpdateService.SettingsChangedOnUI -= UpdateService_SomethingChanged;
-            _UpdateService.PositionsChanged -= UpdateService_SomethingChanged;
-            _UpdateService.EquityChanged -= UpdateService_SomethingChanged;
-            _UpdateService.OrdersChangedOnUI -= UpdateService_SomethingChanged;
-            _UpdateService.AccountsChangedOnUI -= UpdateService_SomethingChanged;
+            if (_UpdateService != null)
+            {
+                _UpdateService.SettingsChangedOnUI -= UpdateService_SomethingChanged;
+                _UpdateService.PositionsChanged -= UpdateService_SomethingChanged;
+                _UpdateService.EquityChanged -= UpdateService_SomethingChanged;
+                _UpdateService.OrdersChangedOnUI -= UpdateService_SomethingChanged;
+                _UpdateService.AccountsChangedOnUI -= UpdateService_SomethingChanged;
+            }
         }
 
         /// <summary>

@@ -24,11 +24,14 @@ namespace PriraTor.DockSuite
             // Mirrors the subscriptions in OnLoad; a handler left attached keeps the service
             // referencing this panel and calling ReDraw on it.
             base.CleanUp();
-            _UpdateService.SettingsChangedOnUI -= UpdateService_SomethingChanged;
-            _UpdateService.PositionsChanged -= UpdateService_SomethingChanged;
-            _UpdateService.EquityChanged -= UpdateService_SomethingChanged;
-            _UpdateService.OrdersChangedOnUI -= UpdateService_SomethingChanged;
-            _UpdateService.AccountsChangedOnUI -= UpdateService_SomethingChanged;
+            if (_UpdateService != null)
+            {
+                _UpdateService.SettingsChangedOnUI -= UpdateService_SomethingChanged;
+                _UpdateService.PositionsChanged -= UpdateService_SomethingChanged;
+                _UpdateService.EquityChanged -= UpdateService_SomethingChanged;
+                _UpdateService.OrdersChangedOnUI -= UpdateService_SomethingChanged;
+                _UpdateService.AccountsChangedOnUI -= UpdateService_SomethingChanged;
+            }
         }
 
         protected virtual void ReDraw() {  }
