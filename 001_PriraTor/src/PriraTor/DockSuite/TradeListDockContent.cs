@@ -243,7 +243,8 @@ namespace PriraTor.DockSuite
             });
             await task;
             _UpdateService.RaiseTradesChanged();
-            UiFeedbackHost.GetUiFeedbackService().AddStatusText(StringResources.GetMfRebuildPositions() + " " + instrument.Ticker, MessageType.Info);
+            if (instrument != null)
+                UiFeedbackHost.GetUiFeedbackService().AddStatusText(StringResources.GetMfRebuildPositions() + " " + instrument.Ticker, MessageType.Info);
         }
 
         /// <summary>
@@ -365,6 +366,13 @@ namespace PriraTor.DockSuite
         {
             int i;
             string[] tagNames = _TagDatabaseService.GetAll().Select(p => p.Name).ToArray();
+            foreach (BarItemLink oldLink in barSubItemSetTag.ItemLinks.Cast<BarItemLink>().ToList())
+            {
+                BarItem oldItem = oldLink.Item;
+                oldItem.ItemClick -= barButtonItemTag_ItemClick;
+                barManager1.Items.Remove(oldItem);
+                oldItem.Dispose();
+            }
             barSubItemSetTag.Reset();
             // Dynamic item ids start above the designer ids (MaxItemId is 23). n is incremented
             // before use, so three tags get ids 201, 202 and 203.
