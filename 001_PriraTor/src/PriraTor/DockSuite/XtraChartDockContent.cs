@@ -66,6 +66,7 @@ namespace PriraTor.DockSuite
                 var chartControlUpdate = new DevExpress.XtraCharts.ChartControl();
                 _CommonChartSettingsControls.AppearanceNames = chartControlUpdate.GetAppearanceNames();
                 _CommonChartSettingsControls.PaletteNames = chartControlUpdate.GetPaletteNames();
+                chartControlUpdate.Dispose();
 
                 splitContainer1.Panel1.Controls.Add(_CommonChartSettingsControls);
                 splitContainer1.Panel2.Controls.Add(_SpecificChartSettingsControl);
@@ -138,6 +139,7 @@ namespace PriraTor.DockSuite
                 _UpdateService.CashTransactionsChanged += UpdateService_SettingsChanged;
                 _UpdateService.OrdersChangedOnUI += UpdateService_SettingsChanged;
             }
+            base.OnLoad(e);
         }
 
         internal override void SaveState(IDictionary<string, string> statesOnly)
