@@ -91,6 +91,7 @@ namespace PriraTor.DockSuite
 
     protected override void OnLoad(EventArgs e)
     {
+      base.OnLoad(e);
       // The data provider is handed over on load rather than in the constructor, and before the
       // first redraw that needs it.
       this._Control.DataProvider = this.DataProvider;

@@ -115,6 +115,7 @@ namespace PriraTor.DockSuite
 
         protected override void OnLoad(System.EventArgs e)
         {
+            base.OnLoad(e);
             // The data provider is set before the first redraw can happen, because UIShown comes
             // after load.
             _Control.DataProvider = DataProvider;
