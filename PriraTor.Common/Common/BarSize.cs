@@ -16,6 +16,7 @@ namespace PriraTor.Common
         OneSec = 8,
         TwentyFiveSeconds = 9,
         ThirtySeconds = 10,
+        FiveSeconds = 11,
         Week = 12, OneWeek = Week,
         Month = 13,
         Quarter = 14,

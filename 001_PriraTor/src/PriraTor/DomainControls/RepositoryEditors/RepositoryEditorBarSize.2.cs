@@ -68,7 +68,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
       this.Items.AddRange(new ImageComboBoxItem[7]
       {
         new ImageComboBoxItem(ActionCaptions.BarSizeComboCaptionMicroBar(), (object) BarSize.MicroBar),
-        new ImageComboBoxItem(ActionCaptions.BarSizeComboCaptionSecond5(), (object) BarSize.TwentyFiveSeconds),
+        new ImageComboBoxItem(ActionCaptions.BarSizeComboCaptionSecond5(), (object) BarSize.FiveSeconds),
         new ImageComboBoxItem(ActionCaptions.BarSizeComboCaptionSecond30(), (object) BarSize.ThirtySeconds),
         new ImageComboBoxItem(ActionCaptions.BarSizeComboCaptionMinute1(), (object) BarSize.OneMinute),
         new ImageComboBoxItem(ActionCaptions.BarSizeComboCaptionMinute15(), (object) BarSize.FifteenMinutes),
