@@ -909,7 +909,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
                         if (regionInfo.ISOCurrencySymbol == "EUR" && dictFlags.ContainsKey("EUR") == false)
                             info.SetFlagFileName("flag_eu.png");
                         else
-                            info.SetFlagFileName("flag_" + regionInfo.EnglishName.ToLower().Replace(' ', '_') + ".png");
+                            info.SetFlagFileName("flag_" + regionInfo.EnglishName.ToLowerInvariant().Replace(' ', '_') + ".png");
                         info.SetLongName(regionInfo.CurrencyEnglishName);
                         // Many cultures share symbols such as "$", and interning makes them share
                         // one string instance.
@@ -940,10 +940,12 @@ namespace PriraTor.DomainControls.RepositoryEditors
                         {
                             itemText += " " + item.LongName();
                         }
-                        // The indexer throws if no image has this key; the catch then drops the
-                        // currency from the list entirely, because the Remove below still runs and
-                        // the later loop never sees it.
-                        Items.Add(new ImageComboBoxItem(itemText, iso, indexesDict[FlagNameCorrection(item.FlagFileName())]));
+                        // If no image has this key, the currency is still added, without a flag.
+                        int imageIndex;
+                        if (indexesDict.TryGetValue(FlagNameCorrection(item.FlagFileName()), out imageIndex))
+                            Items.Add(new ImageComboBoxItem(itemText, iso, imageIndex));
+                        else
+                            Items.Add(new ImageComboBoxItem(itemText, iso));
                     }
                     catch { }
                     // Removing the entry here keeps a frequent currency from being added a second
