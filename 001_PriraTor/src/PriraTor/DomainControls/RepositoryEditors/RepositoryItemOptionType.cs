@@ -150,7 +150,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
          imageCollectionCallPut.Images.SetKeyName(4, "Call_144DPI");
          imageCollectionCallPut.Images.SetKeyName(5, "Put_144DPI");
          imageCollectionCallPut.Images.SetKeyName(6, "None_192DPI");
-         imageCollectionCallPut.Images.SetKeyName(7, "Put_192DPI");
+         imageCollectionCallPut.Images.SetKeyName(7, "Call_192DPI");
          imageCollectionCallPut.Images.SetKeyName(8, "Put_192DPI");
          ((ISupportInitialize)(imageCollectionCallPut)).EndInit();
          ((ISupportInitialize)(this)).EndInit();
