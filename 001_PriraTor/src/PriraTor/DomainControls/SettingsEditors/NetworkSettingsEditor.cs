@@ -5,7 +5,7 @@
  * CheckedChanged event fires, text boxes when their Validated event fires. The proxy check box
  * enables or disables the auth check box, and that in turn enables or disables the user name and
  * password boxes. The password is encrypted on save and decrypted on load with the same key, and
- * the port box shows an error through the ErrorProvider until it holds a positive whole number.
+ * the port box shows an error through the ErrorProvider until it holds a valid port number.
  */
 #region
 
@@ -534,7 +534,7 @@ namespace PriraTor.DomainControls.SettingsEditors
         return;
       }
 
-      if (port <= 0)
+      if (port <= 0 || port > System.Net.IPEndPoint.MaxPort)
       {
         errorProvider1.SetError(textBoxPort, GUIStrings.ValidationNumberError);
         return;
