@@ -144,7 +144,7 @@ namespace PriraTor.DomainModel
         // returns an "IEnumerable", because otherwise I would potentionally to load all positions into a "List<>" in memory ... this could be a problem.
         public IEnumerable<PositionExt> GetFilteredPositions()
         {
-            foreach (var pos in this.m_positionDatabaseService.GetAll())
+            foreach (var pos in (this.m_positionDatabaseService ?? AppState.requestService<IPositionDatabaseService>()).GetAll())
                 if (this.IsMatch(pos))
                     yield return pos;
         }
@@ -739,7 +739,7 @@ namespace PriraTor.DomainModel
                     if (settings.AccountIDSettings.Include.GetItems().Contains(account.ID))
                         settingsToDelete.Add(settings);
 
-                if (settings.AccountIDSettings.Exclude.IsEnabled())
+                if (settings.AccountIDSettings.Exclude.IsEnabled() && !settingsToDelete.Contains(settings))
                     if (settings.AccountIDSettings.Exclude.GetItems().Contains(account.ID))
                         settingsToDelete.Add(settings);
             }
@@ -820,6 +820,18 @@ namespace PriraTor.DomainModel
                 return false;
 
             if (!this.TagSettings.Equals(other.TagSettings))
+                return false;
+
+            if (!this.UnderlyingSettings.Equals(other.UnderlyingSettings))
+                return false;
+
+            if (!this.PortfolioSettings.Equals(other.PortfolioSettings))
+                return false;
+
+            if (!this.DurationSettings.Equals(other.DurationSettings))
+                return false;
+
+            if (!this.TradingPlanSettings.Equals(other.TradingPlanSettings))
                 return false;
 
             return true;
