@@ -742,6 +742,14 @@ namespace PriraTor.DomainModel
                 if (settings.AccountIDSettings.Exclude.IsEnabled() && !settingsToDelete.Contains(settings))
                     if (settings.AccountIDSettings.Exclude.GetItems().Contains(account.ID))
                         settingsToDelete.Add(settings);
+
+                if (settings.PortfolioSettings.Include.IsEnabled() && !settingsToDelete.Contains(settings))
+                    if (settings.PortfolioSettings.Include.GetItems().Contains(account.ID))
+                        settingsToDelete.Add(settings);
+
+                if (settings.PortfolioSettings.Exclude.IsEnabled() && !settingsToDelete.Contains(settings))
+                    if (settings.PortfolioSettings.Exclude.GetItems().Contains(account.ID))
+                        settingsToDelete.Add(settings);
             }
 
             foreach (var settings in settingsToDelete)

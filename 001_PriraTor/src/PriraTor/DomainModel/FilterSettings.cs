@@ -86,7 +86,7 @@ namespace PriraTor.DomainModel
 
         public IEnumerable<PositionExt> GetFilteredPositions()
         {
-            foreach (var current in _PositionDatabaseService.GetAll())
+            foreach (var current in (_PositionDatabaseService ?? ServiceLocator.Resolve<IPositionDatabaseService>()).GetAll())
             {
                 if (!IsMatch(current))
                     continue;
@@ -340,6 +340,7 @@ namespace PriraTor.DomainModel
         public void Overwrite(FilterSettings source)
         {
             TickerSettings.Overwrite(source.TickerSettings);
+            UnderlyingSettings.Overwrite(source.UnderlyingSettings);
             AccountIDSettings.Overwrite(source.AccountIDSettings);
             PositionTypeSettings.Overwrite(source.PositionTypeSettings);
             LongOrShortSettings.Overwrite(source.LongOrShortSettings);
@@ -373,7 +374,15 @@ namespace PriraTor.DomainModel
                 return false;
             if (!CurrencySettings.Equals(other.CurrencySettings))
                 return false;
-            return TagSettings.Equals(other.TagSettings);
+            if (!TagSettings.Equals(other.TagSettings))
+                return false;
+            if (!UnderlyingSettings.Equals(other.UnderlyingSettings))
+                return false;
+            if (!DurationSettings.Equals(other.DurationSettings))
+                return false;
+            if (!PortfolioSettings.Equals(other.PortfolioSettings))
+                return false;
+            return TradingPlanSettings.Equals(other.TradingPlanSettings);
         }
 
         public IncludExclude<TickerFilterSettings> TickerSettings => _TickerSettings ??
@@ -694,8 +703,18 @@ namespace PriraTor.DomainModel
                     filterSettings.AccountIDSettings.Exclude.GetItems().Contains(account.ID)
                 )
                     list.Add(filterSettings);
+                if (
+                    filterSettings.PortfolioSettings.Include.GetFlag() &&
+                    filterSettings.PortfolioSettings.Include.GetItems().Contains(account.ID)
+                )
+                    list.Add(filterSettings);
+                if (
+                    filterSettings.PortfolioSettings.Exclude.GetFlag() &&
+                    filterSettings.PortfolioSettings.Exclude.GetItems().Contains(account.ID)
+                )
+                    list.Add(filterSettings);
             }
-            foreach (var filterSettings2 in list)
+            foreach (var filterSettings2 in list.Distinct())
                 filterSettings2.DeleteFromDatabase();
         }
 
@@ -1028,7 +1047,7 @@ namespace PriraTor.DomainModel
                 {
                     foreach (var current in GetItems())
                     {
-                        if (!(pos.Duration() < current.GetMinDuration()) || !(pos.Duration() > current.GetMaxDuration()))
+                        if (pos.Duration() < current.GetMinDuration() || pos.Duration() > current.GetMaxDuration())
                             continue;
                         return true;
                     }
