@@ -38,5 +38,18 @@ namespace PriraTor.Tests.Program
             Assert.False(filter.IsMatch(OpenedDaysAgo(5)));
             Assert.True(filter.IsMatch(OpenedDaysAgo(8)));
         }
+
+        [Fact]
+        public void DurationFilterKeepsAPositionHeldExactlyItsLowerBound()
+        {
+            var filter = new FilterSettings(null, null, null, null, null);
+            filter.DurationSettings.Include.SetEnabled(true);
+            filter.DurationSettings.Include.GetItems().Add(Days(1, 10));
+
+            var start = new DateTime(2020, 1, 6);
+            var heldOneDay = new PositionExt(1, null, null, null, null, null, null) { StartDate = start, EndDate = start.AddDays(1) };
+
+            Assert.True(filter.IsMatch(heldOneDay));
+        }
     }
 }

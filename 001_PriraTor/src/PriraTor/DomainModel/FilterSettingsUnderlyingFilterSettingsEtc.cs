@@ -997,7 +997,7 @@ namespace PriraTor.DomainModel
                     return true;
 
                 foreach (var duration in this.GetItems())
-                    if (pos.Duration() < duration.GetTo() && pos.Duration() > duration.GetFrom())
+                    if (pos.Duration() < duration.GetTo() && pos.Duration() >= duration.GetFrom())
                         return true;
 
                 return false;
@@ -1132,6 +1132,9 @@ namespace PriraTor.DomainModel
 
             public bool IsMatch(PositionExt pos)
             {
+                if (this.IsAll())
+                    return true;
+
                 if (!this.GetItems().Any())
                     return false;
 
