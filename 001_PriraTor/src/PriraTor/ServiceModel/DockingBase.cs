@@ -290,9 +290,13 @@ namespace PriraTor.ServiceModel
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                IFeedbackService feedbackService = UiFeedbackHost.GetUiFeedbackService();
+                if (feedbackService != null)
+                {
+                    feedbackService.AddStatusText(ex.Message, MessageType.Error);
+                }
             }
         }
 
