@@ -157,20 +157,30 @@ namespace PriraTor.View
                 base.InsertItem(index, item);
             }
 
+            private int removingIndex = -1;
+
             protected override void RemoveItem(int index)
             {
                 // The item is read before base.RemoveItem drops it from Items, so Account.Delete
                 // runs while the row is still reachable.
                 var item = this.Items[index];
                 item.Account.Delete();
-                base.RemoveItem(index);
+                this.removingIndex = index;
+                try
+                {
+                    base.RemoveItem(index);
+                }
+                finally
+                {
+                    this.removingIndex = -1;
+                }
             }
 
             public override void EndNew(int itemIndex)
             {
-                // A negative index skips the save; otherwise the new row is saved through SaveNow
-                // before base.EndNew finalises it in the list.
-                if (itemIndex >= 0)
+                // A negative index, or the row being removed, skips the save; otherwise the new row
+                // is saved through SaveNow before base.EndNew finalises it in the list.
+                if (itemIndex >= 0 && itemIndex != this.removingIndex)
                 {
                     this[itemIndex].SaveNow();
                 }

@@ -165,13 +165,23 @@ namespace PriraTor.View
                 base.InsertItem(index, item);
             }
 
+            private int removingIndex = -1;
+
             protected override void RemoveItem(int index)
             {
                 // The item is read before base.RemoveItem drops it, so the transaction's Delete
                 // runs while it is still reachable.
                 var item = this.Items[index];
                 item.Delete();
-                base.RemoveItem(index);
+                this.removingIndex = index;
+                try
+                {
+                    base.RemoveItem(index);
+                }
+                finally
+                {
+                    this.removingIndex = -1;
+                }
             }
 
             protected override void OnAddingNew(AddingNewEventArgs e)
@@ -190,9 +200,9 @@ namespace PriraTor.View
 
             public override void EndNew(int itemIndex)
             {
-                // Saves the committed row before base.EndNew finalises it; a negative index skips
-                // the save.
-                if (itemIndex >= 0)
+                // Saves the committed row before base.EndNew finalises it; a negative index, or the
+                // row being removed, skips the save.
+                if (itemIndex >= 0 && itemIndex != this.removingIndex)
                 {
                     this[itemIndex].SaveNow();
                 }
