@@ -994,9 +994,9 @@ namespace PriraTor.View
                         if (acctExchangeRate != null)
                             accountRate = acctExchangeRate.Value;
                     }
-                    // Quotes with a zero close, or dated before the position start, are skipped,
-                    // which leaves both risk fields as they were.
-                    if (lastPrice.Close != 0m && lastPrice.Date >= _position.StartDate)
+                    // Quotes with a zero or missing close, or dated before the position start, are
+                    // skipped, which leaves both risk fields as they were.
+                    if (lastPrice.Close.GetValueOrDefault() != 0m && lastPrice.Date >= _position.StartDate)
                     {
                         // Uses unscaled snapshot shares; for example, close 50, stop 45, 100
                         // shares, multiplier 1 and rate 1.2 give (50 − 45) × 100 × 1 × 1.2 = 600.

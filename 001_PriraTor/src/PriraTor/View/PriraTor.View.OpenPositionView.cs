@@ -548,7 +548,7 @@ namespace PriraTor.View
                     decimal? close = lastPrice.Close;
                     // Skips a close of exactly zero and any price dated before the position
                     // started.
-                    if ((close.GetValueOrDefault() != 0M || !close.HasValue) && lastPrice.Date >= this.position.StartDate)
+                    if (close.GetValueOrDefault() != 0M && lastPrice.Date >= this.position.StartDate)
                     {
                         // Distance from price to stop in money; for example close 50, stop 45, 100
                         // shares, multiplier 1 and rate 1 gives 500. Dividing by equity of 10000
@@ -580,6 +580,10 @@ namespace PriraTor.View
         /// </summary>
         public void OrdersChanged()
         {
+            this.currentRisk = new decimal?();
+            this.currentRiskPercent = new decimal?();
+            this.Stop = new decimal?();
+            this.Target = new decimal?();
             this.CalculateRiskStopAndTarget();
             this.position.OrdersChanged();
             ((EntityBase)this.position).Update();
