@@ -301,9 +301,9 @@ namespace PriraTor.View
         public string TagsAsString
         {
             get => string.Join(", ", TagsAsArray);
-            // Splits on commas and trims each part, so "a, b" gives "a" and "b". An empty string
-            // yields one empty tag.
-            set => TagsAsArray = value.Split(',').Select(e => e.Trim()).ToArray();
+            // Splits on commas and trims each part, so "a, b" gives "a" and "b"; empty parts are
+            // dropped.
+            set => TagsAsArray = value.Split(',').Select(e => e.Trim()).Where(e => e.Length > 0).ToArray();
         }
 
         public void ClearTagCache()

@@ -197,14 +197,14 @@ namespace PriraTor.View
         {
             get
             {
-                // The getter joins with ", " and the setter splits on ',' and trims. So "b, a"
-                // round-trips, and " x ,y" becomes x and y.
+                // The getter joins with ", " and the setter splits on ',', trims and drops empty
+                // parts. So "b, a" round-trips, and " x ,y," becomes x and y.
                 const string separator = ", ";
                 return string.Join(separator, TagsAsArray);
             }
             set
             {
-                TagsAsArray = value.Split(',').Select(s => s.Trim()).ToArray();
+                TagsAsArray = value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
             }
         }
 

@@ -416,7 +416,7 @@ namespace PriraTor.View
             {
                 // The value is split on commas and each part trimmed, e.g. "a, b ,c" becomes ["a",
                 // "b", "c"], and then handed to TagsAsArray.
-                TagsAsArray = value.Split(',').Select(e => e.Trim()).ToArray();
+                TagsAsArray = value.Split(',').Select(e => e.Trim()).Where(e => e.Length > 0).ToArray();
             }
         }
 
