@@ -71,7 +71,7 @@ internal sealed class ProfitGridFormatter
             e.Column.FieldName == "NetProfit" && fmt.NetProfit ||
             e.Column.FieldName == "NetProfitInBase" && fmt.NetProfitInBase ||
             e.Column.FieldName == "UnrealizedProfitInBase" && fmt.UnrealizedProfitInBase ||
-            e.Column.FieldName == "UnrealizedProfit" && fmt.UnrealizedNetProfitInBase ||
+            e.Column.FieldName == "UnrealizedProfit" && fmt.UnrealizedProfit ||
             e.Column.FieldName == "UnrealizedNetProfitInBase" && fmt.UnrealizedNetProfitInBase ||
             e.Column.FieldName == "UnrealizedNetProfit" && fmt.UnrealizedNetProfit ||
             e.Column.FieldName == "RealizedProfitInBase" && fmt.RealizedProfitInBase ||
