@@ -49,6 +49,8 @@ internal static class ApplicationBootstrap
          if(isAdmin){
            var reg = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION",true);
            var fileName = Path.GetFileName(Assembly.GetExecutingAssembly().Location);
+           if(reg==null)
+               return;
            var res = reg.GetValue(fileName);
            if(res==null || (int)res != 11001)
            reg.SetValue(fileName,11001,RegistryValueKind.DWord);
@@ -143,10 +145,12 @@ internal static class ApplicationBootstrap
             Application.Run(MainForm);
         }
         catch(Exception e){
- // Shows the inner message when there is one, then always the stack trace; Main then returns and
+ // Shows the inner message when there is one, otherwise the exception's own message, then always the stack trace; Main then returns and
  // the process ends.
  if(e.InnerException!=null)
              System.Windows.Forms.MessageBox.Show(e.InnerException.Message,"Inner exception");
+ else
+             System.Windows.Forms.MessageBox.Show(e.Message,"Exception");
           
             System.Windows.Forms.MessageBox.Show(e.StackTrace,"Stack Trace");
         }
