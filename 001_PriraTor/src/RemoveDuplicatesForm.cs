@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
@@ -74,7 +75,11 @@ public sealed class RemoveDuplicatesForm : XtraForm
     {
         // Runs the deletes on a worker thread so the dialog can close at once; the button's
         // DialogResult OK closes it without waiting.
-        Task.Factory.StartNew(Calculate);
+        Task.Factory.StartNew(Calculate).ContinueWith(
+            t => XtraMessageBox.Show(t.Exception.GetBaseException().Message, "Remove Duplicates", MessageBoxButtons.OK, MessageBoxIcon.Error),
+            CancellationToken.None,
+            TaskContinuationOptions.OnlyOnFaulted,
+            TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     protected override void Dispose(bool disposing)
