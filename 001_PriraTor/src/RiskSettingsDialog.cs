@@ -44,8 +44,9 @@ public sealed partial class PriceSharesValidationRule : DevExpress.XtraEditors.D
             {
                 decimal newV;
 
-                // An unparseable value leaves newV at zero, and zero is still compared.
-                decimal.TryParse((string)value, out newV);
+                // An unparseable value is not compared and passes.
+                if (!decimal.TryParse((string)value, out newV))
+                    return true;
 
                 if (demandType == PriceSharesCheck.Stop)
                 {
