@@ -132,9 +132,9 @@ public sealed class SalesChart : ChartHostBase, ICloneable
         // break-even lies.
         axisY.WholeRange.AlwaysShowZeroLevel = true;
 
-        if (GetChart().Diagram is DevExpress.XtraCharts.XYDiagram)
+        if (chart.Diagram is DevExpress.XtraCharts.XYDiagram)
         {
-            var diagram = (DevExpress.XtraCharts.XYDiagram) GetChart().Diagram;
+            var diagram = (DevExpress.XtraCharts.XYDiagram) chart.Diagram;
             diagram.EnableAxisXZooming = true;
             diagram.EnableAxisXScrolling = true;
             diagram.EnableAxisYZooming = true;
