@@ -38,9 +38,14 @@ public sealed class SetLastPricesForm : XtraForm
 
             public SetLastPricesView View;
 
+            public DateTime RequestedDate;
+
             internal void Apply()
             {
-                View.ExchangeRate = Result.Value;
+                if (View.Date == RequestedDate)
+                {
+                    View.ExchangeRate = Result.Value;
+                }
             }
         }
 
@@ -100,8 +105,8 @@ public sealed class SetLastPricesForm : XtraForm
             {
                 date = value;
                 // Every assignment queues a new lookup, including the one the constructor makes,
-                // so several may run at once; each successful one sets ExchangeRate, and the last
-                // to be applied wins.
+                // so several may run at once; each successful one whose date still matches the
+                // row's date sets ExchangeRate.
                 RequestExchangeRate();
             }
         }
@@ -223,7 +228,8 @@ public sealed class SetLastPricesForm : XtraForm
             }
             ExchangeRateUpdate update = new ExchangeRateUpdate();
             update.View = this;
-            update.Result = currencyRateService.GetCurrencyRate(Date, instrument.ISOCurrencySymbol, PriraTor.ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
+            update.RequestedDate = Date;
+            update.Result = currencyRateService.GetCurrencyRate(update.RequestedDate, instrument.ISOCurrencySymbol, PriraTor.ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
             if (update.Result.Message == CurrencyQueryResult.Success)
             {
                 HelpLauncher.dpu(new Action(update.Apply));
