@@ -186,7 +186,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			// When the currencies match, no lookup runs and the rate keeps its current value.
 			if (!(instrument.ISOCurrencySymbol == ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency))
 			{
-				ThreadPool.QueueUserWorkItem(new WaitCallback(LoadExchangeRate));
+				ThreadPool.QueueUserWorkItem(new WaitCallback(LoadExchangeRate), date);
 			}
 		}
 
@@ -196,14 +196,18 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			{
 				return;
 			}
-			CurrencyMessage currencyMessage = currencyRateService.GetCurrencyRate(Date, instrument.ISOCurrencySymbol, ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
+			DateTime requestedDate = (DateTime)state;
+			CurrencyMessage currencyMessage = currencyRateService.GetCurrencyRate(requestedDate, instrument.ISOCurrencySymbol, ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
 			// Any result other than Successful leaves the rate unchanged, for example still 1 on a
 			// fresh row.
 			if (currencyMessage.Message == CurrencyQueryResult.Successful)
 			{
 				es.dms(delegate
 				{
-					ExchangeRate = currencyMessage.Value;
+					if (requestedDate == date)
+					{
+						ExchangeRate = currencyMessage.Value;
+					}
 				});
 			}
 		}
