@@ -40,12 +40,16 @@ public sealed class SetLastPricesForm : XtraForm
 
             public DateTime RequestedDate;
 
+            public int Request;
+
             internal void Apply()
             {
-                if (View.Date == RequestedDate)
+                // Only the latest lookup applies, and none after the user typed a rate.
+                if (View.Date == RequestedDate && Request == Thread.VolatileRead(ref View.rateRequest))
                 {
                     View.ExchangeRate = Result.Value;
                 }
+                Interlocked.Decrement(ref View.pendingLookups);
             }
         }
 
@@ -62,6 +66,10 @@ public sealed class SetLastPricesForm : XtraForm
         /// queued then, and also when no lookup succeeds.
         /// </summary>
         private decimal exchangeRate = decimal.One;
+
+        private int rateRequest;
+
+        private int pendingLookups;
 
         private DateTime date;
 
@@ -105,8 +113,8 @@ public sealed class SetLastPricesForm : XtraForm
             {
                 date = value;
                 // Every assignment queues a new lookup, including the one the constructor makes,
-                // so several may run at once; each successful one whose date still matches the
-                // row's date sets ExchangeRate.
+                // so several may run at once; only the latest, if it succeeds and its date still
+                // matches the row's date, sets ExchangeRate.
                 RequestExchangeRate();
             }
         }
@@ -131,6 +139,7 @@ public sealed class SetLastPricesForm : XtraForm
             }
             set
             {
+                Interlocked.Increment(ref rateRequest);
                 exchangeRate = value;
                 RaisePropertyChanged("ExchangeRate");
             }
@@ -161,6 +170,14 @@ public sealed class SetLastPricesForm : XtraForm
             private set
             {
                 defaultPrice = value;
+            }
+        }
+
+        internal bool IsRatePending
+        {
+            get
+            {
+                return Thread.VolatileRead(ref pendingLookups) > 0;
             }
         }
 
@@ -212,7 +229,8 @@ public sealed class SetLastPricesForm : XtraForm
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(LoadExchangeRate);
+            Interlocked.Increment(ref pendingLookups);
+            ThreadPool.QueueUserWorkItem(LoadExchangeRate, Interlocked.Increment(ref rateRequest));
         }
 
         /// <summary>
@@ -224,15 +242,21 @@ public sealed class SetLastPricesForm : XtraForm
         {
             if (currencyRateService == null)
             {
+                Interlocked.Decrement(ref pendingLookups);
                 return;
             }
             ExchangeRateUpdate update = new ExchangeRateUpdate();
             update.View = this;
+            update.Request = (int)state;
             update.RequestedDate = Date;
             update.Result = currencyRateService.GetCurrencyRate(update.RequestedDate, instrument.ISOCurrencySymbol, PriraTor.ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
             if (update.Result.Message == CurrencyQueryResult.Success)
             {
                 HelpLauncher.dpu(new Action(update.Apply));
+            }
+            else
+            {
+                Interlocked.Decrement(ref pendingLookups);
             }
         }
     }
@@ -337,6 +361,11 @@ public sealed class SetLastPricesForm : XtraForm
                 continue;
             }
             setLastPricesView.Instrument.PriceHistory.Add(setLastPricesView.Date, BarSize.Daily, null, setLastPricesView.Price, null, null, null);
+            // A row whose rate lookup is still running keeps its placeholder rate out of storage.
+            if (setLastPricesView.IsRatePending)
+            {
+                continue;
+            }
             Account[] array = allNonVirtual;
             foreach (Account account in array)
             {

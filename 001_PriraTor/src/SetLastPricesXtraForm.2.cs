@@ -45,6 +45,8 @@ public sealed class SetLastPricesXtraForm : XtraForm
 		/// </summary>
 		private decimal exchangeRate = 1m;
 
+		private int pendingLookups;
+
 		private DateTime date;
 
 		private decimal price;
@@ -135,6 +137,14 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			}
 		}
 
+		internal bool IsRatePending
+		{
+			get
+			{
+				return Thread.VolatileRead(ref pendingLookups) > 0;
+			}
+		}
+
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		public SetLastPricesView(Instrument instrument, ExchangeRateWorkingContext erwc)
@@ -186,6 +196,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			// When the currencies match, no lookup runs and the rate keeps its current value.
 			if (!(instrument.ISOCurrencySymbol == ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency))
 			{
+				Interlocked.Increment(ref pendingLookups);
 				ThreadPool.QueueUserWorkItem(new WaitCallback(LoadExchangeRate), date);
 			}
 		}
@@ -194,6 +205,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 		{
 			if (currencyRateService == null)
 			{
+				Interlocked.Decrement(ref pendingLookups);
 				return;
 			}
 			DateTime requestedDate = (DateTime)state;
@@ -208,7 +220,12 @@ public sealed class SetLastPricesXtraForm : XtraForm
 					{
 						ExchangeRate = currencyMessage.Value;
 					}
+					Interlocked.Decrement(ref pendingLookups);
 				});
+			}
+			else
+			{
+				Interlocked.Decrement(ref pendingLookups);
 			}
 		}
 	}
@@ -449,6 +466,11 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			// Adds a daily bar at the row's date carrying the edited price; the other bar values
 			// are passed as null.
 			setLastPricesView.Instrument.PriceHistory.Add(setLastPricesView.Date, PriceHistory.BarSize.DailyHistory, null, setLastPricesView.Price, null, null, null);
+			// A row whose rate lookup is still running keeps its placeholder rate out of storage.
+			if (setLastPricesView.IsRatePending)
+			{
+				continue;
+			}
 			Account[] array = all;
 			foreach (Account account in array)
 			{

@@ -39,6 +39,10 @@ public sealed class SetLastPricesXtraForm : XtraForm
 
 		private decimal exchangeRate = Decimal.One;
 
+		private int pendingLookups;
+
+		private int rateRequest;
+
 		private DateTime date;
 
 		private readonly IAccountDatabaseService accountDatabaseService;
@@ -114,6 +118,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			}
 			set
 			{
+				Interlocked.Increment(ref rateRequest);
 				exchangeRate = value;
 				RaisePropertyChanged("ExchangeRate");
 			}
@@ -143,6 +148,14 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			}
 		}
 
+		internal bool IsRatePending
+		{
+			get
+			{
+				return Thread.VolatileRead(ref pendingLookups) > 0;
+			}
+		}
+
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		internal void RaisePropertyChanged(string name)
@@ -162,7 +175,8 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			{
 				// Runs on a pool thread; the result reaches the row only through the UI marshal in
 				// FetchExchangeRate.
-				ThreadPool.QueueUserWorkItem(FetchExchangeRate);
+				Interlocked.Increment(ref pendingLookups);
+				ThreadPool.QueueUserWorkItem(FetchExchangeRate, new object[] { date, Interlocked.Increment(ref rateRequest) });
 			}
 		}
 
@@ -170,19 +184,23 @@ public sealed class SetLastPricesXtraForm : XtraForm
 		{
 			if (currencyRateService == null)
 			{
+				Interlocked.Decrement(ref pendingLookups);
 				return;
 			}
+			DateTime requestDate = (DateTime)((object[])state)[0];
 			RateFetchContext context = new RateFetchContext
 			{
-				View = this
+				View = this,
+				RequestDate = requestDate,
+				Request = (int)((object[])state)[1]
 			};
-			// Reads Date when the work item runs, not when it was queued, so it may use a date set
-			// after the lookup was started.
-			CurrencyMessage currencyMessage = currencyRateService.GetCurrencyRate(Date, instrument.ISOCurrencySymbol, accountDatabaseService.MasterAccount().BaseCurrency);
+			// Uses the date captured when the lookup was queued.
+			CurrencyMessage currencyMessage = currencyRateService.GetCurrencyRate(requestDate, instrument.ISOCurrencySymbol, accountDatabaseService.MasterAccount().BaseCurrency);
 			context.Result = currencyMessage;
 			// Any nonzero message leaves the current rate in place, with no notice to the user.
 			if (currencyMessage.Message != 0)
 			{
+				Interlocked.Decrement(ref pendingLookups);
 				return;
 			}
 			// ExchangeRate raises PropertyChanged, which the bound grid handles, so the assignment
@@ -241,9 +259,18 @@ public sealed class SetLastPricesXtraForm : XtraForm
 
 			public SetLastPricesView View;
 
+			public DateTime RequestDate;
+
+			public int Request;
+
 			internal void ApplyRate()
 			{
-				View.ExchangeRate = Result.Value;
+				// Only the latest lookup applies, and none after the user typed a rate.
+				if (View.Date == RequestDate && Request == Thread.VolatileRead(ref View.rateRequest))
+				{
+					View.ExchangeRate = Result.Value;
+				}
+				Interlocked.Decrement(ref View.pendingLookups);
 			}
 		}
 	}
@@ -479,8 +506,8 @@ public sealed class SetLastPricesXtraForm : XtraForm
 	private void buttonSave_Click(object sender, EventArgs e)
 	{
 		SetLastPricesView setLastPricesView = default(SetLastPricesView);
-		// Fetched once before the loop; each changed row stores its rate for every real account,
-		// not only the master account.
+		// Fetched once before the loop; each changed row whose rate lookup has finished stores its
+		// rate for every real account, not only the master account.
 		AccountExt[] allNonVirtual = accountDatabaseService.GetAllNonVirtual();
 		foreach (SetLastPricesView item in rows)
 		{
@@ -494,6 +521,10 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			// Stored as a one-day bar with only the close price set; the other bar values are
 			// null.
 			priceHistoryDatabaseService.Add(setLastPricesView.Instrument, setLastPricesView.Date, BarSize.OneDay, null, setLastPricesView.Price, null, null, null);
+			if (setLastPricesView.IsRatePending)
+			{
+				continue;
+			}
 			AccountExt[] array = allNonVirtual;
 			foreach (AccountExt accountExt in array)
 			{
