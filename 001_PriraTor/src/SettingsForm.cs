@@ -221,6 +221,7 @@ public sealed class SettingsForm : DevExpress.XtraEditors.XtraForm
         this.treeListOptions.OptionsView.ShowIndicator = false;
         this.treeListOptions.OptionsView.ShowVertLines = false;
         this.treeListOptions.Click += new EventHandler(this.treeListOptions_Click);
+        this.treeListOptions.FocusedNodeChanged += new FocusedNodeChangedEventHandler(this.treeListOptions_Click);
         // 
         // treeListColumn1
         // 
