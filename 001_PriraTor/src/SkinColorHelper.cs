@@ -141,6 +141,10 @@ public static class SkinColorHelper
 	{
 		// Cleared before recolouring, so brushes requested after this point are built from the new
 		// skin instead of the old cached ones.
+		foreach (SolidBrush brush in brushCache.Values)
+		{
+			brush.Dispose();
+		}
 		brushCache.Clear();
 		foreach (Control control in registeredControls)
 		{
