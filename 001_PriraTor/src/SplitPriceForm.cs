@@ -130,10 +130,11 @@ public sealed class SplitPriceForm : XtraForm
     {
       return;
     }
-    // Returning here keeps the previous instrument and prices but does not disable the split
+    // Returning here keeps the previous instrument and prices and disables the split
     // button.
     if (!dxValidationProvider1.Validate())
     {
+      simpleButtonSplit.Enabled = false;
       return;
     }
     // The lookup's ValueMember is "ID", so EditValue is the instrument key. Validation passing
@@ -149,10 +150,12 @@ public sealed class SplitPriceForm : XtraForm
     }
     simpleButtonSplit.Enabled = true;
     // The split button is already enabled here, so a missing price bar leaves it on and only the
-    // two price boxes stay unchanged.
+    // two price boxes are cleared.
     IPriceHistory ter = priceHistoryWorkingContext.GetClosestDate(instrument.ID, BarSize.Day, GetSelectedDate());
     if (ter == null)
     {
+      textEditBefore.EditValue = null;
+      textEditAfter.EditValue = null;
       return;
     }
     textEditBefore.EditValue = ter.Close;
