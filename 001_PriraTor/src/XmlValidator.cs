@@ -29,6 +29,7 @@ public sealed partial class XmlValidator
             var schemaReader = XmlReader.Create(xmlSchemaStream);
             settings.Schemas.Add(null, schemaReader);
             settings.ValidationType = ValidationType.Schema;
+            settings.ValidationFlags |= XmlSchemaValidationFlags.ReportValidationWarnings;
             settings.ValidationEventHandler += new ValidationEventHandler(OnValidation);
             using (var reader = XmlReader.Create(xmlPath, settings))
             {
