@@ -205,7 +205,13 @@ namespace PriraTor.Calculation
         public decimal TotalEquity
         {
             get { return _totalEquity; }
-            set { PropertyChangedHelper.ChangeAndNotify(PropertyChanged, ref _totalEquity, value, () => TotalEquity); }
+            set
+            {
+                if (PropertyChangedHelper.ChangeAndNotify(PropertyChanged, ref _totalEquity, value, () => TotalEquity) && Instrument != null)
+                {
+                    ShareSizeChanged();
+                }
+            }
         }
 
         #endregion
@@ -243,6 +249,11 @@ namespace PriraTor.Calculation
                     // SetSizingMethod then unlocks them, now that a direction is set.
                     SetStopTarget();
                     SetSizingMethod();
+                    // Sizes are then recomputed for the new side, once an instrument is chosen.
+                    if (Instrument != null)
+                    {
+                        ShareSizeChanged();
+                    }
                 }
             }
         }

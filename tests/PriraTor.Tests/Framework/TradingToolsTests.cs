@@ -85,6 +85,47 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void ThePositionSizerResizesWhenTheDirectionIsChosenLast()
+        {
+            var account = Account("SIZD");
+            var instrument = Instrument("SIZD");
+            _c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 1, 4), 10000, account.ID);
+            _c.Resolve<IPriceHistoryDatabaseService>().Add(instrument, new DateTime(2021, 1, 4), BarSize.OneDay, 50, 50, 50, 50, 0);
+
+            var sizer = new PositionSizer(_c.Resolve<IEquityDatabaseService>(), _c.Resolve<IPriceHistoryDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>());
+            sizer.AccountId = account.ID;
+            sizer.InstrumentId = instrument.ID;
+            sizer.SizingMethod = PositionSizerTypes.PercentRisk;
+            sizer.MaxRiskPercent = 1;
+            sizer.Direction = PositionDirection.Long;
+
+            Assert.Equal(200m, sizer.ShareSize);
+        }
+
+        [Fact]
+        public void ThePositionSizerResizesWhenTheEquityChanges()
+        {
+            var account = Account("SIZQ");
+            var instrument = Instrument("SIZQ");
+            var equities = _c.Resolve<IEquityDatabaseService>();
+            equities.Create(new DateTime(2021, 1, 4), 10000, account.ID);
+            _c.Resolve<IPriceHistoryDatabaseService>().Add(instrument, new DateTime(2021, 1, 4), BarSize.OneDay, 50, 50, 50, 50, 0);
+
+            var sizer = new PositionSizer(equities, _c.Resolve<IPriceHistoryDatabaseService>(), _c.Resolve<IInstrumentDatabaseService>());
+            sizer.AccountId = account.ID;
+            sizer.InstrumentId = instrument.ID;
+            sizer.Direction = PositionDirection.Long;
+            sizer.SizingMethod = PositionSizerTypes.PercentRisk;
+            sizer.MaxRiskPercent = 1;
+
+            equities.Create(new DateTime(2021, 1, 5), 20000, account.ID);
+            sizer.LoadEquity();
+
+            Assert.Equal(200m, sizer.MaxRisk);
+            Assert.Equal(400m, sizer.ShareSize);
+        }
+
+        [Fact]
         public void TheProfitOfATradeInAnotherCurrencyIsConvertedAtTheStoredRate()
         {
             var account = Account("EURP");
