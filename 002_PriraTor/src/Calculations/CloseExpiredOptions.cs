@@ -65,9 +65,10 @@ namespace PriraTor.Calculations
                                     {
 
                                         // Of the snapshots reached through plain options, only
-                                        // those whose instrument is a binary, NKD or spread option
-                                        // are kept.
-                                        if (instrument.Type == InstrumentType.BinaryOption ||
+                                        // those whose instrument is a plain, binary, NKD or spread
+                                        // option are kept.
+                                        if (instrument.Type == InstrumentType.Option ||
+                                            instrument.Type == InstrumentType.BinaryOption ||
                                             instrument.Type == InstrumentType.NKDOption ||
                                             instrument.Type == InstrumentType.Spread)
                                         {
