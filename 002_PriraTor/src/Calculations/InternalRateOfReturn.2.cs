@@ -30,10 +30,13 @@ namespace PriraTor.Calculations
             // Leading zero-valued points are dropped so the first equity can serve as a divisor in
             // the bound returns.
             equities = SkipLeadingZeros(totalEquityList).ToArray();
-            // If stripping leaves under two points, fields stay unset while insufficientData stays
-            // false.
+            // If stripping leaves under two points, fields stay unset and insufficientData is set
+            // to true.
             if (equities.Count() < 2)
+            {
+                insufficientData = true;
                 return;
+            }
             this.cashTransactions = cashTransactions;
             startDate = equities[0].Date;
             DateTime date = equities[(equities.Count() - 1)].Date;
