@@ -35,7 +35,8 @@ namespace PriraTor.Calculations
             // Dropping leading zero values makes the first equity non-zero, and CalcGuessRate
             // divides by it.
             _totalEquityList = GetValidTotalEquity(totalEquityList).ToArray();
-            if (_totalEquityList.Count() < 2)
+            _ValidEquity = _totalEquityList.Count() < 2;
+            if (_ValidEquity)
                 return;
 
             _cashTransactions = cashTransactions;
