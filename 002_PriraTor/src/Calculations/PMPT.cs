@@ -311,7 +311,10 @@ namespace PriraTor.Calculations
                         // added.
                         if (date.Month != prevDate.Month)
                         {
-                            dateList.Add(prevDate);
+                            if (!dateList.Contains(prevDate))
+                            {
+                                dateList.Add(prevDate);
+                            }
                             prevDate = date;
                         }
                         if (date.DayOfWeek != DayOfWeek.Sunday && date.DayOfWeek != DayOfWeek.Saturday)
@@ -342,7 +345,10 @@ namespace PriraTor.Calculations
                         date = new DateTime(date.Year, 12, 31) + marketCloseTime;
                         if (date < endDate.Date + marketCloseTime)
                         {
-                            dateList.Add(date);
+                            if (!dateList.Contains(date))
+                            {
+                                dateList.Add(date);
+                            }
                         }
                         else
                         {
@@ -400,7 +406,7 @@ namespace PriraTor.Calculations
 
         /// <summary>
         /// Same alignment rules as the account merge, using Close prices. Rows without a Close are
-        /// not skipped in the enumerator; the date then takes the previous close.
+        /// skipped in the enumerator.
         /// </summary>
         private List<DateAndValueOffset> GetDateAndValuesInstruments(IEnumerator<IDbPriceHistory> priceHistories, IEnumerator<DateTime> datesEnumerator)
         {
@@ -416,6 +422,11 @@ namespace PriraTor.Calculations
             IDbPriceHistory prevPriceHistory = null;
             while (dateMove)
             {
+                if (equityMove && !priceHistories.Current.Close.HasValue)
+                {
+                    equityMove = priceHistories.MoveNext();
+                    continue;
+                }
                 if (equityMove && priceHistories.Current.Close.HasValue)
                 {
                     if (datesEnumerator.Current == priceHistories.Current.FixDate(settingsService.GeneralSettings.MarketCloseTime))
@@ -446,8 +457,9 @@ namespace PriraTor.Calculations
                     // enumerators.
                     continue;
                 }
-                // Reached when prices are exhausted or the current row has no Close, and uses the
-                // previous row's close.
+                // Reached when prices are exhausted, and uses the previous row's close.
+                if (prevPriceHistory == null)
+                    return null;
                 DateAndValueOffset newDateAndValuePrice = new DateAndValueOffset()
                 {
                     Date = datesEnumerator.Current.Date,
