@@ -22,10 +22,9 @@ namespace PriraTor.Calculations
 
         public static DateTime FixDate(this IDbPriceHistory priceHistory, TimeSpan marketCloseTime)
         {
-            // Uses the ILastPrice date unchanged with marketCloseTime added; unlike the other
-            // overloads it does not take .Date, so a price date carrying a time of day will not
-            // match the schedule.
-            return ((PriraTor.Common.ILastPrice)priceHistory).Date + marketCloseTime;
+            // Uses the ILastPrice date with its time of day replaced by marketCloseTime,
+            // like the other overloads.
+            return ((PriraTor.Common.ILastPrice)priceHistory).Date.Date + marketCloseTime;
         }
 
         public static DateTime FixDate(this DateAndValueOffset dateAndValue, TimeSpan marketCloseTime)
