@@ -31,11 +31,12 @@ namespace PriraTor.Calculations
 
             var first = list.First();
 
-            // The difference is below two whole days when the equity point is less than two days
-            // after the deposit, and also whenever it is earlier. For example, a deposit of 1000
+            // Only a deposit less than two whole days before the equity point matches; one a day
+            // or more after it is summed. For example, a deposit of 1000
             // on day 1 with a first equity value of 1000 on day 2 is dropped, so only later
             // deposits are summed.
-            if ((firstElement.Date - first.Date).Days < 2)
+            var days = (firstElement.Date - first.Date).Days;
+            if (days >= 0 && days < 2)
             {
                 // The match must be exact; a deposit differing by any amount from the first equity
                 // value stays in the sum.

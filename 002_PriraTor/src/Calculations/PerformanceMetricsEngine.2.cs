@@ -134,10 +134,12 @@ namespace PriraTor.Calculations
 
                 foreach (var accountId in accountIdListUsedInEquity)
                 {
-                    // Every account listed here must have at least one equity point, because the
-                    // per-account calculation calls First() and Last(). An account that has
-                    // positions but no equity makes this throw InvalidOperationException.
-                    result.EquityResult[accounts[accountId].Name] = Calculate(equities.Where(e => e.AccountID == accountId).ToArray(),
+                    // The per-account calculation calls First() and Last(), so an account that has
+                    // positions but no equity point is skipped.
+                    var accountEquities = equities.Where(e => e.AccountID == accountId).ToArray();
+                    if (accountEquities.Length == 0)
+                        continue;
+                    result.EquityResult[accounts[accountId].Name] = Calculate(accountEquities,
                         cashTransactions.Where(e => e.AccountID == accountId).ToArray());
                 }
             }
@@ -436,10 +438,10 @@ namespace PriraTor.Calculations
 
             var firstDeposit = sortedDeposits.First();
 
-            // Days truncates toward zero, and a deposit dated after the first equity point gives a
-            // negative difference. Both cases pass the under-two-days test, so only the exact
-            // value match decides them.
-            if ((firstElement.Date - firstDeposit.Date).Days < 2 && firstDeposit.ValueInBase == firstElement.Value)
+            // Days truncates toward zero; a deposit a day or more after the first equity point
+            // gives a negative difference and is summed.
+            var days = (firstElement.Date - firstDeposit.Date).Days;
+            if (days >= 0 && days < 2 && firstDeposit.ValueInBase == firstElement.Value)
             {
                 sortedDeposits.Remove(firstDeposit);
             }

@@ -81,8 +81,11 @@ namespace PriraTor.Calculations
                             // throws KeyNotFoundException, and two accounts with the same name
                             // overwrite each other. CalculateEquityResult calls First on the
                             // filtered snapshots, so an account that appears only through
-                            // positions and has no equity snapshot makes it throw.
-                            performanceResult.EquityResult[accountDictionary[id].Name] = CalculateEquityResult(equities.Where(e=>e.AccountID == id).ToArray(), cashTransactions.Where(e=> e.AccountID == id).ToArray());
+                            // positions and has no equity snapshot is skipped.
+                            var accountEquities = equities.Where(e=>e.AccountID == id).ToArray();
+                            if (accountEquities.Length == 0)
+                                continue;
+                            performanceResult.EquityResult[accountDictionary[id].Name] = CalculateEquityResult(accountEquities, cashTransactions.Where(e=> e.AccountID == id).ToArray());
                         }
                     }
 
@@ -344,11 +347,12 @@ namespace PriraTor.Calculations
             // Remove the "DepositEntry" entry if the first Result element of Performance Metrics is not clear. Otherwise it would double the deposits at the beginning of the Performance Metrics table
             var firstDepositEntryExt = orderedDeposists.First();
             // The earliest deposit is dropped when it equals the first snapshot's value and lies
-            // less than two whole days before it. TimeSpan.Days is negative when the deposit comes
-            // after the snapshot, so a later deposit of the same value also matches. Example:
+            // less than two whole days before it; a deposit a day or more after the snapshot gives
+            // negative Days and is summed. Example:
             // snapshot 10000 on the 3rd and deposit 10000 on the 2nd give Days 1, so only the
             // later deposits are summed.
-            if ( ( firstElement.Date - firstDepositEntryExt.Date).Days < 2 && firstDepositEntryExt.ValueInBase ==  firstElement.Value)
+            var days = (firstElement.Date - firstDepositEntryExt.Date).Days;
+            if ( days >= 0 && days < 2 && firstDepositEntryExt.ValueInBase ==  firstElement.Value)
                     orderedDeposists.Remove(firstDepositEntryExt);
                         
             return orderedDeposists.Sum(e => Math.Abs(e.ValueInBase));

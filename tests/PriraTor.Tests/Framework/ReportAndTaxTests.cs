@@ -58,6 +58,31 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void AnAccountWithPositionsButNoEquityIsLeftOutOfTheEquityResults()
+        {
+            var positions = ClosedPositions("NOEQ");
+            var c = _journal.Container;
+            var other = c.Resolve<IAccountDatabaseService>().Create("NOEQ2", "", "NOEQ2", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var equity = c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 3, 1), 10000, other.ID);
+
+            var result = c.Resolve<IPerformanceMetricsEngine>().Calculate(positions, new[] { equity }, new CashTransactionExt[0],
+                null, new DateTime(2021, 1, 1), new DateTime(2021, 12, 31), true);
+
+            Assert.Equal(new[] { "NOEQ2" }, result.EquityResult.Keys);
+        }
+
+        [Fact]
+        public void ADepositMadeAfterTheFirstEquityIsCounted()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("DEPA", "", "DEPA", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var equity = c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 3, 1), 10000, account.ID);
+            var deposit = c.Resolve<ICashTransactionDatabaseService>().Create(new DateTime(2021, 3, 2), 10000, CashTransactionType.Deposit, account.ID, "", "USD", null, false, 1, "depa1");
+
+            Assert.Equal(10000m, c.Resolve<IPerformanceMetricsEngine>().GetDeposits(new[] { deposit }, equity));
+        }
+
+        [Fact]
         public void CapitalGainsOfClosedPositions()
         {
             var positions = ClosedPositions("TAX");
