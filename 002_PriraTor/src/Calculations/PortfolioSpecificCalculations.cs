@@ -424,7 +424,7 @@ namespace PriraTor.Calculations
             // it.
             foreach (var ct in _cashTransactions)
             {
-                if (ct.Date < firstDate.Date && ct.Date > lastDate.Date)
+                if (ct.Date < firstDate.Date || ct.Date > lastDate.Date)
                     continue;
 
                 if (ct.Type != CashTransactionType.Deposit && ct.Type != CashTransactionType.Withdrawal)
@@ -456,7 +456,7 @@ namespace PriraTor.Calculations
                 // No equity point follows this transaction, so any later transactions cannot open
                 // a sub-period.
                 if (resetPointEquity == null)
-                    break;
+                    return twever - decimal.One;
 
                 currentBalance = resetPointEquity;
             }

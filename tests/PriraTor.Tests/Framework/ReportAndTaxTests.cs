@@ -83,6 +83,29 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void TheTimeWeightedReturnLeavesOutTheDeposits()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("TWR", "", "TWR", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var equities = c.Resolve<IEquityDatabaseService>();
+            var cash = c.Resolve<ICashTransactionDatabaseService>();
+            var equity = new[]
+            {
+                equities.Create(new DateTime(2021, 3, 1), 100, account.ID),
+                equities.Create(new DateTime(2021, 3, 10), 110, account.ID),
+                equities.Create(new DateTime(2021, 3, 20), 160, account.ID)
+            };
+            // One deposit before the first equity, one of 50 on the day of the last.
+            var deposits = new ICashTransaction[]
+            {
+                cash.Create(new DateTime(2021, 2, 1), 50, CashTransactionType.Deposit, account.ID, "", "USD", null, false, 1, "twr1"),
+                cash.Create(new DateTime(2021, 3, 20), 50, CashTransactionType.Deposit, account.ID, "", "USD", null, false, 1, "twr2")
+            };
+
+            Assert.Equal(0.1m, new TimeWeightedRateOfReturn(equity, deposits).Calculate());
+        }
+
+        [Fact]
         public void CapitalGainsOfClosedPositions()
         {
             var positions = ClosedPositions("TAX");
