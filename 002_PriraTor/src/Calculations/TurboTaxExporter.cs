@@ -43,13 +43,13 @@ namespace PriraTor.Calculations
                 _sb.Append('$');
                 if (cg.CostBasis < 0)
                     _sb.Append('-');
-                _sb.Append(cg.CostBasis.ToString());
+                _sb.Append(Math.Abs(cg.CostBasis).ToString());
                 _sb.Append('\n');
                 _sb.Append('$');
                 if (cg.SalesPrice < 0)
                     _sb.Append('-');
                 // No newline here, because WriteEntryFooter starts with one.
-                _sb.Append(cg.SalesPrice.ToString());
+                _sb.Append(Math.Abs(cg.SalesPrice).ToString());
                 WriteEntryFooter();
             }
 

@@ -37,18 +37,17 @@ namespace PriraTor.Tax
                 this._builder.Append("D" + Convert.ToDateTime(gain.DateAcquired).ToString("MM/dd/yyyy") + "\n");
                 this._builder.Append("D" + Convert.ToDateTime(gain.DateSold).ToString("MM/dd/yyyy") + "\n");
                 this._builder.Append('$');
-                // An explicit '-' is written before a negative value, and decimal.ToString also
-                // prints its own minus sign.
+                // An explicit '-' is written before a negative value, followed by the magnitude.
                 if (gain.CostBasis < 0)
                     this._builder.Append('-');
                 // ToString uses the current culture, so the decimal separator depends on the
                 // machine's settings.
-                this._builder.Append(gain.CostBasis.ToString());
+                this._builder.Append(Math.Abs(gain.CostBasis).ToString());
                 this._builder.Append('\n');
                 this._builder.Append('$');
                 if (gain.SalesPrice < 0)
                     this._builder.Append('-');
-                this._builder.Append(gain.SalesPrice.ToString());
+                this._builder.Append(Math.Abs(gain.SalesPrice).ToString());
                 WriteRecordEnd();
             }
 
