@@ -84,6 +84,7 @@ namespace PriraTor.Configuration.AppSettings
             set { _GeneralSettings = value; }
         }
 
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public ProfitCalculationMethod AccountingMethod

@@ -87,6 +87,7 @@ namespace PriraTor.Configuration.AppSettings
             set { _GeneralSettings = value; }
         }
 
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
        
