@@ -65,14 +65,15 @@ namespace PriraTor.Configuration.AppSettings
         }
 
         /// <summary>
-        /// Builds a new IntradaySettings without calling its SetDefault, so its BarSize stays at
-        /// the Hour initializer. OnDeserialization also applies SetDefault, which gives Minute_5.
+        /// Builds a new IntradaySettings and applies its SetDefault, giving Minute_5 as
+        /// OnDeserialization does.
         /// </summary>
         public void SetDefault()
         {
             _BenchmarksAndWatchlist = 2;
             _Positions = 1;
             _IntradaySettings = new IntradaySettings();
+            _IntradaySettings.SetDefault();
         }
 
         public int Index
