@@ -4,6 +4,7 @@ namespace PriraTor.Diagnostics
 {
     using System;
     using System.Diagnostics;
+    using System.Threading;
 
     /// <summary>
     /// Use in a using block; logs BEGIN on construction and END with elapsed seconds on Dispose,
@@ -12,8 +13,7 @@ namespace PriraTor.Diagnostics
     public class MethodDiag : IDisposable
     {
         /// <summary>
-        /// Static depth counter shared by all threads, so interleaved calls from several threads
-        /// skew the indentation.
+        /// Static depth counter shared by all threads, changed atomically.
         /// </summary>
         private static int st = 0;
         private readonly DateTime start;
@@ -26,8 +26,8 @@ namespace PriraTor.Diagnostics
             start = DateTime.Now;
             this.method = method;
             this.log = log;
-            log.Info("-->" + new string(' ', st * 3) + this.method + " (BEGIN)");
-            st++;
+            int level = Interlocked.Increment(ref st) - 1;
+            log.Info("-->" + new string(' ', level * 3) + this.method + " (BEGIN)");
         }
 
 		public MethodDiag(ILog log, string method, params object[] args)
@@ -37,8 +37,8 @@ namespace PriraTor.Diagnostics
 			// FormatException.
 			this.method = string.Format(method, args);
 			this.log = log;
-			log.Info("-->" + new string(' ', st * 3) + this.method + " (BEGIN)");
-			st++;
+			int level = Interlocked.Increment(ref st) - 1;
+			log.Info("-->" + new string(' ', level * 3) + this.method + " (BEGIN)");
 		}
 
 		[DebuggerStepThrough]
@@ -46,9 +46,9 @@ namespace PriraTor.Diagnostics
         {
             // Decrement before logging so END lines up with its BEGIN; e.g. depth 2 at BEGIN gives
             // 6 spaces for both.
-            st--;
+            int level = Interlocked.Decrement(ref st);
             log.Info(
-                "<--" + new string(' ', st * 3) + this.method + " (END) (" + (DateTime.Now - this.start).TotalSeconds +
+                "<--" + new string(' ', level * 3) + this.method + " (END) (" + (DateTime.Now - this.start).TotalSeconds +
                 " s)");
         }
     }

@@ -6,6 +6,7 @@
  */
 using System;
 using System.Diagnostics;
+using System.Threading;
 
 using log4net;
 
@@ -24,8 +25,8 @@ namespace PriraTor.Diagnostics
             _ts = DateTime.Now;
             _method = method;
             _log = log;
-            _log.Info("-->" + new string(' ', s_level * 3) + _method + " (BEGIN)");
-            s_level++;
+            int level = Interlocked.Increment(ref s_level) - 1;
+            _log.Info("-->" + new string(' ', level * 3) + _method + " (BEGIN)");
         }
 
         /// <summary>
@@ -41,8 +42,8 @@ namespace PriraTor.Diagnostics
             // string.Format throws FormatException.
             _method = string.Format(method, args);
             _log = log;
-            _log.Info("-->" + new string(' ', s_level * 3) + _method + " (BEGIN)");
-            s_level++;
+            int level = Interlocked.Increment(ref s_level) - 1;
+            _log.Info("-->" + new string(' ', level * 3) + _method + " (BEGIN)");
         }
         
         [DebuggerStepThrough]
@@ -50,9 +51,9 @@ namespace PriraTor.Diagnostics
         {
             // The level is decremented before logging so the END line gets the same indent as its
             // BEGIN line; at level 2, for example, both carry six spaces.
-            s_level--;
+            int level = Interlocked.Decrement(ref s_level);
             DateTime ts = DateTime.Now;
-            _log.Info("<--" + new string(' ', s_level * 3) + _method + " (END) (" + (ts - _ts).TotalSeconds + " s)");
+            _log.Info("<--" + new string(' ', level * 3) + _method + " (END) (" + (ts - _ts).TotalSeconds + " s)");
         }
     }
 }
