@@ -32,9 +32,9 @@ namespace PriraTor.Framework.Calculation
             var bAverage = benchmarkReturnsLists.Average();
             var iAverage = instrumentReturnsList.Average();
 
-            // Denominator is the variance sum of the instrument's own returns; if all are equal
+            // Denominator is the variance sum of the benchmark's returns; if all are equal
             // this is 0 and the double result is NaN or infinity.
-            var bottom = instrumentReturnsList.Sum(ir => (ir - iAverage) * (ir - iAverage));
+            var bottom = benchmarkReturnsLists.Sum(br => (br - bAverage) * (br - bAverage));
             var beta = returnsZip.Sum(a => (a.bRet - bAverage) * (a.iRet - iAverage)) / bottom;
             return beta;
         }
