@@ -78,16 +78,15 @@ namespace PriraTor.Framework.Calculation
             //group price histories by date
             var valuesByDateTime = priceHistories.GroupBy(e => e.Date).ToDictionary(e => e.Key, e => e.ToArray());
             // Returns 0 when there is no trade info for the day; otherwise the highest bar high,
-            // falling back to the close for bars without a low.
+            // falling back to the close for bars without a high.
             Func<DateTime, TradeInfo, decimal> getMaxValueOnDay = (e, t) =>
             {
                 if (t == null)
                 {
                     return 0.0M;
                 }
-                // The HasValue check is on Min but Max is read, so a bar with a low and no high
-                // throws here.
-                return valuesByDateTime[e].Max(e2 => e2.Min.HasValue ? e2.Max.Value : e2.Close.Value);
+                // A bar without a high contributes its close instead.
+                return valuesByDateTime[e].Max(e2 => e2.Max.HasValue ? e2.Max.Value : e2.Close.Value);
             };
             // Mirror of the high lookup: the lowest bar low, or the close when no low is present.
             Func<DateTime, TradeInfo, decimal> getMinValueOnDay = (e, t) =>
