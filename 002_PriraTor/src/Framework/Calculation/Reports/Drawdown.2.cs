@@ -215,13 +215,13 @@ namespace PriraTor.Framework.Calculation.Reports
                             // Open profits are always included.
                             if (profitInfo.ExitDate >= start && profitInfo.ExitDate <= end)
                             {
-                                profits.Add(profitInfo);
+                                lock (profits) profits.Add(profitInfo);
                             }
                         }
 
                         foreach (var profitInfo in report.OpenProfits)
                         {
-                            profits.Add(profitInfo);
+                            lock (profits) profits.Add(profitInfo);
                         }
 
                         // Entry dates are collected only when a start date was given, so without
@@ -230,7 +230,7 @@ namespace PriraTor.Framework.Calculation.Reports
                             foreach (var tradingPosition in report.Positions)
                             {
                                 if (tradingPosition.EntryDate >= start)
-                                    stopEntries.Add(tradingPosition.EntryDate);
+                                    lock (stopEntries) stopEntries.Add(tradingPosition.EntryDate);
                             }
                     });
                 tasks.Add(task);
