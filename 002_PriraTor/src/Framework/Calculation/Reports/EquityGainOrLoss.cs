@@ -29,15 +29,14 @@ namespace PriraTor.Framework.Calculation.Reports
 
         /// <summary>
         /// Returns one list per account holding equity records, each entry being that day's equity
-        /// change minus the cash deposited or withdrawn on that day. Cash totals are keyed by day
-        /// only, not by account, so every account sees the same cash amounts.
+        /// change minus the cash deposited or withdrawn on that day. Cash totals are summed per
+        /// account, so each account sees only its own cash amounts.
         /// </summary>
         public Dictionary<AccountExt, List<DateAndValue>> Calculate(IEnumerable<IEquity> equities, IEnumerable<ICashTransaction> cashTransactions)
         {
             Dictionary<AccountExt, List<DateAndValue>> result = new Dictionary<AccountExt, List<DateAndValue>>();
             //當流入現金時,如果流入的現金是在當天的市場關閉后,那么流水將算得下一個交易日
             //流水參數 
-            Dictionary<DateTime, decimal> cashTranDic = GetCashTransactions(cashTransactions);
 
             using (m_DatabaseCalculationService.StartCalculation())
             {
@@ -52,6 +51,8 @@ namespace PriraTor.Framework.Calculation.Reports
                     // does not return.
                     AccountExt account = accounts[equitiesOfAccount.Key];
                     result[account] = new List<DateAndValue>();
+                    Dictionary<DateTime, decimal> cashTranDic = GetCashTransactions(
+                        cashTransactions.Where(c => c.AccountID == equitiesOfAccount.Key));
                     // Seeding with the first record's value makes the first day's result zero
                     // minus any cash on that day. Example: equities 1000, 1100, 1050 with no cash
                     // give 0, 100, -50.
