@@ -77,6 +77,7 @@ namespace PriraTor.Framework.Calculation.Reports
 					profitsList.AddRange(from e in cashTransactions
 					where e.Type != CashTransactionType.Withdrawal && e.Type != CashTransactionType.Deposit
 					select new DateAndValue(e.Date, e.Value));
+					profitsList.Sort();
 				}
 				if (intraday)
 				{

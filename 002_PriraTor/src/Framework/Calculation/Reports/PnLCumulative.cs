@@ -99,11 +99,11 @@ namespace PriraTor.Framework.Calculation.Reports
                 if (addDividendsAndInterest)
                 {
                     // Units purchased and sold are excluded, and every other cash type is added at
-                    // its own date and value. They are appended after the lot entries were already
-                    // sorted.
+                    // its own date and value. The lot entries and these are then sorted together.
                     result.AddRange(cashTransactions
                         .Where(e => e.Type != CashTransactionType.UnitsPurchased && e.Type!= CashTransactionType.UnitsSold)
                         .Select(e => new DateAndValue(e.Date, e.Value)));
+                    result.Sort();
         }
 
             // Intraday keeps one entry per lot, offset and cash transaction, without summing by
