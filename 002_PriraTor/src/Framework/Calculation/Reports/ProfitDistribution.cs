@@ -110,9 +110,10 @@ namespace PriraTor.Framework.Calculation.Reports
             decimal minValue = min;
             // If every value is equal, the span is zero and no bucket is created. Distribute then
             // returns an empty list.
-            while (minValue < max)
+            while (minValue < max && distributionPoints.Count < numberOfDistributionPoints)
             {
-                distributionPoints.Add(new DistributionPoint{LeftBoundary = minValue, BoundarySize = boundarySize});
+                var size = distributionPoints.Count == numberOfDistributionPoints - 1 ? max - minValue : boundarySize;
+                distributionPoints.Add(new DistributionPoint{LeftBoundary = minValue, BoundarySize = size});
                 minValue += boundarySize;
             }
 
