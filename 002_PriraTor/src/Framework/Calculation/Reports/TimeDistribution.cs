@@ -44,9 +44,8 @@ namespace PriraTor.Framework.Calculation.Reports
                 }
                 else
                 {
-                    // Here Loss is stored as a positive magnitude, while the day and month
-                    // distributions keep it as a negative sum.
-                    dictionary[dateAndValue.Date.Hour].Loss = dictionary[dateAndValue.Date.Hour].Loss + Math.Abs(dateAndValue.Value);
+                    // Loss is kept as a negative sum, as in the day and month distributions.
+                    dictionary[dateAndValue.Date.Hour].Loss = dictionary[dateAndValue.Date.Hour].Loss + dateAndValue.Value;
                     dictionary[dateAndValue.Date.Hour].LossNumber++;    
                 }
             }
