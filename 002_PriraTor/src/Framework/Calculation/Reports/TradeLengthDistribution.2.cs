@@ -38,9 +38,10 @@ namespace PriraTor.Framework.Calculation.Reports
                 // EndDate.
                 endDate = p.EndDate.Value;
                 length = endDate - p.StartDate;
-                // Calendar-month difference, ignoring the day: Jan 31 to Feb 1 gives 1, while Jan
-                // 1 to Jan 31 gives 0.
+                // Whole months held: Jan 31 to Feb 8 gives 0, and Jan 1 to Jan 31 gives 0.
                 num = ((endDate.Year * 12) + endDate.Month) - ((p.StartDate.Year * 12) + p.StartDate.Month);
+                if (p.StartDate.AddMonths(num) > endDate)
+                    num--;
                 // Checks run from shortest to longest and stop at the first match, so the order of
                 // these tests is what defines each bucket's range.
                 if (length < span)
@@ -83,9 +84,8 @@ namespace PriraTor.Framework.Calculation.Reports
                     this.AddPosition(dictionary, BarElements.OneWeek, p);
                     continue;
                 }
-                // Reached only for trades of at least a week; a 10-day trade within one calendar
-                // month has num 0 and lands in OneMonth, while a 10-day trade spanning a month
-                // boundary has num 1 and lands in ThreeMonth.
+                // Reached only for trades of at least a week; a 10-day trade has num 0 and lands
+                // in OneMonth, whether or not it spans a month boundary.
                 if (num < 1)
                 {
                     this.AddPosition(dictionary, BarElements.OneMonth, p);

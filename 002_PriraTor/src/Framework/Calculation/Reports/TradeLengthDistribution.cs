@@ -44,10 +44,13 @@ namespace PriraTor.Framework.Calculation.Reports
                 }
                 var endDate = pos.EndDate.Value;
                 t = endDate - pos.StartDate;
-                // Counts the calendar month boundaries crossed and ignores the day of month. A
-                // position opened on Jan 31 and closed on Feb 8 gives (Y*12+2)-(Y*12+1) = 1, so
-                // once it fails the one-week test it goes to ThreeMonth, not OneMonth.
+                // Counts whole months held. A position opened on Jan 31 and closed on Feb 8 gives
+                // 0, so once it fails the one-week test it goes to OneMonth.
                 var fullMonths = (endDate.Year * 12 + endDate.Month) - (pos.StartDate.Year * 12 + pos.StartDate.Month);
+                if (pos.StartDate.AddMonths(fullMonths) > endDate)
+                {
+                    fullMonths--;
+                }
 
                 // The tests run from shortest to longest and the first match wins, which is why
                 // each test needs only an upper bound.
