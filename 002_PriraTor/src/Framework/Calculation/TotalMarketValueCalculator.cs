@@ -50,16 +50,16 @@ namespace PriraTor.Framework.Calculation
                     {
                         value = snapshots.Sum(o =>
                         {
-                            // With scaling on, each snapshot's profit is divided by TickSize x
-                            // |TotalShares| x Multiplier; zero shares makes this divide by zero.
-                            return o.FifoProfitInfoList.Sum(t => t.ProfitInBase + t.CommissionInBase) / (usePlusTransfer ? GetMultipliedSize(o.Instrument, o.TotalShares) : 1);
+                            // With scaling on, each fill's profit is divided by TickSize x
+                            // |Shares| x Multiplier, using that fill's own share count.
+                            return o.FifoProfitInfoList.Sum(t => (t.ProfitInBase + t.CommissionInBase) / (usePlusTransfer ? GetMultipliedSize(o.Instrument, t.Shares) : 1));
                         }) + item.OffsetInBase;
                     }
                     else
                     {
                         value = snapshots.Sum(o =>
                         {
-                            return o.FifoProfitInfoList.Sum(t => t.ProfitInBase) / (usePlusTransfer ? GetMultipliedSize(o.Instrument, o.TotalShares) : 1);
+                            return o.FifoProfitInfoList.Sum(t => t.ProfitInBase / (usePlusTransfer ? GetMultipliedSize(o.Instrument, t.Shares) : 1));
                         });
                     }
                     profitList.Add(new DateAndValue(item.StartDate, value));
