@@ -427,7 +427,7 @@ namespace PriraTor.Framework
                 });
                 if (!washSaleLots.Any())
                 {// this lost is not wash sale
-                    lostGain.IsWashSale = true;
+                    lostGain.IsWashSale = false;
                     continue;
                 }
                 DoWashSaleAdjustment(lostGain, washSaleLots.ToArray());
@@ -446,8 +446,8 @@ namespace PriraTor.Framework
                 if (curLotShares >= notAdjustedLostShares)
                 {
                     decimal adjustedAmount = lostGain.GainOrLoss;
-                    curWashSaleLot.GainOrLoss -= adjustedAmount;
-                    lostGain.GainOrLoss += adjustedAmount;
+                    curWashSaleLot.GainOrLoss += adjustedAmount;
+                    lostGain.GainOrLoss -= adjustedAmount;
 
                     curWashSaleLot.WashSaleAdjustedShares += notAdjustedLostShares;
                     notAdjustedLostShares = decimal.Zero;
@@ -458,8 +458,8 @@ namespace PriraTor.Framework
                     // loss of -300 over 30 shares against a lot with 10 free shares moves -300 *
                     // 10 / 30 = -100.
                     decimal adjustedAmount = lostGain.GainOrLoss * curLotShares / notAdjustedLostShares;
-                    curWashSaleLot.GainOrLoss -= adjustedAmount;
-                    lostGain.GainOrLoss += adjustedAmount;
+                    curWashSaleLot.GainOrLoss += adjustedAmount;
+                    lostGain.GainOrLoss -= adjustedAmount;
 
                     curWashSaleLot.WashSaleAdjustedShares += curLotShares;
                     notAdjustedLostShares -= curLotShares;

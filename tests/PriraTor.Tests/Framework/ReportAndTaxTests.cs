@@ -106,6 +106,20 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void AWashSaleMovesTheLossToTheReplacementLot()
+        {
+            var positions = ClosedPositions("WASH");
+            var service = _journal.Container.Resolve<ICapitalGainGeneratorService>();
+            var gains = service.CalculateForPositions(new ShortTermOnly(), positions, new DateTime(2021, 1, 1), new DateTime(2021, 12, 31))
+                .OrderBy(g => g.DateAcquired).ToArray();
+
+            // The loss of 200 (bought 8 March) is bought back within 30 days (15 March).
+            service.WashSaleAdjustment(gains);
+
+            Assert.Equal(new[] { 100m, 0m, 100m }, gains.Select(g => g.GainOrLoss));
+        }
+
+        [Fact]
         public void CapitalGainsOfClosedPositions()
         {
             var positions = ClosedPositions("TAX");
