@@ -67,9 +67,10 @@ namespace PriraTor.Framework
             }
             catch (Exception ex)
             {
-                // On failure the error is shown and not rethrown, so arrays read before the
-                // failing call keep the new rows and the rest keep their earlier values.
+                // On failure the error is shown and rethrown, so the caller does not import from
+                // a partly loaded snapshot.
                 FW.UIFeedbackService.ShowExceptionMessage(ex);
+                throw;
             }
             finally
             {
