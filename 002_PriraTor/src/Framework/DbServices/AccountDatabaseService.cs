@@ -67,8 +67,11 @@ namespace PriraTor.Framework.DbServices
 
 		public AccountExt[] GetAll()
 		{
-			EnsureAccountsLoaded();
-			return _accountCache.Values.ToArray();
+			lock (_accountCache)
+			{
+				EnsureAccountsLoaded();
+				return _accountCache.Values.ToArray();
+			}
 		}
 
 		public void Delete(AccountExt account)
@@ -85,22 +88,31 @@ namespace PriraTor.Framework.DbServices
 
 		public AccountExt[] GetAllNonVirtual()
 		{
-			EnsureAccountsLoaded();
-			// Both filtered reads share one loaded cache and split it on the Virtual flag.
-			return _accountCache.Values.Where((AccountExt e) => !e.Virtual).ToArray();
+			lock (_accountCache)
+			{
+				EnsureAccountsLoaded();
+				// Both filtered reads share one loaded cache and split it on the Virtual flag.
+				return _accountCache.Values.Where((AccountExt e) => !e.Virtual).ToArray();
+			}
 		}
 
 		public AccountExt[] GetAllVirtual()
 		{
-			EnsureAccountsLoaded();
-			return _accountCache.Values.Where((AccountExt e) => e.Virtual).ToArray();
+			lock (_accountCache)
+			{
+				EnsureAccountsLoaded();
+				return _accountCache.Values.Where((AccountExt e) => e.Virtual).ToArray();
+			}
 		}
 
 		protected override void ClearCaches()
 		{
 			// Only accounts are dropped here; the virtual-position cache survives a database
 			// reload.
-			_accountCache.Clear();
+			lock (_accountCache)
+			{
+				_accountCache.Clear();
+			}
 		}
 
 		public IVirtualAccount_X_Positions CreateVirtualPosition(long openTradeID, long accountID, decimal percentage)
@@ -114,11 +126,14 @@ namespace PriraTor.Framework.DbServices
 
 		public IVirtualAccount_X_Positions LoadVirtualPositionByOpenTradeID(long accountID, long openTradeID)
 		{
-			EnsureVirtualPositionsLoaded();
-			// Returns null when the account holds no share of that trade.
-			if (_virtualPositionCache.ContainsKey(accountID) && _virtualPositionCache[accountID].ContainsKey(openTradeID))
+			lock (_virtualPositionCache)
 			{
-				return _virtualPositionCache[accountID][openTradeID];
+				EnsureVirtualPositionsLoaded();
+				// Returns null when the account holds no share of that trade.
+				if (_virtualPositionCache.ContainsKey(accountID) && _virtualPositionCache[accountID].ContainsKey(openTradeID))
+				{
+					return _virtualPositionCache[accountID][openTradeID];
+				}
 			}
 			return null;
 		}
@@ -129,22 +144,33 @@ namespace PriraTor.Framework.DbServices
 		/// </summary>
 		public IEnumerable<IVirtualAccount_X_Positions> LoadVirtualPositionByOpenTradeID(long openTradeID)
 		{
-			EnsureVirtualPositionsLoaded();
-			foreach (long key in _virtualPositionCache.Keys)
+			List<IVirtualAccount_X_Positions> matches = new List<IVirtualAccount_X_Positions>();
+			lock (_virtualPositionCache)
 			{
-				if (_virtualPositionCache[key].TryGetValue(openTradeID, out IVirtualAccount_X_Positions value))
+				EnsureVirtualPositionsLoaded();
+				foreach (long key in _virtualPositionCache.Keys)
 				{
-					yield return value;
+					if (_virtualPositionCache[key].TryGetValue(openTradeID, out IVirtualAccount_X_Positions value))
+					{
+						matches.Add(value);
+					}
 				}
+			}
+			foreach (IVirtualAccount_X_Positions match in matches)
+			{
+				yield return match;
 			}
 		}
 
 		public IVirtualAccount_X_Positions[] LoadByAccountID(long accountID)
 		{
-			EnsureVirtualPositionsLoaded();
-			if (_virtualPositionCache.ContainsKey(accountID))
+			lock (_virtualPositionCache)
 			{
-				return _virtualPositionCache[accountID].Values.ToArray();
+				EnsureVirtualPositionsLoaded();
+				if (_virtualPositionCache.ContainsKey(accountID))
+				{
+					return _virtualPositionCache[accountID].Values.ToArray();
+				}
 			}
 			// Returns an empty array, never null, for an account with no shares.
 			return new IVirtualAccount_X_Positions[0];
@@ -185,7 +211,7 @@ namespace PriraTor.Framework.DbServices
 
 		private void EnsureVirtualPositionsLoaded()
 		{
-			// The emptiness check is done before the lock, and the lock covers only the fill.
+			// Callers hold the lock, so the emptiness check and the fill run together.
 			if (!_virtualPositionCache.Any())
 			{
 				lock (_virtualPositionCache)

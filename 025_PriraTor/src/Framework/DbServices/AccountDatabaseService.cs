@@ -70,8 +70,11 @@ namespace PriraTor.Framework.DbServices
         }
         public AccountExt[] GetAll()
         {
-            LoadCache();
-            return _Cache.Values.ToArray();
+            lock (_Cache)
+            {
+                LoadCache();
+                return _Cache.Values.ToArray();
+            }
         }
         public void Delete(AccountExt account)
         {
@@ -103,14 +106,20 @@ namespace PriraTor.Framework.DbServices
 
         public AccountExt[] GetAllNonVirtual()
         {
-            LoadCache();
-            return _Cache.Values.Where(p => !p.Virtual).ToArray();
+            lock (_Cache)
+            {
+                LoadCache();
+                return _Cache.Values.Where(p => !p.Virtual).ToArray();
+            }
         }
 
         public AccountExt[] GetAllVirtual()
         {
-            LoadCache();
-            return _Cache.Values.Where(p => p.Virtual).ToArray();
+            lock (_Cache)
+            {
+                LoadCache();
+                return _Cache.Values.Where(p => p.Virtual).ToArray();
+            }
         }
 
         #endregion
@@ -119,7 +128,8 @@ namespace PriraTor.Framework.DbServices
 
         protected override void ClearCaches()
         {
-            _Cache.Clear();
+            lock (_Cache)
+            { _Cache.Clear(); }
         }
 
         #endregion
@@ -136,34 +146,46 @@ namespace PriraTor.Framework.DbServices
 
         public IVirtualAccount_X_Positions LoadVirtualPositionByOpenTradeID(Int64 accountID, Int64 openTradeID)
         {
-            LoadVirtualCache();
-            if (_VirtualCache.ContainsKey(accountID))
+            lock (_VirtualCache)
             {
-                if (_VirtualCache[accountID].ContainsKey(openTradeID))
-                { return _VirtualCache[accountID][openTradeID]; }
+                LoadVirtualCache();
+                if (_VirtualCache.ContainsKey(accountID))
+                {
+                    if (_VirtualCache[accountID].ContainsKey(openTradeID))
+                    { return _VirtualCache[accountID][openTradeID]; }
+                }
             }
             return null;
         }
 
         public IEnumerable<IVirtualAccount_X_Positions> LoadVirtualPositionByOpenTradeID(Int64 openTradeID)
         {
-            LoadVirtualCache();
-            // Yields at most one position per account, because each account's inner dictionary
-            // holds one entry per open trade ID.
-            foreach (var accountId in _VirtualCache.Keys)
+            var found = new List<IVirtualAccount_X_Positions>();
+            lock (_VirtualCache)
             {
-                if (_VirtualCache[accountId].TryGetValue(openTradeID, out var vap))
-                { yield return vap; }
+                LoadVirtualCache();
+                // Yields at most one position per account, because each account's inner dictionary
+                // holds one entry per open trade ID.
+                foreach (var accountId in _VirtualCache.Keys)
+                {
+                    if (_VirtualCache[accountId].TryGetValue(openTradeID, out var vap))
+                    { found.Add(vap); }
+                }
             }
+            foreach (var vap in found)
+            { yield return vap; }
         }
 
         public IVirtualAccount_X_Positions[] LoadByAccountID(Int64 accountID)
         {
-            LoadVirtualCache();
-            if (_VirtualCache.ContainsKey(accountID))
-            { return _VirtualCache[accountID].Values.ToArray(); }
-            else
-            { return new IVirtualAccount_X_Positions[0]; }
+            lock (_VirtualCache)
+            {
+                LoadVirtualCache();
+                if (_VirtualCache.ContainsKey(accountID))
+                { return _VirtualCache[accountID].Values.ToArray(); }
+                else
+                { return new IVirtualAccount_X_Positions[0]; }
+            }
         }
 
         public IQuantityModifier GetQuantityModifier(long accountID, long openTradeID)
@@ -193,8 +215,7 @@ namespace PriraTor.Framework.DbServices
         private void LoadCache()
         {
             // An empty cache is treated as not loaded, so with no accounts in the database every
-            // call queries again. The check is not locked, so two threads can both fill it; the
-            // writes go to a concurrent dictionary.
+            // call queries again. Callers hold the lock, so the check and the fill run together.
             if (_Cache.Count == 0)
             {
                 foreach (var account in GetAllInternal())
@@ -205,8 +226,7 @@ namespace PriraTor.Framework.DbServices
         }
         private void LoadVirtualCache()
         {
-            // The emptiness check happens outside the lock, so two callers can both reload, and
-            // readers elsewhere use the dictionary without taking the lock.
+            // Callers hold the lock, so the emptiness check and the fill run together.
             if (!_VirtualCache.Any())
             {
                 lock (_VirtualCache)
