@@ -24,7 +24,7 @@ namespace PriraTor.Framework.DbServices
         /// is sorted by Date, oldest first. A null value means the next read must rebuild the
         /// dictionary.
         /// </summary>
-        private Dictionary<long, Dictionary<string, ICurrencyRate[]>> m_Caches = new Dictionary<long, Dictionary<string, ICurrencyRate[]>>();
+        private Dictionary<long, Dictionary<string, ICurrencyRate[]>> m_Caches = null;
 
         public CurrencyRateDatabaseService(IMessagingService messagingService)
             : base(messagingService)
@@ -63,10 +63,9 @@ namespace PriraTor.Framework.DbServices
 
         public ICurrencyRate[] GetAll()
         {
-            this.EnsureCachesExist();
-
             lock (m_SyncCachesObject)
             {
+                this.EnsureCachesExist();
                 // The result is flattened account by account, then currency by currency, with each
                 // currency's rates in date order; the order of accounts and currencies follows
                 // dictionary enumeration.
@@ -81,10 +80,9 @@ namespace PriraTor.Framework.DbServices
 
         public ICurrencyRate[] GetByAccountID(long accountID)
         {
-            this.EnsureCachesExist();
-
             lock (m_SyncCachesObject)
             {
+                this.EnsureCachesExist();
                 // An account with no rates has no key, so it yields an empty array rather than
                 // null.
                 if (m_Caches.ContainsKey(accountID))
@@ -104,10 +102,9 @@ namespace PriraTor.Framework.DbServices
 
         public ICurrencyRate[] GetByIsoCurrencySymbol(string isoCurrencySymbol, long accountID)
         {
-            this.EnsureCachesExist();
-
             lock (m_SyncCachesObject)
             {
+                this.EnsureCachesExist();
                 if (m_Caches.ContainsKey(accountID) && m_Caches[accountID].ContainsKey(isoCurrencySymbol))
                 {
                     // ToArray hands back a new array holding the same rate objects, so a caller
@@ -137,7 +134,10 @@ namespace PriraTor.Framework.DbServices
 
         protected override void ClearCaches()
         {
-            m_Caches = null;
+            lock (m_SyncCachesObject)
+            {
+                m_Caches = null;
+            }
         }
 
         private void EnsureCachesExist()

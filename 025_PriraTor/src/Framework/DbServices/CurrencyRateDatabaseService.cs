@@ -58,9 +58,9 @@ namespace PriraTor.Framework.DbServices
 
         public ICurrencyRate[] GetAll()
         {
-            LoadCache();
             lock (_CacheLock)
             {
+                LoadCache();
                 // The dictionary values are copied into an array under the lock, so the result
                 // does not change if the cache is cleared later.
                 return _Cache.Values.ToArray()
@@ -70,9 +70,9 @@ namespace PriraTor.Framework.DbServices
         }
         public ICurrencyRate[] GetByAccountID(Int64 accountID)
         {
-            LoadCache();
             lock (_CacheLock)
             {
+                LoadCache();
                 if (_Cache.ContainsKey(accountID))
                 { return _Cache[accountID].Values.SelectMany(x => x).ToArray(); }
                 else
@@ -81,9 +81,9 @@ namespace PriraTor.Framework.DbServices
         }
         public ICurrencyRate[] GetByIsoCurrencySymbol(String isoCurrencySymbol, Int64 accountID)
         {
-            LoadCache();
             lock (_CacheLock)
             {
+                LoadCache();
                 if (_Cache.ContainsKey(accountID))
                 {
                     if (_Cache[accountID].ContainsKey(isoCurrencySymbol))
@@ -110,7 +110,10 @@ namespace PriraTor.Framework.DbServices
         #region CacheSupportedDatabaseService
 
         protected override void ClearCaches()
-        { _Cache = null; }
+        {
+            lock (_CacheLock)
+            { _Cache = null; }
+        }
 
         #endregion
 
