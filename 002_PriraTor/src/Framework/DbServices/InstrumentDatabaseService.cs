@@ -314,6 +314,7 @@ namespace PriraTor.Framework.DbServices
                         e => e.Date < splitEvent.Date))
             {
                     order.Price = (order.Price * splitEvent.From) / splitEvent.To;
+                    order.Update();
             }
         }
 
