@@ -57,23 +57,26 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         public string Get(long openTradeID, PositionCustomField field)
         {
-            EnsureCache();
-
-            if (_cache.ContainsKey(openTradeID))
+            lock (_synclock)
             {
-                if (_cache[openTradeID].ContainsKey(field))
-                    return _cache[openTradeID][field].Value;
-            }
+                EnsureCache();
 
-            return null;
+                if (_cache.ContainsKey(openTradeID))
+                {
+                    if (_cache[openTradeID].ContainsKey(field))
+                        return _cache[openTradeID][field].Value;
+                }
+
+                return null;
+            }
         }
 
         public void Set(long openTradeID, PositionCustomField field, string value)
         {
-            EnsureCache();
-
             lock (_synclock)
             {
+                EnsureCache();
+
                 // Existing record: its value is changed in the cache and the full record is
                 // written back by its ID.
                 if (_cache.ContainsKey(openTradeID) && _cache[openTradeID].ContainsKey(field))

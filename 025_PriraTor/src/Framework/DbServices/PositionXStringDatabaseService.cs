@@ -51,13 +51,16 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         public string Get(long openTradeID, PositionCustomField field)
         {
-            LoadData();
-            if (_Cache.ContainsKey(openTradeID) && _Cache[openTradeID].ContainsKey(field))
+            lock (_CacheLock)
             {
-                return _Cache[openTradeID][field].Value;
-            }
+                LoadData();
+                if (_Cache.ContainsKey(openTradeID) && _Cache[openTradeID].ContainsKey(field))
+                {
+                    return _Cache[openTradeID][field].Value;
+                }
 
-            return null;
+                return null;
+            }
         }
 
         /// <summary>
