@@ -72,6 +72,22 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void AnUpdatedTradeIsReadBackWithItsNewPrice()
+        {
+            var account = Service<IAccountDatabaseService>().Create("Edit", "", "E1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = Service<IInstrumentDatabaseService>().Create("EDIT", "EDIT", "EDIT", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trades = Service<ITradeDatabaseService>();
+            var trade = trades.Create(10, 5, new DateTime(2021, 8, 2), "e1", 0, "", instrument, 0, account, 1);
+            Assert.Equal(5m, trades.GetTradeByID(trade.ID).Price);
+
+            var edited = trades.Load(trade.ID);
+            edited.Price = 6;
+            trades.Update(edited);
+
+            Assert.Equal(6m, trades.GetTradeByID(trade.ID).Price);
+        }
+
+        [Fact]
         public void AnOlderJournalIsBroughtToTheCurrentVersion()
         {
             var old = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".tdbx");

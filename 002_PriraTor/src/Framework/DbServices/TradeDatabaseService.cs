@@ -32,6 +32,7 @@ namespace PriraTor.Framework.DbServices
         /// when empty, just like the trade map.
         /// </summary>
         private ConcurrentDictionary<long, List<IPTrade>> _positionPTradesMap = new ConcurrentDictionary<long, List<IPTrade>>();
+        private readonly object _pTradesLoadLock = new object();
         public TradeDatabaseService(IAutoMapperService autoMapper, IMessagingService messagingService)
             : base(messagingService)
         {
@@ -141,6 +142,7 @@ namespace PriraTor.Framework.DbServices
 
         private void LoadPTradesInitial()
         {
+            lock (_pTradesLoadLock)
             if (!_positionPTradesMap.Any())
             {
                 var pTrades = PTrade.GetAll();
@@ -180,11 +182,13 @@ namespace PriraTor.Framework.DbServices
             Trade.Update(entity.ID, entity.Shares, entity.Price, entity.Date, entity.TransactionID,
                 entity.Instrument.ID, entity.Commission, entity.Exchange, entity.AccountID,
                 (int) entity.Flags, entity.ExchangeRateToBase, entity.OpenTradeID, entity.OpenClose, entity.Notes, entity.SettlementDate);
+            ClearCaches();
         }
 
         public void UpdatePTrade(IPTrade entity)
         {
             PTrade.Update(entity.ID, entity.PositionID, entity.TradeID,entity.Shares);
+            ClearCaches();
         }
 
         public TradeExt GetTradeByID(long id)

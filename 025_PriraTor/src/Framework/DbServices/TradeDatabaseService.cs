@@ -22,6 +22,7 @@ namespace PriraTor.Framework.DbServices
         private readonly IAutoMapperService _AutoMapper;
 		private ConcurrentDictionary<long, TradeExt> _TradesCache = new ConcurrentDictionary<long, TradeExt>();
 		private ConcurrentDictionary<long, List<IPTrade>> _PTradesCache = new ConcurrentDictionary<long, List<IPTrade>>();
+        private readonly object _PTradesLoadLock = new object();
         #endregion
 
         #region CTORS
@@ -203,10 +204,6 @@ namespace PriraTor.Framework.DbServices
             }
         }
 
-        /// <summary>
-        /// Unlike the other writes, Update and UpdatePTrade do not clear the caches, so GetAll and
-        /// GetTradeByID can return old values until some other write clears them.
-        /// </summary>
         public void Update(TradeExt entity)
         {
             // Instrument must not be null, because its ID is read here.
@@ -225,6 +222,7 @@ namespace PriraTor.Framework.DbServices
                         entity.OpenClose,
                         entity.Notes,
                         entity.SettlementDate);
+            ClearCaches();
         }
 
         public void UpdatePTrade(IPTrade entity)
@@ -233,6 +231,7 @@ namespace PriraTor.Framework.DbServices
                             entity.PositionID,
                             entity.TradeID,
                             entity.Shares);
+            ClearCaches();
         }
         #endregion
 
@@ -255,14 +254,15 @@ namespace PriraTor.Framework.DbServices
 
         private void LoadPTradesIntoCache()
         {
+            lock (_PTradesLoadLock)
             if (!_PTradesCache.Any())
             {
                 var pTrades = PTrade.GetAll();
 
                 foreach (var pTrade in pTrades)
                 {
-                    // Makes sure a list exists for the position before the add. The List itself is
-                    // not thread-safe, so adds from more than one thread can clash.
+                    // Makes sure a list exists for the position before the add. The fill runs
+                    // under the load lock, so two threads never add to the same list.
                     _PTradesCache.GetOrAdd(pTrade.PositionID, new List<IPTrade>());
 
                     _PTradesCache[pTrade.PositionID].Add(pTrade);
