@@ -3,8 +3,8 @@
  * passes every write on plans and checklist lines through to the static model classes. Plan reads
  * go through LoadCaches, which fills both dictionaries from the database on first use, or on the
  * first use after ClearCaches dropped them. Methods that change plans drop the caches, so the next
- * read sees the change. Checklist lines, their links to trades, and plan-to-trade assignments are
- * read and written straight through and never touch the caches.
+ * read sees the change. Checklist lines and their links to trades are read and written straight
+ * through and never touch the caches; assigning a plan to a trade drops the caches.
  */
 namespace PriraTor.Framework.DbServices
 {
@@ -52,14 +52,16 @@ namespace PriraTor.Framework.DbServices
         {
             // Drops the caches so the next Load or GetAll reads the new plan back from the
             // database.
+            var created = TradingPlan.Create(name, description);
             ClearCaches();
-            return TradingPlan.Create(name, description);
+            return created;
         }
 
         public ITradingPlan Ensure(string name, string description)
         {
+            var ensured = TradingPlan.Ensure(name, description);
             ClearCaches();
-            return TradingPlan.Ensure(name, description);
+            return ensured;
         }
 
         public void Update(ITradingPlan plan)
@@ -109,8 +111,8 @@ namespace PriraTor.Framework.DbServices
 
         public void DeleteTradingPlan(ITradingPlan plan)
         {
-            ClearCaches();
             TradingPlan.Delete(plan.ID);
+            ClearCaches();
         }
 
         public void DeleteTradingPlanLineDefinition(ITradingPlanLineDefinition entity)
@@ -144,9 +146,12 @@ namespace PriraTor.Framework.DbServices
 
         public ITradingPlan GeTradingPlanByOpenTradeId(long openTradeID)
         {
-            LoadCaches();
-            // An open trade with no assigned plan yields null.
-            return _reference.ContainsKey(openTradeID) ? _reference[openTradeID] : null;
+            lock (_lock)
+            {
+                LoadCaches();
+                // An open trade with no assigned plan yields null.
+                return _reference.ContainsKey(openTradeID) ? _reference[openTradeID] : null;
+            }
         }
 
         protected override void ClearCaches()
@@ -167,6 +172,7 @@ namespace PriraTor.Framework.DbServices
         public void SetTradingPlanToPosition(long tradingPlanID, long openTradeID)
         {
             TradingPlan_X_OpenTradeID.SetTradingPlanToPosition(tradingPlanID, openTradeID);
+            ClearCaches();
         }
 
         public void DeleteByOpenTradeID(long openTradeID)

@@ -32,18 +32,19 @@ namespace PriraTor.Framework.DbServices
         #region INTERFACE
         public ITradingPlan Create(string name, string description)
         {
-            // The cache is cleared before the write, so a Load under the lock that runs between
-            // the clear and the insert can cache data without the new plan.
-            ClearCaches();
+            // The cache is cleared after the write, so the next Load reads the new plan back.
+            var created = PriraTor.ObjectModel.TradingPlan.Create(name, description);
 
-            return PriraTor.ObjectModel.TradingPlan.Create(name, description);
+            ClearCaches();
+            return created;
         }
 
         public ITradingPlan Ensure(string name, string description)
         {
-            ClearCaches();
+            var ensured = PriraTor.ObjectModel.TradingPlan.Ensure(name, description);
 
-            return PriraTor.ObjectModel.TradingPlan.Ensure(name, description);
+            ClearCaches();
+            return ensured;
         }
 
         public void Update(ITradingPlan plan)
@@ -89,9 +90,9 @@ namespace PriraTor.Framework.DbServices
 
         public void DeleteTradingPlan(ITradingPlan plan)
         {
-            ClearCaches();
-
             PriraTor.ObjectModel.TradingPlan.Delete(plan.ID);
+
+            ClearCaches();
         }
 
         public void DeleteTradingPlanLineDefinition(ITradingPlanLineDefinition entity)
@@ -131,20 +132,19 @@ namespace PriraTor.Framework.DbServices
             }
         }
 
-        /// <summary>
-        /// Calls LoadInternal and reads the dictionary without taking _Lock, so a ClearCaches
-        /// running at the same time can leave the field null between the two steps.
-        /// </summary>
         public ITradingPlan GeTradingPlanByOpenTradeId(long openTradeID)
         {
-            LoadInternal();
-
-            if (_TradingPlansByOpenTradeID.ContainsKey(openTradeID))
+            lock (_Lock)
             {
-                return _TradingPlansByOpenTradeID[openTradeID];
-            }
+                LoadInternal();
 
-            return null;
+                if (_TradingPlansByOpenTradeID.ContainsKey(openTradeID))
+                {
+                    return _TradingPlansByOpenTradeID[openTradeID];
+                }
+
+                return null;
+            }
         }
 
         /// <summary>
@@ -166,9 +166,9 @@ namespace PriraTor.Framework.DbServices
 
         public void SetTradingPlanToPosition(long tradingPlanID, long openTradeID)
         {
-            ClearCaches();
-
             PriraTor.ObjectModel.TradingPlan_X_OpenTradeID.SetTradingPlanToPosition(tradingPlanID, openTradeID);
+
+            ClearCaches();
         }
 
         public void DeleteByOpenTradeID(long openTradeID)
