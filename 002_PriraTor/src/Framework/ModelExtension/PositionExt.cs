@@ -131,6 +131,7 @@ namespace PriraTor.Framework.ModelExtension
                                       ITradeDatabaseService tradeDatabaseService,
                                       IPositionXStringDatabaseService positionXStringDatabaseService)
         {
+            _id = id;
             _documentDatabaseService = documentDatabaseService;
             _cashTransactionDatabaseService = cashTransactionDatabaseService;
             _orderDatabaseService = orderDatabaseService;
