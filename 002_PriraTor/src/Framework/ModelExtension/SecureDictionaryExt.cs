@@ -37,7 +37,7 @@ namespace PriraTor.Framework.ModelExtension
 		{
 			get
 			{
-				return _SecureDataDatabaseService.LoadByKey(key, accountID).Value;
+				return _SecureDataDatabaseService.LoadByKey(key, accountID)?.Value;
 			}
 			set
 			{
