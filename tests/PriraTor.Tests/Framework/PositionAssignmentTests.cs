@@ -69,6 +69,23 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void ASaleSmallerThanAnOpenSplitPositionOnlyReducesIt()
+        {
+            var splits = _journal.Container.Resolve<ISplitEventDatabaseService>();
+            var positions = Assign(ForexPositionSortingMethod.FirstInFirstOut, "SPLT", (account, instrument, trades) =>
+            {
+                var buy = trades.Create(100, 10, new DateTime(2020, 4, 1), "s1", 0, "", instrument, 0, account, 1);
+                var split = splits.CreateSplitPosition(instrument.ID, account.ID, buy.Date);
+                splits.CreateSplitPTrade(split.ID, buy.ID, 100);
+                trades.Create(-30, 12, new DateTime(2020, 4, 2), "s2", 0, "", instrument, 0, account, 1);
+                return 0;
+            });
+
+            var position = Assert.Single(positions);
+            Assert.Equal(70m, position.ActualShares);
+        }
+
+        [Fact]
         public void OpenTradeLinksTieEachCloseToItsOpeningTrade()
         {
             var positions = Assign(ForexPositionSortingMethod.SingleInstrumentSorting, "LINK", (account, instrument, trades) =>

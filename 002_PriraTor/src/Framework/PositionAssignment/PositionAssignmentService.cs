@@ -652,13 +652,14 @@ namespace PriraTor.Framework.PositionAssignment
 								{
 									throw new NotSupportedException("PositionAssignment must be null");
 								}
-								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, item1.ID, 0 - num);
+								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, item1.ID, 0 - actualShares);
 								nums.Remove(keyValuePair.Key);
 							}
 							else
 							{
 								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, item1.ID, num);
 								nums[keyValuePair.Key] = this.ApplyTrade(keyValuePair.Value, item1, null, positionExts, instrument, num, true);
+								actualShares = 0 - num;
 							}
 							// Adding back the pre-trade ActualShares cancels the part that was
 							// consumed. For example, num of -150 against a split long of 100
