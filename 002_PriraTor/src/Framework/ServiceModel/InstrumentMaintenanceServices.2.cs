@@ -168,6 +168,7 @@ namespace PriraTor.Framework.ServiceModel
             foreach (var order in t.Orders.Where(z => z.Date < e.Date))
             {
                 order.Price = order.Price * e.From / e.To;
+                orderDatabaseService.Update(order);
             }
         }
 
