@@ -43,8 +43,7 @@ namespace PriraTor.Framework.ServiceModel
 
         /// <summary>
         /// Moves trades and orders, and optionally price history, from the copy instrument onto the
-        /// target, then deletes the copy. Any exception is shown to the user, and EndProgress is
-        /// then not called.
+        /// target, then deletes the copy. Any exception ends the progress and is shown to the user.
         /// </summary>
         public void Merge(long copy, long target, bool copyPriceHistory)
         {
@@ -82,6 +81,7 @@ namespace PriraTor.Framework.ServiceModel
             }
             catch (Exception ex)
             {
+                uiFeedbackService.EndProgress();
                 uiFeedbackService.ShowExceptionMessage(ex);
             }
         }

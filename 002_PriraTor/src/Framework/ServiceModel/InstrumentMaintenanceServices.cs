@@ -99,6 +99,7 @@ namespace PriraTor.Framework.ServiceModel
             }
             catch (Exception ex)
             {
+                uiFeedbackService.EndProgress();
                 uiFeedbackService.ShowExceptionMessage(ex);
             }
         }
@@ -197,6 +198,7 @@ namespace PriraTor.Framework.ServiceModel
             {
                 // Order prices dated before the split use the same From/To ratio as trade prices.
                 order.Price = order.Price * e.From / e.To;
+                orderDatabaseService.Update(order);
             }
         }
     }
