@@ -255,8 +255,8 @@ namespace PriraTor.Framework.ServiceModel
 
 					previousSnapshot = new PositionSnapshot(instrument, enumDate.Current, totalShares,
 						totalCommissionOriginal, totalCommission, totalFifoProfitOriginal, totalFifoProfit, totalLifoProfitOriginal,
-						totalLifoProfit, this.CalculateUnrealizedProfit(totalShares, fifoAveragePrice, exchangeRateToBase, instrument.Multiplier),
-						this.CalculateUnrealizedProfit(totalShares, lifoAveragePrice, exchangeRateToBase, instrument.Multiplier),
+						totalLifoProfit, this.CalculateUnrealizedProfit(totalShares, fifoAveragePrice - averagePriceOffset, exchangeRateToBase, instrument.Multiplier),
+						this.CalculateUnrealizedProfit(totalShares, lifoAveragePrice - averagePriceOffset, exchangeRateToBase, instrument.Multiplier),
 						tradeInfo.AccountID, false, lastProfitInfosOfLastTradeInfo.ToArray(), exchangeRateToBase,
 						(exchangeRateToBaseOuputModel != null ? exchangeRateToBaseOuputModel.Value : tradeInfo.ExchangeRateToBase),
 						fifoProfitInfos.ToList(), lifoProfitInfos.ToList(), fifoAveragePrice, lifoAveragePrice,

@@ -249,7 +249,7 @@ namespace PriraTor.Framework.ServiceModel
                                 closedCommissionInBase += fifoProfitInfoList.Sum(p => p.CommissionInBase);
                         }
 
-                        yield return new PositionSnapshot(instrument, settlementDate, totalShares, totalCommissionOriginal, totalCommissionInBase, fifoProfitOriginal, fifoProfitInBase, lifoProfitOriginal, lifoProfitInBase, CalculateUnrealizedProfit(totalShares, averageLongPrice, pSettlement, instrument.Multiplier), CalculateUnrealizedProfit(totalShares, averageShortPrice, pSettlement, instrument.Multiplier), newTradeInfo.AccountID, false, currentTradeInfos.ToArray(), pSettlement, rate?.Value ?? newTradeInfo.ExchangeRateToBase, fifoProfitInfoList.ToList(), lifoProfitInfoList.ToList(), averageLongPrice, averageShortPrice, averageClosePriceFifo, averageClosePriceLifo, totalLong);
+                        yield return new PositionSnapshot(instrument, settlementDate, totalShares, totalCommissionOriginal, totalCommissionInBase, fifoProfitOriginal, fifoProfitInBase, lifoProfitOriginal, lifoProfitInBase, CalculateUnrealizedProfit(totalShares, averageLongPrice - averageClosePrice, pSettlement, instrument.Multiplier), CalculateUnrealizedProfit(totalShares, averageShortPrice - averageClosePrice, pSettlement, instrument.Multiplier), newTradeInfo.AccountID, false, currentTradeInfos.ToArray(), pSettlement, rate?.Value ?? newTradeInfo.ExchangeRateToBase, fifoProfitInfoList.ToList(), lifoProfitInfoList.ToList(), averageLongPrice, averageShortPrice, averageClosePriceFifo, averageClosePriceLifo, totalLong);
 
                         // Clearing here keeps realized profits and trades from being reported in
                         // two snapshots.
