@@ -6,12 +6,14 @@ namespace PriraTor.Framework.Utils
 	using PriraTor.Configuration.AppSettings;
 
 	/// <summary>
-	/// Offsets are cached per calendar day of the input, so all times on one date share the offset
-	/// computed for the first time seen that day.
+	/// Offsets are cached per calendar day of the input and pair of zone ids, so all times on one
+	/// date share the offset computed for the first time seen that day.
 	/// </summary>
 	public static class DateUtil
 	{
 		private static Dictionary<DateTime, TimeSpan> offsets = new Dictionary<DateTime, TimeSpan>();
+		private static string offsetsLocalTimeZoneId;
+		private static string offsetsBrokersTimeZoneId;
 
 		public static DateTime? OffsetDateTime(DateTime? datetime, General generalSettings)
 		{
@@ -40,6 +42,13 @@ namespace PriraTor.Framework.Utils
 			}
 
 			TimeSpan result;
+
+			if (generalSettings.LocalTimeZoneId != offsetsLocalTimeZoneId || generalSettings.BrokersTimeZoneId != offsetsBrokersTimeZoneId)
+			{
+				offsets.Clear();
+				offsetsLocalTimeZoneId = generalSettings.LocalTimeZoneId;
+				offsetsBrokersTimeZoneId = generalSettings.BrokersTimeZoneId;
+			}
 
 			if (!offsets.TryGetValue(datetime.Date, out result))
 			{

@@ -1,7 +1,7 @@
 /*
  * Converts trade times between the local and broker time zones named in the general settings,
  * leaving times unchanged when the feature is off and passing null through. The shift for each
- * calendar date is computed once and kept in a process-wide static cache.
+ * calendar date is computed once per pair of zone ids and kept in a process-wide static cache.
  */
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,8 @@ namespace PriraTor.Framework.Utils
     public static class DateUtil
     {
         static Dictionary<DateTime, TimeSpan> Shifts = new Dictionary<DateTime, TimeSpan>();
+        static string ShiftsLocalTimeZoneId;
+        static string ShiftsBrokersTimeZoneId;
 
         public static DateTime? OffsetDateTime(this DateTime? datetime, General generalSettings)
         {
@@ -29,6 +31,13 @@ namespace PriraTor.Framework.Utils
                 return TimeSpan.Zero;
 
             TimeSpan shift;
+
+            if (generalSettings.LocalTimeZoneId != ShiftsLocalTimeZoneId || generalSettings.BrokersTimeZoneId != ShiftsBrokersTimeZoneId)
+            {
+                Shifts.Clear();
+                ShiftsLocalTimeZoneId = generalSettings.LocalTimeZoneId;
+                ShiftsBrokersTimeZoneId = generalSettings.BrokersTimeZoneId;
+            }
 
             if (Shifts.TryGetValue(datetime.Date, out shift) == false)
             {
