@@ -255,6 +255,8 @@ namespace PriraTor.ObjectModel
         public static void Delete(long accountID)
         {
             Account acc = Load(accountID);
+            if (acc == null)
+                return;
 
             ForexPosition.DeleteAllFromAccount(acc.ID);
             Alert.DeleteFromAccount(acc.ID);

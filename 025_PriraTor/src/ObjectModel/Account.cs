@@ -143,11 +143,13 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// Removes the account's dependent rows first and the account row last. This order keeps no
         /// child row pointing at a missing account at any step. Load returns null for an unknown
-        /// ID, and account.ID would then throw before anything is deleted.
+        /// ID, and then nothing is deleted.
         /// </summary>
         public static void Delete(long accountID)
         {
             var account = Load(accountID);
+            if (account == null)
+                return;
 
             CashTransaction.DeleteByAccountID(account.ID);
             CurrencyRate.DeleteByAccountID(account.ID);
