@@ -546,7 +546,7 @@ namespace PriraTor.ObjectModel
                     // Replacements are other slices of the same direction that close later than
                     // the loss and open within 30 whole days of its exit, before or after.
                     // TimeSpan.Days truncates partial days.
-                    var others = capitalGains.Where(g 
+                    var others = sorted.Where(g 
                         => !object.ReferenceEquals(g, currentGain) 
                         && Math.Abs((currentGain.exitDate - g.entryDate).Days) <= 30 
                         && g.Direction == currentGain.Direction
@@ -615,7 +615,7 @@ namespace PriraTor.ObjectModel
                 quantityAdjusted = cg.Quantity * cg.instrument.Multiplier;
             }
 
-            return quantityAdjusted;
+            return Math.Abs(quantityAdjusted);
         }
 
         /// <summary>
