@@ -560,7 +560,7 @@ namespace PriraTor.ObjectModel
                     // Ordinal 0 is never set here.
                     rs.SetValue(1, obj.Date);
                     rs.SetValue(2, obj.Value);
-                    rs.SetValue(3, obj.Type);
+                    rs.SetValue(3, (int) obj.Type);
                     rs.SetValue(4, obj.AccountID);
                     rs.SetValue(5, obj.Description);
                     rs.SetValue(6, obj.ISOCurrencySymbol);

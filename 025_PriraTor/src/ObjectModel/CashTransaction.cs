@@ -251,7 +251,7 @@ namespace PriraTor.ObjectModel
                     // BindSplitPositionID's place in the Insert column list.
                     record.SetValue(1, cashTransaction.Date);
                     record.SetValue(2, cashTransaction.Value);
-                    record.SetValue(3, cashTransaction.Type);
+                    record.SetValue(3, (int) cashTransaction.Type);
                     record.SetValue(4, cashTransaction.AccountID);
                     record.SetValue(5, cashTransaction.Description);
                     record.SetValue(6, cashTransaction.ISOCurrencySymbol);
