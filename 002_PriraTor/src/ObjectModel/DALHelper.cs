@@ -199,7 +199,7 @@ namespace PriraTor.ObjectModel
             {
                 foreach (var kvp in conections)
                 {
-                    if (kvp.Value.CanBeRemoved())
+                    if (kvp.Value.CanBeRemoved() && !transactions.ContainsKey(kvp.Key))
                         remove.Add(kvp.Key);
                 }
                 foreach (int i in remove)
@@ -518,8 +518,8 @@ namespace PriraTor.ObjectModel
         public static DbParameter AddParam(DbCommand cmd,
                                                    string name, Stream value)
         {
-            var parameter = cmd.CreateParameter() as SqlParameter;
-            parameter.SqlDbType = SqlDbType.VarBinary;
+            DbParameter parameter = cmd.CreateParameter();
+            parameter.DbType = DbType.Binary;
             parameter.ParameterName = name;
             parameter.Value = (value == null) ? (object)DBNull.Value : new SqlBytes(value);
             cmd.Parameters.Add(parameter);
@@ -765,6 +765,7 @@ namespace PriraTor.ObjectModel
         {
             DbParameter parameter = cmd.CreateParameter();
             parameter.DbType = DbType.Int64;
+            parameter.Direction = ParameterDirection.Output;
             parameter.ParameterName = name;
             cmd.Parameters.Add(parameter);
             return parameter;
@@ -1171,8 +1172,9 @@ namespace PriraTor.ObjectModel
         /// <summary>
         /// Closes every connection in the map, waiting in 10 ms steps while one is executing or
         /// fetching, then empties the map so each thread's next GetConnection creates a new
-        /// connection. Connections are closed but not disposed here, and the command cache keeps
-        /// its entries. A connection that stays busy holds this loop, and with it sync, so
+        /// connection. Connections are closed and disposed here, and the command cache entries
+        /// for them are removed; the commands are not disposed, because a thread may still be
+        /// running one. A connection that stays busy holds this loop, and with it sync, so
         /// GetConnection calls on other threads wait.
         /// </summary>
         private static void CloseAllConnections()
@@ -1187,6 +1189,11 @@ namespace PriraTor.ObjectModel
                         Thread.Sleep(10);
                     }
                     conn.Close();
+                    lock (cmds)
+                    {
+                        cmds.Remove(conn);
+                    }
+                    conn.Dispose();
                 }
                 conections.Clear();
             }

@@ -146,7 +146,7 @@ namespace PriraTor.ObjectModel
           {
               foreach (KeyValuePair<Int32, ConnectionHolder> kvp in _ConnectionPool)
               {
-                  if (kvp.Value.CanBeDeleted)
+                  if (kvp.Value.CanBeDeleted && !_OngoingDbTransactions.ContainsKey(kvp.Key))
                   {
                       toKill.Add(kvp.Key);
                   }
@@ -612,8 +612,8 @@ namespace PriraTor.ObjectModel
         /// <returns></returns>
         public static DbParameter AddParam(this DbCommand cmd, String name, System.IO.Stream value)
         {
-            System.Data.SqlClient.SqlParameter param = cmd.CreateParameter() as System.Data.SqlClient.SqlParameter;
-            param.SqlDbType = System.Data.SqlDbType.VarBinary;
+            DbParameter param = cmd.CreateParameter();
+            param.DbType = DbType.Binary;
             param.ParameterName = name;
             // A null stream is stored as DBNull. Otherwise the stream is wrapped in SqlBytes.
             param.Value = value != null ? (Object)new System.Data.SqlTypes.SqlBytes(value) : DBNull.Value;
@@ -1622,9 +1622,8 @@ namespace PriraTor.ObjectModel
         /// </summary>
         private static void CloseAllconnections()
         {
-            // Waits for each busy connection, polling every 10 ms, before closing it. The entries
-            // are cleared without being disposed. Cached commands stay in the command cache until
-            // CloseDatabase clears it.
+            // Waits for each busy connection, polling every 10 ms, before closing it. Each
+            // connection is disposed and its entry in the command cache removed.
             lock (_CleanLock)
             {
                 foreach (ConnectionHolder holder in _ConnectionPool.Values)
@@ -1638,6 +1637,11 @@ namespace PriraTor.ObjectModel
                         System.Threading.Thread.Sleep(10);
                     }
                     connection.Close();
+                    // The cached commands are dropped, not disposed, because a thread may still be
+                    // running one.
+                    lock (_QueryPlanCache)
+                    { _QueryPlanCache.Remove(connection); }
+                    connection.Dispose();
                 }
                 // After this, the next call on any thread creates a new connection.
                 _ConnectionPool.Clear();
