@@ -201,8 +201,8 @@ namespace PriraTor.ObjectModel
 
         /// <summary>
         /// Shared by Load and all three finders, so a column change needs only this method and the
-        /// Metadata texts updated. The ModifiedOn column is not read, so a loaded document reports
-        /// a null ModifiedOn until Update runs on that instance.
+        /// Metadata texts updated. The ModifiedOn column is read as nullable, so a document that was
+        /// never updated reports a null ModifiedOn.
         /// </summary>
         private static void LoadDocumentDetails(Document document, DbDataReader record)
         {
@@ -211,6 +211,7 @@ namespace PriraTor.ObjectModel
             // The cast accepts any stored integer, even one that is not a DocumentType member.
             document._Type = (DocumentType)DALHelper.GetInt32(record, Metadata.Columns.Type);
             document._CreatedDate = DALHelper.GetDateTime(record, Metadata.Columns.CreatedOn);
+            document._ModifiedDate = DALHelper.GetNullableDateTime(record, Metadata.Columns.ModifiedOn);
             document._SplitPositionID = DALHelper.GetNullableInt64(record, Metadata.Columns.SplitPositionID);
         }
 

@@ -181,14 +181,13 @@ namespace PriraTor.ObjectModel
 
         private static void Fill(Document entity, DbDataReader reader)
         {
-            // ModifiedOn is not read here, so a loaded document shows a null ModifiedOn until
-            // Update runs on it.
             entity._Content = DALHelper.GetNullableByteArray(reader, Metadata.Columns.Content);
             entity._TradeID = DALHelper.GetNullableInt64(reader, Metadata.Columns.TradeID);
             // The stored int is cast to DocumentType with no range check, so an unknown value
             // gives an enum value that has no name.
             entity._Type = (DocumentType)DALHelper.GetInt32(reader, Metadata.Columns.Type);
             entity._CreatedOn = DALHelper.GetDateTime(reader, Metadata.Columns.CreatedOn);
+            entity._ModifiedOn = DALHelper.GetNullableDateTime(reader, Metadata.Columns.ModifiedOn);
             entity._SplitPositionID = DALHelper.GetNullableInt64(reader, Metadata.Columns.SplitPositionID);
         }
 
