@@ -102,6 +102,7 @@ namespace PriraTor.ObjectModel
         {
             entity._Direction = (Direction)DALHelper.GetInt32(reader, Metadata.Columns.Direction);
             entity._TransferID = DALHelper.GetString(reader, Metadata.Columns.TransferID);
+            entity._AccountID = DALHelper.GetInt64(reader, Metadata.Columns.AccountID);
         }
 
         public static IHandledTransfer[] GetAll()

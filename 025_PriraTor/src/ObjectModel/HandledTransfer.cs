@@ -114,6 +114,7 @@ namespace PriraTor.ObjectModel
                 // value with no matching member still loads.
                 entity._Direction = (TransferDirection)DALHelper.GetInt32(reader, Metadata.Columns.Direction);
                 entity._TransferID = DALHelper.GetString(reader, Metadata.Columns.TransferID);
+                entity._AccountID = DALHelper.GetInt64(reader, Metadata.Columns.AccountID);
             }
             #endregion
 
