@@ -237,9 +237,11 @@ namespace PriraTor.ObjectModel
         /// </summary>
         public static int GetCount()
         {
-            var reader = DALHelper.CreateReader(Metadata.CommandTexts.GetCount);
-            while (reader.Read())
-                return DALHelper.GetInt32(reader, 0);
+            using (var reader = DALHelper.CreateReader(Metadata.CommandTexts.GetCount))
+            {
+                while (reader.Read())
+                    return DALHelper.GetInt32(reader, 0);
+            }
 
             throw new Exception("DB consystency error");
         }
