@@ -470,6 +470,8 @@ namespace PriraTor.ObjectModel
             obj._CurrentRiskPercent = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.CurrentRiskPercent);
             obj._MAE = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MAE);
             obj._MFE = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MFE);
+            obj._MAETradeCcy = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MAETradeCcy);
+            obj._MFETradeCcy = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MFETradeCcy);
             obj._Offset = DALHelper.GetDecimal(reader, Position.Metadata.Columns.Offset);
             obj._OffsetInBase = DALHelper.GetDecimal(reader, Position.Metadata.Columns.OffsetInBase);
             obj._Stop = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.Stop);
@@ -1276,7 +1278,7 @@ namespace PriraTor.ObjectModel
                 /// starts at zero or null until the first Update.
                 /// </summary>
                 public static readonly string Insert = @"INSERT INTO Positions (InstrumentID, StartDate, LongOrShort, Commission, CommissionInBase, Shares, ActualShares, AveragePrice, LastTradeDate, Profit, ProfitInBase, AverageClosePrice, AccountID, [Offset], OffsetInBase, OpenTradeID, Points, RiskReward, Special, NetPLToEquity, SplitPositionID, Flags) VALUES (@InstrumentID, @StartDate, @LongOrShort, 0, 0, 0, 0, 0, '1900.1.1', 0, 0, 0, @AccountID, 0, 0, @OpenTradeID, 0, 0, 0, 0, NULL, 0)";
-                public static readonly string DeleteAllOpenOptionsSpreads = @"select * from Positions where special='2' and EndDate is NULL and AccountID=@AccountID";
+                public static readonly string DeleteAllOpenOptionsSpreads = @"DELETE FROM Positions where special='2' and EndDate is NULL and AccountID=@AccountID";
                 /// <summary>
                 /// Counts every row in Positions, whatever account or instrument it belongs to.
                 /// </summary>

@@ -392,6 +392,8 @@ namespace PriraTor.ObjectModel
 
 			entity._MAE = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MAE);
 			entity._MFE = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MFE);
+			entity._MAETradeCcy = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MAETradeCcy);
+			entity._MFETradeCcy = DALHelper.GetNullableDecimal(reader, Position.Metadata.Columns.MFETradeCcy);
 
 			entity._Offset = DALHelper.GetDecimal(reader, Position.Metadata.Columns.Offset);
 			entity._OffsetInBase = DALHelper.GetDecimal(reader, Position.Metadata.Columns.OffsetInBase);

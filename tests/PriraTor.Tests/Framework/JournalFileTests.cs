@@ -88,6 +88,27 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void APositionKeepsItsTradeCurrencyMaeAndMfeAcrossAnUpdate()
+        {
+            var account = Service<IAccountDatabaseService>().Create("Excursion", "", "X1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = Service<IInstrumentDatabaseService>().Create("EXCR", "EXCR", "EXCR", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trade = Service<ITradeDatabaseService>().Create(10, 5, new DateTime(2021, 9, 1), "x1", 0, "", instrument, 0, account, 1);
+            var positions = Service<IPositionDatabaseService>();
+            var position = positions.Create(instrument.ID, trade.Date, account.ID, PositionDirection.Long, trade.ID);
+            position.MAETradeCcy = -1.5m;
+            position.MFETradeCcy = 2.5m;
+            positions.Update(position);
+
+            // Read back and written again, as a recalculation that changes another field does.
+            var read = positions.Load(position.ID);
+            positions.Update(read);
+
+            read = positions.Load(position.ID);
+            Assert.Equal(-1.5m, read.MAETradeCcy);
+            Assert.Equal(2.5m, read.MFETradeCcy);
+        }
+
+        [Fact]
         public void AnOlderJournalIsBroughtToTheCurrentVersion()
         {
             var old = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".tdbx");
