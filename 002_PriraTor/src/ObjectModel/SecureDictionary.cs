@@ -76,7 +76,7 @@ namespace PriraTor.ObjectModel
 		{
 			get
 			{
-                return SecureData.LoadByKey(key, _Account.ID).Value;
+                return SecureData.LoadByKey(key, _Account.ID)?.Value;
 			}
 			set
 			{
