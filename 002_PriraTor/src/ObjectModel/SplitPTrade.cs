@@ -78,6 +78,7 @@ namespace PriraTor.ObjectModel
                             DALHelper.AddParam(connection, Metadata.Columns.SplitPositionID, splitPositionID);
                             DALHelper.AddParam(connection, Metadata.Columns.TradeID, TradeID);
                             DALHelper.AddParam(connection, Metadata.Columns.Shares, shares);
+                            DALHelper.AddParam(connection, "ID", id);
                         });
         }
         public override void Update()
