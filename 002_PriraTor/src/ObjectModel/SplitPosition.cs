@@ -93,6 +93,7 @@ namespace PriraTor.ObjectModel
                 DALHelper.AddParam(connection, Metadata.Columns.AccountID, accountID);
                 DALHelper.AddParam(connection, Metadata.Columns.StartDate, startDate);
                 DALHelper.AddNullableParam(connection, Metadata.Columns.EndDate, endDate);
+                DALHelper.AddParam(connection, "ID", id);
             });
         }
 
