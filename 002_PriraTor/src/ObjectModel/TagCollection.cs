@@ -1,6 +1,7 @@
 /*
- * Manages a trade's tags. Enumeration queries the tags by the trade's ID on every pass. Adding or
- * removing gets the tag by name through Tag.Ensure, then links it to the trade or unlinks it.
+ * Manages a trade's tags. Enumeration queries the tags by the trade's ID on every pass. Adding
+ * gets the tag by name through Tag.Ensure and links it to the trade; removing looks the tag up
+ * among the trade's tags and unlinks it.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -64,9 +65,10 @@ namespace PriraTor.ObjectModel
 		/// <param name="name">Name of the tag to remove</param>
 		public void Remove(string name)
 		{
-			// Finds the tag by name with the same Ensure call that Add uses, then unlinks it from
-			// this trade.
-			Tag tag = Tag.Ensure(name);
+			// Finds the tag by name among this trade's tags, then unlinks it from this trade.
+			Tag tag = this.FirstOrDefault(t => string.Equals(t.Name, name, System.StringComparison.OrdinalIgnoreCase));
+			if (tag == null)
+				return;
 			Tag.RemoveTrade(_Trade, tag);
 		}
 
