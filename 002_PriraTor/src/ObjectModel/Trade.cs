@@ -798,6 +798,7 @@ namespace PriraTor.ObjectModel
 					rec.SetValue(12, s.OpenTradeID);
 					rec.SetValue(13, (int)s.OpenClose);
 					rec.SetValue(14, s.Notes);
+					rec.SetValue(rec.GetOrdinal(Metadata.Columns.SettlementDate), s.SettlementDate);
 					r.Insert(rec);
 				}
 			});

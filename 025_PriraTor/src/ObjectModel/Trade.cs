@@ -631,8 +631,7 @@ namespace PriraTor.ObjectModel
 		public static void BulkInsert(IEnumerable<TradeSkeleton> trades)
 		{
 			// The values are set by ordinal, so they depend on the physical column order of the
-			// Trades table, with ordinal 0 presumably being the identity ID. SettlementDate is
-			// never set and ordinal 8 is always 0.
+			// Trades table, with ordinal 0 presumably being the identity ID. Ordinal 8 is always 0.
 			DALHelper.CreateTableDirect("Trades", set =>
 			{
 				// A single record is reused for every row, so every ordinal must be set on each
@@ -657,6 +656,7 @@ namespace PriraTor.ObjectModel
 					record.SetValue(12, t.OpenTradeID);
 					record.SetValue(13, (int) t.OpenClose);
 					record.SetValue(14, t.Notes);
+					record.SetValue(15, t.SettlementDate);
 
 					set.Insert(record);
 				}

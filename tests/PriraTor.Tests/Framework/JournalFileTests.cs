@@ -72,6 +72,17 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void ABulkInsertedTradeKeepsItsSettlementDate()
+        {
+            var account = Service<IAccountDatabaseService>().Create("Settle", "", "S1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = Service<IInstrumentDatabaseService>().Create("STLD", "STLD", "STLD", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trades = Service<ITradeDatabaseService>();
+            trades.BulkInsert(new[] { new TradeSkeleton { Shares = 50, Price = 20, Date = new DateTime(2021, 7, 1), SettlementDate = new DateTime(2021, 7, 5), Instrument = instrument, TransactionID = "s1", Commission = 0, Exchange = "", AccountID = account.ID, ExchangeRateToBase = 1 } });
+
+            Assert.Equal(new DateTime(2021, 7, 5), trades.GetByAccountID(account.ID).Single().SettlementDate);
+        }
+
+        [Fact]
         public void AnUpdatedTradeIsReadBackWithItsNewPrice()
         {
             var account = Service<IAccountDatabaseService>().Create("Edit", "", "E1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
