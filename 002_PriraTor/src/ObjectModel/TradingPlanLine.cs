@@ -49,7 +49,7 @@ namespace PriraTor.ObjectModel
                 {
                     Load = "SELECT * FROM TradingPlanLines WHERE ID=@ID";
                     Delete = "DELETE FROM TradingPlanLines WHERE ID=@ID";
-                    Update = "UPDATE TradingPlanLines SET OpenTradeID=@OpenTradeID, TradingPlanLineDefinitionID=@TradingPlanLineDefinitionID" +
+                    Update = "UPDATE TradingPlanLines SET OpenTradeID=@OpenTradeID, TradingPlanLineDefinitionID=@TradingPlanLineDefinitionID, FulFilled=@FulFilled" +
                         " WHERE ID=@ID";
                     Insert = "INSERT INTO TradingPlanLines (OpenTradeID, TradingPlanLineDefinitionID, FulFilled) " +
                         "VALUES (@OpenTradeID, @TradingPlanLineDefinitionID, @FulFilled)";
