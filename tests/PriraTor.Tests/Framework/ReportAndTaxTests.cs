@@ -58,6 +58,68 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void AnAccountWithPositionsButNoEquityIsLeftOutOfTheEquityResults()
+        {
+            var positions = ClosedPositions("NOEQ");
+            var c = _journal.Container;
+            var other = c.Resolve<IAccountDatabaseService>().Create("NOEQ2", "", "NOEQ2", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var equity = c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 3, 1), 10000, other.ID);
+
+            var result = c.Resolve<IPerformanceMetricsEngine>().Calculate(positions, new[] { equity }, new CashTransactionExt[0],
+                null, new DateTime(2021, 1, 1), new DateTime(2021, 12, 31), true);
+
+            Assert.Equal(new[] { "NOEQ2" }, result.EquityResult.Keys);
+        }
+
+        [Fact]
+        public void ADepositMadeAfterTheFirstEquityIsCounted()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("DEPA", "", "DEPA", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var equity = c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 3, 1), 10000, account.ID);
+            var deposit = c.Resolve<ICashTransactionDatabaseService>().Create(new DateTime(2021, 3, 2), 10000, CashTransactionType.Deposit, account.ID, "", "USD", null, false, 1, "depa1");
+
+            Assert.Equal(10000m, c.Resolve<IPerformanceMetricsEngine>().GetDeposits(new[] { deposit }, equity));
+        }
+
+        [Fact]
+        public void TheTimeWeightedReturnLeavesOutTheDeposits()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("TWR", "", "TWR", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var equities = c.Resolve<IEquityDatabaseService>();
+            var cash = c.Resolve<ICashTransactionDatabaseService>();
+            var equity = new[]
+            {
+                equities.Create(new DateTime(2021, 3, 1), 100, account.ID),
+                equities.Create(new DateTime(2021, 3, 10), 110, account.ID),
+                equities.Create(new DateTime(2021, 3, 20), 160, account.ID)
+            };
+            // One deposit before the first equity, one of 50 on the day of the last.
+            var deposits = new ICashTransaction[]
+            {
+                cash.Create(new DateTime(2021, 2, 1), 50, CashTransactionType.Deposit, account.ID, "", "USD", null, false, 1, "twr1"),
+                cash.Create(new DateTime(2021, 3, 20), 50, CashTransactionType.Deposit, account.ID, "", "USD", null, false, 1, "twr2")
+            };
+
+            Assert.Equal(0.1m, new TimeWeightedRateOfReturn(equity, deposits).Calculate());
+        }
+
+        [Fact]
+        public void AWashSaleMovesTheLossToTheReplacementLot()
+        {
+            var positions = ClosedPositions("WASH");
+            var service = _journal.Container.Resolve<ICapitalGainGeneratorService>();
+            var gains = service.CalculateForPositions(new ShortTermOnly(), positions, new DateTime(2021, 1, 1), new DateTime(2021, 12, 31))
+                .OrderBy(g => g.DateAcquired).ToArray();
+
+            // The loss of 200 (bought 8 March) is bought back within 30 days (15 March).
+            service.WashSaleAdjustment(gains);
+
+            Assert.Equal(new[] { 100m, 0m, 100m }, gains.Select(g => g.GainOrLoss));
+        }
+
+        [Fact]
         public void CapitalGainsOfClosedPositions()
         {
             var positions = ClosedPositions("TAX");

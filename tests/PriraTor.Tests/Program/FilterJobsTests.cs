@@ -4,6 +4,10 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Autofac;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Enums;
@@ -11,7 +15,10 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.DomainModel;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
+using PriraTor.Framework.Calculation;
 using PriraTor.Framework.PositionAssignment;
+using PriraTor.Framework.ServiceModel;
+using PriraTor.StrategyRecognition;
 using PriraTor.ServiceModel;
 using PriraTor.Tests.Framework;
 using Xunit;
@@ -75,6 +82,37 @@ namespace PriraTor.Tests.Program
         }
 
         [Fact]
+        public void APercentTypedInAPortfoliosSubmenuBooksThePositionOnThatPortfolio()
+        {
+            var positions = Positions("BOOK");
+            var accounts = _c.Resolve<IAccountDatabaseService>();
+            var portfolios = new[] { "Book A", "Book B" }.Select(name =>
+            {
+                var portfolio = accounts.Create(name, "", name, "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+                portfolio.Virtual = true;
+                accounts.Update(portfolio);
+                return portfolio;
+            }).ToArray();
+            var grid = new GridView();
+            new GridControl { MainView = grid, DataSource = _c.Resolve<PriraTor.View.IViewFactory>().CreatePositionViewBindingList(positions.Take(1), -1) };
+            grid.FocusedRowHandle = 0;
+            var menu = new PopupMenu { Manager = new BarManager() };
+            var controller = new PositionGridController(grid, null, null, menu, _c.Resolve<IStrategyAssigner>(), _c.Resolve<IPositionAssignmentService>(),
+                _c.Resolve<IPositionCalculationService>(), _c.Resolve<IMaeMfeCalculator>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<IOrderDatabaseService>(),
+                accounts, _c.Resolve<ISplitEventDatabaseService>(), _c.Resolve<IUpdateService>());
+            Action<string, object[]> call = (method, args) => typeof(PositionGridController).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, args);
+
+            // The user opens the menu, then the first portfolio's submenu, and types 30 into its custom value.
+            call("contextMenuPosition_BeforePopup", new object[] { menu, new System.ComponentModel.CancelEventArgs() });
+            var submenu = menu.Manager.Items.OfType<BarSubItem>().Single(i => i.Caption == "Book A");
+            ((EventHandler)typeof(BarSubItem).GetField("Popup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(submenu))?.Invoke(submenu, EventArgs.Empty);
+            call("_spinPortfolioPercentage_EditValueChanged", new object[] { new SpinEdit { Value = 30 }, EventArgs.Empty });
+
+            Assert.Equal(0.3m, accounts.LoadVirtualPositionByOpenTradeID(portfolios[0].ID, positions[0].OpenTradeID)?.Percentage);
+            Assert.Null(accounts.LoadVirtualPositionByOpenTradeID(portfolios[1].ID, positions[0].OpenTradeID));
+        }
+
+        [Fact]
         public void ATagImportedTwiceMakesOneFilterThatKeepsTheTaggedPositions()
         {
             var tags = _c.Resolve<ITagDatabaseService>();
@@ -103,6 +141,20 @@ namespace PriraTor.Tests.Program
             var read = FilterSettings.All.Single(f => f.Name == "Saved filter");
             Assert.Equal(ProfitOrLoss.Loss, read.ProfitOrLossSettings.Include.GetItems().Single());
             Assert.Equal(TimeSpan.FromDays(20), read.DurationSettings.Exclude.GetItems().Single().GetTo());
+        }
+
+        [Fact]
+        public void ANameEditedInTheFilterEditorGoesIntoTheFilterOnClosing()
+        {
+            FilterSettings.CreateTagFilter("Before rename");
+            var filter = FilterSettings.All.Single(f => f.Name == "Before rename");
+            using (var form = (System.Windows.Forms.Form)Activator.CreateInstance(typeof(SettingsForm).Assembly.GetType("FilterSettingsForm"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { filter }, null))
+            {
+                FormDriver.Find<System.Windows.Forms.Control>(form, c => c.Name == "textBoxFilterName").Text = "After rename";
+                FormDriver.Raise(form, "OnFormClosing", new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false));
+            }
+
+            Assert.Equal("After rename", filter.Name);
         }
 
         [Fact]

@@ -110,10 +110,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport(result.Exception);
             }, System.Threading.CancellationToken.None, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
-            return System.Threading.Tasks.Task.Factory.StartNew(() =>
-            {
-                System.Threading.Tasks.Task.WaitAny(runTask, faultTask);
-            });
+            return System.Threading.Tasks.Task.Factory.ContinueWhenAll(new[] { runTask, faultTask }, tasks => { });
         }
 
         private bool IsIntraday(DevExpress.XtraCharts.DateTimeMeasureUnit unit)
@@ -229,6 +226,9 @@ namespace PriraTor.DockSuite.Charts.Controls
                 case DateTimeMeasureUnit.Year:
                     return new DateTime(dateTime.Year, 1, 1);
 
+                case DateTimeMeasureUnit.Millisecond:
+                    return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Millisecond);
+
                 default:
                     throw new ArgumentException();
             }
@@ -306,6 +306,8 @@ namespace PriraTor.DockSuite.Charts.Controls
                     prefix += StringResources.GetChDailyProfitLoss();
                     break;
 
+                case DateTimeMeasureUnit.Millisecond:
+                case DateTimeMeasureUnit.Second:
                 case DateTimeMeasureUnit.Minute:
                 case DateTimeMeasureUnit.Hour:
                     prefix += StringResources.GetChProfitLoss();

@@ -91,13 +91,12 @@ namespace PriraTor.DockSuite.Charts.Controls
                 CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 
             // Wait for all the stuff to finish
-            return Task.Factory.StartNew(() => Task.WaitAny(navigateTask, handlerTask));
+            return Task.Factory.ContinueWhenAll(new[] { navigateTask, handlerTask }, tasks => { });
         }
         protected override void ReloadSpecificSettings(string propertyName = "")
         {
-            // InPips does not trigger a redraw here, so changing it has no effect until the next
-            // redraw for another reason.
-            if (propertyName == "MergePositionProfits" || propertyName == "UseNetPnL")
+            // Settings that change the calculated values trigger a redraw here.
+            if (propertyName == "MergePositionProfits" || propertyName == "UseNetPnL" || propertyName == "InPips")
                 Redraw();
         }
 

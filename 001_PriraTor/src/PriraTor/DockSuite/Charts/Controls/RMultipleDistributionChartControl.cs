@@ -105,8 +105,8 @@ namespace PriraTor.DockSuite.Charts.Controls
                 UiFeedbackHost.ShowExceptionReport(result.Exception);
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, scheduler);
 
-            // Completes once either continuation has finished.
-            return Task.Factory.StartNew(() => Task.WaitAny(assignToChart, errorCatcher));
+            // Completes once both continuations have run or been cancelled.
+            return Task.Factory.ContinueWhenAll(new[] { assignToChart, errorCatcher }, tasks => { });
         }
 
         /// <summary>
@@ -150,9 +150,9 @@ namespace PriraTor.DockSuite.Charts.Controls
 
                     if (_SpecificSettings.ColoringState == TreeState.SpecificSettings)
                     {
-                        // Here a Profit of exactly zero counts as a loss, while the bar coloring
-                        // above uses >= 0, so a zero bar and its marker get different colors.
-                        if (order.Profit > 0)
+                        // Here a Profit of zero or more counts as a profit, as in the bar coloring
+                        // above, so a zero bar and its marker get the same color.
+                        if (order.Profit >= 0)
                         {
                             element.LabelElement.MarkerColor = _SpecificSettings.ProfitColor;
                         }
@@ -163,7 +163,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                     }
                     else if (_SpecificSettings.ColoringState == TreeState.Default)
                     {
-                        if (order.Profit > 0)
+                        if (order.Profit >= 0)
                         {
                             element.LabelElement.MarkerColor = ProfitColorDefault;
                         }
