@@ -202,7 +202,7 @@ namespace PriraTor.ObjectModel
             // Works within one plan: for a plan whose lines have OrderIDs 0, 1 and 4, the scalar
             // is 4.
             object scalar = DALHelper.ExecuteScalar(cmd);
-            if (scalar != null)
+            if (scalar != null && !(scalar is System.DBNull))
             {
                 // The unboxing cast requires the boxed value to be an Int32, which matches how
                 // LoadHandler reads OrderID with GetInt32.
