@@ -166,6 +166,7 @@ namespace PriraTor.ObjectModel
         {
             public static class Columns
             {
+                public static readonly string ID = "ID";
                 public static readonly string OpenTradeID = "OpenTradeID";
                 public static readonly string TradingPlanID = "TradingPlanID";
             }
