@@ -156,6 +156,7 @@ namespace PriraTor.ObjectModel
         {
             public static class Columns
             {
+                public static readonly string ID = "ID";
                 public static readonly string OpenTradeID = "OpenTradeID";
                 public static readonly string AccountID = "AccountID";
                 public static readonly string Percentage = "Percentage";
