@@ -2,7 +2,7 @@
  * Resolves an exchange rate for a date by trying three sources in order: rates stored for the
  * account, then results already fetched by this instance, then the downloader. Each source matches
  * only on the same calendar day as the request, ignoring the time of day. Every downloader reply,
- * failure statuses included, is appended to the in-memory cache and returned. The cache lives as
+ * except a connection error, is appended to the in-memory cache; every reply is returned. The cache lives as
  * long as the service instance and grows with each distinct download.
  */
 using System;
@@ -71,7 +71,8 @@ namespace PriraTor.ServiceModel
                 throw new Exception("Unknwon message type");
 
             CurrencyMessage m = new CurrencyMessage() { Date = d, Value = (decimal)v, Message = res, From = from, To = to };
-            _cache.Add(m);
+            if (res != CurrencyQueryResult.InternetConnectionError)
+                _cache.Add(m);
             return m;
         }
     }
