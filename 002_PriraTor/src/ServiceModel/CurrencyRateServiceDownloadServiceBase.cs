@@ -48,17 +48,22 @@ namespace PriraTor.ServiceModel
                                            this._SettingsService.GeneralSettings.NetworkSettings.ProxyPort);
                 if (this._SettingsService.GeneralSettings.NetworkSettings.UseAuth)
                 {
-                    // If decryption or building the credential throws, the exception is swallowed
-                    // and the custom proxy is used without credentials.
+                    // If decryption or building the credential throws, the error is passed to the
+                    // caller with its cause attached.
                     try
                     {
-                        var password = Security.Decrypt(this._SettingsService.GeneralSettings.NetworkSettings.Password, "ENCRYPTION_KEY_PLACEHOLDER");
+                        var password = Security.Decrypt(this._SettingsService.GeneralSettings.NetworkSettings.Password, "PLACEHOLDER_ENCRYPTION_KEY");
                         _ExchangeRateProxy.Proxy.Credentials = new NetworkCredential(
                             this._SettingsService.GeneralSettings.NetworkSettings.UserName,
                             password
                             );
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        // No half-built client is kept, so the next call reports the error again.
+                        _ExchangeRateProxy = null;
+                        throw new InvalidOperationException("The proxy credentials could not be created from the network settings.", ex);
+                    }
                 }
             }
         }
