@@ -1,7 +1,7 @@
 /*
  * Caches exchange rate histories per ISO currency symbol and returns the rate in effect on a date
  * by binary search, loading a symbol's history on its first lookup. Loads are serialized by a lock
- * shared across instances, while lookups read without it.
+ * shared across instances, which lookups also take to read the cache.
  */
 namespace PriraTor.ServiceModel
 {
@@ -47,7 +47,14 @@ namespace PriraTor.ServiceModel
 
         public CurrencyRate BinarySearch(string isoCurrencySymbol, DateTime date, long accountID)
         {
-            if (this.priceHistory.TryGetValue(isoCurrencySymbol, out CurrencyRate[] rateQuate))
+            CurrencyRate[] rateQuate;
+            bool found;
+            lock (syncRoot)
+            {
+                found = this.priceHistory.TryGetValue(isoCurrencySymbol, out rateQuate);
+            }
+
+            if (found)
             {
                 var i = Array.BinarySearch(rateQuate, date, new ComparisonComparer());
 
