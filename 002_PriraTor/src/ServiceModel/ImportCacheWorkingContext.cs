@@ -137,7 +137,8 @@ namespace PriraTor.ServiceModel
         {
             EnsurePositionsCache();
             PositionExt[] l = null;
-            positionsByConid.TryGetValue(conid, out l);
+            if (conid != null)
+                positionsByConid.TryGetValue(conid, out l);
             return l;
         }
         public InstrumentExt EnsureInstrument(string ticker, string name, string underlyingSymbol, string isoCurrencySymbol, InstrumentType type, decimal multiplier, DateTime? expirationDate, OptionType optType, decimal strike, long? underlyingIntrumentID, string exchange)
