@@ -482,6 +482,7 @@ namespace PriraTor.ServiceModel
             } else {
               t.Shares -= shares;
               this.tradeDatabaseService.Update(t);
+              break;
             }
             hasTransfers = tfe.MoveNext(); 
           }
@@ -930,8 +931,6 @@ namespace PriraTor.ServiceModel
           }
         }
 
-        // GetRealTransactionID needs a non-null TransactionID, otherwise it throws
-        // NullReferenceException.
         var skeleton = new CashTransactionSkeleton() {Date = cashTransaction.Date, Value = cashTransaction.Value, Type = cashTransaction.TransactionType, AccountID = account.ID,
                                               Description = cashTransaction.Description, ISOCurrencySymbol = cashTransaction.Currency, BindOpenTradeID = null,
                                               Temporary = cashTransaction.Temporary, ExchangeRate = exchRate, TransactionID = GetRealTransactionID(cashTransaction.TransactionID), ReportDate = cashTransaction.ReportDate };
@@ -1258,9 +1257,8 @@ namespace PriraTor.ServiceModel
     /// <param name="transactionID"></param>
     /// <returns></returns>
     private string GetRealTransactionID(string transactionID) {
-      // For example, a 120-character ID keeps its first 98 characters. A null ID throws
-      // NullReferenceException.
-      if (transactionID.Length > 98)
+      // For example, a 120-character ID keeps its first 98 characters. A null ID stays null.
+      if (transactionID != null && transactionID.Length > 98)
         return transactionID.Substring(0, 98);
       return transactionID;
     }

@@ -113,6 +113,21 @@ namespace PriraTor.Tests.Import
             Assert.Equal(-5m, Assert.Single(account.Trades).Commission);
         }
 
+        // A cash row that comes without a transaction id, as the known-check allows, is stored.
+        [Fact]
+        public void ACashTransactionWithoutAnIdIsStored()
+        {
+            var account = NewAccount("IMP6");
+            var context = Context(account, _c.Resolve<IUIFeedbackService>());
+            var plugin = new CSVImporter.CSVImporter();
+            plugin.Initialize(context);
+            var statement = new Statement();
+            statement.CashTransactions.Add(new Statement.CashTransaction(new DateTime(2024, 3, 1), 100m, PriraTor.Common.CashTransactionType.Deposit, "Deposit", "USD", null, false, "", DateTime.MinValue, "", null));
+            Store(account, plugin, context, statement);
+
+            Assert.Equal(100m, Assert.Single(account.CashTransactions).Value);
+        }
+
         [Fact]
         public void TheMt4ConnectorBringsTheTerminalsClosedOrders()
         {
