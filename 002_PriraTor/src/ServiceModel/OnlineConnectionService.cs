@@ -77,7 +77,12 @@ namespace PriraTor.ServiceModel
 
 		public void Connect()
 		{
+			if(_Plugins.Count == 0)
+			{
+				return;
+			}
 			IOnlineConnection connection = _Plugins[0].Connect(null);
+			_Connections.Add(connection);
 			connection.Subscribe("MSFT");
 		}
 	}
