@@ -91,7 +91,8 @@ namespace PriraTor.ServiceModel
 
         public void ClearAll()
         {
-            _priceHistories.Clear();
+            lock (_priceHistories)
+                _priceHistories.Clear();
         }
 
         /// <summary>
@@ -105,9 +106,9 @@ namespace PriraTor.ServiceModel
             {
                 foreach (var element in elements)
                 {
-                    // This check also creates empty inner containers without loading from the
-                    // database. A later read for that pair then skips the database and sees only
-                    // the bulk-added bars.
+                    // The pair is loaded from the database first, so the check below compares
+                    // against stored bars and a later read still sees the full history.
+                    EditPriceHistory(element.InstrumentID, element.BarSize);
                     if (!DoesElementExist(element.InstrumentID, element.BarSize, element.Date))
                     {
                         result.Add(element);
