@@ -1,10 +1,10 @@
 /*
  * Caches price bars in memory, one list per instrument and bar size, sorted by bar date, and fills
  * each list from the price history database service the first time a read touches it. Every public
- * method except ClearAll locks the outer dictionary and then calls private helpers that assume the
+ * method locks the outer dictionary and then calls private helpers that assume the
  * lock is already held. Reads of one bar size load through CreateCollectionsIfNotExist, and GetAll
  * for a whole instrument loads through CacheAllPricesFromDbForInstrument. AddBulk uses KeyExists
- * instead, which creates empty lists without reading the database.
+ * instead, which loads through CreateCollectionsIfNotExist as well.
  */
 using System;
 using System.Collections.Generic;
@@ -79,12 +79,13 @@ namespace PriraTor.ServiceModel
         }
 
         /// <summary>
-        /// Makes sure both dictionary levels exist, with no database load, and reports whether a
-        /// bar with this date is already cached. AddBulk relies on this so that its indexer
-        /// assignment never fails.
+        /// Makes sure both dictionary levels exist, loading from the database on first use, and
+        /// reports whether a bar with this date is already cached. AddBulk relies on this so that
+        /// its indexer assignment never fails.
         /// </summary>
         private bool KeyExists(long instrumentId, BarSize barSize, DateTime key)
         {
+            CreateCollectionsIfNotExist(instrumentId, barSize);
             if (!_instrumentIDToBarSizeDict.ContainsKey(instrumentId))
                 _instrumentIDToBarSizeDict[instrumentId] = new Dictionary<BarSize, SortedList<DateTime, IPriceHistory>>();
 
@@ -112,7 +113,10 @@ namespace PriraTor.ServiceModel
         /// </summary>
         public void ClearAll()
         {
-            _instrumentIDToBarSizeDict.Clear();
+            lock (_instrumentIDToBarSizeDict)
+            {
+                _instrumentIDToBarSizeDict.Clear();
+            }
         }
 
         /// <param name="elements"></param>

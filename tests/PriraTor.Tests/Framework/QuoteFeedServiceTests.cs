@@ -35,6 +35,22 @@ namespace PriraTor.Tests.Framework
             Assert.Equal(11m, prices.GetByInstrumentID(instrument.ID).Single().Close);
         }
 
+        // Downloaded bars for an instrument whose stored days the cache has not read yet: a stored day is not new, and
+        // the stored days stay in the cache beside the new one.
+        [Fact]
+        public void DownloadedBarsJoinTheStoredDaysInTheCache()
+        {
+            var c = _journal.Container;
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create("QFC", "QFC", "QFC", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            Func<int, IPriceHistory> day = d => new HistoricalPrice(new DateTime(2025, 12, d), BarSize.OneDay, 10m, 11m, 12m, 9m, 100m) { InstrumentID = instrument.ID };
+            var prices = c.Resolve<IPriceHistoryDatabaseService>();
+            prices.CreateBulk(new[] { day(1) });
+            var cache = new QuoteFeedCache(prices);
+
+            Assert.Equal(new DateTime(2025, 12, 2), Assert.Single(cache.AddBulk(new[] { day(1), day(2) })).Date);
+            Assert.Equal(2, cache.GetAll(instrument.ID, BarSize.OneDay).Length);
+        }
+
         // Quotes > Select quotes import module, then Update price history, against the price stand-ins (stubs/start.sh):
         // Stooq, plugged in as Program registers the Plugins folder, updates AAPL; after Google Finance is chosen, MSFT's
         // days come from Google alone.
