@@ -377,7 +377,7 @@ namespace PriraTor.ServiceModel
                 // A Saturday or Sunday is moved back to Friday at market close. For example, a
                 // Sunday becomes Friday at MarketCloseTime, two days earlier.
                 var today = SkipWeekend(DateTime.Now);
-                var lastDay = today + _settingsService.GeneralSettings.MarketCloseTime;
+                var lastDay = today.Date + _settingsService.GeneralSettings.MarketCloseTime;
                 int years;
                 if ((testInstrument.Benchmark || testInstrument.WatchList))
                 {
@@ -399,7 +399,7 @@ namespace PriraTor.ServiceModel
                 var secondDay = today;
                 if (secondDay < lastDay)
                 {
-                    secondDay.AddDays(-1);
+                    secondDay = secondDay.AddDays(-1);
                 }
                 // Instruments with an expiry date are requested up to that date.
                 if (testInstrument.ExpirationDate != null)
@@ -435,9 +435,12 @@ namespace PriraTor.ServiceModel
             }
             // If nothing was queued, the event is set here, so a synchronous caller does not block
             // forever.
-            if (!_instrumentsCount.Any())
+            lock (_instrumentsCount)
             {
-                _pendingCompleted.Set();
+                if (!_instrumentsCount.Any())
+                {
+                    _pendingCompleted.Set();
+                }
             }
         }
 
@@ -522,14 +525,14 @@ namespace PriraTor.ServiceModel
 
         /// <summary>
         /// Daily is always offered. The configured intraday size is added only when
-        /// EmitPluginIfChanged returns a plugin and that plugin lists the size.
+        /// the configured plugin resolves and that plugin lists the size.
         /// </summary>
         public BarSize[] SupportedBarSizes
         {
             get
             {
                 var sizes = new List<BarSize> { BarSize.Daily };
-                var plugin = this.EmitPluginIfChanged();
+                var plugin = this.GetPluginView(this._accountDatabaseService.MasterAccount().HistoricalDataModule)?.Plugin;
                 if (plugin != null)
                 {
                     if (this._settingsService != null && this._settingsService.HistoricalData != null)
@@ -580,9 +583,9 @@ namespace PriraTor.ServiceModel
         /// </summary>
         public void LoadOnDemand(IHistoricalInstrument instrument, BarSize barSize)
         {
-            this.LoadOfflineData(instrument, barSize);
             if (instrument != null)
             {
+                this.LoadOfflineData(instrument, barSize);
                 DownloadHistoricalData(new[] { instrument }, barSize, true);
             }
         }

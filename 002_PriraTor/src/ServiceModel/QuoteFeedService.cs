@@ -527,9 +527,12 @@ namespace PriraTor.ServiceModel
 
             // If nothing was queued, no reply will ever signal the handle, so it is set here to
             // release a synchronous caller.
-            if (!_downloadInstrumentIds.Any())
+            lock (_downloadInstrumentIds)
             {
-                _historicalDataDownloadFinishedWaitHandle.Set();
+                if (!_downloadInstrumentIds.Any())
+                {
+                    _historicalDataDownloadFinishedWaitHandle.Set();
+                }
             }
         }
 
