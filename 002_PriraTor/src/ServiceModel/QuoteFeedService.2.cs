@@ -273,8 +273,11 @@ namespace PriraTor.ServiceModel
                 // queueing. This way WaitOne waits only for this batch.
                 if (!async)
                 {
-                    _instrumentsCount.Clear();
-                    _pendingCompleted.Reset();
+                    lock (_instrumentsCount)
+                    {
+                        _instrumentsCount.Clear();
+                        _pendingCompleted.Reset();
+                    }
                 }
 
                 if (async)
@@ -401,8 +404,8 @@ namespace PriraTor.ServiceModel
                 {
                     secondDay = secondDay.AddDays(-1);
                 }
-                // Instruments with an expiry date are requested up to that date.
-                if (testInstrument.ExpirationDate != null)
+                // Instruments that expired before the end date are requested up to their expiry.
+                if (testInstrument.ExpirationDate != null && testInstrument.ExpirationDate.Value < secondDay)
                 {
                     secondDay = testInstrument.ExpirationDate.Value;
                 }

@@ -320,8 +320,11 @@ namespace PriraTor.ServiceModel
                 // so the wait below only covers this call's instruments.
                 if (!async)
                 {
-                    _downloadInstrumentIds.Clear();
-                    _historicalDataDownloadFinishedWaitHandle.Reset();
+                    lock (_downloadInstrumentIds)
+                    {
+                        _downloadInstrumentIds.Clear();
+                        _historicalDataDownloadFinishedWaitHandle.Reset();
+                    }
                 }
 
                 if (async)
@@ -485,10 +488,9 @@ namespace PriraTor.ServiceModel
                     var end = today;
 
                     //  expire in the past, set end date to be expiration
-                    if (instrument.ExpirationDate.HasValue)
+                    if (instrument.ExpirationDate.HasValue && instrument.ExpirationDate.Value < end)
                     {
-                        // Any expiration date replaces the end date, whether it lies before or
-                        // after today.
+                        // Only an expiration date that lies before today replaces the end date.
                         end = instrument.ExpirationDate.Value;
                     }
 
@@ -654,7 +656,7 @@ namespace PriraTor.ServiceModel
 
         /// <summary>
         /// Always starts with EndOfDay and adds at most the one configured intraday bar size, and
-        /// only if the plugin from GetDataFeedPlugin lists it.
+        /// only if the plugin selected on the master account lists it.
         /// </summary>
         public BarSize[] SupportedBarSizes
         {
@@ -663,7 +665,7 @@ namespace PriraTor.ServiceModel
                 var barSizes = new List<BarSize>();
                 barSizes.Add(BarSize.EndOfDay);
 
-                var plugin = GetDataFeedPlugin();
+                var plugin = GetHistoricalPlugin()?.Plugin;
 
                 if (plugin != null)
                 {
@@ -721,9 +723,9 @@ namespace PriraTor.ServiceModel
         /// </summary>
         public void LoadOnDemand(IHistoricalInstrument instrument, BarSize barSize)
         {
-            this.LoadOfflineData(instrument, barSize);
             if (instrument != null)
             {
+                this.LoadOfflineData(instrument, barSize);
                 this.InitiateImport(new IHistoricalInstrument[] { instrument }, barSize, true);
             }
         }
