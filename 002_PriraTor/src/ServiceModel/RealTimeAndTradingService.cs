@@ -35,7 +35,7 @@ namespace PriraTor.ServiceModel
         IUIFeedbackService mUIFeedbackService;
         /// <summary>
         /// This map, mTradePlugins and mSubscriptionCounter are all keyed by Account.ID. An entry
-        /// in the first two is added only by SetupConnectionAndTradePlugin and is never removed.
+        /// in the first two is added only by SetupConnectionAndTradePlugin and removed only by Disconnect.
         /// </summary>
         Dictionary<long, IRealTimeConnection> mRealTimeConnections = new Dictionary<long, IRealTimeConnection>();
         Dictionary<long, ITradePlugin> mTradePlugins = new Dictionary<long, ITradePlugin>();
@@ -208,8 +208,8 @@ namespace PriraTor.ServiceModel
         }
 
         /// <summary>
-        /// The dictionaries are left filled. A later call for the same account finds its entry and
-        /// does not build a new connection.
+        /// The dictionaries are cleared. A later call for the same account finds no entry and
+        /// builds a new connection.
         /// </summary>
         public void Disconnect()
         {
@@ -218,6 +218,10 @@ namespace PriraTor.ServiceModel
 
             foreach (ITradePlugin tradePlugin in mTradePlugins.Values)
                 tradePlugin.Disconnect();
+
+            mRealTimeConnections.Clear();
+            mTradePlugins.Clear();
+            mSubscriptionCounter.Clear();
         }
 
         void SetupConnectionAndTradePlugin(Account account, RealTimePluginView pluginView)
@@ -339,10 +343,13 @@ namespace PriraTor.ServiceModel
                 if (!mSubscriptionCounter[account.ID].ContainsKey(instrument))
                     mSubscriptionCounter[account.ID][instrument] = new SubscriptionCounter() { Counter = 1 };
 
-                mSubscriptionCounter[account.ID][instrument].Counter -= 1;
+                if (mSubscriptionCounter[account.ID][instrument].Counter > 0)
+                {
+                    mSubscriptionCounter[account.ID][instrument].Counter -= 1;
 
-                if (mSubscriptionCounter[account.ID][instrument].Counter == 0)
-                    mRealTimeConnections[account.ID].Unsubscribe(instrument);
+                    if (mSubscriptionCounter[account.ID][instrument].Counter == 0)
+                        mRealTimeConnections[account.ID].Unsubscribe(instrument);
+                }
             }
         }
 
