@@ -140,6 +140,8 @@ namespace PriraTor.ServiceModel
 
 		private SettingsContainer _container = new SettingsContainer();
 
+		private bool _loadFailed;
+
 		/// <summary>
 		/// Reattaches the injected network and general settings on every read, since those fields
 		/// are not restored by deserialization.
@@ -211,6 +213,7 @@ namespace PriraTor.ServiceModel
 		private SettingsContainer LoadContainer()
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			_loadFailed = false;
 			try
 			{
 				SettingExt byName = _settingDatabaseService.GetByName("__Options");
@@ -225,6 +228,7 @@ namespace PriraTor.ServiceModel
 			}
 			catch (Exception)
 			{
+				_loadFailed = true;
 			}
 			return null;
 		}
@@ -252,8 +256,8 @@ namespace PriraTor.ServiceModel
 		}
 
 		/// <summary>
-		/// A missing or unreadable blob is replaced by defaults and saved at once, overwriting what
-		/// was stored.
+		/// A missing blob is replaced by defaults and saved at once; an unreadable one gets defaults
+		/// in memory only, so what was stored is not overwritten.
 		/// </summary>
 		public void Initialize()
 		{
@@ -262,7 +266,10 @@ namespace PriraTor.ServiceModel
 			{
 				_container = new SettingsContainer();
 				_container.SetDefaults();
-				Save();
+				if (!_loadFailed)
+				{
+					Save();
+				}
 			}
 			// Initialize must run before the container is used, because the constructor's
 			// container has no injected settings attached.

@@ -1,7 +1,8 @@
 /*
  * Keeps application settings as one serializable SettingsContainer, stored as a binary blob in a
- * single database setting named "__Options". Initialize loads that blob; if loading yields
- * nothing, it builds a container, applies defaults and saves it at once. After either path it
+ * single database setting named "__Options". Initialize loads that blob; if there is none, it
+ * builds a container, applies defaults and saves it at once (an unreadable blob gets the defaults
+ * in memory only, so it is not overwritten). After either path it
  * attaches the injected network and general settings to the General section. Callers must call
  * Initialize before reading settings if they want the stored values, because until then the
  * service works on a fresh container that has not had defaults applied. Save writes the whole
@@ -46,6 +47,7 @@ namespace PriraTor.ServiceModel
 
         private Task initializationTask;
         private SettingsContainer container = new SettingsContainer();
+        private bool loadFailed;
 
         /// <summary>
         /// The injected services are kept only by this object; the [NonSerialized] fields are
@@ -144,6 +146,7 @@ namespace PriraTor.ServiceModel
             SettingExt setting;
             BinaryFormatter bf = new BinaryFormatter();
 
+            this.loadFailed = false;
             try
             {
                 SettingExt setting2 = this.settingDatabaseService.GetByName("__Options");
@@ -164,10 +167,11 @@ namespace PriraTor.ServiceModel
             }
             catch (Exception ex)
             {
+                this.loadFailed = true;
             }
 
             // Any exception while loading also ends here, so a damaged blob causes Initialize to
-            // rebuild default settings and save them over it.
+            // rebuild default settings in memory without saving them over the stored blob.
             return null;
         }
 
@@ -193,7 +197,10 @@ namespace PriraTor.ServiceModel
                 this.container.SetDefaults();
                 // Saving the defaults right away means the next Initialize finds a stored blob
                 // instead of creating defaults again.
-                this.Save();
+                if (!this.loadFailed)
+                {
+                    this.Save();
+                }
             }
             
             // _General cannot be null here: a new container creates it, and OnDeserialization

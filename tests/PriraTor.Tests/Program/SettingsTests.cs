@@ -60,5 +60,26 @@ namespace PriraTor.Tests.Program
             Assert.Equal(TradedMarkets.Forex, ((MarketsSettings)Tree(read).Single(e => e is MarketsSettings)).TradedMarkets);
             Assert.Equal(settings.GeneralSettings.AutoGenerateFiltersFromTags, read.GeneralSettings.AutoGenerateFiltersFromTags);
         }
+
+        // A stored blob that no longer reads (a read error, a changed type) stays as it is; the defaults stay in memory.
+        [Fact]
+        public void AnUnreadableStoredBlobIsNotOverwrittenByTheDefaults()
+        {
+            var db = _c.Resolve<ISettingDatabaseService>();
+            var setting = db.Ensure("__Options");
+            var stored = setting.Value;
+            setting.ValueAsAsciiString = "unreadable";
+            db.Update(setting);
+            try
+            {
+                Load();
+                Assert.Equal("unreadable", db.GetByName("__Options").ValueAsAsciiString);
+            }
+            finally
+            {
+                setting.Value = stored;
+                db.Update(setting);
+            }
+        }
     }
 }
