@@ -87,7 +87,7 @@ namespace PriraTor.ServiceModel
                     WriteSecureData();
                     ServiceContext.Current.UIFeedbackService.ReportProgress("Import Info", 10, 8);
                     WriteImportInfo();
-                    ServiceContext.Current.UIFeedbackService.ReportProgress("Import Info", 10, 9);
+                    ServiceContext.Current.UIFeedbackService.ReportProgress("Done", 10, 10);
                 }
                 finally
                 {
