@@ -216,8 +216,8 @@ namespace PriraTor.ServiceModel
                 this.uiFeedbackService.MarshallToUIThread(() =>
                 {
                     // Reads the event field again when the UI thread runs this, so a subscriber
-                    // removed in between is not called. If none remain, this throws.
-                    InstrumentsChanged(null, eventArgs);
+                    // removed in between is not called. If none remain, nothing is called.
+                    InstrumentsChanged?.Invoke(null, eventArgs);
                 });
             }
         }
