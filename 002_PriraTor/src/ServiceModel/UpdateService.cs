@@ -268,7 +268,7 @@ namespace PriraTor.ServiceModel
 
         // The arguments are built on the caller's thread and captured by the lambda, which reads
         // the InstrumentsChanged field again when it runs on the user-interface thread.
-        _uiFeedbackService.MarshallToUIThread(() => InstrumentsChanged(null, arguments));
+        _uiFeedbackService.MarshallToUIThread(() => InstrumentsChanged?.Invoke(null, arguments));
       }
     }
 
