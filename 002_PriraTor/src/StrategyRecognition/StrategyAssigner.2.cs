@@ -484,6 +484,7 @@ namespace PriraTor.StrategyRecognition
         {
             StreamReader f = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Framework.StrategyRecognition.Strategies.xml"));
             string xml = f.ReadToEnd();
+            f.Dispose();
 
             EntityBase<Strategies>.Deserialize(xml, out _Strategies);
 
@@ -731,12 +732,15 @@ namespace PriraTor.StrategyRecognition
 
                     // A count is written only when the ratio is above 1, so a one-unit leg shows
                     // just its sign.
-                    if (ratio > 1)
+                    if (Math.Abs(ratio) > 1)
                         sb.Append(string.Format("{0})", Math.Abs(ratio)));
 
-                    sb.Append(pos.Instrument.ExpirationDate.Value.ToString("yyMMdd"));
-                    sb.Append(pos.Instrument.OptType == OptionType.Call ? "C" : "P");
-                    sb.Append(pos.Instrument.Strike.ToString("G29"));
+                    if (pos.Instrument.Type == InstrumentType.Option)
+                    {
+                        sb.Append(pos.Instrument.ExpirationDate.Value.ToString("yyMMdd"));
+                        sb.Append(pos.Instrument.OptType == OptionType.Call ? "C" : "P");
+                        sb.Append(pos.Instrument.Strike.ToString("G29"));
+                    }
                     sb.Append(' ');
                 }
             }
