@@ -279,7 +279,7 @@ namespace PriraTor.StrategyRecognition
             var list = new List<ComplexPositionHelper>();
             IEnumerable<PositionExt> accountPositions = _PositionDatabaseService.GetAllStockAndOptionsPositions(account.ID);
             //Seperate positions by their underlying symbol and iteratre through the different lists
-            Dictionary<string, List<PositionExt>> dict = accountPositions.GroupBy(e => e.Instrument.UnderlyingSymbol).ToDictionary(e => e.Key, e => e.ToList());
+            Dictionary<string, List<PositionExt>> dict = accountPositions.GroupBy(e => e.Instrument.UnderlyingSymbol ?? string.Empty).ToDictionary(e => e.Key, e => e.ToList());
 
             foreach (string s in dict.Keys)
             {

@@ -353,7 +353,7 @@ namespace PriraTor.StrategyRecognition
 
             IEnumerable<PositionExt> positions = _PositionDatabaseService.GetAllStockAndOptionsPositions(account.ID);
 
-            Dictionary<string, List<PositionExt>> positionsByUnderlying = positions.GroupBy(e => e.Instrument.UnderlyingSymbol).ToDictionary(e => e.Key, e => e.ToList());
+            Dictionary<string, List<PositionExt>> positionsByUnderlying = positions.GroupBy(e => e.Instrument.UnderlyingSymbol ?? string.Empty).ToDictionary(e => e.Key, e => e.ToList());
 
             foreach (string underlying in positionsByUnderlying.Keys)
             {
@@ -599,7 +599,8 @@ namespace PriraTor.StrategyRecognition
         /// </summary>
         private void loadStrategies()
         {
-            EntityBase<Strategies>.Deserialize(new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Framework.StrategyRecognition.Strategies.xml")).ReadToEnd(), out _strategies);
+            using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Framework.StrategyRecognition.Strategies.xml")))
+                EntityBase<Strategies>.Deserialize(reader.ReadToEnd(), out _strategies);
 
             _strategiesDictionary = _strategies.Strategy.GroupBy(e => e.priority).ToDictionary(e => e.Key, e => e.ToList());
         }
@@ -888,7 +889,7 @@ namespace PriraTor.StrategyRecognition
 
                     decimal multDiff = (pos.Shares * pos.Instrument.Multiplier) / sharesUnit;
 
-                    if (multDiff > decimal.One)
+                    if (Math.Abs(multDiff) > decimal.One)
                         tickerBuilder.Append(string.Format("{0})", Math.Abs(multDiff)));
 
                     tickerBuilder.Append(pos.Instrument.ExpirationDate.Value.ToString("yyMMdd"));

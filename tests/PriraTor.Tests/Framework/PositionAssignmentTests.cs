@@ -9,6 +9,7 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
+using PriraTor.StrategyRecognition;
 using Xunit;
 
 namespace PriraTor.Tests.Framework
@@ -100,6 +101,19 @@ namespace PriraTor.Tests.Framework
             Assert.False(positions[0].IsClosed);
             Assert.True(positions[1].IsClosed);
             Assert.Equal(300m, positions[1].Profit);
+        }
+
+        [Fact]
+        public void StrategiesAreAssignedInAnAccountHoldingAnInstrumentWithoutUnderlying()
+        {
+            // The trade grid's new row books on an instrument with no underlying symbol, as this one.
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("NOUL", "", "NOUL", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create("NOUL", "NOUL", null, "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            c.Resolve<ITradeDatabaseService>().Create(100, 10, new DateTime(2020, 5, 4), "nu1", 0, "", instrument, 0, account, 1);
+            c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+
+            Assert.Empty(c.Resolve<IStrategyAssigner>().AssignStrategies(account));
         }
     }
 }
