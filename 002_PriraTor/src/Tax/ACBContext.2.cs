@@ -51,7 +51,7 @@ namespace PriraTor.Tax
             if (_extendedTrades.Any() && balance * trade.Shares <= 0 && (Math.Abs(balance) < Math.Abs(trade.Shares)))
             {
                 _extendedTrades.Add(new ExtendedTrade(trade, -1 * balance, _exchangeRateProvider));
-                remainingQuantity = balance - trade.Shares;
+                remainingQuantity = balance + trade.Shares;
             }
             else
             {
