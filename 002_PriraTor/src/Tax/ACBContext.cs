@@ -47,14 +47,14 @@ namespace PriraTor.Tax
 
         public AdjustedCostBaseElement AddTrade(TradeExt trade, out decimal remainingQuantity)
         {
-            if (list.IsEmptyOrNull() == false)
+            if (list.IsEmptyOrNull())
                 _tradeDirection = trade.TradeDirection;
             // The sum over an empty list is 0.
             var currentTradeBookQuantity = list.Sum(e=> e.Quantity);
-            if (list.IsEmptyOrNull() && (currentTradeBookQuantity * trade.Shares <= 0) && Math.Abs(currentTradeBookQuantity) < Math.Abs(trade.Shares))
+            if (list.IsEmptyOrNull() == false && (currentTradeBookQuantity * trade.Shares <= 0) && Math.Abs(currentTradeBookQuantity) < Math.Abs(trade.Shares))
             {
                 list.Add(new ExtendedTrade(trade, currentTradeBookQuantity * -1, _exchRateProvider));
-                remainingQuantity = currentTradeBookQuantity - trade.Shares;
+                remainingQuantity = currentTradeBookQuantity + trade.Shares;
             }
             else
             {

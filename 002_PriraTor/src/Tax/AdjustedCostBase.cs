@@ -46,7 +46,7 @@ namespace PriraTor.Tax
                         acg = new AdjustedCostBaseGroup(exchangeRateProvider);
                         // A zero remainder means the trade was fully absorbed by the group it
                         // closed.
-                        if (remainder > 0)
+                        if (remainder != 0)
                         {
                             acg.AddTrade(trade, remainder);
                         }
@@ -89,7 +89,7 @@ namespace PriraTor.Tax
                     {
                         acgroups.Add(acg);
                         acg = new AdjustedCostBaseGroup(exchangeRateProvider);
-                        if (remainder > 0)
+                        if (remainder != 0)
                         {
                             acg.AddTrade(trade, remainder);
                         }

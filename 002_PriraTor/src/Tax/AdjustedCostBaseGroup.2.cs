@@ -40,7 +40,7 @@ namespace PriraTor.Tax
 
         /// <summary>
         /// Returns the shares left over when this trade crosses zero. Example: holding 100 and
-        /// selling 150 adds -100 and returns 100 - (-150) = 250; the caller handles the rest.
+        /// selling 150 adds -100 and returns 100 + (-150) = -50; the caller handles the rest.
         /// </summary>
         public decimal AddTrade(TradeExt trade)
         {
@@ -53,7 +53,7 @@ namespace PriraTor.Tax
             if (this.trades.Any() && (temp * trade.Shares <= decimal.Zero) && Math.Abs(temp) < Math.Abs(trade.Shares))
             {
                 this.trades.Add(new ExtendedTrade(trade, decimal.MinusOne * temp, this.exchangeRateProvider));
-                return temp - trade.Shares;
+                return temp + trade.Shares;
             }
 
             this.trades.Add(new ExtendedTrade(trade, trade.Shares, this.exchangeRateProvider));

@@ -1,8 +1,8 @@
 /*
  * Collects the trades of one position and turns them into adjusted cost base records. The first
  * trade fixes the position's direction. AddTrade accepts later trades whole until one would push
- * the signed share sum past zero. It then keeps only the closing part and returns the difference
- * between the running sum and the trade's shares. GetACBElements walks the trades in date order,
+ * the signed share sum past zero. It then keeps only the closing part and returns the sum of the
+ * running sum and the trade's shares. GetACBElements walks the trades in date order,
  * keeping a running average cost per share and share balance, and yields one
  * AdjustedCostBaseElement per trade.
  */
@@ -77,10 +77,10 @@ namespace PriraTor.Tax
             }
 
             // Example: a running sum of 100 and a trade of -150 add an entry of -100, closing the
-            // position, and return 100 - (-150) = 250.
+            // position, and return 100 + (-150) = -50.
             _trades.Add(new ExtendedTrade(trade, -1 * tradesContainShares, _exchangeRateProvider));
 
-            return tradesContainShares - trade.Shares;
+            return tradesContainShares + trade.Shares;
         }
 
         /// <summary>
