@@ -79,7 +79,7 @@ namespace PriraTor.Tax
             }
 
 
-            foreach (KeyValuePair<long, TradeExt[]> pair in instruments)
+            foreach (KeyValuePair<long, TradeExt[]> pair in tradesWithUnderlyingInstrument.GroupBy((e) => { return e.Instrument.ID; }).ToDictionary((e) => { return e.Key; }, (e) => { return e.ToArray(); }))
             {
                 AdjustedCostBaseGroup acg = new AdjustedCostBaseGroup(exchangeRateProvider);
                 foreach (var trade in pair.Value)
