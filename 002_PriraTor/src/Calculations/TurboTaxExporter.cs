@@ -4,6 +4,7 @@
  * line.
  */
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using PriraTor.ObjectModel;
@@ -38,18 +39,18 @@ namespace PriraTor.Calculations
                 _sb.Append("P" + cg.DescriptionWithLS + "\n");
                 // The acquired date comes before the sold date; both are written as
                 // month/day/year.
-                _sb.Append("D" + Convert.ToDateTime(cg.DateAcquired).ToString("MM/dd/yyyy") + "\n");
-                _sb.Append("D" + Convert.ToDateTime(cg.DateSold).ToString("MM/dd/yyyy") + "\n");
+                _sb.Append("D" + Convert.ToDateTime(cg.DateAcquired).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n");
+                _sb.Append("D" + Convert.ToDateTime(cg.DateSold).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n");
                 _sb.Append('$');
                 if (cg.CostBasis < 0)
                     _sb.Append('-');
-                _sb.Append(Math.Abs(cg.CostBasis).ToString());
+                _sb.Append(Math.Abs(cg.CostBasis).ToString(CultureInfo.InvariantCulture));
                 _sb.Append('\n');
                 _sb.Append('$');
                 if (cg.SalesPrice < 0)
                     _sb.Append('-');
                 // No newline here, because WriteEntryFooter starts with one.
-                _sb.Append(Math.Abs(cg.SalesPrice).ToString());
+                _sb.Append(Math.Abs(cg.SalesPrice).ToString(CultureInfo.InvariantCulture));
                 WriteEntryFooter();
             }
 
@@ -67,7 +68,7 @@ namespace PriraTor.Calculations
         private void WriteHeader()
         {
             _sb.Append("V041\nMelbeLio\nD ")
-                .Append(DateTime.Now.ToString("MM/dd/yyyy"))
+                .Append(DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture))
                 .Append("\n^\n");
         }
 

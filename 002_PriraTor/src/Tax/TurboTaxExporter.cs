@@ -7,6 +7,7 @@
  * records.
  */
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -31,24 +32,24 @@ namespace PriraTor.Tax
             {
                 WriteRecordType(gain);
                 output.Append("P" + gain.DescriptionWithLS + "\n");
-                // The '/' in the format is replaced by the current culture's date separator.
-                output.Append("D" + Convert.ToDateTime(gain.DateAcquired).ToString("MM/dd/yyyy") + "\n");
-                output.Append("D" + Convert.ToDateTime(gain.DateSold).ToString("MM/dd/yyyy") + "\n");
+                // The '/' in the format is kept as written by using the invariant culture.
+                output.Append("D" + Convert.ToDateTime(gain.DateAcquired).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n");
+                output.Append("D" + Convert.ToDateTime(gain.DateSold).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n");
                 output.Append('$');
                 if (gain.CostBasis < decimal.Zero)
                 {
                     output.Append('-');
                 }
                 // The sign is written separately and the magnitude uses default decimal
-                // formatting, which follows the current culture and keeps the value's scale.
-                output.Append(Math.Abs(gain.CostBasis).ToString());
+                // formatting in the invariant culture, which keeps the value's scale.
+                output.Append(Math.Abs(gain.CostBasis).ToString(CultureInfo.InvariantCulture));
                 output.Append('\n');
                 output.Append('$');
                 if (gain.SalesPrice < decimal.Zero)
                 {
                     output.Append('-');
                 }
-                output.Append(Math.Abs(gain.SalesPrice).ToString());
+                output.Append(Math.Abs(gain.SalesPrice).ToString(CultureInfo.InvariantCulture));
                 WriteRecordEnd();
             }
 
@@ -64,7 +65,7 @@ namespace PriraTor.Tax
         {
             // The header date is the export day, not any gain's date.
             output.Append(
-                "V041\nMelbeLio\nD " + DateTime.Now.ToString("MM/dd/yyyy") + "\n^\n");
+                "V041\nMelbeLio\nD " + DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n^\n");
         }
 
         private void WriteRecordType(CapitalGain gain)
