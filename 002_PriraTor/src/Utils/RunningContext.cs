@@ -126,12 +126,17 @@ namespace PriraTor.Utils
                 }
                 // Marker entry that separates main-folder modules from plugin modules in the list.
                 versions.Add("__Plugins__");
-                // Requires a Plugins subfolder, because the [0] index throws without one. Files
-                // here have no try/catch, so a non-assembly DLL propagates its exception.
-                foreach (FileInfo file in modulefileInfo.Directory.GetDirectories("Plugins")[0].GetFiles("*.dll"))
+                // A missing Plugins subfolder yields no plugin entries, and files that are not
+                // assemblies are skipped as in the main folder.
+                DirectoryInfo[] pluginDirs = modulefileInfo.Directory.GetDirectories("Plugins");
+                foreach (FileInfo file in pluginDirs.Length > 0 ? pluginDirs[0].GetFiles("*.dll") : new FileInfo[0])
                 {
-                    AssemblyName name = AssemblyName.GetAssemblyName(file.FullName);
-                    versions.Add(name.FullName);
+                    try
+                    {
+                        AssemblyName name = AssemblyName.GetAssemblyName(file.FullName);
+                        versions.Add(name.FullName);
+                    }
+                    catch { }
                 }
                         
                 return new RunningContextInfo(Current.CPUID, Current.SystemDriveSerial, versions);
