@@ -99,9 +99,9 @@ namespace PriraTor.View
 		{
 			if (this._isEditing)
 				return;
-			// Date is snapshotted through the offset getter, so CancelEdit writes back the offset
-			// value, not the stored original.
-			this._cachedDate = this.Date;
+			// Date is snapshotted from the stored entity value, so CancelEdit writes back the
+			// stored original, not the offset value.
+			this._cachedDate = this._Entity.Date;
 			this._cachedAmount = this.Value;
 			this._cachedConvRate = this.ConversionRate;
 			this._isEditing = true;

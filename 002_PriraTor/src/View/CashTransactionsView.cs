@@ -166,8 +166,9 @@ namespace PriraTor.View
     {
       if (!_isEditing)
       {
-        // Save the old values.
-        _date = this.Date;
+        // Save the old values; the date is taken as stored, because the setter stores what it is
+        // given and CancelEdit writes it back through that setter.
+        _date = _Entity.Date;
         _value = this.Value;
         _conversionRate = this.ConversionRate;
         // A second BeginEdit while an edit is open is ignored, which keeps the first snapshot
