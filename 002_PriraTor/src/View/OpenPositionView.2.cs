@@ -1081,9 +1081,8 @@ namespace PriraTor.View
 
             var clientId = position.AccountID;
 
-            // This takes the last stop order in the array's own order. Stop and Target further
-            // down take the latest by Date instead.
-            var lastSL = allOrders.LastOrDefault(e => e.OrderType == OrdrType.Stop);
+            // This takes the latest stop order by Date, matching Stop and Target further down.
+            var lastSL = allOrders.OrderBy(ee => ee.Date).LastOrDefault(e => e.OrderType == OrdrType.Stop);
             // we currently have a stop loss
             if (lastSL != null)
             {

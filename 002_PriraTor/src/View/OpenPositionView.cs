@@ -968,8 +968,8 @@ namespace PriraTor.View
 
             var accountID = _position.AccountID;
             ILastPrice lastPrice;
-            // Takes the last stop order in array order.
-            var stopOrder = orders.LastOrDefault(e => e.OrderType == OrdrType.Stop);
+            // Takes the latest stop order by Date, as CalculateStopTarget does for Stop.
+            var stopOrder = orders.OrderBy(e => e.Date).LastOrDefault(e => e.OrderType == OrdrType.Stop);
             if (stopOrder != null)
             {
                 // A streamed or cached quote is preferred; otherwise the working context supplies
