@@ -469,8 +469,7 @@ namespace PriraTor.View
                 return GetSpreadType(position, strategyAssigner);
             }
             // A user text is stored only when it differs from the name derived from the
-            // instrument's spread type. Selecting the derived name again leaves SpreadField
-            // unchanged.
+            // instrument's spread type. Selecting the derived name again clears SpreadField.
             set
             {
                 // NotApplicable has no derived name to compare against, so any value is kept.
@@ -480,6 +479,8 @@ namespace PriraTor.View
                 {
                     if (strategyAssigner.GetStrategyName(position.Instrument.SpreadType_) != value)
                         position.SpreadField = value;
+                    else
+                        position.SpreadField = string.Empty;
                 }
             }
         }
@@ -652,14 +653,15 @@ namespace PriraTor.View
         }
 
         /// <summary>
-        /// The equity ratio is computed only when equity is supplied and base profit is nonzero.
+        /// The equity ratio is computed only when equity is supplied with a nonzero value and base
+        /// profit is nonzero.
         /// Otherwise the value stored on the position is returned.
         /// </summary>
         public decimal? NetPLToEquity
         {
             get
             {
-                if (equity != null && ProfitInBase != 0)
+                if (equity != null && equity.Value != 0 && ProfitInBase != 0)
                 {
                     return NetProfitInBase / equity.Value;
                 }

@@ -589,10 +589,10 @@ namespace PriraTor.View
         {
             get
             {
-                // With equity known and ProfitInBase non-zero, the scaled net profit is divided by
-                // equity: for example, 500 over 10000 gives 0.05. Otherwise the stored ratio is
-                // used. An equity value of zero would throw here.
-                if (equity != null && ProfitInBase != 0)
+                // With equity known and non-zero and ProfitInBase non-zero, the scaled net profit is
+                // divided by equity: for example, 500 over 10000 gives 0.05. Otherwise the stored
+                // ratio is used.
+                if (equity != null && equity.Value != 0 && ProfitInBase != 0)
                 {
                     return NetProfitInBase/equity.Value;
                 }

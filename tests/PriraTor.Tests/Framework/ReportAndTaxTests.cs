@@ -58,6 +58,23 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void APortfolioWhoseEquityIsZeroKeepsTheStoredEquityRatio()
+        {
+            // Half of a position booked on a portfolio whose equity stands at 0, as the pivot report shows it.
+            var c = _journal.Container;
+            var position = ClosedPositions("ZEQ")[0];
+            var accounts = c.Resolve<IAccountDatabaseService>();
+            var portfolio = accounts.Create("ZEQ Portfolio", "", "ZEQP", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            portfolio.Virtual = true;
+            accounts.Update(portfolio);
+            accounts.CreateVirtualPosition(position.OpenTradeID, portfolio.ID, 0.5m);
+            c.Resolve<IEquityDatabaseService>().Create(new DateTime(2021, 1, 4), 0, portfolio.ID);
+
+            var view = c.Resolve<PriraTor.View.IViewFactory>().CreatePositionView(new[] { position }, new DateTime(2021, 12, 31), false, portfolio.ID).Single();
+            Assert.Equal(position.NetPLToEquity, view.NetPLToEquity);
+        }
+
+        [Fact]
         public void AnAccountWithPositionsButNoEquityIsLeftOutOfTheEquityResults()
         {
             var positions = ClosedPositions("NOEQ");
