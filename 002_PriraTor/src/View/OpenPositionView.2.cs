@@ -967,9 +967,12 @@ namespace PriraTor.View
                     return;
                 }
 
-                // we only set it when it differs from the name the strategy assigner calculates anyway
+                // we only set it when it differs from the name the strategy assigner calculates anyway,
+                // and clear it when that name is chosen again
                 if (this.strategyAssigner.GetStrategyName(this.position.Instrument.SpreadType_) != value)
                     this.position.SpreadField = value;
+                else
+                    this.position.SpreadField = string.Empty;
             }
         }
 

@@ -865,12 +865,16 @@ namespace PriraTor.View
                 }
 
                 // For other spread types, the entered name is stored only when it differs from the
-                // assigner's name for the instrument's spread type, so choosing the default name
-                // leaves SpreadField unchanged.
+                // assigner's name for the instrument's spread type, and choosing the default name
+                // clears SpreadField.
                 var spreadType = _strategyAssigner.GetStrategyName(_position.Instrument.SpreadType_);
                 if (spreadType != value)
                 {
                     _position.SpreadField = value;
+                }
+                else
+                {
+                    _position.SpreadField = string.Empty;
                 }
             }
         }

@@ -436,8 +436,8 @@ namespace PriraTor.View
         {
             get { return GetSpreadType(position, strategyAssigner); }
             // With no spread, any value is stored. Otherwise the value is stored only when it
-            // differs from the name the assigner gives for the instrument's spread type, so
-            // choosing the recognised name leaves SpreadField as it was. Unlike MAE/MFE, no
+            // differs from the name the assigner gives for the instrument's spread type, and
+            // choosing the recognised name clears SpreadField. Unlike MAE/MFE, no
             // database update is made here.
             set
             {
@@ -445,6 +445,8 @@ namespace PriraTor.View
                     position.SpreadField = value;
                 else if (strategyAssigner.GetStrategyName(position.Instrument.SpreadType_) != value)
                     position.SpreadField = value;
+                else
+                    position.SpreadField = string.Empty;
             }
         }
 
