@@ -93,15 +93,16 @@ namespace PriraTor.View
 
         public DateTime Date
         {
-            // Reads return the stored date shifted by the general settings, but the setter stores
-            // the value it receives as-is, so a read-then-write round trip may not give back the
-            // stored date.
+            // Reads return the stored date shifted by the general settings, and the setter removes
+            // the same shift before storing, so a read-then-write round trip gives back the stored
+            // date.
             get => _trade.Date.OffsetDateTime(_settingsService.GeneralSettings);
             set
             {
-                if (_trade.Date != value)
+                var stored = value - (_trade.Date.OffsetDateTime(_settingsService.GeneralSettings) - _trade.Date);
+                if (_trade.Date != stored)
                 {
-                    _trade.Date = value;
+                    _trade.Date = stored;
                     _isDirty = true;
                 }
             }

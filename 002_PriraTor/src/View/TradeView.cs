@@ -79,10 +79,10 @@ namespace PriraTor.View
         /// </summary>
         public decimal PriceInBase => _trade.Price * _trade.ExchangeRateToBase;
         /// <summary>
-        /// The getter shifts the stored date using the general settings, while the setter stores
-        /// the given value as it is.
+        /// The getter shifts the stored date using the general settings, and the setter removes
+        /// the same shift before storing.
         /// </summary>
-        public DateTime Date { get => _trade.Date.OffsetDateTime(_settingsService.GeneralSettings); set { if (_trade.Date != value) { _trade.Date = value; _tradeChanged = true; } } }
+        public DateTime Date { get => _trade.Date.OffsetDateTime(_settingsService.GeneralSettings); set { var stored = value - (_trade.Date.OffsetDateTime(_settingsService.GeneralSettings) - _trade.Date); if (_trade.Date != stored) { _trade.Date = stored; _tradeChanged = true; } } }
         public string TransactionID { get => _trade.TransactionID; set { if (_trade.TransactionID != value) { _trade.TransactionID = value; _tradeChanged = true; } } }
         public decimal Amount => _trade.Amount;
         public decimal AmountInBase => _trade.AmountInBase;
