@@ -691,8 +691,6 @@ namespace CSVImporter
                 //Currency
                 string sCurrency = cr.DatabaseService.GetBaseCurrency();
                 decimal nFxRate = 1;
-                // A non-empty currency cell resets the rate to 1, so column 5 only counts when the
-                // currency column is empty and the base currency is used.
                 if (elements[5] != string.Empty)
                 {
                     nFxRate = decimal.Parse(elements[5]);
@@ -700,7 +698,6 @@ namespace CSVImporter
                 if (elements[4] != string.Empty)
                 {
                     sCurrency = elements[4];
-                    nFxRate = 1;
                 }
 
 

@@ -566,7 +566,6 @@ namespace CSVImporter {
 				}
 				if (elements[4] != string.Empty) {
 					currency = elements[4];
-					currencyRate = decimal.One;
 				}
 				// Column 3 is passed through without any check.
 				Statement.CashTransaction cashTransaction = new Statement.CashTransaction(DateOfAction, Value, cashTransactionType, elements[3], currency, currencyRate);

@@ -30,5 +30,19 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(1000m, cash.Value);
             Assert.Equal(5000m, Assert.Single(statement.TotalEquity).Value);
         }
+
+        [Fact]
+        public void CashRowKeepsItsRateBesideItsCurrency()
+        {
+            var file =
+                "4日期三4,marker row,,,,,,,,,,,,,,,\r\n" +
+                "2024-01-03,1000,转入,Deposit,USD,7.1\r\n";
+
+            var statement = ImportTestContext.Parse<Statement>(new CSVImporter.CSVImporter(), "ParseFile", file, ".csv");
+
+            var cash = Assert.Single(statement.CashTransactions);
+            Assert.Equal("USD", cash.Currency);
+            Assert.Equal(7.1m, cash.ConversionRate);
+        }
     }
 }
