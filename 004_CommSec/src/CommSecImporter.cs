@@ -192,9 +192,9 @@ namespace CommSec
         {
             //            CBAU	      2/11/2016	BUY	     TRADING CORP. OF N	410	     575.73	     19.95	     1235		603.56		1410422	 *B07*
             var narration = elements[0].Trim();
-            // The pattern needs a two-digit day and month; a row that doesn't match throws and
-            // ends up among the bad lines.
-            var dt = DateTime.ParseExact(elements[1], "dd/MM/yyyy", _Culture.DateTimeFormat);
+            // The pattern takes a one- or two-digit day and month; a row that doesn't match throws
+            // and ends up among the bad lines.
+            var dt = DateTime.ParseExact(elements[1], "d/M/yyyy", _Culture.DateTimeFormat);
             var buySell = elements[2].Trim();
             var symbol = elements[3].Trim() + ".AX";
             var unitCount = decimal.Parse(elements[4],_Culture);

@@ -32,5 +32,15 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal("CGF.AX", price.Ticker);
             Assert.Equal(6.72m, price.Close);
         }
+
+        [Fact]
+        public void TradeDatedWithOneDigitDayIsImported()
+        {
+            var file = "CBAU,2/11/2016,BUY,CBA,100,75.00,19.95,7519.95,75.20,1410422\r\n";
+
+            var statement = Assert.Single(ImportTestContext.Import(new CommSec.CommSecImporter(), file, ".csv"));
+
+            Assert.Equal(new DateTime(2016, 11, 2), Assert.Single(statement.Trades).Date);
+        }
     }
 }
