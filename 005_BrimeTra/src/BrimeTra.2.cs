@@ -373,9 +373,9 @@ namespace BrimeTra
                 {
                     // The walk counts back from the last day of the month, counting weekdays only.
                     // dayBefore 1 gives the last weekday: if the month ends on a Sunday the 31st,
-                    // the result is Friday the 29th. With priorMonth, each date is moved one month
-                    // back with AddMonths, which clamps to that month's length.
-                    day = new DateTime(year, monthCode, numOfDays).AddMonths(pMonth);
+                    // the result is Friday the 29th. With priorMonth, the walk runs back from the
+                    // last day of the previous month instead.
+                    day = new DateTime(year, monthCode, 1).AddMonths(pMonth + 1).AddDays(numOfDays - DateTime.DaysInMonth(year, monthCode) - 1);
                     if (day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday)
                     {
                         i++;
@@ -604,9 +604,10 @@ namespace BrimeTra
             {
                 foreach (var f in fileNames)
                 {
-                    var sr = new StreamReader(f);
-
-                    importedStatements.Add(this.ParseXml(sr.BaseStream));
+                    using (var sr = new StreamReader(f))
+                    {
+                        importedStatements.Add(this.ParseXml(sr.BaseStream));
+                    }
                 }
             }
 
@@ -704,18 +705,17 @@ namespace BrimeTra
 
                 var description = dataMembers["ShortDescription"];
                 
-                // These parses pass no culture, so they use the current culture's number format,
-                // unlike the timestamp parse, which uses en-US.
-                var qty = decimal.Parse(dataMembers["Quantity"]);
-                var price = decimal.Parse(dataMembers["Price"]);
-                var comm = decimal.Parse(dataMembers["CommissionGrossCalculated"]);
-                var mfee = decimal.Parse(dataMembers["OtherCommission"]);
+                // These parses use the en-US number format, like the timestamp parse.
+                var qty = decimal.Parse(dataMembers["Quantity"], _Culture);
+                var price = decimal.Parse(dataMembers["Price"], _Culture);
+                var comm = decimal.Parse(dataMembers["CommissionGrossCalculated"], _Culture);
+                var mfee = decimal.Parse(dataMembers["OtherCommission"], _Culture);
                 // The dictionary indexer throws when a key is missing. Every field read here is
                 // therefore required, and a row lacking any of them is reported as an error and
                 // dropped.
                 _ = dataMembers["CurrencyCode"];
                 var refNumber = dataMembers["TradeNumber"];
-                var netAmt = decimal.Parse(dataMembers["NetAmount"]);
+                var netAmt = decimal.Parse(dataMembers["NetAmount"], _Culture);
 
                 var multiplier = decimal.One;
                 var transactionType = dataMembers["BuySellCode"];
@@ -733,11 +733,12 @@ namespace BrimeTra
                     if (match.Success)
                     {
                         instrumentType = InstrumentType.Option;
+                        optionType = match.Groups["CP"].Value == "C" ? OptionType.Call : OptionType.Put;
 
                         // If a TryParse fails, its out value is reset to default: the expiration
                         // becomes DateTime.MinValue and the strike becomes 0.
-                        DateTime.TryParse(match.Groups["expirationDate"].Value, out expDate);
-                        decimal.TryParse(match.Groups["strike"].Value, out strike);
+                        DateTime.TryParse(match.Groups["expirationDate"].Value, _Culture, DateTimeStyles.None, out expDate);
+                        decimal.TryParse(match.Groups["strike"].Value, NumberStyles.Number, _Culture, out strike);
                     }
                 }
                 else

@@ -242,10 +242,11 @@ namespace BrimeTra
                 if (op.Success)
                 {
                    trType = Statement.InstrumentBase.TradeType.Option;
+                   optType = op.Groups["CP"].Value == "C" ? Statement.InstrumentBase.OptType.Call : Statement.InstrumentBase.OptType.Put;
                    // When a parse fails, TryParse sets the expiration to DateTime.MinValue and the
                    // strike to zero, replacing the defaults set above.
-                   DateTime.TryParse(op.Groups["expirationDate"].Value, out optExpiration);
-                   decimal.TryParse(op.Groups["strike"].Value, out optStrike);
+                   DateTime.TryParse(op.Groups["expirationDate"].Value, _Culture, DateTimeStyles.None, out optExpiration);
+                   decimal.TryParse(op.Groups["strike"].Value, NumberStyles.Number, _Culture, out optStrike);
                 }
              }
              else

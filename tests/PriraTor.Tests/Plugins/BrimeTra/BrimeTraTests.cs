@@ -43,5 +43,19 @@ namespace PriraTor.Tests.Plugins
                     Assert.Equal(50m, future.Multiplier);
                 });
         }
+
+        [Fact]
+        public void OptionRowTakesItsCallOrPut()
+        {
+            var file = "<root>" + Row("Cash", "AAPL", "093000", "AAPL 2021 Mar 19 C @ 125", "1", "2.5", "-251.5", "T3") + "</root>";
+
+            var statement = ImportTestContext.Parse<Statement>(new BrimeTra.BrimeTra(), "ParseXml", file, ".xml", File.OpenRead);
+
+            var option = Assert.Single(statement.Trades);
+            Assert.Equal(InstrumentType.Option, option.Type);
+            Assert.Equal(OptionType.Call, option.OptionType);
+            Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
+            Assert.Equal(125m, option.Strike);
+        }
     }
 }
