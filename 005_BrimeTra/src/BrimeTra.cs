@@ -218,13 +218,13 @@ namespace BrimeTra
                 DateTime.TryParseExact(ts, "MM/dd/yyyy HHmm", _Culture, DateTimeStyles.NoCurrentDateDefault, out tradeDate);
              }
              string symbol = dictionary["ShortDescription"];
-             decimal amount = decimal.Parse(dictionary["Quantity"]);
-             decimal price = decimal.Parse(dictionary["Price"]);
-             decimal commission = decimal.Parse(dictionary["CommissionGrossCalculated"]);
-             decimal otherCommission = decimal.Parse(dictionary["OtherCommission"]);
+             decimal amount = decimal.Parse(dictionary["Quantity"], _Culture);
+             decimal price = decimal.Parse(dictionary["Price"], _Culture);
+             decimal commission = decimal.Parse(dictionary["CommissionGrossCalculated"], _Culture);
+             decimal otherCommission = decimal.Parse(dictionary["OtherCommission"], _Culture);
              string soure = dictionary["CurrencyCode"];
              string tradeNum = dictionary["TradeNumber"];
-             decimal netAmount = decimal.Parse(dictionary["NetAmount"]);
+             decimal netAmount = decimal.Parse(dictionary["NetAmount"], _Culture);
              decimal multiplier = 1;
              string bs = dictionary["BuySellCode"];
 
@@ -489,8 +489,8 @@ namespace BrimeTra
          /// <summary>
          /// Walks back from the last day of monthCode counting weekdays, the starting day included,
          /// and returns the day where the count reaches dayBefore; dayBefore 1 gives the last
-         /// weekday and 3 gives the third weekday from the end. With priorMonth set, each candidate
-         /// is moved back one month by AddMonths.
+         /// weekday and 3 gives the third weekday from the end. With priorMonth set, the walk starts
+         /// from the last day of the month before monthCode.
          /// </summary>
          private static DateTime DaysBeforeMethod(int year, int monthCode, bool priorMonth, int dayBefore)
          {
@@ -507,7 +507,7 @@ namespace BrimeTra
             DateTime date;
             do
             {
-               date = new DateTime(year, monthCode, day).AddMonths(month);
+               date = new DateTime(year, monthCode, 1).AddMonths(month + 1).AddDays(day - 1 - DateTime.DaysInMonth(year, monthCode));
                if (date.DayOfWeek != DayOfWeek.Saturday && date.DayOfWeek != DayOfWeek.Sunday)
                {
                   businessDay++;
