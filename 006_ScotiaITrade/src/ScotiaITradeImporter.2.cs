@@ -339,7 +339,7 @@ namespace ScotiaITrade
 			// trade date, the next year's month is used. For example, a JAN option traded in March
 			// rolls to the following January.
 			DateTime dateTime = ThDayOfWeek(date.Year, monthCode, 3, DayOfWeek.Friday);
-			if (dateTime < date)
+			if (dateTime < date.Date)
 			{
 				dateTime = ThDayOfWeek(date.Year + 1, monthCode, 3, DayOfWeek.Friday);
 			}

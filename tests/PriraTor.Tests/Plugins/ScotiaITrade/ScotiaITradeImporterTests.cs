@@ -29,5 +29,19 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(CashTransactionType.OtherExpense, interest.TransactionType);
             Assert.Equal(-2.50m, interest.Value);
         }
+
+        [Fact]
+        public void OptionTradedOnItsExpiryFridayKeepsThatExpiry()
+        {
+            var file =
+                "Transaction Date,Settlement Date,Quantity,Description,Symbol,Price,Net Amount\r\n" +
+                "03/19/2021,03/22/2021,1,CALL ROYAL BANK MAR 95 ****,RY,1.00,-109.95\r\n";
+
+            var statement = ImportTestContext.Parse<Statement>(new ScotiaITrade.ScotiaITradeImporter(), "LoadFile", file, ".csv");
+
+            var option = Assert.Single(statement.Trades);
+            Assert.Equal(OptionType.Call, option.OptionType);
+            Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
+        }
     }
 }
