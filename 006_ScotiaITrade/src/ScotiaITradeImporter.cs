@@ -169,7 +169,7 @@ namespace ScotiaITrade
                 {
                     // Opening a reader is only a check that the file can be read. The reader is
                     // not used, and parsing opens the file again.
-                    new StreamReader(fileName);
+                    new StreamReader(fileName).Dispose();
                 }
                 catch (IOException)
                 {
@@ -367,12 +367,12 @@ namespace ScotiaITrade
         DateTime GetOldExpirationDate(DateTime date, string month)
         {
             // Uses the trade's year first. If that month's third Friday falls before the trade
-            // time, the next year's is used, so a January code on a November trade resolves to the
+            // day, the next year's is used, so a January code on a November trade resolves to the
             // following January.
             int monthCode = _MonthCodes[month.ToUpper()];
 
             DateTime expDate = ThDayOfWeek(date.Year, monthCode, 3, DayOfWeek.Friday);
-            if (expDate < date)
+            if (expDate < date.Date)
             {
                 expDate = ThDayOfWeek(date.Year + 1, monthCode, 3, DayOfWeek.Friday);
             }
