@@ -127,7 +127,7 @@ namespace CharlesSchwab
                 {
                     // A first cell containing "Transactions" marks a title row, and passing 1
                     // makes the table start after it.
-                    int skippedRows = (((string)(book.Worksheets[index].Rows[0].Cells[0].Value)).Contains("Transactions") ? 1 : 0);
+                    int skippedRows = ((book.Worksheets[index].Rows[0].Cells[0].Value as string)?.Contains("Transactions") == true ? 1 : 0);
                     
                     var sheetTable = ExcelReader.WorkSheetToDataTable(book.Worksheets[index], skippedRows);
                     result.Add(ProcessDataTable(sheetTable));
