@@ -124,11 +124,14 @@ namespace InteractiveBrokers
             {
                 DateTime expirationDate;
 
-                // "MMMyy" parses to the first day of the month; "ddMMMyy" keeps the given day as
-                // the starting point.
-                if (!DateTime.TryParseExact(description, "MMMyy", _Culture, DateTimeStyles.None, out expirationDate)
-                    && !DateTime.TryParseExact(description, "ddMMMyy", _Culture, DateTimeStyles.None, out expirationDate))
+                // "MMMyy" parses to the first day of the month; "ddMMMyy" is returned as the
+                // exact given date.
+                if (!DateTime.TryParseExact(description, "MMMyy", _Culture, DateTimeStyles.None, out expirationDate))
+                {
+                    if (DateTime.TryParseExact(description, "ddMMMyy", _Culture, DateTimeStyles.None, out expirationDate))
+                        return expirationDate;
                     return DateTime.MinValue;
+                }
 
                 // The start day counts as a Friday if it is one, so the loop ends on the third
                 // Friday counted from the start. Example: "JAN20" starts on Wed 1 Jan 2020, and

@@ -80,5 +80,20 @@ namespace PriraTor.Tests.Plugins
             Assert.False(string.IsNullOrEmpty(trade.TransactionID));
             Assert.Throws<IBException>(() => plugin.ParseLine("BOND_TRD|U7654321|BUY|X|X|X|LMT|20210302|10:15:30|USD|1|1|0|1|1|1.0", statement));
         }
+
+        [Fact]
+        public void OptionWithDayInItsDateTokenExpiresOnThatDay()
+        {
+            var plugin = new InteractiveBrokersTradelogImporter();
+            var services = new PluginServices();
+            ((PriraTor.Plugin.Import.IImportPlugin)plugin).Initialize(services.Context());
+            var statement = new Statement();
+
+            plugin.ParseLine("OPT_TRD|U7654321|AAPL|AAPL 19MAR21 125 C|CBOE|BUY|LMT|20210302|10:15:30|USD|1|100|2.50|-250.00|-1.00|1.0", statement);
+
+            var option = Assert.Single(statement.Trades);
+            Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
+            Assert.Equal(125m, option.Strike);
+        }
     }
 }
