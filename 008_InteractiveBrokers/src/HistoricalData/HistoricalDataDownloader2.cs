@@ -145,7 +145,12 @@ namespace InteractiveBrokers.HistoricalData
             }
             catch (Exception ex)
             {
-                if (_TryGateway)
+                if (!gateway && !test && _TryTest)
+                {
+                    // Retries the station on the paper port before moving to the gateway.
+                    Connect(false, true);
+                }
+                else if (_TryGateway)
                 {
                     // Retries on the gateway in live mode. _TryTest was set on the failed attempt,
                     // so a gateway failure then moves to the paper port.
@@ -269,7 +274,8 @@ namespace InteractiveBrokers.HistoricalData
 
         /// <summary>
         /// Clamps the requested span to the bar size's budget and to the window that ends one year
-        /// minus 10 days ago. Instruments whose end date lies before that window are skipped.
+        /// minus 10 days ago. Instruments whose end date lies before that window, or less than one
+        /// bar step inside it, are skipped.
         /// </summary>
         private void RequestData(DownloadCommand command, Contract contract, int requestId)
         {
@@ -299,6 +305,13 @@ namespace InteractiveBrokers.HistoricalData
 
             //Chop it down to the bar size we're going to request
             TimeSpan timeSpanForActualRequest = ChopTimeSpan(command.BarSize, startTimeSpan);
+            if (timeSpanForActualRequest <= TimeSpan.Zero)
+            {
+                _RequestIDDownloadElements.TryRemove(requestId, out var _pending);
+                _Context.FeedbackService.AddStatusText(SR.ContractTooOld, MessageType.Warning);
+                SendSkipException(command.Instrument.ID, SR.ContractTooOld);
+                return;
+            }
             // The duration is measured from command.EndDate, not the clamped endDate. Only the
             // span matters here, since the two dates differ by exactly timeSpanForActualRequest.
             string duration = ConvertPeriodtoIb(command.EndDate.Subtract(timeSpanForActualRequest), command.EndDate);
@@ -433,13 +446,12 @@ namespace InteractiveBrokers.HistoricalData
 
         private int _RequestId = 1;
         /// <summary>
-        /// This is not synchronized. It is called from the download subscription and from
+        /// The increment is atomic. It is called from the download subscription and from
         /// contractDetails on the reader thread. The first id issued is 2.
         /// </summary>
         private int GetNextRequestID()
         {
-            _RequestId++;
-            return _RequestId;
+            return System.Threading.Interlocked.Increment(ref _RequestId);
         }
 
         private Contract CreateContract(DownloadCommand command)
@@ -528,8 +540,12 @@ namespace InteractiveBrokers.HistoricalData
                     return "WAR";
                 case InstrumentType.Mutual:
                     return "FUND";
+                case InstrumentType.Forex:
+                    return "CASH";
+                case InstrumentType.CFD:
+                    return "CFD";
                 default:
-                    // Forex and CFD also fall here and are sent as STK.
+                    // Other types fall here and are sent as STK.
                     return "STK";
             }
         }

@@ -64,5 +64,17 @@ namespace PriraTor.Tests.Plugins
             Assert.Empty(services.Statuses);
             downloader.Disconnect();
         }
+
+        [Fact]
+        public void ApiDownloaderSkipsBarsEndingWithinOneStepOfItsWindow()
+        {
+            var services = new PluginServices();
+            var downloader = new InteractiveBrokers.HistoricalData.HistoricalDataDownloader2();
+            downloader.Initialize(services.Context(), services);
+            var end = DateTime.Now.AddYears(-1).AddDays(10).AddSeconds(30);
+            services.DownloadElements.OnNext(new DownloadCommand { Instrument = new Instrument { ID = 10, Ticker = "AAPL", Currency = "USD", Exchange = "NASDAQ", Type = InstrumentType.Stock, Multiplier = 1 }, StartDate = end.AddMonths(-1), EndDate = end, BarSize = BarSize.Hour });
+
+            Assert.Equal(ErrorStatus.SKIP_DATA, services.Statuses.Single(s => s.InstrumentId == 10).Status);
+        }
     }
 }
