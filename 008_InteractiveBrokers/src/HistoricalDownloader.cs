@@ -109,6 +109,9 @@ namespace InteractiveBrokers
                     _Context.FeedbackService.AddStatusText(SR.ConnectedToTWS, MessageType.INFORMATION);
                     // Handlers are attached only after a successful connect, and the Connected
                     // guard keeps a second call from attaching them twice.
+                    _IbClient.HistoricalData -= _IbClient_HistoricalData;
+                    _IbClient.RealTimeBar -= IbClientRealTimeBar;
+                    _IbClient.Error -= _IbClient_Error;
                     _IbClient.HistoricalData += _IbClient_HistoricalData;
                     _IbClient.RealTimeBar += IbClientRealTimeBar;
                     _IbClient.Error += _IbClient_Error;
@@ -232,7 +235,7 @@ namespace InteractiveBrokers
         public IList<BarSize> SupportedMethods => new List<BarSize>()
         {
             BarSize.Daily,
-            BarSize.Minute,
+            BarSize.Hour,
             BarSize.Min_15,
             BarSize.Min_5,
             BarSize.Min_30
@@ -372,7 +375,10 @@ namespace InteractiveBrokers
                 // The end time is fixed at 23:00 of the end date, so the whole last day is
                 // covered.
                 var request = new Request { ID = _RequestId, Contract = contract, Duration = chopSpan, EndDateTime = new DateTime(endDate.Year, endDate.Month, endDate.Day, 23, 0, 0), Size = size, Type = histDataType };
-                _Requests[_RequestId] = request;
+                lock (_RequestLock)
+                {
+                    _Requests[_RequestId] = request;
+                }
                 _IbClient.RequestHistoricalData(request.ID, request.Contract, request.EndDateTime, request.Duration, request.Size, request.Type, 1);
             }
             catch (Exception ex)
@@ -440,7 +446,7 @@ namespace InteractiveBrokers
         {
             try
             {
-                // Bar times are shifted from Eastern time to the local zone before publishing.
+                // Bar times are shifted from the local zone to Eastern time before publishing.
                 var quote = new HistoricalPrice(OffsetDateTime(e.Date), _RequestIDDownloadElements[e.RequestId].BarSize, e.Open, e.Close, e.High, e.Low, (decimal)e.Volume);
                 quote.InstrumentID = _RequestIDDownloadElements[e.RequestId].Instrument.ID;
                 // The host uses this flag to detect the end of one instrument's series.
@@ -505,7 +511,7 @@ namespace InteractiveBrokers
         private TimeSpan GetTimeSpanForBarSize(BarSize size, int tradingHours)
         {
             // Divisions are integer, so with 24 trading hours: Min_5 gives 1000/288 = 3 days,
-            // Min_15 gives 1000/96 = 10 days, Min_30 gives 1000/48 = 20 days, Minute gives 1000/24
+            // Min_15 gives 1000/96 = 10 days, Min_30 gives 1000/48 = 20 days, Hour gives 1000/24
             // = 41 days and Daily gives 999 days.
             int maximumRows = 1000;
 
@@ -517,7 +523,7 @@ namespace InteractiveBrokers
                     return new TimeSpan(maximumRows / (tradingHours * 60 / 15), 0, 0, 0);
                 case BarSize.Min_30:
                     return new TimeSpan(maximumRows / (tradingHours * 60 / 30), 0, 0, 0);
-                case BarSize.Minute:
+                case BarSize.Hour:
                     return new TimeSpan(maximumRows / (tradingHours), 0, 0, 0);
                 case BarSize.Daily:
                     return new TimeSpan(maximumRows - 1, 0, 0, 0);
@@ -553,7 +559,7 @@ namespace InteractiveBrokers
             {
                 case BarSize.Daily:
                     return 86400L;
-                case BarSize.Minute:
+                case BarSize.Hour:
                     return 60L;
                 case BarSize.Min_30:
                     return 30L;
@@ -610,7 +616,7 @@ namespace InteractiveBrokers
             {
                 case BarSize.Daily:
                     return Krs.Ats.IBNet.BarSize.OneDay;
-                case BarSize.Minute:
+                case BarSize.Hour:
                     return Krs.Ats.IBNet.BarSize.OneHour;
                 case BarSize.Min_30:
                     return Krs.Ats.IBNet.BarSize.ThirtyMinutes;
@@ -651,7 +657,7 @@ namespace InteractiveBrokers
                     var localZone = TimeZoneInfo.Local;
                     var easternZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                     // Positive when local time is ahead of Eastern, e.g. a UTC+1 machine in winter
-                    // gets +6 hours, so 10:00 Eastern becomes 16:00 local.
+                    // gets +6 hours, so 16:00 local becomes 10:00 Eastern.
                     offset = localZone.GetUtcOffset(datetime) - easternZone.GetUtcOffset(datetime);
                 }
                 catch
