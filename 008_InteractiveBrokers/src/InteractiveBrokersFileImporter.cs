@@ -201,15 +201,17 @@ namespace InteractiveBrokers
             {
                 foreach (string fileName in fileNames)
                 {
-                    StreamReader strStreamReader = new StreamReader(fileName);
-                    // A fresh reader is made per file, so no parse state carries from one file to
-                    // the next. Statements from all selected files are added to one list in the
-                    // order the dialog returned them.
-                    InteractiveBrokersXMLReader flexReader = new InteractiveBrokersXMLReader(_Services);
-                    // Each file is copied into a memory stream before parsing, so the reader works
-                    // on an in-memory copy rather than the file stream itself.
-                    MemoryStream stream = IBStream.ConvertToMemoryStream(strStreamReader.BaseStream);
-                    statements.AddRange(flexReader.Read(stream, true, services.DatabaseService, typeAsTag, _Services.SecureContainer.GetData("AccountIDTag"), referenceAsTag, TraderIDTag, false));
+                    using (StreamReader strStreamReader = new StreamReader(fileName))
+                    {
+                        // A fresh reader is made per file, so no parse state carries from one file to
+                        // the next. Statements from all selected files are added to one list in the
+                        // order the dialog returned them.
+                        InteractiveBrokersXMLReader flexReader = new InteractiveBrokersXMLReader(_Services);
+                        // Each file is copied into a memory stream before parsing, so the reader works
+                        // on an in-memory copy rather than the file stream itself.
+                        MemoryStream stream = IBStream.ConvertToMemoryStream(strStreamReader.BaseStream);
+                        statements.AddRange(flexReader.Read(stream, true, services.DatabaseService, typeAsTag, _Services.SecureContainer.GetData("AccountIDTag"), referenceAsTag, TraderIDTag, false));
+                    }
                 }
 
             }
