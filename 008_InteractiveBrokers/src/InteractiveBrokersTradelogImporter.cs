@@ -159,7 +159,7 @@ namespace InteractiveBrokers
 			do
 			{
                 string line = sr.ReadLine();
-                if (line != string.Empty)
+                if (!string.IsNullOrEmpty(line))
                 {
                     try
                     {
@@ -172,6 +172,7 @@ namespace InteractiveBrokers
                 }
             } while (!sr.EndOfStream);
 
+            sr.Close();
             return statement;
         }
 
