@@ -432,7 +432,7 @@ namespace InteractiveBrokers
         {
             services.FeedbackService.AddStatusText(string.Format(SR.DownloadingStatement, (services.DatabaseService.GetAccountID())), MessageType.Information);
 
-            HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create(url + "?q=" + referenceCode + "&t=" + token + "&v=3");
+            HttpWebRequest webrequest = (HttpWebRequest)services.NetworkService.CreateWebRequest(new Uri(url + "?q=" + referenceCode + "&t=" + token + "&v=3"));
             webrequest.Accept = "application/xaml+xml, */*";
             webrequest.UserAgent = "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 6.0; SLCC1; .NET CLR 2.0.50727; .NET CLR 3.0.04506; .NET CLR 3.5.21022)";
 
