@@ -217,6 +217,7 @@ namespace InteractiveBrokers
                             if (currentStatement.AccountID != string.Empty)
                             {
                                 _Services.FeedbackService.ReportProgress(SR.ReadingCoversionRates, 100, 45);
+                                RemoveCancelledTrades(currentStatement);
                                 statements.Add(currentStatement);
                                 Statement s = new Statement();
                                 // Conversion rates are read only once, into the first statement,
@@ -835,9 +836,10 @@ namespace InteractiveBrokers
                 // below.
                 decimal closePrice = -1;
                 string closePriceValue = xmlReader.GetAttribute("closePrice");
-                if (closePriceValue != string.Empty)
+                decimal parsedClosePrice;
+                if (closePriceValue != string.Empty && decimal.TryParse(closePriceValue, NumberStyles.Any, _Culture, out parsedClosePrice))
                 {
-                    decimal.TryParse(closePriceValue, NumberStyles.Any, _Culture, out closePrice);                    
+                    closePrice = parsedClosePrice;
                 }
 
                 string underlyingSymbol = xmlReader.GetAttribute("underlyingSymbol");
@@ -1023,7 +1025,7 @@ namespace InteractiveBrokers
                     decimal transferPrice = positionAmount / (quantity * multiplier);
                     string transferPriceS = xmlReader.GetAttribute("transferPrice");
                     decimal transferPriceParsed = default(Decimal);
-                    if (Decimal.TryParse(transferPriceS, out transferPriceParsed))
+                    if (Decimal.TryParse(transferPriceS, NumberStyles.Any, _Culture, out transferPriceParsed))
                     {
                         // A non-zero transferPrice from the feed replaces the derived value.
                         if (transferPriceParsed != 0) transferPrice = transferPriceParsed;
@@ -1667,7 +1669,7 @@ namespace InteractiveBrokers
                         SecurityInfo item = new SecurityInfo();
                         item.assetCategory = GetAssetCategory(xmlReader, "assetCategory");
                         item.symbol = xmlReader.GetAttribute("symbol");
-                        item.description = xmlReader.GetAttribute("decription");
+                        item.description = xmlReader.GetAttribute("description");
                         item.id = xmlReader.GetAttribute("id");
 
                         item.underlyingSymbol = xmlReader.GetAttribute("underlyingSymbol");

@@ -48,6 +48,29 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void CancelledTradeLeavesAnEarlierAccountOfAFlexFile()
+        {
+            string Trade(string account, string id, string qty, string extra) =>
+                "<Trade accountId=\"" + account + "\" assetCategory=\"STK\" symbol=\"MSFT\" description=\"MICROSOFT CORP\" conid=\"272093\" currency=\"USD\" " +
+                "tradeID=\"" + id + "\" tradeDate=\"20210302\" tradeTime=\"153000\" quantity=\"" + qty + "\" tradePrice=\"230.5\" multiplier=\"1\" exchange=\"NASDAQ\" " +
+                "ibCommission=\"-1\" ibCommissionCurrency=\"USD\" notes=\"\" openCloseIndicator=\"O\" closePrice=\"\" levelOfDetail=\"EXECUTION\" " + extra + "/>";
+            string Account(string account, string trades) =>
+                "<FlexStatement accountId=\"" + account + "\" fromDate=\"20210301\" toDate=\"20210331\"><AccountInformation accountId=\"" + account + "\" currency=\"USD\" />" +
+                "<EquitySummaryInBase /><Trades>" + trades + "</Trades><OpenPositions /><CashTransactions /><PriorPeriodPositions /></FlexStatement>";
+            var flex = "<FlexQueryResponse queryName=\"Activity\" type=\"AF\"><FlexStatements count=\"2\">" +
+                Account("U1", Trade("U1", "111", "10", "") + Trade("U1", "112", "-10", "transactionType=\"TradeCancel\" origTradeID=\"111\" ")) +
+                Account("U2", Trade("U2", "211", "5", "")) + "</FlexStatements></FlexQueryResponse>";
+            var services = new PluginServices();
+            var stream = IBStream.ConvertToMemoryStream(new MemoryStream(Encoding.ASCII.GetBytes(flex)));
+
+            var statements = new InteractiveBrokersXMLReader(services.Context()).Read(stream, true, services, false, "", false, false);
+
+            Assert.Equal(new[] { "U1", "U2" }, statements.Select(s => s.AccountID));
+            Assert.Empty(statements[0].Trades);
+            Assert.Equal("211", Assert.Single(statements[1].Trades).TransactionID);
+        }
+
+        [Fact]
         public void FlexStatementWithoutItsSectionsIsRefused()
         {
             var services = new PluginServices();
