@@ -258,6 +258,10 @@ namespace Dukascopy
         /// </summary>
         private void ReadPositionsStatement(HtmlDocument _WebBrowser)
         {
+            if (_WebBrowser == null)
+            {
+                return;
+            }
             List<HtmlNode> l = new List<HtmlNode>();
             DataTable data = null;
             FindTables(_WebBrowser.DocumentNode, l);
@@ -282,8 +286,8 @@ namespace Dukascopy
         }
 
         /// <summary>
-        /// The 9-column layout is tried first and the 6-column layout only if it fails. data is
-        /// overwritten on each pass, so only the result for the last table found is used.
+        /// The 9-column layout is tried first and the 6-column layout only if it fails. For each
+        /// layout data keeps the last table that matches.
         /// </summary>
         private void ReadPortfolioStatement(HtmlDocument _WebBrowser)
         {
@@ -294,7 +298,7 @@ namespace Dukascopy
             foreach (HtmlNode n in l)
             {
                 // ConvertHTMLTable returns null when no row has exactly 9 cells.
-                data = ConvertHTMLTable(n, 9);
+                data = ConvertHTMLTable(n, 9) ?? data;
             }
             if (data != null)
             { 
@@ -306,7 +310,7 @@ namespace Dukascopy
             {
                 foreach (HtmlNode n in l)
                 {
-                    data = ConvertHTMLTable(n, 6);
+                    data = ConvertHTMLTable(n, 6) ?? data;
                 }
                 if (data != null)
                 {
@@ -323,7 +327,7 @@ namespace Dukascopy
 
         /// <summary>
         /// PAMM trader reports use a 5-column table. As in ReadPortfolioStatement, the last table
-        /// decides.
+        /// that matches decides.
         /// </summary>
         private void ReadPortfolioStatementPAMMTrader(HtmlDocument _WebBrowser)
         {
@@ -332,7 +336,7 @@ namespace Dukascopy
             FindTables(_WebBrowser.DocumentNode, l);
             foreach (HtmlNode n in l)
             {
-                data = ConvertHTMLTable(n, 5);
+                data = ConvertHTMLTable(n, 5) ?? data;
             }
             if (data != null)
             {
@@ -351,7 +355,7 @@ namespace Dukascopy
             FindTables(_WebBrowser.DocumentNode, l);
             foreach (HtmlNode n in l)
             {
-                data = ConvertHTMLTable(n, 9);
+                data = ConvertHTMLTable(n, 9) ?? data;
             }
             if (data != null)
             {
@@ -716,11 +720,11 @@ namespace Dukascopy
                                                 "",
                                                 uniqueTickerID + "_OPEN");
                                             trade.Temporary = temporary;
-                                            _Statement.Trades.Add(trade);
 
                                             decimal conversionRate1;
                                             if (this.GetConversionRate(closeDate, Swaps_CCY, out conversionRate1, out temporary))
                                             {
+                                                _Statement.Trades.Add(trade);
                                                 _Statement.SetCurrencyRate(closeDate, Swaps_CCY, conversionRate1);
 
                                                 // The closing trade reverses the amount and links
@@ -914,7 +918,7 @@ namespace Dukascopy
         /// <summary>
         /// Splits "value&lt;TAB&gt;CCY", for example "1 000.50\tEUR" gives 1000.50 and "EUR".
         /// Anything other than exactly two parts fails with USD as the currency. The number is
-        /// parsed without _Culture.
+        /// parsed with _Culture.
         /// </summary>
         private bool ParseCurrency(string balance, out decimal value, out string currency)
         {
@@ -924,7 +928,7 @@ namespace Dukascopy
             if (parts.Count() != 2)
                 return false;
             currency = parts[1].Replace(" ", "");
-            return decimal.TryParse(parts[0].Replace(" ", ""), out value);
+            return decimal.TryParse(parts[0].Replace(" ", ""), NumberStyles.Any, _Culture, out value);
         }
 
         /// <summary>
@@ -995,18 +999,18 @@ namespace Dukascopy
         }
 
         /// <summary>
-        /// Summer time is taken to run from the Sunday on or before 1 April to the Sunday on or
-        /// before 1 November, both at midnight and both excluded. The date is compared without any
+        /// Summer time is taken to run from the last Sunday of March to the last Sunday of
+        /// October, both at midnight and both excluded. The date is compared without any
         /// time zone conversion.
         /// </summary>
         private bool IsDayLightSavingAtSwiss(DateTime date)
         {
-            DateTime sectionOne = new DateTime(date.Year, 4, 1, 0, 0, 0);
+            DateTime sectionOne = new DateTime(date.Year, 3, 31, 0, 0, 0);
             while(sectionOne.DayOfWeek != DayOfWeek.Sunday)
             {
                 sectionOne = sectionOne.AddDays(-1);
             }
-            DateTime sectionTwo = new DateTime(date.Year, 11, 1, 0, 0, 0);
+            DateTime sectionTwo = new DateTime(date.Year, 10, 31, 0, 0, 0);
             while (sectionTwo.DayOfWeek != DayOfWeek.Sunday)
             {
                 sectionTwo = sectionTwo.AddDays(-1);

@@ -63,5 +63,19 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(1.19m, stop.Price);
             Assert.Equal("1001_OPEN", stop.OpenTradeTransactionID);
         }
+
+        [Fact]
+        public void BalanceTableFollowedByAnotherTableStillGivesTheEquity()
+        {
+            var portfolio = new MemoryStream(Encoding.UTF8.GetBytes("<html><body><table>\n" +
+                Row("Date", "Description", "<td colspan=\"2\">Balance Change</td>", "<td colspan=\"2\">Balance Change</td>", "<td colspan=\"2\">Balance</td>", "Comment") +
+                Row("04.01.2021", "Day end", "", "", "", "", "10 000.00", "USD", "") +
+                "</table><table>\n" + Row("Generated", "05.01.2021") + "</table></body></html>"));
+            var positions = Page("Position Report", Row("Position ID", "Instrument", "Amount", "Open Date", "Open Price", "Close Date", "Close Price", "Swaps", "Commission USD", "P/L", "Side", "Pips", "Comment"));
+
+            var statement = new Dukascopy.Importer().ParseStreams(new PluginServices().Context(), portfolio, null, positions, null, false);
+
+            Assert.Equal(10000m, Assert.Single(statement.TotalEquity).Value);
+        }
     }
 }
