@@ -106,7 +106,7 @@ namespace PriraTor.EquitasImportPlugin
                 string line = sr.ReadLine();
                 // Empty lines are skipped. Whitespace-only lines still go to ParseLine and end up
                 // as bad lines.
-                if (line != String.Empty)
+                if (!String.IsNullOrEmpty(line))
                 {
                     ParseLine(line, result);
                 }
