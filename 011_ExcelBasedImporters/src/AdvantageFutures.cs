@@ -145,6 +145,10 @@ namespace ExcelBasedImporters
                     {
                         qty *= -1;
                     }
+                    if (!success)
+                    {
+                        throw new FormatException("One or more required fields could not be parsed.");
+                    }
                     // The YYYY/MM value is read as six digits with no separator. Example: "202403"
                     // gives year 2024 and month 3. A shorter or non-numeric value throws, and the
                     // catch below reports the line.
