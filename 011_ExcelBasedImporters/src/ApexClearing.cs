@@ -59,7 +59,7 @@ namespace ExcelBasedImporters
         private readonly Regex _OptionsPattern = new Regex(@"\s?-\s?(?<ticker>(?<underlyingSymbol>.*)\s(?<month>Jan|Feb|Mar|Apr|May|Jun|Jul|Aug|Sep|Oct|Nov|Dec)\s'(?<year>\d+)\s@\s(?<strike>.*)\s(?<pc>PUT|CALL))");
         /// <summary>
         /// Matches "TICKER - description" stock symbols. An option symbol can match this too, so it
-        /// is tried after the option pattern and wins when both match.
+        /// is tried after the option pattern, and the option pattern wins when both match.
         /// </summary>
         private readonly Regex _StockPattern = new Regex(@"(?<ticker>.*)\s-\s(?<description>.*)");
         /// <summary>
@@ -185,10 +185,10 @@ namespace ExcelBasedImporters
                             }
 
 
-                            // This check runs even after an option match, and on success it
-                            // overrides the instrument type, ticker and description.
+                            // This check runs even after an option match, but it only sets the
+                            // instrument type, ticker and description when no option matched.
                             m = _StockPattern.Match(symbol);
-                            if (m.Success)
+                            if (m.Success && type != InstrumentType.Option)
                             {
                                 type = InstrumentType.Shares;
                                 ticker = m.Groups["ticker"].Value;
@@ -253,8 +253,8 @@ namespace ExcelBasedImporters
                         ok = ok && TryParseDecimal("Net Amount", row, out amount);
                         ok = ok && TryParseDate("Trade Date", row, out tradedate);
 
-                        // The ok flag is not checked on this path, so a row whose Net Amount or
-                        // Trade Date failed to parse is still recorded, using the defaults.
+                        // A row whose Net Amount or Trade Date failed to parse is reported and
+                        // not recorded.
                         if (type == "MONEY_MOVEMENTS")
                         {
                             CashTransactionType ct = CashTransactionType.OtherCash;
@@ -267,7 +267,10 @@ namespace ExcelBasedImporters
 
                             // The activity layout has no currency column, so cash is always
                             // recorded in USD.
-                            statement.Add(new Statement.CashTransaction(tradedate, amount, ct, description, "USD", null));
+                            if (ok)
+                                statement.Add(new Statement.CashTransaction(tradedate, amount, ct, description, "USD", null));
+                            else
+                                _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}", content), MessageType.Warning);
                         }
                         else if (type == "POSITION_ADJUSTMENTS")
                         {
@@ -288,12 +291,17 @@ namespace ExcelBasedImporters
                                 // is available to derive it.
                                 IHistoricalInstrument instrument = _ImportContext.DatabaseService.EnsureInstrument(ticker, symbol, "USD", InstrumentType.Option, op, expiry, 100, strike, underlyingSymbol, "");
 
+                                // A file without a Price column records adjustments at price 0.
                                 decimal price = decimal.Zero;
-                                ok = ok && TryParseDecimal("Price", row, out price);
+                                if (row.Table.Columns.Contains("Price"))
+                                    ok = ok && TryParseDecimal("Price", row, out price);
 
                                 // The whole row text serves as the trade identifier, since this
                                 // layout has no trade number.
-                                statement.Add(new Statement.Trade(instrument, tradedate, qty, price, decimal.Zero, "", content));
+                                if (ok)
+                                    statement.Add(new Statement.Trade(instrument, tradedate, qty, price, decimal.Zero, "", content));
+                                else
+                                    _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}", content), MessageType.Warning);
                             }
                         }
                     }
