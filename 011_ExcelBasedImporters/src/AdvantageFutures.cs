@@ -94,7 +94,7 @@ namespace ExcelBasedImporters
             {
                 var line = ExcelReader.RowToString(iRow, false);
                 // Skips rows that are empty or whose second column is blank.
-                if (string.IsNullOrEmpty(line) || string.IsNullOrWhiteSpace((string) iRow[1])) // just some rows are missing.
+                if (string.IsNullOrEmpty(line) || string.IsNullOrWhiteSpace(Convert.ToString(iRow[1]))) // just some rows are missing.
                 {
                     continue;
                 }

@@ -74,7 +74,7 @@ namespace ExcelBasedImporters
                 bool valid = true;
 
                 string rowS = ExcelReader.RowToString(row, false);
-                if (string.IsNullOrWhiteSpace(rowS) || string.IsNullOrWhiteSpace((string)row[5]))
+                if (string.IsNullOrWhiteSpace(rowS) || string.IsNullOrWhiteSpace(Convert.ToString(row[5])))
                     continue;
 
                 try
