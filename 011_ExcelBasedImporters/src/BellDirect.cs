@@ -121,7 +121,7 @@ namespace ExcelBasedImporters
             {
                 // parsing the values
                 DateTime transactionDate = DateTime.Now;
-                // These parses are chained with &&, so once one fails, the later ones are never
+                // The required parses are chained with &&, so once one fails, the later ones are never
                 // called and their variables keep their initial values. If the date fails, status
                 // stays empty and the row is skipped by the status check below.
                 var success = true;
@@ -139,12 +139,12 @@ namespace ExcelBasedImporters
                 if (status.ToLower() != "completed")
                     continue;
 
-                success = success && TryParseString(ColumnNames.Description, row, out description, false);
+                TryParseString(ColumnNames.Description, row, out description, false);
                 success = success && TryParseString(ColumnNames.Code, row, out code, false);
                 success = success && TryParseString(ColumnNames.BuySell, row, out buySell, false);
-                success = success && TryParseString(ColumnNames.ContractDetails, row, out contractDetails, false);
+                TryParseString(ColumnNames.ContractDetails, row, out contractDetails, false);
 
-                success = success && TryParseString(ColumnNames.OrderID, row, out reference, false);
+                TryParseString(ColumnNames.OrderID, row, out reference, false);
                 decimal qtyFilled = 0;
                 decimal price = 0;
                 decimal brokerage = 0;
@@ -154,8 +154,11 @@ namespace ExcelBasedImporters
                 success = success && TryParseDecimal(ColumnNames.QtyFilled, row, out qtyFilled);
                 success = success && TryParseDecimal(ColumnNames.AverageTransactedPrice, row, out price);
                 success = success && TryParseDecimal(ColumnNames.Brokerage, row, out brokerage);
-                success = success && TryParseDecimal(ColumnNames.GST, row, out gst);
+                TryParseDecimal(ColumnNames.GST, row, out gst);
                 TryParseDecimal(ColumnNames.ASXClearFee, row, out asxClear);
+
+                if (!success)
+                    continue;
 
                 // Sells are stored as negative quantities. For example, a sell of 500 becomes
                 // -500.
