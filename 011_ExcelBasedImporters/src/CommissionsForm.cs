@@ -153,8 +153,8 @@ namespace ExcelBasedImporters
             this.colCommission});
             this.gridView1.GridControl = this.gridControl1;
             this.gridView1.Name = "gridView1";
-            this.gridView1.OptionsBehavior.AllowAddRows = DefaultBoolean.True;
-            this.gridView1.OptionsBehavior.AllowDeleteRows = DefaultBoolean.True;
+            this.gridView1.OptionsBehavior.AllowAddRows = DefaultBoolean.False;
+            this.gridView1.OptionsBehavior.AllowDeleteRows = DefaultBoolean.False;
             this.gridView1.OptionsCustomization.AllowFilter = false;
             this.gridView1.OptionsCustomization.AllowGroup = false;
             // 
