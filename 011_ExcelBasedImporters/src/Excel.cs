@@ -202,7 +202,10 @@ namespace ExcelBasedImporters
                     TryParseDate(ColumnNames.ExpirationDate, row, out expDt);
 
                     decimal conversionRate = 1.0m;
-                    TryParseDecimal(ColumnNames.ConversionRate, row, out conversionRate);
+                    if (!TryParseDecimal(ColumnNames.ConversionRate, row, out conversionRate))
+                    {
+                        conversionRate = 1.0m;
+                    }
 
                     // The ticker is passed as both the symbol and the description.
                     var tr = new Trade((DateTime)date, ticker,
@@ -268,6 +271,11 @@ namespace ExcelBasedImporters
         {
             foreach (DataRow row in table.Rows)
             {
+                // Rows that are entirely blank, as at the end of a sheet, are skipped.
+                if (string.IsNullOrWhiteSpace(PriraTor.Plugin.Utils.ExcelReader.RowToString(row, true)))
+                {
+                    continue;
+                }
                 DateTime date = DateTime.Now;
                 TryParseDate(ColumnNames.Date, row, out date);
                 decimal value = 0;
@@ -275,7 +283,7 @@ namespace ExcelBasedImporters
                 CashTransactionType type = CashTransactionType.Other;
                 // The type text is matched in lower case with spaces removed, so "Interest Paid"
                 // matches "interestpaid". Text that matches no case keeps the type Other.
-                switch (((string)row[ColumnNames.TransactionType]).ToLower().Replace(" ", ""))
+                switch (row[ColumnNames.TransactionType].ToString().ToLower().Replace(" ", ""))
                 {
                     case "deposit":
                         type = CashTransactionType.Deposit;
@@ -315,7 +323,10 @@ namespace ExcelBasedImporters
                 TryParseString(ColumnNames.Currency, row, out currency);
 
                 decimal conversionRate = 1.0m;
-                TryParseDecimal(ColumnNames.ConversionRate, row, out conversionRate);
+                if (!TryParseDecimal(ColumnNames.ConversionRate, row, out conversionRate))
+                {
+                    conversionRate = 1.0m;
+                }
 
                 string description = string.Empty;
                 TryParseString(ColumnNames.Description, row, out description);

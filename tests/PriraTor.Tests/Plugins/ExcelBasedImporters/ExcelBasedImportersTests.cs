@@ -139,6 +139,20 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void ExcelTemplateCashRowWithoutTypeIsOtherAndBlankRowsAreSkipped()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.Excel(), ".xlsx", Xlsx(("Cash Transactions", new[]
+            {
+                new object[] { "Date", "Value", "Description", "Currency", "Conversion Rate", "Transaction Type" },
+                new object[] { "03/01/2021", 1000, "Wire in", "USD", 2, "Deposit" },
+                new object[] { "03/02/2021", -5, "Fee", "USD" },
+                new object[] { },
+            }))));
+            // The second row has no rate and no type: rate 1 and type Other.
+            Assert.Equal(new[] { $"{CashTransactionType.Deposit} 1000 2", $"{CashTransactionType.Other} -5 1" }, statement.CashTransactions.Select(c => $"{c.TransactionType} {N(c.Value)} {N(c.ConversionRate.Value)}"));
+        }
+
+        [Fact]
         public void ExcelTemplateSpreadsheetXmlEquitySheetGivesTotalEquity()
         {
             var statement = Assert.Single(Parse(new ExcelBasedImporters.Excel(), ".xml", Text(
