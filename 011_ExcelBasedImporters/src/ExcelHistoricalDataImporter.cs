@@ -83,8 +83,7 @@ namespace ExcelBasedImporters
                 if (_Storage != null)
                 {
                     List<HistoricalPrice> prices = null;
-                    // A ticker that is not in the cache publishes nothing at all, with no status
-                    // message.
+                    // A ticker that is not in the cache ends the request with a failure status.
                     if (_Storage.Cache.TryGetValue(instrument.Ticker, out prices))
                     {
                         // Prices are published oldest first, and only the newest bar is flagged
@@ -101,6 +100,14 @@ namespace ExcelBasedImporters
                             _Channels.PublishHistorical(p);
                         }
                     }
+                    else
+                    {
+                        throw new KeyNotFoundException($"No prices loaded for {instrument.Ticker}");
+                    }
+                }
+                else
+                {
+                    throw new InvalidOperationException("No prices loaded");
                 }
             }
             catch (Exception ex)
@@ -156,6 +163,9 @@ namespace ExcelBasedImporters
 
             // Cancelling leaves the cache from the previous load unchanged.
             if (fileNames == null) { return; }
+
+            // A new selection replaces the cache from the previous load.
+            _Storage = null;
 
             foreach (var name in fileNames)
             {
@@ -231,15 +241,12 @@ namespace ExcelBasedImporters
         private void ProcessDataTable(DataTable dataTable)
         {
             var now = DateTime.Now;
-            // Data loaded within the last 20 seconds is kept and not parsed again. As a result,
-            // when several files or sheets are picked together, only the first valid table is
-            // loaded, and a second command sent within 20 seconds reuses the same cache.
-            if (_Storage != null && now - _Storage.ImportDate < TimeSpan.FromSeconds(20))
+            // Every table of one selection is added to the same cache, which Download2 clears
+            // before each new selection.
+            if (_Storage == null)
             {
-                return;
+                _Storage = new LastLoadedData { ImportDate = now };
             }
-            // A fresh cache replaces the old one, so tickers from the previous load are dropped.
-            _Storage = new LastLoadedData();
 
             if (ColumnsAreOK(dataTable))
             {
@@ -286,11 +293,14 @@ namespace ExcelBasedImporters
                         }
                         // Volume defaults to 0 when its cell does not parse.
                         var vol = 0.0m;
-                        Utils.TryParseDecimal(ColumnNames.Volume, row, _Culture, out vol);
+                        if (dataTable.Columns.Contains(ColumnNames.Volume))
+                        {
+                            Utils.TryParseDecimal(ColumnNames.Volume, row, _Culture, out vol);
+                        }
 
                         // Cells holding only a date parse as midnight. They are moved to 18:00 on
                         // the same day, while bars that carry a real time keep it.
-                        if (date.Hour == 0)
+                        if (date.TimeOfDay == TimeSpan.Zero)
                         {
                             date = date.AddHours(18);
                         }
@@ -313,8 +323,8 @@ namespace ExcelBasedImporters
         }
 
         /// <summary>
-        /// Every column is required, including Volume, even though a missing Volume is logged only
-        /// as a warning. Date can be replaced by DateTime.
+        /// Every column is required except Volume, whose absence is logged only as a warning.
+        /// Date can be replaced by DateTime.
         /// </summary>
         private bool ColumnsAreOK(DataTable table)
         {
@@ -329,7 +339,7 @@ namespace ExcelBasedImporters
             if (!CheckColumn(ColumnNames.Close, table, MessageType.Error)) { return false; }
             if (!CheckColumn(ColumnNames.High, table, MessageType.Error)) { return false; }
             if (!CheckColumn(ColumnNames.Low, table, MessageType.Error)) { return false; }
-            if (!CheckColumn(ColumnNames.Volume, table, MessageType.Warning)) { return false; }
+            CheckColumn(ColumnNames.Volume, table, MessageType.Warning);
 
             return true;
         }

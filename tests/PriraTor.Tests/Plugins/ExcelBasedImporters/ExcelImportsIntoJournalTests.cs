@@ -131,6 +131,21 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void ExcelPriceHistoryWithoutVolumeIsPublishedAndABarAfterMidnightKeepsItsTime()
+        {
+            var services = new PluginServices();
+            IDataFeedPlugin plugin = new ExcelHistoricalDataImporter();
+            plugin.Initialize(services.Context(), services);
+            var path = Pick("Ticker,DateTime,Open,High,Low,Close\r\nXLH,12/01/2025 00:30:00,10,11,9,10.5\r\nXLH,12/02/2025,10.5,12,10,11.5\r\n");
+
+            services.DownloadElements.OnNext(new DownloadCommand { Instrument = new Instrument { ID = 7, Ticker = "XLH" }, BarSize = BarSize.EndOfDay });
+            File.Delete(path);
+
+            Assert.Equal(new[] { new DateTime(2025, 12, 1, 0, 30, 0), new DateTime(2025, 12, 2, 18, 0, 0) }, services.Prices.Select(p => p.Date));
+            Assert.Equal(new decimal?[] { 0m, 0m }, services.Prices.Select(p => p.Volume));
+        }
+
+        [Fact]
         public void ExcelPriceHistoryNamesAMissingColumnAndPublishesNothing()
         {
             var services = new PluginServices();
