@@ -910,17 +910,17 @@ namespace ExcelBasedImporters
 
         /// <summary>
         /// Repeated header names get a numeric suffix, e.g. a second "Price" becomes "Price_1" and
-        /// a third "Price_2". Lookup is by the untrimmed name.
+        /// a third "Price_2". Lookup is by the name with leading white space removed.
         /// </summary>
         public static void AddColumnHandleDuplicate(DataTable table, string columnName)
         {
             string modified = columnName.TrimStart(new char[0]);
-            var col = table.Columns[columnName];
+            var col = table.Columns[modified];
             int i = 1;
 
             while (col != null)
             {
-                modified = string.Format("{0}_{1}", columnName, i);
+                modified = string.Format("{0}_{1}", columnName.TrimStart(new char[0]), i);
                 col = table.Columns[modified];
                 i++;
             }
