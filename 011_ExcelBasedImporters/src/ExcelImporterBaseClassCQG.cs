@@ -42,6 +42,7 @@ namespace ExcelBasedImporters
             var inputNames = table.Rows.Cast<DataRow>().Select(x => (string)x[symbolColumnName]).Distinct().ToArray();
 
             var dataMissingCandidates = new List<ContractDefinition>();
+            var missingByName = new Dictionary<string, ContractDefinition>();
             // Names are cleaned before matching, so two raw symbols that clean to the same ticker
             // share one result entry.
             foreach (var name in inputNames.Select(x => CleanupTicker(x)))
@@ -76,6 +77,7 @@ namespace ExcelBasedImporters
                                 continue;
                             }
                             dataMissingCandidates.Add(contract);
+                            missingByName[name] = contract;
                         }
                         else
                         {
@@ -93,7 +95,9 @@ namespace ExcelBasedImporters
 
                         // An unknown underlying with no stored instrument gets a bare definition
                         // carrying only the symbol, for the user to complete.
-                        dataMissingCandidates.Add(new ContractDefinition() { Symbol = underlying });
+                        var candidate = new ContractDefinition() { Symbol = underlying };
+                        dataMissingCandidates.Add(candidate);
+                        missingByName[name] = candidate;
                     }
                 }
             }
@@ -110,9 +114,8 @@ namespace ExcelBasedImporters
                         dialog.DataSource = dataMissingCandidates;
                         if (dialog.ShowDialog() == DialogResult.OK)
                         {
-                            // These are keyed by underlying symbol, not by the cleaned name used
-                            // for the other entries.
-                            dataMissingCandidates.ForEach(x => { result[x.Symbol] = x; });
+                            // These are keyed by the cleaned name, like the other entries.
+                            foreach (var kv in missingByName) { result[kv.Key] = kv.Value; }
                         }
                     }
                 });
