@@ -315,9 +315,14 @@ namespace ExcelBasedImporters
                 success &= TryParseDecimal(ColumnNamesST4.PNET, row, out cTotoalNetInCurrency);
             }
 
-            // The transaction is added whether or not parsing succeeded, and with amount 0 when
-            // PNET was not read. A positive amount is typed as deposit/withdrawal, while zero or a
-            // negative amount is typed as interest payable.
+            // The transaction is added only when parsing succeeded. A positive amount is typed as
+            // deposit/withdrawal, while zero or a negative amount is typed as interest payable.
+            if (!success)
+            {
+                _ImportContext.FeedbackService.AddStatusText("Parse error! Line:", MessageType.Error);
+                _ImportContext.FeedbackService.AddStatusText(Utils.RowToString(row), MessageType.Error);
+                return;
+            }
             Statement.CashTransaction cashTransaction = new Statement.CashTransaction(
                     tDate,
                     cTotoalNetInCurrency,
