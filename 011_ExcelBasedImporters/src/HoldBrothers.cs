@@ -68,10 +68,10 @@ namespace ExcelBasedImporters
                     decimal commissions;
                     // The fee columns are optional. A failed TryParse leaves the value at 0 and
                     // does not reject the row.
-                    decimal.TryParse((string)row[ColumnNames.SEC], System.Globalization.NumberStyles.Currency, _Culture, out sec);
-                    decimal.TryParse((string)row[ColumnNames.NASD], System.Globalization.NumberStyles.Currency, _Culture, out nasd);
-                    decimal.TryParse((string)row[ColumnNames.NYSE], System.Globalization.NumberStyles.Currency, _Culture, out nyse);
-                    decimal.TryParse((string)row[ColumnNames.Comm], System.Globalization.NumberStyles.Currency, _Culture, out commissions);
+                    decimal.TryParse(row[ColumnNames.SEC] as string, System.Globalization.NumberStyles.Currency, _Culture, out sec);
+                    decimal.TryParse(row[ColumnNames.NASD] as string, System.Globalization.NumberStyles.Currency, _Culture, out nasd);
+                    decimal.TryParse(row[ColumnNames.NYSE] as string, System.Globalization.NumberStyles.Currency, _Culture, out nyse);
+                    decimal.TryParse(row[ColumnNames.Comm] as string, System.Globalization.NumberStyles.Currency, _Culture, out commissions);
 
                     if (quan.ToLower() == "s")
                         quantity *= -1;
