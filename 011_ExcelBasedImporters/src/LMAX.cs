@@ -61,9 +61,8 @@ namespace ExcelBasedImporters
             foreach (DataRow row in table.Rows)
             {
                 string content = ExcelReader.RowToString(row, false);
-                // Rows with an empty second column are skipped; a non-string cell there throws
-                // InvalidCastException, which escapes the row's try.
-                if (!string.IsNullOrEmpty(content) && !string.IsNullOrWhiteSpace((string)row[1]))
+                // Rows with an empty second column are skipped.
+                if (!string.IsNullOrEmpty(content) && !string.IsNullOrWhiteSpace(Convert.ToString(row[1])))
                     try
                     {
                         bool ok = true;
@@ -93,9 +92,8 @@ namespace ExcelBasedImporters
                             TryParseDecimal(ColumnNames.Averagefillprice, row, out averagefillprice) &&
                             TryParseDecimal(ColumnNames.Tradedvalue, row, out tradedvalue);
 
-                        // The rate candidate is queued before the ok check, so it is added even
-                        // for rows that fail to parse.
-                        if (baseCurrency != currency)
+                        // The rate candidate is queued only for rows that parse.
+                        if (ok && baseCurrency != currency)
                             statement.AddConversionRateDownloadCandidate(currency, orderdate);
 
 
