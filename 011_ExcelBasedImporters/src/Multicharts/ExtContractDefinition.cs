@@ -42,7 +42,9 @@ namespace ExcelBasedImporters.Multicharts
             var stream = assembly.GetManifestResourceStream("ExcelBasedImporters.Multicharts.Symbols_CQG.csv");
             var dataSource = new List<ExtendedContractDefinition>();
 
-            CSVReader csv = new CSVReader(new StreamReader(stream));
+            using (var reader = new StreamReader(stream))
+            {
+            CSVReader csv = new CSVReader(reader);
             csv.ListSeparator = ",";
             // Skips the header row.
             csv.ReadRow();
@@ -68,6 +70,7 @@ namespace ExcelBasedImporters.Multicharts
                         Multiplier = !String.IsNullOrWhiteSpace(row[5]) ? (decimal?)decimal.Parse(row[5], _Culture) : null
                     });                       
                 }
+            }
             }
 
             return dataSource.ToArray();
