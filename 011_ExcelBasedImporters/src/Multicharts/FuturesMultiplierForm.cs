@@ -47,7 +47,7 @@ namespace ExcelBasedImporters.Multicharts
             foreach (var culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
             {
                 try {
-                    var region = new RegionInfo(culture.LCID);
+                    var region = new RegionInfo(culture.Name);
 
                     if (!isoCurrency.Contains(region.ISOCurrencySymbol))
                     {
