@@ -39,7 +39,7 @@ namespace ExcelBasedImporters
 
             var result = new Dictionary<string, ContractDefinition>();
 
-            var inputNames = table.Rows.Cast<DataRow>().Select(x => (string)x[symbolColumnName]).Distinct().ToArray();
+            var inputNames = table.Rows.Cast<DataRow>().Select(x => System.Convert.ToString(x[symbolColumnName])).Distinct().ToArray();
 
             var dataMissingCandidates = new List<ContractDefinition>();
             var missingByName = new Dictionary<string, ContractDefinition>();

@@ -248,10 +248,11 @@ namespace ExcelBasedImporters.Multicharts
             // Setup Definitions - Precheck Unknown Contracts
             var result = new Dictionary<string, ContractDefinition>();
 
-            // Every Instrument cell must be text. This cast runs on all rows, not only filled
-            // ones, and outside any catch.
-            var tickersInLog = table.Rows.Cast<DataRow>().Select(x => (string)x[ColumnNames.Instrument]).Distinct().ToArray();
+            // Instrument cells that are not text are skipped. This runs on all rows, not only
+            // filled ones, and outside any catch.
+            var tickersInLog = table.Rows.Cast<DataRow>().Select(x => x[ColumnNames.Instrument] as string).Distinct().ToArray();
             var dataMissingCandidates = new List<ContractDefinition>();
+            var missingTickers = new List<string>();
 
             foreach (var ticker in tickersInLog)
             {
@@ -289,6 +290,7 @@ namespace ExcelBasedImporters.Multicharts
                             // This is the cached object, so values entered in the dialog also
                             // persist in _Contracts.
                             dataMissingCandidates.Add(definition);
+                            missingTickers.Add(ticker);
                         }
 
                         continue;
@@ -311,6 +313,7 @@ namespace ExcelBasedImporters.Multicharts
                 {
                     // Only the symbol is known. Description, multiplier and currency come from the
                     // user.
+                    missingTickers.Add(ticker);
                     dataMissingCandidates.Add(new ContractDefinition()
                     {
                         Symbol = underlying
@@ -326,12 +329,12 @@ namespace ExcelBasedImporters.Multicharts
                     {
                         form.DataSource = dataMissingCandidates;                      
 
-                        // Entries are added only on OK and are keyed by Symbol. On Cancel those
+                        // Entries are added only on OK and are keyed by ticker. On Cancel those
                         // tickers stay unresolved and their rows log "Unknown ticker". Entered
                         // values are not checked here.
                         if (form.ShowDialog() == DialogResult.OK)
                         {
-                            dataMissingCandidates.ForEach(x => result[x.Symbol] = x);
+                            for (int i = 0; i < dataMissingCandidates.Count; i++) result[missingTickers[i]] = dataMissingCandidates[i];
                         }
                     }
                 });

@@ -515,6 +515,14 @@ namespace PriraTor.Tests.Plugins
             "03/01/2021,09:30:00,EPH21,Buy,1,Filled,3840,A1,1\r\n03/01/2021,09:45:00,EPH21,Sell,1,Cancelled,3860,A1,2\r\n03/01/2021,10:00:00,EPH21,Sell,1,Filled,3850.25,A1,3\r\n"));
 
         [Fact]
+        public void MultiChartsXlsxRowWithoutInstrumentDoesNotStopTheImport() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19" }, Lines(Assert.Single(Parse(new ExcelBasedImporters.Multicharts.MultiChartsImporter(), ".xlsx", Xlsx(("Orders", new[]
+        {
+            new object[] { "Generated", "Filled\\Canceled", "Action", "Qty Filled", "State", "Filled", "Account", "Broker Order ID", "Instrument" },
+            new object[] { "03/01/2021", "09:30:00", "Buy", 1, "Filled", 3840, "A1", "1", "EPH21" },
+            new object[] { "03/01/2021", "09:45:00", "Sell", 0, "Cancelled", 0, "A1", "2" },
+        }))))));
+
+        [Fact]
         public void SierraCqgFillsGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 2 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -2 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.SierraCQG(),
             "ActivityType,DateTime,Symbol,ServiceOrderID,BuySell,OrderStatus,FilledQuantity,FillPrice\r\n" +
             "Fill,2021-03-01 09:30:00,F.US.EPH21,1,Buy,Filled,2,3840\r\nOrder,2021-03-01 09:40:00,F.US.EPH21,2,Sell,Canceled,2,\r\nFill,2021-03-01 10:00:00,F.US.EPH21,3,Sell,Filled,2,3850.25\r\n"));
