@@ -71,11 +71,12 @@ namespace ExcelBasedImporters
 
         protected async Task<RequestsResponses.FuturesMultiplierService.FuturesContractResponse> DownloadContractInfo(string ticker)
         {
-            var response = await _HttpClient.PostAsJsonAsync("api/FuturesContract/Contract", new RequestsResponses.FuturesMultiplierService.FuturesContractWithIntExpirationDateRequest()
+            using (var response = await _HttpClient.PostAsJsonAsync("api/FuturesContract/Contract", new RequestsResponses.FuturesMultiplierService.FuturesContractWithIntExpirationDateRequest()
             {
                 Ticker = ticker,
                 BrokerageFirm = GetBrokerOnlineName(),
-            });
+            }))
+            {
             // Any status other than 200 gives null instead of an exception. Network failures still
             // throw.
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -84,12 +85,13 @@ namespace ExcelBasedImporters
             }
 
             return null;
+            }
         }
 
         protected async Task<RequestsResponses.FuturesMultiplierService.FuturesContractResponse> DownloadContractInfo(string ticker, string description, string currency, int year, int month)
         {
             // Uses the same request type as the ticker-only call, filling the extra fields.
-            var response = await _HttpClient.PostAsJsonAsync("api/FuturesContract/ContractWithIntExpDate", new RequestsResponses.FuturesMultiplierService.FuturesContractWithIntExpirationDateRequest()
+            using (var response = await _HttpClient.PostAsJsonAsync("api/FuturesContract/ContractWithIntExpDate", new RequestsResponses.FuturesMultiplierService.FuturesContractWithIntExpirationDateRequest()
             {
                 Ticker = ticker,
                 Description = description,
@@ -97,13 +99,15 @@ namespace ExcelBasedImporters
                 Year = year,
                 Month = month,
                 BrokerageFirm = GetBrokerOnlineName(),
-            });
+            }))
+            {
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 return await response.Content.ReadAsAsync<RequestsResponses.FuturesMultiplierService.FuturesContractResponse>();
             }
 
             return null;
+            }
         }
     }
 }

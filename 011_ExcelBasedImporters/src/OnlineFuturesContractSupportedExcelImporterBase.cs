@@ -85,7 +85,7 @@ namespace ExcelBasedImporters
 
         private async Task<FuturesContractResponse> DownloadContractInfo(string ticker, string description, string currency, int year, int month)
         {
-            HttpResponseMessage response = await _HttpClient.PostAsJsonAsync("api/FuturesContract/ContractWithIntExpDate", new FuturesContractWithIntExpirationDateRequest()
+            using (HttpResponseMessage response = await _HttpClient.PostAsJsonAsync("api/FuturesContract/ContractWithIntExpDate", new FuturesContractWithIntExpirationDateRequest()
             {
                 Ticker = ticker,
                 Description = description,
@@ -93,13 +93,15 @@ namespace ExcelBasedImporters
                 Year = year,
                 Month = month,
                 BrokerageFirm = ImportModuleName()
-            });
+            }))
+            {
             // Any status other than 200 counts as unknown and leads to the local fallback.
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 return await response.Content.ReadAsAsync<FuturesContractResponse>();
             }
             return null;
+            }
         }
     }
 }
