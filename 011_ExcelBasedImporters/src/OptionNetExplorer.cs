@@ -158,9 +158,9 @@ namespace ExcelBasedImporters
                                 optionType = PriraTor.Common.OptionType.Put;
                             }
 
-                            // Parsed with the current culture; a comma-decimal locale would
-                            // misread strikes like "102.5".
-                            decimal strike = decimal.Parse(f.Groups["strike"].Value);
+                            // Parsed with the invariant culture so strikes like "102.5" read
+                            // the same in every locale.
+                            decimal strike = decimal.Parse(f.Groups["strike"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
                             // Options are fixed to USD with a multiplier of 100.
                             var inst = _ImportContext.DatabaseService.EnsureInstrument(expiration,
