@@ -172,7 +172,7 @@ namespace ExcelBasedImporters
                                 opttype = m.Groups["pc"].Value == "PUT" ? OptionType.Put : OptionType.Call;
                                 int monthInt = DateTime.ParseExact(month, "MMM", _UsCulture).Month;
                                 int yearInt = 2000 + int.Parse(yearStr);
-                                strike = decimal.Parse(m.Groups["strike"].Value);
+                                strike = decimal.Parse(m.Groups["strike"].Value, _UsCulture);
                                 // The expiry is derived from the month and year only, since the
                                 // symbol carries no day.
                                 expiry = PriraTor.Plugin.Import.Utils.GetExpirationDateUsOption(new DateTime(yearInt, monthInt, 1));
@@ -284,7 +284,7 @@ namespace ExcelBasedImporters
                                 DateTime expiry = DateTime.ParseExact(m.Groups["expiry"].Value, "yyyyMMdd", _UsCulture);
                                 OptionType op = OptionType.Call;
                                 if (m.Groups["pc"].Value == "P") op = OptionType.Put;
-                                decimal strike = decimal.Parse(m.Groups["strike"].Value);
+                                decimal strike = decimal.Parse(m.Groups["strike"].Value, _UsCulture);
                                 string ticker = PriraTor.Plugin.Import.Utils.GetOptionCode(underlyingSymbol, expiry, op, strike);
 
                                 // The multiplier is fixed at 100 here because no principal amount

@@ -6,6 +6,7 @@ using PriraTor.Plugin.Model;
 using PriraTor.Common;
 using PriraTor.Plugin.Utils;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using PriraTor.Common.Feedback;
 using PriraTor.Plugin.Import;
 
@@ -117,7 +118,7 @@ namespace ExcelBasedImporters
                         {
                             var underlying = m.Groups["ticker"].Value;
                             var expirationDate = PriraTor.Plugin.Import.Utils.GetExpirationDateUsOption(new DateTime(2000 + int.Parse(m.Groups["year"].Value), _MonthCodes[m.Groups["month"].Value.ToUpper()], 1));
-                            var strike = decimal.Parse(m.Groups["strike"].Value);
+                            var strike = decimal.Parse(m.Groups["strike"].Value, CultureInfo.InvariantCulture);
                             // Any put/call word starting with "c" is a call; everything else is a
                             // put.
                             var pc = m.Groups["pc"].Value.ToLower().StartsWith("c") ? OptionType.Call : OptionType.Put;
@@ -154,7 +155,7 @@ namespace ExcelBasedImporters
                             date,
                             Quantity,
                             Price,
-                            Commission,
+                            Commission + RegFees,
                             "",
                             row);
 

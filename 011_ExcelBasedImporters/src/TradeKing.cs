@@ -176,7 +176,7 @@ namespace ExcelBasedImporters
                             // description is not used.
                             DateTime expirationDate = DateTime.ParseExact(match.Groups["month"].Value + " " + match.Groups["day"].Value + " " + match.Groups["year"].Value, new[] { "MMM d yy", "MMM d yyyy" }, _Culture, System.Globalization.DateTimeStyles.None);
 
-                            strikePrice = decimal.Parse(match.Groups["strike"].Value);
+                            strikePrice = decimal.Parse(match.Groups["strike"].Value, _Culture);
                             pc = match.Groups["pc"].Value.ToLower().StartsWith("c") ? OptionType.Call : OptionType.Put;
 
                             string tdproid = Utils.Create2010OptionSymbologyTicker(underlyingSymbol, expirationDate, pc, strikePrice);

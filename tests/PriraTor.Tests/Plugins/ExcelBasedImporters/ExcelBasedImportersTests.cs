@@ -399,7 +399,7 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
-        public void OptionsXpressSellsAreNegativeAndOptionsTakeTheirExpiry() => Assert.Equal(new[] { "AAPL Stock 100 120.5 8.95 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 9.95 2021-03-02 10:05 2021-03-19" }, Csv(new OptionsExpress(),
+        public void OptionsXpressSellsAreNegativeAndOptionsTakeTheirExpiry() => Assert.Equal(new[] { "AAPL Stock 100 120.5 8.95 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 9.97 2021-03-02 10:05 2021-03-19" }, Csv(new OptionsExpress(),
             "Execution Date,Order Number,Action Description,Quantity,Description,Price,Commission,Reg Fees,Total Cost\r\n" +
             "03/01/2021 09:30,1,Buy,100,AAPL - APPLE INC,120.50,8.95,0,12058.95\r\n03/02/2021 10:05,2,Sell to Open,2,AAPL Mar21 130 Call,3.10,9.95,0.02,610.03\r\n"));
 
