@@ -240,12 +240,11 @@ namespace ExcelBasedImporters.QTrade
                                 int.TryParse(match.Groups["month"].Value, out month);
                                 int.TryParse(match.Groups["day"].Value, out day);
 
-                                // The two-digit year from the option description is offset into
-                                // the 2000s. For example, "6/17/22" gives 2022-06-17. A four-digit
-                                // year would land beyond 3000, and a month or day out of range
-                                // throws here. Either way the row is reported as unparsable by the
-                                // catch below.
-                                DateTime expiryD = new DateTime(2000 + year, month, day);
+                                // A two-digit year from the option description is offset into
+                                // the 2000s. For example, "6/17/22" gives 2022-06-17, and
+                                // "6/17/2022" the same. A month or day out of range throws here,
+                                // and the row is reported as unparsable by the catch below.
+                                DateTime expiryD = new DateTime(year < 100 ? 2000 + year : year, month, day);
                                 // The rate is recorded on the statement for this exact entry time,
                                 // so the trade can be converted to the base currency.
                                 statement.SetCurrencyRate(entrytDate, transactionsCurrency, currencyRate);
@@ -287,7 +286,7 @@ namespace ExcelBasedImporters.QTrade
                                 int.TryParse(match.Groups["year"].Value, out year);
                                 int.TryParse(match.Groups["month"].Value, out month);
                                 int.TryParse(match.Groups["day"].Value, out day);
-                                DateTime expiryD = new DateTime(2000 + year, month, day);
+                                DateTime expiryD = new DateTime(year < 100 ? 2000 + year : year, month, day);
                                 // Expiry rows may arrive without a symbol. A ticker is then built
                                 // from the description, so the row can still pair with the earlier
                                 // option trade.
@@ -346,10 +345,10 @@ namespace ExcelBasedImporters.QTrade
                         if (action == Constants.INTEREST)
                         {
                             cashTransactionType = CashTransactionType.CreditInterest;
-                            // INTEREST rows default to credit interest. A positive net amount
+                            // INTEREST rows default to credit interest. A negative net amount
                             // switches the type to debit interest, so the sign in the sheet
                             // decides the type.
-                            if (netAmount > 0)
+                            if (netAmount < 0)
                             {
                                 cashTransactionType = CashTransactionType.DebitInterest;
                             }
@@ -515,7 +514,7 @@ namespace ExcelBasedImporters.QTrade
                     int.TryParse(match.Groups["month"].Value, out month);
                     int.TryParse(match.Groups["day"].Value, out day);
 
-                    DateTime expiryD = new DateTime(2000 + year, month, day);
+                    DateTime expiryD = new DateTime(year < 100 ? 2000 + year : year, month, day);
                     statement.SetCurrencyRate(el.Entry, transactionsCurrency, currencyRate);
                     // Multiplying by minus one after Math.Abs forces the commission to be a cost.
                     // For example, both 9.99 and -9.99 become -9.99.

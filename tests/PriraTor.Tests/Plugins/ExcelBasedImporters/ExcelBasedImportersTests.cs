@@ -510,6 +510,16 @@ namespace PriraTor.Tests.Plugins
             "03/02/2021,03/04/2021,SELL,-2,AAPL,CALL 100 AAPL 03/19/21 130,3.10,9.95,610.05\r\n03/01/2021,03/03/2021,BUY,100,RY,ROYAL BANK,120.50,6.95,-12056.95\r\n"));
 
         [Fact]
+        public void QTradeFourDigitExpiryYearAndInterestReceivedByItsSign()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.QTrade.QTradeImporter(), ".csv", Text(
+                "Entry Date,Sett. Date,Action,Quantity,Symbol,Description,Price,Commission,Net Amount\r\n" +
+                "03/05/2021,03/05/2021,INTEREST,,,CREDIT INTEREST,,,1.25\r\n03/02/2021,03/04/2021,SELL,-2,AAPL,CALL 100 AAPL 03/19/2021 130,3.10,9.95,610.05\r\n")));
+            Assert.Equal(new[] { "AAPL Option -2 3.1 9.95 2021-03-02 10:00 2021-03-19" }, Lines(statement));
+            Assert.Equal(CashTransactionType.InterestReceived, Assert.Single(statement.CashTransactions).TransactionType);
+        }
+
+        [Fact]
         public void MultiChartsFilledOrdersGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.MultiChartsImporter(),
             "Generated,Filled\\Canceled,Instrument,Action,Qty Filled,State,Filled,Account,Broker Order ID\r\n" +
             "03/01/2021,09:30:00,EPH21,Buy,1,Filled,3840,A1,1\r\n03/01/2021,09:45:00,EPH21,Sell,1,Cancelled,3860,A1,2\r\n03/01/2021,10:00:00,EPH21,Sell,1,Filled,3850.25,A1,3\r\n"));
