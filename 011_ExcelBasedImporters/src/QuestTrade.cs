@@ -181,7 +181,7 @@ namespace ExcelBasedImporters
                         }
 
                         Statement.Trade trade = new Statement.Trade(date, symbol, description,
-                        quantity, multiplier, price, currency, InstrumentType.Option, "", commission, "",
+                        quantity, multiplier, price, currency, InstrumentType.Option, "", currencyRate * commission, "",
                         expDate, type, strike, row);
 
                         statement.Trades.Add(trade);
@@ -194,8 +194,8 @@ namespace ExcelBasedImporters
                             continue;
                         }
 
-                        // Stock commission is converted by the currency rate here, while option
-                        // commission above is passed unconverted.
+                        // Stock commission, like option commission above, is converted by the
+                        // currency rate into the base currency.
                         if (activityType == ActivityType.Trades)
                         {
                             Statement.Trade trade = new Statement.Trade(date, symbol, description,
