@@ -52,6 +52,9 @@ namespace ExcelBasedImporters
             if (!Utils.CheckColumn(ColumnNames.side, table, MessageType.Error, _ImportContext))
             { return false; }
 
+            if (!Utils.CheckColumn(ColumnNames.quantity, table, MessageType.Error, _ImportContext))
+            { return false; }
+
             if (!Utils.CheckColumn(ColumnNames.price, table, MessageType.Error, _ImportContext))
             { return false; }
 
@@ -72,7 +75,7 @@ namespace ExcelBasedImporters
             {
                 string row = dataRow.RowToString(false);
                 // Rows with an empty second column are skipped as non-order lines.
-                if (string.IsNullOrEmpty(row) || string.IsNullOrWhiteSpace((string)dataRow[1]))
+                if (string.IsNullOrEmpty(row) || string.IsNullOrWhiteSpace(Convert.ToString(dataRow[1])))
                     continue;
 
                 try
