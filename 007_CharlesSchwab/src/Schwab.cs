@@ -147,8 +147,7 @@ namespace CharlesSchwab
             const int priority = 1;
 
             Statement statement = new Statement();
-            // Trades are priced in the database's base currency, while cash lines are always
-            // tagged "USD".
+            // Trades are priced in USD, like the cash lines.
             string baseCurrency = _Services.DatabaseService.GetBaseCurrency();
             statement.BaseCurrency = baseCurrency;
 
@@ -368,13 +367,13 @@ namespace CharlesSchwab
                             // Options use 100 as the multiplier, while stocks use the 1 set above.
                             const decimal contractSize = 100;
 
-                            trade = new Statement.Trade(date, ticker, description, quantity, contractSize, price, baseCurrency, instrumentType,
+                            trade = new Statement.Trade(date, ticker, description, quantity, contractSize, price, "USD", instrumentType,
                                                             "", fee, "", exp, optionType, strike, rowAsString);
                             trade.UnderlyingSymbol = underlying;
                         }
                         else
                         {                        
-                            trade = new Statement.Trade(date, ticker, description, quantity, multiplier, price, baseCurrency, 
+                            trade = new Statement.Trade(date, ticker, description, quantity, multiplier, price, "USD", 
                                 instrumentType, "", fee, "", rowAsString);
                         }
 

@@ -59,7 +59,7 @@ namespace ExcelBasedImporters
 
         protected override List<Statement> ProcessDataTable(DataTable table, bool xlsx)
         {
-            // rowNr is never incremented, so every cash transaction gets row number 1.
+            // rowNr is passed as the conversion rate of the USD cash entries, so each gets rate 1.
             int rowNr = 1;
             Statement statement = new Statement();
             string baseCurrency = _ImportContext.DatabaseService.GetBaseCurrency();
@@ -260,15 +260,15 @@ namespace ExcelBasedImporters
                             var outPutType = om.Groups["pc"].Value == "P" ? OptionType.Put : OptionType.Call;
 
                             // Options use a fixed contract multiplier of 100. Trades are priced in
-                            // the base currency, not USD.
-                            trade = new Statement.Trade(date, ticker, description, quantity, 100, price, baseCurrency,
+                            // USD, like the cash entries.
+                            trade = new Statement.Trade(date, ticker, description, quantity, 100, price, "USD",
                                 type, "", commission, "", xprDate, outPutType, outStrike, lineNumber);
 
                             trade.UnderlyingSymbol = underlyingSymbol;
                         }
                         else
                         {
-                            trade = new Statement.Trade(date, ticker, description, quantity, multiplier, price, baseCurrency,
+                            trade = new Statement.Trade(date, ticker, description, quantity, multiplier, price, "USD",
                                 type, "", commission, "", lineNumber);
                         }
 
