@@ -73,8 +73,8 @@ namespace ExcelBasedImporters.Scotia
                     success = success && TryParseString(ColumnNames.Type, row, out type, false);
                     success = success && TryParseDecimal(ColumnNames.SettlementAmount, row, out end);
                     // The settlement date is optional, and MinValue marks it as absent later on.
-                    TryParseDateFormat(ColumnNames.SettlementDate, row, "dd-MMM-YY", out settlementdate);
-                    success = success && TryParseDateFormat(ColumnNames.TransactionDate, row, "dd-MMM-YY", out tradedate);
+                    TryParseDateFormat(ColumnNames.SettlementDate, row, "dd-MMM-yy", out settlementdate);
+                    success = success && TryParseDateFormat(ColumnNames.TransactionDate, row, "dd-MMM-yy", out tradedate);
                     success = success && TryParseString(ColumnNames.CurrencyOfPrice, row, out product, false);
                     success = success && TryParseString(ColumnNames.Description, row, out description, false);
                     // A missing or unparsable rate falls back to 1, which below means no rate was
@@ -100,6 +100,11 @@ namespace ExcelBasedImporters.Scotia
 
                         decimal fee = 0;
                         success = success && TryParseDecimal(ColumnNames.Commissions, row, out fee);
+                        if (!success)
+                        {
+                            _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {rowText}", MessageType.Warning);
+                            continue;
+                        }
 
                         // Only the date is given, so times are made up to keep trades in order:
                         // the first trade of a symbol on a day gets 09:30, and each further one
@@ -156,6 +161,11 @@ namespace ExcelBasedImporters.Scotia
                     }
                     else if (type.ToLower() == "deposit" || type.ToLower().Contains("withdraw"))
                     {
+                        if (!success)
+                        {
+                            _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {rowText}", MessageType.Warning);
+                            continue;
+                        }
                         // The sign of the settlement amount alone decides the type: more than 0 is
                         // a deposit, and 0 or less is a withdrawal, whatever the Type column says.
                         var ct = new PriraTor.Plugin.Model.Statement.CashTransaction(tradedate, end, end > 0 ? CashTransactionType.Deposit : CashTransactionType.Withdrawal, description, product, fxrate);
