@@ -121,6 +121,8 @@ namespace ExcelBasedImporters
                 return false;
             if (!Utils.CheckColumn(ColumnNames.ExecutionTime, table, PriraTor.Common.Feedback.MessageType.Warning, _ImportContext))
                 return false;
+            if (!Utils.CheckColumn(ColumnNames.Exchange, table, PriraTor.Common.Feedback.MessageType.Warning, _ImportContext))
+                return false;
 
             return true;
         }
