@@ -191,27 +191,34 @@ namespace ExcelBasedImporters
             }
 
             DataSet dataSet;
-            // The check for "xlsx" must come before "xls", because "xlsx" does not end in "xls"
-            // but the order keeps the two readers distinct; any other extension, including csv,
-            // goes to the CSV reader.
-            if (filename.EndsWith("xlsx"))
+            using ( fs )
             {
-                var reader = ExcelReaderFactory.CreateOpenXmlReader(fs);
-                dataSet = reader.AsDataSet();
-            }
-            else if (filename.EndsWith("xls"))
-            {
-                var reader = ExcelReaderFactory.CreateBinaryReader(fs);
-                dataSet = reader.AsDataSet();
-            }
-            else
-            {
-                var reader = new PriraTor.Plugin.Utils.CSVReader( new StreamReader(fs) );
-                // CSV fields are split with the machine's list separator, so a file written under
-                // a different regional setting may not split into columns.
-                reader.ListSeparator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-                dataSet = new DataSet();
-                dataSet.Tables.Add( reader.GetDataTable( true ) );
+                // The check for "xlsx" must come before "xls", because "xlsx" does not end in "xls"
+                // but the order keeps the two readers distinct; any other extension, including csv,
+                // goes to the CSV reader.
+                if (filename.EndsWith("xlsx"))
+                {
+                    using ( var reader = ExcelReaderFactory.CreateOpenXmlReader(fs) )
+                    {
+                        dataSet = reader.AsDataSet();
+                    }
+                }
+                else if (filename.EndsWith("xls"))
+                {
+                    using ( var reader = ExcelReaderFactory.CreateBinaryReader(fs) )
+                    {
+                        dataSet = reader.AsDataSet();
+                    }
+                }
+                else
+                {
+                    var reader = new PriraTor.Plugin.Utils.CSVReader( new StreamReader(fs) );
+                    // CSV fields are split with the machine's list separator, so a file written under
+                    // a different regional setting may not split into columns.
+                    reader.ListSeparator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+                    dataSet = new DataSet();
+                    dataSet.Tables.Add( reader.GetDataTable( true ) );
+                }
             }
 
             DataTable dataTable = dataSet.Tables[0];
@@ -288,9 +295,9 @@ namespace ExcelBasedImporters
                         // Column 1 is the bought quantity; if it is empty or not a number, column
                         // 2 is read as sold and negated, e.g. 3 in column 2 becomes -3. If neither
                         // holds a number, the row is skipped.
-                        if ( workingRow.ItemArray[ 1 ] is System.DBNull || !decimal.TryParse( (string)workingRow.ItemArray[ 1 ], out work ) )
+                        if ( workingRow.ItemArray[ 1 ] is System.DBNull || !decimal.TryParse( (string)workingRow.ItemArray[ 1 ], System.Globalization.NumberStyles.Number, _Culture, out work ) )
                         {
-                            if ( !( workingRow.ItemArray[ 2 ] is System.DBNull ) && decimal.TryParse( (string)workingRow.ItemArray[ 2 ], out work ) )
+                            if ( !( workingRow.ItemArray[ 2 ] is System.DBNull ) && decimal.TryParse( (string)workingRow.ItemArray[ 2 ], System.Globalization.NumberStyles.Number, _Culture, out work ) )
                             {
                                 work *= -1.0m;
                             }
@@ -302,7 +309,7 @@ namespace ExcelBasedImporters
                         decimal leg1Qty = work;
 
                         decimal workingSpreadPrice;
-                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 3 ], out workingSpreadPrice ) )
+                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 3 ], System.Globalization.NumberStyles.Number, _Culture, out workingSpreadPrice ) )
                         {
                             // we've reached a line that's reporting something other than a completed trade. Bail.
                             continue;
@@ -344,7 +351,7 @@ namespace ExcelBasedImporters
 
 
                         decimal work;
-                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 5 ], out work ) )
+                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 5 ], System.Globalization.NumberStyles.Number, _Culture, out work ) )
                         {
                             continue;
                         }
@@ -356,7 +363,7 @@ namespace ExcelBasedImporters
                             workingLeg1Qty *= -1;
                         }
                         decimal workingSpreadPrice;
-                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 6 ], out workingSpreadPrice ) )
+                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 6 ], System.Globalization.NumberStyles.Number, _Culture, out workingSpreadPrice ) )
                         {
                             continue;
                         }
@@ -364,7 +371,7 @@ namespace ExcelBasedImporters
                         // An unparsable commission becomes zero instead of dropping the row. This
                         // value is used as given, unlike the sign-forced rate applied to the
                         // 8-column rows.
-                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 7 ], out commission ) )
+                        if ( !decimal.TryParse( (string)workingRow.ItemArray[ 7 ], System.Globalization.NumberStyles.Number, _Culture, out commission ) )
                         {
                             commission = 0m;
                         }
