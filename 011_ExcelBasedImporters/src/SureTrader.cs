@@ -83,8 +83,8 @@ namespace ExcelBasedImporters
                     string tradedSymbol = string.Empty;
                     string currencyUsed = string.Empty;
 
-                    // foundData records whether parsing failed, but the trade is added whatever
-                    // its value, using defaults for any fields that could not be read.
+                    // foundData records whether parsing failed; the trade is added only when
+                    // every field could be read.
                     foundData = foundData &&
                                 TryParseString( ColumnNames.BS, row, out sideTraded, false ) &&
                                 TryParseString( ColumnNames.Symbol, row, out tradedSymbol, false ) &&
@@ -116,6 +116,10 @@ namespace ExcelBasedImporters
 
                     DateTime execDate = tradeDate;
                     foundData = foundData && TryParseDateFormat( ColumnNames.ExecTime, row, "HH:mm:ss", out execDate );
+                    if ( !foundData )
+                    {
+                        continue;
+                    }
 
                     // Only the time of day is taken from Exec Time and added to the trade date. If
                     // the trade date already carries a time, the two add together.

@@ -457,6 +457,11 @@ namespace PriraTor.Tests.Plugins
         public void SureTraderTradesPerAccountAtTheirExecutionTime() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.1 2021-03-01 09:30", "AAPL Stock -100 121 1.1 2021-03-01 10:00" }, Csv(new SureTrader(),
             "Account,Trade Date,B/S,Symbol,Quantity,Price,Exec Time,Commission,Trade Fee 1,Trade Fee 2,Trade Fee 3,Currency\r\n" +
             "A1,03/01/2021,Buy,AAPL,100,120.50,09:30:00,1,0.1,0,0,USD\r\nA1,03/01/2021,Sell,AAPL,100,121.00,10:00:00,1,0.1,0,0,USD\r\n"));
+
+        [Fact]
+        public void SureTraderLeavesOutASummaryRowOfTheAccount() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.1 2021-03-01 09:30" }, Csv(new SureTrader(),
+            "Account,Trade Date,B/S,Symbol,Quantity,Price,Exec Time,Commission,Trade Fee 1,Trade Fee 2,Trade Fee 3,Currency\r\n" +
+            "A1,03/01/2021,Buy,AAPL,100,120.50,09:30:00,1,0.1,0,0,USD\r\nA1,Total,,,100,,,1,0.1,0,0,\r\n"));
             [Fact]
         public void TakionFillsTakeTheDayChosenInTheDialogAndShortSalesAreNegative() => Assert.Equal(new[] { "AAPL Stock 100 120.5 0 2021-03-01 09:30", "AAPL Stock -100 121 0 2021-03-01 10:00" },
             Lines(Assert.Single(Parse(new Takion(), ".csv", Text("Symbol,Side,Size,OrdSize,Price,Sent,ExecMM,OrderId\r\nAAPL,B,100,100,120.50,09:30:00,ARCA,1\r\nAAPL,T,100,100,121.00,10:00:00,ARCA,2\r\n"), "ParseFile", new DateTime(2021, 3, 1)))));
