@@ -72,9 +72,9 @@ namespace ExcelBasedImporters
 
                     }
                     decimal quantity = 0m;
-                    // NumberStyles.None accepts digits only, so a sign, decimal point or separator
-                    // leaves quantity 0. The direction comes from the description instead.
-                    decimal.TryParse((string)(row["QUANTITY"]), NumberStyles.None, _Culture, out quantity);
+                    // Digits, a decimal point and thousands separators are accepted; a sign leaves
+                    // quantity 0. The direction comes from the description instead.
+                    decimal.TryParse((string)(row["QUANTITY"]), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, _Culture, out quantity);
                     decimal price = 0m;
                     // A failed TryParse leaves the value 0 and does not reject the row.
                     decimal.TryParse((string)(row["PRICE"]), NumberStyles.Number, _Culture, out price);
@@ -103,7 +103,7 @@ namespace ExcelBasedImporters
 
                         // Same-day trades of the same symbol get distinct, increasing times. The
                         // first trade is at 10:00, the next at 10:01, then 10:02.
-                        if (null != recentTrade && recentTrade.Ticker == tickerSymbol
+                        if (null != recentTrade
                             && recentTrade.Date.Year == date.Year
                             && recentTrade.Date.Month == date.Month
                             && recentTrade.Date.Day == date.Day)
@@ -170,7 +170,7 @@ namespace ExcelBasedImporters
 
                         // Remembered so the next same-day trade under this key follows it by one
                         // minute.
-                        _LastInsertedTrades[tickerSymbol] = trade;
+                        _LastInsertedTrades[(string)row["SYMBOL"]] = trade;
 
                         statement.Trades.Add(trade);
                     }

@@ -191,6 +191,7 @@ namespace ExcelBasedImporters
                             inst = _ImportContext.DatabaseService.EnsureInstrument(symbol, description, "USD", type, OptionType.Unknown, null, contractMultiple, strikePrice, underlyingSymbol, "");
                         }
 
+                        lastTrade = null;
                         if (_LastInsertedTrades.ContainsKey(symbol))
                         {
                             lastTrade = _LastInsertedTrades[symbol];
@@ -200,7 +201,6 @@ namespace ExcelBasedImporters
                         // apart, starting at 10:00. Dates in the export carry no time, so this
                         // keeps their order stable.
                         if (    lastTrade != null
-                            &&  lastTrade.Ticker == symbol
                             && (lastTrade.Date.Year == date.Year)
                             && (lastTrade.Date.Month == date.Month)
                             && (lastTrade.Date.Day == date.Day))

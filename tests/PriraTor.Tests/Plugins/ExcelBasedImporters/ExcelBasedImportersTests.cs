@@ -217,6 +217,19 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void TDAmeritradeReadsThousandsInTheQuantityAndSpacesSameDayOptionTradesByAMinute()
+        {
+            var statement = Assert.Single(Parse(new TDAmeritrade(), ".csv", Text(
+                "DATE,TRANSACTION ID,DESCRIPTION,QUANTITY,SYMBOL,PRICE,COMMISSION,AMOUNT,REG FEE,NET CASH BALANCE\r\n" +
+                "03/01/2021,1001,Bought 1000 AAPL @ 120.5,\"1,000\",AAPL,120.5,0.00,-120500.00,0,1000\r\n" +
+                "03/02/2021,1002,Sold 1 AAPL Mar 19 2021 130.0 Call @ 3.1,1,AAPL Mar 19 2021 130.0 Call,3.1,0.65,309.35,0,1309\r\n" +
+                "03/02/2021,1003,Sold 1 AAPL Mar 19 2021 130.0 Call @ 3.2,1,AAPL Mar 19 2021 130.0 Call,3.2,0.65,319.35,0,1628\r\n")));
+
+            Assert.Equal(new[] { 1000m, -1m, -1m }, statement.Trades.Select(t => t.Quantity));
+            Assert.Equal(new[] { new DateTime(2021, 3, 2, 10, 0, 0), new DateTime(2021, 3, 2, 10, 1, 0) }, statement.Trades.Skip(1).Select(t => t.Date));
+        }
+
+        [Fact]
         public void NinjaTraderTradeListGivesEntryAndExitPerRowAndOneStatementPerAccount()
         {
             var statements = Parse(new ExcelBasedImporters.NinjaTrader(), ".csv", Text(
