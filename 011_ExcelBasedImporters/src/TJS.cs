@@ -131,8 +131,8 @@ namespace ExcelBasedImporters
 
                     statement = statements[account];
 
-                    // parseOK is built up here but never checked before the trades are created, so
-                    // a failed parse of a required column does not stop the row.
+                    // parseOK is built up here and checked before the trades are created, so
+                    // a failed parse of a required column stops the row.
                     parseOK = parseOK && TryParseDate(ColumnNames.EntryDate, row, out entryDate);
                     // A row counts as closed only when its exit date parses; without one, only the
                     // entry trade is written.
@@ -250,19 +250,25 @@ namespace ExcelBasedImporters
                     string tags = string.Empty;
                     TryParseString(ColumnNames.Tags, row, out tags,true);
 
+                    if (!parseOK)
+                    {
+                        throw new Exception("A required column is missing or could not be read.");
+                    }
+
                     string currency = statement.BaseCurrency;
 
                     if (tableType == InstrumentType.Currency)
                     {
                         // For "EUR/USD", the quote side USD becomes the instrument currency, and a
-                        // conversion rate for EUR is requested at the exit date. Any symbol that
+                        // conversion rate for EUR is requested at the exit date, or at the entry
+                        // date for an open row. Any symbol that
                         // does not split into exactly two parts keeps the base currency.
                         string[] splitSymbol = symbol.Split('/');
 
                         if (splitSymbol.Length == 2)
                         {
                             currency = splitSymbol[1].Trim();
-                            statement.AddConversionRateDownloadCandidate(splitSymbol[0].Trim(), exitDate);
+                            statement.AddConversionRateDownloadCandidate(splitSymbol[0].Trim(), isClosed ? exitDate : entryDate);
                         }
                     }
 
