@@ -243,8 +243,8 @@ namespace ExcelBasedImporters.TT_Trader
                             var monthName = m.Groups["month"].Value;
                             var year = m.Groups["year"].Value;
                             var def = FuturesContracts.GetContractInformation(ticker);
-                            // A ticker with no contract definition is dropped without any message,
-                            // unlike the regular layout, which warns.
+                            // A ticker with no contract definition is skipped with a warning,
+                            // as in the regular layout.
                             if (def != null)
                             {
                                 DateTime? expiry = null;
@@ -271,6 +271,8 @@ namespace ExcelBasedImporters.TT_Trader
                                 if (!string.IsNullOrWhiteSpace(ticket2))
                                     newTrade.Tags.Add(ticket2);
                             }
+                            else
+                                _ImportContext.FeedbackService.AddStatusText($"Unknown futures contract: {ticker}", MessageType.Warning);
                         }
                         else
                         {
