@@ -196,14 +196,14 @@ namespace ExcelBasedImporters
                 // The check for "xlsx" must come before "xls", because "xlsx" does not end in "xls"
                 // but the order keeps the two readers distinct; any other extension, including csv,
                 // goes to the CSV reader.
-                if (filename.EndsWith("xlsx"))
+                if (filename.EndsWith("xlsx", StringComparison.OrdinalIgnoreCase))
                 {
                     using ( var reader = ExcelReaderFactory.CreateOpenXmlReader(fs) )
                     {
                         dataSet = reader.AsDataSet();
                     }
                 }
-                else if (filename.EndsWith("xls"))
+                else if (filename.EndsWith("xls", StringComparison.OrdinalIgnoreCase))
                 {
                     using ( var reader = ExcelReaderFactory.CreateBinaryReader(fs) )
                     {

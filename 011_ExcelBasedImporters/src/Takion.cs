@@ -161,24 +161,29 @@ namespace ExcelBasedImporters
             }
 
             DataSet dataSet;
-            if (filename.EndsWith("xlsx"))
+            using ( fs )
             {
-                var reader = ExcelReaderFactory.CreateOpenXmlReader(fs);
-                reader.IsFirstRowAsColumnNames = true;
-                dataSet = reader.AsDataSet();
-            }
-            else if (filename.EndsWith("xls"))
-            {
-                var reader = ExcelReaderFactory.CreateBinaryReader(fs);
-                reader.IsFirstRowAsColumnNames = true;
-                dataSet = reader.AsDataSet();
-            }
-            else
-            {
-                var reader = new CSVReader( new StreamReader(fs) );
-                reader.ListSeparator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-                dataSet = new DataSet();
-                dataSet.Tables.Add( reader.GetDataTable( true ) );
+                if (filename.EndsWith("xlsx", StringComparison.OrdinalIgnoreCase))
+                {
+                    var reader = ExcelReaderFactory.CreateOpenXmlReader(fs);
+                    reader.IsFirstRowAsColumnNames = true;
+                    dataSet = reader.AsDataSet();
+                    reader.Dispose();
+                }
+                else if (filename.EndsWith("xls", StringComparison.OrdinalIgnoreCase))
+                {
+                    var reader = ExcelReaderFactory.CreateBinaryReader(fs);
+                    reader.IsFirstRowAsColumnNames = true;
+                    dataSet = reader.AsDataSet();
+                    reader.Dispose();
+                }
+                else
+                {
+                    var reader = new CSVReader( new StreamReader(fs) );
+                    reader.ListSeparator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+                    dataSet = new DataSet();
+                    dataSet.Tables.Add( reader.GetDataTable( true ) );
+                }
             }
 
 
