@@ -15,13 +15,13 @@ namespace ExcelBasedImporters
         }
 
         /// <summary>
-        /// Returns the user input.
+        /// Returns the user input; a cleared editor gives the current date it was pre-filled with.
         /// </summary>
         public DateTime Date
         {
             get
             {
-                return (DateTime)dateEdit1.EditValue;
+                return dateEdit1.EditValue is DateTime date ? date : DateTime.Now;
             }
         }
     }
