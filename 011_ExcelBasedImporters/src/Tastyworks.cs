@@ -105,7 +105,7 @@ namespace ExcelBasedImporters
                 string importedLine = PriraTor.Plugin.Utils.ExcelReader.RowToString(row, false);
 
                 // Skips blank rows and rows whose second column is empty or whitespace.
-                if (string.IsNullOrEmpty(importedLine) || string.IsNullOrWhiteSpace((string)row[1]))
+                if (string.IsNullOrEmpty(importedLine) || string.IsNullOrWhiteSpace(Convert.ToString(row[1])))
                 {
                     continue;
                 }
@@ -146,6 +146,11 @@ namespace ExcelBasedImporters
                     ok = ok && TryParseString(ColumnNames.InstrumentType, row, out instrumentType, false);
                     ok = ok && TryParseString(ColumnNames.Description, row, out description, false);
                     ok = ok && TryParseDecimal(ColumnNames.Value, row, out value);
+                    if (!ok)
+                    {
+                        _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {importedLine}", Common.Feedback.MessageType.Warning);
+                        continue;
+                    }
 
                     if (primaryCurrency != currency)
                         statement.AddConversionRateDownloadCandidate(currency, date);
@@ -172,6 +177,11 @@ namespace ExcelBasedImporters
                     ok = ok && TryParseDecimal(ColumnNames.Multiplier, row, out multiplier);
 
                     ok = ok && TryParseString(ColumnNames.CallorPut, row, out callorPut, false);
+                    if (!ok)
+                    {
+                        _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {importedLine}", Common.Feedback.MessageType.Warning);
+                        continue;
+                    }
                     // These results are ignored, so a missing commission, fee or strike does not
                     // reject the row.
                     TryParseDecimal(ColumnNames.Commissions, row, out commissions);
@@ -227,7 +237,8 @@ namespace ExcelBasedImporters
 
                         FutureContracts.Contract contract;
                         instrument = CreateFuturesInstrument(symbol, out contract);
-                        multiplier = contract.Multiplier;
+                        if (contract != null)
+                            multiplier = contract.Multiplier;
                         Match match = _FuturesDescriptionPattern.Match(description);
                         if (match.Success)
                         {
