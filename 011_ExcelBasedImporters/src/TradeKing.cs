@@ -150,6 +150,12 @@ namespace ExcelBasedImporters
                             parseOK = parseOK && TryParseDecimal(ColumnNames.Amount, row, out amount);
                         }
 
+                        if (!parseOK)
+                        {
+                            _ImportContext.FeedbackService.AddStatusText(String.Format("Unable to parse line: {0}", Utils.RowToString(row)), Feedback.MessageType.Error);
+                            continue;
+                        }
+
                         IHistoricalInstrument inst = null;
                         
                         if (activity.Contains("close"))
@@ -182,7 +188,7 @@ namespace ExcelBasedImporters
                             string tdproid = Utils.Create2010OptionSymbologyTicker(underlyingSymbol, expirationDate, pc, strikePrice);
 
                             // The instrument is keyed by the standard OCC-style option ticker, not
-                            // by the broker's symbol. The multiplier passed here is 1.
+                            // by the broker's symbol. The multiplier passed here is the contract size.
                             inst = _ImportContext.DatabaseService.EnsureInstrument(tdproid, description, "USD", InstrumentType.Options, pc, expirationDate, 100m, strikePrice, underlyingSymbol, "");
                             
                         }
@@ -222,6 +228,12 @@ namespace ExcelBasedImporters
                     else
                     {
                         parseOK = parseOK && TryParseDecimal(ColumnNames.Amount, row, out amount);
+
+                        if (!parseOK)
+                        {
+                            _ImportContext.FeedbackService.AddStatusText(String.Format("Unable to parse line: {0}", Utils.RowToString(row)), Feedback.MessageType.Error);
+                            continue;
+                        }
 
                         // Bookkeeping entries are stored as foreign-currency cash. For interest,
                         // positive amounts become dividends and all other amounts become interest.
