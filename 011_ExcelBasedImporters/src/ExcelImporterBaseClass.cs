@@ -630,13 +630,12 @@ namespace ExcelBasedImporters
             {
                 double realDate = 0;
 
-                // A numeric string is taken as an OLE Automation date (days since 30 Dec 1899),
-                // e.g. "43831" becomes 1 Jan 2020. This test runs before the culture-aware parse,
-                // so any numeric text is treated as a serial date.
-                if (double.TryParse(((string)val).Trim(), out realDate)) // Special case accusets have 4531.00 as text e.tc 
+                // A numeric string in the OLE Automation date range (days since 30 Dec 1899),
+                // e.g. "43831" for 1 Jan 2020, is read with the given culture, without digit
+                // grouping, before the culture-aware date parse.
+                if (double.TryParse(((string)val).Trim(), NumberStyles.Float, _Culture, out realDate)
+                    && realDate > -657435.0 && realDate < 2958466.0) // Special case accusets have 4531.00 as text e.tc 
                 {
-                    // FromOADate throws for values outside its supported range; the exception is
-                    // not caught here.
                     date = DateTime.FromOADate(realDate); 
                     success = true;
                 }

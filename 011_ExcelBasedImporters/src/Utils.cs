@@ -217,9 +217,10 @@ namespace ExcelBasedImporters
             if (val is string)
             {
                 double resultD = 0;
-                // A numeric string is read with the current thread culture, not the given one,
-                // before text date parsing is tried.
-                if (Double.TryParse((string)val, out resultD))
+                // A numeric string in the OLE date range is read with the given culture, without
+                // digit grouping, before text date parsing is tried.
+                if (Double.TryParse((string)val, NumberStyles.Float, _Culture, out resultD)
+                    && resultD > -657435.0 && resultD < 2958466.0)
                 {
                     date = DateTime.FromOADate(resultD);
                     ret = true;
