@@ -152,44 +152,44 @@ namespace ExcelBasedImporters
             foreach (DataRow row in table.Rows)
             {
                 string line = ExcelReader.RowToString(row, false);
-                // Cells are cast straight to string, so a non-text or empty cell throws, and there
+                // Cells are converted to string, so an empty cell reads as an empty string; there
                 // is no catch around this loop.
-                string underlyingSymbol = (string)row[ColumnNames.CODE];
+                string underlyingSymbol = Convert.ToString(row[ColumnNames.CODE]);
                 DateTime executionTime;
-                if (!DateTime.TryParse((string)row[ColumnNames.EXECUTION_TIME], _Culture, DateTimeStyles.None, out executionTime))
+                if (!DateTime.TryParse(Convert.ToString(row[ColumnNames.EXECUTION_TIME], _Culture), _Culture, DateTimeStyles.None, out executionTime))
                 {
                     _ImportContext.FeedbackService.AddStatusText($"Unable to parse date: {row[ColumnNames.EXECUTION_TIME]}", MessageType.Warning);
                     continue;
                 }
                 decimal price;
-                if (!decimal.TryParse((string)row[ColumnNames.PRICE], NumberStyles.Any, _Culture, out price))
+                if (!decimal.TryParse(Convert.ToString(row[ColumnNames.PRICE], _Culture), NumberStyles.Any, _Culture, out price))
                 {
                     _ImportContext.FeedbackService.AddStatusText($"Unable to parse price: {row[ColumnNames.PRICE]}", MessageType.Warning);
                     continue;
                 }
-                string account = (string)row[ColumnNames.ACCOUNT_CODE];
-                string productName = (string)row[ColumnNames.PRODUCT_NAME];
-                var statement = GetStatement(account);
-                statement.BaseCurrency = baseCurrency;
+                string account = Convert.ToString(row[ColumnNames.ACCOUNT_CODE]);
+                string productName = Convert.ToString(row[ColumnNames.PRODUCT_NAME]);
 
                 DateTime expiry;
-                if (!DateTime.TryParse((string)row[ColumnNames.EXPIRY], _Culture, DateTimeStyles.None, out expiry))
+                if (!DateTime.TryParse(Convert.ToString(row[ColumnNames.EXPIRY], _Culture), _Culture, DateTimeStyles.None, out expiry))
                 {
                     _ImportContext.FeedbackService.AddStatusText($"Unable to parse expiry: {row[ColumnNames.EXPIRY]}", MessageType.Warning);
                     continue;
                 }
                 decimal boughtQty;
-                if (!decimal.TryParse((string)row[ColumnNames.LONG_QTY], out boughtQty))
+                if (!decimal.TryParse(Convert.ToString(row[ColumnNames.LONG_QTY]), out boughtQty))
                 {
                     _ImportContext.FeedbackService.AddStatusText($"Unable to parse long qty: {row[ColumnNames.LONG_QTY]}", MessageType.Warning);
                     continue;
                 }
                 decimal soldQty;
-                if (!decimal.TryParse((string)row[ColumnNames.SHORT_QTY], out soldQty))
+                if (!decimal.TryParse(Convert.ToString(row[ColumnNames.SHORT_QTY]), out soldQty))
                 {
                     _ImportContext.FeedbackService.AddStatusText($"Unable to parse short qty: {row[ColumnNames.SHORT_QTY]}", MessageType.Warning);
                     continue;
                 }
+                var statement = GetStatement(account);
+                statement.BaseCurrency = baseCurrency;
                 CommissionElement ce = _Commissions.FirstOrDefault(e => e.Symbol == underlyingSymbol);
                 decimal commission = 0;
                 // Short quantity is used only when long quantity is zero. The size is never
@@ -208,7 +208,7 @@ namespace ExcelBasedImporters
                 string ticker = $"{underlyingSymbol}{PriraTor.Plugin.Import.Utils.GetFutureMonth(expiry.Month)}{expiry.Year - 2000}";
                 // GetContractInformation result is used without a null check, so an unknown code
                 // ends the import with an exception.
-                var trade = new Statement.Trade(executionTime, ticker, productName, transactionSize, contract.Multiplier, price, (string)row[ColumnNames.CURRENCY], InstrumentType.Future, contract.Exchange, commission, line: line);
+                var trade = new Statement.Trade(executionTime, ticker, productName, transactionSize, contract.Multiplier, price, Convert.ToString(row[ColumnNames.CURRENCY]), InstrumentType.Future, contract.Exchange, commission, line: line);
                 trade.ExpirationDate = expiry;
                 statement.Trades.Add(trade);
             }
@@ -216,8 +216,8 @@ namespace ExcelBasedImporters
         }
 
         /// <summary>
-        /// Only these columns are checked; Account Code, Product Name and Expiry are also read but
-        /// not checked.
+        /// Only these columns are checked, including Account Code, Product Name and Expiry, which
+        /// are also read.
         /// </summary>
         protected override bool ColumnsAreOK(DataTable table)
         {
@@ -246,6 +246,18 @@ namespace ExcelBasedImporters
                 return false;
             }
             if (!Utils.CheckColumn("TradeIdentifier", table, MessageType.Warning, _ImportContext))
+            {
+                return false;
+            }
+            if (!Utils.CheckColumn("Account Code", table, MessageType.Warning, _ImportContext))
+            {
+                return false;
+            }
+            if (!Utils.CheckColumn("Product Name", table, MessageType.Warning, _ImportContext))
+            {
+                return false;
+            }
+            if (!Utils.CheckColumn("Expiry", table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
