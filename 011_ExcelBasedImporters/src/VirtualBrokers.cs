@@ -140,11 +140,11 @@ namespace ExcelBasedImporters
                         && TryParseDecimal(ColumnNames.Commission, row, out commission)
                         && TryParseDecimal(ColumnNames.Price, row, out instrumentPrice)
                         && TryParseDecimal(ColumnNames.AmountValue, row, out cash);
-                    // A failed parse is only reported; the row is still processed with whatever
-                    // values parsed, defaulting to empty or zero.
+                    // A failed parse is reported and the row is skipped.
                     if (!ok)
                     {
                         _ImportContext.FeedbackService.AddStatusText("Unable to parse line: " + ExcelReader.RowToString(row, false), MessageType.Error);
+                        continue;
                     }
                     // lineNr is never incremented, so every base-currency cash entry carries 1;
                     // cash in foreign currency carries no line and asks for a conversion rate.
