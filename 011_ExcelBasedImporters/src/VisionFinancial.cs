@@ -208,25 +208,32 @@ namespace ExcelBasedImporters
             }
             bool xlsx = true;
             DataSet ds;
-            if (filename.EndsWith("xlsx"))
+            try
             {
-                IExcelDataReader excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
-                excelReader.IsFirstRowAsColumnNames = true;
-                ds = excelReader.AsDataSet();
+                if (filename.EndsWith("xlsx", StringComparison.OrdinalIgnoreCase))
+                {
+                    IExcelDataReader excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
+                    excelReader.IsFirstRowAsColumnNames = true;
+                    ds = excelReader.AsDataSet();
+                }
+                else if (filename.EndsWith("xls", StringComparison.OrdinalIgnoreCase))
+                {
+                    IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
+                    xlsx = false;
+                    excelReader.IsFirstRowAsColumnNames = true;
+                    ds = excelReader.AsDataSet();
+                }
+                else
+                {
+                    CSVReader csvReader = new CSVReader(new StreamReader(stream));
+                    csvReader.ListSeparator = culture.TextInfo.ListSeparator;
+                    ds = new DataSet();
+                    ds.Tables.Add(csvReader.GetDataTable(true));
+                }
             }
-            else if (filename.EndsWith("xls"))
+            finally
             {
-                IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
-                xlsx = false;
-                excelReader.IsFirstRowAsColumnNames = true;
-                ds = excelReader.AsDataSet();
-            }
-            else
-            {
-                CSVReader csvReader = new CSVReader(new StreamReader(stream));
-                csvReader.ListSeparator = culture.TextInfo.ListSeparator;
-                ds = new DataSet();
-                ds.Tables.Add(csvReader.GetDataTable(true));
+                stream.Close();
             }
             foreach (DataTable dt in ds.Tables)
             {
@@ -261,14 +268,14 @@ namespace ExcelBasedImporters
 
             foreach (DataRow row in table.Rows)
             {
-                if (!((string)row[ColumnNames.State] == "PartialFilled"))
+                if (!(Convert.ToString(row[ColumnNames.State], _Culture) == "PartialFilled"))
                 {
-                    if (!string.IsNullOrEmpty((string)row[ColumnNames.OrderID]))
+                    if (!string.IsNullOrEmpty(Convert.ToString(row[ColumnNames.OrderID], _Culture)))
                     {
-                        DateTime date = DateTime.Parse((string)row[ColumnNames.Time], _Culture);
-                        string tradeId = (string)row[ColumnNames.OrderID];
+                        DateTime date = DateTime.Parse(Convert.ToString(row[ColumnNames.Time], _Culture), _Culture);
+                        string tradeId = Convert.ToString(row[ColumnNames.OrderID], _Culture);
                         decimal quantity;
-                        if (!decimal.TryParse((string)row[ColumnNames.nFilled], System.Globalization.NumberStyles.Any, _Culture, out quantity))
+                        if (!decimal.TryParse(Convert.ToString(row[ColumnNames.nFilled], _Culture), System.Globalization.NumberStyles.Any, _Culture, out quantity))
                         {
                             _ImportContext.FeedbackService.AddStatusText("Unable to parse nFilled column", MessageType.Warning);
                             continue;
@@ -280,7 +287,7 @@ namespace ExcelBasedImporters
                         string identifier = ticker + contratDate;
                         decimal multiplier = 1;
                         InstrumentType instrumentType = InstrumentType.Stock;
-                        string exchange = (string)row[ColumnNames.ExchangeName];
+                        string exchange = table.Columns.Contains(ColumnNames.ExchangeName) ? Convert.ToString(row[ColumnNames.ExchangeName], _Culture) : "";
 
                         DateTime contractDate = DateTime.MinValue;
                         if (!string.IsNullOrEmpty(contratDate))
@@ -293,7 +300,7 @@ namespace ExcelBasedImporters
                         }
 
                         decimal price;
-                        if (!decimal.TryParse((string)row[ColumnNames.FillPrice], System.Globalization.NumberStyles.Any, _Culture, out price))
+                        if (!decimal.TryParse(Convert.ToString(row[ColumnNames.FillPrice], _Culture), System.Globalization.NumberStyles.Any, _Culture, out price))
                         {
                             _ImportContext.FeedbackService.AddStatusText("Unable to parse FillPrice column", MessageType.Warning);
                             continue;
