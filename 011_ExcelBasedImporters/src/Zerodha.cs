@@ -65,7 +65,7 @@ namespace ExcelBasedImporters
             foreach (DataRow row in table.Rows.Cast<DataRow>())
             {
                 string rowS = ExcelReader.RowToString(row, false);
-                if (string.IsNullOrEmpty(rowS) || string.IsNullOrWhiteSpace((string)row[1]))
+                if (string.IsNullOrEmpty(rowS) || string.IsNullOrWhiteSpace(row[1] as string))
                     continue;
 
                 try

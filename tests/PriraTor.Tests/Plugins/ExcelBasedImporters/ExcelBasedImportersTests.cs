@@ -358,6 +358,15 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void ZerodhaSkipsATotalsRowWithANumberInTheSecondCell() => Assert.Equal(new[] { "INFY Stock 10 1300.5 0 2021-03-01 09:15" }, Lines(Assert.Single(Parse(new Zerodha(), ".xlsx", Xlsx(("Tradebook", new[]
+        {
+            new object[] { "Tradebook for 2021" },
+            new object[] { "", "Trade date", "Trade time", "Exchange", "Symbol", "Type", "Qty", "Rate", "Order no", "Trade no" },
+            new object[] { "", "01-03-2021", new DateTime(1899, 12, 30, 9, 15, 0), "NSE", "INFY", "B", 10, 1300.5, "O1", "T1" },
+            new object[] { "Total", 10 },
+        }))))));
+
+        [Fact]
         public void AgenaTraderRowGivesOpenAndCloseTradesWithHalfTheCommission()
         {
             var statement = Assert.Single(Parse(new AgenaTrader(), ".csv", Text(
