@@ -115,12 +115,13 @@ namespace FXCM
 			var importer = new FXCMImporter();
 			_ImportContext = services;
 			// The session is created once and reused for later imports. If Initialize fails, the
-			// handler stays set and is not initialized again.
+			// handler is cleared so the next import creates it again.
 			if (_SessionHandler == null)
 			{
 				_SessionHandler = new SessionHandler(services);
 				if (!_SessionHandler.Initialize(0))
 				{
+					_SessionHandler = null;
 					return statements;
 				}
 			}
@@ -133,9 +134,13 @@ namespace FXCM
 			{
 				//On first import start at the end of the day of the first statement.
 				var tempUrl = _SessionHandler.LoadStatement(DateTime.FromOADate(0), DateTime.Now);
-				var tempStatements = importer.DoImport(services, _Culture, new HttpLoader(tempUrl));
-				// First() throws if the full-range statement yields nothing. 23:00 puts the first
+				var tempStatements = importer.DoImport(services, _Culture, new HttpLoader(tempUrl)).ToList();
+				// If the full-range statement yields nothing, the import ends empty. 23:00 puts the first
 				// daily window at the end of that day.
+				if (tempStatements.Count == 0)
+				{
+					return statements;
+				}
 				dateLatest = tempStatements.First().StartDate.Date.AddHours(23);
 			}
 

@@ -45,5 +45,20 @@ namespace PriraTor.Tests.Plugins
 
             Assert.Contains("Unable to login to FXCM: Wrong user name or password", import.StatusTexts);
         }
+
+        [Fact]
+        public void AfterAFailedLoginTheNextImportLogsInAgain()
+        {
+            var import = new JournalImport(_Journal.Container, "FXCM_AUTO", "USD");
+            var plugin = new FXCM.FXCMAuto();
+            Answer("D2450118", "fx-real");
+            Assert.Empty(import.Run(plugin));
+
+            Answer("D2450118", "fx-demo");
+            Assert.NotEmpty(import.Run(plugin));
+            plugin.Destruct();
+
+            Assert.Equal("EUR/USD:20000", import.OpenPositions);
+        }
     }
 }
