@@ -212,7 +212,7 @@ namespace GFTForex
 
      while (tableRow != null)
      {
-       if (tableRow.ChildNodes.Count > 5)
+       if (tableRow.ChildNodes.Count > 6)
        {
          string sOpenPrice = tableRow.ChildNodes[5].InnerText;
          string sMarketPrice = tableRow.ChildNodes[6].InnerText;
@@ -231,7 +231,7 @@ namespace GFTForex
      {
        bool isClosing = false;
 
-       if (tableRow.ChildNodes.Count > 6)
+       if (tableRow.ChildNodes.Count > 9)
        {
          DateTime reportDateTime = DateTime.Parse(tableRow.ChildNodes[0].InnerText, _Culture);
          // An empty activity cell marks a closing row, which is paired with the trade read just
@@ -242,6 +242,12 @@ namespace GFTForex
          string dealAmountOrigin = tableRow.ChildNodes[4].InnerText;
          decimal dealAmount = ParseAmount(dealAmountOrigin);
          InstrumentBase instrument = GFTInstrumentHandler.GetInstrument(tableRow.ChildNodes[5].InnerText);
+         if (instrument == null)
+         {
+           _Context.FeedbackService.AddStatusText(SR.UnknownInstrument + ": " + tableRow.ChildNodes[5].InnerText, MessageType.Warning);
+           tableRow = tableRow.NextSibling;
+           continue;
+         }
          decimal price = decimal.Parse(tableRow.ChildNodes[6].InnerText, _Culture);
          string exchangerateOrigin = tableRow.ChildNodes[8].InnerText;
          // Column 8 is read as the commission amount and goes through ParseAmount like the other
@@ -271,8 +277,8 @@ namespace GFTForex
            isClosing = false;
          }
 
-         // GetInstrument returns null for unknown symbols, so this row must always carry a listed
-         // instrument.
+         // Rows with symbols unknown to GetInstrument were skipped above, so instrument is set
+         // here.
          Statement.Trade t = new Statement.Trade(reportDateTime, instrument.Ticker, instrument.Name, dealAmount, instrument.Multiplier, price, instrument.Currency, 
            instrument.Type, "GFT", commission, "", transactionID);
          t.UnderlyingSymbol = instrument.UnderlyingSymbol;
@@ -442,7 +448,7 @@ namespace GFTForex
                instrument.Name = contract.Description;
                if (string.Empty == contract.DownloadSymbol)
                {
-                 instrument.DownloadSymbol = GetDownloadSymbol(symbol);
+                 instrument.DownloadSymbol = GetDownloadSymbol(t);
                }
                else
                {
@@ -464,7 +470,7 @@ namespace GFTForex
          instrument.Name = contract.Description;
          if (string.Empty == contract.DownloadSymbol)
          {
-           instrument.DownloadSymbol = GetDownloadSymbol(symbol);
+           instrument.DownloadSymbol = GetDownloadSymbol(t);
          }
          else
          {

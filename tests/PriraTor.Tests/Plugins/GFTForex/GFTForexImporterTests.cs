@@ -51,5 +51,23 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(CashTransactionType.Deposit, deposit.TransactionType);
             Assert.Equal(5000m, deposit.Value);
         }
+
+        [Fact]
+        public void ATradeOfAnUnlistedSymbolIsSkippedAndTheRestImported()
+        {
+            var file = "<html>\n<body>\n<div id=\"page\">\n<div id=\"content\">\n" +
+                "<table><tbody><tr><td><div>Account: 12345, USD</div><div>Period: 01/01/2021 (00:00) - 01/31/2021 (23:59)</div></td></tr></tbody></table>\n" +
+                Report() +
+                Report(
+                    Row("01/04/2021 09:00", "T099", "", "Buy NOSUCH", "5 CR", "NOSUCH.OQ", "10.00", "", "1.00 DB", "9999.00 CR"),
+                    Row("01/05/2021 10:00", "T100", "", "Buy MSFT", "10 CR", "MSFT.OQ", "220.50", "", "1.00 DB", "10000.00 CR")) +
+                Report() + Report() +
+                "<div class=\"report-columns\"><div></div><div></div><div><div></div><div><table>\n" + Row("Rates") + "</table></div></div></div>\n" +
+                "</div>\n</div>\n</body>\n</html>";
+
+            var statement = new GFTForex.GFTForexParser(new PluginServices().Context()).Parse(file);
+
+            Assert.Equal("T100_open", Assert.Single(statement.Trades).TransactionID);
+        }
     }
 }
