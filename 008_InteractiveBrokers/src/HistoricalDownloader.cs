@@ -415,8 +415,12 @@ namespace InteractiveBrokers
                     Connected = false;
                     break;
                 case 200: // 200 synbol not found
-                    // This lookup assumes the ticker id is still present in _Requests.
-                    _Context.FeedbackService.AddStatusText(string.Format(SR.TickerError, e.ErrorMsg, _Requests[e.TickerId].Contract.LocalSymbol), MessageType.ERROR);
+                    Request failed;
+                    lock (_RequestLock)
+                    {
+                        _Requests.TryGetValue(e.TickerId, out failed);
+                    }
+                    _Context.FeedbackService.AddStatusText(string.Format(SR.TickerError, e.ErrorMsg, failed != null ? failed.Contract.LocalSymbol : e.TickerId.ToString()), MessageType.ERROR);
                     break;
                 default:
                     _Context.FeedbackService.AddStatusText(e.ErrorCode + ": " + e.ErrorMsg + ". requestId = " + e.TickerId, MessageType.ERROR);

@@ -77,21 +77,29 @@ namespace IBHistoricalDownloaderKrts
                 {
                     // Default port, used when the stored port text is missing or does not parse.
                     Int32 p = 7496;
+                    // The stored address is used when present, otherwise the loopback address.
+                    string host = _Context.SecureContainer.GetData(_IPAddressTag);
+                    if (string.IsNullOrEmpty(host))
+                    {
+                        host = "127.0.0.1";
+                    }
                     if (Int32.TryParse(_Context.SecureContainer.GetData(_PortNameTag), out p))
                     {
-                        // Always connects to the loopback address with client id 3, using the
-                        // parsed port.
-                        _IbClient.Connect("127.0.0.1", p, 3);
+                        // Connects with client id 3, using the parsed port.
+                        _IbClient.Connect(host, p, 3);
                     }
                     else
                     {
-                        _IbClient.Connect("127.0.0.1", 7496, 3);
+                        _IbClient.Connect(host, 7496, 3);
                     }
 
                     _Context.FeedbackService.AddStatusText(SR.ConnectedToTWS, MessageType.Information);
                     // Handlers are attached only after Connect returned without throwing. If it
                     // throws, the catch reports the failure, Connected stays false and false is
                     // returned.
+                    _IbClient.HistoricalData -= new EventHandler<Krs.Ats.IBNet.HistoricalDataEventArgs>(_IbClient_HistoricalData);
+                    _IbClient.Error -= new EventHandler<Krs.Ats.IBNet.ErrorEventArgs>(_IbClient_Error);
+                    _IbClient.ExecutionDataEnd -= new EventHandler<Krs.Ats.IBNet.ExecutionDataEndEventArgs>(_IbClient_ExecutionDataEnd);
                     _IbClient.HistoricalData += new EventHandler<Krs.Ats.IBNet.HistoricalDataEventArgs>(_IbClient_HistoricalData);
                     _IbClient.Error += new EventHandler<Krs.Ats.IBNet.ErrorEventArgs>(_IbClient_Error);
                     _IbClient.ExecutionDataEnd += new EventHandler<Krs.Ats.IBNet.ExecutionDataEndEventArgs>(_IbClient_ExecutionDataEnd);
@@ -112,12 +120,12 @@ namespace IBHistoricalDownloaderKrts
         {
             if (e.RecordNumber == e.RecordTotal - 1)
             {
-                // Progress is the 1-based position of the finished request in the pending table's
-                // enumeration order, reported against the full queue size. With three pending
-                // requests and the second one finishing, completed is 2.
-                int completed = 1;
+                // Progress is the number of queue elements no longer pending, counting the one
+                // just finished, reported against the full queue size.
+                int completed;
                 lock (_RequestLock)
                 {
+                    completed = _DownloadElements.Count - _Requests.Count + 1;
                     foreach (Request request in _Requests.Values)
                     {
                         if (request.ID == e.RequestId)
@@ -126,7 +134,6 @@ namespace IBHistoricalDownloaderKrts
                             _Context.FeedbackService.ReportProgress(SR.Downloading, _DownloadElements.Count, completed);
                             break;
                         }
-                        completed++;
                     }
                     // Removing the finished request is what lets Download's wait loop see progress
                     // and eventually find the table empty.
@@ -239,6 +246,7 @@ namespace IBHistoricalDownloaderKrts
         /// </summary>
         public void Download()
         {
+            Abort = false;
             foreach (DownloadElement element in _DownloadElements.GetElements())
             {
                 // End date is clamped to now, then moved to the previous weekday.
@@ -361,14 +369,19 @@ namespace IBHistoricalDownloaderKrts
             int previousRequestCount = 0;
             do
             {
-                if (_Requests.Count == 0)
+                int pendingCount;
+                lock (_RequestLock)
+                {
+                    pendingCount = _Requests.Count;
+                }
+                if (pendingCount == 0)
                 {
                     return;
                 }
-                if (previousRequestCount != _Requests.Count)
+                if (previousRequestCount != pendingCount)
                 {
                     notCompletedCounter = 0;
-                    previousRequestCount = _Requests.Count;
+                    previousRequestCount = pendingCount;
                 }
                 else
                 {
@@ -377,7 +390,10 @@ namespace IBHistoricalDownloaderKrts
                 Thread.Sleep(1000);
             } while (notCompletedCounter <= 30);
             
-            _Requests.Clear();
+            lock (_RequestLock)
+            {
+                _Requests.Clear();
+            }
         }
 
         private void _IbClient_ExecutionDataEnd(object sender, Krs.Ats.IBNet.ExecutionDataEndEventArgs e)
@@ -403,7 +419,12 @@ namespace IBHistoricalDownloaderKrts
                     break;
                 case 200: //No security definition has been found for the request
                     // Looks up the pending request to name its local symbol in the message.
-                    _Context.FeedbackService.AddStatusText(string.Format(SR.TickerError, e.ErrorMsg,_Requests[e.TickerId].Contract.LocalSymbol), MessageType.Error);
+                    Request failed;
+                    lock (_RequestLock)
+                    {
+                        _Requests.TryGetValue(e.TickerId, out failed);
+                    }
+                    _Context.FeedbackService.AddStatusText(string.Format(SR.TickerError, e.ErrorMsg, failed != null ? failed.Contract.LocalSymbol : e.TickerId.ToString()), MessageType.Error);
                     break;
                 case 2105:
                 default:
