@@ -255,6 +255,8 @@ namespace InteractiveBrokers
         public void Dispose()
         {
             Disconnect();
+            _DownloadSubscription?.Dispose();
+            _RealTimeSubscription?.Dispose();
         }
 
         private void SubscriptionChanged(SubscriptionChange changeNotification)
@@ -427,7 +429,7 @@ namespace InteractiveBrokers
                     break;
             }
             // Ids of 0 or below are not request errors. For any request error the request is
-            // dropped, but only codes 200 and 162 mark the instrument as skipped.
+            // dropped and the instrument is marked as skipped.
             if (e.TickerId > 0)
             {
                 lock (_RequestLock)
@@ -438,6 +440,10 @@ namespace InteractiveBrokers
                         if (errorCode == 200 || errorCode == 162)
                         {
                             SendSkipException(command.Instrument.ID);
+                        }
+                        else
+                        {
+                            SendSkipException(command.Instrument.ID, e.ErrorMsg);
                         }
                     }
                     _Requests.Remove(e.TickerId);

@@ -103,6 +103,10 @@ namespace InteractiveBrokers
                     // failed attempt therefore leaves no handlers attached.
                     _IbClient.Connect(ipaddress, port, 3); // 4001 Gateway
                     _Context.FeedbackService.AddStatusText(SR.ConnectedToTWS, MessageType.Informational);
+                    _IbClient.HistoricalData -= _IbClient_HistoricalData;
+                    _IbClient.RealTimeBar -= IbClientRealTimeBar;
+                    _IbClient.Error -= _IbClient_Error;
+                    _IbClient.ExecutionDataEnd -= _IbClient_ExecutionDataEnd;
                     _IbClient.HistoricalData += _IbClient_HistoricalData;
                     _IbClient.RealTimeBar += IbClientRealTimeBar;
                     _IbClient.Error += _IbClient_Error;
@@ -239,6 +243,8 @@ namespace InteractiveBrokers
         public void Dispose()
         {
             Disconnect();
+            _DownloadSubscription?.Dispose();
+            _RealTimeSubscription?.Dispose();
         }
 
         void SubscriptionChanged(SubscriptionChange changeNotification)
@@ -265,7 +271,7 @@ namespace InteractiveBrokers
                 HistoricalDataType historicalType = HistoricalDataType.Trades;
 
                 if (command.Instrument.ExpirationDate != null)
-                    command.Instrument.ExpirationDate.Value.ToString("yyyyMM");
+                    expiration = command.Instrument.ExpirationDate.Value.ToString("yyyyMM");
 
                 underlyingExchange = command.Instrument.Exchange;
                 if (underlyingExchange == null ||
@@ -395,7 +401,10 @@ namespace InteractiveBrokers
                     Type = historicalType
                 };
 
-                _Requests[_RequestId] = request;
+                lock (_RequestLock)
+                {
+                    _Requests[_RequestId] = request;
+                }
 
                 _IbClient.RequestHistoricalData(
                     request.ID,
@@ -471,7 +480,7 @@ namespace InteractiveBrokers
 
             // Error ids of zero or less are connection-wide, not tied to a request, so only
             // positive ids touch the request maps. Any error for a request removes it from
-            // _Requests. Only code 200 sends a skip status for the instrument.
+            // _Requests and sends a skip status for the instrument.
             if (e.TickerId > 0)
             {
                 lock (_RequestLock)
@@ -482,6 +491,10 @@ namespace InteractiveBrokers
                         if (errorCode == 200)
                         {
                             SendSkipException(download.Instrument.ID, "", ErrorStatus.Error);
+                        }
+                        else
+                        {
+                            SendSkipException(download.Instrument.ID, e.ErrorMsg, ErrorStatus.Error);
                         }
                     }
                     _Requests.Remove(e.TickerId);
