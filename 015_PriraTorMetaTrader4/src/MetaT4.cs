@@ -323,17 +323,23 @@ namespace PriraTor.MetaTrader4
                 System.Threading.Thread.Sleep(_RefreshTime);
             }
 
-            // If the retry limit is reached, the method returns before any bar is published.
-            if (errorCounter == 10)
-                return total;
+            // If no data arrived within the retry limit, the method returns before any bar is published.
+            if (hiArray.Count == 0)
+                return 0;
 
             // Every array is indexed by the same i below, so all of them must have at least as
             // many entries as hiArray. Time is read again here rather than reusing tiA.
-            List<double> lowArray = new List<double>(_MT.iLowArray(symbol, period));
-            List<double> openArray = new List<double>(_MT.iOpenArray(symbol, period));
-            List<double> closeArray = new List<double>(_MT.iCloseArray(symbol, period));
-            List<double> volumeArray = new List<double>(_MT.iVolumeArray(symbol, period));
-            List<DateTime> timeArray = new List<DateTime>(_MT.iTimeArray(symbol, period));
+            List<double> lowArray, openArray, closeArray, volumeArray;
+            List<DateTime> timeArray;
+            do
+            {
+                timeArray = new List<DateTime>(_MT.iTimeArray(symbol, period));
+                hiArray = new List<double>(_MT.iHighArray(symbol, period));
+                lowArray = new List<double>(_MT.iLowArray(symbol, period));
+                openArray = new List<double>(_MT.iOpenArray(symbol, period));
+                closeArray = new List<double>(_MT.iCloseArray(symbol, period));
+                volumeArray = new List<double>(_MT.iVolumeArray(symbol, period));
+            } while (!timeArray.SequenceEqual(_MT.iTimeArray(symbol, period)));
 
             for (int i = 0; i < hiArray.Count; i++)
             {
@@ -611,8 +617,8 @@ namespace PriraTor.MetaTrader4
             // The first 4 bytes are skipped, and records then follow at a fixed 128-byte stride.
             pointer += 4;
 
-            // The do/while body runs at least once before the length check.
-            do
+            // The loop body runs only while records remain after the header.
+            while (pointer < data.Length)
             {
                 // Only the first 12 bytes of each record are read as ASCII. The symbol name ends
                 // at the first NUL in them.
@@ -624,7 +630,7 @@ namespace PriraTor.MetaTrader4
 
                 yield return SymbolToInstrument(symbol);
 
-            } while (pointer < data.Length);
+            }
 
         }
 
