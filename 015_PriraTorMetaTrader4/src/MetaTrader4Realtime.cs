@@ -58,36 +58,45 @@ namespace PriraTor.MetaTrader4
 
         public void Subscribe(Instrument instrument)
         {
-            if (_Thread == null)
+            lock (_LastPrice)
             {
-                _IsRunning = true;
-                _Thread = new Thread(new ThreadStart(Runner));
-                _Thread.Start();
-            }
-            if (!_LastPrice.ContainsKey(instrument))
-            {
-                _LastPrice[instrument] = null;
+                if (_Thread == null)
+                {
+                    _IsRunning = true;
+                    _Thread = new Thread(new ThreadStart(Runner));
+                    _Thread.Start();
+                }
+                if (!_LastPrice.ContainsKey(instrument))
+                {
+                    _LastPrice[instrument] = null;
+                }
             }
         }
 
         public void Unsubscribe(Instrument instrument)
         {
-            if (_LastPrice.ContainsKey(instrument))
+            lock (_LastPrice)
             {
-                _LastPrice.Remove(instrument);
-            }
-            if (_LastPrice.Keys.Count == 0)
-            {
-                // Runner checks this flag only after its sleep, so one more pass may run; nulling
-                // the thread lets a later Subscribe start a fresh one.
-                _IsRunning = false;
-                _Thread = null;
+                if (_LastPrice.ContainsKey(instrument))
+                {
+                    _LastPrice.Remove(instrument);
+                }
+                if (_LastPrice.Keys.Count == 0)
+                {
+                    // Runner checks this flag only after its sleep, so one more pass may run; nulling
+                    // the thread lets a later Subscribe start a fresh one.
+                    _IsRunning = false;
+                    _Thread = null;
+                }
             }
         }
 
         public void Dispose()
         {
-            _LastPrice.Clear();
+            lock (_LastPrice)
+            {
+                _LastPrice.Clear();
+            }
             _IsRunning = false;
         }
         #endregion RealTime
@@ -110,19 +119,40 @@ namespace PriraTor.MetaTrader4
                         Quote q2 = null;
                         // Iterates a copy of the keys because storing a new quote below modifies
                         // the dictionary, which would break a live enumeration.
-                        foreach (Instrument instr in _LastPrice.Keys.ToArray())
+                        Instrument[] instruments;
+                        lock (_LastPrice)
+                        {
+                            instruments = _LastPrice.Keys.ToArray();
+                        }
+                        foreach (Instrument instr in instruments)
                         {
                             q2 = _MT4.GetQuote(instr.Ticker);
-                            // Example: stored bid 1.1000 and ask 1.1002, new bid 1.1001 with the
-                            // same ask; the bids differ, so an event is raised and the new quote
-                            // is stored.
-                            if (_LastPrice[instr] == null || _LastPrice[instr].Ask != q2.Ask || _LastPrice[instr].Bid != q2.Bid)
+                            Quote last;
+                            bool changed;
+                            lock (_LastPrice)
+                            {
+                                if (!_LastPrice.TryGetValue(instr, out last))
+                                {
+                                    continue;
+                                }
+                                // Example: stored bid 1.1000 and ask 1.1002, new bid 1.1001 with the
+                                // same ask; the bids differ, so an event is raised and the new quote
+                                // is stored.
+                                changed = last == null || last.Ask != q2.Ask || last.Bid != q2.Bid;
+                            }
+                            if (changed)
                             {
                                 if (RealTimeEvent != null)
                                 {
                                     RealTimeEvent(this, new RealTimeEventArgs(id, instr, (decimal)q2.Bid, (decimal)q2.Ask));
                                 }
-                                _LastPrice[instr] = q2;
+                                lock (_LastPrice)
+                                {
+                                    if (_LastPrice.ContainsKey(instr))
+                                    {
+                                        _LastPrice[instr] = q2;
+                                    }
+                                }
                             }
                         }
                     }
@@ -132,7 +162,7 @@ namespace PriraTor.MetaTrader4
                     _ImportContext.FeedbackService.AddStatusText(string.Format("MT4 realtime problem: {0}", e.Message), MessageType.Error);
                 }
                 Thread.Sleep(_RefreshTime);
-            } while (_IsRunning);
+            } while (_IsRunning && _Thread == Thread.CurrentThread);
         }
         #endregion Timer
     }
