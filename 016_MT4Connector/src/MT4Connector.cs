@@ -43,12 +43,13 @@ namespace MT4_Connector
             var dbId = importContext.DatabaseService.GetID();
             try
             {
-                // The client is cached before BeginConnect, so if connecting throws, later calls
-                // return the same cached client without retrying.
+                // The client is cached only after BeginConnect succeeds, so if connecting throws,
+                // the next call creates a new client and tries again.
                 if (!_MT4Connectors.ContainsKey(dbId))
                 {
-                    _MT4Connectors[dbId] = new MtApiClient();
-                    _MT4Connectors[dbId].BeginConnect(port);
+                    var client = new MtApiClient();
+                    client.BeginConnect(port);
+                    _MT4Connectors[dbId] = client;
                 }
                 return _MT4Connectors[dbId];
             }
