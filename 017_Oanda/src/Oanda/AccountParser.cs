@@ -83,6 +83,7 @@ namespace Oanda
             {
                 // Keeps a per-account lookup even when no history came back.
                 _TransactionsCache[accountView.Id] = new Dictionary<Int64, Transaction>();
+                transactions = new List<Transaction>();
             }
             else
             {
@@ -221,7 +222,7 @@ namespace Oanda
                     // base currency, and the price move times units is in quote currency. Example:
                     // open 1.1000, close 1.1050, 10000 units gives 50 in quote currency, so a
                     // profit of 40 gives a rate of 0.8.
-                    var conversionRateValue = transaction.pl.Value / ((transaction.price.Value - tradeTransaction.price.Value) * transaction.units.Value);
+                    var conversionRateValue = Math.Abs(transaction.pl.Value / ((transaction.price.Value - tradeTransaction.price.Value) * transaction.units.Value));
                     trade.ConversionRate = conversionRateValue;
 
                     statement.ConversionRates.Add(new Statement.ConversionRate(currency, time, conversionRateValue));
@@ -408,6 +409,10 @@ namespace Oanda
                     if (instrument != null)
                     {
                         var historicalData = _RestService.GetHistoricalData(instrument.instrument, "D", currencyPair.Value, DateTime.Now);
+                        if (historicalData == null)
+                        {
+                            continue;
+                        }
 
                         foreach (var candle in historicalData.candles)
                         {

@@ -45,6 +45,19 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void V1ShortTradeClosedAtAProfitKeepsAPositiveConversionRate()
+        {
+            var open = new OandaRestApi.Model.Transaction { id = 1, time = "2026-03-02T10:00:00Z", type = "MARKET_ORDER_CREATE", instrument = "EUR_USD", units = 10000, side = "sell", price = 1.09m };
+            var close = new OandaRestApi.Model.Transaction { id = 2, time = "2026-03-04T11:00:00Z", type = "TRADE_CLOSE", instrument = "EUR_USD", units = 10000, side = "buy", price = 1.085m, pl = 50m, tradeId = 1 };
+            var statement = new Statement();
+
+            typeof(Oanda.AccountParser).GetMethod("ParseTransactions", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new Oanda.AccountParser(new PluginServices().Context(), null), new object[] { new List<OandaRestApi.Model.Transaction> { open, close }, statement });
+
+            Assert.Equal(1m, statement.Trades[1].ConversionRate);
+        }
+
+        [Fact]
         public void V2ImportsTheTransactionPagesIntoANewJournal()
         {
             var import = new JournalImport(_Journal.Container, "OANDA_OAuth_V2", "USD", "OandaV3_Bearer", "token-1",
