@@ -57,10 +57,12 @@ namespace Oanda
         /// </summary>
         private string GenerateRandom()
         {
-            RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
-            byte[] tokenData = new byte[16];
-            rng.GetBytes(tokenData);
-            return HttpServerUtility.UrlTokenEncode(tokenData);
+            using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+            {
+                byte[] tokenData = new byte[16];
+                rng.GetBytes(tokenData);
+                return HttpServerUtility.UrlTokenEncode(tokenData);
+            }
         }
     }
 }
