@@ -43,13 +43,15 @@ namespace Oanda.Common.Service
             }
             catch (WebException e)
             {
-                // Other web errors, and a 404 on the fifth attempt, return here without
-                // rethrowing.
+                // Other web errors, and a 404 on the fifth attempt, are rethrown to the
+                // caller.
                 if (e.Message.Contains("404") && counter < 5)
                 {
                     Thread.Sleep(counter * 5000);
                     DownloadFile(fileName, address, counter);
                 }
+                else
+                    throw;
             }
         }
 
