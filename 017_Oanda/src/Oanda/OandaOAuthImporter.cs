@@ -355,7 +355,7 @@ namespace Oanda
                         startDate = endDate;
                         endDate = GetEndDate(startDate, downloadCommand.EndDate);
                     }
-                    while (startDate < downloadCommand.EndDate);
+                    while (startDate < downloadCommand.EndDate && !_Cancelled);
                 }
             }
             catch (Exception e)

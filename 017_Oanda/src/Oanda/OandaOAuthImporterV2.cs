@@ -337,7 +337,7 @@ namespace Oanda
                         // the body runs at least once.
                         startDate = endDate;
                         endDate = GetEndDate(startDate, downloadCommand.EndDate);
-                    } while (startDate < downloadCommand.EndDate);
+                    } while (startDate < downloadCommand.EndDate && !_Cancelled);
                 }
             }
             catch (Exception e)
