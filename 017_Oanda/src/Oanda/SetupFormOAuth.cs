@@ -109,7 +109,7 @@ namespace Oanda
 				.ContinueWith(x => { accountViewBindingSource.DataSource = x.Result.Select(element => new AccountView(element) { Import = _Context.DatabaseService.GetBaseCurrency() == element.accountCurrency }).ToList(); simpleButtonOk.Enabled = true; simpleButtonLoadAccount.Enabled = true; }, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, _UIScheduler);
 			// On failure, only the first inner exception's message is shown.
 			getAccounts
-				.ContinueWith(t => { labelControlFeedback.Text = t.Exception?.InnerException?.Message; }, CancellationToken.None,
+				.ContinueWith(t => { labelControlFeedback.Text = t.Exception?.InnerException?.Message; simpleButtonLoadAccount.Enabled = true; }, CancellationToken.None,
 					TaskContinuationOptions.OnlyOnFaulted, _UIScheduler);
 		}
 
