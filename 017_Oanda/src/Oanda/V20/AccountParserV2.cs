@@ -208,7 +208,7 @@ namespace Oanda.V20
                 // If the factor does not parse, TryParse leaves conversionRate at 0, which is then
                 // recorded as a rate unless the quote currency is the base currency.
                 decimal.TryParse(transaction.gainQuoteHomeConversionFactor, NumberStyles.Any, _CultureInfo, out conversionRate);
-                decimal.Parse(transaction.tradeOpened.price);
+                decimal.Parse(transaction.tradeOpened.price, NumberStyles.Any, _CultureInfo);
                 // Trades quoted in the base currency need no conversion, so any factor is replaced
                 // by 1.
                 if (currency == _ImportContext.DatabaseService.GetBaseCurrency())
@@ -216,7 +216,7 @@ namespace Oanda.V20
                     conversionRate = decimal.One;
                 }
 
-                Trade trade = new Trade(date, transaction.instrument, transaction.instrument, quantity, decimal.One, decimal.Parse(transaction.price), currency, instrumentType, "Oanda", decimal.Zero, string.Empty, transactionId);
+                Trade trade = new Trade(date, transaction.instrument, transaction.instrument, quantity, decimal.One, decimal.Parse(transaction.price, NumberStyles.Any, _CultureInfo), currency, instrumentType, "Oanda", decimal.Zero, string.Empty, transactionId);
 
                 trade.OpenCloseIndicator = Trade.OpenClose.Open;
                 statement.Add(trade);
@@ -261,7 +261,7 @@ namespace Oanda.V20
                 foreach (var tradesClosed in transaction.tradesClosed)
                 {
                     closeCopies += 1;
-                    decimal price = decimal.Parse(tradesClosed.price);
+                    decimal price = decimal.Parse(tradesClosed.price, NumberStyles.Any, _CultureInfo);
                     if (currency == _ImportContext.DatabaseService.GetBaseCurrency())
                     {
                         conversionRate = decimal.One;
@@ -290,8 +290,8 @@ namespace Oanda.V20
                         statement.ConversionRates.Add(new Statement.ConversionRate(currency, date, conversionRate));
                     }
 
-                    // Every close uses the fill's units and price, not the per-trade values.
-                    var trade = new Trade(date, transaction.instrument, transaction.instrument, quantity, decimal.One, decimal.Parse(transaction.price), currency, InstrumentType.Forex, "Oanda", decimal.Zero, string.Empty, fixedTransactionId);
+                    // Every close uses the per-trade units and price.
+                    var trade = new Trade(date, transaction.instrument, transaction.instrument, decimal.Parse(tradesClosed.units, NumberStyles.Any, _CultureInfo), decimal.One, price, currency, InstrumentType.Forex, "Oanda", decimal.Zero, string.Empty, fixedTransactionId);
 
                     trade.OpenCloseIndicator = Trade.OpenClose.Close;
                     // Links this close to the trade it closes.

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Autofac;
 using PriraTor.Common;
 using PriraTor.Framework.DbServices;
@@ -71,6 +75,30 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(7, import.Prices("GBP_USD"));
             // The last transaction is remembered: the next import asks only for what came after it.
             Assert.Contains("\"LastTransactionID\":8", import.ImportContext.SecureContainer.GetData("OANDAV2_Account_View_JSON"));
+        }
+
+        [Fact]
+        public void V2FillClosingTwoTradesBooksEachTradesUnitsAtTheDotDecimalPriceOnACommaDecimalMachine()
+        {
+            var type = typeof(Oanda.OandaOAuthImporterV2).Assembly.GetType("Oanda.V20.AccountParserV2");
+            var parser = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { new PluginServices().Context(), null }, null);
+            var fill = new Oanda.V20.Model.Transaction { id = "9", type = "ORDER_FILL", time = "2026-03-04T11:00:00Z", instrument = "EUR_USD", units = "-3000", price = "1.09000",
+                tradesClosed = new List<Oanda.V20.Model.TradeClosed> { new Oanda.V20.Model.TradeClosed { tradeID = "1", units = "-1000", price = "1.09000" },
+                    new Oanda.V20.Model.TradeClosed { tradeID = "2", units = "-2000", price = "1.09000" } } };
+            var statement = new Statement();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                type.GetMethod("ParseTrade", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(parser, new object[] { fill, statement });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[] { -1000m, -2000m }, statement.Trades.Select(t => t.Quantity));
+            Assert.All(statement.Trades, t => Assert.Equal(1.09m, t.OriginalPrice));
         }
 
         [Fact]

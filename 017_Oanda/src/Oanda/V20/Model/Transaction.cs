@@ -29,6 +29,7 @@ namespace Oanda.V20.Model
     {
         public string tradeID { get; set; }
         public string price { get; set; }
+        public string units { get; set; }
         public string realizedPL { get; set; }
     }
 }
