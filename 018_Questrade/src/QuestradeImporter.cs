@@ -260,10 +260,16 @@ namespace Questrade
                 long symbolId;
                 symbolId = _SymbolCache.GetSymbolId(downloadElement.Instrument.Ticker);
 
-                // Without authentication the download ends silently and no status is published for
-                // the instrument.
+                // Without authentication an error status is published for the instrument and the
+                // download ends.
                 if (!_Configuration.IsAuthenticated)
+                {
+                    DataFeedStatusMessage err = new DataFeedStatusMessage(downloadElement.Instrument.ID);
+                    err.Status = ErrorStatus.Error;
+
+                    _Channels.PublishStatus(err);
                     return;
+                }
 
                 // A symbol id of -1 means the ticker is unknown; an error status is published so
                 // the feed does not wait for bars that will not come.
@@ -287,6 +293,9 @@ namespace Questrade
 
                 do
                 {
+                    if (_Cancelled)
+                        break;
+
                     var candles = _RestService.GetCandles(symbolId.ToString(), start, end, BarSizeToCandlesGranularity(downloadElement.BarSize));
 
                     int rowNo = 0;
@@ -295,9 +304,8 @@ namespace Questrade
                         rowNo++;
                         HistoricalPrice price = new HistoricalPrice(c.start, downloadElement.BarSize, c.open, c.close, c.high, c.low, c.volume);
                         price.InstrumentID = downloadElement.Instrument.ID;
-                        // The last candle of each batch is flagged, so with several batches more
-                        // than one bar carries LastElement.
-                        price.LastElement = candles.Count == rowNo;
+                        // Only the last candle of the final batch is flagged as LastElement.
+                        price.LastElement = candles.Count == rowNo && candles.Count <= 1990;
                         _Channels.PublishHistorical(price);
                     }
 
