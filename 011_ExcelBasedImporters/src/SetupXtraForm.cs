@@ -28,6 +28,13 @@ namespace ExcelBasedImporters
             }
         }
 
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (DialogResult == DialogResult.OK && !dxValidationProvider1.Validate())
+                e.Cancel = true;
+            base.OnFormClosing(e);
+        }
+
         public class NegativeOrZeroValidationRule : ValidationRule
         {
             public NegativeOrZeroValidationRule()

@@ -23,6 +23,13 @@ namespace SierraCharts
             set { textEditCommission.Text = value.ToString(); }
         }
 
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (DialogResult == DialogResult.OK && !dxValidationProvider1.Validate())
+                e.Cancel = true;
+            base.OnFormClosing(e);
+        }
+
         public class NegativeOrZeroValidationRule : ValidationRule
         {
             public NegativeOrZeroValidationRule()

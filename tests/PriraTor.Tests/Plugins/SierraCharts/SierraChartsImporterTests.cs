@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using PriraTor.Common;
 using PriraTor.Plugin.Model;
 using Xunit;
@@ -38,6 +39,30 @@ namespace PriraTor.Tests.Plugins
                     Assert.Equal(-2m, close.Quantity);
                     Assert.Equal(Statement.Trade.OpenClose.Close, close.OpenCloseIndicator);
                 });
+        }
+
+        // The user types a word as commission and presses Create: the dialog stays open until the text is a number.
+        [Fact]
+        public void SetupRefusesACommissionThatIsNoNumber()
+        {
+            var services = new PluginServices();
+            var importer = new SierraCharts.SierraChartsImporter();
+            importer.Initialize(services.Context());
+            JournalImport.Answer<SierraCharts.SetupXtraForm>(f => true, form =>
+            {
+                var box = Program.FormDriver.Find<DevExpress.XtraEditors.TextEdit>(form, b => true);
+                box.Text = "abc";
+                form.DialogResult = DialogResult.OK;
+                JournalImport.Answer<SierraCharts.SetupXtraForm>(f => f.DialogResult == DialogResult.None, again =>
+                {
+                    box.Text = "2";
+                    again.DialogResult = DialogResult.OK;
+                });
+            });
+
+            importer.ShowSetup();
+
+            Assert.Equal("2", services.Settings["SierraCommission"]);
         }
     }
 }
