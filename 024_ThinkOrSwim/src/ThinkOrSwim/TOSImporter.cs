@@ -292,6 +292,7 @@ namespace ThinkOrSwim {
         }
       } while (wait);
 
+      try {
       _ListSeparator = DetermineListSeparator(reader);
       // Detection read to the end of the file, so rewind before the next pass starts at the top.
       reader.BaseStream.Seek(0, SeekOrigin.Begin);
@@ -321,8 +322,11 @@ namespace ThinkOrSwim {
         }
       }
 
-      reader.Close();
-      reader.Dispose();
+      }
+      finally {
+        reader.Close();
+        reader.Dispose();
+      }
 
       return statement;
     }
@@ -330,7 +334,7 @@ namespace ThinkOrSwim {
     private void ReadStatementEndDate(StreamReader reader, Plugin.Model.Statement statement) {
       bool accountMatched = false;
       do {
-        string line = reader.ReadLine();
+        string line = reader.ReadLine() ?? string.Empty;
         if (!accountMatched) {
           Match accountMatch = _AccountPattern.Match(line);
           if (accountMatch.Success) {
@@ -378,7 +382,7 @@ namespace ThinkOrSwim {
       string name = string.Empty;
 
       do {
-        string line = reader.ReadLine();
+        string line = reader.ReadLine() ?? string.Empty;
         // A line made only of separators, such as ",,,,", counts as blank and closes the current
         // table. A table is stored only when such a line follows it, so a table at the very end of
         // the file with no trailing blank line is never added.
@@ -587,6 +591,10 @@ namespace ThinkOrSwim {
                     statement.Add(complex);
                     complex = null;
                   }
+
+                  if (cashBalance != null) {
+                    commission = cashBalance.Fee + cashBalance.Commission;
+                  }
                 }
 
                 complex?.AddComponenentID(transactionID);
@@ -763,8 +771,8 @@ namespace ThinkOrSwim {
       if (dateTimeCashBalanceLookup.TryGetValue(executionTime.AddSeconds(-1 * executionTime.Second), out cashBalances)) {
         // One entry in that minute is taken without checking its reference.
         if (cashBalances.Count == 1) {
-          //Only one cash balance exists for the given execution time. Use that one.
-          return cashBalances[0];
+          //Only one cash balance exists for the given execution time. Use that one if not used yet.
+          return cashBalances[0].Used ? null : cashBalances[0];
         }
 
         //Find cash balance with closest offset ($orderNumber +/- 2 orders)

@@ -93,6 +93,30 @@ namespace PriraTor.Tests.Plugins
             }
         }
 
+        [Fact]
+        public void NewThinkOrSwimFileChargesOneCashRowOfAMinuteToOneTradeOnly()
+        {
+            var path = Write(Title +
+                "Cash Balance\r\nDATE,TIME,TYPE,REF #,DESCRIPTION,Misc Fees,Commissions & Fees,AMOUNT,BALANCE\r\n" +
+                "3/2/2021,10:15:30,TRD,999,BOT +200 AAPL @120.50,-0.05,-6.95,\"-24,100.00\",\"-14,107.00\"\r\n\r\n" + TradeHistory.TrimEnd() +
+                "\r\n,3/2/21 10:15:50,STOCK,BUY,+100,TO OPEN,AAPL,,,STOCK,120.50,120.50,LMT,1234600\r\n\r\n" + Summary);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var importer = new ThinkOrSwim.TOSImporter();
+                importer.Initialize(new PluginServices().Context());
+                var statement = importer.ParseFile(path);
+
+                Assert.Equal(new[] { -7.00m, 0m }, statement.Trades.Select(t => t.CommissionInBaseCurrency));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
         private static Statement Import(IImportPlugin importer, string languageKey, string cashBalance)
         {
             var services = new PluginServices();
