@@ -32,6 +32,7 @@ namespace PriraTor.Framework.DbServices
         /// catalogue with no instruments is reloaded on every read.
         /// </summary>
         private readonly ConcurrentDictionary<long, InstrumentExt> _instruments = new ConcurrentDictionary<long, InstrumentExt>();
+        private readonly object _instrumentsLock = new object();
 
         public InstrumentDatabaseService(
             PriraTor.Framework.PositionAssignment.IPositionAssignmentService positionAssignmentService,
@@ -384,7 +385,8 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         protected override void ClearCaches()
         {
-            _instruments.Clear();
+            lock (_instrumentsLock)
+                _instruments.Clear();
         }
 
         /// <summary>
@@ -393,14 +395,17 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         private void EnsureLoaded()
         {
-            if (_instruments.Count != 0)
+            lock (_instrumentsLock)
             {
-                return;
-            }
+                if (_instruments.Count != 0)
+                {
+                    return;
+                }
 
-            foreach (InstrumentExt item in LoadAllInternal())
-            {
-                _instruments[item.ID] = item;
+                foreach (InstrumentExt item in LoadAllInternal())
+                {
+                    _instruments[item.ID] = item;
+                }
             }
         }
     }

@@ -24,6 +24,8 @@ namespace PriraTor.Framework.DbServices
     /// </summary>
     private readonly ConcurrentDictionary<long, InstrumentExt> _Cache = new ConcurrentDictionary<long, InstrumentExt>();
 
+    private readonly object _CacheLock = new object();
+
     public InstrumentDatabaseService(IMessagingService messagingService, IPriceHistoryDatabaseService priceHistoryDatabaseService, IAutoMapperService autoMapper)
       : base(messagingService)
     {
@@ -277,19 +279,23 @@ namespace PriraTor.Framework.DbServices
 
     protected override void ClearCaches()
     {
-      _Cache.Clear();
+      lock (_CacheLock)
+        _Cache.Clear();
     }
 
     /// <summary>
     /// An empty cache is taken as not loaded, so with no instruments stored every read queries the
-    /// store again. Two threads can both fill it at once; indexer assignment makes the second fill
-    /// overwrite entries harmlessly.
+    /// store again. Filling and clearing are serialised, so a fill completes before other readers
+    /// or a clear proceed.
     /// </summary>
     private void LoadCache()
     {
-      if (_Cache.Count == 0)
-        foreach (var instrument in GetAllInternal())
-          _Cache[instrument.ID] = instrument;
+      lock (_CacheLock)
+      {
+        if (_Cache.Count == 0)
+          foreach (var instrument in GetAllInternal())
+            _Cache[instrument.ID] = instrument;
+      }
     }
   }
 }
