@@ -86,12 +86,13 @@ namespace PriraTor.Framework.ObjectModel
     }
 
     /// <summary>
-    /// FieldNumber is not read here, so loaded items keep Field at the enum's default value.
+    /// FieldNumber is read as its stored int value and mapped to PositionCustomField.
     /// </summary>
     static void Fill(Position_X_String entity, DbDataReader reader)
     {
       entity._OpenTradeID = DALHelper.GetInt64(reader, Metadata.Columns.OpenTradeID);
       entity._Value = DALHelper.GetString(reader, Metadata.Columns.Value);
+      entity._FieldNumber = (PositionCustomField)System.Convert.ToInt32(reader[Metadata.Columns.FieldNumber]);
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
@@ -138,8 +139,7 @@ namespace PriraTor.Framework.ObjectModel
     /// </summary>
     public static void SetValueForPosition(string value, long openTradeID, PositionCustomField fieldNumber)
     {
-      // Matches on _FieldNumber, which Fill leaves at its default, so only a field equal to that
-      // default can match an existing row.
+      // Matches on _FieldNumber, which Fill reads from the stored row.
       var fieldValue = LoadByOpenTradeID(openTradeID).Where(x => x._FieldNumber == fieldNumber).FirstOrDefault();
 
       if(fieldValue == null)
