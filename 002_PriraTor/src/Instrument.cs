@@ -119,7 +119,7 @@ namespace PriraTor
                     /// A NULL expiry or strike parameter matches NULL columns through the OR
                     /// clauses, because NULL = NULL alone does not evaluate to true in SQL.
                     /// </summary>
-                    public static readonly string LoadByKey = "SELECT * FROM Instruments WHERE Ticker=@Ticker AND ISOCurrencySymbol=@ISOCurrencySymbol AND Type=@Type AND (ExpirationDate=@ExpirationDate OR (ExpirationDate IS NULL AND @ExpirationDate IS NULL)) AND  OptionType=@OptionType AND Multiplier=@Multiplier AND (Strike=@Strike OR (Strike IS NULL AND @Strike IS NULL))";
+                    public static readonly string LoadByKey = "SELECT * FROM Instruments WHERE Ticker=@Ticker AND ISOCurrencySymbol=@ISOCurrencySymbol AND Type=@Type AND (ExpirationDate=@ExpirationDate OR (ExpirationDate IS NULL AND @ExpirationDate IS NULL)) AND  OptionType=@OptionType AND Multiplier=@Multiplier AND (Strike=@Strike OR (Strike IS NULL AND @Strike IS NULL)) AND SpreadType=@SpreadType";
 
                     public static readonly string Delete = "DELETE FROM Instruments WHERE ID=@ID";
 

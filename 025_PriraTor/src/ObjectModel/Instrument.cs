@@ -740,7 +740,7 @@ namespace PriraTor.ObjectModel
                 public static readonly string LoadByKey = "SELECT * FROM Instruments " +
                     "WHERE Ticker=@Ticker AND ISOCurrencySymbol=@ISOCurrencySymbol AND Type=@Type " +
                     "AND (ExpirationDate=@ExpirationDate OR (ExpirationDate IS NULL AND @ExpirationDate IS NULL)) AND " +
-                    " OptionType=@OptionType AND Multiplier=@Multiplier AND (Strike=@Strike OR (Strike IS NULL AND @Strike IS NULL))";
+                    " OptionType=@OptionType AND Multiplier=@Multiplier AND (Strike=@Strike OR (Strike IS NULL AND @Strike IS NULL)) AND SpreadType=@SpreadType";
                 public static readonly string Delete = "DELETE FROM Instruments WHERE ID=@ID";
 
                 /// <summary>
