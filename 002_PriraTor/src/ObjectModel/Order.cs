@@ -16,7 +16,7 @@ using PriraTor.Common;
 
 namespace PriraTor.ObjectModel
 {
-    [System.Diagnostics.DebuggerDisplay("Order Shares={_Shares}, Price={_Price}, ID={_ID}, Date={_Date}")]
+    [System.Diagnostics.DebuggerDisplay("Order Type={OrderType}, Price={Price}, ID={ID}, Date={Date}")]
     public partial class Order : EntityBase, IOrder
     {
         #region Public properties

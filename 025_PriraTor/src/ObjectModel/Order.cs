@@ -12,9 +12,9 @@ using PriraTor.Database.Extensibility.Skeletons;
 namespace PriraTor.ObjectModel
 {
     /// <summary>
-    /// Debugger summary shows _Shares, which this class does not declare.
+    /// Debugger summary shows the order type, price, ID and date.
     /// </summary>
-    [DebuggerDisplay("Order Shares={_Shares}, Price={_Price}, ID={_ID}, Date={_Date}")]
+    [DebuggerDisplay("Order Type={_OrderType}, Price={_Price}, ID={_ID}, Date={_Date}")]
     [Obfuscation(Feature = "properties renaming")]
     public class Order : EntityBase, IOrder
     {
