@@ -263,13 +263,18 @@ namespace PriraTor.ObjectModel
         }
 
         /// <summary>
-        /// Ensure creates a tag with this name even when it did not exist and so had nothing to
-        /// remove.
+        /// Looks the name up, ignoring case as the Tags table does, among the tags linked to the
+        /// owner trade, so no tag is created when there is nothing to remove.
         /// </summary>
         public void Remove(string name)
         {
-            var tag = Tag.Ensure(name);
-            Tag.RemoveTrade(_Owner.ID, tag.ID);
+            foreach (var tag in Tag.GetByTradeID(_Owner.ID))
+            {
+                if (String.Equals(tag.Name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    Tag.RemoveTrade(_Owner.ID, tag.ID);
+                }
+            }
         }
 
         /// <summary>
