@@ -134,7 +134,7 @@ namespace TradeMonster
                 try
                 {
                     //try to read the file
-                    Stream s = new StreamReader(fileName).BaseStream;
+                    using (Stream s = new StreamReader(fileName).BaseStream) { }
                     retry = false;
                 }
                 catch (IOException)
@@ -239,10 +239,10 @@ namespace TradeMonster
                 multiplier = 100;
                 invType = InstrumentType.Options;
 
-                // Unlike the price fields below, expiry and strike are parsed with the current
-                // culture and a failure only adds a status message, leaving expiry at
+                // Unlike the price fields below, expiry and strike are parsed with TryParse
+                // and a failure only adds a status message, leaving expiry at
                 // DateTime.MaxValue or strike at 0 while the trade is still imported.
-                if (DateTime.TryParse(row[header[ColumnNames.ExpirationDate]], out DateTime parseDateTime))
+                if (DateTime.TryParse(row[header[ColumnNames.ExpirationDate]], _Culture, DateTimeStyles.None, out DateTime parseDateTime))
                 {
                     expirationDate = parseDateTime;
                 }
@@ -266,7 +266,7 @@ namespace TradeMonster
                        string.Format("Unable to parse option type: {0}", row[header[ColumnNames.OptionType]]),
                        Feedback.MessageType.Error);
                 }
-                if (!decimal.TryParse(row[header[ColumnNames.Strike]], out strikePrice))
+                if (!decimal.TryParse(row[header[ColumnNames.Strike]], NumberStyles.Number, _Culture, out strikePrice))
                 {
                     _Services.FeedbackService.AddStatusText(
                        string.Format("Unable to parse strike: {0}", row[header[ColumnNames.Strike]]),
@@ -403,7 +403,7 @@ namespace TradeMonster
             Match match = _DateParsePattern.Match(field);
             if (match.Success)
             {
-                if (DateTime.TryParse(match.Groups["start"].Value, out DateTime startDate))
+                if (DateTime.TryParse(match.Groups["start"].Value, _Culture, DateTimeStyles.None, out DateTime startDate))
                 {
                     statement.StartDate = startDate;
                 }
@@ -414,7 +414,7 @@ namespace TradeMonster
                        Feedback.MessageType.Error);
                 }
 
-                if (DateTime.TryParse(match.Groups["end"].Value, out DateTime endDate))
+                if (DateTime.TryParse(match.Groups["end"].Value, _Culture, DateTimeStyles.None, out DateTime endDate))
                 {
                     statement.EndDate = endDate;
                 }

@@ -50,5 +50,37 @@ namespace PriraTor.Tests.Plugins
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void OptionExpiryStrikeAndPeriodReadTheSameUnderDayMonthAndCommaDecimalSettings()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path,
+                "Account History for # 12345678 \r\n" +
+                "Date Range=01/01/2021 to 03/31/2021\r\n" +
+                "TransactionID,Date,Time,Type,Description,Strike,Type,Side,Quantity,Symbol,Price per unit,Underlier Symbol,Fee,Commission,Amount,Security Type,Expiration Date,Security Description,Open or Close\r\n" +
+                "2,01/20/2021,11:00:00,Trade,Sold call,142.50,CALL,SELL,1,AAPL210219C00142500,2.10,AAPL,0.65,4.95,204.40,Option,02/19/2021,AAPL Feb 142.5 Call,OPEN\r\n");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var dayMonthCommaDecimal = (CultureInfo)new CultureInfo("en-GB").Clone();
+            dayMonthCommaDecimal.NumberFormat.NumberDecimalSeparator = ",";
+            dayMonthCommaDecimal.NumberFormat.NumberGroupSeparator = ".";
+            Thread.CurrentThread.CurrentCulture = dayMonthCommaDecimal;
+            try
+            {
+                var importer = new TradeMonster.TradeMonsterImporter();
+                importer.Initialize(new PluginServices().Context());
+                var statement = importer.ParseFile(path);
+
+                Assert.Equal(new DateTime(2021, 3, 31), statement.EndDate);
+                var option = Assert.Single(statement.Trades);
+                Assert.Equal(142.5m, option.Strike);
+                Assert.Equal(new DateTime(2021, 2, 19), option.ExpirationDate);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
     }
 }
