@@ -146,7 +146,7 @@ namespace PriraTor.Plugin.Common
                 if (!needQuote && i == length || (!needQuote && _CurrentLine.Substring(i, 1) == _ListSperator) ||
                     ((needQuote)
                      && ((i == length - 1 && _CurrentLine.EndsWith(@""""))
-                         || _CurrentLine.Substring(i, 2) == @"""" + _ListSperator))) //either end of line or '",' sequence
+                         || (i + 2 <= length && _CurrentLine.Substring(i, 2) == @"""" + _ListSperator)))) //either end of line or '",' sequence
                 {
                     inWhiteSpace = true;
                 }
@@ -160,7 +160,7 @@ namespace PriraTor.Plugin.Common
                 //either the line exceeded the string and did not end by '"' or both last chars are '"'
                 if (i > length || !_CurrentLine.Substring(i, 1).StartsWith(@""""))
                 {
-                    throw new FormatException("Invalid CSV format: " + _CurrentLine.Substring(0, i));
+                    throw new FormatException("Invalid CSV format: " + _CurrentLine.Substring(0, Math.Min(i, length)));
                 }
                 i++;
             }
