@@ -37,7 +37,17 @@ namespace PriraTor.Plugin.Common
                     return null;
 
                 string aname = RemoveVersionInfo(args.Name);
-                return Assembly.Load(aname);
+                if (string.Equals(aname, args.Name, StringComparison.OrdinalIgnoreCase))
+                    return null;
+
+                try
+                {
+                    return Assembly.Load(aname);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
             }
             finally
             {

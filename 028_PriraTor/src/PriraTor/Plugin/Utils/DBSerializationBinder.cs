@@ -34,7 +34,19 @@ namespace PriraTor.Plugin.Utils
                 {
                     return null;
                 }
-                return Assembly.Load(RemoveVersionInfo(args.Name));
+                string name = RemoveVersionInfo(args.Name);
+                if (string.Equals(name, args.Name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return null;
+                }
+                try
+                {
+                    return Assembly.Load(name);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
             }
             finally
             {
