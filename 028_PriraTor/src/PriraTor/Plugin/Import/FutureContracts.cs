@@ -303,18 +303,20 @@ namespace PriraTor.Plugin.Import
         }
 
         /// <summary>
-        /// Takes the month code and a one-digit year from the last two characters of the ticker.
-        /// The year is 2010 plus that digit, so only 2010 to 2019 can result. PriorMonthThirdFriday
-        /// falls through to DateTime.MaxValue.
+        /// Takes the trailing year digits of the ticker and the month code just before them. A
+        /// one-digit year is 2010 plus that digit; a two-digit year is 2000 plus its value.
+        /// PriorMonthThirdFriday falls through to DateTime.MaxValue.
         /// </summary>
         public static DateTime GetExpirationDate(string ticker, ExpCalcMethod calcMethod)
         {
             try
             {
-                var codeMonth = ticker[ticker.Length - 2];
-                var codeYear = int.Parse(ticker[ticker.Length - 1].ToString());
+                var digits = 0;
+                while (digits < ticker.Length && char.IsDigit(ticker[ticker.Length - 1 - digits])) ++digits;
+                var codeMonth = ticker[ticker.Length - 1 - digits];
+                var codeYear = int.Parse(ticker.Substring(ticker.Length - digits));
                 var month = _MonthCodes[codeMonth];
-                var year = 2010; year += codeYear;
+                var year = digits == 1 ? 2010 + codeYear : (codeYear < 100 ? 2000 + codeYear : codeYear);
                 switch (calcMethod)
                 {
                     case ExpCalcMethod.ThreeDaysBefore:
