@@ -273,7 +273,7 @@ namespace PriraTor.Plugin.Import
 				OptType optionType, decimal strike, string transactionID, OpenClose openCloseIndicator, string openTransactionID,
 				bool temporary, decimal initialStop, decimal initialTarget) :
 				this(date, ticker, name, quantity, multiplier, originalPrice, currency, type, exchange, comissionInBaseCurrency,
-					note, transactionID)
+					note, expirationDate, optionType, strike, transactionID, openCloseIndicator, openTransactionID, temporary)
 			{
 				// Only this constructor sets stop and target; trades built any other way keep 0
 				// for both.
