@@ -432,24 +432,28 @@ namespace PriraTor.Plugin.Import
 			}
 
 			/// <summary>
-			/// Returns 0 when date, original price, multiplier, ticker, transaction ID, quantity,
-			/// exchange, expiry and currency all agree and 1 otherwise, never a negative value.
-			/// Commission, note, type, option type and strike are not compared, so two trades
-			/// differing only there count as a match. A null argument throws
-			/// NullReferenceException.
+			/// Orders by date, original price, multiplier, ticker, transaction ID, quantity,
+			/// exchange, expiry and currency, and returns 0 when all of them agree. Commission,
+			/// note, type, option type and strike are not compared, so two trades differing only
+			/// there count as a match. A null argument throws NullReferenceException.
 			/// </summary>
 			public int CompareTo(Trade trade)
 			{
-				if (trade._Date == this.Date && trade.OriginalPrice == this.OriginalPrice &&
-					trade.Multiplier == this.Multiplier && trade.Ticker == this.Ticker &&
-					trade.TransactionID == this.TransactionID && trade.Quantity == this.Quantity &&
-					trade.Exchange == this.Exchange && trade.ExpirationDate == this.ExpirationDate &&
-					trade.Currency == this.Currency)
-				{
-					return 0;
-				}
+				int c = Cmp(this.Date, trade._Date);
+				if (c == 0) c = Cmp(this.OriginalPrice, trade.OriginalPrice);
+				if (c == 0) c = Cmp(this.Multiplier, trade.Multiplier);
+				if (c == 0) c = string.CompareOrdinal(this.Ticker, trade.Ticker);
+				if (c == 0) c = string.CompareOrdinal(this.TransactionID, trade.TransactionID);
+				if (c == 0) c = Cmp(this.Quantity, trade.Quantity);
+				if (c == 0) c = string.CompareOrdinal(this.Exchange, trade.Exchange);
+				if (c == 0) c = Cmp(this.ExpirationDate, trade.ExpirationDate);
+				if (c == 0) c = string.CompareOrdinal(this.Currency, trade.Currency);
+				return c;
+			}
 
-				return 1;
+			private static int Cmp<T>(T a, T b)
+			{
+				return Comparer<T>.Default.Compare(a, b);
 			}
 		}
 		/// <summary>

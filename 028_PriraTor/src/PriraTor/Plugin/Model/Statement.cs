@@ -615,7 +615,21 @@ namespace PriraTor.Plugin.Model
 
 			public int CompareTo(Trade trade)
 			{
-				return (trade._Date == Date && trade.OriginalPrice == OriginalPrice && trade.Multiplier == Multiplier && trade.Ticker == Ticker && trade.TransactionID == TransactionID && trade.Quantity == Quantity && trade.Exchange == Exchange && trade.ExpirationDate == ExpirationDate && trade.Currency == Currency) ? 0 : 1;
+				int c = Cmp(Date, trade._Date);
+				if (c == 0) c = Cmp(OriginalPrice, trade.OriginalPrice);
+				if (c == 0) c = Cmp(Multiplier, trade.Multiplier);
+				if (c == 0) c = string.CompareOrdinal(Ticker, trade.Ticker);
+				if (c == 0) c = string.CompareOrdinal(TransactionID, trade.TransactionID);
+				if (c == 0) c = Cmp(Quantity, trade.Quantity);
+				if (c == 0) c = string.CompareOrdinal(Exchange, trade.Exchange);
+				if (c == 0) c = Cmp(ExpirationDate, trade.ExpirationDate);
+				if (c == 0) c = string.CompareOrdinal(Currency, trade.Currency);
+				return c;
+			}
+
+			private static int Cmp<T>(T a, T b)
+			{
+				return Comparer<T>.Default.Compare(a, b);
 			}
 
 			/// <summary>
