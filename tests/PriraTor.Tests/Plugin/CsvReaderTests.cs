@@ -34,5 +34,14 @@ namespace PriraTor.Tests.Plugin
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void ADoubledQuoteBeforeASeparatorInsideAQuotedFieldKeepsTheField()
+        {
+            using (var reader = new CSVReader("A1,\"Pipe 12\"\",40\",4.5\r\n") { ListSeparator = "," })
+            {
+                Assert.Equal(new[] { "A1", "Pipe 12\",40", "4.5" }, reader.ReadRow());
+            }
+        }
     }
 }

@@ -117,6 +117,17 @@ namespace PriraTor.Plugin.Common
             return arr;
         }
 
+        // True when the quote at index is the second half of a doubled quote inside a quoted field.
+        private bool IsEscapedQuote(int index)
+        {
+            int count = 0;
+            while (index - 1 - count > 0 && _CurrentLine[index - 1 - count] == '\"')
+            {
+                count++;
+            }
+            return count % 2 != 0;
+        }
+
         /// <summary>
         /// A quoted field ends at a quote followed by the separator, or at a quote that is the last
         /// character; an unquoted field ends at the first separator or at end of line. Tracing
@@ -146,7 +157,7 @@ namespace PriraTor.Plugin.Common
                 if (!needQuote && i == length || (!needQuote && _CurrentLine.Substring(i, 1) == _ListSperator) ||
                     ((needQuote)
                      && ((i == length - 1 && _CurrentLine.EndsWith(@""""))
-                         || (i + 2 <= length && _CurrentLine.Substring(i, 2) == @"""" + _ListSperator)))) //either end of line or '",' sequence
+                         || (i + 2 <= length && _CurrentLine.Substring(i, 2) == @"""" + _ListSperator && !IsEscapedQuote(i))))) //either end of line or '",' sequence
                 {
                     inWhiteSpace = true;
                 }
@@ -164,9 +175,13 @@ namespace PriraTor.Plugin.Common
                 }
                 i++;
             }
-            // Doubled quotes collapse to one in quoted and unquoted fields alike, so "a""b"
-            // becomes a"b once the outer quotes are removed.
-            str = _CurrentLine.Substring(0, i).Replace("\"\"", "\"");
+            // Doubled quotes collapse to one, in a quoted field after the outer quotes are removed,
+            // so "a""b" becomes a"b and """" becomes ".
+            str = _CurrentLine.Substring(0, i);
+            if (!needQuote)
+            {
+                str = str.Replace("\"\"", "\"");
+            }
             if (i < length)
             {
                 //+1 is comma skip
@@ -186,15 +201,15 @@ namespace PriraTor.Plugin.Common
                 {
                     str = str.Substring(0, str.Length - 1);
                 }
-                return str;
+                return str.Replace("\"\"", "\"");
             }
             return str;
         }
 
         /// <summary>
         /// Needs a header line to name the columns. Each later line becomes a row: missing trailing
-        /// fields are filled with "" and extra fields are dropped. DataTable rejects duplicate
-        /// header names.
+        /// fields are filled with "" and extra fields are dropped. Duplicate header names get
+        /// numeric suffixes.
         /// </summary>
         public DataTable GetDataTable()
         {
@@ -205,7 +220,14 @@ namespace PriraTor.Plugin.Common
             {
                 DataColumn tc = new DataColumn();
                 tc.DataType = Type.GetType("System.String");
-                tc.ColumnName = column;
+                string name = column;
+                int index = 0;
+                while (tbl.Columns.Contains(name))
+                {
+                    index++;
+                    name = string.Format("{0}_{1}", column, index.ToString());
+                }
+                tc.ColumnName = name;
                 // Values are assigned while the row is still detached, before Rows.Add, so
                 // ReadOnly does not block filling it.
                 tc.ReadOnly = true;

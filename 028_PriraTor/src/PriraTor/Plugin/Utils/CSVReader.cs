@@ -118,8 +118,8 @@ public class CSVReader : IDisposable
             {
                 return null;
             }
-            // A quoted field may span lines; the lines are joined without their line break, so
-            // "a\r\nb" inside quotes becomes "ab".
+            // A quoted field may span lines; the lines are joined with NEWLINE between them, so
+            // the line break inside quotes is kept.
             _CurrentLine = CheckQuotedNewLines(_CurrentLine, _Reader);
             // strip end of line in case we are a quoted string
             // and we found the end of line in the middle..
@@ -180,11 +180,22 @@ public class CSVReader : IDisposable
                 {
                     break;
                 }
-                currentLine += nextLine;
+                currentLine += NEWLINE + nextLine;
                 tries = currentLine.Count(x => x == '\"'); ;
             }
 
             return currentLine;
+        }
+
+        // True when the quote at index is the second half of a doubled quote inside a quoted field.
+        private bool IsEscapedQuote(int index)
+        {
+            int count = 0;
+            while (index - 1 - count > 0 && _CurrentLine[index - 1 - count] == '\"')
+            {
+                count++;
+            }
+            return count % 2 != 0;
         }
 
         /// <summary>
@@ -229,7 +240,8 @@ public class CSVReader : IDisposable
                         _CurrentLine.EndsWith("\""))
                     || (quoted &&
                         (lineInd < lineLen - 1) // quote separator can't end a line
-                        && _CurrentLine.Substring(lineInd, 2) == "\"" + _ListSperator)
+                        && _CurrentLine.Substring(lineInd, 2) == "\"" + _ListSperator
+                        && !IsEscapedQuote(lineInd))
                    )
                 {
                     done = true;
@@ -266,8 +278,12 @@ public class CSVReader : IDisposable
             }
 
             S = _CurrentLine.Substring(0, lineInd);
-            // A doubled quote "" is reduced to one quote.
-            S = S.Replace("\"\"", "\"");
+            // A doubled quote "" is reduced to one quote; for a quoted field this is done after
+            // the outer quotes are removed.
+            if (!quoted)
+            {
+                S = S.Replace("\"\"", "\"");
+            }
 
             if (lineInd < lineLen)
             {
@@ -295,7 +311,7 @@ public class CSVReader : IDisposable
                     
                     S = S.Substring(0, S.Length - 1);
                 }
-                return S;
+                return S.Replace("\"\"", "\"");
             }
 
             // everything read nomally
@@ -374,15 +390,22 @@ public class CSVReader : IDisposable
                     if (dataTable == null)
                         continue;
 
-                    // The first row after a table start is the header; duplicate header names make
-                    // Columns.Add throw here because no renaming is done.
+                    // The first row after a table start is the header; duplicate header names get
+                    // numeric suffixes.
                     if (!headerRowAdded)
                     {
                         foreach (string column in row)
                         {
                             DataColumn dataColumn = new DataColumn();
                             dataColumn.DataType = Type.GetType("System.String");
-                            dataColumn.ColumnName = column;
+                            string name = column;
+                            int index = 0;
+                            while (dataTable.Columns.Contains(name))
+                            {
+                                index++;
+                                name = string.Format("{0}_{1}", column, index.ToString());
+                            }
+                            dataColumn.ColumnName = name;
                             dataColumn.ReadOnly = true;
                             dataTable.Columns.Add(dataColumn);
                         }
