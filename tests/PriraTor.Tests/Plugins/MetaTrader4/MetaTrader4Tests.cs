@@ -121,5 +121,33 @@ namespace PriraTor.Tests.Plugins
 
             Assert.Equal(new[] { InstrumentType.Forex, InstrumentType.Forex }, account.Trades.Select(t => t.Instrument.Type).ToArray());
         }
+
+        /// <summary>Writes the CFD list as the importer stored it when CFD was its nested type.</summary>
+        private class OldCfdNames : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName) => null;
+
+            public override void BindToName(Type type, out string assemblyName, out string typeName)
+            {
+                assemblyName = type == typeof(MT4_Connector.CFD) ? "MetaTrader4, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null" : type.Assembly.FullName;
+                typeName = type.FullName.Replace("MT4_Connector.CFD, MT4Connector", "PriraTor.MetaTrader4.MetaTrader4Importer+CFD, MetaTrader4")
+                    .Replace("MT4_Connector.CFD", "PriraTor.MetaTrader4.MetaTrader4Importer+CFD");
+            }
+        }
+
+        [Fact]
+        public void CfdSettingsStoredUnderTheImportersOldTypeLoad()
+        {
+            var stream = new MemoryStream();
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new OldCfdNames() };
+            formatter.Serialize(stream, new System.ComponentModel.BindingList<MT4_Connector.CFD> { new MT4_Connector.CFD { Ticker = "GER30", Multiplier = 25m } });
+            stream.Position = 0;
+            using (var binder = new PriraTor.Plugin.Utils.DBSerializationBinder())
+            {
+                formatter.Binder = binder;
+                var cfds = (System.ComponentModel.BindingList<MT4_Connector.CFD>)formatter.Deserialize(stream);
+                Assert.Equal(25m, Assert.Single(cfds).Multiplier);
+            }
+        }
     }
 }

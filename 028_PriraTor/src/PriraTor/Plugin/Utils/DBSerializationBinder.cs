@@ -65,11 +65,10 @@ namespace PriraTor.Plugin.Utils
             {
                 destAssemblyName = RemoveVersionInfo(assemblyName);
             }
-            // The result of this replacement is never used; the type is looked up with
-            // destTypeName.
-            typeName = typeName.Replace("PriraTor.MetaTrader4.MetaTrader4Importer+CFD", "MT_connector.CFD");
+            // The importer's nested CFD type moved to the MT4 connector; it is looked up there under
+            // its new name, also where it is the argument of a generic list.
             return Type.GetType(String.Format("{0}, {1}",
-                destTypeName, destAssemblyName));
+                destTypeName, destAssemblyName).Replace("PriraTor.MetaTrader4.MetaTrader4Importer+CFD, MetaTrader4", "MT4_Connector.CFD, MT4Connector"));
         }
 
         private static string RemoveVersionInfo(string name)
