@@ -67,9 +67,8 @@ namespace YahooEOD
         }
         public HistoricalPrice Parse(List<object> row, Dictionary<string, int> columns)
         {
-            // This conversion uses the current thread culture, unlike the date parse, which is
-            // fixed to en-US.
-            var settlementValue = Convert.ToDecimal(row[1]);
+            // This conversion is fixed to en-US, like the date parse.
+            var settlementValue = Convert.ToDecimal(row[1], _Culture);
             // With only a settlement value, all four prices are set to it and volume and open
             // interest are zero.
             return new HistoricalPrice(DateTime.ParseExact(row[0].ToString(), "yyyy-MM-dd", _Culture).AddHours(18), BarSize.END_OF_DAY, settlementValue, settlementValue, settlementValue, settlementValue, 0, 0);
@@ -110,7 +109,7 @@ namespace YahooEOD
             // never read and open interest stays 0.
             if (oiIndex > 0)
             {
-                oi = Convert.ToDecimal(row[oiIndex]);
+                oi = Convert.ToDecimal(row[oiIndex], _Culture);
             }
 
             return new HistoricalPrice(DateTime.ParseExact(
@@ -147,9 +146,8 @@ namespace YahooEOD
         public HistoricalPrice Parse(List<object> row, Dictionary<string, int> columns)
         {
             var lastValue = Convert.ToDecimal(row[columns[LAST]], _Culture);
-            // The open price is converted with the thread culture, while the other prices use
-            // en-US.
-            var openValue = Convert.ToDecimal(row[columns[OPEN]]);
+            // The open price is converted with en-US, like the other prices.
+            var openValue = Convert.ToDecimal(row[columns[OPEN]], _Culture);
             var highValue = Convert.ToDecimal(row[columns[HIGH]], _Culture);
             var lowValue = Convert.ToDecimal(row[columns[LOW]], _Culture);
             int oiIndex = -1;
@@ -163,7 +161,7 @@ namespace YahooEOD
             decimal oi = 0;
             if (oiIndex > 0)
             {
-                oi = Convert.ToDecimal(row[oiIndex]);
+                oi = Convert.ToDecimal(row[oiIndex], _Culture);
             }
 
             if (openValue == 0)
@@ -210,7 +208,7 @@ namespace YahooEOD
         public HistoricalPrice Parse(List<object> row, Dictionary<string, int> columns)
         {
             var lastValue = Convert.ToDecimal(row[columns[LAST]], _Culture);
-            var openValue = Convert.ToDecimal(row[columns[OPEN]]);
+            var openValue = Convert.ToDecimal(row[columns[OPEN]], _Culture);
             var highValue = Convert.ToDecimal(row[columns[HIGH]], _Culture);
             var lowValue = Convert.ToDecimal(row[columns[LOW]], _Culture);
             int oiIndex = -1;
@@ -224,7 +222,7 @@ namespace YahooEOD
             decimal oi = 0;
             if (oiIndex > 0)
             {
-                oi = Convert.ToDecimal(row[oiIndex]);
+                oi = Convert.ToDecimal(row[oiIndex], _Culture);
             }
 
             if (openValue == 0)
