@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -34,20 +35,20 @@ namespace PriraTor.Tax
             {
                 WriteTaxCategory(gain);
                 this._builder.Append("P" + gain.DescriptionWithLS + "\n");
-                this._builder.Append("D" + Convert.ToDateTime(gain.DateAcquired).ToString("MM/dd/yyyy") + "\n");
-                this._builder.Append("D" + Convert.ToDateTime(gain.DateSold).ToString("MM/dd/yyyy") + "\n");
+                this._builder.Append("D" + Convert.ToDateTime(gain.DateAcquired).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n");
+                this._builder.Append("D" + Convert.ToDateTime(gain.DateSold).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\n");
                 this._builder.Append('$');
                 // An explicit '-' is written before a negative value, followed by the magnitude.
                 if (gain.CostBasis < 0)
                     this._builder.Append('-');
-                // ToString uses the current culture, so the decimal separator depends on the
-                // machine's settings.
-                this._builder.Append(Math.Abs(gain.CostBasis).ToString());
+                // ToString uses the invariant culture, so the decimal separator does not depend
+                // on the machine's settings.
+                this._builder.Append(Math.Abs(gain.CostBasis).ToString(CultureInfo.InvariantCulture));
                 this._builder.Append('\n');
                 this._builder.Append('$');
                 if (gain.SalesPrice < 0)
                     this._builder.Append('-');
-                this._builder.Append(Math.Abs(gain.SalesPrice).ToString());
+                this._builder.Append(Math.Abs(gain.SalesPrice).ToString(CultureInfo.InvariantCulture));
                 WriteRecordEnd();
             }
 
@@ -61,7 +62,7 @@ namespace PriraTor.Tax
 
         private void WriteHeader()
         {
-            this._builder.Append("V041\nMelbeLio\nD ").Append(DateTime.Now.ToString("MM/dd/yyyy")).Append("\n^\n");
+            this._builder.Append("V041\nMelbeLio\nD ").Append(DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)).Append("\n^\n");
         }
 
         private void WriteTaxCategory(CapitalGain gain)
