@@ -1083,6 +1083,8 @@ namespace PriraTor.View
 
 
             var clientId = position.AccountID;
+            this.currentRisk = null;
+            this.currentRiskPercent = null;
 
             // This takes the latest stop order by Date, matching Stop and Target further down.
             var lastSL = allOrders.OrderBy(ee => ee.Date).LastOrDefault(e => e.OrderType == OrdrType.Stop);
@@ -1111,8 +1113,7 @@ namespace PriraTor.View
                     }
 
                     // Risk is only recomputed for a nonzero price dated on or after the position
-                    // start. Otherwise CurrentRisk and CurrentRiskPercent keep their previous
-                    // values, which are null until first set.
+                    // start. Otherwise CurrentRisk and CurrentRiskPercent stay null.
                     if (realTimePrice.Close != 0 && realTimePrice.Date >= position.StartDate)
                     {
                         // Example: close 105, stop 100, 10 open shares, multiplier 1, FX 1 gives
@@ -1127,7 +1128,7 @@ namespace PriraTor.View
                         {
                             // Example: a risk of 50 against equity of 10000 on the snapshot date
                             // gives 0.005. With no equity record, or zero equity, the percentage
-                            // keeps its previous value.
+                            // stays null.
                             this.currentRiskPercent = this.currentRisk.Value / equityday.Value;
                         }
                     }
@@ -1140,7 +1141,11 @@ namespace PriraTor.View
 
             // The orders are sorted by date and grouped by type, and the latest order of each type
             // is kept. Stop takes the latest stop price and Target the latest limit price. A type
-            // with no order leaves its property unchanged.
+            // with no order leaves its property null.
+            this.Stop = null;
+            this.Target = null;
+            OnPropertyChanged("Stop");
+            OnPropertyChanged("Target");
             foreach (var order in allOrders.OrderBy(ee => ee.Date).GroupBy(e => e.OrderType).Select(eee => eee.Last()))
             {
                 if (order.OrderType == OrdrType.Stop)

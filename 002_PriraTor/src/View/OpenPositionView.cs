@@ -958,6 +958,8 @@ namespace PriraTor.View
             // The _isDisposed flag makes repeated calls run this body only once.
             if (!_isDisposed)
             {
+                if (disposing && _priceSubscription != null)
+                    _priceSubscription.Dispose();
                 _isDisposed = true;
             }
         }
@@ -970,6 +972,8 @@ namespace PriraTor.View
             if (orders == null)
                 return;
 
+            _currentRisk = null;
+            _currentRiskPercent = null;
             var accountID = _position.AccountID;
             ILastPrice lastPrice;
             // Takes the latest stop order by Date, as CalculateStopTarget does for Stop.
@@ -999,7 +1003,7 @@ namespace PriraTor.View
                             accountRate = acctExchangeRate.Value;
                     }
                     // Quotes with a zero or missing close, or dated before the position start, are
-                    // skipped, which leaves both risk fields as they were.
+                    // skipped, which leaves both risk fields null.
                     if (lastPrice.Close.GetValueOrDefault() != 0m && lastPrice.Date >= _position.StartDate)
                     {
                         // Uses unscaled snapshot shares; for example, close 50, stop 45, 100
@@ -1025,8 +1029,11 @@ namespace PriraTor.View
         private void CalculateStopTarget(IOrder[] orders)
         {
             // Sorts by date, groups by order type and keeps each group's last entry, which is the
-            // newest order of each type; only stop and target groups set values, so without a stop
-            // order, Stop keeps its previous value.
+            // newest order of each type; without a stop order, Stop stays null.
+            Stop = null;
+            Target = null;
+            OnPropertyChanged("Stop");
+            OnPropertyChanged("Target");
             foreach (var order in orders.OrderBy(e => e.Date).GroupBy(e => e.OrderType).Select(e => e.Last()))
             {
                 if (order.OrderType == OrdrType.Stop)

@@ -177,5 +177,24 @@ namespace PriraTor.Tests.Program
             var leverage = (ValueHolder)statistics.Single(a => a.Key.ID == account.ID).Value[StringResources.GetGsTotalLeverage()];
             Assert.Equal("25.00 %", leverage.ReadOnlyValue);
         }
+
+        [Fact]
+        public void AnOpenPositionWhoseOnlyStopIsDeletedShowsNoStop()
+        {
+            var account = _c.Resolve<IAccountDatabaseService>().Create("STOP", "", "STOP", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = _c.Resolve<IInstrumentDatabaseService>().Create("STOP", "STOP", "STOP", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            _c.Resolve<ITradeDatabaseService>().Create(100, 50, new DateTime(2021, 5, 3), "STOP1", 0, "", instrument, 0, account, 1);
+            _c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+            var position = _c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID).Single();
+            var orders = _c.Resolve<IOrderDatabaseService>();
+            var stop = orders.Create(45, new DateTime(2021, 5, 4), null, position.OpenTradeID, OrdrType.Stop, instrument.ID, account.ID);
+            var view = (PriraTor.View.OpenPositionView)_c.Resolve<PriraTor.View.IViewFactory>().CreatePositionView(new[] { position }, DateTime.Now, true).Single();
+            Assert.Equal(45m, view.Stop);
+
+            // The order grid deletes the row, then the position grid recomputes what hangs on the orders.
+            orders.Delete(stop);
+            view.OrdersChanged();
+            Assert.Null(view.Stop);
+        }
     }
 }
