@@ -3,8 +3,8 @@
  * static entity methods, and maps account entities to AccountExt with AutoMapper. The account
  * cache fills lazily on the first list read. It is emptied on every create, update and delete, on
  * a Load miss, and on each DatabaseReload message through the base class. The virtual-position
- * cache is indexed by account ID, then open trade ID, and fills lazily under a lock. Only writes
- * to virtual positions clear it, because ClearCaches leaves it alone.
+ * cache is indexed by account ID, then open trade ID, and fills lazily under a lock. Writes to
+ * virtual positions clear it, and so does ClearCaches.
  */
 using System;
 using System.Collections.Concurrent;
@@ -107,12 +107,13 @@ namespace PriraTor.Framework.DbServices
 
 		protected override void ClearCaches()
 		{
-			// Only accounts are dropped here; the virtual-position cache survives a database
-			// reload.
+			// Both caches are dropped, so a database reload keeps no virtual positions of the old
+			// file.
 			lock (_accountCache)
 			{
 				_accountCache.Clear();
 			}
+			ClearVirtualPositionCache();
 		}
 
 		public IVirtualAccount_X_Positions CreateVirtualPosition(long openTradeID, long accountID, decimal percentage)

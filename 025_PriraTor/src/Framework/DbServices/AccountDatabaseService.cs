@@ -16,7 +16,7 @@ namespace PriraTor.Framework.DbServices
 {
     /// <summary>
     /// Account service that caches all accounts by ID and virtual-account positions by account ID
-    /// then open trade ID, and clears the account cache whenever the database reloads.
+    /// then open trade ID, and clears both caches whenever the database reloads.
     /// </summary>
     public class AccountDatabaseService : CacheSupportedDatabaseService, IAccountDatabaseService
     {
@@ -130,6 +130,7 @@ namespace PriraTor.Framework.DbServices
         {
             lock (_Cache)
             { _Cache.Clear(); }
+            ClearVirtualCache();
         }
 
         #endregion
