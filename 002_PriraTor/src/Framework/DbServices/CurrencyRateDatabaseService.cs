@@ -1,6 +1,6 @@
 /*
  * Keeps exchange rates for each account and currency in a lazily built cache in front of the calls
- * on m. Every write (Create, Ensure, Update, Delete, CreateBulk) first drops the whole cache. The
+ * on m. Every write (Create, Ensure, Update, Delete, CreateBulk) then drops the whole cache. The
  * next read rebuilds it from m.sm inside EnsureCachesExist, then reads it under
  * m_SyncCachesObject. GetLastRate never touches the cache and goes straight to m.sp.
  */
@@ -33,32 +33,34 @@ namespace PriraTor.Framework.DbServices
 
         public ICurrencyRate Create(DateTime date, string currency, long accountID, decimal value)
         {
-            // The cache is cleared before the write so that the next read rebuilds it from the
+            // The cache is cleared after the write so that the next read rebuilds it from the
             // store rather than serving rates that were read before this change.
+            ICurrencyRate result = m.sf(date, currency, accountID, value);
             ClearCaches();
 
-            return m.sf(date, currency, accountID, value);
+            return result;
         }
 
         public ICurrencyRate Ensure(DateTime date, string currency, long accountID, decimal value)
         {
+            ICurrencyRate result = m.sg(date, currency, accountID, value);
             ClearCaches();
 
-            return m.sg(date, currency, accountID, value);
+            return result;
         }
 
         public void Update(ICurrencyRate rate)
         {
-            ClearCaches();
-
             m.si(rate.ID, rate.Date, rate.ISOCurrencySymbol, rate.Value);
+
+            ClearCaches();
         }
 
         public void Delete(ICurrencyRate rate)
         {
-            ClearCaches();
-
             m.sk(rate.ID);
+
+            ClearCaches();
         }
 
         public ICurrencyRate[] GetAll()
@@ -127,9 +129,9 @@ namespace PriraTor.Framework.DbServices
 
         public void CreateBulk(long accountID, IEnumerable<CurrencyRateSkeleton> source)
         {
-            ClearCaches();
-
             m.sq(accountID, source);
+
+            ClearCaches();
         }
 
         protected override void ClearCaches()

@@ -33,27 +33,29 @@ namespace PriraTor.Framework.DbServices
 
         public ICurrencyRate Create(DateTime date, String currency, Int64 accountID, Decimal value)
         {
-            // Every write clears the cache before calling the database. A read running between the
-            // clear and the write can reload the old rows and keep them until the next clear.
+            // Every write clears the cache after calling the database, so rows a read reloads
+            // while the write runs are not kept once it completes.
+            var result = CurrencyRate.Create(date, currency, accountID, value);
             ClearCaches();
-            return CurrencyRate.Create(date, currency, accountID, value);
+            return result;
         }
 
         public ICurrencyRate Ensure(DateTime date, String currency, Int64 accountID, Decimal value)
         {
+            var result = CurrencyRate.Ensure(date, currency, accountID, value);
             ClearCaches();
-            return CurrencyRate.Ensure(date, currency, accountID, value);
+            return result;
         }
 
         public void Update(ICurrencyRate rate)
         {
-            ClearCaches();
             CurrencyRate.Update(rate.ID, rate.Date, rate.ISOCurrencySymbol, rate.Value);
+            ClearCaches();
         }
         public void Delete(ICurrencyRate rate)
         {
-            ClearCaches();
             CurrencyRate.Delete(rate.ID);
+            ClearCaches();
         }
 
         public ICurrencyRate[] GetAll()
@@ -101,8 +103,8 @@ namespace PriraTor.Framework.DbServices
         }
         public void CreateBulk(Int64 accountID, IEnumerable<CurrencyRateSkeleton> source)
         {
-            ClearCaches();
             CurrencyRate.CreateBulk(accountID, source);
+            ClearCaches();
         }
 
         #endregion
