@@ -174,5 +174,18 @@ namespace PriraTor.Tests.Framework
                 File.Delete(file + ".old");
             }
         }
+
+        [Fact]
+        public void APositionsCustomFieldIsReadAgainAfterTheJournalReloads()
+        {
+            var account = Service<IAccountDatabaseService>().Create("Fields", "", "F1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = Service<IInstrumentDatabaseService>().Create("FLDS", "FLDS", "FLDS", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trade = Service<ITradeDatabaseService>().Create(10, 5, new DateTime(2021, 1, 4), "f1", 0, "", instrument, 0, account, 1);
+            var fields = Service<IPositionXStringDatabaseService>();
+            fields.Set(trade.ID, PositionCustomField.SPREAD, "calendar");
+
+            Assert.True(Open(_journal.FileName));
+            Assert.Equal("calendar", fields.Get(trade.ID, PositionCustomField.SPREAD));
+        }
     }
 }

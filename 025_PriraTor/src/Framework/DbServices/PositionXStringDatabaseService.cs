@@ -69,9 +69,9 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         public void Set(long openTradeID, PositionCustomField field, string value)
         {
-            LoadData();
             lock (_CacheLock)
             {
+                LoadData();
                 if (_Cache.ContainsKey(openTradeID) && _Cache[openTradeID].ContainsKey(field))
                 {
                     Position_X_String Position_X_String = _Cache[openTradeID][field];
@@ -91,17 +91,13 @@ namespace PriraTor.Framework.DbServices
         }
 
         /// <summary>
-        /// The dictionary is emptied but stays non-null, so LoadData does not read the rows again
-        /// after this.
+        /// The dictionary is dropped, so LoadData reads the rows again on next use.
         /// </summary>
         protected override void ClearCaches()
         {
             lock (_CacheLock)
             {
-                if (_Cache != null)
-                {
-                    _Cache.Clear();
-                }
+                _Cache = null;
             }
         }
     }
