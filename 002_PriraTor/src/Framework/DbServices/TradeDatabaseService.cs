@@ -33,6 +33,7 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         private ConcurrentDictionary<long, List<IPTrade>> _positionPTradesMap = new ConcurrentDictionary<long, List<IPTrade>>();
         private readonly object _pTradesLoadLock = new object();
+        private readonly object _tradesLoadLock = new object();
         public TradeDatabaseService(IAutoMapperService autoMapper, IMessagingService messagingService)
             : base(messagingService)
         {
@@ -41,11 +42,12 @@ namespace PriraTor.Framework.DbServices
         public TradeExt Create(decimal shares, decimal price, DateTime date, String transactionID,
             decimal commission, string exchange, InstrumentExt instrument, int flags, AccountExt account, decimal exchangeRate)
         {
-            // Dropping the caches makes the next GetAll or GetTradeByID rebuild from the database
-            // and include the new trade.
-            ClearCaches();
-            return _autoMapper.Map<Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, commission, exchange, instrument, flags,
+            // Dropping the caches after the insert makes the next GetAll or GetTradeByID rebuild
+            // from the database and include the new trade.
+            var created = _autoMapper.Map<Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, commission, exchange, instrument, flags,
                 account, exchangeRate));
+            ClearCaches();
+            return created;
         }
 
         public TradeExt Load(long id)
@@ -62,9 +64,10 @@ namespace PriraTor.Framework.DbServices
             decimal commission, String exchange,
             InstrumentExt instrument, long accountID, int flags, decimal exchangeRate, long? openTradeID)
         {
-            ClearCaches();
-            return _autoMapper.Map<Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, commission, exchange,
+            var created = _autoMapper.Map<Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, commission, exchange,
                 instrument, accountID, flags, exchangeRate, openTradeID));
+            ClearCaches();
+            return created;
         }
 
         public TradeExt Create(decimal shares, decimal price, DateTime date, String transactionID,
@@ -72,10 +75,11 @@ namespace PriraTor.Framework.DbServices
             decimal commission, String exchange, long accountID, int flags, decimal exchangeRate, long? openTradeID,
             OpenCloseFlag openclose, string notes, DateTime? settlementDate)
         {
-            ClearCaches();
-            return
+            var created =
                 _autoMapper.Map<Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, instrument, commission,
                     exchange, accountID, flags, exchangeRate, openTradeID, openclose, notes, settlementDate));
+            ClearCaches();
+            return created;
         }
         public IEnumerable<TradeExt> GetByInstrumentID(long instrumentID)
         {
@@ -112,7 +116,8 @@ namespace PriraTor.Framework.DbServices
         private void LoadTradesInitial()
         {
             // The cache is loaded only when it is empty, so after ClearCaches the first caller
-            // pays for a full reload of all trades.
+            // pays for a full reload of all trades, under the load lock that ClearCaches takes too.
+            lock (_tradesLoadLock)
             if (!_idTradeMap.Any())
             {
                 var trades = Trade.GetAll();
@@ -210,8 +215,10 @@ namespace PriraTor.Framework.DbServices
         /// </summary>
         protected override void ClearCaches()
         {
-            _idTradeMap.Clear();
-            _positionPTradesMap.Clear();
+            lock (_tradesLoadLock)
+                _idTradeMap.Clear();
+            lock (_pTradesLoadLock)
+                _positionPTradesMap.Clear();
         }
 
         public void DeletePTradesForAPosition(long positionsID)

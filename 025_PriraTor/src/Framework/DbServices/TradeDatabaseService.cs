@@ -23,6 +23,7 @@ namespace PriraTor.Framework.DbServices
 		private ConcurrentDictionary<long, TradeExt> _TradesCache = new ConcurrentDictionary<long, TradeExt>();
 		private ConcurrentDictionary<long, List<IPTrade>> _PTradesCache = new ConcurrentDictionary<long, List<IPTrade>>();
         private readonly object _PTradesLoadLock = new object();
+        private readonly object _TradesLoadLock = new object();
         #endregion
 
         #region CTORS
@@ -35,14 +36,14 @@ namespace PriraTor.Framework.DbServices
 
 		#region INTERFACE
 		/// <summary>
-		/// The caches are cleared before the insert, so if Create throws, the caches are still
-		/// empty and the next read reloads them.
+		/// The caches are cleared after the insert, so a read running during it cannot keep a
+		/// cache that lacks the new trade.
 		/// </summary>
 		public TradeExt Create(decimal shares, decimal price, DateTime date, string transactionID, decimal commission, string exchange, InstrumentExt instrument, int flags, AccountExt account, decimal exchangeRate)
 		{
+			var created = _AutoMapper.Map< Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, commission, exchange, instrument, flags, account, exchangeRate));
 			ClearCaches();
-
-			return _AutoMapper.Map< Trade, TradeExt>(Trade.Create(shares, price, date, transactionID, commission, exchange, instrument, flags, account, exchangeRate));
+			return created;
 		}
 
         public TradeExt Load(long id)
@@ -71,9 +72,7 @@ namespace PriraTor.Framework.DbServices
                             decimal exchangeRate,
                             long? openTradeID)
         {
-            ClearCaches();
-
-            return _AutoMapper.Map< Trade, TradeExt>(Trade.Create(shares,
+            var created = _AutoMapper.Map< Trade, TradeExt>(Trade.Create(shares,
                                                                 price,
                                                                 date,
                                                                 transactionID,
@@ -84,7 +83,8 @@ namespace PriraTor.Framework.DbServices
                                                                 flags,
                                                                 exchangeRate,
                                                                 openTradeID));
-
+            ClearCaches();
+            return created;
         }
 
         public TradeExt Create(decimal shares,
@@ -102,9 +102,7 @@ namespace PriraTor.Framework.DbServices
                                 string notes,
                                 DateTime? settlementDate)
         {
-            ClearCaches();
-
-            return _AutoMapper.Map<Trade, TradeExt>(Trade.Create(shares,
+            var created = _AutoMapper.Map<Trade, TradeExt>(Trade.Create(shares,
                                                                 price,
                                                                 date,
                                                                 transactionID,
@@ -118,6 +116,8 @@ namespace PriraTor.Framework.DbServices
                                                                 openclose,
                                                                 notes,
                                                                 settlementDate));
+            ClearCaches();
+            return created;
         }
 
         /// <summary>
@@ -239,14 +239,14 @@ namespace PriraTor.Framework.DbServices
         private void LoadTradesIntoCache()
 		{
             // An empty cache is taken as "not loaded", so if the database holds no real trades,
-            // every call hits the database again.
+            // every call hits the database again. The check and the fill run under the load lock,
+            // which ClearCaches takes too.
+            lock (_TradesLoadLock)
             if (!_TradesCache.Any())
 			{
 				var trades = Trade.GetAll().Where(trd => !trd.IsFakeTrade).ToArray();
 				foreach (var trade in trades)
 				{
-					// The indexer is used rather than TryAdd, so if two threads fill the cache at
-					// once, a trade is overwritten instead of rejected.
 					_TradesCache[trade.ID] = _AutoMapper.Map< Trade, TradeExt>(trade);
 				}
 			}
@@ -286,8 +286,10 @@ namespace PriraTor.Framework.DbServices
 
         protected override void ClearCaches()
         {
-            _TradesCache.Clear();
-            _PTradesCache.Clear();
+            lock (_TradesLoadLock)
+                _TradesCache.Clear();
+            lock (_PTradesLoadLock)
+                _PTradesCache.Clear();
         }
 
         public void DeletePTradesForAPosition(long positionsID)
