@@ -289,7 +289,10 @@ namespace PriraTor.ObjectModel
             if (conections.Keys.Count > 0)
             {
                 CloseAllConnections();
-                cmds.Clear();
+                lock (cmds)
+                {
+                    cmds.Clear();
+                }
             }
         }
 
@@ -973,8 +976,8 @@ namespace PriraTor.ObjectModel
         /// <returns>Parsed byte array.</returns>
         public static byte[] GetCommandByteArray(DbCommand cmd, string field)
         {
-            // The value must be a SqlBinary; its explicit conversion then yields the bytes.
-            return (byte[])(SqlBinary)cmd.Parameters[field].Value;
+            // The provider hands binary output values back as byte[].
+            return (byte[])cmd.Parameters[field].Value;
         }
         #endregion
 

@@ -363,7 +363,8 @@ namespace PriraTor.ObjectModel
             if (_ConnectionPool.Keys.Count > 0)
             {
                 CloseAllconnections();
-                _QueryPlanCache.Clear();
+                lock (_QueryPlanCache)
+                { _QueryPlanCache.Clear(); }
             }
         }
 
@@ -965,6 +966,7 @@ namespace PriraTor.ObjectModel
         {
             DbParameter param = cmd.CreateParameter();
             param.DbType = DbType.Int64;
+            param.Direction = ParameterDirection.Output;
             param.ParameterName = name;
             cmd.Parameters.Add(param);
             return param;
@@ -1236,8 +1238,8 @@ namespace PriraTor.ObjectModel
         /// <returns>byte[]</returns>
         public static byte[] GetCommandByteArray(DbCommand cmd, String field)
         {
-            // The parameter value must be a SqlBinary, which is then converted to byte[].
-            return (byte[])(System.Data.SqlTypes.SqlBinary)cmd.Parameters[field].Value;
+            // The provider hands binary output values back as byte[].
+            return (byte[])cmd.Parameters[field].Value;
         }
 
         /// <summary>
