@@ -28,10 +28,13 @@ namespace PriraTor.Tests.Framework
             var c = _journal.Container;
             var instrument = c.Resolve<IInstrumentDatabaseService>().Create("QFS", "QFS", "QFS", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
             var channels = (IDataFeedChannels)c.Resolve<IQuoteFeedService>();
+            // The batch's last write is the instrument's update date, announced as a change of the instrument.
+            var written = new ManualResetEvent(false);
+            c.Resolve<IUpdateService>().InstrumentsChanged += (s, e) => written.Set();
             channels.PublishHistorical(new HistoricalPrice(new DateTime(2025, 12, 1), BarSize.OneDay, 10m, 11m, 12m, 9m, 100m) { InstrumentID = instrument.ID, LastElement = true });
 
             var prices = c.Resolve<IPriceHistoryDatabaseService>();
-            for (var i = 0; i < 100 && prices.GetByInstrumentID(instrument.ID).Length == 0; i++) Thread.Sleep(100);
+            written.WaitOne(10000);
             Assert.Equal(11m, prices.GetByInstrumentID(instrument.ID).Single().Close);
         }
 

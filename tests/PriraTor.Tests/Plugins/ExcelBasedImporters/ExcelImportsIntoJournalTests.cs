@@ -120,11 +120,13 @@ namespace PriraTor.Tests.Plugins
             plugin.Initialize(new JournalImport(c, "Excel_Historical", "USD").ImportContext, channels);
             var path = Pick("Ticker,Date,Open,High,Low,Close,Volume\r\nXLH,12/01/2025,10,11,9,10.5,1000\r\nXLH,n/a,1,1,1,1,1\r\nXLH,12/02/2025,10.5,12,10,11.5,1500\r\nMSFT,12/02/2025,1,2,0.5,1.5,10\r\n");
 
+            var written = new ManualResetEvent(false);
+            c.Resolve<IUpdateService>().InstrumentsChanged += (s, e) => written.Set();
             channels.DownloadElements.OnNext(new DownloadCommand { Instrument = instrument, StartDate = new DateTime(2025, 1, 1), EndDate = new DateTime(2025, 12, 31), BarSize = BarSize.EndOfDay });
             File.Delete(path);
 
             var prices = c.Resolve<IPriceHistoryDatabaseService>();
-            for (var i = 0; i < 100 && prices.GetByInstrumentID(instrument.ID).Length == 0; i++) Thread.Sleep(100);
+            written.WaitOne(10000);
             var bars = prices.GetByInstrumentID(instrument.ID).OrderBy(p => p.Date).ToArray();
             Assert.Equal(new[] { new DateTime(2025, 12, 1, 18, 0, 0), new DateTime(2025, 12, 2, 18, 0, 0) }, bars.Select(p => p.Date));
             Assert.Equal(new decimal?[] { 10.5m, 12m, 10m, 1500m }, new[] { bars[0].Close, bars[1].Max, bars[1].Min, bars[1].Volume });
