@@ -94,7 +94,7 @@ namespace ExcelBasedImporters
             {
                 var line = ExcelReader.RowToString(iRow, false);
                 // Skips rows that are empty or whose second column is blank.
-                if (string.IsNullOrEmpty(line) || string.IsNullOrWhiteSpace((string) iRow[1])) // just some rows are missing.
+                if (string.IsNullOrEmpty(line) || string.IsNullOrWhiteSpace(Convert.ToString(iRow[1]))) // just some rows are missing.
                 {
                     continue;
                 }
@@ -144,6 +144,10 @@ namespace ExcelBasedImporters
                     if (success && buySell == "2")
                     {
                         qty *= -1;
+                    }
+                    if (!success)
+                    {
+                        throw new FormatException("One or more required fields could not be parsed.");
                     }
                     // The YYYY/MM value is read as six digits with no separator. Example: "202403"
                     // gives year 2024 and month 3. A shorter or non-numeric value throws, and the

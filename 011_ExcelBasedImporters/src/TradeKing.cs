@@ -150,6 +150,12 @@ namespace ExcelBasedImporters
                             parseOK = parseOK && TryParseDecimal(ColumnNames.Amount, row, out amount);
                         }
 
+                        if (!parseOK)
+                        {
+                            _ImportContext.FeedbackService.AddStatusText(String.Format("Unable to parse line: {0}", Utils.RowToString(row)), Feedback.MessageType.Error);
+                            continue;
+                        }
+
                         IHistoricalInstrument inst = null;
                         
                         if (activity.Contains("close"))
@@ -176,13 +182,13 @@ namespace ExcelBasedImporters
                             // description is not used.
                             DateTime expirationDate = DateTime.ParseExact(match.Groups["month"].Value + " " + match.Groups["day"].Value + " " + match.Groups["year"].Value, new[] { "MMM d yy", "MMM d yyyy" }, _Culture, System.Globalization.DateTimeStyles.None);
 
-                            strikePrice = decimal.Parse(match.Groups["strike"].Value);
+                            strikePrice = decimal.Parse(match.Groups["strike"].Value, _Culture);
                             pc = match.Groups["pc"].Value.ToLower().StartsWith("c") ? OptionType.Call : OptionType.Put;
 
                             string tdproid = Utils.Create2010OptionSymbologyTicker(underlyingSymbol, expirationDate, pc, strikePrice);
 
                             // The instrument is keyed by the standard OCC-style option ticker, not
-                            // by the broker's symbol. The multiplier passed here is 1.
+                            // by the broker's symbol. The multiplier passed here is the contract size.
                             inst = _ImportContext.DatabaseService.EnsureInstrument(tdproid, description, "USD", InstrumentType.Options, pc, expirationDate, 100m, strikePrice, underlyingSymbol, "");
                             
                         }
@@ -191,6 +197,7 @@ namespace ExcelBasedImporters
                             inst = _ImportContext.DatabaseService.EnsureInstrument(symbol, description, "USD", type, OptionType.Unknown, null, contractMultiple, strikePrice, underlyingSymbol, "");
                         }
 
+                        lastTrade = null;
                         if (_LastInsertedTrades.ContainsKey(symbol))
                         {
                             lastTrade = _LastInsertedTrades[symbol];
@@ -200,7 +207,6 @@ namespace ExcelBasedImporters
                         // apart, starting at 10:00. Dates in the export carry no time, so this
                         // keeps their order stable.
                         if (    lastTrade != null
-                            &&  lastTrade.Ticker == symbol
                             && (lastTrade.Date.Year == date.Year)
                             && (lastTrade.Date.Month == date.Month)
                             && (lastTrade.Date.Day == date.Day))
@@ -222,6 +228,12 @@ namespace ExcelBasedImporters
                     else
                     {
                         parseOK = parseOK && TryParseDecimal(ColumnNames.Amount, row, out amount);
+
+                        if (!parseOK)
+                        {
+                            _ImportContext.FeedbackService.AddStatusText(String.Format("Unable to parse line: {0}", Utils.RowToString(row)), Feedback.MessageType.Error);
+                            continue;
+                        }
 
                         // Bookkeeping entries are stored as foreign-currency cash. For interest,
                         // positive amounts become dividends and all other amounts become interest.

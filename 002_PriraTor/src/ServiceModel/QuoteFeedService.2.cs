@@ -273,8 +273,11 @@ namespace PriraTor.ServiceModel
                 // queueing. This way WaitOne waits only for this batch.
                 if (!async)
                 {
-                    _instrumentsCount.Clear();
-                    _pendingCompleted.Reset();
+                    lock (_instrumentsCount)
+                    {
+                        _instrumentsCount.Clear();
+                        _pendingCompleted.Reset();
+                    }
                 }
 
                 if (async)
@@ -377,7 +380,7 @@ namespace PriraTor.ServiceModel
                 // A Saturday or Sunday is moved back to Friday at market close. For example, a
                 // Sunday becomes Friday at MarketCloseTime, two days earlier.
                 var today = SkipWeekend(DateTime.Now);
-                var lastDay = today + _settingsService.GeneralSettings.MarketCloseTime;
+                var lastDay = today.Date + _settingsService.GeneralSettings.MarketCloseTime;
                 int years;
                 if ((testInstrument.Benchmark || testInstrument.WatchList))
                 {
@@ -399,10 +402,10 @@ namespace PriraTor.ServiceModel
                 var secondDay = today;
                 if (secondDay < lastDay)
                 {
-                    secondDay.AddDays(-1);
+                    secondDay = secondDay.AddDays(-1);
                 }
-                // Instruments with an expiry date are requested up to that date.
-                if (testInstrument.ExpirationDate != null)
+                // Instruments that expired before the end date are requested up to their expiry.
+                if (testInstrument.ExpirationDate != null && testInstrument.ExpirationDate.Value < secondDay)
                 {
                     secondDay = testInstrument.ExpirationDate.Value;
                 }
@@ -435,9 +438,12 @@ namespace PriraTor.ServiceModel
             }
             // If nothing was queued, the event is set here, so a synchronous caller does not block
             // forever.
-            if (!_instrumentsCount.Any())
+            lock (_instrumentsCount)
             {
-                _pendingCompleted.Set();
+                if (!_instrumentsCount.Any())
+                {
+                    _pendingCompleted.Set();
+                }
             }
         }
 
@@ -522,14 +528,14 @@ namespace PriraTor.ServiceModel
 
         /// <summary>
         /// Daily is always offered. The configured intraday size is added only when
-        /// EmitPluginIfChanged returns a plugin and that plugin lists the size.
+        /// the configured plugin resolves and that plugin lists the size.
         /// </summary>
         public BarSize[] SupportedBarSizes
         {
             get
             {
                 var sizes = new List<BarSize> { BarSize.Daily };
-                var plugin = this.EmitPluginIfChanged();
+                var plugin = this.GetPluginView(this._accountDatabaseService.MasterAccount().HistoricalDataModule)?.Plugin;
                 if (plugin != null)
                 {
                     if (this._settingsService != null && this._settingsService.HistoricalData != null)
@@ -580,9 +586,9 @@ namespace PriraTor.ServiceModel
         /// </summary>
         public void LoadOnDemand(IHistoricalInstrument instrument, BarSize barSize)
         {
-            this.LoadOfflineData(instrument, barSize);
             if (instrument != null)
             {
+                this.LoadOfflineData(instrument, barSize);
                 DownloadHistoricalData(new[] { instrument }, barSize, true);
             }
         }

@@ -46,7 +46,7 @@ namespace PriraTor.Tax
                         acg = new AdjustedCostBaseGroup(exchangeRateProvider);
                         // A zero remainder means the trade was fully absorbed by the group it
                         // closed.
-                        if (remainder > 0)
+                        if (remainder != 0)
                         {
                             acg.AddTrade(trade, remainder);
                         }
@@ -79,7 +79,7 @@ namespace PriraTor.Tax
             }
 
 
-            foreach (KeyValuePair<long, TradeExt[]> pair in instruments)
+            foreach (KeyValuePair<long, TradeExt[]> pair in tradesWithUnderlyingInstrument.GroupBy((e) => { return e.Instrument.ID; }).ToDictionary((e) => { return e.Key; }, (e) => { return e.ToArray(); }))
             {
                 AdjustedCostBaseGroup acg = new AdjustedCostBaseGroup(exchangeRateProvider);
                 foreach (var trade in pair.Value)
@@ -89,7 +89,7 @@ namespace PriraTor.Tax
                     {
                         acgroups.Add(acg);
                         acg = new AdjustedCostBaseGroup(exchangeRateProvider);
-                        if (remainder > 0)
+                        if (remainder != 0)
                         {
                             acg.AddTrade(trade, remainder);
                         }

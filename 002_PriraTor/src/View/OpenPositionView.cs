@@ -865,12 +865,16 @@ namespace PriraTor.View
                 }
 
                 // For other spread types, the entered name is stored only when it differs from the
-                // assigner's name for the instrument's spread type, so choosing the default name
-                // leaves SpreadField unchanged.
+                // assigner's name for the instrument's spread type, and choosing the default name
+                // clears SpreadField.
                 var spreadType = _strategyAssigner.GetStrategyName(_position.Instrument.SpreadType_);
                 if (spreadType != value)
                 {
                     _position.SpreadField = value;
+                }
+                else
+                {
+                    _position.SpreadField = string.Empty;
                 }
             }
         }
@@ -954,6 +958,8 @@ namespace PriraTor.View
             // The _isDisposed flag makes repeated calls run this body only once.
             if (!_isDisposed)
             {
+                if (disposing && _priceSubscription != null)
+                    _priceSubscription.Dispose();
                 _isDisposed = true;
             }
         }
@@ -966,10 +972,12 @@ namespace PriraTor.View
             if (orders == null)
                 return;
 
+            _currentRisk = null;
+            _currentRiskPercent = null;
             var accountID = _position.AccountID;
             ILastPrice lastPrice;
-            // Takes the last stop order in array order.
-            var stopOrder = orders.LastOrDefault(e => e.OrderType == OrdrType.Stop);
+            // Takes the latest stop order by Date, as CalculateStopTarget does for Stop.
+            var stopOrder = orders.OrderBy(e => e.Date).LastOrDefault(e => e.OrderType == OrdrType.Stop);
             if (stopOrder != null)
             {
                 // A streamed or cached quote is preferred; otherwise the working context supplies
@@ -995,7 +1003,7 @@ namespace PriraTor.View
                             accountRate = acctExchangeRate.Value;
                     }
                     // Quotes with a zero or missing close, or dated before the position start, are
-                    // skipped, which leaves both risk fields as they were.
+                    // skipped, which leaves both risk fields null.
                     if (lastPrice.Close.GetValueOrDefault() != 0m && lastPrice.Date >= _position.StartDate)
                     {
                         // Uses unscaled snapshot shares; for example, close 50, stop 45, 100
@@ -1021,8 +1029,11 @@ namespace PriraTor.View
         private void CalculateStopTarget(IOrder[] orders)
         {
             // Sorts by date, groups by order type and keeps each group's last entry, which is the
-            // newest order of each type; only stop and target groups set values, so without a stop
-            // order, Stop keeps its previous value.
+            // newest order of each type; without a stop order, Stop stays null.
+            Stop = null;
+            Target = null;
+            OnPropertyChanged("Stop");
+            OnPropertyChanged("Target");
             foreach (var order in orders.OrderBy(e => e.Date).GroupBy(e => e.OrderType).Select(e => e.Last()))
             {
                 if (order.OrderType == OrdrType.Stop)

@@ -139,6 +139,20 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void ExcelTemplateCashRowWithoutTypeIsOtherAndBlankRowsAreSkipped()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.Excel(), ".xlsx", Xlsx(("Cash Transactions", new[]
+            {
+                new object[] { "Date", "Value", "Description", "Currency", "Conversion Rate", "Transaction Type" },
+                new object[] { "03/01/2021", 1000, "Wire in", "USD", 2, "Deposit" },
+                new object[] { "03/02/2021", -5, "Fee", "USD" },
+                new object[] { },
+            }))));
+            // The second row has no rate and no type: rate 1 and type Other.
+            Assert.Equal(new[] { $"{CashTransactionType.Deposit} 1000 2", $"{CashTransactionType.Other} -5 1" }, statement.CashTransactions.Select(c => $"{c.TransactionType} {N(c.Value)} {N(c.ConversionRate.Value)}"));
+        }
+
+        [Fact]
         public void ExcelTemplateSpreadsheetXmlEquitySheetGivesTotalEquity()
         {
             var statement = Assert.Single(Parse(new ExcelBasedImporters.Excel(), ".xml", Text(
@@ -200,6 +214,19 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(-1m, option.Quantity);
             Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
             Assert.Equal(CashTransactionType.Dividend, Assert.Single(statement.CashTransactions).TransactionType);
+        }
+
+        [Fact]
+        public void TDAmeritradeReadsThousandsInTheQuantityAndSpacesSameDayOptionTradesByAMinute()
+        {
+            var statement = Assert.Single(Parse(new TDAmeritrade(), ".csv", Text(
+                "DATE,TRANSACTION ID,DESCRIPTION,QUANTITY,SYMBOL,PRICE,COMMISSION,AMOUNT,REG FEE,NET CASH BALANCE\r\n" +
+                "03/01/2021,1001,Bought 1000 AAPL @ 120.5,\"1,000\",AAPL,120.5,0.00,-120500.00,0,1000\r\n" +
+                "03/02/2021,1002,Sold 1 AAPL Mar 19 2021 130.0 Call @ 3.1,1,AAPL Mar 19 2021 130.0 Call,3.1,0.65,309.35,0,1309\r\n" +
+                "03/02/2021,1003,Sold 1 AAPL Mar 19 2021 130.0 Call @ 3.2,1,AAPL Mar 19 2021 130.0 Call,3.2,0.65,319.35,0,1628\r\n")));
+
+            Assert.Equal(new[] { 1000m, -1m, -1m }, statement.Trades.Select(t => t.Quantity));
+            Assert.Equal(new[] { new DateTime(2021, 3, 2, 10, 0, 0), new DateTime(2021, 3, 2, 10, 1, 0) }, statement.Trades.Skip(1).Select(t => t.Date));
         }
 
         [Fact]
@@ -331,6 +358,15 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void ZerodhaSkipsATotalsRowWithANumberInTheSecondCell() => Assert.Equal(new[] { "INFY Stock 10 1300.5 0 2021-03-01 09:15" }, Lines(Assert.Single(Parse(new Zerodha(), ".xlsx", Xlsx(("Tradebook", new[]
+        {
+            new object[] { "Tradebook for 2021" },
+            new object[] { "", "Trade date", "Trade time", "Exchange", "Symbol", "Type", "Qty", "Rate", "Order no", "Trade no" },
+            new object[] { "", "01-03-2021", new DateTime(1899, 12, 30, 9, 15, 0), "NSE", "INFY", "B", 10, 1300.5, "O1", "T1" },
+            new object[] { "Total", 10 },
+        }))))));
+
+        [Fact]
         public void AgenaTraderRowGivesOpenAndCloseTradesWithHalfTheCommission()
         {
             var statement = Assert.Single(Parse(new AgenaTrader(), ".csv", Text(
@@ -385,7 +421,7 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
-        public void OptionsXpressSellsAreNegativeAndOptionsTakeTheirExpiry() => Assert.Equal(new[] { "AAPL Stock 100 120.5 8.95 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 9.95 2021-03-02 10:05 2021-03-19" }, Csv(new OptionsExpress(),
+        public void OptionsXpressSellsAreNegativeAndOptionsTakeTheirExpiry() => Assert.Equal(new[] { "AAPL Stock 100 120.5 8.95 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 9.97 2021-03-02 10:05 2021-03-19" }, Csv(new OptionsExpress(),
             "Execution Date,Order Number,Action Description,Quantity,Description,Price,Commission,Reg Fees,Total Cost\r\n" +
             "03/01/2021 09:30,1,Buy,100,AAPL - APPLE INC,120.50,8.95,0,12058.95\r\n03/02/2021 10:05,2,Sell to Open,2,AAPL Mar21 130 Call,3.10,9.95,0.02,610.03\r\n"));
 
@@ -443,6 +479,11 @@ namespace PriraTor.Tests.Plugins
         public void SureTraderTradesPerAccountAtTheirExecutionTime() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.1 2021-03-01 09:30", "AAPL Stock -100 121 1.1 2021-03-01 10:00" }, Csv(new SureTrader(),
             "Account,Trade Date,B/S,Symbol,Quantity,Price,Exec Time,Commission,Trade Fee 1,Trade Fee 2,Trade Fee 3,Currency\r\n" +
             "A1,03/01/2021,Buy,AAPL,100,120.50,09:30:00,1,0.1,0,0,USD\r\nA1,03/01/2021,Sell,AAPL,100,121.00,10:00:00,1,0.1,0,0,USD\r\n"));
+
+        [Fact]
+        public void SureTraderLeavesOutASummaryRowOfTheAccount() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.1 2021-03-01 09:30" }, Csv(new SureTrader(),
+            "Account,Trade Date,B/S,Symbol,Quantity,Price,Exec Time,Commission,Trade Fee 1,Trade Fee 2,Trade Fee 3,Currency\r\n" +
+            "A1,03/01/2021,Buy,AAPL,100,120.50,09:30:00,1,0.1,0,0,USD\r\nA1,Total,,,100,,,1,0.1,0,0,\r\n"));
             [Fact]
         public void TakionFillsTakeTheDayChosenInTheDialogAndShortSalesAreNegative() => Assert.Equal(new[] { "AAPL Stock 100 120.5 0 2021-03-01 09:30", "AAPL Stock -100 121 0 2021-03-01 10:00" },
             Lines(Assert.Single(Parse(new Takion(), ".csv", Text("Symbol,Side,Size,OrdSize,Price,Sent,ExecMM,OrderId\r\nAAPL,B,100,100,120.50,09:30:00,ARCA,1\r\nAAPL,T,100,100,121.00,10:00:00,ARCA,2\r\n"), "ParseFile", new DateTime(2021, 3, 1)))));
@@ -496,9 +537,27 @@ namespace PriraTor.Tests.Plugins
             "03/02/2021,03/04/2021,SELL,-2,AAPL,CALL 100 AAPL 03/19/21 130,3.10,9.95,610.05\r\n03/01/2021,03/03/2021,BUY,100,RY,ROYAL BANK,120.50,6.95,-12056.95\r\n"));
 
         [Fact]
+        public void QTradeFourDigitExpiryYearAndInterestReceivedByItsSign()
+        {
+            var statement = Assert.Single(Parse(new ExcelBasedImporters.QTrade.QTradeImporter(), ".csv", Text(
+                "Entry Date,Sett. Date,Action,Quantity,Symbol,Description,Price,Commission,Net Amount\r\n" +
+                "03/05/2021,03/05/2021,INTEREST,,,CREDIT INTEREST,,,1.25\r\n03/02/2021,03/04/2021,SELL,-2,AAPL,CALL 100 AAPL 03/19/2021 130,3.10,9.95,610.05\r\n")));
+            Assert.Equal(new[] { "AAPL Option -2 3.1 9.95 2021-03-02 10:00 2021-03-19" }, Lines(statement));
+            Assert.Equal(CashTransactionType.InterestReceived, Assert.Single(statement.CashTransactions).TransactionType);
+        }
+
+        [Fact]
         public void MultiChartsFilledOrdersGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -1 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.MultiChartsImporter(),
             "Generated,Filled\\Canceled,Instrument,Action,Qty Filled,State,Filled,Account,Broker Order ID\r\n" +
             "03/01/2021,09:30:00,EPH21,Buy,1,Filled,3840,A1,1\r\n03/01/2021,09:45:00,EPH21,Sell,1,Cancelled,3860,A1,2\r\n03/01/2021,10:00:00,EPH21,Sell,1,Filled,3850.25,A1,3\r\n"));
+
+        [Fact]
+        public void MultiChartsXlsxRowWithoutInstrumentDoesNotStopTheImport() => Assert.Equal(new[] { "EPH21 Future 1 3840 0 2021-03-01 09:30 2021-03-19" }, Lines(Assert.Single(Parse(new ExcelBasedImporters.Multicharts.MultiChartsImporter(), ".xlsx", Xlsx(("Orders", new[]
+        {
+            new object[] { "Generated", "Filled\\Canceled", "Action", "Qty Filled", "State", "Filled", "Account", "Broker Order ID", "Instrument" },
+            new object[] { "03/01/2021", "09:30:00", "Buy", 1, "Filled", 3840, "A1", "1", "EPH21" },
+            new object[] { "03/01/2021", "09:45:00", "Sell", 0, "Cancelled", 0, "A1", "2" },
+        }))))));
 
         [Fact]
         public void SierraCqgFillsGiveFuturesOfTheCqgTable() => Assert.Equal(new[] { "EPH21 Future 2 3840 0 2021-03-01 09:30 2021-03-19", "EPH21 Future -2 3850.25 0 2021-03-01 10:00 2021-03-19" }, Csv(new ExcelBasedImporters.Multicharts.SierraCQG(),

@@ -48,6 +48,29 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void CancelledTradeLeavesAnEarlierAccountOfAFlexFile()
+        {
+            string Trade(string account, string id, string qty, string extra) =>
+                "<Trade accountId=\"" + account + "\" assetCategory=\"STK\" symbol=\"MSFT\" description=\"MICROSOFT CORP\" conid=\"272093\" currency=\"USD\" " +
+                "tradeID=\"" + id + "\" tradeDate=\"20210302\" tradeTime=\"153000\" quantity=\"" + qty + "\" tradePrice=\"230.5\" multiplier=\"1\" exchange=\"NASDAQ\" " +
+                "ibCommission=\"-1\" ibCommissionCurrency=\"USD\" notes=\"\" openCloseIndicator=\"O\" closePrice=\"\" levelOfDetail=\"EXECUTION\" " + extra + "/>";
+            string Account(string account, string trades) =>
+                "<FlexStatement accountId=\"" + account + "\" fromDate=\"20210301\" toDate=\"20210331\"><AccountInformation accountId=\"" + account + "\" currency=\"USD\" />" +
+                "<EquitySummaryInBase /><Trades>" + trades + "</Trades><OpenPositions /><CashTransactions /><PriorPeriodPositions /></FlexStatement>";
+            var flex = "<FlexQueryResponse queryName=\"Activity\" type=\"AF\"><FlexStatements count=\"2\">" +
+                Account("U1", Trade("U1", "111", "10", "") + Trade("U1", "112", "-10", "transactionType=\"TradeCancel\" origTradeID=\"111\" ")) +
+                Account("U2", Trade("U2", "211", "5", "")) + "</FlexStatements></FlexQueryResponse>";
+            var services = new PluginServices();
+            var stream = IBStream.ConvertToMemoryStream(new MemoryStream(Encoding.ASCII.GetBytes(flex)));
+
+            var statements = new InteractiveBrokersXMLReader(services.Context()).Read(stream, true, services, false, "", false, false);
+
+            Assert.Equal(new[] { "U1", "U2" }, statements.Select(s => s.AccountID));
+            Assert.Empty(statements[0].Trades);
+            Assert.Equal("211", Assert.Single(statements[1].Trades).TransactionID);
+        }
+
+        [Fact]
         public void FlexStatementWithoutItsSectionsIsRefused()
         {
             var services = new PluginServices();
@@ -79,6 +102,21 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal("USD", trade.Currency);
             Assert.False(string.IsNullOrEmpty(trade.TransactionID));
             Assert.Throws<IBException>(() => plugin.ParseLine("BOND_TRD|U7654321|BUY|X|X|X|LMT|20210302|10:15:30|USD|1|1|0|1|1|1.0", statement));
+        }
+
+        [Fact]
+        public void OptionWithDayInItsDateTokenExpiresOnThatDay()
+        {
+            var plugin = new InteractiveBrokersTradelogImporter();
+            var services = new PluginServices();
+            ((PriraTor.Plugin.Import.IImportPlugin)plugin).Initialize(services.Context());
+            var statement = new Statement();
+
+            plugin.ParseLine("OPT_TRD|U7654321|AAPL|AAPL 19MAR21 125 C|CBOE|BUY|LMT|20210302|10:15:30|USD|1|100|2.50|-250.00|-1.00|1.0", statement);
+
+            var option = Assert.Single(statement.Trades);
+            Assert.Equal(new DateTime(2021, 3, 19), option.ExpirationDate);
+            Assert.Equal(125m, option.Strike);
         }
     }
 }
