@@ -1,5 +1,5 @@
 -- Test data: the base tables of a journal as they stood before the first upgrade step (__DBVersion 2.0.2000.0), from
--- which DatabaseService.UpdateDbStructure takes a journal to the current schema (002_PriraTor/Database/Trades.sql).
+-- which DatabaseService.UpdateDbStructure takes a journal to the current schema (PriraTor.Framework/Database/Trades.sql).
 -- Column order matters: the table-direct bulk inserts write by ordinal.
 CREATE TABLE [Accounts] (
   [ID] INTEGER PRIMARY KEY AUTOINCREMENT,
