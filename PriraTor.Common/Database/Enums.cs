@@ -1,5 +1,5 @@
 // Flag and kind enums of the journal's entities (PriraTor.Database.Extensibility.Enums), written from their callers;
-// numbers follow the nested enums of 002's entities where those exist. Spellings of one value are aliases.
+// numbers follow the nested enums of PriraTor.Framework's entities where those exist. Spellings of one value are aliases.
 using System;
 
 namespace PriraTor.Database.Extensibility.Enums

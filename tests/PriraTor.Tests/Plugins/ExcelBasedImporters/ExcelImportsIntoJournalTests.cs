@@ -1,4 +1,4 @@
-// 011 importers run as the program runs them: the file is chosen in their own file dialog (answered as a user does),
+// ExcelBasedImporters' importers run as the program runs them: the file is chosen in their own file dialog (answered as a user does),
 // statements are written by the import steps after the licence check (JournalImport), and the price-history importer
 // answers a download command on the quote feed service's channels, which store its bars.
 using System;
