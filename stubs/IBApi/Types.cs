@@ -1,4 +1,4 @@
-// Stand-in for the IBApi contract, bar and callback types that 008's HistoricalDataDownloader2 uses.
+// Stand-in for the IBApi contract, bar and callback types that InteractiveBrokers' HistoricalDataDownloader2 uses.
 using System;
 
 namespace IBApi

@@ -1,4 +1,4 @@
-// Stand-in for the Krs.Ats.IBNet contract, enum and event-argument types that 008 and 014 use.
+// Stand-in for the Krs.Ats.IBNet contract, enum and event-argument types that InteractiveBrokers and IBHistoricalDownloaderKrts use.
 using System;
 
 namespace Krs.Ats.IBNet

@@ -1,4 +1,4 @@
-// Stand-in for ModulusFE.StockChartX, the WPF stock chart control that 022 hosts in an ElementHost. It keeps the records,
+// Stand-in for ModulusFE.StockChartX, the WPF stock chart control that StockChartXDevExpress hosts in an ElementHost. It keeps the records,
 // series, panels, indicators and line studies the caller adds and saves/loads the indicators and line studies; it draws nothing.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the StockChartX panel, series, enum and line-study types that 022 uses.
+// Stand-in for the StockChartX panel, series, enum and line-study types that StockChartXDevExpress uses.
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;

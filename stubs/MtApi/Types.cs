@@ -1,4 +1,4 @@
-// Stand-in for the MtApi enums and order type that 015 and 016 use; enum values are the MQL4 constants.
+// Stand-in for the MtApi enums and order type that MetaTrader4 and MT4Connector use; enum values are the MQL4 constants.
 using System;
 
 namespace MtApi

@@ -1,4 +1,4 @@
-// Stands in for WPF's PresentationCore on mono: the colours and brushes of System.Windows.Media that the start, the chart settings and 022's chart use.
+// Stands in for WPF's PresentationCore on mono: the colours and brushes of System.Windows.Media that the start, the chart settings and StockChartXDevExpress's chart use.
 using System.Collections.Generic;
 
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]

@@ -1,8 +1,8 @@
-// Stands in for FXCM's trading servers as ForexConnect reaches them (stubs/ForexConnect, for 012's FXCM API connector):
+// Stands in for FXCM's trading servers as ForexConnect reaches them (stubs/ForexConnect, for FXCM's API connector):
 // the hosts address (www.fxcorporate.com/Hosts.jsp) names the trading server of a connection, Demo or Real; the server
 // logs a user in against the ledger's "fxcm" accounts of that connection (user name and password; a wrong one is
 // refused with a message) and answers a session id and the account id, serves an account's report for a range to its
-// session as the HTML statement 012's FXCMImporter reads (the period, the account, the trades closed in the range, the
+// session as the HTML statement FXCM's FXCMImporter reads (the period, the account, the trades closed in the range, the
 // positions open at its end at the ledger's last price, the deposits, withdrawals and adjustments in the range), and
 // ends a session at logout. Profits are in the pair's second currency, turned into the account's when it is the first.
 using System;

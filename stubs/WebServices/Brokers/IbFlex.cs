@@ -1,4 +1,4 @@
-// Stands in for the Flex web service of Interactive Brokers (version 3), as the Flex web-service importer of 008 calls
+// Stands in for the Flex web service of Interactive Brokers (version 3), as the Flex web-service importer of InteractiveBrokers calls
 // it: SendRequest?t=<token>&q=<query id>&v=3 answers a reference code and the URL to fetch from; GetStatement?q=<code>
 // &t=<token>&v=3 answers the statement of the query's account and period from ledger.csv (flexquery lines): an
 // activity statement (AF: account, equity, trades, open positions, cash, daily prices of held positions) or trade

@@ -1,4 +1,4 @@
-// Stands in for the OANDA REST servers (api-fxpractice / api-fxtrade), as 017's two clients call them: the v1 API
+// Stands in for the OANDA REST servers (api-fxpractice / api-fxtrade), as Oanda's two clients call them: the v1 API
 // (accounts, instruments, all transactions as a zip behind a Location header, transactions from an id, one
 // transaction, positions, midpoint candles) and the v20 API (accounts, account summary, instruments, transaction pages
 // and id ranges, transactions since an id, one transaction, open positions, candles). Accounts are the ledger's

@@ -1,6 +1,6 @@
 // Stands in for Questrade's login servers (login / practicelogin: oauth2/token with a refresh token) and its API server
 // (api01.iq.questrade.com: v1 accounts, an account's executions in a time range, symbols by id and by prefix, and
-// candles of a symbol in a time range, at most 2000 a reply), as 018's REST client calls them. Accounts are the
+// candles of a symbol in a time range, at most 2000 a reply), as Questrade's REST client calls them. Accounts are the
 // ledger's "questrade" accounts; symbol ids are the ledger's instrument ids; daily candles come from its prices. A blank
 // refresh token or a request without a bearer token is refused.
 using System;

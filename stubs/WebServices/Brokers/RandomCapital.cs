@@ -1,4 +1,4 @@
-// Stands in for Random Capital's NetBOON server (netboon.randomcapital.hu), as 019's importer posts to it: cmd=login
+// Stands in for Random Capital's NetBOON server (netboon.randomcapital.hu), as RandomCapital's importer posts to it: cmd=login
 // (user name and password: a session, or an error when either is blank), cmd=FORG (the instruments and trades of the
 // session's account from fromdate to todate) and cmd=PFOR (its money movements in that range), answered in XML from the
 // ledger's "randomcapital" account named by the user name, or its first one.

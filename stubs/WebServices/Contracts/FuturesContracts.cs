@@ -1,5 +1,5 @@
 // Stands in for the maker's futures contract service (JSON at http://contracts-service.example/api/FuturesContract/...),
-// which the online futures importers of 011 (AdvantageFutures, ATAS) call: "Contract" {Ticker, BrokerageFirm} with a
+// which the online futures importers of ExcelBasedImporters (AdvantageFutures, ATAS) call: "Contract" {Ticker, BrokerageFirm} with a
 // ticker such as ESZ4 or ESZ24 (underlying, month code, year), "ContractWithIntExpDate" {Ticker, Description, Currency,
 // Year, Month, BrokerageFirm}. The contracts come from the plugin SDK's FuturesContractsData.csv (linked beside this
 // file); the expiry is the SDK's own rule for the contract (FutureContracts.GetExpirationDate). The answer is a

@@ -1,5 +1,5 @@
 // Stands in for the Google Finance price history (http://www.google.com/finance/historical?q=EXCHANGE:SYMBOL&startdate=
-// MMM d,yyyy&enddate=MMM d,yyyy&output=csv), which 029's GOOGLE_FINANCE data feed calls: the daily bars of the bar store
+// MMM d,yyyy&enddate=MMM d,yyyy&output=csv), which YahooEOD's GOOGLE_FINANCE data feed calls: the daily bars of the bar store
 // (BarStore.cs) for the days asked, as CSV Date,Open,High,Low,Close,Volume with dates as d-MMM-yy, newest first. The
 // store's file is found under the symbol after the colon. A symbol the store lacks gets 404.
 using System;

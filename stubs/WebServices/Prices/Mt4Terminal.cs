@@ -1,6 +1,6 @@
-// Stands in for the MT4 terminal (with its MtApi expert) that 016's MT4Connector reaches through stubs/MtApi on the
+// Stands in for the MT4 terminal (with its MtApi expert) that MT4Connector reaches through stubs/MtApi on the
 // bridge port 8222, in that stub's line format: one call a line, one answer a line ("!text" for a failure). It answers
-// the account, the order pools and the daily bar series that 015 asks for: the account and the orders come from the
+// the account, the order pools and the daily bar series that MetaTrader4 asks for: the account and the orders come from the
 // ledger Prices/Mt4Ledger.csv (one order a line with its account; no close time = an open order, the rest the history),
 // bars from the bar store (BarStore.cs), newest first as a terminal's series are. A symbol the store lacks fails as
 // unknown (error 4106).

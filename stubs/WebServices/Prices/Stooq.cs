@@ -1,4 +1,4 @@
-// Stands in for the Stooq price site (https://stooq.com/q/d/l/?s=SYMBOL&d1=yyyyMMdd&d2=yyyyMMdd&i=d), which 023's Stooq
+// Stands in for the Stooq price site (https://stooq.com/q/d/l/?s=SYMBOL&d1=yyyyMMdd&d2=yyyyMMdd&i=d), which the Stooq plugin's
 // data feed calls: the daily bars of the bar store (BarStore.cs) for the days asked, as CSV Date,Open,High,Low,Close,Volume,
 // oldest first. The site's symbols carry a market suffix (AAPL.US, OTP.HU) or a caret for an index (^DAX); the store's
 // file is found under the symbol as asked, else without the caret and suffix. A symbol the store lacks gets 404.

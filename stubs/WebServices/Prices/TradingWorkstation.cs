@@ -1,4 +1,4 @@
-// Stands in for the trading workstation (and its gateway) that 008's historical downloaders reach through
+// Stands in for the trading workstation (and its gateway) that InteractiveBrokers' historical downloaders reach through
 // stubs/Krs.Ats.IBNet and stubs/IBApi, on the ports they try (7496, 4001, 7497, 4002), in those stubs' line format. It
 // answers contract details (by contract id, from Prices/Contracts.csv) and daily historical bars from the bar store
 // (BarStore.cs) for the end and duration asked; the store's file is found under the local symbol, the symbol followed by
