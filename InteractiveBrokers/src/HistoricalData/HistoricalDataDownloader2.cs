@@ -365,14 +365,14 @@ namespace InteractiveBrokers.HistoricalData
             }
 
 
-            double totalDays = (double)totalSeconds / (double)86400;
+            double totalDays = totalSeconds / 86400;
             long days = (long)Math.Ceiling(totalDays);
 
             if (days <= 34)
                 return days + (days > 1 ? " D" : " D");
 
             // weeks then
-            long weeks = (long)Math.Ceiling((double)totalDays / (double)7);
+            long weeks = (long)Math.Ceiling(totalDays / 7);
             if (weeks > 52)
                 throw (new ArgumentOutOfRangeException("Period cannot be bigger than 52 weeks."));
 
