@@ -666,7 +666,7 @@ namespace PriraTor.MetaTrader4
             if (MetaTrader4ConnectorImporter.GetCFDDefinitionByTicker(symbol, SBroker, CFDConfig, out CurrencyInfo))
             {
                 currency = CurrencyInfo.Currency;
-                decimal contractSize = (decimal)CurrencyInfo.Multiplier;
+                decimal contractSize = CurrencyInfo.Multiplier;
                 type = InstrumentType.CFD;
             }
             else
