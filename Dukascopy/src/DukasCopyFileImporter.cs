@@ -172,8 +172,8 @@ namespace Dukascopy
                 tradelog.Seek(0, SeekOrigin.Begin);
             }
 
-            var g = this._Importer.ParseStreams(this._Services, portfolio, null, report, tradelog, false);
-            ret.Add(g);
+            var statement = this._Importer.ParseStreams(this._Services, portfolio, null, report, tradelog, false);
+            ret.Add(statement);
             return ret;
         }
         /// <summary>

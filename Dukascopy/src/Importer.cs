@@ -204,10 +204,10 @@ namespace Dukascopy
         private HtmlDocument ReadStream(Stream stream)
         {
             string s;
-            var s1 = new System.IO.MemoryStream();
-            StreamHelper.CopyStream(stream, s1);
-            s1.Seek(0, System.IO.SeekOrigin.Begin);
-            using (StreamReader reader = new StreamReader(s1))
+            var memoryStream = new System.IO.MemoryStream();
+            StreamHelper.CopyStream(stream, memoryStream);
+            memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
+            using (StreamReader reader = new StreamReader(memoryStream))
             {
                 s = reader.ReadToEnd();
             }
@@ -833,11 +833,11 @@ namespace Dukascopy
                             type = Statement.Order.OrdrType.Limit;
                         }
 
-                        string p = match.Groups["Price"].Value;
-                        decimal p1 = decimal.Zero;
-                        if (!decimal.TryParse(p, NumberStyles.Any, _Culture, out p1))
+                        string priceText = match.Groups["Price"].Value;
+                        decimal price = decimal.Zero;
+                        if (!decimal.TryParse(priceText, NumberStyles.Any, _Culture, out price))
                         {
-                            _Services.FeedbackService.AddStatusText(string.Format(SR.UnableToParsePrice, p), MessageType.Warning);
+                            _Services.FeedbackService.AddStatusText(string.Format(SR.UnableToParsePrice, priceText), MessageType.Warning);
                             continue;
                         }
                         else
@@ -867,7 +867,7 @@ namespace Dukascopy
                                     decimal.Zero, 
                                     orderID, 
                                     type, 
-                                    p1, 
+                                    price, 
                                     DateTime.MaxValue,
                                     positionID + "_OPEN");
                                 _Statement.Orders.Add(order);
