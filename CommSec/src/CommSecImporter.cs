@@ -225,11 +225,11 @@ namespace CommSec
             {
                 unitCount *= -1.0M;
             }
-            var tt = InstrumentType.Stock;
+            var instrumentType = InstrumentType.Stock;
             // Any rounded rate other than 1 marks the trade as FX.
             if (fxRate != 1M)
             {
-                tt = InstrumentType.FX;
+                instrumentType = InstrumentType.FX;
             }
             var trade = new Statement.Trade(
                 dt, 
@@ -239,7 +239,7 @@ namespace CommSec
                 fxRate, 
                 unitCost, 
                 "AUD", 
-                tt, 
+                instrumentType, 
                 "ASX", 
                 brokerage, 
                 "", 
