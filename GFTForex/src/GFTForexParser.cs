@@ -411,7 +411,7 @@ namespace GFTForex
 
      public static InstrumentBase GetInstrument(string symbol)
      {
-       string t = symbol;
+       string ticker = symbol;
        InstrumentBase instrument = new InstrumentBase();
        /// Default is stock - in future they may let us do CFDs on forex this would need to be changed to forex or cfd.
        instrument.Type = InstrumentType.Stock;
@@ -420,7 +420,7 @@ namespace GFTForex
        {
          // Removes the four characters of ".cfd", e.g. "IBM.cfd" becomes "IBM", before looking it
          // up.
-         t = t.Remove(t.Length - 4);
+         ticker = ticker.Remove(ticker.Length - 4);
        }
 
        if (null == _Contracts || null == _FuturesContracts)
@@ -443,12 +443,12 @@ namespace GFTForex
              {
                Contract contract = _FuturesContracts[underlyingSymbol];
                instrument.Currency = contract.Currency;
-               instrument.Ticker = t; // include the month code and the year #
+               instrument.Ticker = ticker; // include the month code and the year #
                instrument.UnderlyingSymbol = contract.Ticker;
                instrument.Name = contract.Description;
                if (string.Empty == contract.DownloadSymbol)
                {
-                 instrument.DownloadSymbol = GetDownloadSymbol(t);
+                 instrument.DownloadSymbol = GetDownloadSymbol(ticker);
                }
                else
                {
@@ -461,16 +461,16 @@ namespace GFTForex
          }
        }
 
-       if (_Contracts.ContainsKey(t))
+       if (_Contracts.ContainsKey(ticker))
        {
-         Contract contract = _Contracts[t];
+         Contract contract = _Contracts[ticker];
          instrument.Currency = contract.Currency;
-         instrument.Ticker = t;
+         instrument.Ticker = ticker;
          instrument.UnderlyingSymbol = contract.Ticker;
          instrument.Name = contract.Description;
          if (string.Empty == contract.DownloadSymbol)
          {
-           instrument.DownloadSymbol = GetDownloadSymbol(t);
+           instrument.DownloadSymbol = GetDownloadSymbol(ticker);
          }
          else
          {
