@@ -260,12 +260,12 @@ namespace PriraTor.MetaTrader4
 
             // The time series is read first so an empty range can return early, before the other
             // price arrays are fetched.
-            var tiA = _MT.iTimeArray(symbol, period);
+            var availableTimes = _MT.iTimeArray(symbol, period);
 
 
             // The last element is taken as the earliest bar the terminal holds. A warning is
             // raised when that bar is later than the requested start.
-            DateTime? lastAvailableDate = tiA.LastOrDefault();
+            DateTime? lastAvailableDate = availableTimes.LastOrDefault();
 
             if (lastAvailableDate.HasValue && lastAvailableDate.Value > downloadElement.StartDate)
             {
@@ -276,7 +276,7 @@ namespace PriraTor.MetaTrader4
 
             // This counts bars at or after the start date and is used only to decide whether
             // anything is fetched. The bars published below are not filtered by this date.
-            total = tiA.Count(p => p >= downloadElement.StartDate);
+            total = availableTimes.Count(p => p >= downloadElement.StartDate);
 
             if (total == 0)
             {
@@ -328,7 +328,7 @@ namespace PriraTor.MetaTrader4
                 return 0;
 
             // Every array is indexed by the same i below, so all of them must have at least as
-            // many entries as hiArray. Time is read again here rather than reusing tiA.
+            // many entries as hiArray. Time is read again here rather than reusing availableTimes.
             List<double> lowArray, openArray, closeArray, volumeArray;
             List<DateTime> timeArray;
             do

@@ -299,7 +299,7 @@ namespace PriraTor.MetaTrader4
                     note = string.Empty;
                 }
 
-                var d = transaction.OpenDateTime;
+                var openDateTime = transaction.OpenDateTime;
                 // This is the default lot size for FX, in units per lot. Lots are multiplied by
                 // it, so 0.1 lots becomes 10000 units.
                 var multiplierMT = 100000m;
@@ -389,12 +389,12 @@ namespace PriraTor.MetaTrader4
                 if (currency != statement.BaseCurrency)
                 {
                     // Conversion rate for this trade
-                    statement.SetCurrencyRate(d, currency, conversionRate);
+                    statement.SetCurrencyRate(openDateTime, currency, conversionRate);
                 }
 
                 // Half the commission is booked on the opening leg and half on the closing leg, so
                 // the pair together carries the full amount.
-                var trade1 = new Trade(d, ticker, ticker, quantity, multiplier,
+                var trade1 = new Trade(openDateTime, ticker, ticker, quantity, multiplier,
                     entryPrice, currency, tradeType, "OTC", commission / 2, note, ticket + (quantity > decimal.Zero ? "_buy" : "_sell"))
                 {
                     DownloadSymbol = transaction.Item,
@@ -413,7 +413,7 @@ namespace PriraTor.MetaTrader4
                 }
 
                 // Add one second to closetimeof transaction to prevent errors
-                if (d == exitTime)
+                if (openDateTime == exitTime)
                     exitTime = exitTime.AddSeconds(1);
 
                 if (currency != statement.BaseCurrency)
@@ -460,7 +460,7 @@ namespace PriraTor.MetaTrader4
                 // from the open time to the close time.
                 if (stopPrice != decimal.Zero)
                 {
-                    var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
+                    var order = new Order(openDateTime, ticker, ticker, quantity, multiplier, currency,
                         tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_stop", Order.OrdrType.Stop, stopPrice, exitTime, trade1.TransactionID);
                     statement.Orders.Add(order);
@@ -468,7 +468,7 @@ namespace PriraTor.MetaTrader4
 
                 if (targetPrice != decimal.Zero)
                 {
-                    var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
+                    var order = new Order(openDateTime, ticker, ticker, quantity, multiplier, currency,
                         tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_target", Order.OrdrType.Limit, targetPrice, exitTime, trade1.TransactionID);
                     statement.Orders.Add(order);
@@ -489,7 +489,7 @@ namespace PriraTor.MetaTrader4
             try
             {
                 var ticket = transaction.Ticket.ToString();
-                var d = transaction.OpenDateTime;
+                var openDateTime = transaction.OpenDateTime;
                 var value = transaction.Profit;
 
                 var type = CashTransactionType.Deposit;
@@ -506,14 +506,14 @@ namespace PriraTor.MetaTrader4
                         type = CashTransactionType.Withdrawal;
                     }
 
-                    var cashTransaction = new CashTransaction(d, value, type, "", statement.BaseCurrency, conversionRate);
+                    var cashTransaction = new CashTransaction(openDateTime, value, type, "", statement.BaseCurrency, conversionRate);
                     statement.CashTransactions.Add(cashTransaction);
                 }
 
                 if (transaction.Type == TradeOperation.OP_CREDIT)
                 {
                     type = CashTransactionType.CreditFacility;
-                    var cashTransaction = new CashTransaction(d, value, type, "", statement.BaseCurrency, conversionRate);
+                    var cashTransaction = new CashTransaction(openDateTime, value, type, "", statement.BaseCurrency, conversionRate);
                     statement.CashTransactions.Add(cashTransaction);
                 }
             }
@@ -539,7 +539,7 @@ namespace PriraTor.MetaTrader4
                     note = string.Empty;
                 }
 
-                var d = transaction.OpenDateTime;
+                var openDateTime = transaction.OpenDateTime;
                 var multiplierMT = 100000m;
 
                 var quantity = transaction.Size;
@@ -608,12 +608,12 @@ namespace PriraTor.MetaTrader4
                 if (currency != statement.BaseCurrency)
                 {
                     // Conversion rate for this trade
-                    statement.SetCurrencyRate(d, currency, conversionRate);
+                    statement.SetCurrencyRate(openDateTime, currency, conversionRate);
                 }
 
                 // An open position is a single leg with its full commission. It is marked
                 // Temporary because it is rebuilt on each import.
-                var trade1 = new Trade(d, ticker, ticker, quantity, multiplier,
+                var trade1 = new Trade(openDateTime, ticker, ticker, quantity, multiplier,
                     entryPrice, currency, tradeType, "OTC", commission, note, ticket + (quantity > decimal.Zero ? "_buy" : "_sell"));
 
                 trade1.InitialStop = stopPrice;
@@ -654,7 +654,7 @@ namespace PriraTor.MetaTrader4
 
                 if (stopPrice != decimal.Zero)
                 {
-                    var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
+                    var order = new Order(openDateTime, ticker, ticker, quantity, multiplier, currency,
                         tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_stop", Order.OrdrType.Stop, stopPrice, DateTime.MaxValue, trade1.TransactionID);
                     statement.Orders.Add(order);
@@ -662,7 +662,7 @@ namespace PriraTor.MetaTrader4
 
                 if (targetPrice != decimal.Zero)
                 {
-                    var order = new Order(d, ticker, ticker, quantity, multiplier, currency,
+                    var order = new Order(openDateTime, ticker, ticker, quantity, multiplier, currency,
                         tradeType, "OTC", DateTime.MinValue, OptionType.Unknown,
                         decimal.Zero, ticket + "_target", Order.OrdrType.Limit, targetPrice, DateTime.MaxValue, trade1.TransactionID);
                     statement.Orders.Add(order);

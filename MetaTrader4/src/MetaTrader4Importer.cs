@@ -403,13 +403,13 @@ namespace PriraTor.MetaTrader4
                 // The rate is profit divided by price move times quantity times multiplier. A zero
                 // profit falls back to the stored database rate, and a zero price move with
                 // nonzero profit divides by zero and the line is reported as unparsable.
-                decimal cv = CalculateConversionRate(openPrice, closePrice, profit, quantity, currency, multiplier);
+                decimal conversionRate = CalculateConversionRate(openPrice, closePrice, profit, quantity, currency, multiplier);
 
                 if (currency != statement.BaseCurrency)
                 {
                     // The rate is recorded both at open and at close time, so the statement
                     // carries a currency rate point for each leg.
-                    statement.SetCurrencyRate(openTime, currency, cv);
+                    statement.SetCurrencyRate(openTime, currency, conversionRate);
                 }
 
                 PriraTor.Plugin.Model.Statement.Trade processedTrade = new PriraTor.Plugin.Model.Statement.Trade(openTime, ticker, ticker, quantity,
@@ -422,7 +422,7 @@ namespace PriraTor.MetaTrader4
 
                 processedTrade.OpenCloseIndicator = PriraTor.Plugin.Model.Statement.Trade.OpenClose.Open;
                 processedTrade.Temporary = false;
-                processedTrade.ConversionRate = cv;
+                processedTrade.ConversionRate = conversionRate;
                 if (openTime == closeTime)
                 {
                     closeTime = closeTime.AddSeconds(1);
@@ -430,7 +430,7 @@ namespace PriraTor.MetaTrader4
 
                 if (currency != statement.BaseCurrency)
                 {
-                    statement.SetCurrencyRate(closeTime, currency, cv);
+                    statement.SetCurrencyRate(closeTime, currency, conversionRate);
                 }
 
 
@@ -446,7 +446,7 @@ namespace PriraTor.MetaTrader4
                 // now swaps, because we need store them
                 processedExit.OpenCloseIndicator = PriraTor.Plugin.Model.Statement.Trade.OpenClose.Exit;
                 processedExit.Temporary = false;
-                processedExit.ConversionRate = cv;
+                processedExit.ConversionRate = conversionRate;
                 statement.Trades.Add(processedTrade);
                 statement.Trades.Add(processedExit);
 
@@ -455,14 +455,14 @@ namespace PriraTor.MetaTrader4
                     // The swap and tax amounts are divided by the conversion rate and stored in
                     // the instrument currency together with the rate. They are attached to the
                     // entry's ticker and transaction ID, dated one tick after the entry.
-                    Statement.CashTransaction swapTransaction = new Statement.CashTransaction(closeTime, swap / cv, CashTransactionType.Swap, "Swap: " + ticker, currency, cv, false,
+                    Statement.CashTransaction swapTransaction = new Statement.CashTransaction(closeTime, swap / conversionRate, CashTransactionType.Swap, "Swap: " + ticker, currency, conversionRate, false,
                         processedTrade.UniqueTickerID, processedTrade.Date.AddTicks(1), processedTrade.TransactionID);
                     statement.CashTransactions.Add(swapTransaction);
                 }
 
                 if (tax != 0)
                 {
-                    Statement.CashTransaction taxTransaction = new Statement.CashTransaction(closeTime, tax / cv, CashTransactionType.Tax, "Tax: " + ticker, currency, cv, false,
+                    Statement.CashTransaction taxTransaction = new Statement.CashTransaction(closeTime, tax / conversionRate, CashTransactionType.Tax, "Tax: " + ticker, currency, conversionRate, false,
                         processedTrade.UniqueTickerID, processedTrade.Date.AddTicks(1), processedTrade.TransactionID);
                     statement.CashTransactions.Add(taxTransaction);
                 }
@@ -714,11 +714,11 @@ namespace PriraTor.MetaTrader4
                 ticker = GetTicker(ticker);
 
 
-                decimal cv = CalculateConversionRate(openPrice, closePrice, profit, quantity, currency, multiplier);
+                decimal conversionRate = CalculateConversionRate(openPrice, closePrice, profit, quantity, currency, multiplier);
 
                 if (currency != statement.BaseCurrency)
                 {
-                    statement.SetCurrencyRate(openTime, currency, cv);
+                    statement.SetCurrencyRate(openTime, currency, conversionRate);
                 }
 
                 PriraTor.Plugin.Model.Statement.Trade processedTrade = new PriraTor.Plugin.Model.Statement.Trade(openTime, ticker, ticker, quantity,
@@ -732,12 +732,12 @@ namespace PriraTor.MetaTrader4
                 // Open positions are marked temporary, and their swaps and taxes are dated at the
                 // statement end date rather than at a close time.
                 processedTrade.Temporary = true;
-                processedTrade.ConversionRate = cv;
+                processedTrade.ConversionRate = conversionRate;
                 statement.Trades.Add(processedTrade);
 
                 // for open trade, we need to add price as well
                 Statement.InstrumentPrice priceDetail = new Statement.InstrumentPrice(statement.EndDate, ticker, ticker, multiplier, currency, type,
-                    DateTime.MinValue, OptionType.Unknown, 0, ticketNumber, closePrice, cv, ticker);
+                    DateTime.MinValue, OptionType.Unknown, 0, ticketNumber, closePrice, conversionRate, ticker);
                 statement.InstrumentPrices.Add(priceDetail);
 
 
@@ -745,14 +745,14 @@ namespace PriraTor.MetaTrader4
                 // now swaps, because we need store them
                 if (swap != 0)
                 {
-                    Statement.CashTransaction swapTransaction = new Statement.CashTransaction(statement.EndDate, swap / cv, CashTransactionType.Swap, "Swap: " + ticker, currency, cv, true,
+                    Statement.CashTransaction swapTransaction = new Statement.CashTransaction(statement.EndDate, swap / conversionRate, CashTransactionType.Swap, "Swap: " + ticker, currency, conversionRate, true,
                         processedTrade.UniqueTickerID, processedTrade.Date.AddTicks(1), processedTrade.TransactionID);
                     statement.CashTransactions.Add(swapTransaction);
                 }
 
                 if (tax != 0)
                 {
-                    Statement.CashTransaction taxTransaction = new Statement.CashTransaction(statement.EndDate, tax / cv, CashTransactionType.Tax, "Tax: " + ticker, currency, cv, true,
+                    Statement.CashTransaction taxTransaction = new Statement.CashTransaction(statement.EndDate, tax / conversionRate, CashTransactionType.Tax, "Tax: " + ticker, currency, conversionRate, true,
                         processedTrade.UniqueTickerID, processedTrade.Date.AddTicks(1), processedTrade.TransactionID);
                     statement.CashTransactions.Add(taxTransaction);
                 }
