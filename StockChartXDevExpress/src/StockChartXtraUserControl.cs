@@ -953,10 +953,10 @@ namespace StockChartXDevExpress
             }
             if (ip != null)
             {
-                var num = _StockChartX.GetIndicatorCountByType(ip.IndicatorType);
+                var indicatorCount = _StockChartX.GetIndicatorCountByType(ip.IndicatorType);
                 // Repeated indicators of the same type get the current count as a suffix. For
                 // example, a second instance is named with 1 appended.
-                var name = ip.IndicatorRealName + ((num > 0) ? num.ToString() : "");
+                var name = ip.IndicatorRealName + ((indicatorCount > 0) ? indicatorCount.ToString() : "");
                 // Overlay indicators share the price panel, and others get a new panel. A null
                 // panel means the chart has no room for another one.
                 var toAdd =
@@ -1068,9 +1068,9 @@ namespace StockChartXDevExpress
             var newName = studyType.ToString();
             // Same naming rule as indicators: the existing count of this study type is appended
             // when it is above zero.
-            var num = _StockChartX.GetLineStudyCountByType(studyType);
-            if (num > 0)
-                newName += num;
+            var studyCount = _StockChartX.GetLineStudyCountByType(studyType);
+            if (studyCount > 0)
+                newName += studyCount;
 
             var newStudy = _StockChartX.AddLineStudy(studyType, newName, Brushes.Red, argsArray);
             newStudy.StrokeThickness = thickness;
