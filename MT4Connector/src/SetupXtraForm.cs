@@ -1,4 +1,4 @@
-// Own missing code, written from its callers (MT4Connector.Setup, 015's file importer setup): the MT4 settings dialog with
+// Own missing code, written from its callers (MT4Connector.Setup, MetaTrader4's file importer setup): the MT4 settings dialog with
 // the MtApi port, the broker whose built-in CFD table is used, and the user's own CFD list.
 using System;
 using System.ComponentModel;

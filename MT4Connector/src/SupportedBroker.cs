@@ -1,4 +1,4 @@
-// Own missing code, written from its callers (015, 016): the brokers with built-in CFD ticker tables; the first value,
+// Own missing code, written from its callers (MetaTrader4, MT4Connector): the brokers with built-in CFD ticker tables; the first value,
 // under each spelling the callers use, means none of them (the user's own CFD list).
 using System.ComponentModel;
 
