@@ -24,7 +24,7 @@ namespace PriraTor.MetaTrader4
         public int MagicNumer { get; set; }
     }
 
-    /// <summary>The file importer's setup: 016's MT4 dialog without the port row.</summary>
+    /// <summary>The file importer's setup: MT4Connector's MT4 dialog without the port row.</summary>
     internal class SetupXtraForm : MT4_Connector.SetupXtraForm
     {
     }
