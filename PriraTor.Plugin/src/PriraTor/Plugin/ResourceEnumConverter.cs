@@ -1,4 +1,4 @@
-// SDK gap, written from its callers (015/016 LocalizedEnumConverter): an enum converter whose display texts come from a
+// SDK gap, written from its callers (MetaTrader4/MT4Connector LocalizedEnumConverter): an enum converter whose display texts come from a
 // plugin's resources, key "<EnumType>_<Member>", falling back to the member name.
 using System;
 using System.ComponentModel;

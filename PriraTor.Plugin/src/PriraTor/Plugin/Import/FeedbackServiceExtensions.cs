@@ -1,4 +1,4 @@
-// The one-argument AddStatusText plugins call (017, 014: progress; 011: lines not parsed): a status text of type Info.
+// The one-argument AddStatusText plugins call (Oanda, IBHistoricalDownloaderKrts: progress; ExcelBasedImporters: lines not parsed): a status text of type Info.
 namespace PriraTor.Common.Feedback
 {
     public static class FeedbackServiceExtensions
