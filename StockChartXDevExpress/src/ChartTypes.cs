@@ -1,4 +1,4 @@
-// Own missing code of the chart control, written from its callers (this control and 001's InstrumentListDockContent).
+// Own missing code of the chart control, written from its callers (this control and PriraTor's InstrumentListDockContent).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
