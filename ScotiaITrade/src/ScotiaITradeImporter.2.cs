@@ -266,18 +266,18 @@ namespace ScotiaITrade
 			InstrumentType instrumentType = InstrumentType.Stock;
 			decimal multiplier = 1m;
 			decimal strikePrice = 0m;
-			DateTime minValue = DateTime.MinValue;
-			Match match1 = _SymbolPattern.Match(symbol);
-			Match match2 = _MiddlePattern.Match(description);
+			DateTime expirationDate = DateTime.MinValue;
+			Match symbolMatch = _SymbolPattern.Match(symbol);
+			Match descriptionMatch = _MiddlePattern.Match(description);
 			// Patterns are tried in a fixed order: the symbol column first, then the description
 			// in the newer and then the older format. The first match decides the option fields.
-			if (match1.Success)
+			if (symbolMatch.Success)
 			{
-				match = match1;
+				match = symbolMatch;
 			}
-			else if (match2.Success)
+			else if (descriptionMatch.Success)
 			{
-				match = match2;
+				match = descriptionMatch;
 			}
 			else
 			{
@@ -289,7 +289,7 @@ namespace ScotiaITrade
 				// If the strike or date will not parse, it stays 0 or DateTime.MinValue without an
 				// error.
 				decimal.TryParse(match.Groups["strike"].Value, out strikePrice);
-				DateTime.TryParse(match.Groups["date"].Value, out minValue);
+				DateTime.TryParse(match.Groups["date"].Value, out expirationDate);
 				if (match.Groups["optionType"].Value.ToLower() == "put")
 				{
 					optionType = OptionType.Put;
@@ -300,12 +300,12 @@ namespace ScotiaITrade
 				}
 				multiplier = new decimal(100);
 				instrumentType = InstrumentType.Option;
-				string value2 = match.Groups["month"].Value;
+				string month = match.Groups["month"].Value;
 				// Only the description patterns capture a month. For those, the expiry comes from
 				// the month and the trade date, and this replaces any parsed date.
-				if (value2 != string.Empty)
+				if (month != string.Empty)
 				{
-					minValue = GetOldExpirationDate(date, value2);
+					expirationDate = GetOldExpirationDate(date, month);
 				}
 			}
 			// The fee is the gap between the net amount and the gross trade value, always stored
@@ -313,21 +313,21 @@ namespace ScotiaITrade
 			// net of 1012.95 give -|1012.95 - 1000| = -12.95.
 			decimal amount = Math.Abs(Math.Abs(value) - Math.Abs(quantity * multiplier * price)) * decimal.MinusOne;
 			decimal rate = decimal.One;
-			string text = _Services.DatabaseService.GetBaseCurrency();
+			string currency = _Services.DatabaseService.GetBaseCurrency();
 			if (symbol == string.Empty)
 			{
 				symbol = description;
 			}
 			if (Math.Round(rate, 2) != 1m)
 			{
-				text = "USD";
+				currency = "USD";
 			}
-			string description2 = CSVReader.PrintOutList(elements);
-			if (text != statement.BaseCurrency)
+			string transactionID = CSVReader.PrintOutList(elements);
+			if (currency != statement.BaseCurrency)
 			{
-				statement.SetCurrencyRate(date, text, rate);
+				statement.SetCurrencyRate(date, currency, rate);
 			}
-			return new Trade(date, symbol, description, quantity, multiplier, price, text, instrumentType, string.Empty, amount, string.Empty, minValue, optionType, strikePrice, description2);
+			return new Trade(date, symbol, description, quantity, multiplier, price, currency, instrumentType, string.Empty, amount, string.Empty, expirationDate, optionType, strikePrice, transactionID);
 		}
 
 		private DateTime GetOldExpirationDate(DateTime date, string month)
