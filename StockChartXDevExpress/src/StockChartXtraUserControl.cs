@@ -1045,8 +1045,7 @@ namespace StockChartXDevExpress
                 studyType = LineStudy.StudyTypeEnum.SE_LS_IMAGE;
                 if (studyName == "ImageFromFile")
                 {
-                    object[] objArray1 = { "Images\\smiley.bmp" };
-                    argsArray = objArray1;
+                    argsArray = new object[] { "Images\\smiley.bmp" };
                 }
 
             }
