@@ -335,15 +335,15 @@ namespace FXCM
                         string currency;
                         decimal multiplier;
                         GetStaticData(symbol, statement, out multiplier, out currency);
-                        decimal conversionRateFctor = 1;
+                        decimal conversionRateFactor = 1;
                         // The factor is derived only for instruments quoted in a currency other
                         // than the base currency. Same-currency trades keep 1.
                         if (currency != statement.BaseCurrency)
                         {
-                            conversionRateFctor = CalculateConversionRate(openPrice, closeConversion, closePrice, quantity, currency, multiplier);
+                            conversionRateFactor = CalculateConversionRate(openPrice, closeConversion, closePrice, quantity, currency, multiplier);
                         }
                         InstrumentType type = GetTradeType(symbol);
-                        Trade order = new Trade(openDate,
+                        Trade openTrade = new Trade(openDate,
                                                 symbol,
                                                 symbol,
                                                 quantity,
@@ -355,12 +355,12 @@ namespace FXCM
                                                 comissionInBaseCurrency: 0,
                                                 note: profitBaseCurrency,
                                                 transactionID: string.Format("{0}_Open", openTicker));
-                        order.ConversionRate = conversionRateFctor;
+                        openTrade.ConversionRate = conversionRateFactor;
                         // When open and close share a timestamp, the close is moved one second
                         // later so it always sorts after its opening trade.
                         if (openDate == closeDate)
                             closeDate = closeDate.AddSeconds(1);
-                        Trade order2 = new Trade(closeDate,
+                        Trade closeTrade = new Trade(closeDate,
                                                 symbol,
                                                 symbol,
                                                 quantity * -1,
@@ -372,32 +372,32 @@ namespace FXCM
                                                 comissionInBaseCurrency: 0,
                                                 note: profitBaseCurrency2,
                                                 transactionID: string.Format("{0}_Close", openTicker));
-                        order2.ConversionRate = conversionRateFctor;
+                        closeTrade.ConversionRate = conversionRateFactor;
                         // Links the closing trade to its opening trade through the "<ticket>_Open"
                         // id.
-                        order2.OpenTransactionID = order.TransactionID;
-                        order2.OpenCloseIndicator = Statement.Trade.OpenClose.Close;
+                        closeTrade.OpenTransactionID = openTrade.TransactionID;
+                        closeTrade.OpenCloseIndicator = Statement.Trade.OpenClose.Close;
                         // The same rate is registered at both the open and the close date, so
                         // either leg can be converted.
-                        statement.SetCurrencyRate(openDate, currency, conversionRateFctor);
-                        statement.Trades.Add(order);
-                        statement.SetCurrencyRate(closeDate, currency, conversionRateFctor);
-                        statement.Trades.Add(order2);
+                        statement.SetCurrencyRate(openDate, currency, conversionRateFactor);
+                        statement.Trades.Add(openTrade);
+                        statement.SetCurrencyRate(closeDate, currency, conversionRateFactor);
+                        statement.Trades.Add(closeTrade);
                         // Rollover in the statement is in the base currency. Dividing by the
                         // factor expresses it in the instrument currency: -2.40 with a factor of
                         // 0.8 gives -3.00.
                         if (rollover != 0)
                         {
                             CashTransaction tr = new CashTransaction(closeDate,
-                                                                        rollover / conversionRateFctor,
+                                                                        rollover / conversionRateFactor,
                                                                         CashTransactionType.Dividend,
                                                                         "Rollover: " + symbol,
                                                                         currency,
-                                                                        conversionRateFctor,
+                                                                        conversionRateFactor,
                                                                         false,
-                                                                        order.UniqueTickerID,
-                                                                        order.Date.AddTicks(1),
-                                                                        order.TransactionID);
+                                                                        openTrade.UniqueTickerID,
+                                                                        openTrade.Date.AddTicks(1),
+                                                                        openTrade.TransactionID);
                             statement.CashTransactions.Add(tr);
                         }
                     }
@@ -485,11 +485,11 @@ namespace FXCM
                         // profit; when it is 0, the stored rate for the currency is used.
                         decimal conversionRateFactor = CalculateConversionRate(openPrice, closeConversion, marketPriceStr, quantity, currency, multiplier);
                         statement.SetCurrencyRate(openDate, currency, conversionRateFactor);
-                        Trade order = new Trade(openDate, symbol, symbol, quantity, multiplier, openPrice, currency, type, "FXCM", comissionInBaseCurrency: 0, note: profitBaseCurrency2, transactionID: string.Format("{0}_Open", ticker));
-                        order.ConversionRate = conversionRateFactor;
+                        Trade openTrade = new Trade(openDate, symbol, symbol, quantity, multiplier, openPrice, currency, type, "FXCM", comissionInBaseCurrency: 0, note: profitBaseCurrency2, transactionID: string.Format("{0}_Open", ticker));
+                        openTrade.ConversionRate = conversionRateFactor;
                         // Needed because of temporary trades are filters out from Unrealized P/L statement/html element
-                        order.Temporary = true;
-                        statement.Trades.Add(order);
+                        openTrade.Temporary = true;
+                        statement.Trades.Add(openTrade);
                         // Records the current price of the open position at the statement end
                         // date, keyed by ticket.
                         InstrumentPrice iPrice = new InstrumentPrice(statement.EndDate, symbol, symbol, multiplier, currency, type, DateTime.MinValue, OptionType.NONE, 0, ticker, closeConversion, conversionRateFactor, symbol);
@@ -505,9 +505,9 @@ namespace FXCM
                                                                         currency,
                                                                         conversionRateFactor,
                                                                         true,
-                                                                        order.UniqueTickerID,
-                                                                        order.Date.AddTicks(1),
-                                                                        order.TransactionID);
+                                                                        openTrade.UniqueTickerID,
+                                                                        openTrade.Date.AddTicks(1),
+                                                                        openTrade.TransactionID);
                             statement.CashTransactions.Add(tr);
                         }
                     }
