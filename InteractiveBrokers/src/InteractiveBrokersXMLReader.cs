@@ -1295,7 +1295,7 @@ namespace InteractiveBrokers
         /// </summary>
         private void ProcessPriorPeriodPositions(Statement statement, XmlTextReader xmlReader)
         {
-            string ticker2 = string.Empty;
+            string underlyingSymbol = string.Empty;
             string dateValue = xmlReader.GetAttribute("date");
             CheckField(dateValue, "PriorPeriodPosition", "date");
             DateTime date = ParseIBDate(dateValue);
@@ -1343,7 +1343,7 @@ namespace InteractiveBrokers
                 multiplier = GetMultiplier(statement, symbol, name, currency, assetCategory);
                 // Without security details the symbol itself serves as the underlying symbol. With
                 // them, the underlying symbol from SecurityInfo is used.
-                ticker2 = symbol;
+                underlyingSymbol = symbol;
             }
             else
             {
@@ -1353,7 +1353,7 @@ namespace InteractiveBrokers
                 assetCategory = securityInfo.Value.assetCategory;
                 optType = securityInfo.Value.optType;
                 strike = securityInfo.Value.strike;
-                ticker2 = securityInfo.Value.underlyingSymbol;
+                underlyingSymbol = securityInfo.Value.underlyingSymbol;
             }
 
             decimal price = decimal.Parse(xmlReader.GetAttribute("price"), _Culture);
@@ -1376,7 +1376,7 @@ namespace InteractiveBrokers
                 Statement.InstrumentPrice p = new Statement.InstrumentPrice(date, ConvertTicker(symbol, currency, assetCategory), name,
                                                          multiplier, currency, assetCategory,
                                                          expirationDate, optType, strike, string.Empty,
-                                                         price, rate, ticker2);                
+                                                         price, rate, underlyingSymbol);                
                 statement.InstrumentPrices.Add(p);                
             }
         }
