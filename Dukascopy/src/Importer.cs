@@ -375,7 +375,7 @@ namespace Dukascopy
         {
             // An undated row inherits the date of the nearest dated row above it. Before any dated
             // row it gets DateTime.MinValue.
-            DateTime xDate = DateTime.MinValue;
+            DateTime rowDate = DateTime.MinValue;
             foreach (DataRow row in data.Rows)
             {
                 string Date = (string)row["Date"];
@@ -429,7 +429,7 @@ namespace Dukascopy
                         // row.
                         conversionRate = decimal.Round(Balance_Change1 / Balance_Change, 5);
 
-                        _Statement.ConversionRates.Add(new Statement.ConversionRate(Balance_Change_CCY, xDate, conversionRate));
+                        _Statement.ConversionRates.Add(new Statement.ConversionRate(Balance_Change_CCY, rowDate, conversionRate));
                     }
                     else
                     {
@@ -440,27 +440,27 @@ namespace Dukascopy
                     // transactions. Other undated rows add just the rate.
                     if (Description.StartsWith("Deposit"))
                     {
-                        Statement.CashTransaction ct = new Statement.CashTransaction(xDate, Balance_Change, CashTransactionType.Deposit, Description, Balance_Change_CCY, conversionRate);
+                        Statement.CashTransaction ct = new Statement.CashTransaction(rowDate, Balance_Change, CashTransactionType.Deposit, Description, Balance_Change_CCY, conversionRate);
                         _Statement.CashTransactions.Add(ct);
                     }
                     if (Description.StartsWith("Withdraw"))
                     {
-                        Statement.CashTransaction ct = new Statement.CashTransaction(xDate, Balance_Change, CashTransactionType.Withdraw, Description, Balance_Change_CCY, conversionRate);
+                        Statement.CashTransaction ct = new Statement.CashTransaction(rowDate, Balance_Change, CashTransactionType.Withdraw, Description, Balance_Change_CCY, conversionRate);
                         _Statement.CashTransactions.Add(ct);
                     }
                 }
                 else
                 {
                     // Only a date in dd.MM.yyyy format is accepted. A bad date is reported and the
-                    // row is skipped, and xDate keeps no valid value for the rows that follow.
-                    if (!DateTime.TryParseExact(Date, "dd.MM.yyyy", _Culture, DateTimeStyles.None, out xDate))
+                    // row is skipped, and rowDate keeps no valid value for the rows that follow.
+                    if (!DateTime.TryParseExact(Date, "dd.MM.yyyy", _Culture, DateTimeStyles.None, out rowDate))
                     {
                         _Services.FeedbackService.AddStatusText(string.Format(SR.UnableToParseDate, Date), MessageType.Error);
                         continue;
                     }
                     if (statementType == PortfolioStatementType.PAMM_Trader || statementType == PortfolioStatementType.Regular)
                     {
-                        Statement.DateAndValue tde = new Statement.DateAndValue(xDate, Balance);
+                        Statement.DateAndValue tde = new Statement.DateAndValue(rowDate, Balance);
                         _Statement.TotalEquity.Add(tde);
                     }
                 }
@@ -474,7 +474,7 @@ namespace Dukascopy
         /// </summary>
         private void ProcessPortfolioStatement(DataTable data, PortfolioStatementType statementType)
         {            
-            DateTime xDate = DateTime.MinValue;
+            DateTime rowDate = DateTime.MinValue;
             foreach (DataRow row in data.Rows)
             {
                 string Date = (string)row["Date"];
@@ -519,7 +519,7 @@ namespace Dukascopy
                         // places. For example, 500 GBP shown as 632.10 in base gives a rate of
                         // 1.2642.
                         decimal conversionRate = decimal.Round(Balance_Change1 / Balance_Change, 5);
-                        _Statement.ConversionRates.Add(new Statement.ConversionRate(Balance_Change_CCY, xDate, conversionRate));
+                        _Statement.ConversionRates.Add(new Statement.ConversionRate(Balance_Change_CCY, rowDate, conversionRate));
                         conversionRate1 = conversionRate;
                     }
                     else
@@ -529,25 +529,25 @@ namespace Dukascopy
 
                     if (Description.StartsWith("Deposit"))
                     {
-                        Statement.CashTransaction ct = new Statement.CashTransaction(xDate, Balance_Change, CashTransactionType.Deposit, Description, Balance_Change_CCY, conversionRate1);
+                        Statement.CashTransaction ct = new Statement.CashTransaction(rowDate, Balance_Change, CashTransactionType.Deposit, Description, Balance_Change_CCY, conversionRate1);
                         _Statement.CashTransactions.Add(ct);
                     }
                     if (Description.StartsWith("Withdraw"))
                     {
-                        Statement.CashTransaction ct = new Statement.CashTransaction(xDate, Balance_Change, CashTransactionType.Withdraw, Description, Balance_Change_CCY, conversionRate1);
+                        Statement.CashTransaction ct = new Statement.CashTransaction(rowDate, Balance_Change, CashTransactionType.Withdraw, Description, Balance_Change_CCY, conversionRate1);
                         _Statement.CashTransactions.Add(ct);
                     }
                 }
                 else
                 {
-                    if (!DateTime.TryParseExact(Date, "dd.MM.yyyy", _Culture, DateTimeStyles.None, out xDate))
+                    if (!DateTime.TryParseExact(Date, "dd.MM.yyyy", _Culture, DateTimeStyles.None, out rowDate))
                     {
                         _Services.FeedbackService.AddStatusText(string.Format(SR.UnableToParseDate, Date), MessageType.Error);
                         continue;
                     }
                     if (statementType == PortfolioStatementType.PAMM_Trader || statementType == PortfolioStatementType.Regular)
                     {
-                        Statement.DateAndValue tde = new Statement.DateAndValue(xDate, Balance);
+                        Statement.DateAndValue tde = new Statement.DateAndValue(rowDate, Balance);
                         _Statement.TotalEquity.Add(tde);
                     }
                 }
@@ -659,10 +659,10 @@ namespace Dukascopy
                                     _Statement.Trades.Add(trade);
 
                                     DateTime currentDate = DateTime.Now;
-                                    decimal conversionRate1;
+                                    decimal currentConversionRate;
                                     // Swaps and the current price are recorded only when the
                                     // current date parses and a rate exists for it.
-                                    if (DateTimeTryParse(row, "Current Date", out currentDate) && GetConversionRate(currentDate, Swaps_CCY, out conversionRate1, out temporary))
+                                    if (DateTimeTryParse(row, "Current Date", out currentDate) && GetConversionRate(currentDate, Swaps_CCY, out currentConversionRate, out temporary))
                                     {
                                         if (XSwaps != decimal.Zero)
                                         {
@@ -672,7 +672,7 @@ namespace Dukascopy
                                                 CashTransactionType.SwapInOut,
                                                 "",
                                                 Swaps_CCY,
-                                                conversionRate1,
+                                                currentConversionRate,
                                                 true,
                                                 trade.UniqueTickerID,
                                                 openDate.AddTicks(10),
@@ -684,7 +684,7 @@ namespace Dukascopy
                                         decimal currentPrice;
                                         if (DecimalTryParse(row, "Current Price", out currentPrice))
                                         {
-                                            Statement.InstrumentPrice ip = new Statement.InstrumentPrice(currentDate, Instrument, Instrument, decimal.One, Swaps_CCY, InstrumentType.FXSpot, DateTime.MinValue, OptionType.None, decimal.Zero, uniqueTickerID, currentPrice, conversionRate1, Instrument);
+                                            Statement.InstrumentPrice ip = new Statement.InstrumentPrice(currentDate, Instrument, Instrument, decimal.One, Swaps_CCY, InstrumentType.FXSpot, DateTime.MinValue, OptionType.None, decimal.Zero, uniqueTickerID, currentPrice, currentConversionRate, Instrument);
                                             _Statement.InstrumentPrices.Add(ip);
                                         }
                                     }
@@ -721,11 +721,11 @@ namespace Dukascopy
                                                 uniqueTickerID + "_OPEN");
                                             trade.Temporary = temporary;
 
-                                            decimal conversionRate1;
-                                            if (this.GetConversionRate(closeDate, Swaps_CCY, out conversionRate1, out temporary))
+                                            decimal closeConversionRate;
+                                            if (this.GetConversionRate(closeDate, Swaps_CCY, out closeConversionRate, out temporary))
                                             {
                                                 _Statement.Trades.Add(trade);
-                                                _Statement.SetCurrencyRate(closeDate, Swaps_CCY, conversionRate1);
+                                                _Statement.SetCurrencyRate(closeDate, Swaps_CCY, closeConversionRate);
 
                                                 // The closing trade reverses the amount and links
                                                 // back to the opening trade through
@@ -756,7 +756,7 @@ namespace Dukascopy
                                                     CashTransactionType.SwapInOut,
                                                     "",
                                                     Swaps_CCY,
-                                                    conversionRate1,
+                                                    closeConversionRate,
                                                     false,
                                                     trade.UniqueTickerID,
                                                     trade.Date.AddTicks(1),
