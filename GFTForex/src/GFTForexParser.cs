@@ -175,9 +175,9 @@ namespace GFTForex
    {
      // The first text line is expected to look like "...: 12345, ... USD", giving the account
      // number and the last three word characters as currency.
-     string row1 = start.FirstChild.FirstChild.FirstChild.FirstChild.InnerText; // First <div> starting from this tag
+     string accountLine = start.FirstChild.FirstChild.FirstChild.FirstChild.InnerText; // First <div> starting from this tag
 
-     Match m = _AccountParse.Match(row1);
+     Match m = _AccountParse.Match(accountLine);
 
      if (m.Success)
      {
@@ -191,9 +191,9 @@ namespace GFTForex
 
      // The second line holds "...: start (...- end (" and both dates are parsed in the en-US
      // culture.
-     string row2 = start.FirstChild.FirstChild.FirstChild.ChildNodes[1].InnerText;
+     string periodLine = start.FirstChild.FirstChild.FirstChild.ChildNodes[1].InnerText;
 
-     m = _AccountDate.Match(row2);
+     m = _AccountDate.Match(periodLine);
      if (m.Success)
      {
        statement.StartDate = DateTime.Parse(m.Groups["startDate"].Value, _Culture);
