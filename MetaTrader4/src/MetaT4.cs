@@ -343,7 +343,7 @@ namespace PriraTor.MetaTrader4
 
             for (int i = 0; i < hiArray.Count; i++)
             {
-                HistoricalPrice p1 = new HistoricalPrice(timeArray[i],
+                HistoricalPrice bar = new HistoricalPrice(timeArray[i],
                                                         downloadElement.BarSize,
                                                         (decimal)openArray[i],
                                                         (decimal)closeArray[i],
@@ -352,12 +352,12 @@ namespace PriraTor.MetaTrader4
                                                         (decimal)volumeArray[i]
                                                         );
 
-                p1.InstrumentID = downloadElement.Instrument.ID;
+                bar.InstrumentID = downloadElement.Instrument.ID;
                 // The last published bar is flagged so consumers know that this instrument's
                 // series is complete.
-                p1.LastElement = hiArray.Count - 1 == i;
+                bar.LastElement = hiArray.Count - 1 == i;
 
-                _Channels.PublishHistorical(p1);
+                _Channels.PublishHistorical(bar);
             }
 
             // The return value is the number of bars published, which can be more than the count
