@@ -169,8 +169,8 @@ public class CSVReader : IDisposable
         {
             // An odd quote count means a quoted field is still open; lines are appended until it
             // is even or the input ends.
-            int tries = currentLine.Count(x => x == '\"');
-            while (tries % 2 != 0)
+            int quoteCount = currentLine.Count(x => x == '\"');
+            while (quoteCount % 2 != 0)
             {
                 // we need to concatenate what we have since we stripped off a
                 // a CF/LF ...
@@ -181,7 +181,7 @@ public class CSVReader : IDisposable
                     break;
                 }
                 currentLine += NEWLINE + nextLine;
-                tries = currentLine.Count(x => x == '\"'); ;
+                quoteCount = currentLine.Count(x => x == '\"'); ;
             }
 
             return currentLine;
