@@ -2,8 +2,8 @@ using Newtonsoft.Json;
 using System.Reactive.Linq;
 using System.Windows.Forms;
 
-using QuesTrade.Model;
-using QuesTrade.Service;
+using Questrade.Model;
+using Questrade.Service;
 
 namespace Questrade
 {

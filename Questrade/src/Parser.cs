@@ -1,6 +1,6 @@
 using Questrade.Service;
 using Questrade.View;
-using QuesTrade.Model;
+using Questrade.Model;
 using System;
 using System.Linq;
 using PriraTor.Common;
@@ -140,13 +140,13 @@ namespace Questrade
             }
         }
 
-        private static OptionType OptionTypeToOptType (QuesTrade.Model.OptionType? optionType)
+        private static OptionType OptionTypeToOptType (Questrade.Model.OptionType? optionType)
         {
             // A missing option type or the zero value maps to None, as does any value other than
             // Call or Put.
             if (!optionType.HasValue || (int)optionType.Value == 0) return OptionType.None;
-            else if (optionType.Value == QuesTrade.Model.OptionType.Call) return OptionType.Call;
-            else if (optionType.Value == QuesTrade.Model.OptionType.Put) return OptionType.Put;
+            else if (optionType.Value == Questrade.Model.OptionType.Call) return OptionType.Call;
+            else if (optionType.Value == Questrade.Model.OptionType.Put) return OptionType.Put;
             else return OptionType.None;
         }
         

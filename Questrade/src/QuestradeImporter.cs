@@ -1,7 +1,7 @@
 using Questrade.Service;
-using QuesTrade;
-using QuesTrade.Model;
-using QuesTrade.Service;
+using Questrade;
+using Questrade.Model;
+using Questrade.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;

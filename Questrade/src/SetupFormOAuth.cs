@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using PriraTor.Plugin.Import;
-using QuesTrade.Service;
+using Questrade.Service;
 using Questrade.View;
 
 namespace Questrade

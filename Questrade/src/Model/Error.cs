@@ -20,7 +20,7 @@ namespace Questrade.Model
     }
 }
 
-namespace QuesTrade.Model
+namespace Questrade.Model
 {
     /// <summary>
     /// Account type names as the broker sends them; renaming members would break name-based

@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace QuesTrade.Model
+namespace Questrade.Model
 {
     public class Account
     {

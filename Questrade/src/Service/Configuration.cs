@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using PriraTor.Plugin.Import;
 using Questrade.View;
 
-namespace QuesTrade.Service
+namespace Questrade.Service
 {
     public class Configuration : IConfiguration
     {

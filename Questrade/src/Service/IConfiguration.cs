@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace QuesTrade.Service
+namespace Questrade.Service
 {
     /// <summary>
     /// Settings for the broker connection, including tokens and the accounts picked for import.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reactive;
 
-using QuesTrade.Model;
+using Questrade.Model;
 
 namespace Questrade.Service
 {

@@ -1,4 +1,4 @@
-using QuesTrade.Model;
+using Questrade.Model;
 
 namespace Questrade.Service
 {

@@ -9,10 +9,10 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using PriraTor.Common.Feedback;
-using QuesTrade.Model;
+using Questrade.Model;
 using Questrade.Service;
 
-namespace QuesTrade.Service
+namespace Questrade.Service
 {
     public class RestService : IRestService
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using QuesTrade.Model;
+using Questrade.Model;
 
 namespace Questrade.Service
 {

@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Xml.Serialization;
 
-using QuesTrade.Model;
+using Questrade.Model;
 
 namespace Questrade.View
 {
