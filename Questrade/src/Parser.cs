@@ -142,9 +142,9 @@ namespace Questrade
 
         private static OptionType OptionTypeToOptType (Questrade.Model.OptionType? optionType)
         {
-            // A missing option type or the zero value maps to None, as does any value other than
+            // A missing or Undefined option type maps to None, as does any value other than
             // Call or Put.
-            if (!optionType.HasValue || (int)optionType.Value == 0) return OptionType.None;
+            if (!optionType.HasValue || optionType.Value == Questrade.Model.OptionType.Undefined) return OptionType.None;
             else if (optionType.Value == Questrade.Model.OptionType.Call) return OptionType.Call;
             else if (optionType.Value == Questrade.Model.OptionType.Put) return OptionType.Put;
             else return OptionType.None;
