@@ -208,8 +208,8 @@ namespace ExcelBasedImporters
                     }
 
                     // The ticker is passed as both the symbol and the description.
-                    var tr = new Trade((DateTime)date, ticker,
-                            ticker, qty, (decimal)multiplier, (decimal)price, currency, ac, exchange, (decimal)commission,
+                    var tr = new Trade(date, ticker,
+                            ticker, qty, multiplier, price, currency, ac, exchange, commission,
                             "", expDt, ot, strike, transactionID);
 
                     List<string> tags = new List<string>();

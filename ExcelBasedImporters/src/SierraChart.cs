@@ -198,7 +198,7 @@ namespace ExcelBasedImporters
                     else
                     {
                         _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}",
-                            (object)textLine), PriraTor.Common.Feedback.MessageType.Error);
+                            textLine), PriraTor.Common.Feedback.MessageType.Error);
                     }
                 }
                 catch (Exception ex)
@@ -206,7 +206,7 @@ namespace ExcelBasedImporters
                     // Any exception is reported with the row text, and the loop continues with the
                     // next row.
                     _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}  message: {1}",
-                        (object)textLine, (object)ex.Message), PriraTor.Common.Feedback.MessageType.Error);
+                        textLine, ex.Message), PriraTor.Common.Feedback.MessageType.Error);
                 }
 
             }

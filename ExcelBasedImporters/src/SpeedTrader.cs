@@ -88,7 +88,7 @@ namespace ExcelBasedImporters
                     // A failing row is reported with its text, and the rest of the sheet is still
                     // imported.
                     _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}  message: {1}",
-                        (object)textLine, (object)ex.Message), PriraTor.Common.Feedback.MessageType.Error);
+                        textLine, ex.Message), PriraTor.Common.Feedback.MessageType.Error);
                 }
 
             }

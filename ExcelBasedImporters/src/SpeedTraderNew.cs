@@ -168,7 +168,7 @@ namespace ExcelBasedImporters
                 catch (Exception ex)
                 {
                     _ImportContext.FeedbackService.AddStatusText(string.Format("Unable to parse line: {0}  message: {1}",
-                        (object)textLine, (object)ex.Message), PriraTor.Common.Feedback.MessageType.Error);
+                        textLine, ex.Message), PriraTor.Common.Feedback.MessageType.Error);
                 }
             }
 
