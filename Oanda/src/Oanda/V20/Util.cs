@@ -34,8 +34,7 @@ namespace Oanda.V20
               && decimal.TryParse(candle.mid.h, NumberStyles.Any, _Culture, out high)
               && decimal.TryParse(candle.mid.l, NumberStyles.Any, _Culture, out low))
             {
-                HistoricalPrice historicalPrice = new HistoricalPrice(date, barSize, open, close, high, low, candle.volume);
-                return historicalPrice;
+                return new HistoricalPrice(date, barSize, open, close, high, low, candle.volume);
             }
 
             return null;

@@ -47,8 +47,7 @@ namespace OandaRestApi.Service
         {
             string request = string.Format(@"v1/accounts/{0}/transactions/{1}", accountId, transactionId);
             string response = MakeRequest(request);
-            Transaction transaction = _Serializer.Deserialize<Transaction>(response);
-            return transaction;
+            return _Serializer.Deserialize<Transaction>(response);
         }
 
         public List<Instrument> GetInstruments(long accountId)
@@ -69,8 +68,7 @@ namespace OandaRestApi.Service
             string baseAddress = string.Format(@"v1/candles?instrument={0}&granularity={1}&start={2}&end={3}&candleFormat=midpoint",
             instrument, granularity, HttpUtility.UrlEncode(startDate.ToString(@"o")), HttpUtility.UrlEncode(endDate.ToString(@"o")));
             string response = MakeRequest(baseAddress);
-            HistoricalData histValues = _Serializer.Deserialize<HistoricalData>(response);
-            return histValues;
+            return _Serializer.Deserialize<HistoricalData>(response);
         }
 
         /// <summary>
@@ -85,8 +83,7 @@ namespace OandaRestApi.Service
             string fileName = Path.GetTempFileName();
             DownloadFile(fileName, response, 0);
             string jsonPath = UnzipFile(fileName);
-            List<Transaction> transactions = _Serializer.Deserialize<List<Transaction>>(jsonPath);
-            return transactions;
+            return _Serializer.Deserialize<List<Transaction>>(jsonPath);
         }
 
         public List<OpenPosition> GetOpenPositions(long accountId)

@@ -45,8 +45,7 @@ namespace Oanda.V20.Service
             string requestURL = string.Format("v3/accounts/{0}", id);
             string responseText = MakeRequest(requestURL);
 
-            GetAccountSummaryResponse response = _Serializer.Deserialize<GetAccountSummaryResponse>(responseText);
-            return response;
+            return _Serializer.Deserialize<GetAccountSummaryResponse>(responseText);
         }
 
         /// <summary>
@@ -134,8 +133,7 @@ namespace Oanda.V20.Service
             string requestURL = $"v3/instruments/{instrument}/candles?granularity={granularity}&start={HttpUtility.UrlEncode(startDate.ToString("o"))}&end={HttpUtility.UrlEncode(endDate.ToString("o"))}&price=M";
             string responseText = MakeRequest(requestURL);
 
-            HistoricalData dataResponse = _Serializer.Deserialize<HistoricalData>(responseText);
-            return dataResponse;
+            return _Serializer.Deserialize<HistoricalData>(responseText);
         }
 
         public List<OpenPosition> GetOpenPositions(string accountId)
