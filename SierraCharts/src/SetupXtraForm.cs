@@ -43,8 +43,8 @@ namespace SierraCharts
             /// </summary>
             public override bool Validate(Control control, object value)
             {
-                decimal studentNo;
-                return decimal.TryParse((string)value, out studentNo);
+                decimal number;
+                return decimal.TryParse((string)value, out number);
             }
         }
     }
