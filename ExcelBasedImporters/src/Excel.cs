@@ -131,7 +131,7 @@ namespace ExcelBasedImporters
                 var cleanRow = PriraTor.Plugin.Utils.ExcelReader.RowToString(row, true);
                 try
                 {
-                    var it = true;
+                    var parsed = true;
 
                     if (string.IsNullOrWhiteSpace(cleanRow))
                     {
@@ -156,19 +156,19 @@ namespace ExcelBasedImporters
                     // The && chain stops at the first field that fails to parse. Quantity, Price,
                     // Ticker, Commission, DateTime, Multiplier and Exchange are all required; if
                     // any one of them is missing the row is rejected.
-                    it = it && TryParseDecimal(ColumnNames.Quantity, row, out qty);
-                    it = it && TryParseDecimal(ColumnNames.Price, row, out price);
-                    it = it && TryParseString(ColumnNames.Ticker, row, out ticker);
-                    it = it && TryParseDecimal(ColumnNames.Commission, row, out commission);
+                    parsed = parsed && TryParseDecimal(ColumnNames.Quantity, row, out qty);
+                    parsed = parsed && TryParseDecimal(ColumnNames.Price, row, out price);
+                    parsed = parsed && TryParseString(ColumnNames.Ticker, row, out ticker);
+                    parsed = parsed && TryParseDecimal(ColumnNames.Commission, row, out commission);
                     DateTime date = DateTime.Now;
-                    it = it && TryParseDate(ColumnNames.DateTime, row, out date);
+                    parsed = parsed && TryParseDate(ColumnNames.DateTime, row, out date);
                     multiplier = 1.0m;
-                    it = it && TryParseDecimal(ColumnNames.Multiplier, row, out multiplier);
+                    parsed = parsed && TryParseDecimal(ColumnNames.Multiplier, row, out multiplier);
                     exchange = "";
-                    it = it && TryParseString(ColumnNames.Exchange, row, out exchange);
+                    parsed = parsed && TryParseString(ColumnNames.Exchange, row, out exchange);
                     InstrumentType ac = InstrumentType.Stock;
                     string acc = "";
-                    if (it == false)
+                    if (parsed == false)
                     {
                         _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {cleanRow}", PriraTor.Common.Feedback.MessageType.Warning);
                         continue;

@@ -804,13 +804,13 @@ namespace ExcelBasedImporters
                     // And, although I could do another select statement, that would be less performant
                     var columnType = new List<ColumnType>();
 
-                    int ri = 0;
+                    int rowIndex = 0;
 
                     // Add the fields
                     if (hasHeaders)
                     {
 
-                        foreach (XmlNode th in rows[ri].SelectNodes("ss:Cell/ss:Data", nsmgr))
+                        foreach (XmlNode th in rows[rowIndex].SelectNodes("ss:Cell/ss:Data", nsmgr))
                         {
                             // Build the columntype list needed
                             // I need to do this separately, so that I'm able to
@@ -821,71 +821,71 @@ namespace ExcelBasedImporters
                         }
 
                         // Move to next row
-                        ri++;
+                        rowIndex++;
                     }
 
                     // Semi detect the data type
-                    if (autoDetectColumnType && rows.Count > ri)
+                    if (autoDetectColumnType && rows.Count > rowIndex)
                     {
                         // Key on the cells index or lowest row that's not empty, which typically should be
                         // the first row regardless
-                        var cols = rows[ri].SelectNodes("ss:Cell", nsmgr);
-                        int sni = 0;
+                        var cols = rows[rowIndex].SelectNodes("ss:Cell", nsmgr);
+                        int columnIndex = 0;
                         for (int i = 0; i < cols.Count; i++)
                         {
                             var col = cols[i];
                             if (col.Attributes["ss:Index"] != null)
-                                sni = int.Parse(col.Attributes["ss:Index"].Value) - 1;
+                                columnIndex = int.Parse(col.Attributes["ss:Index"].Value) - 1;
 
                             var type = getType(col.SelectSingleNode("ss:Data", nsmgr));
 
-                            if (sni >= dtSheet.Columns.Count)
+                            if (columnIndex >= dtSheet.Columns.Count)
                             {
                                 // Columns beyond the header are named by zero-based position, e.g.
                                 // the fourth column becomes "Column3".
-                                dtSheet.Columns.Add("Column" + sni.ToString(), type.type);
+                                dtSheet.Columns.Add("Column" + columnIndex.ToString(), type.type);
 
                                 columnType.Add(type);
                             }
                             else
                             {
                                 // Change the type!
-                                dtSheet.Columns[sni].DataType = type.type;
+                                dtSheet.Columns[columnIndex].DataType = type.type;
 
-                                columnType[sni] = type;
+                                columnType[columnIndex] = type;
                             }
-                            sni++;
+                            columnIndex++;
                         }
                     }
 
                     // Add the rows
-                    for (int i = ri; i < rows.Count; i++)
+                    for (int i = rowIndex; i < rows.Count; i++)
                     {
                         var dr = dtSheet.NewRow();
                         var cols = rows[i].SelectNodes("ss:Cell", nsmgr);
-                        int sni = 0;
+                        int columnIndex = 0;
                         for (int j = 0; j < cols.Count; j++)
                         {
                             var node = cols[j];
                             if (node.Attributes["ss:Index"] != null)
-                                sni = int.Parse(node.Attributes["ss:Index"].Value) - 1;
+                                columnIndex = int.Parse(node.Attributes["ss:Index"].Value) - 1;
 
                             var nodeVal = node.SelectSingleNode("ss:Data", nsmgr);
 
                             // A row wider than any seen before gets filler string columns for
-                            // every skipped position so that sni stays a valid index into the row.
-                            if (sni >= dtSheet.Columns.Count)
+                            // every skipped position so that columnIndex stays a valid index into the row.
+                            if (columnIndex >= dtSheet.Columns.Count)
                             {
                                 // There's actually data here.
                                 // We need to add the columns even though they have no header
-                                for (int ci = dtSheet.Columns.Count; ci < sni; ci++)
+                                for (int ci = dtSheet.Columns.Count; ci < columnIndex; ci++)
                                 {
                                     // I create this content just in case the autoDetect didn't properly get the order correct
                                     dtSheet.Columns.Add("Column" + ci.ToString(), typeof(string));
                                     columnType.Add(getDefaultType());
                                 }
                                 var type = getType(node.SelectSingleNode("ss:Data", nsmgr));
-                                dtSheet.Columns.Add("Column" + sni.ToString(), typeof(string));
+                                dtSheet.Columns.Add("Column" + columnIndex.ToString(), typeof(string));
                                 columnType.Add(type);
                             }
                             if (nodeVal != null)
@@ -893,10 +893,10 @@ namespace ExcelBasedImporters
                                 // Cells with no ss:Data element are left as DBNull; the text is
                                 // converted to the column type when assigned, so text that does
                                 // not fit a typed column throws.
-                                dr[sni] = nodeVal.InnerText;
+                                dr[columnIndex] = nodeVal.InnerText;
                             }
 
-                            sni++;
+                            columnIndex++;
                         }
                         dtSheet.Rows.Add(dr);
                     }

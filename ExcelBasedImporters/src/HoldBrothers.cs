@@ -57,9 +57,9 @@ namespace ExcelBasedImporters
                 {
                     // Date and time are combined and parsed with _Culture. Any cast or parse
                     // failure, including a DBNull cell, goes to the catch and reports the line.
-                    var dim = DateTime.Parse($"{(string)row[ColumnNames.Date]} {(string)row[ColumnNames.Time]}", _Culture);
-                    var tic = (string)row[ColumnNames.Stock];
-                    var quan = (string)row[ColumnNames.OA];
+                    var date = DateTime.Parse($"{(string)row[ColumnNames.Date]} {(string)row[ColumnNames.Time]}", _Culture);
+                    var ticker = (string)row[ColumnNames.Stock];
+                    var side = (string)row[ColumnNames.OA];
                     decimal price = decimal.Parse((string)row[ColumnNames.Price], System.Globalization.NumberStyles.Currency, _Culture);
                     decimal quantity = decimal.Parse((string)row[ColumnNames.Quantity], _Culture);
                     decimal sec;
@@ -73,10 +73,10 @@ namespace ExcelBasedImporters
                     decimal.TryParse(row[ColumnNames.NYSE] as string, System.Globalization.NumberStyles.Currency, _Culture, out nyse);
                     decimal.TryParse(row[ColumnNames.Comm] as string, System.Globalization.NumberStyles.Currency, _Culture, out commissions);
 
-                    if (quan.ToLower() == "s")
+                    if (side.ToLower() == "s")
                         quantity *= -1;
 
-                    statement.Add(new Statement.Trade(_ImportContext.DatabaseService.EnsureInstrument(tic, tic, currency, InstrumentType.Stock, default(OptionType), null, 1, 0, tic, ""), dim, quantity, price, commissions + sec + nasd + nyse, "", rowStr));
+                    statement.Add(new Statement.Trade(_ImportContext.DatabaseService.EnsureInstrument(ticker, ticker, currency, InstrumentType.Stock, default(OptionType), null, 1, 0, ticker, ""), date, quantity, price, commissions + sec + nasd + nyse, "", rowStr));
                 }
                 catch (Exception e)
                 {
