@@ -599,32 +599,32 @@ namespace Zaner
                     return;
                 }
 
-                using (var sw = new StreamReader(st))
+                using (var reader = new StreamReader(st))
                 {
                     //skip first header line
-                    sw.ReadLine();
+                    reader.ReadLine();
                     string line;
-                    while ((line = sw.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
                         if (line != String.Empty)
                         {
-                            var f = line.Split(',');
+                            var fields = line.Split(',');
                             Contract cntr = new Contract
                             {
-                                Ticker = f[0],
-                                Multiplier = decimal.Parse(f[1], _Culture),
-                                Description = f[2],
-                                Exchange = f[3],
-                                Method = f[4],
+                                Ticker = fields[0],
+                                Multiplier = decimal.Parse(fields[1], _Culture),
+                                Description = fields[2],
+                                Exchange = fields[3],
+                                Method = fields[4],
                                 BondQuote = 1
                             };
                             // BondQuote comes from a sixth column only when one is present. A
                             // value that does not parse becomes 0, because int.TryParse writes 0
                             // on failure, and ParseLine would then divide by zero.
-                            if (f.Length == 6)
+                            if (fields.Length == 6)
                             {
                                 int bondQuote = 1;
-                                int.TryParse(f[5], out bondQuote);
+                                int.TryParse(fields[5], out bondQuote);
                                 cntr.BondQuote = bondQuote;
                             }
 
