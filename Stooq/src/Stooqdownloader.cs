@@ -145,15 +145,15 @@ namespace Stooq
         {
             var instrument = downloadElement.Instrument;
             // The site expects compact yyyyMMdd dates, for example 2020-03-05 becomes 20200305.
-            String dd1 = downloadElement.StartDate.ToString("yyyyMMdd");
-            string dd2 = downloadElement.EndDate.ToString("yyyyMMdd");
+            String startDate = downloadElement.StartDate.ToString("yyyyMMdd");
+            string endDate = downloadElement.EndDate.ToString("yyyyMMdd");
 
             string url;
 
             url = _Url2Template.ToString();
             url = url.Replace("[ticker]", GetStooqTicker(instrument.Ticker, instrument.Exchange, instrument.Type));
-            url = url.Replace("[startdate]", dd1);
-            url = url.Replace("[enddate]", dd2);
+            url = url.Replace("[startdate]", startDate);
+            url = url.Replace("[enddate]", endDate);
 
             DataTable downloadedData = new DataTable();
             using (var httpClient = _Context.NetworkService.CreateWebClient())
