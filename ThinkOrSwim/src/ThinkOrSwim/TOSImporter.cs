@@ -238,7 +238,7 @@ namespace ThinkOrSwim {
 
     public List<Plugin.Model.Statement> DoImport(ImportContext services, ImportButton buttonClicked) {
       _Context = services;
-      var s = new List<Plugin.Model.Statement>();
+      var statements = new List<Plugin.Model.Statement>();
 
       string[] fileNames = null;
       // Show the open file dialog on the UI thread to avoid threading problems
@@ -255,10 +255,10 @@ namespace ThinkOrSwim {
       // Cancelling the dialog returns an empty list.
       if (fileNames != null) {
         foreach (var fileName in fileNames)
-          s.Add(ParseFile(fileName));
+          statements.Add(ParseFile(fileName));
       }
 
-      return s;
+      return statements;
     }
 
     public Plugin.Model.Statement ParseFile(string fileName) {
@@ -1101,8 +1101,8 @@ namespace ThinkOrSwim {
         try {
           var type = string.Empty;
           var reported = string.Empty;
-          decimal com = 0;
-          decimal tf = 0;
+          decimal commission = 0;
+          decimal fees = 0;
           decimal amount = 0;
           DateTime date = DateTime.MinValue;
           var description = string.Empty;
@@ -1115,11 +1115,11 @@ namespace ThinkOrSwim {
           validRowParse = validRowParse && TryParseString(REF_HASH, row, out reported);
           // Statements name these columns either FEES/COMMISSIONS or Misc Fees/Commissions & Fees.
           // A missing value stays 0.
-          if (!TryParseDecimal(FEES, row, out tf)) {
-           TryParseDecimal(MISC_FEES, row, out tf);
+          if (!TryParseDecimal(FEES, row, out fees)) {
+           TryParseDecimal(MISC_FEES, row, out fees);
           }
-          if (!TryParseDecimal(COMMISSIONS, row, out com)) {
-            TryParseDecimal(COMMISSION_FEES, row, out com);
+          if (!TryParseDecimal(COMMISSIONS, row, out commission)) {
+            TryParseDecimal(COMMISSION_FEES, row, out commission);
           }
 
           TryParseDecimal(AMOUNT, row, out amount);
@@ -1132,8 +1132,8 @@ namespace ThinkOrSwim {
           if (!string.IsNullOrWhiteSpace(reported)) {
             CashBalance cashBalancesData = new CashBalance() {
               Type = type,
-              Fee = tf,
-              Commission = com,
+              Fee = fees,
+              Commission = commission,
               Ref = reported,
               Amount = amount,
               Description = description,
@@ -1164,7 +1164,7 @@ namespace ThinkOrSwim {
                   var price = amount / quantity * -1;
                   var instrument = _Context.DatabaseService.EnsureInstrument(ticker, ticker, "USD", InstrumentType.Stock, default(OptionType),
                     null, 1, 0, ticker, "");
-                  statement.Add(new Plugin.Model.Statement.Trade(instrument, date, quantity, price, com, "", reported));
+                  statement.Add(new Plugin.Model.Statement.Trade(instrument, date, quantity, price, commission, "", reported));
                   // Marked used so the same balance is not read as a separate fee.
                   _CashBalances[reported].Used = true;
                 }
