@@ -215,7 +215,7 @@ namespace TradeMonster
 
         private void ParseTrade(Statement statement, List<string> row, Dictionary<string, int> header)
         {
-            string act = row[header[ColumnNames.Symbol]];
+            string symbol = row[header[ColumnNames.Symbol]];
             string id = row[header[ColumnNames.TransactionID]];
             // Date and time are joined and parsed with the en-US culture (LCID 1033), so month/day
             // order and the decimal point stay fixed regardless of the user's regional settings.
@@ -304,7 +304,7 @@ namespace TradeMonster
             // Fee and commission are combined into one cost, for example 0.65 + 4.95 gives 5.60,
             // and the currency is always "USD".
             Statement.Trade trade = new Statement.Trade(
-                dateTime, act, description, quantity, multiplier, price, "USD", invType, "",
+                dateTime, symbol, description, quantity, multiplier, price, "USD", invType, "",
                 commission + fee, row[header[ColumnNames.Description]], expirationDate, optionType, strikePrice, id, openClose);
 
             trade.UnderlyingSymbol = underlying;
