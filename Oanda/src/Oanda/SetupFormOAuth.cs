@@ -131,20 +131,20 @@ namespace Oanda
 		private void simpleButtonStart_Click(object sender, EventArgs e)
 		{
 			labelControlFeedback.Text = string.Empty;
-			var r = _Authenticator.StartAuthentication(Live);
-			switch (r.Result)
+			var authorization = _Authenticator.StartAuthentication(Live);
+			switch (authorization.Result)
 			{
 				case AuthorizationResult.Successful:
 					// Bearer must be set before LoadAccounts, which reads it. Setting it also
 					// raises TextChanged, which enables the Load button.
-					Bearer = r.Bearer;
+					Bearer = authorization.Bearer;
 					LoadAccounts();
 					break;
 				case AuthorizationResult.BrowserClosed:
 					labelControlFeedback.Text = SR.AuthorizationFailed;
 					break;
 				case AuthorizationResult.UserDenied:
-					labelControlFeedback.Text = string.Format("{0}:{1}", r.Error, r.ErrorDescription);
+					labelControlFeedback.Text = string.Format("{0}:{1}", authorization.Error, authorization.ErrorDescription);
 					break;
 				default:
 					labelControlFeedback.Text = SR.AuthorizationFailed;

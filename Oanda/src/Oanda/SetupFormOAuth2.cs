@@ -64,14 +64,14 @@ namespace Oanda
         private void StartAuthorization()
         {
             _Feedback.Text = string.Empty;
-            var r = new Authenticator(_Context, ApiType.V2).StartAuthentication(Live);
-            if (r.Result == AuthorizationResult.Success)
+            var authorization = new Authenticator(_Context, ApiType.V2).StartAuthentication(Live);
+            if (authorization.Result == AuthorizationResult.Success)
             {
-                Bearer = r.Bearer;
+                Bearer = authorization.Bearer;
                 LoadAccounts();
             }
             else
-                _Feedback.Text = r.Result == AuthorizationResult.UserDenied ? string.Format("{0}:{1}", r.Error, r.ErrorDescription) : SR.AuthorizationFailed;
+                _Feedback.Text = authorization.Result == AuthorizationResult.UserDenied ? string.Format("{0}:{1}", authorization.Error, authorization.ErrorDescription) : SR.AuthorizationFailed;
         }
 
         private void LoadAccounts()
