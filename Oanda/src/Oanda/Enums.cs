@@ -12,7 +12,6 @@ namespace Oanda
     internal enum AuthorizationResult
     {
         Success,
-        Successful = Success,
         UserDenied,
         RandomDoesNotMatch,
         BrowserClosed

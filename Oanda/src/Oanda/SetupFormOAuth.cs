@@ -134,7 +134,7 @@ namespace Oanda
 			var authorization = _Authenticator.StartAuthentication(Live);
 			switch (authorization.Result)
 			{
-				case AuthorizationResult.Successful:
+				case AuthorizationResult.Success:
 					// Bearer must be set before LoadAccounts, which reads it. Setting it also
 					// raises TextChanged, which enables the Load button.
 					Bearer = authorization.Bearer;
