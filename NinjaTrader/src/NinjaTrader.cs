@@ -225,7 +225,7 @@ namespace NinjaTrader
 		/// </summary>
 		private Statement ProcessDataTable(DataTable table, bool xlsx)
 		{
-			bool commission_column = table.Columns.Contains("Commission");
+			bool commission_column = table.Columns.Contains(ColumnNames.Commission);
 			bool strategy_column = table.Columns.Contains(ColumnNames.Strategy);
 			bool entryname_column = table.Columns.Contains(ColumnNames.EntryName);
 			bool exitname_column = table.Columns.Contains(ColumnNames.ExitName);
@@ -242,7 +242,7 @@ namespace NinjaTrader
 					// the pair of trades distinct.
 					string insuid = RowToString(row);
 
-					string symbol = row["Instrument"].ToString();
+					string symbol = row[ColumnNames.Instrument].ToString();
 					InstrumentType instrumenttype = InstrumentType.Stock;
 					decimal multiplier = 1M;
 					// Stays 0 when the column is absent. The same commission is put on both the
@@ -288,32 +288,32 @@ namespace NinjaTrader
 
 					// Required columns. A date that cannot be parsed throws, and the row is
 					// skipped.
-					DateTime entryTime = TryParseDate(row["Entry time"]);
-					DateTime exitTime = TryParseDate(row["Exit time"]);
+					DateTime entryTime = TryParseDate(row[ColumnNames.EntryTime]);
+					DateTime exitTime = TryParseDate(row[ColumnNames.ExitTime]);
 
 					decimal entryPrice = 0.0M;
 					// The return value is ignored, so an unparsable price, profit or quantity
 					// silently stays 0.
-					TryParseDecimal("Entry price", row, ref entryPrice);
+					TryParseDecimal(ColumnNames.EntryPrice, row, ref entryPrice);
 
 					decimal exitPrice = 0.0M;
-					TryParseDecimal("Exit price", row, ref exitPrice);
+					TryParseDecimal(ColumnNames.ExitPrice, row, ref exitPrice);
 
 					decimal profit = 0.0m;
-					TryParseDecimal("Profit", row, ref profit);
+					TryParseDecimal(ColumnNames.Profit, row, ref profit);
 
 					if (commission_column == true)
 					{
 						commission = 0.0m;
-						TryParseDecimal("Commission", row, ref commission);
+						TryParseDecimal(ColumnNames.Commission, row, ref commission);
 					}
 
 					decimal qty = 0.0M;
-					TryParseDecimal("Quantity", row, ref qty);
+					TryParseDecimal(ColumnNames.Quantity, row, ref qty);
 
 					// Short positions get a negative quantity, and the exit uses the opposite
 					// sign. For example, Short 2 gives an entry of -2 and an exit of +2.
-					if (row["Market pos."].ToString() == "Short")
+					if (row[ColumnNames.MarketPosition].ToString() == "Short")
 					{
 						qty *= -1;
 					}
@@ -367,11 +367,11 @@ namespace NinjaTrader
 							entryPrice, currency, instrumenttype, exch, commission, "", insuid + "_Entry");
 					if (strategy_column == true)
 					{
-						entryTrade.Tags.Add(row["Strategy"].ToString());
+						entryTrade.Tags.Add(row[ColumnNames.Strategy].ToString());
 					}
 					if (entryname_column == true)
 					{
-						entryTrade.Tags.Add(row["Entry name"].ToString());
+						entryTrade.Tags.Add(row[ColumnNames.EntryName].ToString());
 					}
 
 					if (userCurrency != currency)
@@ -382,7 +382,7 @@ namespace NinjaTrader
 							exitPrice, currency, instrumenttype, exch, commission, "", insuid + "_Exit");
 					if (exitname_column == true)
 					{
-						exitTrade.Tags.Add(row["Exit name"].ToString());
+						exitTrade.Tags.Add(row[ColumnNames.ExitName].ToString());
 					}
 
 					entryTrade.UnderlyingSymbol = underlyingSymbol;
