@@ -126,8 +126,8 @@ namespace ExcelBasedImporters
                         instrumentCode = instrumentCode.Replace("[Sim]", "");
                         if (!TryParseDate(ColumnNames.DateTime, row, out createDate))
                         {
-                            var st = (string)row[ColumnNames.DateTime];
-                            success = success && DateTime.TryParseExact(st, "HH:mm.f",_Culture, DateTimeStyles.NoCurrentDateDefault, out createDate);
+                            var timeText = (string)row[ColumnNames.DateTime];
+                            success = success && DateTime.TryParseExact(timeText, "HH:mm.f",_Culture, DateTimeStyles.NoCurrentDateDefault, out createDate);
                             // With NoCurrentDateDefault the parsed time sits on year 1, January 1.
                             // Adding (year-1) years, (month-1) months and (day-1) days moves it
                             // onto today's UTC date. This also runs when parsing failed, but then

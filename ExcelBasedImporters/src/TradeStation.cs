@@ -175,14 +175,14 @@ namespace ExcelBasedImporters
                     }
 
                     //We must skip all non-filled orders, which seems to sometimes be a cancelled order
-                    string os = string.Empty;
-                    parseOK = parseOK && TryParseString(ColumnNames.OrderStatus, row, out os);
+                    string orderStatus = string.Empty;
+                    parseOK = parseOK && TryParseString(ColumnNames.OrderStatus, row, out orderStatus);
                     
                     // A row with any status other than a fill discards the legs collected so far.
                     // A row with no status keeps them.
-                    if (!os.Contains("Fill"))
+                    if (!orderStatus.Contains("Fill"))
                     {
-                        if (!string.IsNullOrEmpty(os))
+                        if (!string.IsNullOrEmpty(orderStatus))
                         {
                             lines.Clear();
                         }
@@ -245,8 +245,8 @@ namespace ExcelBasedImporters
                         inst = _ImportContext.DatabaseService.EnsureInstrument(symbol, symbol, "USD", InstrumentType.Stocks, OptionType.Unknown, null, 1m, 0m, symbol, "");
                     }
                                         
-                    var t = new Statement.Trade(inst, filled, quantity, price, commission, "", orderID);
-                    statement.Add(t);
+                    var trade = new Statement.Trade(inst, filled, quantity, price, commission, "", orderID);
+                    statement.Add(trade);
                     // Instruments priced in another currency request a conversion rate at the fill
                     // time.
                     if (inst.Currency != this._ImportContext.DatabaseService.GetBaseCurrency())
@@ -260,7 +260,7 @@ namespace ExcelBasedImporters
                     {
                         //we have found a strategy - add the complex position trade and all the pieces
                         Statement.ComplexPosition strategy = new Statement.ComplexPosition();
-                        strategy.AddComponenentID(t.TransactionID);
+                        strategy.AddComponenentID(trade.TransactionID);
                         
                         int i = 0;
 

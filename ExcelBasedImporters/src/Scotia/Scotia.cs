@@ -62,20 +62,20 @@ namespace ExcelBasedImporters.Scotia
                     string type = string.Empty;
                     // USD stays as the currency only if the currency column is never reached
                     // because an earlier required column failed.
-                    string product = "USD";
+                    string currency = "USD";
                     string description = string.Empty;
                     decimal price = 0;
                     decimal fxrate = 1;
-                    decimal end = 0;
+                    decimal settlementAmount = 0;
                     DateTime tradedate = DateTime.MinValue;
                     DateTime settlementdate = DateTime.MinValue;
 
                     success = success && TryParseString(ColumnNames.Type, row, out type, false);
-                    success = success && TryParseDecimal(ColumnNames.SettlementAmount, row, out end);
+                    success = success && TryParseDecimal(ColumnNames.SettlementAmount, row, out settlementAmount);
                     // The settlement date is optional, and MinValue marks it as absent later on.
                     TryParseDateFormat(ColumnNames.SettlementDate, row, "dd-MMM-yy", out settlementdate);
                     success = success && TryParseDateFormat(ColumnNames.TransactionDate, row, "dd-MMM-yy", out tradedate);
-                    success = success && TryParseString(ColumnNames.CurrencyOfPrice, row, out product, false);
+                    success = success && TryParseString(ColumnNames.CurrencyOfPrice, row, out currency, false);
                     success = success && TryParseString(ColumnNames.Description, row, out description, false);
                     // A missing or unparsable rate falls back to 1, which below means no rate was
                     // given.
@@ -134,7 +134,7 @@ namespace ExcelBasedImporters.Scotia
                         PriraTor.Plugin.Model.Statement.Trade newTrade = new PriraTor.Plugin.Model.Statement.Trade(
                             _ImportContext.DatabaseService.EnsureInstrument(symbol,
                                 description,
-                                product,
+                                currency,
                                 instrumentType,
                                 OptionType.None,
                                 null,
@@ -147,15 +147,15 @@ namespace ExcelBasedImporters.Scotia
                         if (settlementdate != DateTime.MinValue)
                             newTrade.SettlementDate = settlementdate;
                         statement.Add(newTrade);
-                        if (product != _ImportContext.DatabaseService.GetBaseCurrency())
+                        if (currency != _ImportContext.DatabaseService.GetBaseCurrency())
                         {
                             // A rate of exactly 1 is taken to mean none was given, so one is
                             // queued for download; any other value is stored as the file's rate
                             // for that trade time.
                             if (fxrate == 1)
-                                statement.AddConversionRateDownloadCandidate(product, tradedate);
+                                statement.AddConversionRateDownloadCandidate(currency, tradedate);
                             else
-                                statement.ConversionRates.Add(new PriraTor.Plugin.Model.Statement.ConversionRate(product, tradedate, fxrate));
+                                statement.ConversionRates.Add(new PriraTor.Plugin.Model.Statement.ConversionRate(currency, tradedate, fxrate));
 
                         }
                     }
@@ -168,7 +168,7 @@ namespace ExcelBasedImporters.Scotia
                         }
                         // The sign of the settlement amount alone decides the type: more than 0 is
                         // a deposit, and 0 or less is a withdrawal, whatever the Type column says.
-                        var ct = new PriraTor.Plugin.Model.Statement.CashTransaction(tradedate, end, end > 0 ? CashTransactionType.Deposit : CashTransactionType.Withdrawal, description, product, fxrate);
+                        var ct = new PriraTor.Plugin.Model.Statement.CashTransaction(tradedate, settlementAmount, settlementAmount > 0 ? CashTransactionType.Deposit : CashTransactionType.Withdrawal, description, currency, fxrate);
                         statement.Add(ct);
                     }
                 }
