@@ -118,11 +118,11 @@ namespace ExcelBasedImporters
                         decimal principalamount = decimal.One;
                         decimal multiplier = decimal.One;
 
-                        ok = ok && TryParseString("TradeDate", row, out tradedate, true) &&
-                        TryParseString("ExecutionTime", row, out executiontime, true) &&
-                        TryParseString("TradeNumber", row, out tradenumber, true) &&
-                        TryParseString("Currencycode", row, out currency, true) &&
-                        TryParseString("Symbol", row, out symbol, true);
+                        ok = ok && TryParseString(ColumnNames.TradeDate, row, out tradedate, true) &&
+                        TryParseString(ColumnNames.ExecutionTime, row, out executiontime, true) &&
+                        TryParseString(ColumnNames.TradeNumber, row, out tradenumber, true) &&
+                        TryParseString(ColumnNames.CurrencyCode, row, out currency, true) &&
+                        TryParseString(ColumnNames.Symbol, row, out symbol, true);
 
                         // ExecutionTime is HHMMSS, or HMMSS when the leading zero is lost: "93015"
                         // gives 9:30:15 and "143015" gives 14:30:15.
@@ -138,11 +138,11 @@ namespace ExcelBasedImporters
                         time = time.AddMinutes(int.Parse(executiontime.Substring(add, 2)));
                         time = time.AddSeconds(int.Parse(executiontime.Substring(2 + add, 2)));
 
-                        ok = ok && TryParseDecimal("Quantity", row, out quantity) &&
-                        TryParseDecimal("Price", row, out price) &&
-                        TryParseDecimal("CommissionGrossCalculated", row, out exchangeComm) &&
-                        TryParseDecimal("OtherCommission", row, out otherComm) &&
-                        TryParseDecimal("PrincipalAmount", row, out principalamount);
+                        ok = ok && TryParseDecimal(ColumnNames.Quantity, row, out quantity) &&
+                        TryParseDecimal(ColumnNames.Price, row, out price) &&
+                        TryParseDecimal(ColumnNames.CommissionGrossCalculated, row, out exchangeComm) &&
+                        TryParseDecimal(ColumnNames.OtherCommission, row, out otherComm) &&
+                        TryParseDecimal(ColumnNames.PrincipalAmount, row, out principalamount);
 
                         if (ok)
                         {
@@ -247,11 +247,11 @@ namespace ExcelBasedImporters
                         decimal amount = decimal.Zero;
                         DateTime tradedate = DateTime.Now;
 
-                        ok = ok && TryParseString("Type", row, out type, true);
-                        ok = ok && TryParseString("Symbol", row, out symbol, true);
-                        ok = ok && TryParseString("Description", row, out description, true);
-                        ok = ok && TryParseDecimal("Net Amount", row, out amount);
-                        ok = ok && TryParseDate("Trade Date", row, out tradedate);
+                        ok = ok && TryParseString(ColumnNames.Type, row, out type, true);
+                        ok = ok && TryParseString(ColumnNames.Symbol, row, out symbol, true);
+                        ok = ok && TryParseString(ColumnNames.Description, row, out description, true);
+                        ok = ok && TryParseDecimal(ColumnNames.NetAmountA, row, out amount);
+                        ok = ok && TryParseDate(ColumnNames.TradeDateA, row, out tradedate);
 
                         // A row whose Net Amount or Trade Date failed to parse is reported and
                         // not recorded.
@@ -274,7 +274,7 @@ namespace ExcelBasedImporters
                         }
                         else if (type == "POSITION_ADJUSTMENTS")
                         {
-                            ok = ok && TryParseDecimal("Qty", row, out qty);
+                            ok = ok && TryParseDecimal(ColumnNames.Qty, row, out qty);
 
                             Match m = _OptionExpiryPattern.Match(symbol);
                             // Adjustments whose symbol is not in option form are dropped.
@@ -294,7 +294,7 @@ namespace ExcelBasedImporters
                                 // A file without a Price column records adjustments at price 0.
                                 decimal price = decimal.Zero;
                                 if (row.Table.Columns.Contains("Price"))
-                                    ok = ok && TryParseDecimal("Price", row, out price);
+                                    ok = ok && TryParseDecimal(ColumnNames.Price, row, out price);
 
                                 // The whole row text serves as the trade identifier, since this
                                 // layout has no trade number.

@@ -174,15 +174,15 @@ namespace ExcelBasedImporters
 
         protected override bool ColumnsAreOK(DataTable table)
         {
-            if (!Utils.CheckColumn("Execution Date", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Action Description", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Quantity", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Price", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Description", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Commission", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Order Number", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Reg Fees", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Total Cost", table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.ExecutionDate, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.ActionDescription, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Quantity, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Price, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Description, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Commission, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.OrderNumber, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.RegFees, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.TotalCost, table, MessageType.Error, _ImportContext)) return false;
 
             return true;
         }

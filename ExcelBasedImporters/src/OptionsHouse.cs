@@ -148,8 +148,8 @@ namespace ExcelBasedImporters
                 {
                     bool succeeded = true;
 
-                    string description = (string)dataRow["Description"];
-                    string symbol = (string)dataRow["Symbol"];
+                    string description = (string)dataRow[ColumnNames.Description];
+                    string symbol = (string)dataRow[ColumnNames.Symbol];
                     string securityDescription = string.Empty;
                     TryParseString(ColumnNames.SecurityDescription, dataRow, out securityDescription, false);
 

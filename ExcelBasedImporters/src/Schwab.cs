@@ -201,11 +201,11 @@ namespace ExcelBasedImporters
                         }
                         else
                         {
-                            TryParseDecimal("Price", dataRow, out price);
+                            TryParseDecimal(ColumnNames.Price, dataRow, out price);
                         }
 
                         decimal quantity = 0;
-                        TryParseDecimal("Quantity", dataRow, out quantity);
+                        TryParseDecimal(ColumnNames.Quantity, dataRow, out quantity);
 
                         // Any action containing "sell" is negated, e.g. 5 becomes -5. A sheet that
                         // already shows a negative quantity would flip back to positive.

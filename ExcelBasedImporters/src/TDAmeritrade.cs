@@ -55,7 +55,7 @@ namespace ExcelBasedImporters
             foreach (DataRow row in table.Rows)
             {
                 // Read before the try so the catch can name the failing row.
-                string transactionId = (string)row["TRANSACTION ID"];
+                string transactionId = (string)row[ColumnNames.TRANSACTIONID];
                 // The end marker stops the import. Rows after it are never read.
                 if ((string)(row[0]) == "***END OF FILE***")
                 {
@@ -64,8 +64,8 @@ namespace ExcelBasedImporters
                 try
                 {
                     DateTime date;
-                    string description = (string)row["DESCRIPTION"];
-                    if (!DateTime.TryParse((string)(row["DATE"]), _Culture, DateTimeStyles.None, out date))
+                    string description = (string)row[ColumnNames.DESCRIPTION];
+                    if (!DateTime.TryParse((string)(row[ColumnNames.DATE]), _Culture, DateTimeStyles.None, out date))
                     {
                         _ImportContext.FeedbackService.AddStatusText($"Unable to parse line: {transactionId}  message: unknown date pattern", Common.Feedback.MessageType.Warning);
                         continue;
@@ -74,16 +74,16 @@ namespace ExcelBasedImporters
                     decimal quantity = 0m;
                     // Digits, a decimal point and thousands separators are accepted; a sign leaves
                     // quantity 0. The direction comes from the description instead.
-                    decimal.TryParse((string)(row["QUANTITY"]), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, _Culture, out quantity);
+                    decimal.TryParse((string)(row[ColumnNames.QUANTITY]), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, _Culture, out quantity);
                     decimal price = 0m;
                     // A failed TryParse leaves the value 0 and does not reject the row.
-                    decimal.TryParse((string)(row["PRICE"]), NumberStyles.Number, _Culture, out price);
+                    decimal.TryParse((string)(row[ColumnNames.PRICE]), NumberStyles.Number, _Culture, out price);
                     decimal commission = 0m;
-                    decimal.TryParse((string)(row["COMMISSION"]), NumberStyles.Number, _Culture, out commission);
+                    decimal.TryParse((string)(row[ColumnNames.COMMISSION]), NumberStyles.Number, _Culture, out commission);
                     decimal amount = 0m;
-                    decimal.TryParse((string)(row["AMOUNT"]), NumberStyles.Number, _Culture, out amount);
+                    decimal.TryParse((string)(row[ColumnNames.AMOUNT]), NumberStyles.Number, _Culture, out amount);
 
-                    string tickerSymbol = (string)row["SYMBOL"];
+                    string tickerSymbol = (string)row[ColumnNames.SYMBOL];
 
                     string descriptionLower = description.ToLower();
 
@@ -170,7 +170,7 @@ namespace ExcelBasedImporters
 
                         // Remembered so the next same-day trade under this key follows it by one
                         // minute.
-                        _LastInsertedTrades[(string)row["SYMBOL"]] = trade;
+                        _LastInsertedTrades[(string)row[ColumnNames.SYMBOL]] = trade;
 
                         statement.Trades.Add(trade);
                     }

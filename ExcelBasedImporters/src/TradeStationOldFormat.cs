@@ -95,7 +95,7 @@ namespace ExcelBasedImporters
 
                     // A missing account column yields an empty account name, and those rows still
                     // create or reuse the statement keyed by "".
-                    parsedOk = parsedOk && TryParseString("Account Number", row, out accountName, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.AccountNumber, row, out accountName, false);
 
                     // The statement is created before the date is checked, so a row that then
                     // fails to parse can still leave an empty statement for its account.
@@ -107,7 +107,7 @@ namespace ExcelBasedImporters
                         statement.AccountID = accountName;
                     }
 
-                    parsedOk = parsedOk && TryParseDate("Activity Time", row, out tradedDate);
+                    parsedOk = parsedOk && TryParseDate(ColumnNames.ActivityTime, row, out tradedDate);
                     // Only the account and activity time are checked here; later parse failures
                     // just clear parsedOk and the row is still imported with zero or empty values.
                     if (!parsedOk)
@@ -115,18 +115,18 @@ namespace ExcelBasedImporters
                         _ImportContext.FeedbackService.AddStatusText("Unable to parse line: " + line, MessageType.Error);
                         continue;
                     }
-                    parsedOk = parsedOk && TryParseString("Transaction", row, out transactionCode, false);
-                    parsedOk = parsedOk && TryParseString("Symbol", row, out ticker, false);
-                    parsedOk = parsedOk && TryParseString("UnderlyingSymbol", row, out underlying, false);
-                    parsedOk = parsedOk && TryParseString("CurrencyCode", row, out currencyCode, false);
-                    parsedOk = parsedOk && TryParseString("Description", row, out instrumentName, false);
-                    parsedOk = parsedOk && TryParseString("Order ID", row, out order_ID, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.Transaction, row, out transactionCode, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.Symbol, row, out ticker, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.UnderlyingSymbol, row, out underlying, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.CurrencyCode, row, out currencyCode, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.Description, row, out instrumentName, false);
+                    parsedOk = parsedOk && TryParseString(ColumnNames.OrderID, row, out order_ID, false);
 
 
-                    parsedOk = parsedOk && TryParseDecimal("Quantity", row, out quantity);
-                    parsedOk = parsedOk && TryParseDecimal("Price", row, out price);
-                    parsedOk = parsedOk && TryParseDecimal("Amount", row, out amount);
-                    parsedOk = parsedOk && TryParseDecimal("Commission", row, out tradedCommission);
+                    parsedOk = parsedOk && TryParseDecimal(ColumnNames.Quantity, row, out quantity);
+                    parsedOk = parsedOk && TryParseDecimal(ColumnNames.Price, row, out price);
+                    parsedOk = parsedOk && TryParseDecimal(ColumnNames.Amount, row, out amount);
+                    parsedOk = parsedOk && TryParseDecimal(ColumnNames.Commission, row, out tradedCommission);
                     // Sells are stored as negative quantities; any other transaction text keeps
                     // the quantity positive.
                     if (transactionCode.ToLower() == "sell")
@@ -139,14 +139,14 @@ namespace ExcelBasedImporters
                     if (!string.IsNullOrWhiteSpace(underlying))
                     {
                         //OPTIONS
-                        parsedOk = parsedOk && TryParseDecimal("StrikePrice", row, out strike);
-                        parsedOk = parsedOk && TryParseString("CallPut", row, out callPut, false);
+                        parsedOk = parsedOk && TryParseDecimal(ColumnNames.StrikePrice, row, out strike);
+                        parsedOk = parsedOk && TryParseString(ColumnNames.CallPut, row, out callPut, false);
                         // Option quantities come in shares, so they are turned into contracts of
                         // 100, e.g. -300 becomes -3 contracts.
                         contractSize = 100;
                         quantity /= 100;
                         var expirationParsed = DateTime.Now;
-                        parsedOk = parsedOk && TryParseDate("ExpireDate", row, out expirationParsed);
+                        parsedOk = parsedOk && TryParseDate(ColumnNames.ExpireDate, row, out expirationParsed);
                         // parsedOk also carries failures from the strike, call/put and earlier
                         // fields, so any of those drops an option row here.
                         if (parsedOk)

@@ -221,43 +221,43 @@ namespace ExcelBasedImporters
         /// </summary>
         protected override bool ColumnsAreOK(DataTable table)
         {
-            if (!Utils.CheckColumn("Execution Time (CST)", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.EXECUTION_TIME, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Code", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.CODE, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("PRICE", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.PRICE, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Long Qty", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.LONG_QTY, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Short Qty", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.SHORT_QTY, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Currency", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.CURRENCY, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("TradeIdentifier", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.TRADE_ID, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Account Code", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.ACCOUNT_CODE, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Product Name", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.PRODUCT_NAME, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }
-            if (!Utils.CheckColumn("Expiry", table, MessageType.Warning, _ImportContext))
+            if (!Utils.CheckColumn(ColumnNames.EXPIRY, table, MessageType.Warning, _ImportContext))
             {
                 return false;
             }

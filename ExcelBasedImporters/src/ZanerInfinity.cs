@@ -64,7 +64,7 @@ namespace ExcelBasedImporters
             {
                 bool valid = true;
                 string sha1 = Utils.GetStringSha1Hash(Utils.RowToString(row));
-                string datetimeS = string.Format("{0} {1}", (string)row["Date"], (string)row["Time"]);
+                string datetimeS = string.Format("{0} {1}", (string)row[ColumnNames.Date], (string)row[ColumnNames.Time]);
                 DateTime datetimeT;
                 if (!DateTime.TryParseExact(datetimeS, "MM/dd/yy HH:mm:ss", _Culture, System.Globalization.DateTimeStyles.None, out datetimeT))
                 {
@@ -72,7 +72,7 @@ namespace ExcelBasedImporters
                     return;
                 }
 
-                string ticker = row["Ticker"].ToString();
+                string ticker = row[ColumnNames.Ticker].ToString();
                 var contract = FuturesContracts.GetContractInformation(ticker);
                 if (contract == null)
                 {
@@ -85,7 +85,7 @@ namespace ExcelBasedImporters
                 decimal comm = decimal.Zero;
 
                 valid = valid && TryParseDecimal(ColumnNames.Shares, row, out shares);
-                if (row["Buy/Sell"].ToString().ToLower() == "sell")
+                if (row[ColumnNames.BuySell].ToString().ToLower() == "sell")
                     shares *= decimal.MinusOne;
                 valid = valid && TryParseDecimal(ColumnNames.Price, row, out price);
                 valid = valid && TryParseDecimal(ColumnNames.Commission, row, out comm);

@@ -47,11 +47,11 @@ namespace ExcelBasedImporters
         {
             if (!Utils.CheckColumn(ColumnNames.Tradedate, table, MessageType.Error, _ImportContext)) return false;
             if (!Utils.CheckColumn(ColumnNames.Tradetime, table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Symbol", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Qty", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Rate", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Order no", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Trade no", table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Symbol, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Qty, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Rate, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Orderno, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Tradeno, table, MessageType.Error, _ImportContext)) return false;
             return true;
         }
 
