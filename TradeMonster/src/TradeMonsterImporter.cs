@@ -447,7 +447,7 @@ namespace TradeMonster
                 // The comparison uses the untrimmed cell, so a "Type" header with surrounding
                 // spaces is not treated as a duplicate and falls through to the trimmed branch,
                 // where it can overwrite an earlier "Type" entry.
-                if (row[i] == "Type")
+                if (row[i] == ColumnNames.Type)
                 {
                     if (Instrument)
                     {
@@ -456,7 +456,7 @@ namespace TradeMonster
                     }
                     else
                     {
-                        header["OptionType"] = i;
+                        header[ColumnNames.OptionType] = i;
                     }
                 }
                 else
