@@ -55,13 +55,13 @@ namespace SierraCharts
             // _Services.SecureContainer.
             _Services = services;
 
-            decimal temp = default(decimal);
+            decimal commission = default(decimal);
             string comString = services.SecureContainer.GetData(_CommissionKey);
             // A missing or unparsable stored value falls back to zero commission; the first button
             // is enabled either way.
-            if (decimal.TryParse(comString, out temp))
+            if (decimal.TryParse(comString, out commission))
             {
-                Commission = temp;
+                Commission = commission;
                 _FirstButtonEnabled = true;
             }
             else
@@ -297,27 +297,27 @@ namespace SierraCharts
                 currencyRate = contract.Multiplier;
                 exchange = contract.Exchange;
                 description = contract.Description;
-                var tcurrency = contract.Currency;
+                var tradeCurrency = contract.Currency;
 
                 // The trade currency switches to the contract currency only when it differs from
                 // the base currency.
                 if (contract.Currency != _Services.DatabaseService.GetBaseCurrency())
                 {
                     currency = contract.Currency;
-                    _Services.FeedbackService.AddStatusText("Downloading exchange rate for: " + tcurrency + "@" + timeStamp.ToShortDateString(), MessageType.Information);
+                    _Services.FeedbackService.AddStatusText("Downloading exchange rate for: " + tradeCurrency + "@" + timeStamp.ToShortDateString(), MessageType.Information);
 
-                    var result = _Services.CurrencyRateService.GetCurrencyRate(timeStamp, tcurrency, spentCurrency);
+                    var result = _Services.CurrencyRateService.GetCurrencyRate(timeStamp, tradeCurrency, spentCurrency);
 
                     if (result.Message == CurrencyQueryResult.DatabaseError)
                     {
-                        _Services.FeedbackService.AddStatusText("Unable to download rate for: " + tcurrency + ". Db Error", MessageType.Warning);
+                        _Services.FeedbackService.AddStatusText("Unable to download rate for: " + tradeCurrency + ". Db Error", MessageType.Warning);
 
-                        decimal exchangeRate = _Services.DatabaseService.GetConversionRate(tcurrency);
+                        decimal exchangeRate = _Services.DatabaseService.GetConversionRate(tradeCurrency);
                     }
                     else if (result.Message == CurrencyQueryResult.UnknownCurrency)
                     {
-                        _Services.FeedbackService.AddStatusText("Unknown currency: " + tcurrency , MessageType.Warning);
-                        decimal exchangeRate = _Services.DatabaseService.GetConversionRate(tcurrency);
+                        _Services.FeedbackService.AddStatusText("Unknown currency: " + tradeCurrency , MessageType.Warning);
+                        decimal exchangeRate = _Services.DatabaseService.GetConversionRate(tradeCurrency);
                     }
                     else
                     {
