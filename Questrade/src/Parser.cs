@@ -60,33 +60,33 @@ namespace Questrade
                         sign = -1;
                     // The fee is the sum of commission, Canadian execution fee, execution fee and
                     // SEC fee, e.g. 4.95 + 0.0035 + 0.01 + 0.02 = 4.9835.
-                    var t = new Statement.Trade(execution.timestamp, symbol.symbol, symbol.description, execution.quantity * sign, symbol.tradeUnit,
+                    var trade = new Statement.Trade(execution.timestamp, symbol.symbol, symbol.description, execution.quantity * sign, symbol.tradeUnit,
                         execution.price, symbol.currency, instrumentType, symbol.listingExchange,
                         execution.commission + execution.canadianExecutionFee + execution.executionFee + execution.secFee, "", expiry, OptionTypeToOptType(symbol.optionType), symbol.optionStrikePrice.HasValue ? symbol.optionStrikePrice.Value : 0, execution.orderId.ToString());
                     decimal conversionRate = 1.0M;
                     // The underlying is taken only for options that list at least one underlying;
                     // other trades keep no underlying symbol.
                     if (instrumentType == InstrumentType.Option && symbol.optionContractDeliverables.underlyings.FirstOrDefault() != null)
-                        t.UnderlyingSymbol = symbol.optionContractDeliverables.underlyings.First().underlyingSymbol;
+                        trade.UnderlyingSymbol = symbol.optionContractDeliverables.underlyings.First().underlyingSymbol;
 
                     // Trades already in the base currency keep the default conversion rate and add
                     // no conversion rate to the statement.
-                    if (t.Currency != baseCurrency)
+                    if (trade.Currency != baseCurrency)
                     {
                         // try to get a conversion rate
-                        var rate = _ImportContext.CurrencyRateService.GetCurrencyRate(execution.timestamp, t.Currency, baseCurrency);
+                        var rate = _ImportContext.CurrencyRateService.GetCurrencyRate(execution.timestamp, trade.Currency, baseCurrency);
                         if (rate.Message == CurrencyQueryResult.DbError)
                         {
-                            _ImportContext.FeedbackService.AddStatusText("Unable to download rate for: " + t.Currency + ". Db Error", MessageType.Error);
+                            _ImportContext.FeedbackService.AddStatusText("Unable to download rate for: " + trade.Currency + ". Db Error", MessageType.Error);
                             // get a conversion rate from the database
-                            conversionRate = _ImportContext.DatabaseService.GetConversionRate(t.Currency);
+                            conversionRate = _ImportContext.DatabaseService.GetConversionRate(trade.Currency);
                         }
                         else if (rate.Message == CurrencyQueryResult.Unknown)
                         {
-                            _ImportContext.FeedbackService.AddStatusText("Unknown currency: " + t.Currency, MessageType.Error);
+                            _ImportContext.FeedbackService.AddStatusText("Unknown currency: " + trade.Currency, MessageType.Error);
                             // On an unknown currency, as on a database error, the rate comes from
                             // the database and is not added to the statement's conversion rates.
-                            conversionRate = _ImportContext.DatabaseService.GetConversionRate(t.Currency);
+                            conversionRate = _ImportContext.DatabaseService.GetConversionRate(trade.Currency);
                         }
                         else
                         {
@@ -95,12 +95,12 @@ namespace Questrade
                             // Only rates that were actually downloaded are stored on the
                             // statement, one entry per foreign trade, so the same currency may
                             // appear several times.
-                            _Statement.ConversionRates.Add(new Statement.ConversionRate(t.Currency, execution.timestamp, conversionRate));
+                            _Statement.ConversionRates.Add(new Statement.ConversionRate(trade.Currency, execution.timestamp, conversionRate));
                         }
-                        t.ConversionRate = conversionRate;
+                        trade.ConversionRate = conversionRate;
                     }
 
-                    _Statement.Trades.Add(t);
+                    _Statement.Trades.Add(trade);
 
                 }
                 catch (Exception e)
