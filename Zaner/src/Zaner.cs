@@ -57,10 +57,10 @@ namespace Zaner
         void IImportPlugin.Initialize(ImportContext services)
         {
             _ImportContext = services;
-            decimal d = 2.14m;
-            if (Decimal.TryParse(services.SecureContainer.GetData(_CommissionKey), out d))
+            decimal commission = 2.14m;
+            if (Decimal.TryParse(services.SecureContainer.GetData(_CommissionKey), out commission))
             {
-                Commission = d;
+                Commission = commission;
                 _FirstButtonEnabled = true;
             }
             else
@@ -238,9 +238,9 @@ namespace Zaner
                     if (row[_Header["Status"]] == "Canceled")
                         continue;
 
-                    Statement.Trade t = ParseLine(row, count, fileDate);
-                    if (t != null)
-                        statement.Trades.Add(t);
+                    Statement.Trade trade = ParseLine(row, count, fileDate);
+                    if (trade != null)
+                        statement.Trades.Add(trade);
                 }
                 catch (Exception e)
                 {
@@ -308,33 +308,33 @@ namespace Zaner
 
             //price
             string price = row[_Header["FilledPrice"]];
-            decimal p;
+            decimal parsedPrice;
             if (cdi.BondQuote != 1)
             {
-                p = CalculateBondPrice(price, cdi.BondQuote);
+                parsedPrice = CalculateBondPrice(price, cdi.BondQuote);
             }
             else
             {
-                p = decimal.Parse(price, _Culture);
+                parsedPrice = decimal.Parse(price, _Culture);
             }
                  
 
             //quantity
-            var q = decimal.Parse(row[_Header["FilledQuantity"]], _Culture);
+            var quantity = decimal.Parse(row[_Header["FilledQuantity"]], _Culture);
             // Only an exact "S" in the IsBuy column makes the quantity negative. Any other value,
             // including a lowercase "s", is treated as a buy.
             if (row[_Header["IsBuy"]] == "S")
-                q = -1 * q; 
+                quantity = -1 * quantity; 
 
             //UID
             var UID = $"{row[_Header["OrderID"]]}_{lineNumber}_{dt.ToBinary()}";
 
             // Rows with a zero price give no trade and return null, which the caller drops without
             // a message.
-            if (p != 0)
+            if (parsedPrice != 0)
             {
-                return new Statement.Trade(dt, symbol, cdi.Description, q, cdi.Multiplier, p, "USD", InstrumentType.Future,
-                                            cdi.Exchange, -1 * Math.Abs(q * Commission), "", expDate, UID);
+                return new Statement.Trade(dt, symbol, cdi.Description, quantity, cdi.Multiplier, parsedPrice, "USD", InstrumentType.Future,
+                                            cdi.Exchange, -1 * Math.Abs(quantity * Commission), "", expDate, UID);
             }
             return null;
         }
