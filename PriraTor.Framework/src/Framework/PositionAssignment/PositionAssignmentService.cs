@@ -306,7 +306,7 @@ namespace PriraTor.Framework.PositionAssignment
 			if (tradeExt != null)
 			{
 				TradeExt[] tradeExtArray = array;
-				for (int i = 0; i < (int)tradeExtArray.Length; i++)
+				for (int i = 0; i < tradeExtArray.Length; i++)
 				{
 					if (tradeExtArray[i].Date < tradeExt.Date)
 					{
@@ -410,7 +410,7 @@ namespace PriraTor.Framework.PositionAssignment
 			if (tradeExt != null)
 			{
 				TradeExt[] tradeExtArray = array;
-				for (int i = 0; i < (int)tradeExtArray.Length; i++)
+				for (int i = 0; i < tradeExtArray.Length; i++)
 				{
 					if (tradeExtArray[i].Date < tradeExt.Date)
 					{
@@ -466,7 +466,7 @@ namespace PriraTor.Framework.PositionAssignment
 		{
 			bool flag = true;
 			TradeExt[] tradeExtArray = trades;
-			for (int i = 0; i < (int)tradeExtArray.Length; i++)
+			for (int i = 0; i < tradeExtArray.Length; i++)
 			{
 				TradeExt tradeExt = tradeExtArray[i];
 				if (flag && tradeExt.OpenClose == OpenCloseFlag.CloseLong)
@@ -506,7 +506,7 @@ namespace PriraTor.Framework.PositionAssignment
 				where !trade.OpenTradeID.HasValue
 				select trade).ToArray<TradeExt>();
 			TradeExt[] tradeExtArray1 = tradeExtArray;
-			for (int i = 0; i < (int)tradeExtArray1.Length; i++)
+			for (int i = 0; i < tradeExtArray1.Length; i++)
 			{
 				TradeExt tradeExt = tradeExtArray1[i];
 				TradeExt item = (nums.ContainsKey(new Nullable<long>(tradeExt.ID)) ? nums[new Nullable<long>(tradeExt.ID)] : null);
@@ -556,7 +556,7 @@ namespace PriraTor.Framework.PositionAssignment
 			decimal num = new decimal();
 			List<System.Tuple<TradeExt, decimal>> tradeExts = new List<System.Tuple<TradeExt, decimal>>();
 			TradeExt[] tradeExtArray = trades;
-			for (int i = 0; i < (int)tradeExtArray.Length; i++)
+			for (int i = 0; i < tradeExtArray.Length; i++)
 			{
 				TradeExt tradeExt = tradeExtArray[i];
 				// num starts at the full quantity, and each split leg recorded for this trade is
