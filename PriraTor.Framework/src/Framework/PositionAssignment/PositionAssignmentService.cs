@@ -104,10 +104,7 @@ namespace PriraTor.Framework.PositionAssignment
 
 		public void RepartitionPositionsAllByAccount(AccountExt account, bool destroy)
 		{
-			Func<TradeExt, bool> func = (TradeExt e) => {
-				bool hidden = !e.Hidden;
-				return hidden;
-			};
+			Func<TradeExt, bool> func = (TradeExt e) => !e.Hidden;
 			IEnumerable<TradeExt> trades = 
 				from e in account.Trades
 				where func(e)
@@ -137,22 +134,20 @@ namespace PriraTor.Framework.PositionAssignment
 				from p in instruments.SelectMany<InstrumentExt, PositionExt>((InstrumentExt e) => {
 					IEnumerable<PositionExt> positions = e.Positions;
 					Func<PositionExt, bool> func = (PositionExt p) => p.AccountID == account.ID;
-					IEnumerable<PositionExt> positionExts = 
+					return 
 						from p in positions
 						where func(p)
 						select p;
-					return positionExts;
 				})
 				select p).ToArray<PositionExt>();
 			TradeExt[] array1 = (
 				from p in instruments.SelectMany<InstrumentExt, TradeExt>((InstrumentExt e) => {
 					IEnumerable<TradeExt> trades = e.Trades.Where<TradeExt>((TradeExt t) => !t.Hidden);
 					Func<TradeExt, bool> func = (TradeExt id) => id.AccountID == account.ID;
-					IEnumerable<TradeExt> tradeExts = 
+					return 
 						from id in trades
 						where func(id)
 						select id;
-					return tradeExts;
 				})
 				select p).ToArray<TradeExt>();
 			this.AssignPositions(account, array, array1, this._lastAssignedCloseTradeDatabaseService.LoadByAccountID(account.ID).ToArray<ILastAssignedCloseTrade>(), true);
@@ -251,9 +246,8 @@ namespace PriraTor.Framework.PositionAssignment
 			Nullable<long> tradeID = lastAssigned.TradeID;
 			if (tradeID.HasValue)
 			{
-				ITradeDatabaseService num = this._tradeDatabaseService;
 				tradeID = lastAssigned.TradeID;
-				tradeExt = num.Load(tradeID.Value);
+				tradeExt = this._tradeDatabaseService.Load(tradeID.Value);
 			}
 			foreach (PositionExt position in group.Positions)
 			{
@@ -305,10 +299,9 @@ namespace PriraTor.Framework.PositionAssignment
 			// scratch by recursion, which ends because the bookmark is now null.
 			if (tradeExt != null)
 			{
-				TradeExt[] tradeExtArray = array;
-				for (int i = 0; i < tradeExtArray.Length; i++)
+				for (int i = 0; i < array.Length; i++)
 				{
-					if (tradeExtArray[i].Date < tradeExt.Date)
+					if (array[i].Date < tradeExt.Date)
 					{
 						flag = true;
 						break;
@@ -334,11 +327,10 @@ namespace PriraTor.Framework.PositionAssignment
 			// forces a full rebuild.
 			if (instrument.Type == InstrumentType.ForexPair)
 			{
-				bool flag = (
+				if ((
 					from e in this._accountDatabaseService.GetAll()
 					where e.RolloverFutures
-					select e).Count<AccountExt>() > 0;
-				if (flag)
+					select e).Count<AccountExt>() > 0)
 				{
 					this.RepartitionPositionsAll(false);
 					return;
@@ -373,9 +365,8 @@ namespace PriraTor.Framework.PositionAssignment
 			Nullable<long> tradeID = lastAssignedCloseTrade.TradeID;
 			if (tradeID.HasValue)
 			{
-				ITradeDatabaseService num = this._tradeDatabaseService;
 				tradeID = lastAssignedCloseTrade.TradeID;
-				tradeExt = num.Load(tradeID.Value);
+				tradeExt = this._tradeDatabaseService.Load(tradeID.Value);
 			}
 			foreach (PositionExt position in 
 				from e in instrument.Positions
@@ -409,10 +400,9 @@ namespace PriraTor.Framework.PositionAssignment
 				select e).ToArray<TradeExt>();
 			if (tradeExt != null)
 			{
-				TradeExt[] tradeExtArray = array;
-				for (int i = 0; i < tradeExtArray.Length; i++)
+				for (int i = 0; i < array.Length; i++)
 				{
-					if (tradeExtArray[i].Date < tradeExt.Date)
+					if (array[i].Date < tradeExt.Date)
 					{
 						destroy = true;
 						break;
@@ -465,10 +455,9 @@ namespace PriraTor.Framework.PositionAssignment
 		public IEnumerable<TradeExt> RemoveFirstCloseFlagTrades(TradeExt[] trades)
 		{
 			bool flag = true;
-			TradeExt[] tradeExtArray = trades;
-			for (int i = 0; i < tradeExtArray.Length; i++)
+			for (int i = 0; i < trades.Length; i++)
 			{
-				TradeExt tradeExt = tradeExtArray[i];
+				TradeExt tradeExt = trades[i];
 				if (flag && tradeExt.OpenClose == OpenCloseFlag.CloseLong)
 				{
 					if (this._feedbackService != null)
@@ -505,10 +494,9 @@ namespace PriraTor.Framework.PositionAssignment
 				from trade in trades
 				where !trade.OpenTradeID.HasValue
 				select trade).ToArray<TradeExt>();
-			TradeExt[] tradeExtArray1 = tradeExtArray;
-			for (int i = 0; i < tradeExtArray1.Length; i++)
+			for (int i = 0; i < tradeExtArray.Length; i++)
 			{
-				TradeExt tradeExt = tradeExtArray1[i];
+				TradeExt tradeExt = tradeExtArray[i];
 				TradeExt item = (nums.ContainsKey(new Nullable<long>(tradeExt.ID)) ? nums[new Nullable<long>(tradeExt.ID)] : null);
 				PositionExt positionExt = this._positionDatabaseService.Create(instrument.ID, tradeExt.Date, tradeExt.AccountID, (tradeExt.Shares > 0 ? PositionDirection.Long : PositionDirection.Short), tradeExt.ID);
 				positionExts.Add(positionExt);
@@ -555,10 +543,9 @@ namespace PriraTor.Framework.PositionAssignment
 			Dictionary<long, PositionAssignmentHelper> nums = new Dictionary<long, PositionAssignmentHelper>();
 			decimal num = new decimal();
 			List<System.Tuple<TradeExt, decimal>> tradeExts = new List<System.Tuple<TradeExt, decimal>>();
-			TradeExt[] tradeExtArray = trades;
-			for (int i = 0; i < tradeExtArray.Length; i++)
+			for (int i = 0; i < trades.Length; i++)
 			{
-				TradeExt tradeExt = tradeExtArray[i];
+				TradeExt tradeExt = trades[i];
 				// num starts at the full quantity, and each split leg recorded for this trade is
 				// subtracted from it. For example, a trade of 300 with legs of 100 and 150 leaves
 				// 50 for normal assignment.
