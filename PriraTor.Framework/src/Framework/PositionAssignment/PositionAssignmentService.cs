@@ -114,7 +114,7 @@ namespace PriraTor.Framework.PositionAssignment
 
 		public void RepartitionPositionsAllByAccountAndUnderlyingSymbol(AccountExt account, string underlyingSymbol, bool destroy)
 		{
-			PositionExt[] array = (
+			PositionExt[] positions = (
 				from p in account.Positions
 				where p.Instrument.UnderlyingSymbol == underlyingSymbol
 				select p).ToArray<PositionExt>();
@@ -125,12 +125,12 @@ namespace PriraTor.Framework.PositionAssignment
 					select t
 				where e.Instrument.UnderlyingSymbol == underlyingSymbol
 				select e;
-			this.AssignPositions(account, array, trades.ToArray<TradeExt>(), this._lastAssignedCloseTradeDatabaseService.LoadByAccountID(account.ID).ToArray<ILastAssignedCloseTrade>(), destroy);
+			this.AssignPositions(account, positions, trades.ToArray<TradeExt>(), this._lastAssignedCloseTradeDatabaseService.LoadByAccountID(account.ID).ToArray<ILastAssignedCloseTrade>(), destroy);
 		}
 
 		public void RepartitionPositionsAllByAccountAndInstruments(AccountExt account, InstrumentExt[] instruments)
 		{
-			PositionExt[] array = (
+			PositionExt[] accountPositions = (
 				from p in instruments.SelectMany<InstrumentExt, PositionExt>((InstrumentExt e) => {
 					IEnumerable<PositionExt> positions = e.Positions;
 					Func<PositionExt, bool> func = (PositionExt p) => p.AccountID == account.ID;
@@ -140,7 +140,7 @@ namespace PriraTor.Framework.PositionAssignment
 						select p;
 				})
 				select p).ToArray<PositionExt>();
-			TradeExt[] array1 = (
+			TradeExt[] accountTrades = (
 				from p in instruments.SelectMany<InstrumentExt, TradeExt>((InstrumentExt e) => {
 					IEnumerable<TradeExt> trades = e.Trades.Where<TradeExt>((TradeExt t) => !t.Hidden);
 					Func<TradeExt, bool> func = (TradeExt id) => id.AccountID == account.ID;
@@ -150,7 +150,7 @@ namespace PriraTor.Framework.PositionAssignment
 						select id;
 				})
 				select p).ToArray<TradeExt>();
-			this.AssignPositions(account, array, array1, this._lastAssignedCloseTradeDatabaseService.LoadByAccountID(account.ID).ToArray<ILastAssignedCloseTrade>(), true);
+			this.AssignPositions(account, accountPositions, accountTrades, this._lastAssignedCloseTradeDatabaseService.LoadByAccountID(account.ID).ToArray<ILastAssignedCloseTrade>(), true);
 		}
 
 		/// <summary>
@@ -175,23 +175,23 @@ namespace PriraTor.Framework.PositionAssignment
 						}
 						// Holds at most one bookmark per instrument. Duplicate InstrumentIDs in
 						// lastAssignedTrades make ToDictionary throw.
-						Dictionary<long, ILastAssignedCloseTrade> nums = lastAssignedTrades.ToDictionary<ILastAssignedCloseTrade, long>((ILastAssignedCloseTrade m) => m.InstrumentID);
+						Dictionary<long, ILastAssignedCloseTrade> lastAssignedByInstrument = lastAssignedTrades.ToDictionary<ILastAssignedCloseTrade, long>((ILastAssignedCloseTrade m) => m.InstrumentID);
 						List<PositionExt> positionExts = new List<PositionExt>();
 						IEnumerable<InstrumentGroup> instrumentGroups = InstrumentGroup.GroupByInstrument(trades, positions, destroy, this._tradeDatabaseService);
 						foreach (InstrumentGroup instrumentGroup in instrumentGroups)
 						{
-							if (!nums.ContainsKey(instrumentGroup.Instrument.ID))
+							if (!lastAssignedByInstrument.ContainsKey(instrumentGroup.Instrument.ID))
 							{
-								nums[instrumentGroup.Instrument.ID] = this._lastAssignedCloseTradeDatabaseService.Create(account.ID, instrumentGroup.Instrument.ID, null);
+								lastAssignedByInstrument[instrumentGroup.Instrument.ID] = this._lastAssignedCloseTradeDatabaseService.Create(account.ID, instrumentGroup.Instrument.ID, null);
 							}
-							ILastAssignedCloseTrade item = nums[instrumentGroup.Instrument.ID];
+							ILastAssignedCloseTrade lastAssigned = lastAssignedByInstrument[instrumentGroup.Instrument.ID];
 							// A destroy run clears the bookmark so that every position is rebuilt.
 							// Split-event positions are deleted here because AssignInstrumentGroup
 							// skips closed ones.
 							if (destroy)
 							{
-								item.TradeID = null;
-								this._lastAssignedCloseTradeDatabaseService.Update(item);
+								lastAssigned.TradeID = null;
+								this._lastAssignedCloseTradeDatabaseService.Update(lastAssigned);
 								if (instrumentGroup.Instrument.Type == InstrumentType.SplitEvent)
 								{
 									foreach (PositionExt position in instrumentGroup.Positions)
@@ -200,7 +200,7 @@ namespace PriraTor.Framework.PositionAssignment
 									}
 								}
 							}
-							positionExts.AddRange(this.AssignInstrumentGroup(account, instrumentGroup, count, ref progress, item, nums));
+							positionExts.AddRange(this.AssignInstrumentGroup(account, instrumentGroup, count, ref progress, lastAssigned, lastAssignedByInstrument));
 						}
 						if (positionExts.Count > 0)
 						{
@@ -272,16 +272,16 @@ namespace PriraTor.Framework.PositionAssignment
 				// This maps closing trade IDs to their bookmarks so that deleting a position also
 				// drops any instrument bookmark pointing at one of its trades. Otherwise a resume
 				// could start from a trade that no longer closes anything.
-				Dictionary<long, ILastAssignedCloseTrade> nums = (
+				Dictionary<long, ILastAssignedCloseTrade> bookmarkByTradeID = (
 					from e in lastAssignedByInstrument.Values
 					where e.TradeID.HasValue
 					select e).ToDictionary<ILastAssignedCloseTrade, long>((ILastAssignedCloseTrade e) => e.TradeID.Value);
-				foreach (IPTrade pTradesByPositionID in this._tradeDatabaseService.GetPTradesByPositionID(position.ID))
+				foreach (IPTrade pTrade in this._tradeDatabaseService.GetPTradesByPositionID(position.ID))
 				{
-					if (nums.ContainsKey(pTradesByPositionID.TradeID))
+					if (bookmarkByTradeID.ContainsKey(pTrade.TradeID))
 					{
-						this._lastAssignedCloseTradeDatabaseService.Delete(lastAssignedByInstrument[nums[pTradesByPositionID.TradeID].InstrumentID]);
-						lastAssignedByInstrument.Remove(nums[pTradesByPositionID.TradeID].InstrumentID);
+						this._lastAssignedCloseTradeDatabaseService.Delete(lastAssignedByInstrument[bookmarkByTradeID[pTrade.TradeID].InstrumentID]);
+						lastAssignedByInstrument.Remove(bookmarkByTradeID[pTrade.TradeID].InstrumentID);
 					}
 				}
 				this._positionDatabaseService.Delete(position);
@@ -289,26 +289,26 @@ namespace PriraTor.Framework.PositionAssignment
 			}
 			// Resumption relies on trade IDs rising in the same order as assignment, since only
 			// IDs above the bookmark are taken again.
-			TradeExt[] array = (
+			TradeExt[] tradesToAssign = (
 				from e in @group.Trades
 				where (!lastAssigned.TradeID.HasValue ? true : e.ID > lastAssigned.TradeID.Value)
 				select e).ToArray<TradeExt>();
-			bool flag = false;
+			bool outOfOrder = false;
 			// A newer-ID trade dated before the bookmark's trade would land inside already kept
 			// positions. In that case the bookmark is cleared and the group is rebuilt from
 			// scratch by recursion, which ends because the bookmark is now null.
 			if (tradeExt != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < tradesToAssign.Length; i++)
 				{
-					if (array[i].Date < tradeExt.Date)
+					if (tradesToAssign[i].Date < tradeExt.Date)
 					{
-						flag = true;
+						outOfOrder = true;
 						break;
 					}
 				}
 			}
-			if (flag)
+			if (outOfOrder)
 			{
 				lastAssigned.TradeID = null;
 				this._lastAssignedCloseTradeDatabaseService.Update(lastAssigned);
@@ -316,9 +316,9 @@ namespace PriraTor.Framework.PositionAssignment
 			}
 			if (account.AssigningMethod != ForexPositionSortingMethod.SingleInstrumentSorting)
 			{
-				return this.AssignWithSplitPositions(account, this.RemoveFirstCloseFlagTrades(array).ToArray<TradeExt>(), group.Instrument, lastAssigned);
+				return this.AssignWithSplitPositions(account, this.RemoveFirstCloseFlagTrades(tradesToAssign).ToArray<TradeExt>(), group.Instrument, lastAssigned);
 			}
-			return this.AssignByOpenTradeLinks(array, group.Instrument, lastAssigned);
+			return this.AssignByOpenTradeLinks(tradesToAssign, group.Instrument, lastAssigned);
 		}
 
 		public void RepartitionPositions(InstrumentExt instrument)
@@ -394,15 +394,15 @@ namespace PriraTor.Framework.PositionAssignment
 				}
 				this._lastAssignedCloseTradeDatabaseService.DeleteByComplexInstrument(position.Instrument);
 			}
-			TradeExt[] array = (
+			TradeExt[] tradesToAssign = (
 				from e in instrument.Trades
 				where (e.Hidden || e.AccountID != account.ID ? false : !lastAssignedCloseTrade.TradeID.HasValue || e.ID > lastAssignedCloseTrade.TradeID.Value)
 				select e).ToArray<TradeExt>();
 			if (tradeExt != null)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < tradesToAssign.Length; i++)
 				{
-					if (array[i].Date < tradeExt.Date)
+					if (tradesToAssign[i].Date < tradeExt.Date)
 					{
 						destroy = true;
 						break;
@@ -416,14 +416,14 @@ namespace PriraTor.Framework.PositionAssignment
 				this.RepartitionPositionsForAccountInstrument(account, instrument);
 				return;
 			}
-			if (array.Count<TradeExt>() <= 0)
+			if (tradesToAssign.Count<TradeExt>() <= 0)
 			{
 				return;
 			}
-			List<PositionExt> positionExts1 = (account.AssigningMethod != ForexPositionSortingMethod.SingleInstrumentSorting ? this.AssignWithSplitPositions(account, array, instrument, lastAssignedCloseTrade) : this.AssignByOpenTradeLinks(array, instrument, lastAssignedCloseTrade));
-			if (positionExts1.Count > 0)
+			List<PositionExt> createdPositions = (account.AssigningMethod != ForexPositionSortingMethod.SingleInstrumentSorting ? this.AssignWithSplitPositions(account, tradesToAssign, instrument, lastAssignedCloseTrade) : this.AssignByOpenTradeLinks(tradesToAssign, instrument, lastAssignedCloseTrade));
+			if (createdPositions.Count > 0)
 			{
-				foreach (PositionExt positionExt in positionExts1)
+				foreach (PositionExt positionExt in createdPositions)
 				{
 					this.RecalculatePosition(account, positionExt);
 				}
@@ -436,12 +436,12 @@ namespace PriraTor.Framework.PositionAssignment
 			{
 				using (this._databaseCalculationService.PositionAssignmentStart())
 				{
-					foreach (AccountExt all in 
+					foreach (AccountExt account in 
 						from e in this._accountDatabaseService.GetAll()
 						where !e.Virtual
 						select e)
 					{
-						this.RepartitionPositionsForAnAccount(destroy, all, instrument);
+						this.RepartitionPositionsForAnAccount(destroy, account, instrument);
 					}
 				}
 			}
@@ -454,11 +454,11 @@ namespace PriraTor.Framework.PositionAssignment
 		/// </summary>
 		public IEnumerable<TradeExt> RemoveFirstCloseFlagTrades(TradeExt[] trades)
 		{
-			bool flag = true;
+			bool skipping = true;
 			for (int i = 0; i < trades.Length; i++)
 			{
 				TradeExt tradeExt = trades[i];
-				if (flag && tradeExt.OpenClose == OpenCloseFlag.CloseLong)
+				if (skipping && tradeExt.OpenClose == OpenCloseFlag.CloseLong)
 				{
 					if (this._feedbackService != null)
 					{
@@ -471,7 +471,7 @@ namespace PriraTor.Framework.PositionAssignment
 				{
 					if (tradeExt.OpenClose == OpenCloseFlag.CloseShort || tradeExt.OpenClose == OpenCloseFlag.Open)
 					{
-						flag = false;
+						skipping = false;
 					}
 					yield return tradeExt;
 				}
@@ -486,18 +486,18 @@ namespace PriraTor.Framework.PositionAssignment
 		private List<PositionExt> AssignByOpenTradeLinks(TradeExt[] trades, InstrumentExt instrument, ILastAssignedCloseTrade lastAssigned)
 		{
 			List<PositionExt> positionExts = new List<PositionExt>();
-			Dictionary<Nullable<long>, TradeExt> nums = (
+			Dictionary<Nullable<long>, TradeExt> closingTradeByOpenID = (
 				from trade in trades
 				where trade.OpenTradeID.HasValue
 				select trade).ToDictionary<TradeExt, Nullable<long>>((TradeExt e) => e.OpenTradeID);
-			TradeExt[] tradeExtArray = (
+			TradeExt[] openingTrades = (
 				from trade in trades
 				where !trade.OpenTradeID.HasValue
 				select trade).ToArray<TradeExt>();
-			for (int i = 0; i < tradeExtArray.Length; i++)
+			for (int i = 0; i < openingTrades.Length; i++)
 			{
-				TradeExt tradeExt = tradeExtArray[i];
-				TradeExt item = (nums.ContainsKey(new Nullable<long>(tradeExt.ID)) ? nums[new Nullable<long>(tradeExt.ID)] : null);
+				TradeExt tradeExt = openingTrades[i];
+				TradeExt closingTrade = (closingTradeByOpenID.ContainsKey(new Nullable<long>(tradeExt.ID)) ? closingTradeByOpenID[new Nullable<long>(tradeExt.ID)] : null);
 				PositionExt positionExt = this._positionDatabaseService.Create(instrument.ID, tradeExt.Date, tradeExt.AccountID, (tradeExt.Shares > 0 ? PositionDirection.Long : PositionDirection.Short), tradeExt.ID);
 				positionExts.Add(positionExt);
 				this._tradeDatabaseService.AssignTradeToPosition(positionExt.ID, tradeExt.ID, tradeExt.Shares);
@@ -505,18 +505,18 @@ namespace PriraTor.Framework.PositionAssignment
 				positionExt.ActualShares = tradeExt.Shares;
 				positionExt.AverageOpenPrice = tradeExt.Price;
 				positionExt.LastTradeDate = tradeExt.Date;
-				if (item != null)
+				if (closingTrade != null)
 				{
-					this._tradeDatabaseService.AssignTradeToPosition(positionExt.ID, item.ID, item.Shares);
+					this._tradeDatabaseService.AssignTradeToPosition(positionExt.ID, closingTrade.ID, closingTrade.Shares);
 					positionExt.ActualShares = 0;
-					positionExt.AverageClosePrice = item.Price;
-					positionExt.EndDate = new DateTime?(item.Date);
-					positionExt.LastTradeDate = item.Date;
+					positionExt.AverageClosePrice = closingTrade.Price;
+					positionExt.EndDate = new DateTime?(closingTrade.Date);
+					positionExt.LastTradeDate = closingTrade.Date;
 					// The bookmark moves only while every position created so far is closed, so a
 					// resume never skips past an open one.
 					if (!positionExts.Where<PositionExt>((PositionExt e) => !e.IsClosed).Any<PositionExt>())
 					{
-						lastAssigned.TradeID = new Nullable<long>(item.ID);
+						lastAssigned.TradeID = new Nullable<long>(closingTrade.ID);
 						this._lastAssignedCloseTradeDatabaseService.Update(lastAssigned);
 					}
 				}
@@ -538,82 +538,82 @@ namespace PriraTor.Framework.PositionAssignment
 				select s).ToDictionary<ISplitPosition, long>((ISplitPosition s) => s.ID);
 			List<ISplitPTrade> splitPTrades = this._splitEventDatabaseService.GetByInstrumentAndAccountID(instrument.ID, account.ID).ToList<ISplitPTrade>();
 			ILookup<long, ISplitPTrade> splitPTradesByTrade = splitPTrades.ToLookup<ISplitPTrade, long>((ISplitPTrade e) => e.TradeID);
-			PositionAssignmentHelper positionAssignmentHelper = null;
+			PositionAssignmentHelper helper = null;
 			List<PositionExt> positionExts = new List<PositionExt>();
-			Dictionary<long, PositionAssignmentHelper> nums = new Dictionary<long, PositionAssignmentHelper>();
-			decimal num = new decimal();
-			List<System.Tuple<TradeExt, decimal>> tradeExts = new List<System.Tuple<TradeExt, decimal>>();
+			Dictionary<long, PositionAssignmentHelper> openSplitHelpers = new Dictionary<long, PositionAssignmentHelper>();
+			decimal remainingShares = new decimal();
+			List<System.Tuple<TradeExt, decimal>> remainingTrades = new List<System.Tuple<TradeExt, decimal>>();
 			for (int i = 0; i < trades.Length; i++)
 			{
 				TradeExt tradeExt = trades[i];
-				// num starts at the full quantity, and each split leg recorded for this trade is
+				// remainingShares starts at the full quantity, and each split leg recorded for this trade is
 				// subtracted from it. For example, a trade of 300 with legs of 100 and 150 leaves
 				// 50 for normal assignment.
-				num = tradeExt.Shares;
+				remainingShares = tradeExt.Shares;
 				if (!splitPTradesByTrade.Contains(tradeExt.ID))
 				{
-					tradeExts.Add(new System.Tuple<TradeExt, decimal>(tradeExt, tradeExt.Shares));
+					remainingTrades.Add(new System.Tuple<TradeExt, decimal>(tradeExt, tradeExt.Shares));
 				}
 				else
 				{
-					foreach (ISplitPTrade item in splitPTradesByTrade[tradeExt.ID])
+					foreach (ISplitPTrade splitPTrade in splitPTradesByTrade[tradeExt.ID])
 					{
-						if (!nums.ContainsKey(item.SplitPositionID))
+						if (!openSplitHelpers.ContainsKey(splitPTrade.SplitPositionID))
 						{
 							// A split position's first leg creates its position. A null result
 							// from ApplyTrade means that leg closed it, so the entry is removed
 							// below and a later leg would start a new one.
-							nums[item.SplitPositionID] = this.ApplyTrade(null, tradeExt, null, positionExts, instrument, item.Shares, true);
-							nums[item.SplitPositionID].Position.SplitPositionID = new Nullable<long>(item.SplitPositionID);
+							openSplitHelpers[splitPTrade.SplitPositionID] = this.ApplyTrade(null, tradeExt, null, positionExts, instrument, splitPTrade.Shares, true);
+							openSplitHelpers[splitPTrade.SplitPositionID].Position.SplitPositionID = new Nullable<long>(splitPTrade.SplitPositionID);
 						}
 						else
 						{
-							nums[item.SplitPositionID] = this.ApplyTrade(nums[item.SplitPositionID], tradeExt, null, positionExts, instrument, item.Shares, true);
+							openSplitHelpers[splitPTrade.SplitPositionID] = this.ApplyTrade(openSplitHelpers[splitPTrade.SplitPositionID], tradeExt, null, positionExts, instrument, splitPTrade.Shares, true);
 						}
-						if (nums[item.SplitPositionID] == null)
+						if (openSplitHelpers[splitPTrade.SplitPositionID] == null)
 						{
-							nums.Remove(item.SplitPositionID);
+							openSplitHelpers.Remove(splitPTrade.SplitPositionID);
 						}
-						num -= item.Shares;
+						remainingShares -= splitPTrade.Shares;
 					}
-					if (num == 0)
+					if (remainingShares == 0)
 					{
 						continue;
 					}
-					tradeExts.Add(new System.Tuple<TradeExt, decimal>(tradeExt, num));
+					remainingTrades.Add(new System.Tuple<TradeExt, decimal>(tradeExt, remainingShares));
 				}
 			}
 			// Open split positions never pass through a closing ApplyTrade, so their averages and
 			// Shares are only set here.
-			foreach (PositionAssignmentHelper value in nums.Values)
+			foreach (PositionAssignmentHelper openSplitHelper in openSplitHelpers.Values)
 			{
-				value.Position.AverageOpenPrice = (value.SumOpenShares == 0 ? new decimal(0) : value.SumOpenAmount / value.SumOpenShares);
-				value.Position.AverageClosePrice = (value.SumCloseShares == 0 ? new decimal(0) : value.SumCloseAmount / value.SumCloseShares);
-				value.Position.Shares = value.SumOpenShares;
+				openSplitHelper.Position.AverageOpenPrice = (openSplitHelper.SumOpenShares == 0 ? new decimal(0) : openSplitHelper.SumOpenAmount / openSplitHelper.SumOpenShares);
+				openSplitHelper.Position.AverageClosePrice = (openSplitHelper.SumCloseShares == 0 ? new decimal(0) : openSplitHelper.SumCloseAmount / openSplitHelper.SumCloseShares);
+				openSplitHelper.Position.Shares = openSplitHelper.SumOpenShares;
 			}
-			foreach (System.Tuple<TradeExt, decimal> tradeExt1 in tradeExts)
+			foreach (System.Tuple<TradeExt, decimal> remainingTrade in remainingTrades)
 			{
-				TradeExt item1 = tradeExt1.Item1;
-				num = tradeExt1.Item2;
-				if (nums.Count > 0)
+				TradeExt trade = remainingTrade.Item1;
+				remainingShares = remainingTrade.Item2;
+				if (openSplitHelpers.Count > 0)
 				{
 					List<KeyValuePair<long, PositionAssignmentHelper>> keyValuePairs = new List<KeyValuePair<long, PositionAssignmentHelper>>();
-					foreach (KeyValuePair<long, PositionAssignmentHelper> num1 in nums)
+					foreach (KeyValuePair<long, PositionAssignmentHelper> openSplit in openSplitHelpers)
 					{
 						// A remaining trade only offsets a split position that is still open,
 						// started on or before the trade date, and lies on the opposite side. A
 						// product of the signs that is zero or positive means same side or flat.
-						if (splitPositions[num1.Key].IsClosed || splitPositions[num1.Key].StartDate > item1.Date || num1.Value.Position.ActualShares * num >= 0)
+						if (splitPositions[openSplit.Key].IsClosed || splitPositions[openSplit.Key].StartDate > trade.Date || openSplit.Value.Position.ActualShares * remainingShares >= 0)
 						{
 							continue;
 						}
-						keyValuePairs.Add(num1);
+						keyValuePairs.Add(openSplit);
 					}
 					if (keyValuePairs.Count != 0)
 					{
 						foreach (KeyValuePair<long, PositionAssignmentHelper> keyValuePair in keyValuePairs)
 						{
-							if (num == 0)
+							if (remainingShares == 0)
 							{
 								break;
 							}
@@ -621,62 +621,62 @@ namespace PriraTor.Framework.PositionAssignment
 							// If the trade exactly offsets the split position, the position
 							// closes. The trade must then not reverse it, since ApplyTrade may
 							// only return null here.
-							if (Math.Abs(keyValuePair.Value.Position.ActualShares) - Math.Abs(num) == 0)
+							if (Math.Abs(keyValuePair.Value.Position.ActualShares) - Math.Abs(remainingShares) == 0)
 							{
-								if (this.ApplyTrade(keyValuePair.Value, item1, null, positionExts, instrument, num, true) != null)
+								if (this.ApplyTrade(keyValuePair.Value, trade, null, positionExts, instrument, remainingShares, true) != null)
 								{
 									throw new NotSupportedException("PositionAssignment must be null");
 								}
-								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, item1.ID, num);
-								nums.Remove(keyValuePair.Key);
+								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, trade.ID, remainingShares);
+								openSplitHelpers.Remove(keyValuePair.Key);
 							}
-							else if (Math.Abs(keyValuePair.Value.Position.ActualShares) - Math.Abs(num) <= 0)
+							else if (Math.Abs(keyValuePair.Value.Position.ActualShares) - Math.Abs(remainingShares) <= 0)
 							{
 								// If the trade is larger than the split position, only the split
 								// position's own size is applied so that it closes without
-								// flipping. The rest carries on in num.
-								if (this.ApplyTrade(keyValuePair.Value, item1, null, positionExts, instrument, 0 - keyValuePair.Value.Position.ActualShares, true) != null)
+								// flipping. The rest carries on in remainingShares.
+								if (this.ApplyTrade(keyValuePair.Value, trade, null, positionExts, instrument, 0 - keyValuePair.Value.Position.ActualShares, true) != null)
 								{
 									throw new NotSupportedException("PositionAssignment must be null");
 								}
-								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, item1.ID, 0 - actualShares);
-								nums.Remove(keyValuePair.Key);
+								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, trade.ID, 0 - actualShares);
+								openSplitHelpers.Remove(keyValuePair.Key);
 							}
 							else
 							{
-								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, item1.ID, num);
-								nums[keyValuePair.Key] = this.ApplyTrade(keyValuePair.Value, item1, null, positionExts, instrument, num, true);
-								actualShares = 0 - num;
+								this._splitEventDatabaseService.CreateSplitPTrade(splitPositions[keyValuePair.Key].ID, trade.ID, remainingShares);
+								openSplitHelpers[keyValuePair.Key] = this.ApplyTrade(keyValuePair.Value, trade, null, positionExts, instrument, remainingShares, true);
+								actualShares = 0 - remainingShares;
 							}
 							// Adding back the pre-trade ActualShares cancels the part that was
-							// consumed. For example, num of -150 against a split long of 100
-							// leaves -50, and a partial case drives num to 0, which stops the
+							// consumed. For example, remainingShares of -150 against a split long of 100
+							// leaves -50, and a partial case drives remainingShares to 0, which stops the
 							// loop.
-							num = num + actualShares;
+							remainingShares = remainingShares + actualShares;
 						}
 					}
 				}
-				if (num == 0)
+				if (remainingShares == 0)
 				{
 					continue;
 				}
-				ILastAssignedCloseTrade positionAssignmentHelper1 = lastAssigned;
+				ILastAssignedCloseTrade closeBookmark = lastAssigned;
 				// While any split position remains open, closes are not recorded as last assigned.
 				// That keeps a resumed run from starting after a point that split legs still
 				// depend on.
-				if (nums.Count != 0)
+				if (openSplitHelpers.Count != 0)
 				{
-					positionAssignmentHelper1 = null;
+					closeBookmark = null;
 				}
-				positionAssignmentHelper = this.ApplyTrade(positionAssignmentHelper, item1, positionAssignmentHelper1, positionExts, instrument, num, false);
+				helper = this.ApplyTrade(helper, trade, closeBookmark, positionExts, instrument, remainingShares, false);
 			}
 			// The normal position left open at the end was never finalized by a close, so its
 			// averages are computed here.
-			if (positionAssignmentHelper != null && !positionAssignmentHelper.Position.EndDate.HasValue)
+			if (helper != null && !helper.Position.EndDate.HasValue)
 			{
-				positionAssignmentHelper.Position.AverageOpenPrice = (positionAssignmentHelper.SumOpenShares == 0 ? new decimal(0) : positionAssignmentHelper.SumOpenAmount / positionAssignmentHelper.SumOpenShares);
-				positionAssignmentHelper.Position.AverageClosePrice = (positionAssignmentHelper.SumCloseShares == 0 ? new decimal(0) : positionAssignmentHelper.SumCloseAmount / positionAssignmentHelper.SumCloseShares);
-				positionAssignmentHelper.Position.Shares = positionAssignmentHelper.SumOpenShares;
+				helper.Position.AverageOpenPrice = (helper.SumOpenShares == 0 ? new decimal(0) : helper.SumOpenAmount / helper.SumOpenShares);
+				helper.Position.AverageClosePrice = (helper.SumCloseShares == 0 ? new decimal(0) : helper.SumCloseAmount / helper.SumCloseShares);
+				helper.Position.Shares = helper.SumOpenShares;
 			}
 			this._lastAssignedCloseTradeDatabaseService.Update(lastAssigned);
 			this._InstrumentDatabaseService.Update(instrument);
@@ -744,12 +744,12 @@ namespace PriraTor.Framework.PositionAssignment
 				return helper;
 			}
 			// On a reversal, only the part that brings the total back to zero closes this
-			// position. With long 100 and a trade of -150, helper.Shares is -50, so num is -150 -
+			// position. With long 100 and a trade of -150, helper.Shares is -50, so closingShares is -150 -
 			// (-50) = -100.
-			decimal num = shares - helper.Shares;
-			helper.SumCloseShares += num;
-			helper.SumCloseAmount += num * trade.Price;
-			this._tradeDatabaseService.AssignTradeToPosition(helper.Position.ID, trade.ID, num);
+			decimal closingShares = shares - helper.Shares;
+			helper.SumCloseShares += closingShares;
+			helper.SumCloseAmount += closingShares * trade.Price;
+			this._tradeDatabaseService.AssignTradeToPosition(helper.Position.ID, trade.ID, closingShares);
 			helper.Position.EndDate = new DateTime?(trade.Date);
 			helper.Position.AverageOpenPrice = (helper.SumOpenShares == 0 ? new decimal(0) : helper.SumOpenAmount / helper.SumOpenShares);
 			helper.Position.AverageClosePrice = (helper.SumCloseShares == 0 ? new decimal(0) : helper.SumCloseAmount / helper.SumCloseShares);
@@ -761,22 +761,22 @@ namespace PriraTor.Framework.PositionAssignment
 			{
 				throw new NotSupportedException("New position creation is not supported for split positions");
 			}
-			PositionAssignmentHelper positionAssignmentHelper = new PositionAssignmentHelper()
+			PositionAssignmentHelper reversedHelper = new PositionAssignmentHelper()
 			{
 				Position = this._positionDatabaseService.Create(instrument.ID, trade.Date, trade.AccountID, (shares > 0 ? PositionDirection.Long : PositionDirection.Short), id)
 			};
-			createdPositions.Add(positionAssignmentHelper.Position);
+			createdPositions.Add(reversedHelper.Position);
 			// The rest of the same trade, helper.Shares (-50 in the example), opens the new
 			// position. The trade is linked to both positions with amounts that add up to its full
 			// quantity.
-			this._tradeDatabaseService.AssignTradeToPosition(positionAssignmentHelper.Position.ID, trade.ID, helper.Shares);
-			positionAssignmentHelper.Position.LastTradeDate = trade.Date;
-			positionAssignmentHelper.SumOpenShares = helper.Shares;
-			positionAssignmentHelper.SumOpenAmount = helper.Shares * trade.Price;
-			positionAssignmentHelper.Position.Shares = positionAssignmentHelper.SumOpenShares;
-			positionAssignmentHelper.Position.ActualShares = positionAssignmentHelper.SumOpenShares;
-			positionAssignmentHelper.Shares = helper.Shares;
-			return positionAssignmentHelper;
+			this._tradeDatabaseService.AssignTradeToPosition(reversedHelper.Position.ID, trade.ID, helper.Shares);
+			reversedHelper.Position.LastTradeDate = trade.Date;
+			reversedHelper.SumOpenShares = helper.Shares;
+			reversedHelper.SumOpenAmount = helper.Shares * trade.Price;
+			reversedHelper.Position.Shares = reversedHelper.SumOpenShares;
+			reversedHelper.Position.ActualShares = reversedHelper.SumOpenShares;
+			reversedHelper.Shares = helper.Shares;
+			return reversedHelper;
 		}
 
 		/// <summary>
