@@ -99,18 +99,18 @@ namespace PriraTor.Framework.Calculation
 
       // First pass: longs are valued at the daily high and shorts at the daily low, the favourable
       // side. The second pass swaps the getters to value the adverse side.
-      var profitSummaries = _positionSnapshotService.GetSnapshots(account, position,
+      var favourableSnapshots = _positionSnapshotService.GetSnapshots(account, position,
         priceHistories.OrderBy(e => e.Date).Select(e => e.Date), true, null,
         position.LongOrShort == PositionDirection.Long ? tradeExtremeGetter : tradeMinGetter).ToArray();
-      var profitSummaries2 = _positionSnapshotService.GetSnapshots(account, position,
+      var adverseSnapshots = _positionSnapshotService.GetSnapshots(account, position,
         priceHistories.OrderBy(e => e.Date).Select(e => e.Date), true, null,
         position.LongOrShort == PositionDirection.Long ? tradeMinGetter : tradeExtremeGetter).ToArray();
 
       // Example: daily totals of 120, -50 and 30 in the first pass give an mfe of 120.
-      mfe = profitSummaries.Max(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase) ?? 0;
-      mae = profitSummaries2.Min(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase) ?? 0;
-      mfet = profitSummaries.Max(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit) ?? 0;
-      maet = profitSummaries2.Min(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit) ?? 0;
+      mfe = favourableSnapshots.Max(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase) ?? 0;
+      mae = adverseSnapshots.Min(e => e.FifoProfitInBase + e.FifoUnrealizedProfitInBase) ?? 0;
+      mfet = favourableSnapshots.Max(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit) ?? 0;
+      maet = adverseSnapshots.Min(e => e.FifoProfitOriginal + e.FifoUnrealizedProfit) ?? 0;
 
 
       // MFE is never negative and MAE never positive. If every day shows a loss, mfe becomes 0.

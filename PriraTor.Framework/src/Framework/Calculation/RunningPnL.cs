@@ -55,12 +55,12 @@ namespace PriraTor.Framework.Calculation
                 // collapses them.
                 if (position.Instrument.Type == InstrumentType.Multi)
                 {
-                    var tmpArray = new List<IPriceHistory>();
+                    var legBars = new List<IPriceHistory>();
                     foreach (var trade in position.Trades)
                     {
-                        tmpArray.AddRange(_history.GetDateRange(_tradeDatabaseService.GetTradeByID(trade.TradeID).Instrument.ID, BarSize.Day, startDate, endDate));
+                        legBars.AddRange(_history.GetDateRange(_tradeDatabaseService.GetTradeByID(trade.TradeID).Instrument.ID, BarSize.Day, startDate, endDate));
                     }
-                    priceHistory = tmpArray.ToArray();
+                    priceHistory = legBars.ToArray();
                 }
                 else
                 {

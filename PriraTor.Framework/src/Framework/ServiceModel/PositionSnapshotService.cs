@@ -360,7 +360,7 @@ namespace PriraTor.Framework.ServiceModel
                         {
                             // Quantity before this trade, needed to detect a reversal and to know
                             // how much of it is closed.
-                            var smScd = totalShares;
+                            var sharesBefore = totalShares;
 
                             if (firstTradeDirection == newTradeInfo.TradeDirection)
                                 totalLong += newTradeInfo.Shares;
@@ -373,7 +373,7 @@ namespace PriraTor.Framework.ServiceModel
                             // Strict sign change, such as long to short, in a single trade.
                             // Landing exactly on zero is not a reversal and goes through the
                             // ordinary branch below.
-                            if (smScd > 0 && totalShares < 0 || smScd < 0 && totalShares > 0)
+                            if (sharesBefore > 0 && totalShares < 0 || sharesBefore < 0 && totalShares > 0)
                             {
                                 var commission = newTradeInfo.Commission * ((newTradeInfo.Shares - totalShares) / newTradeInfo.Shares);
                                 var commissionInBase = newTradeInfo.Commission * ((newTradeInfo.Shares - totalShares) / newTradeInfo.Shares) * newTradeInfo.ExchangeRateToBase;
@@ -383,17 +383,17 @@ namespace PriraTor.Framework.ServiceModel
 
                                 var closePrice = fnGetPrice(snapshotDates.Current, newTradeInfo);
 
-                                // Closes exactly the old quantity (-smScd) against the FIFO and
+                                // Closes exactly the old quantity (-sharesBefore) against the FIFO and
                                 // LIFO open-lot lists. ToArray forces the lazy CalculateProfit to
                                 // run now, which is when the lists are changed.
-                                var fifoProfitInfos = CalculateProfit(newTradeInfo.TradeDirection, -smScd, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date, instrument.Multiplier, longHistoryFifo, firstTradeDirection, true, calculationMethod, newTradeInfo.ExchangeRateToBase).ToArray();
+                                var fifoProfitInfos = CalculateProfit(newTradeInfo.TradeDirection, -sharesBefore, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date, instrument.Multiplier, longHistoryFifo, firstTradeDirection, true, calculationMethod, newTradeInfo.ExchangeRateToBase).ToArray();
 
-                                var lifoProfitInfos = CalculateProfit(newTradeInfo.TradeDirection, -smScd, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date, instrument.Multiplier, shortHistoryFifo, firstTradeDirection, false, calculationMethod, newTradeInfo.ExchangeRateToBase).ToArray();
+                                var lifoProfitInfos = CalculateProfit(newTradeInfo.TradeDirection, -sharesBefore, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date, instrument.Multiplier, shortHistoryFifo, firstTradeDirection, false, calculationMethod, newTradeInfo.ExchangeRateToBase).ToArray();
 
                                 // The closing part is recorded with the old position's quantity
                                 // for the average close price calculation.
-                                longHistoryLifo.Add(new TradeLot(smScd, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date));
-                                shortHistoryLifo.Add(new TradeLot(smScd, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date));
+                                longHistoryLifo.Add(new TradeLot(sharesBefore, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date));
+                                shortHistoryLifo.Add(new TradeLot(sharesBefore, newTradeInfo.Price, newTradeInfo.PriceInBase, commission, commissionInBase, newTradeInfo.Date));
 
                                 fifoProfitOriginal += fifoProfitInfos.Sum(e => e.ProfitInOriginal);
                                 fifoProfitInBase += fifoProfitInfos.Sum(e => e.ProfitInBase);
@@ -407,19 +407,19 @@ namespace PriraTor.Framework.ServiceModel
                                 // Rate for the reversal snapshot: 1 for base-currency trades,
                                 // otherwise the searched rate for the current date, staying 1 when
                                 // none is found.
-                                var rateSMS = 1m;
+                                var reversalRate = 1m;
 
                                 if (lastTradeInfo.Currency != account.BaseCurrency)
                                 {
-                                    if (lastTradeInfo.Date == snapshotDates.Current && rateSMS != 1m)
+                                    if (lastTradeInfo.Date == snapshotDates.Current && reversalRate != 1m)
                                     {
-                                        rateSMS = lastTradeInfo.ExchangeRateToBase;
+                                        reversalRate = lastTradeInfo.ExchangeRateToBase;
                                     }
                                     else
                                     {
                                         var currencyDate = _currencyRateSeachService.BinarySearch(instrument.ISOCurrencySymbol, snapshotDates.Current, lastTradeInfo.AccountID);
                                         if (currencyDate != null)
-                                            rateSMS = currencyDate.Value;
+                                            reversalRate = currencyDate.Value;
                                     }
                                 }
 
@@ -439,7 +439,7 @@ namespace PriraTor.Framework.ServiceModel
 
                                 // The reversal snapshot reports zero shares, is flagged as closed,
                                 // and lists only the reversing trade.
-                                yield return new PositionSnapshot(instrument, settlementDate, 0m, totalCommissionOriginal, totalCommissionInBase, fifoProfitOriginal, fifoProfitInBase, lifoProfitOriginal, lifoProfitInBase, CalculateUnrealizedProfit(totalShares, averageLongPrice - averageClosePrice, closePrice, instrument.Multiplier), CalculateUnrealizedProfit(totalShares, averageShortPrice - averageClosePrice, closePrice, instrument.Multiplier), newTradeInfo.AccountID, true, new[] { newTradeInfo }, closePrice, rateSMS, fifoProfitInfoList.ToList(), lifoProfitInfoList.ToList(), averageLongPrice, averageShortPrice, averageClosePriceFifo, averageClosePriceLifo, totalLong);
+                                yield return new PositionSnapshot(instrument, settlementDate, 0m, totalCommissionOriginal, totalCommissionInBase, fifoProfitOriginal, fifoProfitInBase, lifoProfitOriginal, lifoProfitInBase, CalculateUnrealizedProfit(totalShares, averageLongPrice - averageClosePrice, closePrice, instrument.Multiplier), CalculateUnrealizedProfit(totalShares, averageShortPrice - averageClosePrice, closePrice, instrument.Multiplier), newTradeInfo.AccountID, true, new[] { newTradeInfo }, closePrice, reversalRate, fifoProfitInfoList.ToList(), lifoProfitInfoList.ToList(), averageLongPrice, averageShortPrice, averageClosePriceFifo, averageClosePriceLifo, totalLong);
 
                                 fifoProfitInfoList.Clear();
                                 lifoProfitInfoList.Clear();
@@ -460,7 +460,7 @@ namespace PriraTor.Framework.ServiceModel
 
                                 firstTradeDirection = newTradeInfo.TradeDirection;
 
-                                // Closing -smScd must have consumed every open lot; a leftover lot
+                                // Closing -sharesBefore must have consumed every open lot; a leftover lot
                                 // would make the new position's lots inconsistent, so the walk
                                 // throws.
                                 if (longHistoryFifo.Count != 0)
