@@ -16,16 +16,16 @@ namespace PriraTor.Framework.ServiceModel
 {
 	public class DatabaseConsistencyChecker : IDatabaseConsistencyChecker
 	{
-		private readonly ITradeDatabaseService tptctx;
+		private readonly ITradeDatabaseService tradeDatabaseService;
 
 		private readonly IPositionDatabaseService positionDatabaseService;
 		private readonly IUIFeedbackService feedback;
 		private readonly IPositionAssignmentService positionAssignmentService;
 
-		public DatabaseConsistencyChecker(ITradeDatabaseService tptctx, IPositionDatabaseService positionDatabaseService,
+		public DatabaseConsistencyChecker(ITradeDatabaseService tradeDatabaseService, IPositionDatabaseService positionDatabaseService,
 			IUIFeedbackService feedback, IPositionAssignmentService positionAssignmentService)
 		{
-			this.tptctx = tptctx;
+			this.tradeDatabaseService = tradeDatabaseService;
 			this.feedback = feedback;
 			this.positionDatabaseService = positionDatabaseService;
 			this.positionAssignmentService = positionAssignmentService;
@@ -46,15 +46,15 @@ namespace PriraTor.Framework.ServiceModel
 			{
 				// A position with at least one position-trade link is kept; an empty one is
 				// deleted and forces a rebuild.
-				if (this.tptctx.GetPTradesByPositionID(pos.ID).Any()) continue;
+				if (this.tradeDatabaseService.GetPTradesByPositionID(pos.ID).Any()) continue;
 				this.positionDatabaseService.Delete(pos);
 				recalculated = true;
 			}
 			// Collects each trade ID that appears in any position-trade link once, for the lookups
 			// below.
-			var existingTradeIDs = new HashSet<long>(this.tptctx.GetAllPTrades().GroupBy(tpt => tpt.TradeID).Select(g => g.Key));
+			var existingTradeIDs = new HashSet<long>(this.tradeDatabaseService.GetAllPTrades().GroupBy(tpt => tpt.TradeID).Select(g => g.Key));
 			// Hidden trades are skipped, so an unlinked hidden trade never triggers a rebuild.
-			foreach (var t in this.tptctx.GetAll().Where(t => !t.Hidden))
+			foreach (var t in this.tradeDatabaseService.GetAll().Where(t => !t.Hidden))
 			{
 				if (!existingTradeIDs.Contains(t.ID))
 				{

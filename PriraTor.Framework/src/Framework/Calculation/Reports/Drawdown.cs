@@ -29,11 +29,11 @@ namespace PriraTor.Framework.Calculation.Reports
 
         #region Constructors
 
-        public Drawdown(IPositionSnapshotService positionSnapshotService, ICurrencyRateSeachService erwc,
+        public Drawdown(IPositionSnapshotService positionSnapshotService, ICurrencyRateSeachService currencyRateSearchService,
             IAccountDatabaseService accountDatabaseService, IDatabaseCalculationService databaseCalculationService, ISettingsService settingsService,
             IPriceHistoryWorkingContext priceHistoryWorkingContext)
         {
-            _currencyRateSearchService = erwc;
+            _currencyRateSearchService = currencyRateSearchService;
             _positionSnapshotService = positionSnapshotService;
             _accountDatabaseService = accountDatabaseService;
             _databaseCalculationService = databaseCalculationService;
