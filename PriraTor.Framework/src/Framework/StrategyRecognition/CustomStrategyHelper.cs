@@ -23,7 +23,7 @@ namespace PriraTor.Framework.StrategyRecognition
             get
             {
                 // Earliest start date of the group; returns null when the array is empty.
-                return bpo.Select(e => e.StartDate).OrderBy(d => d).FirstOrDefault();
+                return positions.Select(e => e.StartDate).OrderBy(d => d).FirstOrDefault();
             }
         }
         
@@ -32,14 +32,14 @@ namespace PriraTor.Framework.StrategyRecognition
 
             // The option-style ticker is used only if at least one leg is a Call or Put; otherwise
             // distinct tickers are joined with single spaces.
-            if (bpo.Select(e => e.Instrument.Type).Distinct().Contains(PriraTor.Common.InstrumentType.Call) || bpo.Select(e => e.Instrument.Type).Distinct().Contains(PriraTor.Common.InstrumentType.Put))
+            if (positions.Select(e => e.Instrument.Type).Distinct().Contains(PriraTor.Common.InstrumentType.Call) || positions.Select(e => e.Instrument.Type).Distinct().Contains(PriraTor.Common.InstrumentType.Put))
             {
                 var txt = new StringBuilder();
                 txt.Append(underlyingSymbol);
                 txt.Append(' ');
                 // Legs of type Call, Put or Option are written; other positions are left out of
                 // the option-style ticker.
-                foreach (var p in bpo)
+                foreach (var p in positions)
                     if (p.Instrument.Type == PriraTor.Common.InstrumentType.Call || p.Instrument.Type == PriraTor.Common.InstrumentType.Put || p.Instrument.Type == PriraTor.Common.InstrumentType.Option)
                     {
                         // Zero shares get the minus sign, the same as a short leg.
@@ -68,7 +68,7 @@ namespace PriraTor.Framework.StrategyRecognition
                 return string.Join
                     (
                         " ",
-                        bpo
+                        positions
                             .Select(e => e.Instrument.Ticker)
                             .Distinct()
                             .ToArray()
@@ -87,7 +87,7 @@ namespace PriraTor.Framework.StrategyRecognition
 
         public IEnumerable<long> GetInstrumentIDs()
         {
-            foreach (var pos in bpo)
+            foreach (var pos in positions)
                 yield return pos.Instrument.ID;
         }
 
@@ -95,14 +95,14 @@ namespace PriraTor.Framework.StrategyRecognition
 
         public PositionExt[] GetPositions()
         {
-            return bpo;
+            return positions;
         }
 
-        PositionExt[] bpo;
+        PositionExt[] positions;
 
         public CustomStrategyHelper(PositionExt[] positions)
         {
-            bpo = positions;
+            this.positions = positions;
         }
     }
 }
