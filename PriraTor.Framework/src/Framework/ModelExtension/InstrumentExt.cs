@@ -402,8 +402,7 @@ namespace PriraTor.Framework.ModelExtension
         {
             // Derived from ID alone, so two instances with the same ID, which Equals treats as
             // equal, get the same hash; for example, an ID of 42 gives 42.
-            var hashCode = this.ID.GetHashCode();
-            return hashCode;
+            return this.ID.GetHashCode();
         }
 
         public override bool Equals(object obj)
