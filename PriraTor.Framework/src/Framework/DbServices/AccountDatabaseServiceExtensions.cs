@@ -17,8 +17,7 @@ namespace PriraTor.Framework.DbServices
 			// cleared in between.
 			if (accountDatabaseService.GetAll().Any())
 			{
-				AccountExt[] all = accountDatabaseService.GetAll();
-				foreach (AccountExt accountExt in all)
+				foreach (AccountExt accountExt in accountDatabaseService.GetAll())
 				{
 					if (accountExt.Master)
 					{
