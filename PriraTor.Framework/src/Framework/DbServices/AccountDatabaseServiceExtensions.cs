@@ -1,6 +1,6 @@
 /*
  * Picks the master account: the first account flagged Master, or else the first account in the
- * list. It returns null when the bcg check on the list fails.
+ * list. It returns null when the list is empty.
  */
 using System.Linq;
 using PriraTor.Framework.DbServices;
