@@ -236,7 +236,7 @@ namespace PriraTor.Framework.ServiceModel
             }
             else
             {
-                ILastPrice lastPrice = (ILastPrice)this.priceHistoryDatabaseService.GetLastPrice(position.Instrument.ID);
+                ILastPrice lastPrice = this.priceHistoryDatabaseService.GetLastPrice(position.Instrument.ID);
                 if (lastPrice != null)
                 {
                     // Takes the last stop in the array's order, which is the order pos.Orders
