@@ -147,13 +147,11 @@ namespace PriraTor.Framework.Utils
 
         public static string Concat(IEnumerable<string> items)
         {
-            string separator = null;
             StringBuilder sum = new StringBuilder();
 
             foreach (string item in items)
             {
-                separator = item;
-                sum.Append(separator);
+                sum.Append(item);
             }
 
             return sum.ToString();
