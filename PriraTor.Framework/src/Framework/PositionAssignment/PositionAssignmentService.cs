@@ -92,13 +92,9 @@ namespace PriraTor.Framework.PositionAssignment
 				from e in this._accountDatabaseService.GetAll()
 				where !e.Virtual
 				select e;
-			using (IEnumerator<AccountExt> enumerator = accountExts.GetEnumerator())
+			foreach (AccountExt accountExt in accountExts)
 			{
-				while (enumerator.MoveNext())
-				{
-					AccountExt accountExt = enumerator.Current;
-					this.RepartitionPositionsAllByAccount(accountExt, destroy);
-				}
+				this.RepartitionPositionsAllByAccount(accountExt, destroy);
 			}
 		}
 
