@@ -242,7 +242,6 @@ namespace PriraTor.Framework.PositionAssignment
 			Nullable<long> tradeID = lastAssigned.TradeID;
 			if (tradeID.HasValue)
 			{
-				tradeID = lastAssigned.TradeID;
 				tradeExt = this._tradeDatabaseService.Load(tradeID.Value);
 			}
 			foreach (PositionExt position in group.Positions)
@@ -361,7 +360,6 @@ namespace PriraTor.Framework.PositionAssignment
 			Nullable<long> tradeID = lastAssignedCloseTrade.TradeID;
 			if (tradeID.HasValue)
 			{
-				tradeID = lastAssignedCloseTrade.TradeID;
 				tradeExt = this._tradeDatabaseService.Load(tradeID.Value);
 			}
 			foreach (PositionExt position in 
