@@ -4,48 +4,45 @@ using System.Linq;
 using PriraTor.Common;
 
 static class MathExtensions {
-    public static decimal? Power(decimal tr, decimal qr) {
+    public static decimal? Power(decimal value, decimal exponent) {
         try {
             try {
-                double x = Convert.ToDouble(qr);
+                double x = Convert.ToDouble(exponent);
                 double y;
-                double xr = Convert.ToDouble(tr);
-                double qr2 = Math.Pow(xr, x);
-                y = qr2;
+                double valueAsDouble = Convert.ToDouble(value);
+                y = Math.Pow(valueAsDouble, x);
                 if (double.IsNaN(y)) {
                     // A NaN result is retried once with both inputs rounded to three decimals;
                     // this can only help when the first attempt came out NaN from inputs that
                     // rounding changes.
-                    var q = (double)Math.Round(tr, 3); var w = (double)Math.Round(qr, 3); var e = Math.Pow(q, w); y = e;
+                    var roundedValue = (double)Math.Round(value, 3); var roundedExponent = (double)Math.Round(exponent, 3); y = Math.Pow(roundedValue, roundedExponent);
                 }
                 if (double.IsNaN(y)) {
                     return null;
                 }
                 // Results above the largest decimal return null, so the later conversion never
                 // sees an overflowing positive value.
-                var pd = Convert.ToDouble(decimal.MaxValue);
-                if (y > pd) {
+                var maxDecimalAsDouble = Convert.ToDouble(decimal.MaxValue);
+                if (y > maxDecimalAsDouble) {
                     return null;
                 }
                 return Convert.ToDecimal(y);
-            } catch { var q = (double)Math.Round(tr, 3); var w = (double)Math.Round(qr, 3); return Convert.ToDecimal(Math.Pow(q, w)); }
+            } catch { var roundedValue = (double)Math.Round(value, 3); var roundedExponent = (double)Math.Round(exponent, 3); return Convert.ToDecimal(Math.Pow(roundedValue, roundedExponent)); }
         } catch { return null; }
     }
 
-    public static double? Power(double tr, double qr) {
+    public static double? Power(double value, double exponent) {
         try {
             // Both inputs are rounded to four decimals before the power is taken, so results
             // differ slightly from exact inputs.
-            double x = Math.Round(qr, 4);
+            double x = Math.Round(exponent, 4);
             double y;
             try {
-                double xr = Math.Round(tr, 4);
-                double xrx = Math.Pow(xr, x);
-                y = xrx;
-            } catch { var q = Math.Round(tr, 1); var w = Math.Round(qr, 1); return Math.Pow(q, w); }
-            double? ert = null;
+                double roundedValue = Math.Round(value, 4);
+                y = Math.Pow(roundedValue, x);
+            } catch { var roughValue = Math.Round(value, 1); var roughExponent = Math.Round(exponent, 1); return Math.Pow(roughValue, roughExponent); }
             if (double.IsNaN(y)) {
-                return ert;
+                return null;
             }
             return y;
         }
@@ -56,7 +53,7 @@ static class MathExtensions {
         Func<decimal, decimal, decimal> gcd = null;
         // Euclid's step with decimal remainder: gcd(12.5, 7.5) gives 7.5 then 5 then 2.5 then 0,
         // so the result is 2.5.
-        gcd = (sfd, rtrt) => rtrt == 0 ? sfd : gcd(rtrt, sfd % rtrt);
+        gcd = (a, b) => b == 0 ? a : gcd(b, a % b);
         // Aggregate with no seed throws on an empty array and returns the single element
         // unchanged.
         return t.Aggregate(gcd);
