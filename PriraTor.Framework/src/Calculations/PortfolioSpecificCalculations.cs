@@ -41,19 +41,19 @@ namespace PriraTor.Calculations
             get
             {
                 var j = 0;
-                var num = 0.0M;
+                var sum = 0.0M;
 
                 foreach (var i in TimeSeries)
                 {
                     if (i.PreviousUnit == null)
                         continue;
 
-                    num += i.Return;
+                    sum += i.Return;
                     j++;
                 }
 
                 if (j > 0)
-                    return num / j;
+                    return sum / j;
                 else
                     return 1.0M;
             }
@@ -67,29 +67,30 @@ namespace PriraTor.Calculations
         {
             get
             {
-                var num = 1.0M;
+                var product = 1.0M;
 
                 foreach (var i in _timeSeries)
-                    num *= i.ReturnMultiple;
+                    product *= i.ReturnMultiple;
 
-                return num;
+                return product;
             }
         }
 
         public decimal TotalReturn => TotalReturnMultiple - 1.0M;
         /// <summary>
         /// Sample standard deviation (divides by n - 1) over units that have a PreviousUnit. Zero
-        /// or one such return yields 0. If g.jj gives null for any term, the whole result is null.
+        /// or one such return yields 0. If MathExtensions.Power gives null for any term, the whole
+        /// result is null.
         /// </summary>
         public decimal? StandardDeviation
         {
             get
             {
-                var num1 = 0.0;
-                var num2 = 0.0;
-                var num3 = 0.0;
-                var num4 = 0;
-                var num5 = 0.0M;
+                var standardDeviation = 0.0;
+                var mean = 0.0;
+                var sumOfSquares = 0.0;
+                var count = 0;
+                var sum = 0.0M;
 
                 try
                 {
@@ -97,29 +98,29 @@ namespace PriraTor.Calculations
                     {
                         if (measurementUnitSimple.PreviousUnit == null) continue;
 
-                        num5 += measurementUnitSimple.Return;
-                        ++num4;
+                        sum += measurementUnitSimple.Return;
+                        ++count;
                     }
 
-                    if (num4 == 0 || num4 == 1) return (decimal)num1;
-                    num2 = (double)num5 / (double)num4;
+                    if (count == 0 || count == 1) return (decimal)standardDeviation;
+                    mean = (double)sum / (double)count;
 
                     foreach (var measurementUnitSimple in _timeSeries)
                     {
                         if (measurementUnitSimple.PreviousUnit == null) continue;
-                        double? nullable = MathExtensions.Power((double)measurementUnitSimple.Return - num2, 2.0);
-                        if (!nullable.HasValue) return new decimal?();
-                        num3 += (double)nullable;
+                        double? square = MathExtensions.Power((double)measurementUnitSimple.Return - mean, 2.0);
+                        if (!square.HasValue) return new decimal?();
+                        sumOfSquares += (double)square;
                     }
 
-                    num1 = Math.Sqrt(num3 / (double)(num4 - 1));
+                    standardDeviation = Math.Sqrt(sumOfSquares / (double)(count - 1));
                 }
                 catch (Exception)
                 {
                     throw;
                 }
 
-                return (decimal)num1;
+                return (decimal)standardDeviation;
             }
         }
 
@@ -132,28 +133,22 @@ namespace PriraTor.Calculations
         {
             get
             {
-                var num = 1;
-
                 // A single unit has no step to spread the multiple over, so there is no result.
                 if (_timeSeries.Count == 1)
                     return new decimal?();
 
-                var d = 1.0M / (_timeSeries.Count - 1);
+                var exponent = 1.0M / (_timeSeries.Count - 1);
                 // The root is taken of the absolute multiple and the sign is put back afterwards,
                 // so a negative multiple still yields a signed result.
-                var decimal1 = (decimal)Math.Sign(TotalReturnMultiple);
-                var nullable = MathExtensions.Power(Math.Abs(TotalReturnMultiple), d);
+                var sign = (decimal)Math.Sign(TotalReturnMultiple);
+                var root = MathExtensions.Power(Math.Abs(TotalReturnMultiple), exponent);
 
-                decimal? nullable1 = nullable.HasValue ? decimal1 * nullable.GetValueOrDefault() : new decimal?();
+                decimal? signedRoot = root.HasValue ? sign * root.GetValueOrDefault() : new decimal?();
 
-                decimal? nullable2 = nullable1;
-
-                var num2 = (decimal)num;
-
-                if (!nullable2.HasValue)
+                if (!signedRoot.HasValue)
                     return new decimal?();
 
-                return nullable1.GetValueOrDefault() - num2;
+                return signedRoot.GetValueOrDefault() - 1;
             }
         }
 
@@ -192,33 +187,33 @@ namespace PriraTor.Calculations
         {
             get
             {
-                decimal? nullable;
-                decimal num;
+                decimal? standardDeviation;
+                decimal periodsRoot;
                 if (Period == PMPT.CalculationPeriod.Daily)
                 {
-                    nullable = StandardDeviation;
-                    num = (decimal)Math.Sqrt(252.0);
-                    if (!nullable.HasValue)
+                    standardDeviation = StandardDeviation;
+                    periodsRoot = (decimal)Math.Sqrt(252.0);
+                    if (!standardDeviation.HasValue)
                         return new decimal?();
-                    return new decimal?(nullable.GetValueOrDefault() * num);
+                    return new decimal?(standardDeviation.GetValueOrDefault() * periodsRoot);
                 }
 
                 if (Period == PMPT.CalculationPeriod.Monthly)
                 {
-                    nullable = StandardDeviation;
-                    num = (decimal)Math.Sqrt(12.0);
-                    if (!nullable.HasValue)
+                    standardDeviation = StandardDeviation;
+                    periodsRoot = (decimal)Math.Sqrt(12.0);
+                    if (!standardDeviation.HasValue)
                         return new decimal?();
-                    return new decimal?(nullable.GetValueOrDefault() * num);
+                    return new decimal?(standardDeviation.GetValueOrDefault() * periodsRoot);
                 }
 
                 if (Period == PMPT.CalculationPeriod.Weekly)
                 {
-                    nullable = StandardDeviation;
-                    num = (decimal)Math.Sqrt(52.0);
-                    if (!nullable.HasValue)
+                    standardDeviation = StandardDeviation;
+                    periodsRoot = (decimal)Math.Sqrt(52.0);
+                    if (!standardDeviation.HasValue)
                         return new decimal?();
-                    return new decimal?(nullable.GetValueOrDefault() * num);
+                    return new decimal?(standardDeviation.GetValueOrDefault() * periodsRoot);
                 }
 
                 if (Period == PMPT.CalculationPeriod.Yearly)
@@ -247,8 +242,7 @@ namespace PriraTor.Calculations
             get
             {
                 var nullable = AnnualizedSD;
-                decimal num = 0.0M;
-                if (nullable.GetValueOrDefault() == num & nullable.HasValue)
+                if (nullable.GetValueOrDefault() == 0.0M & nullable.HasValue)
                     return new decimal?();
                 nullable = ExcessReturnRFR;
                 var annualizedSd = AnnualizedSD;
@@ -266,15 +260,15 @@ namespace PriraTor.Calculations
         {
             get
             {
-                var num = 0.0M;
+                var sumOfSquares = 0.0M;
 
                 if (_timeSeries.Count == 1)
                     return new decimal?();
 
                 foreach (var i in _timeSeries)
-                    num += (i.LossDeviationMAR * i.LossDeviationMAR);
+                    sumOfSquares += (i.LossDeviationMAR * i.LossDeviationMAR);
 
-                return (decimal?)Math.Sqrt((double)num / (_timeSeries.Count - 1));
+                return (decimal?)Math.Sqrt((double)sumOfSquares / (_timeSeries.Count - 1));
             }
         }
 
@@ -282,15 +276,15 @@ namespace PriraTor.Calculations
         {
             get
             {
-                var num = 0.0M;
+                var sumOfSquares = 0.0M;
 
                 if (_timeSeries.Count == 1)
                     return new decimal?();
 
                 foreach (var i in _timeSeries)
-                    num += (i.LossDeviationRFR * i.LossDeviationRFR);
+                    sumOfSquares += (i.LossDeviationRFR * i.LossDeviationRFR);
 
-                return (decimal?)Math.Sqrt((double)num / (_timeSeries.Count - 1));
+                return (decimal?)Math.Sqrt((double)sumOfSquares / (_timeSeries.Count - 1));
             }
         }
 
@@ -298,15 +292,15 @@ namespace PriraTor.Calculations
         {
             get
             {
-                var num = 0.0M;
+                var sumOfSquares = 0.0M;
 
                 if (_timeSeries.Count == 1)
                     return new decimal?();
 
                 foreach (var i in _timeSeries)
-                    num += (i.LossDeviationZero * i.LossDeviationZero);
+                    sumOfSquares += (i.LossDeviationZero * i.LossDeviationZero);
 
-                return (decimal?)Math.Sqrt((double)num / (_timeSeries.Count - 1));
+                return (decimal?)Math.Sqrt((double)sumOfSquares / (_timeSeries.Count - 1));
             }
         }
 
@@ -321,21 +315,18 @@ namespace PriraTor.Calculations
                 if (!(DownsideDeviationMAR.HasValue & CompoundReturn.HasValue))
                     return new decimal?();
 
-                var nullable = DownsideDeviationMAR;
-                decimal num;
-                if (nullable.GetValueOrDefault() == (num = 0.0M) & nullable.HasValue)
+                var deviation = DownsideDeviationMAR;
+                if (deviation.GetValueOrDefault() == 0.0M & deviation.HasValue)
                     return new decimal?();
 
-                decimal? nullable1 = CompoundReturn;
-
-                num = MinimumAcceptableReturn;
+                decimal? compoundReturn = CompoundReturn;
 
                 decimal? downsideDeviationMar = DownsideDeviationMAR;
 
-                if (!(nullable1.HasValue & downsideDeviationMar.HasValue))
+                if (!(compoundReturn.HasValue & downsideDeviationMar.HasValue))
                     return new decimal?();
 
-                return new decimal?((nullable1.GetValueOrDefault() - num) / downsideDeviationMar.GetValueOrDefault());
+                return new decimal?((compoundReturn.GetValueOrDefault() - MinimumAcceptableReturn) / downsideDeviationMar.GetValueOrDefault());
             }
         }
 
@@ -349,21 +340,18 @@ namespace PriraTor.Calculations
                 if (!(DownsideDeviationRFR.HasValue & CompoundReturn.HasValue))
                     return new decimal?();
 
-                var nullable = DownsideDeviationRFR;
-                decimal num;
-                if (nullable.GetValueOrDefault() == (num = 0.0M) & nullable.HasValue)
+                var deviation = DownsideDeviationRFR;
+                if (deviation.GetValueOrDefault() == 0.0M & deviation.HasValue)
                     return new decimal?();
 
-                decimal? nullable1 = CompoundReturn;
-
-                num = RiskFreeRate;
+                decimal? compoundReturn = CompoundReturn;
 
                 decimal? downsideDeviationRfr = DownsideDeviationRFR;
 
-                if (!(nullable1.HasValue & downsideDeviationRfr.HasValue))
+                if (!(compoundReturn.HasValue & downsideDeviationRfr.HasValue))
                     return new decimal?();
 
-                return new decimal?((nullable1.GetValueOrDefault() - num) / downsideDeviationRfr.GetValueOrDefault());
+                return new decimal?((compoundReturn.GetValueOrDefault() - RiskFreeRate) / downsideDeviationRfr.GetValueOrDefault());
             }
         }
 
@@ -378,21 +366,18 @@ namespace PriraTor.Calculations
                 if (!DownsideDeviationZero.HasValue)
                     return new decimal?();
 
-                var nullable = DownsideDeviationZero;
-                decimal num;
-                if (nullable.GetValueOrDefault() == (num = 0.0M) & nullable.HasValue)
+                var deviation = DownsideDeviationZero;
+                if (deviation.GetValueOrDefault() == 0.0M & deviation.HasValue)
                     return new decimal?();
 
-                decimal? nullable1 = CompoundReturn;
+                decimal? compoundReturn = CompoundReturn;
 
-                var downsideDeviationZero = DownsideDeviationZero;
+                var downsideDeviationZero = DownsideDeviationZero.Value;
 
-                num = downsideDeviationZero.Value;
-
-                if (!nullable1.HasValue)
+                if (!compoundReturn.HasValue)
                     return new decimal?();
 
-                return new decimal?(nullable1.GetValueOrDefault() / num);
+                return new decimal?(compoundReturn.GetValueOrDefault() / downsideDeviationZero);
             }
         }
     }
