@@ -84,9 +84,9 @@ namespace PriraTor.ServiceModel
         {
             get 
             {
-                // Only TransferType 0 is an inflow; every other value, including any unexpected
+                // Only TransferType In is an inflow; every other value, including any unexpected
                 // one, counts as an outflow.
-                if (this.transfer.TransferType == 0) 
+                if (this.transfer.TransferType == Plugin.Model.Statement.Transfer.Type.In) 
                     return InOut.INFLOW; 
                 else 
                     return InOut.OUTFLOW;
