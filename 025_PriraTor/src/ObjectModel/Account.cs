@@ -70,7 +70,7 @@ namespace PriraTor.ObjectModel
                     // and the property has no setter, so it cannot change later through this
                     // class.
                     DALHelper.AddParam(cmd, Metadata.Columns.BaseCurrency, baseCurrency);
-                    DALHelper.AddParam(cmd, Metadata.Columns.Flags, (int)0);
+                    DALHelper.AddParam(cmd, Metadata.Columns.Flags, 0);
                     DALHelper.AddParam(cmd, Metadata.Columns.AssigningMethod, (int)assigningMethod);
                     DALHelper.AddNullableParam(cmd, Metadata.Columns.RealTimeTradingModule, realTimeTradingModule);
                 }));

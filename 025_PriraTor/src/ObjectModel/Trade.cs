@@ -271,7 +271,7 @@ namespace PriraTor.ObjectModel
 					DALHelper.AddParam(cmd, Metadata.Columns.Shares, shares);
 					DALHelper.AddParam(cmd, Metadata.Columns.Price, price);
 					DALHelper.AddParam(cmd, Metadata.Columns.Date, date);
-					DALHelper.AddNullableParam(cmd, Metadata.Columns.InstrumentID, (long?) instrument.ID);
+					DALHelper.AddNullableParam(cmd, Metadata.Columns.InstrumentID, instrument.ID);
 					// The transaction ID is normalised by ImportHelper on both insert and update,
 					// but not in GetByTransactionID, so lookups must pass an ID that has already
 					// been normalised.

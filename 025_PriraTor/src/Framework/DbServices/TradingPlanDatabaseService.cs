@@ -128,7 +128,7 @@ namespace PriraTor.Framework.DbServices
                 // ToDictionary throws if one open trade appears twice, and the lookup throws if a
                 // link points to a plan that is not in the plan list.
                 _TradingPlansByOpenTradeID = tradingPlan_X_OpenTradeIDs.ToDictionary(r => r.OpenTradeID,
-                                                                                r => (ITradingPlan)_TradingPlansByID[r.TradingPlanID]);
+                                                                                r => _TradingPlansByID[r.TradingPlanID]);
             }
         }
 
