@@ -147,7 +147,7 @@ namespace PriraTor.Calculations
             decimal? annualizedGainIrr = null;
                  
             if (netProfitPercentageIrr != null)
-                annualizedGainIrr = GetAnnualizedGain(netProfitPercentageIrr.Value + (decimal)1,firstElement.Date, lastElement.Date);
+                annualizedGainIrr = GetAnnualizedGain(netProfitPercentageIrr.Value + 1,firstElement.Date, lastElement.Date);
             //endIRR
                     
             //TWR
@@ -157,7 +157,7 @@ namespace PriraTor.Calculations
             // the same first-to-last snapshot period, and null stays null.
             decimal? annualizedGainTwr = null;
             if (netProfitPercentageTwr != null)
-                annualizedGainTwr = GetAnnualizedGain(netProfitPercentageTwr.Value + (decimal)1,firstElement.Date, lastElement.Date);
+                annualizedGainTwr = GetAnnualizedGain(netProfitPercentageTwr.Value + 1,firstElement.Date, lastElement.Date);
             //end TWR
 
             result.NetProfitPercentageIRR = netProfitPercentageIrr;
@@ -702,7 +702,7 @@ namespace PriraTor.Calculations
 
             if (dateDiff.Days != 0)
             {
-                const decimal oneYear = (decimal)365;
+                const decimal oneYear = 365;
 
                 var sign = (decimal)Math.Sign(gain);
 

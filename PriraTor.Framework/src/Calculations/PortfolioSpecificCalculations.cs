@@ -103,7 +103,7 @@ namespace PriraTor.Calculations
                     }
 
                     if (count == 0 || count == 1) return (decimal)standardDeviation;
-                    mean = (double)sum / (double)count;
+                    mean = (double)sum / count;
 
                     foreach (var measurementUnitSimple in _timeSeries)
                     {
@@ -113,7 +113,7 @@ namespace PriraTor.Calculations
                         sumOfSquares += (double)square;
                     }
 
-                    standardDeviation = Math.Sqrt(sumOfSquares / (double)(count - 1));
+                    standardDeviation = Math.Sqrt(sumOfSquares / (count - 1));
                 }
                 catch (Exception)
                 {

@@ -96,7 +96,7 @@ namespace PriraTor.ServiceModel
             // the same key.
             if (!cacheLastPrice.ContainsKey(key))
             {
-                cacheLastPrice[key] = (IPriceHistory) priceHistoryDatabaseService.GetLastPrice(instrumentID, dateTime);
+                cacheLastPrice[key] = priceHistoryDatabaseService.GetLastPrice(instrumentID, dateTime);
             }
 
             return cacheLastPrice[key];

@@ -55,7 +55,7 @@ namespace PriraTor.ServiceModel
             if (availableTaxCurrencies.Count > 0)
                 return availableTaxCurrencies;
 
-            foreach (object[] e in (object[][])currencyRateDownloader.GetAvailableTaxCurrencies())
+            foreach (object[] e in currencyRateDownloader.GetAvailableTaxCurrencies())
             {
                 // Each row gives its first element as the key and its second as the value; a
                 // repeated key makes Dictionary.Add throw.
@@ -91,7 +91,7 @@ namespace PriraTor.ServiceModel
             uiFeedbackService.AddStatusText(string.Format("Downloading exchange rates: {0}->{1}", currencyFrom, currencyTo), Common.Feedback.MessageType.INFO);
             // Each row has three elements, read as the rate as a double, the date as a string and
             // a status code.
-            foreach (object[] e in (object[][])currencyRateDownloader.GetExchangeRateMultiple(dates.ToArray(), currencyFrom, currencyTo))
+            foreach (object[] e in currencyRateDownloader.GetExchangeRateMultiple(dates.ToArray(), currencyFrom, currencyTo))
             {
                 double rate = (double)e[0];
                 // DateTime.Parse uses the current culture when it reads the date string.
