@@ -102,12 +102,12 @@ namespace PriraTor.Calculations
             decimal guessRate;
             decimal lowerRate = _guessLower;
             guessRate = _guessUpper;
-            decimal oP = 0;
+            decimal iterations = 0;
             decimal npv = _NetPresentValue(guessRate) ?? decimal.MaxValue;
             decimal npv_l = _NetPresentValue(lowerRate) ?? -1;
             do
             {
-                oP++;
+                iterations++;
                 if (Math.Round(guessRate, 4) == Math.Round(lowerRate, 4))
                     return guessRate;
                 else if (Math.Abs(npv) < Math.Abs(npv_l))
@@ -120,7 +120,7 @@ namespace PriraTor.Calculations
                     guessRate = (guessRate + lowerRate)/2;
                     npv = _NetPresentValue(guessRate) ?? npv;
                 }
-            } while (oP < 10000);
+            } while (iterations < 10000);
 
             return guessRate;
         }
@@ -150,8 +150,8 @@ namespace PriraTor.Calculations
             if (denom == null || denom.Value == 0)
                 return null;
             decimal endValue = _totalEquityList[_totalEquityList.Count() - 1].Value;
-            decimal noPv = endValue / denom.Value;
-            npv -= noPv;
+            decimal presentValue = endValue / denom.Value;
+            npv -= presentValue;
             foreach (ICashTransaction cashTransaction in _cashTransactions)
             {
                 // A transaction 50 days into a 100-day span uses exponent 0.5.
@@ -160,8 +160,8 @@ namespace PriraTor.Calculations
                 if (denom == null || denom.Value == 0)
                     return null;
 
-                noPv = cashTransaction.Value / denom.Value;
-                npv += noPv;
+                presentValue = cashTransaction.Value / denom.Value;
+                npv += presentValue;
             }
 
             return npv;

@@ -400,16 +400,16 @@ namespace PriraTor.Calculations
         public decimal? Calculate()
         {
             // An empty equity array throws here.
-            var firstDate = _totalEquityList[0];
-            var lastDate = _totalEquityList[_totalEquityList.Count() - 1];
-            var currentBalance = firstDate;
-            var twever = 1.0M;
+            var firstEquity = _totalEquityList[0];
+            var lastEquity = _totalEquityList[_totalEquityList.Count() - 1];
+            var currentBalance = firstEquity;
+            var growth = 1.0M;
 
             // Transactions are taken in array order. Each one assumes the current balance precedes
             // it.
             foreach (var ct in _cashTransactions)
             {
-                if (ct.Date < firstDate.Date || ct.Date > lastDate.Date)
+                if (ct.Date < firstEquity.Date || ct.Date > lastEquity.Date)
                     continue;
 
                 if (ct.Type != CashTransactionType.Deposit && ct.Type != CashTransactionType.Withdrawal)
@@ -426,12 +426,12 @@ namespace PriraTor.Calculations
                     if (currentBalance.Value == 0) return new decimal?();
                     // Example: start 100, 110 before a deposit, 160 after it, 176 at the end. That
                     // gives 1.1 × 1.1 = 1.21, so the result is 0.21.
-                    twever *= eOnDate.Value / currentBalance.Value;
+                    growth *= eOnDate.Value / currentBalance.Value;
                 }
                 else
                 {
                     if (currentBalance.Value == 0) return new decimal?();
-                    twever *= lastDate.Value / currentBalance.Value;
+                    growth *= lastEquity.Value / currentBalance.Value;
                 }
 
                 // The next sub-period restarts at the first equity point strictly after the
@@ -441,16 +441,16 @@ namespace PriraTor.Calculations
                 // No equity point follows this transaction, so any later transactions cannot open
                 // a sub-period.
                 if (resetPointEquity == null)
-                    return twever - decimal.One;
+                    return growth - decimal.One;
 
                 currentBalance = resetPointEquity;
             }
 
             // Closes the last open sub-period. It is skipped when the balance is zero.
             if (currentBalance.Value != 0)
-                twever *= lastDate.Value / currentBalance.Value;
+                growth *= lastEquity.Value / currentBalance.Value;
 
-            return twever - decimal.One;
+            return growth - decimal.One;
         }
     }
 }

@@ -319,7 +319,7 @@ namespace PriraTor.ServiceModel
       // Rate download runs in parallel with AddTransfers and UpdateTemporaryTrades. Those two read
       // rates through currencyRateSeachService, and downloaded rates are only stored later by
       // AddConversionRates, so they cannot use the rates fetched here.
-      var stratTask = Task.Factory.StartNew(() => RequestConversionRates(statement));
+      var conversionRatesTask = Task.Factory.StartNew(() => RequestConversionRates(statement));
 
       AddTransfers(account, statement, cache);
       UpdateTemporaryTrades(account, statement, cache);
@@ -327,7 +327,7 @@ namespace PriraTor.ServiceModel
       // Must finish before RemoveKnownData, because RemoveKnownConversionRates filters the list
       // this task fills. RequestConversionRates catches its own exceptions, so Wait does not throw
       // for them.
-      stratTask.Wait();
+      conversionRatesTask.Wait();
 
       // Known data is removed before anything is written, so re-importing an overlapping statement
       // adds only new records.
@@ -466,16 +466,16 @@ namespace PriraTor.ServiceModel
         else if (transfer.OutAction == OAction.Withdrawal) {
           // Takes cached trades of the instrument whose shares have the same sign as the transfer
           // quantity, oldest first.
-          var transferSet = cache.Trades.Where(e => e.Instrument.ID == instrument.ID && e.Shares * transfer.Quantity > 0).OrderBy(e => e.Date);
+          var matchingTrades = cache.Trades.Where(e => e.Instrument.ID == instrument.ID && e.Shares * transfer.Quantity > 0).OrderBy(e => e.Date);
           // For example, a withdrawal of 150 with trades of 100 and 80: the 100 trade is deleted,
           // 50 remain, and the 80 trade is reduced to 30.
           decimal shares = transfer.Quantity;
 
-          var tfe = transferSet.GetEnumerator();
-          bool hasTransfers = tfe.MoveNext();
+          var tradeEnumerator = matchingTrades.GetEnumerator();
+          bool hasTrade = tradeEnumerator.MoveNext();
           // The loop runs while shares is at least 0 and trades remain.
-          while (shares >= 0 && hasTransfers) {
-            var t = tfe.Current;
+          while (shares >= 0 && hasTrade) {
+            var t = tradeEnumerator.Current;
             if (t.Shares <= shares)  {
               this.tradeDatabaseService.Delete(t);
               shares -= t.Shares;
@@ -484,7 +484,7 @@ namespace PriraTor.ServiceModel
               this.tradeDatabaseService.Update(t);
               break;
             }
-            hasTransfers = tfe.MoveNext(); 
+            hasTrade = tradeEnumerator.MoveNext(); 
           }
         }
       }

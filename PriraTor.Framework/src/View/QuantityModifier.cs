@@ -10,14 +10,14 @@ namespace PriraTor.View
     {
         public static IQuantityModifier One = new OneQuantityModifier();
 
-        private readonly IVirtualAccount_X_Positions guy;
+        private readonly IVirtualAccount_X_Positions virtualPosition;
 
         public QuantityModifier(IVirtualAccount_X_Positions virtualPosition)
         {
-            this.guy = virtualPosition;
+            this.virtualPosition = virtualPosition;
         }
 
-        public decimal Percentage { get { return guy.Percentage; } }
+        public decimal Percentage { get { return virtualPosition.Percentage; } }
         public static IQuantityModifier Create(IVirtualAccount_X_Positions virtualPosition)
         {
             // A null link gives the shared One, whose Percentage is 1.0.
