@@ -108,7 +108,7 @@ namespace PriraTor.ObjectModel
     /// </summary>
     public static IPreset Create(String name, PresetType type, Byte[] content)
     {
-      var unid = EntityBase.CreateEntity(Metadata.CommandTexts.Insert, delegate(DbCommand cmd)
+      var id = EntityBase.CreateEntity(Metadata.CommandTexts.Insert, delegate(DbCommand cmd)
       {
         DALHelper.AddParam(cmd, Metadata.Columns.Name, name);
         DALHelper.AddParam(cmd, Metadata.Columns.Type, (Int32)type);
@@ -118,7 +118,7 @@ namespace PriraTor.ObjectModel
 
       // The returned object is built from the arguments rather than reloaded, so it reflects what
       // was written, not what the database may have normalised.
-      return new Preset(unid) { Name = name, Type = type, Content = content, Flags = PresetFlagType.None };
+      return new Preset(id) { Name = name, Type = type, Content = content, Flags = PresetFlagType.None };
     }
 
     /// <summary>
