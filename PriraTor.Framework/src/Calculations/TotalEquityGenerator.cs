@@ -344,19 +344,19 @@ namespace PriraTor.Calculations
           // The maximum is Count - 1 because i runs from 0 to Count - 1.
           _feedbackService.ReportProgress(Resources.TotalEquityGenerator_EstablishingCurrencyRates , (dates.Count -1) , i);
           i++;
-          foreach (string str in readiness[date])
+          foreach (string currency in readiness[date])
           {
-            var cur = _currencyRateSeachService.BinarySearch(str, date, account.ID);
+            var storedRate = _currencyRateSeachService.BinarySearch(currency, date, account.ID);
             // A rate is fetched only when there is no stored rate, or when the nearest stored one
             // falls on another day. Queries that do not succeed are ignored and leave the day
             // without a rate.
-            if (cur == null || PMPTExtension.FixDate(cur.Date, _settingsService.GeneralSettings.MarketCloseTime) !=
+            if (storedRate == null || PMPTExtension.FixDate(storedRate.Date, _settingsService.GeneralSettings.MarketCloseTime) !=
                 PMPTExtension.FixDate(date, _settingsService.GeneralSettings.MarketCloseTime))
             {
-              var dat = currencyRateService.GetCurrencyRate(date, str, account.BaseCurrency);
-              if (dat.Message == CurrencyQueryResult.Success)
+              var downloadedRate = currencyRateService.GetCurrencyRate(date, currency, account.BaseCurrency);
+              if (downloadedRate.Message == CurrencyQueryResult.Success)
               {
-                _currencyRateDatabaseService.Ensure(dat.Date, str, account.ID, dat.Value);
+                _currencyRateDatabaseService.Ensure(downloadedRate.Date, currency, account.ID, downloadedRate.Value);
               }
             }
           }
