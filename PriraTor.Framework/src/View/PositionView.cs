@@ -676,7 +676,7 @@ namespace PriraTor.View
             {
                 if (position.Instrument.SpreadType_ == PriraTor.Common.SpreadType.NoSpread)
                 {
-                    return RH.r("NoSpread");
+                    return ResourceHelper.GetString("NoSpread");
                 }
                 if (position.Instrument.SpreadType_ == PriraTor.Common.SpreadType.Unknown)
                 {

@@ -3,9 +3,9 @@
  */
 namespace PriraTor
 {
-    internal static class RH
+    internal static class ResourceHelper
     {
-        public static string r(string key)
+        public static string GetString(string key)
         {
             return PriraTor.Framework.SR.ResourceManager.GetString(key, PriraTor.Framework.SR.Culture) ?? key;
         }
