@@ -32,7 +32,7 @@ namespace PriraTor.ObjectModel
         private readonly bool _IsVirtual;
         private readonly InstrumentExt _Instrument;
         private readonly TradeInfo[] _LastTradeInfos;
-        private readonly long _AccoutID;
+        private readonly long _AccountID;
         private readonly decimal? _LastPrice;
         /// <summary>
         /// Converts original-currency amounts to base currency, but only for unrealized profit and
@@ -72,7 +72,7 @@ namespace PriraTor.ObjectModel
             _FifoProfitInBase = fifoProfitInBase;
             _LifoProfitOriginal = lifoProfitOriginal;
             _LifoProfitInBase = lifoProfitInBase;
-            _AccoutID = accountID;
+            _AccountID = accountID;
             _IsVirtual = isVirtual;
             _LastTradeInfos = lastTradeInfos;
             _LastPrice = lastPrice;
@@ -222,7 +222,7 @@ namespace PriraTor.ObjectModel
 
         public long AccountID
         {
-            get { return _AccoutID; }
+            get { return _AccountID; }
         }
 
         public bool IsVirtual

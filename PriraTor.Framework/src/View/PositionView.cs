@@ -368,25 +368,25 @@ namespace PriraTor.View
                 string[] added = value.Except(position.TagsAsArray).ToArray();
                 // Each read of Trades builds a new list of trade views, so this view and the ones
                 // in the loop below are separate objects over the same trades.
-                PTradeView firtsTrade = Trades.First();
-                firtsTrade.TagsAsArray = firtsTrade.TagsAsArray.Union(added).ToArray();
+                PTradeView firstTrade = Trades.First();
+                firstTrade.TagsAsArray = firstTrade.TagsAsArray.Union(added).ToArray();
 
                 string[] deleted = position.TagsAsArray.Except(value).ToArray();
 
                 foreach (PTradeView t in Trades)
                 {
                     // Delete from all PTrades of position
-                    var tmp = new List<string>();
+                    var tagsToRemove = new List<string>();
                     foreach (string f in deleted)
                     {
                         if (t.TagsAsArray.Contains(f))
-                            tmp.Add(f);
+                            tagsToRemove.Add(f);
                     }
 
                     // Only trades that actually carry a deleted tag are reassigned, so the rest
                     // are left untouched.
-                    if (tmp.Count() > 0)
-                        t.TagsAsArray = t.TagsAsArray.Except(tmp).ToArray();
+                    if (tagsToRemove.Count() > 0)
+                        t.TagsAsArray = t.TagsAsArray.Except(tagsToRemove).ToArray();
                 }
             }
         }
