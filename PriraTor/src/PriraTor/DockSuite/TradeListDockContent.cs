@@ -543,7 +543,7 @@ namespace PriraTor.DockSuite
                     AppState.InvokeOnUi(new Action(() =>
                     {
                         tradeBindingSource.DataSource = elements;
-                        ((Control)this).Invalidate();
+                        this.Invalidate();
                     }));
                 }
             });

@@ -27,9 +27,9 @@ namespace PriraTor.DockSuite
     {
       this._Control = reportControl;
       this._Settings = settings;
-      this.Controls.Add((Control) this._Control);
+      this.Controls.Add(this._Control);
       this._Control.Dock = DockStyle.Fill;
-      this.flyoutPanelControl1.Controls.Add((Control) settingsControl);
+      this.flyoutPanelControl1.Controls.Add(settingsControl);
       settingsControl.Dock = DockStyle.Fill;
       this._SettingsControl = settingsControl;
       this._Control.Settings = settings;
@@ -70,7 +70,7 @@ namespace PriraTor.DockSuite
         // The control, the editor and this field must all point at the same instance, or edits in
         // the flyout would not reach the report or the saved layout.
         this._Control.Settings = obj;
-        this._SettingsControl.DataSource = (object) this._Settings;
+        this._SettingsControl.DataSource = this._Settings;
       }), false);
     }
 
