@@ -2229,18 +2229,18 @@ namespace PriraTor.DockSuite
                 var chartObjects = _ChartObjectDatabaseService.LoadByInstrumentID(instrumentId);
                 if (chartObjects != null)
                 {
-                    foreach (var obj in chartObjects)
+                    foreach (var chartObject in chartObjects)
                     {
                         // When the store holds more than one object for the same bar size, the
                         // first one loaded is kept and every later one is deleted from the
                         // database, so later saves always touch a single record per bar size.
-                        if (_Data.ContainsKey(obj.BarSize))
+                        if (_Data.ContainsKey(chartObject.BarSize))
                         {
-                            chartObjectDatabaseService.Delete(obj);
+                            chartObjectDatabaseService.Delete(chartObject);
                         }
                         else
                         {
-                            _Data[obj.BarSize] = obj;
+                            _Data[chartObject.BarSize] = chartObject;
                         }
                     }
                 }

@@ -65,11 +65,11 @@ namespace PriraTor.DockSuite
       {
         // A stored value that deserializes to null falls back to default settings, so the control
         // and the editor never hold null.
-        T obj = ChartSettingsBase.Deserialize<T>(res) ?? new T();
-        this._Settings = obj;
+        T settings = ChartSettingsBase.Deserialize<T>(res) ?? new T();
+        this._Settings = settings;
         // The control, the editor and this field must all point at the same instance, or edits in
         // the flyout would not reach the report or the saved layout.
-        this._Control.Settings = obj;
+        this._Control.Settings = settings;
         this._SettingsControl.DataSource = this._Settings;
       }), false);
     }

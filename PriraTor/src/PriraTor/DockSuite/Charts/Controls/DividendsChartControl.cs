@@ -88,7 +88,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 		{
 			Series series = new Series(StringResources.GetChDividendsCumulative(), ViewType.Line);
 			series.Tag = "RUNNING";
-			Dictionary<DateTime, decimal> dictionary = new Dictionary<DateTime, decimal>();
+			Dictionary<DateTime, decimal> bucketTotals = new Dictionary<DateTime, decimal>();
 			foreach (DateAndValue dateAndValue in data)
 			{
 				DateTime dateTime;
@@ -107,41 +107,41 @@ namespace PriraTor.DockSuite.Charts.Controls
 				// Sums the daily values that fall into the same bucket. In Continuous mode the key
 				// is the raw date, and daily data already has one entry per date, so nothing
 				// merges.
-				if (!dictionary.ContainsKey(dateTime))
+				if (!bucketTotals.ContainsKey(dateTime))
 				{
-					dictionary[dateTime] = dateAndValue.Value;
+					bucketTotals[dateTime] = dateAndValue.Value;
 				}
 				else
 				{
-					dictionary[dateTime] = dictionary[dateTime] + dateAndValue.Value;
+					bucketTotals[dateTime] = bucketTotals[dateTime] + dateAndValue.Value;
 				}
 			}
-			List<DateAndValue> list = new List<DateAndValue>();
-			decimal num2 = default(decimal);
+			List<DateAndValue> points = new List<DateAndValue>();
+			decimal runningTotal = default(decimal);
 			// Buckets are summed in date order. Daily values 10, 5 and 20 give cumulative points
 			// 10, 15 and 35.
-			foreach (DateTime item in from k in dictionary.Keys
+			foreach (DateTime bucketDate in from k in bucketTotals.Keys
 										  orderby k
 											  select k)
 			{
-				num2 += dictionary[item];
-				list.Add(new DateAndValue(item, num2));
+				runningTotal += bucketTotals[bucketDate];
+				points.Add(new DateAndValue(bucketDate, runningTotal));
 			}
 			// Moves each cumulative point that falls on a weekend to the following Monday, so
 			// Saturday gets +2 days and Sunday +1 (for example, Sat 6th becomes Mon 8th). Only the
 			// displayed date changes; the running totals are already fixed.
-			foreach (DateAndValue item2 in list)
+			foreach (DateAndValue point in points)
 			{
-				if (item2.Date.DayOfWeek == DayOfWeek.Saturday)
+				if (point.Date.DayOfWeek == DayOfWeek.Saturday)
 				{
-					item2.Date = item2.Date.AddDays(2.0);
+					point.Date = point.Date.AddDays(2.0);
 				}
-				if (item2.Date.DayOfWeek == DayOfWeek.Sunday)
+				if (point.Date.DayOfWeek == DayOfWeek.Sunday)
 				{
-					item2.Date = item2.Date.AddDays(1.0);
+					point.Date = point.Date.AddDays(1.0);
 				}
 			}
-			series.DataSource = list;
+			series.DataSource = points;
 			series.ArgumentDataMember = "Date";
 			series.ValueDataMembers.AddRange("Value");
 			return series;
@@ -154,17 +154,17 @@ namespace PriraTor.DockSuite.Charts.Controls
 			// bar series data without querying again.
 			if (e.PropertyName == "DateTimeMeasurementUnit")
 			{
-				Series seriesByTag = GetSeriesByTag("RUNNING");
-				if (seriesByTag != null)
+				Series runningSeries = GetSeriesByTag("RUNNING");
+				if (runningSeries != null)
 				{
-					_Chart.Series.Remove(seriesByTag);
+					_Chart.Series.Remove(runningSeries);
 				}
-				Series seriesByTag2 = GetSeriesByTag("BARSERIES");
-				if (seriesByTag2 != null)
+				Series barSeries = GetSeriesByTag("BARSERIES");
+				if (barSeries != null)
 				{
 					// This cast relies on the bar series DataSource being the array that OnRedraw
 					// assigned.
-					Series series = CreateRunningSeries((DateAndValue[])seriesByTag2.DataSource, _CommonChartSettings.ScaleMode, _CommonChartSettings.DateTimeMeasurementUnit);
+					Series series = CreateRunningSeries((DateAndValue[])barSeries.DataSource, _CommonChartSettings.ScaleMode, _CommonChartSettings.DateTimeMeasurementUnit);
 					_Chart.Series.Add(series);
 				}
 			}

@@ -197,7 +197,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 using (HtmlRendering.HtmlTagScope container = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Html))
                 {
                     writer2.Write(HtmlRendering.GetDocType());
-                    using (HtmlRendering.HtmlTagScope control2 = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Body))
+                    using (HtmlRendering.HtmlTagScope body = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Body))
                     {
                         using (HtmlRendering.HtmlBlockScope table = new HtmlRendering.HtmlBlockScope(writer2))
                         {

@@ -53,27 +53,27 @@ namespace PriraTor.DockSuite.Charts.Controls
             this.Localize(result.Profit);
             this.Localize(result.Loss);
             this.Localize(result.Flat);
-            Series series = new Series(StringResources.GetTlcProfit(), ViewType.Bar);
+            Series profitSeries = new Series(StringResources.GetTlcProfit(), ViewType.Bar);
             // Tags let ReloadSpecificSettings find each series by role regardless of its localized
             // display name.
-            series.Tag = PROFIT_SERIES_TAG;
-            Series series2 = new Series(StringResources.GetTlcLoss(), ViewType.Bar);
-            series2.Tag = LOSS_SERIES_TAG;
-            Series series3 = new Series(StringResources.GetTlcFlat(), ViewType.Bar);
-            series3.Tag = FLAT_SERIES_TAG;
+            profitSeries.Tag = PROFIT_SERIES_TAG;
+            Series lossSeries = new Series(StringResources.GetTlcLoss(), ViewType.Bar);
+            lossSeries.Tag = LOSS_SERIES_TAG;
+            Series flatSeries = new Series(StringResources.GetTlcFlat(), ViewType.Bar);
+            flatSeries.Tag = FLAT_SERIES_TAG;
 
-            series.DataSource = result.Profit;
-            series.ArgumentDataMember = "Argument";
-            series.ValueDataMembers.AddRange(new string[] { "Value" });
-            series2.DataSource = result.Loss;
-            series2.ArgumentDataMember = "Argument";
-            series2.ValueDataMembers.AddRange(new string[] { "Value" });
-            series3.DataSource = result.Flat;
-            series3.ArgumentDataMember = "Argument";
-            series3.ValueDataMembers.AddRange(new string[] { "Value" });
-            this._Chart.Series.Add(series);
-            this._Chart.Series.Add(series2);
-            this._Chart.Series.Add(series3);
+            profitSeries.DataSource = result.Profit;
+            profitSeries.ArgumentDataMember = "Argument";
+            profitSeries.ValueDataMembers.AddRange(new string[] { "Value" });
+            lossSeries.DataSource = result.Loss;
+            lossSeries.ArgumentDataMember = "Argument";
+            lossSeries.ValueDataMembers.AddRange(new string[] { "Value" });
+            flatSeries.DataSource = result.Flat;
+            flatSeries.ArgumentDataMember = "Argument";
+            flatSeries.ValueDataMembers.AddRange(new string[] { "Value" });
+            this._Chart.Series.Add(profitSeries);
+            this._Chart.Series.Add(lossSeries);
+            this._Chart.Series.Add(flatSeries);
 
             XYDiagram diagram = (XYDiagram) this._Chart.Diagram;
             if (diagram != null)
@@ -103,63 +103,63 @@ namespace PriraTor.DockSuite.Charts.Controls
         /// </summary>
         private void Localize(List<PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Data> data)
         {
-            foreach (PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Data data2 in data)
+            foreach (PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Data item in data)
             {
-                PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements barElement = data2.BarElement;
+                PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements barElement = item.BarElement;
                 switch (barElement)
                 {
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneMin:
-                        data2.Argument = StringResources.GetTlcOneMin();
+                        item.Argument = StringResources.GetTlcOneMin();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.TwoMin:
-                        data2.Argument = StringResources.GetTlcTwoMins();
+                        item.Argument = StringResources.GetTlcTwoMins();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FiveMin:
-                        data2.Argument = StringResources.GetTlcFiveMins();
+                        item.Argument = StringResources.GetTlcFiveMins();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.Fifteen:
-                        data2.Argument = StringResources.GetTlcFifteen();
+                        item.Argument = StringResources.GetTlcFifteen();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneHour:
-                        data2.Argument = StringResources.GetTlcOneHour();
+                        item.Argument = StringResources.GetTlcOneHour();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.FourHour:
-                        data2.Argument = StringResources.GetTlcFourHour();
+                        item.Argument = StringResources.GetTlcFourHour();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.Oneday:
-                        data2.Argument = StringResources.GetTlcOneDay();
+                        item.Argument = StringResources.GetTlcOneDay();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneWeek:
-                        data2.Argument = StringResources.GetTlcOneWeek();
+                        item.Argument = StringResources.GetTlcOneWeek();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneMonth:
-                        data2.Argument = StringResources.GetTlcOneMonth();
+                        item.Argument = StringResources.GetTlcOneMonth();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.ThreeMonth:
-                        data2.Argument = StringResources.GetTlcThreeMonth();
+                        item.Argument = StringResources.GetTlcThreeMonth();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.HalfYear:
-                        data2.Argument = StringResources.GetTlcHalfYear();
+                        item.Argument = StringResources.GetTlcHalfYear();
                         break;
 
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.Year:
-                        data2.Argument = StringResources.GetTlcYear();
+                        item.Argument = StringResources.GetTlcYear();
                         break;
 
                     // Any bucket not matched above, including anything longer than a year, is
                     // labelled as multi-year.
                     default:
-                        data2.Argument = StringResources.GetTlcMultiYear();
+                        item.Argument = StringResources.GetTlcMultiYear();
                         break;
                 }
             }
