@@ -191,39 +191,38 @@ namespace PriraTor.DockSuite.Charts.Controls
                 excessReturnRFR.Add(calc.ExcessReturnRFR.HasValue ? calc.ExcessReturnRFR.Value.ToString("P") : StringResources.GetPfNa());
             }
 
-            HtmlTextWriter writer = new HtmlTextWriter(new StringWriter());
-            using (HtmlTextWriter writer2 = writer)
+            using (HtmlTextWriter writer = new HtmlTextWriter(new StringWriter()))
             {
-                using (HtmlRendering.HtmlTagScope container = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Html))
+                using (HtmlRendering.HtmlTagScope container = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Html))
                 {
-                    writer2.Write(HtmlRendering.GetDocType());
-                    using (HtmlRendering.HtmlTagScope body = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Body))
+                    writer.Write(HtmlRendering.GetDocType());
+                    using (HtmlRendering.HtmlTagScope body = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Body))
                     {
-                        using (HtmlRendering.HtmlBlockScope table = new HtmlRendering.HtmlBlockScope(writer2))
+                        using (HtmlRendering.HtmlBlockScope table = new HtmlRendering.HtmlBlockScope(writer))
                         {
-                            using (HtmlRendering.HtmlTagScope row = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Tr))
+                            using (HtmlRendering.HtmlTagScope row = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Tr))
                             {
                                 // HtmlTextWriter attributes attach to the next tag opened. These
                                 // land on the Td below, not on the Tr already open.
-                                writer2.AddAttribute(HtmlTextWriterAttribute.Class, "subtitle");
-                                writer2.AddAttribute(HtmlTextWriterAttribute.Colspan, "9");
-                                using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Td))
+                                writer.AddAttribute(HtmlTextWriterAttribute.Class, "subtitle");
+                                writer.AddAttribute(HtmlTextWriterAttribute.Colspan, "9");
+                                using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Td))
                                 {
                                     string timeFrame = StringResources.GetRaMonthly();
                                     if (calculationPeriod == CalculationPeriod.Weekly)
                                     {
                                         timeFrame = StringResources.GetRaWeekly();
                                     }
-                                    writer2.Write(string.Format("{0} ({1})", StringResources.GetChRiskAnalysis(), timeFrame));
+                                    writer.Write(string.Format("{0} ({1})", StringResources.GetChRiskAnalysis(), timeFrame));
                                 }
                             }
 
-                            using (HtmlRendering.HtmlTagScope row = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Tr))
+                            using (HtmlRendering.HtmlTagScope row = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Tr))
                             {
 
-                                using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Th))
+                                using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Th))
                                 {
-                                    writer2.Write("");
+                                    writer.Write("");
                                 }
 
                                 foreach (var key in benchmarks.Keys)
@@ -233,10 +232,10 @@ namespace PriraTor.DockSuite.Charts.Controls
                                         // The attribute goes on each header cell just before it
                                         // opens, because attributes are consumed by the next tag
                                         // only.
-                                        writer2.AddAttribute(HtmlTextWriterAttribute.Align, "right");
-                                        using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Th))
+                                        writer.AddAttribute(HtmlTextWriterAttribute.Align, "right");
+                                        using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Th))
                                         {
-                                            writer2.Write(key.Ticker);
+                                            writer.Write(key.Ticker);
                                         }
                                     }
                                 }
@@ -244,10 +243,10 @@ namespace PriraTor.DockSuite.Charts.Controls
                                 {
                                     if (!temporaryNonVisibleItems.Contains(key.Name))
                                     {
-                                        writer2.AddAttribute(HtmlTextWriterAttribute.Align, "right");
-                                        using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer2, HtmlTextWriterTag.Th))
+                                        writer.AddAttribute(HtmlTextWriterAttribute.Align, "right");
+                                        using (HtmlRendering.HtmlTagScope cell = new HtmlRendering.HtmlTagScope(writer, HtmlTextWriterTag.Th))
                                         {
-                                            writer2.Write(key.Name);
+                                            writer.Write(key.Name);
                                         }
                                     }
                                 }
@@ -255,22 +254,22 @@ namespace PriraTor.DockSuite.Charts.Controls
                                 // Group heads such as standard deviation, annualized return and
                                 // Sharpe are written bold. All rows use the same background
                                 // colour.
-                                WriteLine(writer2, StringResources.GetRaStandardDeviation(), sd, ChartColors.GetHtmlBackground(), true);
-                                WriteLine(writer2, StringResources.GetRaMeanReturn(), mean);
+                                WriteLine(writer, StringResources.GetRaStandardDeviation(), sd, ChartColors.GetHtmlBackground(), true);
+                                WriteLine(writer, StringResources.GetRaMeanReturn(), mean);
                                 // An empty label with no values writes a one-cell row that acts as
                                 // a spacer between groups.
-                                WriteLine(writer2, "", new List<string>());
-                                WriteLine(writer2, StringResources.GetRaAnnualizedReturn(), annMean, ChartColors.GetHtmlBackground(), true);
-                                WriteLine(writer2, StringResources.GetRaAnnualizedSd(), annSD);
-                                WriteLine(writer2, StringResources.GetRaExcessReturn(), excessReturnRFR);
-                                WriteLine(writer2, "", new List<string>());
-                                WriteLine(writer2, StringResources.GetRaSharpeRatio(), sharpe, ChartColors.GetHtmlBackground(), true);
-                                WriteLine(writer2, StringResources.GetRaDownsideDeviation() + " " + StringResources.GetRaMar(), downside);
-                                WriteLine(writer2, StringResources.GetRaDownsideDeviation() + " " + StringResources.GetRaRfr(), downsideRFR);
-                                WriteLine(writer2, StringResources.GetRaDownsideDeviation() + " " + StringResources.GetRaZeroPercent(), downsideZero);
-                                WriteLine(writer2, StringResources.GetRaSortinoRatio() + " " + StringResources.GetRaMar(), sortinoMAR);
-                                WriteLine(writer2, StringResources.GetRaSortinoRatio() + " " + StringResources.GetRaRfr(), sortinoRFR);
-                                WriteLine(writer2, StringResources.GetRaSortinoRatio() + " " + StringResources.GetRaZeroPercent(), sortinoZero);
+                                WriteLine(writer, "", new List<string>());
+                                WriteLine(writer, StringResources.GetRaAnnualizedReturn(), annMean, ChartColors.GetHtmlBackground(), true);
+                                WriteLine(writer, StringResources.GetRaAnnualizedSd(), annSD);
+                                WriteLine(writer, StringResources.GetRaExcessReturn(), excessReturnRFR);
+                                WriteLine(writer, "", new List<string>());
+                                WriteLine(writer, StringResources.GetRaSharpeRatio(), sharpe, ChartColors.GetHtmlBackground(), true);
+                                WriteLine(writer, StringResources.GetRaDownsideDeviation() + " " + StringResources.GetRaMar(), downside);
+                                WriteLine(writer, StringResources.GetRaDownsideDeviation() + " " + StringResources.GetRaRfr(), downsideRFR);
+                                WriteLine(writer, StringResources.GetRaDownsideDeviation() + " " + StringResources.GetRaZeroPercent(), downsideZero);
+                                WriteLine(writer, StringResources.GetRaSortinoRatio() + " " + StringResources.GetRaMar(), sortinoMAR);
+                                WriteLine(writer, StringResources.GetRaSortinoRatio() + " " + StringResources.GetRaRfr(), sortinoRFR);
+                                WriteLine(writer, StringResources.GetRaSortinoRatio() + " " + StringResources.GetRaZeroPercent(), sortinoZero);
 
                             }
                         }
@@ -284,7 +283,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                     }
                     // Buffered output is flushed first so the string read below holds the whole
                     // table.
-                    writer2.Flush();
+                    writer.Flush();
 
                     // Assigning DocumentText loads the page asynchronously. DocumentCompleted
                     // fires later and resizes the scroll area to fit the new body.

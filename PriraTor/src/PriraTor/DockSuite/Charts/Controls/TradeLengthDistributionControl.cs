@@ -105,8 +105,7 @@ namespace PriraTor.DockSuite.Charts.Controls
         {
             foreach (PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.Data item in data)
             {
-                PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements barElement = item.BarElement;
-                switch (barElement)
+                switch (item.BarElement)
                 {
                     case PriraTor.Framework.Calculation.Reports.TradeLengthDistribution.BarElements.OneMin:
                         item.Argument = StringResources.GetTlcOneMin();
