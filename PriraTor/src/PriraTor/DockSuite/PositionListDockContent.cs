@@ -532,12 +532,12 @@ namespace PriraTor.DockSuite
                 {
                     // Trade rows are tried only when the focused row is not a position, because
                     // the tag editor serves both the positions grid and the trades detail grid.
-                    var row2 = focusedGrid.GetFocusedRow() as PTradeView;
-                    if (row2 is not null)
+                    var tradeRow = focusedGrid.GetFocusedRow() as PTradeView;
+                    if (tradeRow is not null)
                     {
-                        if (row2.TagsAsArray.SequenceEqual(tagsSelectorControl1.GetSelectedTags()) == false)
+                        if (tradeRow.TagsAsArray.SequenceEqual(tagsSelectorControl1.GetSelectedTags()) == false)
                         {
-                            row2.TagsAsArray = tagsSelectorControl1.GetSelectedTags();
+                            tradeRow.TagsAsArray = tagsSelectorControl1.GetSelectedTags();
                             using (_InInternalRefresh.CreateNewScope(true))
                             {
                                 _UpdateService.RaiseTradesChanged();                               
@@ -566,10 +566,10 @@ namespace PriraTor.DockSuite
                 }
                 else
                 {
-                    var row2 = focusedGrid.GetFocusedRow() as PTradeView;
-                    if (row2 is not null)
+                    var tradeRow = focusedGrid.GetFocusedRow() as PTradeView;
+                    if (tradeRow is not null)
                     {
-                        tagsSelectorControl1.SetSelectedTags(row2.TagsAsArray);
+                        tagsSelectorControl1.SetSelectedTags(tradeRow.TagsAsArray);
                     }
                 }
             }

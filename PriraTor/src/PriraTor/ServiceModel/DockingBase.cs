@@ -222,14 +222,14 @@ namespace PriraTor.ServiceModel
             }
             if (((Control)panel).Controls.Count > 0)
             {
-                foreach (Control item in
+                foreach (Control child in
                     from x in ((Control)panel).Controls.Cast<Control>()
                     where x is DockPanel
                     select x)
                 {
-                    foreach (T item2 in GetAllDockPanels<T>((DockPanel)item))
+                    foreach (T descendant in GetAllDockPanels<T>((DockPanel)child))
                     {
-                        yield return item2;
+                        yield return descendant;
                     }
                 }
             }
