@@ -50,7 +50,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 				{
 					Name = Title
 				};
-				series.Tag = "BARSERIES";
+				series.Tag = _BarSeries;
 				series.DataSource = task.Result;
 				series.ArgumentDataMember = "Date";
 				series.ValueDataMembers.AddRange("Value");
@@ -87,7 +87,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 		private Series CreateRunningSeries(DateAndValue[] data, ScaleMode scaleMode, DateTimeMeasureUnit unit)
 		{
 			Series series = new Series(StringResources.GetChDividendsCumulative(), ViewType.Line);
-			series.Tag = "RUNNING";
+			series.Tag = _RunningSeries;
 			Dictionary<DateTime, decimal> bucketTotals = new Dictionary<DateTime, decimal>();
 			foreach (DateAndValue dateAndValue in data)
 			{
@@ -154,12 +154,12 @@ namespace PriraTor.DockSuite.Charts.Controls
 			// bar series data without querying again.
 			if (e.PropertyName == "DateTimeMeasurementUnit")
 			{
-				Series runningSeries = GetSeriesByTag("RUNNING");
+				Series runningSeries = GetSeriesByTag(_RunningSeries);
 				if (runningSeries != null)
 				{
 					_Chart.Series.Remove(runningSeries);
 				}
-				Series barSeries = GetSeriesByTag("BARSERIES");
+				Series barSeries = GetSeriesByTag(_BarSeries);
 				if (barSeries != null)
 				{
 					// This cast relies on the bar series DataSource being the array that OnRedraw
