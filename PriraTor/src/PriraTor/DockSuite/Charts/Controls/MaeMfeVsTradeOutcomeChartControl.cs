@@ -53,8 +53,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 			(
 				() =>
 				{
-					var data = _DataProvider.FilterPositions().ToArray();
-					return data;
+					return _DataProvider.FilterPositions().ToArray();
 				}
 			);
 
