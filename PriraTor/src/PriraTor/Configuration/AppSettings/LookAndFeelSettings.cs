@@ -459,13 +459,13 @@ namespace PriraTor.Configuration.AppSettings
             /// </summary>
             public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
             {
-                List<string> list = new List<string>();
-                list.Add(UiStrings.AsProgramDefault());
+                List<string> names = new List<string>();
+                names.Add(UiStrings.AsProgramDefault());
                 foreach (CultureInfo cultureInfo in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
                 {
-                    list.Add(cultureInfo.DisplayName);
+                    names.Add(cultureInfo.DisplayName);
                 }
-                return new StandardValuesCollection(list);
+                return new StandardValuesCollection(names);
             }
             /// <summary>
             /// Only strings are accepted, since the drop-down hands back the chosen display text.
@@ -489,14 +489,14 @@ namespace PriraTor.Configuration.AppSettings
             {
                 if (value != null && value.GetType() == typeof(string))
                 {
-                    string text = (string)value;
-                    if (text == UiStrings.AsProgramDefault())
+                    string displayName = (string)value;
+                    if (displayName == UiStrings.AsProgramDefault())
                     {
                         return null;
                     }
                     foreach (CultureInfo cultureInfo in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
                     {
-                        if (cultureInfo.DisplayName == text)
+                        if (cultureInfo.DisplayName == displayName)
                         {
                             return cultureInfo;
                         }

@@ -95,12 +95,12 @@ namespace PriraTor.DockSuite.Charts
 
             var list = new List<EquityPivotData>();
 
-            var de = e.CreateDrillDownDataSource();
-            if (de.RowCount > 0)
+            var drillDown = e.CreateDrillDownDataSource();
+            if (drillDown.RowCount > 0)
             {
-                for (int i = 0; i < de.RowCount; i++)
+                for (int i = 0; i < drillDown.RowCount; i++)
                 {
-                    var dataRow = de[i];
+                    var dataRow = drillDown[i];
                     // ListSourceRowIndex points into the bound list, so this lookup needs eq to be
                     // the same list the grid is reading.
                     list.Add(eq[dataRow.ListSourceRowIndex]);
@@ -241,19 +241,19 @@ namespace PriraTor.DockSuite.Charts
         {
             AccountExt[] accounts = _AccountDatabaseService.GetAll();
             // ToDictionary throws if two accounts share an ID.
-            var dic = accounts.ToDictionary(a => a.ID);
+            var accountsById = accounts.ToDictionary(a => a.ID);
             BindingList<EquityPivotData> list = new BindingList<EquityPivotData>();
-            var ids = DataProvider.FilterEquities().ToArray();
+            var equities = DataProvider.FilterEquities().ToArray();
             var cashTransactions = DataProvider.FilterCashTransactions().ToArray();
 
             // With no accounts or no equity points, the result is an empty list and the grid shows
             // nothing.
-            if (dic.Count == 0 || ids.Count() == 0)
+            if (accountsById.Count == 0 || equities.Count() == 0)
                 return list;
 
             // Points are ordered by date within each account, because the month-boundary logic
             // depends on that order.
-            Dictionary<long, List<IEquity>> groups = ids.GroupBy(e => e.AccountID).ToDictionary(k => k.Key, v => v.OrderBy(p => p.Date).ToList());
+            Dictionary<long, List<IEquity>> groups = equities.GroupBy(e => e.AccountID).ToDictionary(k => k.Key, v => v.OrderBy(p => p.Date).ToList());
 
             foreach (long accountId in groups.Keys)
             {
@@ -283,7 +283,7 @@ namespace PriraTor.DockSuite.Charts
                                 StartingEquity = equityStart.Value,
                                 EndingEquity = equityEnd,
                                 Date = previousDate.Value,
-                                AccountName = dic[accountId].Name,
+                                AccountName = accountsById[accountId].Name,
                                 Offset = cashTransactions.Where(ct =>
                                 ct.AccountID == accountId
                                 && ct.Date >= startingDate.Value
@@ -303,7 +303,7 @@ namespace PriraTor.DockSuite.Charts
                                 StartingEquity = equityStart.Value,
                                 EndingEquity = last.Value,
                                 Date = last.Date,
-                                AccountName = dic[accountId].Name,
+                                AccountName = accountsById[accountId].Name,
                                 Offset = cashTransactions.Where(ct =>
                                 ct.AccountID == accountId
                                 && ct.Date >= startingDate.Value
