@@ -79,11 +79,11 @@ namespace PriraTor.DockSuite
 						  this._InstrumentDatabaseService.GetAll().Where(
 							  i => i.Benchmark));
 				  }
-				  AppState.InvokeOnUi((System.Action)(() =>
+				  AppState.InvokeOnUi(() =>
 				  {
 					  this.instrumentViewBindingSource.DataSource = list;
 					  this.Invalidate(true);
-				  }));
+				  });
 			  }).ContinueWith(t => UiFeedbackHost.ShowExceptionReport(t.Exception),
 				  TaskContinuationOptions.OnlyOnFaulted);
 		}

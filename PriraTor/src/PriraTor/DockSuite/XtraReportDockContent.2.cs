@@ -61,7 +61,7 @@ namespace PriraTor.DockSuite
     internal override void InitState(IDictionary<string, string> statesOnly)
     {
       base.InitState(statesOnly);
-      PriraTorDockBaseUserControl.SafeInvokeStateValue(statesOnly, "ReportSettings", (Action<string>) (res =>
+      PriraTorDockBaseUserControl.SafeInvokeStateValue(statesOnly, "ReportSettings", res =>
       {
         // A stored value that deserializes to null falls back to default settings, so the control
         // and the editor never hold null.
@@ -71,7 +71,7 @@ namespace PriraTor.DockSuite
         // the flyout would not reach the report or the saved layout.
         this._Control.Settings = settings;
         this._SettingsControl.DataSource = this._Settings;
-      }), false);
+      }, false);
     }
 
     public override void UIShown()
