@@ -2269,15 +2269,13 @@ namespace PriraTor.DockSuite
 
             internal void SaveAll()
             {
-                PriraTor.Database.Extensibility.Model.IChartObject obj = null;
                 foreach (var chartObject in _Data.Values)
                 {
-                    obj = chartObject;
                     // Objects with no content are skipped, so SaveAll never writes an empty
                     // drawing over stored data.
-                    if (obj.Content != null)
+                    if (chartObject.Content != null)
                     {
-                        _ChartObjectDatabaseService.Update(obj);
+                        _ChartObjectDatabaseService.Update(chartObject);
                     }
                 }
             }

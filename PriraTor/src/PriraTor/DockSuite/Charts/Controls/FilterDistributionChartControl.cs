@@ -162,16 +162,13 @@ namespace PriraTor.DockSuite.Charts.Controls
         /// </summary>
         private FilterData GetFilteredPL( FilterSettings filter, IEnumerable<Framework.ModelExtension.PositionExt> allPos )
         {
-            var position = default(Framework.ModelExtension.PositionExt);
             var data = new FilterData
             {
                 FilterName = filter.Name
             };
 
-            foreach( var pos in allPos )
+            foreach( var position in allPos )
             {
-                position = pos;
-
                 if( filter.IsMatch(position) )
                 {
                     if( _SpecificSettings.UseNetPnL )
