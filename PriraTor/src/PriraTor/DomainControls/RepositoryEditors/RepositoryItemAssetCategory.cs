@@ -76,14 +76,14 @@ namespace PriraTor.DomainControls.RepositoryEditors
         /// </summary>
         public static void RegisterCustomEdit()
         {
-            Stream meter = null;
+            Stream imageStream = null;
             Image image = null;
             try
             {
-                meter = Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Resources.flag_hungary.png");
-                if (meter != null)
+                imageStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Resources.flag_hungary.png");
+                if (imageStream != null)
                 {
-                    Bitmap bitmap = (Bitmap)Image.FromStream(meter);
+                    Bitmap bitmap = (Bitmap)Image.FromStream(imageStream);
                     image = bitmap;
                 }
             }
