@@ -52,7 +52,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
             }, AppState.CancellationToken);
 
-            var fatTask = runTask.ContinueWith(result =>
+            var drawTask = runTask.ContinueWith(result =>
              {
                  Title = StringResources.GetChDrawdown();
                  // Cancellation can also arrive after the calculation finished but before this UI
@@ -148,7 +148,7 @@ namespace PriraTor.DockSuite.Charts.Controls
             // The returned task completes once both continuations have run or been cancelled,
             // so after the UI work, without blocking the UI thread. If runTask is cancelled, the
             // second continuation ends the progress.
-            return Task.Factory.ContinueWhenAll(new[] { fatTask, faultTask }, tasks => { });
+            return Task.Factory.ContinueWhenAll(new[] { drawTask, faultTask }, tasks => { });
         }
 
         protected override void ReloadSpecificSettings (string propertyName = "")

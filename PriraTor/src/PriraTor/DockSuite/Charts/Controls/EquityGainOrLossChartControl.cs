@@ -49,7 +49,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
             }, AppState.CancellationToken);
 
-            var fatTask = runTask.ContinueWith(result =>
+            var drawTask = runTask.ContinueWith(result =>
             {
                 // This covers cancellation after the calculation completed but before the UI
                 // continuation ran. The previous chart is kept.
@@ -100,7 +100,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 
             // The returned task completes once whichever continuation matches runTask's outcome
             // has finished and the other has been cancelled.
-            return Task.Factory.ContinueWhenAll(new[] { fatTask, faultTask }, tasks => { });
+            return Task.Factory.ContinueWhenAll(new[] { drawTask, faultTask }, tasks => { });
         }
 
         protected override void ReloadSpecificSettings (string propertyName = "")

@@ -80,28 +80,28 @@ namespace PriraTor.DockSuite.Charts.Controls
                 _Chart.Series.Clear();
                 _Chart.Series.Add(series);
 
-                var wind = (XYDiagram)_Chart.Diagram;
+                var diagram = (XYDiagram)_Chart.Diagram;
                 // Without an XY diagram the series is still shown, but axis titles, ranges and
                 // zooming are left as they were.
-                if (wind == null) return;
+                if (diagram == null) return;
 
-                wind.AxisX.Title.Text = StringResources.GetChDate();
-                wind.AxisX.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
-                wind.AxisX.VisualRange.Auto = true;
+                diagram.AxisX.Title.Text = StringResources.GetChDate();
+                diagram.AxisX.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
+                diagram.AxisX.VisualRange.Auto = true;
 
-                wind.AxisY.Title.Text = StringResources.GetChNumberOfPositions();
-                wind.AxisY.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
-                wind.AxisY.VisualRange.Auto = true;
-                wind.AxisY.WholeRange.Auto = true;
+                diagram.AxisY.Title.Text = StringResources.GetChNumberOfPositions();
+                diagram.AxisY.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
+                diagram.AxisY.VisualRange.Auto = true;
+                diagram.AxisY.WholeRange.Auto = true;
                 // Counts are not forced to start at zero, so the axis can zoom in on the range of
                 // values actually present.
-                wind.AxisY.WholeRange.AlwaysShowZeroLevel = false;
+                diagram.AxisY.WholeRange.AlwaysShowZeroLevel = false;
 
-                wind.EnableAxisXZooming = true;
-                wind.EnableAxisXScrolling = true;
+                diagram.EnableAxisXZooming = true;
+                diagram.EnableAxisXScrolling = true;
 
-                wind.EnableAxisYZooming = true;
-                wind.EnableAxisYScrolling = true;
+                diagram.EnableAxisYZooming = true;
+                diagram.EnableAxisYScrolling = true;
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, _UIScheduler);
 
             var handlerTask = runTask.ContinueWith(result => UiFeedbackHost.ShowExceptionReport(result.Exception),

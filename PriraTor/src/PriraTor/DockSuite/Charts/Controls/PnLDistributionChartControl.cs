@@ -72,25 +72,25 @@ namespace PriraTor.DockSuite.Charts.Controls
 
                     _Chart.Series.Add(series);
 
-                    var wind = (XYDiagram)_Chart.Diagram;
-                    if (wind == null) return;
+                    var diagram = (XYDiagram)_Chart.Diagram;
+                    if (diagram == null) return;
 
-                    wind.AxisX.Title.Text = _SpecificSettings.UseNetPnL ? StringResources.GetChNetProfitDistribution() : StringResources.GetChProfitDistribution();
-                    wind.AxisX.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
-                    wind.AxisX.VisualRange.Auto = true;
+                    diagram.AxisX.Title.Text = _SpecificSettings.UseNetPnL ? StringResources.GetChNetProfitDistribution() : StringResources.GetChProfitDistribution();
+                    diagram.AxisX.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
+                    diagram.AxisX.VisualRange.Auto = true;
 
-                    wind.AxisY.Title.Text = StringResources.GetChNumber();
-                    wind.AxisY.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
-                    wind.AxisY.VisualRange.Auto = true;
-                    wind.AxisY.WholeRange.Auto = true;
+                    diagram.AxisY.Title.Text = StringResources.GetChNumber();
+                    diagram.AxisY.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
+                    diagram.AxisY.VisualRange.Auto = true;
+                    diagram.AxisY.WholeRange.Auto = true;
                     // Counts start at zero so bar heights can be compared.
-                    wind.AxisY.WholeRange.AlwaysShowZeroLevel = true;
+                    diagram.AxisY.WholeRange.AlwaysShowZeroLevel = true;
 
-                    wind.EnableAxisXZooming = true;
-                    wind.EnableAxisXScrolling = true;
+                    diagram.EnableAxisXZooming = true;
+                    diagram.EnableAxisXScrolling = true;
 
-                    wind.EnableAxisYZooming = true;
-                    wind.EnableAxisYScrolling = true;
+                    diagram.EnableAxisYZooming = true;
+                    diagram.EnableAxisYScrolling = true;
 
                     // Applied after the series exists so the common settings reach it.
                     ReloadCommonSettings();

@@ -61,26 +61,26 @@ namespace PriraTor.DockSuite.Charts.Controls
                     _Chart.Series.Clear();
                     _Chart.Series.Add(series);
 
-                    var wind = (XYDiagram)_Chart.Diagram;
-                    if (wind == null) return;
+                    var diagram = (XYDiagram)_Chart.Diagram;
+                    if (diagram == null) return;
 
-                    wind.AxisX.Title.Text = StringResources.GetChDate();
-                    wind.AxisX.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
-                    wind.AxisX.VisualRange.Auto = true;
+                    diagram.AxisX.Title.Text = StringResources.GetChDate();
+                    diagram.AxisX.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
+                    diagram.AxisX.VisualRange.Auto = true;
 
-                    wind.AxisY.Title.Text = StringResources.GetChProfit();
-                    wind.AxisY.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
-                    wind.AxisY.VisualRange.Auto = true;
-                    wind.AxisY.WholeRange.Auto = true;
+                    diagram.AxisY.Title.Text = StringResources.GetChProfit();
+                    diagram.AxisY.Title.Visibility = DevExpress.Utils.DefaultBoolean.True;
+                    diagram.AxisY.VisualRange.Auto = true;
+                    diagram.AxisY.WholeRange.Auto = true;
                     // Zero stays in view so profits and losses can be read against the break-even
                     // line.
-                    wind.AxisY.WholeRange.AlwaysShowZeroLevel = true;
+                    diagram.AxisY.WholeRange.AlwaysShowZeroLevel = true;
 
-                    wind.EnableAxisXZooming = true;
-                    wind.EnableAxisXScrolling = true;
+                    diagram.EnableAxisXZooming = true;
+                    diagram.EnableAxisXScrolling = true;
 
-                    wind.EnableAxisYZooming = true;
-                    wind.EnableAxisYScrolling = true;
+                    diagram.EnableAxisYZooming = true;
+                    diagram.EnableAxisYScrolling = true;
 
                     // Applied after the series is added so the common settings reach the new
                     // series.

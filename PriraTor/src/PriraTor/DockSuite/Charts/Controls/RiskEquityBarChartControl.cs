@@ -97,15 +97,15 @@ namespace PriraTor.DockSuite.Charts.Controls
                         // before are lost unless raised again.
                         _Chart.Series.Clear();
 
-                        var m_struct = _dataProvider.TotalEquityPortfolio;
+                        var portfolios = _dataProvider.TotalEquityPortfolio;
 
-                        foreach (var key in m_struct.Keys)
+                        foreach (var key in portfolios.Keys)
                         {
                             // One bar series per portfolio, named after the key so legend sync can
                             // find it by name.
                             var barSeries = new Series(key.Name, ViewType.Bar);
 
-                            foreach (MeasurementUnitSimple point in m_struct[key].TimeSeries)
+                            foreach (MeasurementUnitSimple point in portfolios[key].TimeSeries)
                             {
                                 var dp = new SeriesPoint(point.Date, point.Return);
                                 barSeries.Points.Add(dp);
