@@ -517,11 +517,9 @@ namespace PriraTor.DockSuite
             // must not be touched from this background task.
             System.Threading.Tasks.Task.Factory.StartNew(() =>
                                                      {
-                                                         InstrumentExt instr = null;
                                                          var instrList = new List<InstrumentExt>();
-                                                         foreach (var inst in instruments)
+                                                         foreach (var instr in instruments)
                                                          {
-                                                             instr = inst;
                                                              // Downloading marks the instrument for history
                                                              // updates and saves that flag, so the choice is
                                                              // persisted even if the download fails.
