@@ -984,8 +984,6 @@ namespace PriraTor.DockSuite
                 if (_LastFilterSettings == null)
                     return null;
 
-                var num = _LastFilterSettings.PortfolioSettings.Include.GetItems().Count;
-
                 foreach (Int64 id in _LastFilterSettings.PortfolioSettings.Include.GetItems())
                 {
                     var account_ = _AccountDatabaseService.Load(id);
