@@ -986,10 +986,10 @@ namespace PriraTor.DockSuite
 
                 foreach (Int64 id in _LastFilterSettings.PortfolioSettings.Include.GetItems())
                 {
-                    var account_ = _AccountDatabaseService.Load(id);
+                    var account = _AccountDatabaseService.Load(id);
 
-                    if (account_.Virtual)
-                        return account_;
+                    if (account.Virtual)
+                        return account;
                 }
 
                 return null;
