@@ -1,4 +1,4 @@
-// The five handlers that MainForm.Designer.cs wires, as source: the state machines of MainForm.4.cs (manage accounts, split, update check) and the handlers of MainForm.5.cs.
+// The five handlers that MainForm.Designer.cs wires, as source: the state machines of MainForm.BackgroundWork.cs (manage accounts, split, update check) and the handlers of MainForm.OptionsAndEquity.cs.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
