@@ -11,7 +11,7 @@ using PriraTor.Framework.ModelExtension;
 
 internal sealed partial class MainForm : XtraForm
 {
-    private async void RunAsyncActionOne(object sender, ItemClickEventArgs e)
+    private async void OnManageAccountsClick(object sender, ItemClickEventArgs e)
     {
         using (ManageAccountsForm dialog = AppState.Resolve<ManageAccountsForm>())
         {
@@ -45,7 +45,7 @@ internal sealed partial class MainForm : XtraForm
         }
     }
 
-    private async void RunAsyncActionTwo(object sender, ItemClickEventArgs e)
+    private async void OnSplitPriceClick(object sender, ItemClickEventArgs e)
     {
         SplitWorker worker = new SplitWorker { Owner = this, Dialog = AppState.Resolve<SplitPriceForm>() };
         using (worker.Dialog)
@@ -59,12 +59,12 @@ internal sealed partial class MainForm : XtraForm
         }
     }
 
-    private void OnAsyncCommandClick(object sender, ItemClickEventArgs e)
+    private void OnSettingsClick(object sender, ItemClickEventArgs e)
     {
         HandleOptionsClick(sender, e);
     }
 
-    private void OnAsyncDialogClick(object sender, ItemClickEventArgs e)
+    private void OnGenerateTotalEquityClick(object sender, ItemClickEventArgs e)
     {
         HandleAccountItemClick(sender, e);
     }

@@ -509,7 +509,7 @@ internal sealed partial class MainForm : XtraForm
 
         public Action CachedDelegate;
 
-        internal void Generate2()
+        internal void GenerateTotalEquity()
         {
             try
             {

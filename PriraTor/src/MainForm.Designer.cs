@@ -457,7 +457,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.pluginSelectItem.Id = 83;
         this.pluginSelectItem.ImageOptions.ImageIndex = 23;
         this.pluginSelectItem.Name = "barButtonItem2";
-        this.pluginSelectItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.RunAsyncActionOne);
+        this.pluginSelectItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnManageAccountsClick);
         // 
         // barSubItemTrading
         // 
@@ -612,7 +612,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.tagItem.Id = 32;
         this.tagItem.ImageOptions.ImageIndex = 9;
         this.tagItem.Name = "barButtonItemSplitInstruments";
-        this.tagItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.RunAsyncActionTwo);
+        this.tagItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSplitPriceClick);
         // 
         // barButtonItemSplitEvents
         // 
@@ -803,7 +803,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.instrumentItem.Id = 22;
         this.instrumentItem.ImageOptions.ImageIndex = 6;
         this.instrumentItem.Name = "barButtonItemOptions";
-        this.instrumentItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnAsyncCommandClick);
+        this.instrumentItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSettingsClick);
         // 
         // barButtonItemFilterManagement
         // 

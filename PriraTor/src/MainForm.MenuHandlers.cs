@@ -57,10 +57,10 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // module can be chosen at any time.
         CreateMenuButton(parentItem, StringResources.GetMmSelectImportModule(), true, true, delegate(object o, ItemClickEventArgs @event)
         {
-            AccountExt arg = (@event.Item as BarButtonItem)?.Tag as AccountExt;
-            if (arg != null)
+            AccountExt taggedAccount = (@event.Item as BarButtonItem)?.Tag as AccountExt;
+            if (taggedAccount != null)
             {
-                ImportAccountData(arg);
+                ImportAccountData(taggedAccount);
             }
         }, account);
     }
@@ -166,24 +166,24 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
     private void RebuildRecentFilesMenu(object sender, EventArgs e)
     {
         chartMenu.ItemLinks.Clear();
-        int num = 1;
+        int entryNumber = 1;
         if (Settings.Default.RecentList != null)
         {
             // Distinct keeps the first occurrence and Reverse puts the last distinct entry first;
             // the currently open database and empty entries are skipped.
-            foreach (string text in Settings.Default.RecentList.Cast<string>().Distinct<string>()
+            foreach (string filePath in Settings.Default.RecentList.Cast<string>().Distinct<string>()
                 .Reverse<string>())
             {
-                if (DatabaseService.FileName != text && text != null && text != "")
+                if (DatabaseService.FileName != filePath && filePath != null && filePath != "")
                 {
                     // The "&" before the running number makes it the menu mnemonic, so the first
                     // entry reads "&1 name" and is reachable with Alt+1.
                     var barButtonItem = new BarButtonItem(barManager,
-                        string.Format("&{0} {1}", num, new FileInfo(text).Name));
+                        string.Format("&{0} {1}", entryNumber, new FileInfo(filePath).Name));
                     barButtonItem.ItemClick += OnRecentFileClick;
-                    barButtonItem.Tag = text;
+                    barButtonItem.Tag = filePath;
                     chartMenu.AddItem(barButtonItem);
-                    num++;
+                    entryNumber++;
                 }
             }
         }
@@ -202,7 +202,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             toolsMenu.RemoveLink(barButtonItemLink);
         }
 
-        bool flag = true;
+        bool isFirstPanel = true;
         foreach (PriraTorBaseDockPanel dockPanel in AppState.DockingService.GetRegisteredPanels())
         {
             var barButtonItem = new BarButtonItem();
@@ -213,12 +213,12 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
 
             // Only the first panel entry starts a group, which draws a separator between the kept
             // item and the panel list.
-            if (flag)
+            if (isFirstPanel)
             {
                 barItemLink.BeginGroup = true;
             }
 
-            flag = false;
+            isFirstPanel = false;
         }
     }
 
@@ -312,9 +312,9 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // In read-only mode every registered menu entry and the two extra items are disabled.
         bool enabled = !licenseService.ReadOnlyMode;
 
-        foreach (MenuEntry s in menuItemEntries)
+        foreach (MenuEntry entry in menuItemEntries)
         {
-            s.GetItem().Enabled = enabled;
+            entry.GetItem().Enabled = enabled;
         }
 
         cleanupItem.Enabled = enabled;

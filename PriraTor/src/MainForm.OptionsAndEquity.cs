@@ -78,7 +78,7 @@ internal sealed partial class MainForm : XtraForm
         // Items whose Tag is not an AccountExt are ignored.
         if (context.Account != null)
         {
-            await Task.Factory.StartNew(new Action(context.Generate2));
+            await Task.Factory.StartNew(new Action(context.GenerateTotalEquity));
             // The item is re-enabled after the background work returns to the UI context.
             context.ClickArgs.Item.Enabled = true;
             AppState.SelectionServiceRX.Reset();

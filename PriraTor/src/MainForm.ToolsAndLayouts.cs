@@ -24,51 +24,51 @@ internal sealed partial class MainForm : XtraForm
 		this.ClearSubMenuItems();
 		if (this.DatabaseService.IsDatabaseOpen)
 		{
-			AccountExt[] array = this.accountDatabase.GetAll();
+			AccountExt[] accounts = this.accountDatabase.GetAll();
 			// With exactly one account, the equity command is a single button tagged with that
 			// account; otherwise a submenu holds one button per account. With no accounts the
 			// submenu is still added, empty.
-			if (array.Length == 1)
+			if (accounts.Length == 1)
 			{
 				BarButtonItem barButtonItem = new BarButtonItem(this.barManager, StringResources.GetMfGenerateTotalEquity());
 				this.barManager.Items.Add(barButtonItem);
 				barButtonItem.ImageIndex = 43;
 				BarItemLink barItemLink = this.accountsMenu2.ItemLinks.Add(barButtonItem);
 				barItemLink.BeginGroup = true;
-				barButtonItem.Tag = array[0];
-				barButtonItem.ItemClick += this.OnAsyncDialogClick;
-				barButtonItem.Enabled = AppState.CanAutoGenerateEquity(array[0]);
+				barButtonItem.Tag = accounts[0];
+				barButtonItem.ItemClick += this.OnGenerateTotalEquityClick;
+				barButtonItem.Enabled = AppState.CanAutoGenerateEquity(accounts[0]);
 				MenuEntry menuEntry = new MenuEntry();
 				menuEntry.SetItem(barButtonItem);
 				menuEntry.SetLink(barItemLink);
-				menuEntry.SetClickHandler(this.OnAsyncDialogClick);
+				menuEntry.SetClickHandler(this.OnGenerateTotalEquityClick);
 				this.menuEntries.Add(menuEntry);
 				return;
 			}
 			BarSubItem barSubItem = new BarSubItem(this.barManager, StringResources.GetMfGenerateTotalEquity());
 			barSubItem.ImageIndex = 43;
 			this.barManager.Items.Add(barSubItem);
-			BarItemLink barItemLink2 = this.accountsMenu2.ItemLinks.Add(barSubItem);
-			barItemLink2.BeginGroup = true;
+			BarItemLink subMenuLink = this.accountsMenu2.ItemLinks.Add(barSubItem);
+			subMenuLink.BeginGroup = true;
 			MenuEntry subMenuEntry = new MenuEntry();
 			subMenuEntry.SetItem(barSubItem);
-			subMenuEntry.SetLink(barItemLink2);
+			subMenuEntry.SetLink(subMenuLink);
 			// The submenu header has no click handler of its own; only its per-account children
 			// react.
 			subMenuEntry.SetClickHandler(null);
 			this.menuEntries.Add(subMenuEntry);
-			foreach (AccountExt accountExt in array)
+			foreach (AccountExt accountExt in accounts)
 			{
-				BarButtonItem barButtonItem2 = new BarButtonItem(this.barManager, accountExt.Name);
-				this.barManager.Items.Add(barButtonItem2);
-				BarItemLink barItemLink3 = barSubItem.ItemLinks.Add(barButtonItem2);
-				barButtonItem2.Tag = accountExt;
-				barButtonItem2.Enabled = AppState.CanAutoGenerateEquity(accountExt);
-				barButtonItem2.ItemClick += this.OnAsyncDialogClick;
+				BarButtonItem accountItem = new BarButtonItem(this.barManager, accountExt.Name);
+				this.barManager.Items.Add(accountItem);
+				BarItemLink accountLink = barSubItem.ItemLinks.Add(accountItem);
+				accountItem.Tag = accountExt;
+				accountItem.Enabled = AppState.CanAutoGenerateEquity(accountExt);
+				accountItem.ItemClick += this.OnGenerateTotalEquityClick;
 				MenuEntry accountEntry = new MenuEntry();
-				accountEntry.SetItem(barButtonItem2);
-				accountEntry.SetLink(barItemLink3);
-				accountEntry.SetClickHandler(this.OnAsyncDialogClick);
+				accountEntry.SetItem(accountItem);
+				accountEntry.SetLink(accountLink);
+				accountEntry.SetClickHandler(this.OnGenerateTotalEquityClick);
 				this.menuEntries.Add(accountEntry);
 			}
 		}
@@ -183,16 +183,16 @@ internal sealed partial class MainForm : XtraForm
 		{
 			if (tagImportDialog.ShowDialog() == DialogResult.OK)
 			{
-				foreach (string text in tagImportDialog.GetSelectedTags())
+				foreach (string tagName in tagImportDialog.GetSelectedTags())
 				{
 					// The tag is ensured for every selected tag, whether or not a filter follows.
-					this.tagDatabase.Ensure(text);
+					this.tagDatabase.Ensure(tagName);
 					// A tag filter is created only when auto-generation is on and no tag filter
 					// without a field already has this exact value, so importing a tag twice makes
 					// one filter.
 					if (this.SettingsService.GeneralSettings.AutoGenerateFiltersFromTags)
 					{
-						FilterSettings.CreateTagFilter(text);
+						FilterSettings.CreateTagFilter(tagName);
 					}
 				}
 			}
@@ -236,15 +236,15 @@ internal sealed partial class MainForm : XtraForm
 		this.layoutsMenu.LinksPersistInfo.Clear();
 		this.layoutsMenu.ItemLinks.Clear();
 		this.layoutBar.BeginUpdate();
-		foreach (string text in AppState.LayoutHandlingService.GetLayoutNames(true))
+		foreach (string layoutName in AppState.LayoutHandlingService.GetLayoutNames(true))
 		{
 			BarButtonItem barButtonItem = new BarButtonItem();
-			barButtonItem.Caption = text;
+			barButtonItem.Caption = layoutName;
 			// Each rebuild takes fresh ids from the running counter rather than reusing earlier
 			// ones.
 			barButtonItem.Id = this.nextItemId++;
-			barButtonItem.Name = text;
-			barButtonItem.Tag = text;
+			barButtonItem.Name = layoutName;
+			barButtonItem.Tag = layoutName;
 			barButtonItem.ItemClick += this.OnLayoutItemClick;
 			this.layoutsMenu.LinksPersistInfo.Add(new LinkPersistInfo(barButtonItem));
 			this.layoutsMenu.ItemLinks.Add(barButtonItem);

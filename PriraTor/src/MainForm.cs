@@ -474,12 +474,12 @@ internal sealed partial class MainForm : XtraForm
       DelegateCache.PluginIdSelector = selector;
     }
 
-    string text = System.Linq.Enumerable.FirstOrDefault<string>( System.Linq.Enumerable.Select<PriraTor.ServiceModel.HistoricalDataPluginView, string>( source, selector ) );
+    string historicalPluginId = System.Linq.Enumerable.FirstOrDefault<string>( System.Linq.Enumerable.Select<PriraTor.ServiceModel.HistoricalDataPluginView, string>( source, selector ) );
 
     // If no import plugin has a matching ID, the current historical plugin is left unchanged.
-    if( text != null )
+    if( historicalPluginId != null )
     {
-      this.quoteFeed.SetHistoricalPlugin( text );
+      this.quoteFeed.SetHistoricalPlugin( historicalPluginId );
     }
   }
 
@@ -609,31 +609,31 @@ internal sealed partial class MainForm : XtraForm
 
   private void RebuildImportMenu( object sender, System.EventArgs e )
   {
-    AccountExt[] array;
+    AccountExt[] accounts;
 
     // Import entries are enabled only when the license is not read-only and no import is running.
-    bool flag;
-    flag = ( !licenseService.ReadOnlyMode && !importService.ImportRunning );
+    bool importEnabled;
+    importEnabled = ( !licenseService.ReadOnlyMode && !importService.ImportRunning );
 
     // Without an open database, the menu is left exactly as it was.
     if( DatabaseService.IsDatabaseOpen )
     {
       ClearMenuButtons();
       // Virtual accounts and accounts marked ExcludeImport are left out.
-      array = System.Linq.Enumerable.ToArray<AccountExt>( System.Linq.Enumerable.Where<AccountExt>( System.Linq.Enumerable.Where<AccountExt>( this.accountDatabase.GetAll(), DelegateCache.AccountPredicate ?? ( DelegateCache.AccountPredicate = new System.Func<AccountExt, bool>( DelegateCache.Instance.IsNotVirtual ) ) ), new System.Func<AccountExt, bool>( delegate( AccountExt t )
+      accounts = System.Linq.Enumerable.ToArray<AccountExt>( System.Linq.Enumerable.Where<AccountExt>( System.Linq.Enumerable.Where<AccountExt>( this.accountDatabase.GetAll(), DelegateCache.AccountPredicate ?? ( DelegateCache.AccountPredicate = new System.Func<AccountExt, bool>( DelegateCache.Instance.IsNotVirtual ) ) ), new System.Func<AccountExt, bool>( delegate( AccountExt t )
       {
         return !t.ExcludeImport;
       } ) ) );
 
       // A single account puts its entries straight into the menu; with zero accounts no entries
       // are added, and only the Import State entry remains.
-      if( array.Length == 1 )
+      if( accounts.Length == 1 )
       {
-        BuildImportMenu( array[ 0 ], this.exportMenu, flag );
+        BuildImportMenu( accounts[ 0 ], this.exportMenu, importEnabled );
       }
       else
       {
-        foreach( AccountExt profile in array )
+        foreach( AccountExt profile in accounts )
         {
           // The per-account sub-menus are recorded in menuItemEntries, so ClearMenuButtons
           // unlinks them through exportMenu and removes them from the manager.
@@ -648,7 +648,7 @@ internal sealed partial class MainForm : XtraForm
 
           exportMenu.ItemLinks.Add( barSubItem );
 
-          BuildImportMenu( profile, barSubItem, flag );
+          BuildImportMenu( profile, barSubItem, importEnabled );
         }
       }
 
