@@ -522,8 +522,7 @@ internal static partial class AppState
 
     public static DialogResult ShowFormDialog( Form form )
     {
-        DialogResult result = InvokeOnUi( () => form.ShowDialog( MainForm ) );
-        return result;
+        return InvokeOnUi( () => form.ShowDialog( MainForm ) );
     }
 
     public static void ShowInstrumentList( InstrumentExt instrument )

@@ -31,7 +31,6 @@ public sealed class BusyIndicator : IDisposable
 
     public static IDisposable ShowWaitCursor()
     {
-        var result = new BusyIndicator(AppState.MainForm);
-        return result;
+        return new BusyIndicator(AppState.MainForm);
     }
 }

@@ -58,10 +58,9 @@ public sealed class CurrencyFlagComboBox : ImageComboBoxEdit
 			dictionary[((List<DevExpress.Utils.ImageInfo>)this.smallFlagImages.Images.InnerImages)[i].Name] = i;
 		}
 		CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
-		CultureInfo[] array = cultures;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < cultures.Length; i++)
 		{
-			CultureInfo cultureInfo = array[i];
+			CultureInfo cultureInfo = cultures[i];
 			// Cultures whose RegionInfo cannot be built are skipped silently, so one bad culture
 			// does not empty the list.
 			try

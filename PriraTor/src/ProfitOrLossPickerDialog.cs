@@ -165,8 +165,7 @@ internal sealed class ProfitOrLossPickerDialog : XtraForm
 
         public ProfitOrLoss GetValue()
         {
-            ProfitOrLoss result = this.profitOrLoss;
-            return result;
+            return this.profitOrLoss;
         }
 
         private void SetValue(ProfitOrLoss value)
@@ -176,8 +175,7 @@ internal sealed class ProfitOrLossPickerDialog : XtraForm
 
         public override string ToString()
         {
-            string result = EnumDisplay.ToDisplayString(this.GetValue());
-            return result;
+            return EnumDisplay.ToDisplayString(this.GetValue());
         }
     }
 }

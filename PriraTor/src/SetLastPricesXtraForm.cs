@@ -234,12 +234,11 @@ public sealed class SetLastPricesXtraForm : XtraForm
 				IDbPriceHistory lastPrice = this.priceHistoryDatabaseService.GetLastPrice(this.instrument.ID);
 				lastClose = lastPrice.Close;
 			}
-			decimal? num = lastClose;
 			// With no price history, Price and DefaultPrice both stay zero, so a row is saved only
 			// if its date or price is edited.
-			if (num.HasValue)
+			if (lastClose.HasValue)
 			{
-				Price = num.Value;
+				Price = lastClose.Value;
 				DefaultPrice = Price;
 			}
 			// The return value is discarded.
@@ -340,8 +339,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 
 	private void LoadRows()
 	{
-		InstrumentExt[] array = instruments;
-		foreach (InstrumentExt instrument in array)
+		foreach (InstrumentExt instrument in instruments)
 		{
 			rows.Add(new SetLastPricesView(instrument, currencyRateSearchService, accountDatabaseService, currencyRateDatabaseService, priceHistoryDatabaseService, settingsService, currencyRateDownloader));
 		}
@@ -525,8 +523,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			{
 				continue;
 			}
-			AccountExt[] array = allNonVirtual;
-			foreach (AccountExt accountExt in array)
+			foreach (AccountExt accountExt in allNonVirtual)
 			{
 				currencyRateDatabaseService.Ensure(setLastPricesView.Date, setLastPricesView.Instrument.ISOCurrencySymbol, accountExt.ID, setLastPricesView.ExchangeRate);
 			}

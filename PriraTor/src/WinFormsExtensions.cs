@@ -43,10 +43,9 @@ internal static class WinFormsExtensions
 
 	public static IEnumerable<T> ConcatSequences<T>(IEnumerable<T>[] sources)
 	{
-		IEnumerable<T>[] array = sources;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < sources.Length; i++)
 		{
-			IEnumerable<T> enumerable = array[i];
+			IEnumerable<T> enumerable = sources[i];
 			foreach (T item in enumerable)
 			{
 				yield return item;
