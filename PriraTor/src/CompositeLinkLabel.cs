@@ -387,17 +387,17 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
         // ToString.
         if (obj.GetType() == typeof(InstrumentType))
         {
-            return EnumDisplay.ToDisplayString((System.Enum)(InstrumentType)obj);
+            return EnumDisplay.ToDisplayString((InstrumentType)obj);
         }
 
         if (obj.GetType() == typeof(ProfitOrLoss))
         {
-            return EnumDisplay.ToDisplayString((System.Enum)(ProfitOrLoss)obj);
+            return EnumDisplay.ToDisplayString((ProfitOrLoss)obj);
         }
 
         if (obj.GetType() == typeof(PositionDirection))
         {
-            return EnumDisplay.ToDisplayString((System.Enum)(PositionDirection)obj);
+            return EnumDisplay.ToDisplayString((PositionDirection)obj);
         }
 
         return obj.ToString();

@@ -156,7 +156,7 @@ internal sealed class FilterSettingsViewControl : XtraUserControl
     {
         ComponentResourceManager resources = new ComponentResourceManager(typeof(FilterSettingsViewControl));
         this.SuspendLayout();
-        resources.ApplyResources((object)this, "$this");
+        resources.ApplyResources(this, "$this");
         this.AutoScaleMode = AutoScaleMode.Font;
         this.BackColor = Color.Transparent;
         this.Name = "FilterSettingsViewControl";

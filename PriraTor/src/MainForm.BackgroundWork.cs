@@ -39,7 +39,7 @@ internal sealed partial class MainForm : XtraForm
         {
             // EndProgress is reached even if repartitioning throws; the exception then goes to the
             // report.
-            IFeedbackService feedback = (IFeedbackService)UiFeedbackHost.GetUiFeedbackService();
+            IFeedbackService feedback = UiFeedbackHost.GetUiFeedbackService();
             feedback.StartProgress();
             try
             {

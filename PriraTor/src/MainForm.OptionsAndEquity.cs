@@ -22,7 +22,7 @@ internal sealed partial class MainForm : XtraForm
         ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency3 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option;
         ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency4 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex;
         ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency5 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD;
-        CultureInfo formatCulture = ((LookAndFeelSettings)(object)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture;
+        CultureInfo formatCulture = ((LookAndFeelSettings)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture;
         float fontDelta = AppState.FontDelta;
         using (SettingsForm dialog = this.container.Resolve<SettingsForm>())
         {
@@ -30,7 +30,7 @@ internal sealed partial class MainForm : XtraForm
             this.SettingsService.Save();
             // Reference comparison: the culture is reset whenever the dialog leaves a different
             // CultureInfo instance, even one with the same name.
-            if ((object)((LookAndFeelSettings)(object)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture != (object)formatCulture)
+            if ((object)((LookAndFeelSettings)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture != (object)formatCulture)
             {
                 AppState.ResetCulture();
             }

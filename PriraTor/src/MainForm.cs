@@ -538,7 +538,7 @@ internal sealed partial class MainForm : XtraForm
   {
     // Log messages never raise the level, and the level only goes up, so the indicator keeps the
     // most severe message seen. Its icon index is offset from 46 by the level's numeric value.
-    if( level != MessageType.Log && ( int ) level > ( int ) highestMessageLevel )
+    if( level != MessageType.Log && level > highestMessageLevel )
     {
       highestMessageLevel = level;
 

@@ -87,7 +87,7 @@ public sealed partial class SplashScreen : DevExpress.XtraSplashScreen.SplashScr
         resources.ApplyResources(labelControl3, "labelControl3");
         this.labelControl3.BorderStyle = BorderStyles.NoBorder;
         this.labelControl3.Name = "labelControl3";
-        resources.ApplyResources((object)this, "$this");
+        resources.ApplyResources(this, "$this");
         this.AutoScaleMode = AutoScaleMode.Font;
         this.Controls.Add((Control)this.labelControl3);
         this.Controls.Add((Control)this.pictureEdit2);
