@@ -311,7 +311,7 @@ internal static class UiFeedbackHost
         /// </summary>
         public AccountIDResult RequestAccountIDDiff(string broker, string accountId)
         {
-            AccountIDResult res = (AccountIDResult)1; // default return old account id
+            AccountIDResult res = AccountIDResult.OriginalAccount; // default return old account id
             // we need to prompt the user for an account - do it on the main UI
             AppState.InvokeOnUi(() =>
             {
