@@ -52,10 +52,10 @@ public sealed class CurrencyFlagComboBox : ImageComboBoxEdit
 	{
 		// Maps each image key name to its index in the small collection. Items store only this
 		// index, so both collections must keep the same order.
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
+		Dictionary<string, int> imageIndexes = new Dictionary<string, int>();
 		for (int i = 0; i < ((List<DevExpress.Utils.ImageInfo>)this.smallFlagImages.Images.InnerImages).Count; i++)
 		{
-			dictionary[((List<DevExpress.Utils.ImageInfo>)this.smallFlagImages.Images.InnerImages)[i].Name] = i;
+			imageIndexes[((List<DevExpress.Utils.ImageInfo>)this.smallFlagImages.Images.InnerImages)[i].Name] = i;
 		}
 		CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
 		for (int i = 0; i < cultures.Length; i++)
@@ -100,31 +100,31 @@ public sealed class CurrencyFlagComboBox : ImageComboBoxEdit
 			{
 			}
 		}
-		string[] array2 = CurrencyFlagComboBox.PreferredCurrencies;
-		for (int i = 0; i < array2.Length; i++)
+		string[] preferredCurrencies = CurrencyFlagComboBox.PreferredCurrencies;
+		for (int i = 0; i < preferredCurrencies.Length; i++)
 		{
-			string text = array2[i];
-			if (this.currencies.ContainsKey(text))
+			string currencyCode = preferredCurrencies[i];
+			if (this.currencies.ContainsKey(currencyCode))
 			{
 				try
 				{
-					base.Properties.Items.Add(CreateItem(text, this.currencies[text], dictionary));
+					base.Properties.Items.Add(CreateItem(currencyCode, this.currencies[currencyCode], imageIndexes));
 				}
 				catch
 				{
 				}
 				// Removing the currency here keeps the second loop from adding it again. A
 				// preferred code the system does not know is simply absent.
-				this.currencies.Remove(text);
+				this.currencies.Remove(currencyCode);
 			}
 		}
 		// The remaining currencies follow the preferred ones in dictionary enumeration order,
 		// which is not sorted.
-		foreach (string text2 in this.currencies.Keys)
+		foreach (string currencyCode in this.currencies.Keys)
 		{
 			try
 			{
-				base.Properties.Items.Add(CreateItem(text2, this.currencies[text2], dictionary));
+				base.Properties.Items.Add(CreateItem(currencyCode, this.currencies[currencyCode], imageIndexes));
 			}
 			catch
 			{

@@ -199,8 +199,8 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 		{
 			if (this.instrumentContext.instrument.OptType == OptionType.Call && this.priceHistory.Close != null)
 			{
-				decimal? num = this.priceHistory.Close - this.instrumentContext.instrument.Strike;
-				this.instrumentContext.optionHolder.expiredOption.ClosePrice = ((num.GetValueOrDefault() < 0m && num != null) ? 0m : num.Value);
+				decimal? intrinsicValue = this.priceHistory.Close - this.instrumentContext.instrument.Strike;
+				this.instrumentContext.optionHolder.expiredOption.ClosePrice = ((intrinsicValue.GetValueOrDefault() < 0m && intrinsicValue != null) ? 0m : intrinsicValue.Value);
 			}
 		}
 

@@ -292,10 +292,10 @@ public sealed class PositionGridController
 			var item = this._gridViewPosition.GetRow(i);
 			if (item != null)
 			{
-				var item2 = item as IPositionView;
-				if (item2 != null)
+				var positionView = item as IPositionView;
+				if (positionView != null)
 				{
-					list.Add(item2.GetPosition());
+					list.Add(positionView.GetPosition());
 				}
 			}
 		}
@@ -652,10 +652,10 @@ public sealed class PositionGridController
         {
             foreach (var i in selectedRowHandles)
             {
-                var item2 = this._gridViewPosition.GetRow(i) as IPositionView;
-                if (item2 != null)
+                var positionView = this._gridViewPosition.GetRow(i) as IPositionView;
+                if (positionView != null)
                 {
-                    allPositions.Add(item2.GetPosition());
+                    allPositions.Add(positionView.GetPosition());
                 }
             }
 

@@ -344,7 +344,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
         AppState.InvokeOnUi(() => updateChartTargetAndStopTrigger());
     }
 
-    private void updateChartTargetAndStopTrigger2(Task obj)
+    private void updateChartTargetAndStopTrigger2(Task task)
     {
         updateChartTargetAndStopTrigger();
     }
@@ -354,12 +354,12 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
         _quoteFeedService.StartDownload(new[] { _positionSizer.Instrument }, false, false);
     }
 
-    private void loadLastPrice(Task obj)
+    private void loadLastPrice(Task task)
     {
-        if (obj.IsFaulted)
+        if (task.IsFaulted)
         {
             simpleButtonUpdate.Enabled = true;
-            DevExpress.XtraEditors.XtraMessageBox.Show(obj.Exception.GetBaseException().Message);
+            DevExpress.XtraEditors.XtraMessageBox.Show(task.Exception.GetBaseException().Message);
             return;
         }
         _positionSizer.LoadLastPrice();

@@ -108,10 +108,10 @@ internal static class WinFormsExtensions
 		foreach (T t in source)
 		{
 			TKey key = keySelector.Invoke(t);
-			T obj;
-			if (keyedOriginal.TryGetValue(key, out obj))
+			T original;
+			if (keyedOriginal.TryGetValue(key, out original))
 			{
-				update.Invoke(obj, t);
+				update.Invoke(original, t);
 				keyedOriginal.Remove(key);
 			}
 			else

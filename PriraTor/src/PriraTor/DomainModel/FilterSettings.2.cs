@@ -620,12 +620,12 @@ namespace PriraTor.DomainModel
 
             var caption = name;
 
-            int num = 1;
+            int suffix = 1;
             IFilter filter = m_filterDbService.GetByName(caption);
             while (filter != null)
             {
-                caption = name + "_" + num.ToString();
-                num++;
+                caption = name + "_" + suffix.ToString();
+                suffix++;
                 filter = m_filterDbService.GetByName(caption);
             }
 
