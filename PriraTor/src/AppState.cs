@@ -32,7 +32,7 @@ using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.Utils;
 using PriraTor.ServiceModel;
 using PriraTor.Utils;
-using Skins = AppState.dn;
+using Skins = AppState.SkinStyle;
 
 internal static partial class AppState
 {
@@ -105,7 +105,7 @@ internal static partial class AppState
 
     #region *** Skin handling ***
 
-    public enum dn
+    public enum SkinStyle
     {
         DevExpressStyle, DevExpressDarkStyle, Office2010Black, Office2010Blue, Office2010Silver, VisualStudio2013Dark, VisualStudio2013Light,
         VisualStudio2013Blue, McSkin, Office2013, MetropolisDark, Metropolis, Office2016Dark, Office2016Colorful, Office2016Black

@@ -211,7 +211,7 @@ internal sealed partial class MainForm : XtraForm
       }
       else
       {
-        lookAndFeel.LookAndFeel.SetSkinStyle( AppState.GetSkinName( ( AppState.dn ) PriraTor.Properties.Settings.Default.Skin ) );
+        lookAndFeel.LookAndFeel.SetSkinStyle( AppState.GetSkinName( ( AppState.SkinStyle ) PriraTor.Properties.Settings.Default.Skin ) );
       }
     }
     catch( System.Exception exception )
