@@ -19,81 +19,81 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.barManager = new DevExpress.XtraBars.BarManager(this.components);
         this.layoutBar = new DevExpress.XtraBars.Bar();
         this.fileMenu = new DevExpress.XtraBars.BarSubItem();
-        this.newAccountItem = new DevExpress.XtraBars.BarButtonItem();
-        this.editAccountItem = new DevExpress.XtraBars.BarButtonItem();
-        this.newPositionItem = new DevExpress.XtraBars.BarButtonItem();
-        this.checkItem = new DevExpress.XtraBars.BarButtonItem();
-        this.aboutItem2 = new DevExpress.XtraBars.BarButtonItem();
-        this.feedbackItem = new DevExpress.XtraBars.BarButtonItem();
-        this.closePositionItem = new DevExpress.XtraBars.BarButtonItem();
-        this.chartMenu = new DevExpress.XtraBars.BarSubItem();
-        this.logItem = new DevExpress.XtraBars.BarButtonItem();
-        this.donateItem = new DevExpress.XtraBars.BarButtonItem();
-        this.accountsMenu2 = new DevExpress.XtraBars.BarSubItem();
-        this.pluginSelectItem = new DevExpress.XtraBars.BarButtonItem();
-        this.editMenu = new DevExpress.XtraBars.BarSubItem();
-        this.modifyItem = new DevExpress.XtraBars.BarButtonItem();
+        this.newDatabaseItem = new DevExpress.XtraBars.BarButtonItem();
+        this.openDatabaseItem = new DevExpress.XtraBars.BarButtonItem();
+        this.closeDatabaseItem = new DevExpress.XtraBars.BarButtonItem();
+        this.backupDatabaseItem = new DevExpress.XtraBars.BarButtonItem();
+        this.mergeDatabasesItem = new DevExpress.XtraBars.BarButtonItem();
+        this.saveAsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.initialWizardItem = new DevExpress.XtraBars.BarButtonItem();
+        this.recentDatabasesMenu = new DevExpress.XtraBars.BarSubItem();
+        this.noRecentDatabaseItem = new DevExpress.XtraBars.BarButtonItem();
+        this.exitItem = new DevExpress.XtraBars.BarButtonItem();
+        this.accountMenu = new DevExpress.XtraBars.BarSubItem();
+        this.manageAccountsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.tradingMenu = new DevExpress.XtraBars.BarSubItem();
+        this.addNewTradeItem = new DevExpress.XtraBars.BarButtonItem();
         this.licenseInfoItem = new DevExpress.XtraBars.BarButtonItem();
-        this.exportMenu = new DevExpress.XtraBars.BarSubItem();
+        this.importMenu = new DevExpress.XtraBars.BarSubItem();
         this.pluginConfigItem = new DevExpress.XtraBars.BarButtonItem();
-        this.dataMenu = new DevExpress.XtraBars.BarSubItem();
-        this.cleanupItem = new DevExpress.XtraBars.BarButtonItem();
-        this.downloadIntradayItem = new DevExpress.XtraBars.BarButtonItem();
-        this.compactItem = new DevExpress.XtraBars.BarButtonItem();
-        this.chartMenu2 = new DevExpress.XtraBars.BarSubItem();
-        this.importItem = new DevExpress.XtraBars.BarButtonItem();
-        this.spanishItem = new DevExpress.XtraBars.BarButtonItem();
-        this.updateItem = new DevExpress.XtraBars.BarButtonItem();
-        this.changelogItem = new DevExpress.XtraBars.BarButtonItem();
-        this.traceItem = new DevExpress.XtraBars.BarButtonItem();
-        this.languageMenu = new DevExpress.XtraBars.BarSubItem();
-        this.tagItem = new DevExpress.XtraBars.BarButtonItem();
-        this.presetItem = new DevExpress.XtraBars.BarButtonItem();
-        this.germanItem = new DevExpress.XtraBars.BarButtonItem();
-        this.toolsMenu2 = new DevExpress.XtraBars.BarSubItem();
-        this.closeTabItem = new DevExpress.XtraBars.BarButtonItem();
-        this.resetLayoutItem = new DevExpress.XtraBars.BarButtonItem();
-        this.saveLayoutItem = new DevExpress.XtraBars.BarButtonItem();
-        this.closeAllTabsItem = new DevExpress.XtraBars.BarButtonItem();
-        this.layoutsMenu = new DevExpress.XtraBars.BarSubItem();
-        this.nextTabItem = new DevExpress.XtraBars.BarButtonItem();
-        this.accountsMenu = new DevExpress.XtraBars.BarSubItem();
-        this.instrumentItem = new DevExpress.XtraBars.BarButtonItem();
-        this.quoteFeedItem = new DevExpress.XtraBars.BarButtonItem();
-        this.loadLayoutItem = new DevExpress.XtraBars.BarButtonItem();
-        this.checkUpdatesItem = new DevExpress.XtraBars.BarButtonItem();
-        this.showAlertsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.quotesMenu = new DevExpress.XtraBars.BarSubItem();
+        this.importQuotesItem = new DevExpress.XtraBars.BarButtonItem();
+        this.importIntradayQuotesItem = new DevExpress.XtraBars.BarButtonItem();
+        this.selectQuotesImportModuleItem = new DevExpress.XtraBars.BarButtonItem();
+        this.tradingToolsMenu = new DevExpress.XtraBars.BarSubItem();
+        this.closeExpiredOptionsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.assignOptionsSpreadsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.maintainTagsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.importTagsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.customPositionAssignmentItem = new DevExpress.XtraBars.BarButtonItem();
+        this.splitMenu = new DevExpress.XtraBars.BarSubItem();
+        this.splitInstrumentsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.splitEventsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.mergeInstrumentsItem = new DevExpress.XtraBars.BarButtonItem();
         this.layoutMenu = new DevExpress.XtraBars.BarSubItem();
+        this.saveLayoutAsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.exportLayoutItem = new DevExpress.XtraBars.BarButtonItem();
+        this.resetPanelsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.manageLayoutsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.loadLayoutMenu = new DevExpress.XtraBars.BarSubItem();
+        this.nextTabItem = new DevExpress.XtraBars.BarButtonItem();
+        this.toolsMenu = new DevExpress.XtraBars.BarSubItem();
+        this.optionsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.filterManagementItem = new DevExpress.XtraBars.BarButtonItem();
+        this.checkDatabaseConsistencyItem = new DevExpress.XtraBars.BarButtonItem();
+        this.tradeDuplicatesItem = new DevExpress.XtraBars.BarButtonItem();
+        this.saveOldLayoutItem = new DevExpress.XtraBars.BarButtonItem();
+        this.languageMenu = new DevExpress.XtraBars.BarSubItem();
         this.englishCheckItem = new DevExpress.XtraBars.BarCheckItem();
         this.germanCheckItem = new DevExpress.XtraBars.BarCheckItem();
         this.hungarianCheckItem = new DevExpress.XtraBars.BarCheckItem();
         this.spanishCheckItem = new DevExpress.XtraBars.BarCheckItem();
         this.skinMenu = new DevExpress.XtraBars.BarSubItem();
         this.newDocumentItem = new DevExpress.XtraBars.BarButtonItem();
-        this.toolsMenu = new DevExpress.XtraBars.BarSubItem();
-        this.aboutItem = new DevExpress.XtraBars.BarButtonItem();
-        this.reportsMenu = new DevExpress.XtraBars.BarSubItem();
-        this.newTradeItem = new DevExpress.XtraBars.BarButtonItem();
-        this.editTradeItem = new DevExpress.XtraBars.BarButtonItem();
-        this.deleteTradeItem = new DevExpress.XtraBars.BarButtonItem();
-        this.supportMenu = new DevExpress.XtraBars.BarSubItem();
-        this.communityMenu = new DevExpress.XtraBars.BarSubItem();
-        this.forumItem = new DevExpress.XtraBars.BarButtonItem();
-        this.bugReportItem = new DevExpress.XtraBars.BarButtonItem();
+        this.windowMenu = new DevExpress.XtraBars.BarSubItem();
+        this.closeAllItem = new DevExpress.XtraBars.BarButtonItem();
+        this.helpMenu = new DevExpress.XtraBars.BarSubItem();
+        this.helpContentsItem = new DevExpress.XtraBars.BarButtonItem();
+        this.helpIndexItem = new DevExpress.XtraBars.BarButtonItem();
+        this.helpSearchItem = new DevExpress.XtraBars.BarButtonItem();
+        this.brokersMenu = new DevExpress.XtraBars.BarSubItem();
+        this.oandaMenu = new DevExpress.XtraBars.BarSubItem();
+        this.openOandaDemoAccountItem = new DevExpress.XtraBars.BarButtonItem();
+        this.openOandaLiveAccountItem = new DevExpress.XtraBars.BarButtonItem();
         this.refreshItem = new DevExpress.XtraBars.BarButtonItem();
-        this.exitItem = new DevExpress.XtraBars.BarButtonItem();
+        this.checkForUpdatesItem = new DevExpress.XtraBars.BarButtonItem();
         this.settingsItem = new DevExpress.XtraBars.BarButtonItem();
         this.backupItem = new DevExpress.XtraBars.BarButtonItem();
         this.trayExitItem = new DevExpress.XtraBars.BarButtonItem();
-        this.restoreItem = new DevExpress.XtraBars.BarButtonItem();
-        this.exportItem = new DevExpress.XtraBars.BarButtonItem();
+        this.goToSiteItem = new DevExpress.XtraBars.BarButtonItem();
+        this.yourFeedbackItem = new DevExpress.XtraBars.BarButtonItem();
         this.printItem = new DevExpress.XtraBars.BarButtonItem();
-        this.previewItem = new DevExpress.XtraBars.BarButtonItem();
+        this.aboutItem = new DevExpress.XtraBars.BarButtonItem();
         this.statusBar = new DevExpress.XtraBars.Bar();
         this.progressEditItem = new DevExpress.XtraBars.BarEditItem();
         this.marqueeRepository = new DevExpress.XtraEditors.Repository.RepositoryItemMarqueeProgressBar();
         this.statusItem = new DevExpress.XtraBars.BarStaticItem();
-        this.databaseStatusItem = new DevExpress.XtraBars.BarStaticItem();
+        this.tradesCountItem = new DevExpress.XtraBars.BarStaticItem();
         this.positionCountItem = new DevExpress.XtraBars.BarStaticItem();
         this.progressItem = new DevExpress.XtraBars.BarEditItem();
         this.progressBarRepository = new DevExpress.XtraEditors.Repository.RepositoryItemProgressBar();
@@ -105,34 +105,34 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.leftDock = new DevExpress.XtraBars.BarDockControl();
         this.rightDock = new DevExpress.XtraBars.BarDockControl();
         this.dockManager = new PriraTor.DockPanels.PriraTorDockManager(this.components);
-        this.propertiesDockPanel = new DevExpress.XtraBars.Docking.DockPanel();
+        this.leftSideContainer = new DevExpress.XtraBars.Docking.DockPanel();
         this.navigatorDockPanel = new DevExpress.XtraBars.Docking.DockPanel();
         this.navigatorContainer = new DevExpress.XtraBars.Docking.ControlContainer();
         this.navigatorControl = new PriraTor.DockSuite.NavigatorDockControl();
-        this.alertDockPanel = new DevExpress.XtraBars.Docking.DockPanel();
-        this.chartDockPanel = new DevExpress.XtraBars.Docking.DockPanel();
-        this.chartContainer = new DevExpress.XtraBars.Docking.ControlContainer();
+        this.bottomLeftContainer = new DevExpress.XtraBars.Docking.DockPanel();
+        this.propertiesDockPanel = new DevExpress.XtraBars.Docking.DockPanel();
+        this.propertiesContainer = new DevExpress.XtraBars.Docking.ControlContainer();
         this.propertiesDockContent = new PriraTor.DockSuite.PropertiesDockContent();
         this.logDockPanel = new DevExpress.XtraBars.Docking.DockPanel();
         this.logContainer = new DevExpress.XtraBars.Docking.ControlContainer();
-        this.documentView = new ImportStateControl();
+        this.importStateControl = new ImportStateControl();
         this.smallImages = new DevExpress.Utils.ImageCollection(this.components);
         this.toolbarMenu = new DevExpress.XtraBars.BarSubItem();
-        this.licenseItem = new DevExpress.XtraBars.BarButtonItem();
-        this.aboutDialogItem = new DevExpress.XtraBars.BarButtonItem();
+        this.loadVersion13Item = new DevExpress.XtraBars.BarButtonItem();
+        this.recentDatabasesItem = new DevExpress.XtraBars.BarButtonItem();
         this.tradeCountItem = new DevExpress.XtraBars.BarStaticItem();
-        this.showStatusBarItem = new DevExpress.XtraBars.BarCheckItem();
-        this.showLogItem = new DevExpress.XtraBars.BarCheckItem();
-        this.autoHideItem = new DevExpress.XtraBars.BarCheckItem();
-        this.trayShowItem = new DevExpress.XtraBars.BarButtonItem();
-        this.trayHideItem = new DevExpress.XtraBars.BarButtonItem();
+        this.darkItem = new DevExpress.XtraBars.BarCheckItem();
+        this.blueItem = new DevExpress.XtraBars.BarCheckItem();
+        this.silver2010Item = new DevExpress.XtraBars.BarCheckItem();
+        this.captureWorkspaceItem = new DevExpress.XtraBars.BarButtonItem();
+        this.captureRegionItem = new DevExpress.XtraBars.BarButtonItem();
         this.screenshotMenu = new DevExpress.XtraBars.BarSubItem();
         this.captureWindowItem = new DevExpress.XtraBars.BarButtonItem();
-        this.captureRegionItem = new DevExpress.XtraBars.BarButtonItem();
+        this.hideTrayIconItem = new DevExpress.XtraBars.BarButtonItem();
         this.frenchItem = new DevExpress.XtraBars.BarButtonItem();
-        this.compactModeItem = new DevExpress.XtraBars.BarCheckItem();
+        this.realDarkItem = new DevExpress.XtraBars.BarCheckItem();
         this.previousTabItem = new DevExpress.XtraBars.BarButtonItem();
-        this.dumpItem = new DevExpress.XtraBars.BarButtonItem();
+        this.spanishItem = new DevExpress.XtraBars.BarButtonItem();
         this.largeImages = new DevExpress.Utils.ImageCollection(this.components);
         this.textEditRepository = new DevExpress.XtraEditors.Repository.RepositoryItemTextEdit();
         this.pictureRepository = new DevExpress.XtraEditors.Repository.RepositoryItemPictureEdit();
@@ -149,12 +149,12 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         ((System.ComponentModel.ISupportInitialize)(this.zoomTrackBarRepository)).BeginInit();
         ((System.ComponentModel.ISupportInitialize)(this.barController)).BeginInit();
         ((System.ComponentModel.ISupportInitialize)(this.dockManager)).BeginInit();
-        this.propertiesDockPanel.SuspendLayout();
+        this.leftSideContainer.SuspendLayout();
         this.navigatorDockPanel.SuspendLayout();
         this.navigatorContainer.SuspendLayout();
-        this.alertDockPanel.SuspendLayout();
-        this.chartDockPanel.SuspendLayout();
-        this.chartContainer.SuspendLayout();
+        this.bottomLeftContainer.SuspendLayout();
+        this.propertiesDockPanel.SuspendLayout();
+        this.propertiesContainer.SuspendLayout();
         this.logDockPanel.SuspendLayout();
         this.logContainer.SuspendLayout();
         ((System.ComponentModel.ISupportInitialize)(this.smallImages)).BeginInit();
@@ -197,98 +197,98 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.barManager.Images = this.smallImages;
         this.barManager.Items.AddRange(new DevExpress.XtraBars.BarItem[] {
         this.fileMenu,
-        this.editMenu,
-        this.exportMenu,
-        this.accountsMenu,
+        this.tradingMenu,
+        this.importMenu,
         this.toolsMenu,
+        this.windowMenu,
         this.toolbarMenu,
-        this.reportsMenu,
-        this.aboutItem,
-        this.newTradeItem,
-        this.editTradeItem,
-        this.deleteTradeItem,
+        this.helpMenu,
+        this.closeAllItem,
+        this.helpContentsItem,
+        this.helpIndexItem,
+        this.helpSearchItem,
         this.refreshItem,
-        this.exitItem,
+        this.checkForUpdatesItem,
         this.settingsItem,
         this.backupItem,
-        this.restoreItem,
-        this.exportItem,
+        this.goToSiteItem,
+        this.yourFeedbackItem,
         this.printItem,
-        this.previewItem,
-        this.instrumentItem,
-        this.quoteFeedItem,
-        this.importItem,
-        this.updateItem,
-        this.modifyItem,
-        this.tagItem,
-        this.presetItem,
-        this.newAccountItem,
-        this.editAccountItem,
-        this.newPositionItem,
-        this.closePositionItem,
-        this.licenseItem,
-        this.aboutDialogItem,
-        this.donateItem,
-        this.chartMenu,
-        this.databaseStatusItem,
+        this.aboutItem,
+        this.optionsItem,
+        this.filterManagementItem,
+        this.closeExpiredOptionsItem,
+        this.maintainTagsItem,
+        this.addNewTradeItem,
+        this.splitInstrumentsItem,
+        this.splitEventsItem,
+        this.newDatabaseItem,
+        this.openDatabaseItem,
+        this.closeDatabaseItem,
+        this.initialWizardItem,
+        this.loadVersion13Item,
+        this.recentDatabasesItem,
+        this.exitItem,
+        this.recentDatabasesMenu,
+        this.tradesCountItem,
         this.progressItem,
         this.messageLevelItem,
-        this.feedbackItem,
-        this.logItem,
-        this.dataMenu,
-        this.cleanupItem,
-        this.compactItem,
-        this.checkItem,
+        this.saveAsItem,
+        this.noRecentDatabaseItem,
+        this.quotesMenu,
+        this.importQuotesItem,
+        this.selectQuotesImportModuleItem,
+        this.backupDatabaseItem,
         this.tradeCountItem,
         this.positionCountItem,
         this.zoomItem,
-        this.layoutMenu,
+        this.languageMenu,
         this.hungarianCheckItem,
         this.englishCheckItem,
         this.statusItem,
         this.progressEditItem,
         this.germanCheckItem,
         this.skinMenu,
-        this.showStatusBarItem,
-        this.showLogItem,
-        this.autoHideItem,
+        this.darkItem,
+        this.blueItem,
+        this.silver2010Item,
         this.trayExitItem,
-        this.trayShowItem,
-        this.trayHideItem,
+        this.captureWorkspaceItem,
+        this.captureRegionItem,
         this.screenshotMenu,
         this.captureWindowItem,
-        this.captureRegionItem,
-        this.accountsMenu2,
-        this.pluginSelectItem,
+        this.hideTrayIconItem,
+        this.accountMenu,
+        this.manageAccountsItem,
         this.pluginConfigItem,
-        this.languageMenu,
-        this.aboutItem2,
-        this.germanItem,
+        this.splitMenu,
+        this.mergeDatabasesItem,
+        this.mergeInstrumentsItem,
         this.frenchItem,
-        this.spanishItem,
-        this.compactModeItem,
-        this.downloadIntradayItem,
-        this.supportMenu,
-        this.communityMenu,
-        this.forumItem,
-        this.bugReportItem,
-        this.changelogItem,
+        this.assignOptionsSpreadsItem,
+        this.realDarkItem,
+        this.importIntradayQuotesItem,
+        this.brokersMenu,
+        this.oandaMenu,
+        this.openOandaDemoAccountItem,
+        this.openOandaLiveAccountItem,
+        this.importTagsItem,
         this.licenseInfoItem,
-        this.checkUpdatesItem,
+        this.tradeDuplicatesItem,
         this.newDocumentItem,
-        this.toolsMenu2,
-        this.closeTabItem,
+        this.layoutMenu,
+        this.saveLayoutAsItem,
         this.previousTabItem,
-        this.layoutsMenu,
+        this.loadLayoutMenu,
         this.nextTabItem,
-        this.closeAllTabsItem,
-        this.showAlertsItem,
-        this.resetLayoutItem,
-        this.saveLayoutItem,
-        this.loadLayoutItem,
-        this.chartMenu2,
-        this.traceItem,
-        this.dumpItem,
+        this.manageLayoutsItem,
+        this.saveOldLayoutItem,
+        this.exportLayoutItem,
+        this.resetPanelsItem,
+        this.checkDatabaseConsistencyItem,
+        this.tradingToolsMenu,
+        this.customPositionAssignmentItem,
+        this.spanishItem,
         this.spanishCheckItem});
         this.barManager.LargeImages = this.largeImages;
         this.barManager.MainMenu = this.layoutBar;
@@ -311,15 +311,15 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.layoutBar.DockStyle = DevExpress.XtraBars.BarDockStyle.Top;
         this.layoutBar.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
         new DevExpress.XtraBars.LinkPersistInfo(this.fileMenu),
-        new DevExpress.XtraBars.LinkPersistInfo(this.accountsMenu2),
-        new DevExpress.XtraBars.LinkPersistInfo(this.editMenu),
-        new DevExpress.XtraBars.LinkPersistInfo(this.exportMenu),
-        new DevExpress.XtraBars.LinkPersistInfo(this.dataMenu),
-        new DevExpress.XtraBars.LinkPersistInfo(this.chartMenu2),
-        new DevExpress.XtraBars.LinkPersistInfo(this.toolsMenu2),
-        new DevExpress.XtraBars.LinkPersistInfo(this.accountsMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.accountMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.tradingMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.importMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.quotesMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.tradingToolsMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.layoutMenu),
         new DevExpress.XtraBars.LinkPersistInfo(this.toolsMenu),
-        new DevExpress.XtraBars.LinkPersistInfo(this.reportsMenu)});
+        new DevExpress.XtraBars.LinkPersistInfo(this.windowMenu),
+        new DevExpress.XtraBars.LinkPersistInfo(this.helpMenu)});
 
         this.layoutBar.OptionsBar.AllowQuickCustomization = false;
         this.layoutBar.OptionsBar.DisableClose = true;
@@ -334,25 +334,25 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.fileMenu.Id = 1;
 
         this.fileMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.newAccountItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.editAccountItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.newPositionItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.checkItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.aboutItem2, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.feedbackItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.closePositionItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.chartMenu, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.donateItem, true)});
+        new DevExpress.XtraBars.LinkPersistInfo(this.newDatabaseItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.openDatabaseItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.closeDatabaseItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.backupDatabaseItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.mergeDatabasesItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.saveAsItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.initialWizardItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.recentDatabasesMenu, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.exitItem, true)});
 
         this.fileMenu.Name = "barSubItemFile";
         // 
         // barButtonItemNewDatabase
         // 
-        resources.ApplyResources(this.newAccountItem, "barButtonItemNewDatabase");
-        this.newAccountItem.Id = 34;
-        this.newAccountItem.ImageOptions.ImageIndex = 21;
-        this.newAccountItem.Name = "barButtonItemNewDatabase";
-        this.newAccountItem.ItemClick += (s, e) =>
+        resources.ApplyResources(this.newDatabaseItem, "barButtonItemNewDatabase");
+        this.newDatabaseItem.Id = 34;
+        this.newDatabaseItem.ImageOptions.ImageIndex = 21;
+        this.newDatabaseItem.Name = "barButtonItemNewDatabase";
+        this.newDatabaseItem.ItemClick += (s, e) =>
         {
 
             using (var dlg = new NewDatabaseDialog())
@@ -371,110 +371,110 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemOpenDatabase
         // 
-        resources.ApplyResources(this.editAccountItem, "barButtonItemOpenDatabase");
-        this.editAccountItem.Id = 35;
-        this.editAccountItem.ImageOptions.ImageIndex = 24;
-        this.editAccountItem.Name = "barButtonItemOpenDatabase";
-        this.editAccountItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnOpenDatabaseClick);
+        resources.ApplyResources(this.openDatabaseItem, "barButtonItemOpenDatabase");
+        this.openDatabaseItem.Id = 35;
+        this.openDatabaseItem.ImageOptions.ImageIndex = 24;
+        this.openDatabaseItem.Name = "barButtonItemOpenDatabase";
+        this.openDatabaseItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnOpenDatabaseClick);
         // 
         // barButtonItemCloseDatabase
         // 
-        resources.ApplyResources(this.newPositionItem, "barButtonItemCloseDatabase");
-        this.newPositionItem.Id = 36;
-        this.newPositionItem.ImageOptions.ImageIndex = 22;
-        this.newPositionItem.Name = "barButtonItemCloseDatabase";
-        this.newPositionItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCloseDatabaseClick);
+        resources.ApplyResources(this.closeDatabaseItem, "barButtonItemCloseDatabase");
+        this.closeDatabaseItem.Id = 36;
+        this.closeDatabaseItem.ImageOptions.ImageIndex = 22;
+        this.closeDatabaseItem.Name = "barButtonItemCloseDatabase";
+        this.closeDatabaseItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCloseDatabaseClick);
         // 
         // barButtonItemBackup
         // 
-        resources.ApplyResources(this.checkItem, "barButtonItemBackup");
-        this.checkItem.Id = 52;
-        this.checkItem.ImageOptions.ImageIndex = 11;
-        this.checkItem.Name = "barButtonItemBackup";
-        this.checkItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnBackupDatabaseClick);
+        resources.ApplyResources(this.backupDatabaseItem, "barButtonItemBackup");
+        this.backupDatabaseItem.Id = 52;
+        this.backupDatabaseItem.ImageOptions.ImageIndex = 11;
+        this.backupDatabaseItem.Name = "barButtonItemBackup";
+        this.backupDatabaseItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnBackupDatabaseClick);
         // 
         // barButtonItemMergeDatabases
         // 
-        resources.ApplyResources(this.aboutItem2, "barButtonItemMergeDatabases");
-        this.aboutItem2.Id = 89;
-        this.aboutItem2.ImageOptions.ImageIndex = 10;
-        this.aboutItem2.Name = "barButtonItemMergeDatabases";
-        this.aboutItem2.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
-        this.aboutItem2.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnEmptyClick);
+        resources.ApplyResources(this.mergeDatabasesItem, "barButtonItemMergeDatabases");
+        this.mergeDatabasesItem.Id = 89;
+        this.mergeDatabasesItem.ImageOptions.ImageIndex = 10;
+        this.mergeDatabasesItem.Name = "barButtonItemMergeDatabases";
+        this.mergeDatabasesItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        this.mergeDatabasesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnEmptyClick);
         // 
         // barButtonItemSaveAs
         // 
-        resources.ApplyResources(this.feedbackItem, "barButtonItemSaveAs");
-        this.feedbackItem.Id = 46;
-        this.feedbackItem.ImageOptions.ImageIndex = 14;
-        this.feedbackItem.Name = "barButtonItemSaveAs";
-        this.feedbackItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.SaveDatabaseAs(); });
+        resources.ApplyResources(this.saveAsItem, "barButtonItemSaveAs");
+        this.saveAsItem.Id = 46;
+        this.saveAsItem.ImageOptions.ImageIndex = 14;
+        this.saveAsItem.Name = "barButtonItemSaveAs";
+        this.saveAsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.SaveDatabaseAs(); });
         // 
         // barButtonItemInitialWizard
         // 
-        resources.ApplyResources(this.closePositionItem, "barButtonItemInitialWizard");
-        this.closePositionItem.Id = 37;
-        this.closePositionItem.ImageOptions.ImageIndex = 37;
-        this.closePositionItem.Name = "barButtonItemInitialWizard";
-        this.closePositionItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnResetDataClick);
+        resources.ApplyResources(this.initialWizardItem, "barButtonItemInitialWizard");
+        this.initialWizardItem.Id = 37;
+        this.initialWizardItem.ImageOptions.ImageIndex = 37;
+        this.initialWizardItem.Name = "barButtonItemInitialWizard";
+        this.initialWizardItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnResetDataClick);
         // 
         // barSubItemRecentDatabases
         // 
-        resources.ApplyResources(this.chartMenu, "barSubItemRecentDatabases");
-        this.chartMenu.Id = 42;
-        this.chartMenu.ImageOptions.ImageIndex = 25;
-        this.chartMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.logItem)});
-        this.chartMenu.Name = "barSubItemRecentDatabases";
-        this.chartMenu.Popup += new System.EventHandler(RebuildRecentFilesMenu);
+        resources.ApplyResources(this.recentDatabasesMenu, "barSubItemRecentDatabases");
+        this.recentDatabasesMenu.Id = 42;
+        this.recentDatabasesMenu.ImageOptions.ImageIndex = 25;
+        this.recentDatabasesMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.noRecentDatabaseItem)});
+        this.recentDatabasesMenu.Name = "barSubItemRecentDatabases";
+        this.recentDatabasesMenu.Popup += new System.EventHandler(RebuildRecentFilesMenu);
         // 
         // barButtonItemNoRecentDb
         // 
-        resources.ApplyResources(this.logItem, "barButtonItemNoRecentDb");
-        this.logItem.Id = 47;
-        this.logItem.Name = "barButtonItemNoRecentDb";
+        resources.ApplyResources(this.noRecentDatabaseItem, "barButtonItemNoRecentDb");
+        this.noRecentDatabaseItem.Id = 47;
+        this.noRecentDatabaseItem.Name = "barButtonItemNoRecentDb";
         // 
         // barButtonItemExit
         // 
-        resources.ApplyResources(this.donateItem, "barButtonItemExit");
-        this.donateItem.Id = 41;
-        this.donateItem.ImageOptions.ImageIndex = 17;
-        this.donateItem.Name = "barButtonItemExit";
-        this.donateItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnExitClick);
+        resources.ApplyResources(this.exitItem, "barButtonItemExit");
+        this.exitItem.Id = 41;
+        this.exitItem.ImageOptions.ImageIndex = 17;
+        this.exitItem.Name = "barButtonItemExit";
+        this.exitItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnExitClick);
         // 
         // barSubItemAccount
         // 
-        resources.ApplyResources(this.accountsMenu2, "barSubItemAccount");
-        this.accountsMenu2.Id = 82;
-        this.accountsMenu2.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.pluginSelectItem)});
-        this.accountsMenu2.Name = "barSubItemAccount";
-        this.accountsMenu2.Popup += new System.EventHandler(this.BuildAccountMenu);
+        resources.ApplyResources(this.accountMenu, "barSubItemAccount");
+        this.accountMenu.Id = 82;
+        this.accountMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.manageAccountsItem)});
+        this.accountMenu.Name = "barSubItemAccount";
+        this.accountMenu.Popup += new System.EventHandler(this.BuildAccountMenu);
         // 
         // barButtonItem2
         // 
-        resources.ApplyResources(this.pluginSelectItem, "barButtonItem2");
-        this.pluginSelectItem.Id = 83;
-        this.pluginSelectItem.ImageOptions.ImageIndex = 23;
-        this.pluginSelectItem.Name = "barButtonItem2";
-        this.pluginSelectItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnManageAccountsClick);
+        resources.ApplyResources(this.manageAccountsItem, "barButtonItem2");
+        this.manageAccountsItem.Id = 83;
+        this.manageAccountsItem.ImageOptions.ImageIndex = 23;
+        this.manageAccountsItem.Name = "barButtonItem2";
+        this.manageAccountsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnManageAccountsClick);
         // 
         // barSubItemTrading
         // 
-        resources.ApplyResources(this.editMenu, "barSubItemTrading");
-        this.editMenu.Id = 2;
-        this.editMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.modifyItem),
+        resources.ApplyResources(this.tradingMenu, "barSubItemTrading");
+        this.tradingMenu.Id = 2;
+        this.tradingMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.addNewTradeItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.licenseInfoItem)});
-        this.editMenu.Name = "barSubItemTrading";
+        this.tradingMenu.Name = "barSubItemTrading";
         // 
         // barButtonItemAddNewTrade
         // 
-        resources.ApplyResources(this.modifyItem, "barButtonItemAddNewTrade");
-        this.modifyItem.Id = 28;
-        this.modifyItem.ImageOptions.ImageIndex = 40;
-        this.modifyItem.Name = "barButtonItemAddNewTrade";
-        this.modifyItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnTradeEditorClick);
+        resources.ApplyResources(this.addNewTradeItem, "barButtonItemAddNewTrade");
+        this.addNewTradeItem.Id = 28;
+        this.addNewTradeItem.ImageOptions.ImageIndex = 40;
+        this.addNewTradeItem.Name = "barButtonItemAddNewTrade";
+        this.addNewTradeItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnTradeEditorClick);
         // 
         // barButtonItem6
         // 
@@ -485,12 +485,12 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barSubItemImport
         // 
-        resources.ApplyResources(this.exportMenu, "barSubItemImport");
-        this.exportMenu.Id = 3;
-        this.exportMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        resources.ApplyResources(this.importMenu, "barSubItemImport");
+        this.importMenu.Id = 3;
+        this.importMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
         new DevExpress.XtraBars.LinkPersistInfo(this.pluginConfigItem)});
-        this.exportMenu.Name = "barSubItemImport";
-        this.exportMenu.Popup += new System.EventHandler(this.RebuildImportMenu);
+        this.importMenu.Name = "barSubItemImport";
+        this.importMenu.Popup += new System.EventHandler(this.RebuildImportMenu);
         // 
         // barButtonItem3
         // 
@@ -500,62 +500,62 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barSubItemQuotes
         // 
-        resources.ApplyResources(this.dataMenu, "barSubItemQuotes");
-        this.dataMenu.Id = 49;
-        this.dataMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.cleanupItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.downloadIntradayItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.compactItem, true)});
-        this.dataMenu.Name = "barSubItemQuotes";
-        this.dataMenu.Popup += new System.EventHandler(this.UpdateDownloadCaptions);
+        resources.ApplyResources(this.quotesMenu, "barSubItemQuotes");
+        this.quotesMenu.Id = 49;
+        this.quotesMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.importQuotesItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.importIntradayQuotesItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.selectQuotesImportModuleItem, true)});
+        this.quotesMenu.Name = "barSubItemQuotes";
+        this.quotesMenu.Popup += new System.EventHandler(this.UpdateDownloadCaptions);
         // 
         // barButtonItemQuotesImport
         // 
-        resources.ApplyResources(this.cleanupItem, "barButtonItemQuotesImport");
-        this.cleanupItem.Id = 50;
-        this.cleanupItem.ImageOptions.ImageIndex = 1;
-        this.cleanupItem.Name = "barButtonItemQuotesImport";
-        this.cleanupItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnDownloadHistoryClick);
+        resources.ApplyResources(this.importQuotesItem, "barButtonItemQuotesImport");
+        this.importQuotesItem.Id = 50;
+        this.importQuotesItem.ImageOptions.ImageIndex = 1;
+        this.importQuotesItem.Name = "barButtonItemQuotesImport";
+        this.importQuotesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnDownloadHistoryClick);
         // 
         // barButtonItemQuotesImportIntraday
         // 
-        resources.ApplyResources(this.downloadIntradayItem, "barButtonItemQuotesImportIntraday");
-        this.downloadIntradayItem.Id = 99;
-        this.downloadIntradayItem.ImageOptions.ImageIndex = 1;
-        this.downloadIntradayItem.Name = "barButtonItemQuotesImportIntraday";
-        this.downloadIntradayItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
-        this.downloadIntradayItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnDownloadIntradayClick);
+        resources.ApplyResources(this.importIntradayQuotesItem, "barButtonItemQuotesImportIntraday");
+        this.importIntradayQuotesItem.Id = 99;
+        this.importIntradayQuotesItem.ImageOptions.ImageIndex = 1;
+        this.importIntradayQuotesItem.Name = "barButtonItemQuotesImportIntraday";
+        this.importIntradayQuotesItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        this.importIntradayQuotesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnDownloadIntradayClick);
         // 
         // barButtonItemSelectQuotesImportModule
         // 
-        resources.ApplyResources(this.compactItem, "barButtonItemSelectQuotesImportModule");
-        this.compactItem.Id = 51;
-        this.compactItem.ImageOptions.ImageIndex = 2;
-        this.compactItem.Name = "barButtonItemSelectQuotesImportModule";
-        this.compactItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSetupHistoricalClick);
+        resources.ApplyResources(this.selectQuotesImportModuleItem, "barButtonItemSelectQuotesImportModule");
+        this.selectQuotesImportModuleItem.Id = 51;
+        this.selectQuotesImportModuleItem.ImageOptions.ImageIndex = 2;
+        this.selectQuotesImportModuleItem.Name = "barButtonItemSelectQuotesImportModule";
+        this.selectQuotesImportModuleItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSetupHistoricalClick);
         // 
         // barSubItemTradingTools
         // 
-        resources.ApplyResources(this.chartMenu2, "barSubItemTradingTools");
-        this.chartMenu2.Id = 124;
-        this.chartMenu2.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.importItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.spanishItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.updateItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.changelogItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.traceItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.languageMenu, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.germanItem)});
+        resources.ApplyResources(this.tradingToolsMenu, "barSubItemTradingTools");
+        this.tradingToolsMenu.Id = 124;
+        this.tradingToolsMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.closeExpiredOptionsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.assignOptionsSpreadsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.maintainTagsItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.importTagsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.customPositionAssignmentItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.splitMenu, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.mergeInstrumentsItem)});
 
-        this.chartMenu2.Name = "barSubItemTradingTools";
+        this.tradingToolsMenu.Name = "barSubItemTradingTools";
         // 
         // barButtonItemClosexpiredOptions
         // 
-        resources.ApplyResources(this.importItem, "barButtonItemClosexpiredOptions");
-        this.importItem.Id = 24;
-        this.importItem.ImageOptions.ImageIndex = 13;
-        this.importItem.Name = "barButtonItemClosexpiredOptions";
-        this.importItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.closeExpiredOptionsItem, "barButtonItemClosexpiredOptions");
+        this.closeExpiredOptionsItem.Id = 24;
+        this.closeExpiredOptionsItem.ImageOptions.ImageIndex = 13;
+        this.closeExpiredOptionsItem.Name = "barButtonItemClosexpiredOptions";
+        this.closeExpiredOptionsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
             using (ExpiredOptionsForm dlg = AppState.Resolve<ExpiredOptionsForm>())
                 dlg.ShowDialog();
@@ -563,97 +563,97 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemAssignOptionsSpreads
         // 
-        resources.ApplyResources(this.spanishItem, "barButtonItemAssignOptionsSpreads");
-        this.spanishItem.Id = 93;
-        this.spanishItem.ImageOptions.ImageIndex = 8;
-        this.spanishItem.Name = "barButtonItemAssignOptionsSpreads";
-        this.spanishItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(OnRunWorkItemClick);
+        resources.ApplyResources(this.assignOptionsSpreadsItem, "barButtonItemAssignOptionsSpreads");
+        this.assignOptionsSpreadsItem.Id = 93;
+        this.assignOptionsSpreadsItem.ImageOptions.ImageIndex = 8;
+        this.assignOptionsSpreadsItem.Name = "barButtonItemAssignOptionsSpreads";
+        this.assignOptionsSpreadsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(OnRunWorkItemClick);
         // 
         // barButtonItemMaintainTags
         // 
-        resources.ApplyResources(this.updateItem, "barButtonItemMaintainTags");
-        this.updateItem.Id = 25;
-        this.updateItem.ImageOptions.ImageIndex = 27;
-        this.updateItem.Name = "barButtonItemMaintainTags";
-        this.updateItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnManageTagsClick);
+        resources.ApplyResources(this.maintainTagsItem, "barButtonItemMaintainTags");
+        this.maintainTagsItem.Id = 25;
+        this.maintainTagsItem.ImageOptions.ImageIndex = 27;
+        this.maintainTagsItem.Name = "barButtonItemMaintainTags";
+        this.maintainTagsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnManageTagsClick);
         // 
         // barButtonItem5
         // 
-        resources.ApplyResources(this.changelogItem, "barButtonItem5");
-        this.changelogItem.Id = 106;
-        this.changelogItem.ImageOptions.ImageIndex = 26;
-        this.changelogItem.Name = "barButtonItem5";
-        this.changelogItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.ImportTagFilters);
+        resources.ApplyResources(this.importTagsItem, "barButtonItem5");
+        this.importTagsItem.Id = 106;
+        this.importTagsItem.ImageOptions.ImageIndex = 26;
+        this.importTagsItem.Name = "barButtonItem5";
+        this.importTagsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.ImportTagFilters);
         // 
         // barButtonItem13
         // 
-        resources.ApplyResources(this.traceItem, "barButtonItem13");
-        this.traceItem.Id = 125;
-        this.traceItem.ImageOptions.SvgImage = ((DevExpress.Utils.Svg.SvgImage)(resources.GetObject("barButtonItem13.ImageOptions.SvgImage")));
-        this.traceItem.Name = "barButtonItem13";
-        this.traceItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.customPositionAssignmentItem, "barButtonItem13");
+        this.customPositionAssignmentItem.Id = 125;
+        this.customPositionAssignmentItem.ImageOptions.SvgImage = ((DevExpress.Utils.Svg.SvgImage)(resources.GetObject("barButtonItem13.ImageOptions.SvgImage")));
+        this.customPositionAssignmentItem.Name = "barButtonItem13";
+        this.customPositionAssignmentItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
             using (var dlg = container.Resolve<CustomPositionAssignmentForm>()) dlg.ShowDialog();
         });
         // 
         // barSubItem5
         // 
-        resources.ApplyResources(this.languageMenu, "barSubItem5");
-        this.languageMenu.Id = 88;
-        this.languageMenu.ImageOptions.ImageIndex = 9;
-        this.languageMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.tagItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.presetItem)});
-        this.languageMenu.Name = "barSubItem5";
+        resources.ApplyResources(this.splitMenu, "barSubItem5");
+        this.splitMenu.Id = 88;
+        this.splitMenu.ImageOptions.ImageIndex = 9;
+        this.splitMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.splitInstrumentsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.splitEventsItem)});
+        this.splitMenu.Name = "barSubItem5";
         // 
         // barButtonItemSplitInstruments
         // 
-        resources.ApplyResources(this.tagItem, "barButtonItemSplitInstruments");
-        this.tagItem.Id = 32;
-        this.tagItem.ImageOptions.ImageIndex = 9;
-        this.tagItem.Name = "barButtonItemSplitInstruments";
-        this.tagItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSplitPriceClick);
+        resources.ApplyResources(this.splitInstrumentsItem, "barButtonItemSplitInstruments");
+        this.splitInstrumentsItem.Id = 32;
+        this.splitInstrumentsItem.ImageOptions.ImageIndex = 9;
+        this.splitInstrumentsItem.Name = "barButtonItemSplitInstruments";
+        this.splitInstrumentsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSplitPriceClick);
         // 
         // barButtonItemSplitEvents
         // 
-        resources.ApplyResources(this.presetItem, "barButtonItemSplitEvents");
-        this.presetItem.Id = 33;
-        this.presetItem.Name = "barButtonItemSplitEvents";
-        this.presetItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        resources.ApplyResources(this.splitEventsItem, "barButtonItemSplitEvents");
+        this.splitEventsItem.Id = 33;
+        this.splitEventsItem.Name = "barButtonItemSplitEvents";
+        this.splitEventsItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
         // 
         // barButtonItemMerge
         // 
-        resources.ApplyResources(this.germanItem, "barButtonItemMerge");
-        this.germanItem.Id = 90;
-        this.germanItem.ImageOptions.ImageIndex = 44;
-        this.germanItem.Name = "barButtonItemMerge";
-        this.germanItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnResolveDialogClick);
+        resources.ApplyResources(this.mergeInstrumentsItem, "barButtonItemMerge");
+        this.mergeInstrumentsItem.Id = 90;
+        this.mergeInstrumentsItem.ImageOptions.ImageIndex = 44;
+        this.mergeInstrumentsItem.Name = "barButtonItemMerge";
+        this.mergeInstrumentsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnResolveDialogClick);
         // 
         // barSubItemLayout
         // 
-        resources.ApplyResources(this.toolsMenu2, "barSubItemLayout");
-        this.toolsMenu2.Id = 114;
-        this.toolsMenu2.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.closeTabItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.resetLayoutItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.saveLayoutItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.closeAllTabsItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.layoutsMenu, true)});
-        this.toolsMenu2.Name = "barSubItemLayout";
+        resources.ApplyResources(this.layoutMenu, "barSubItemLayout");
+        this.layoutMenu.Id = 114;
+        this.layoutMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.saveLayoutAsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.exportLayoutItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.resetPanelsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.manageLayoutsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.loadLayoutMenu, true)});
+        this.layoutMenu.Name = "barSubItemLayout";
         // 
         // barButtonItemLayoutSaveAs
         // 
-        resources.ApplyResources(this.closeTabItem, "barButtonItemLayoutSaveAs");
-        this.closeTabItem.Id = 115;
-        this.closeTabItem.Name = "barButtonItemLayoutSaveAs";
-        this.closeTabItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.EditPresets);
+        resources.ApplyResources(this.saveLayoutAsItem, "barButtonItemLayoutSaveAs");
+        this.saveLayoutAsItem.Id = 115;
+        this.saveLayoutAsItem.Name = "barButtonItemLayoutSaveAs";
+        this.saveLayoutAsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.EditPresets);
         // 
         // barButtonItem8
         // 
-        resources.ApplyResources(this.resetLayoutItem, "barButtonItem8");
-        this.resetLayoutItem.Id = 121;
-        this.resetLayoutItem.Name = "barButtonItem8";
-        this.resetLayoutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.exportLayoutItem, "barButtonItem8");
+        this.exportLayoutItem.Id = 121;
+        this.exportLayoutItem.Name = "barButtonItem8";
+        this.exportLayoutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
             using (SaveFileDialog dlg = new SaveFileDialog())
             {
@@ -669,32 +669,32 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItem11
         // 
-        resources.ApplyResources(this.saveLayoutItem, "barButtonItem11");
-        this.saveLayoutItem.Id = 122;
-        this.saveLayoutItem.Name = "barButtonItem11";
-        this.saveLayoutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.resetPanelsItem, "barButtonItem11");
+        this.resetPanelsItem.Id = 122;
+        this.resetPanelsItem.Name = "barButtonItem11";
+        this.resetPanelsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
-            if (chartContainer != null && !chartContainer.IsDisposed)
+            if (propertiesContainer != null && !propertiesContainer.IsDisposed)
             {
-                chartContainer.Controls.Remove(propertiesDockContent);
+                propertiesContainer.Controls.Remove(propertiesDockContent);
             }
             if (logContainer != null && !logContainer.IsDisposed)
             {
-                logContainer.Controls.Remove(documentView);
+                logContainer.Controls.Remove(importStateControl);
             }
-            if (chartDockPanel != null)
+            if (propertiesDockPanel != null)
             {
-                chartDockPanel.ControlContainer.Controls.Remove(propertiesDockContent);
+                propertiesDockPanel.ControlContainer.Controls.Remove(propertiesDockContent);
             }
             if (logDockPanel != null)
             {
-                logDockPanel.ControlContainer.Controls.Remove(documentView);
+                logDockPanel.ControlContainer.Controls.Remove(importStateControl);
             }
             OnDockPanelClosed(navigatorDockPanel);
-            OnDockPanelClosed(chartDockPanel);
-            OnDockPanelClosed(logDockPanel);
-            OnDockPanelClosed(alertDockPanel);
             OnDockPanelClosed(propertiesDockPanel);
+            OnDockPanelClosed(logDockPanel);
+            OnDockPanelClosed(bottomLeftContainer);
+            OnDockPanelClosed(leftSideContainer);
 
             var c = new PriraTor.DockSuite.NavigatorDockControl();
             this.navigatorDockPanel = dockManager.AddPanel(DevExpress.XtraBars.Docking.DockingStyle.Left);
@@ -712,16 +712,16 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             this.navigatorDockPanel.Text = this.navigatorDockPanel.TabText;
             c.Dock = System.Windows.Forms.DockStyle.Fill;
 
-            this.chartDockPanel = this.navigatorDockPanel.AddPanel();
-            this.chartDockPanel.TabText = StringResources.GetNgProperties();
-            this.chartDockPanel.Text = this.chartDockPanel.TabText;
-            this.chartDockPanel.ID = new System.Guid("b8e982db-b6e0-4c51-b58a-efeeca2bb331");
-            this.chartDockPanel.Name = "dockPanelProperties";
-            this.chartDockPanel.Options.AllowDockRight = false;
-            this.chartDockPanel.Options.AllowDockTop = false;
-            this.chartDockPanel.Options.AllowFloating = false;
-            this.chartDockPanel.Options.ShowCloseButton = false;
-            this.chartDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Bottom;
+            this.propertiesDockPanel = this.navigatorDockPanel.AddPanel();
+            this.propertiesDockPanel.TabText = StringResources.GetNgProperties();
+            this.propertiesDockPanel.Text = this.propertiesDockPanel.TabText;
+            this.propertiesDockPanel.ID = new System.Guid("b8e982db-b6e0-4c51-b58a-efeeca2bb331");
+            this.propertiesDockPanel.Name = "dockPanelProperties";
+            this.propertiesDockPanel.Options.AllowDockRight = false;
+            this.propertiesDockPanel.Options.AllowDockTop = false;
+            this.propertiesDockPanel.Options.AllowFloating = false;
+            this.propertiesDockPanel.Options.ShowCloseButton = false;
+            this.propertiesDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Bottom;
 
             if (propertiesDockContent == null || propertiesDockContent.IsDisposed)
             {
@@ -731,10 +731,10 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
 
             }
 
-            this.chartDockPanel.Controls.Add(propertiesDockContent);
+            this.propertiesDockPanel.Controls.Add(propertiesDockContent);
             propertiesDockContent.Dock = System.Windows.Forms.DockStyle.Fill;
 
-            this.logDockPanel = this.chartDockPanel.AddPanel();
+            this.logDockPanel = this.propertiesDockPanel.AddPanel();
             this.logDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Bottom;
             this.logDockPanel.ID = new System.Guid("7946df12-f854-4183-9e31-f1390732d219");
             this.logDockPanel.Name = "dockPanelLog";
@@ -748,12 +748,12 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             this.logDockPanel.TabText = "Log";
             this.logDockPanel.Text = this.logDockPanel.TabText;
 
-            if (documentView == null || documentView.IsDisposed)
+            if (importStateControl == null || importStateControl.IsDisposed)
             {
-                documentView = new ImportStateControl();
+                importStateControl = new ImportStateControl();
             }
-            this.logDockPanel.Controls.Add(documentView);
-            documentView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.logDockPanel.Controls.Add(importStateControl);
+            importStateControl.Dock = System.Windows.Forms.DockStyle.Fill;
 
             this.logDockPanel.ParentPanel.Tabbed = true;
 
@@ -761,21 +761,21 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemManage
         // 
-        resources.ApplyResources(this.closeAllTabsItem, "barButtonItemManage");
-        this.closeAllTabsItem.Id = 119;
-        this.closeAllTabsItem.ImageOptions.SvgImage = ((DevExpress.Utils.Svg.SvgImage)(resources.GetObject("barButtonItemManage.ImageOptions.SvgImage")));
-        this.closeAllTabsItem.ImageOptions.SvgImageSize = new System.Drawing.Size(16, 16);
-        this.closeAllTabsItem.Name = "barButtonItemManage";
-        this.closeAllTabsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.ShowLayoutEditor);
+        resources.ApplyResources(this.manageLayoutsItem, "barButtonItemManage");
+        this.manageLayoutsItem.Id = 119;
+        this.manageLayoutsItem.ImageOptions.SvgImage = ((DevExpress.Utils.Svg.SvgImage)(resources.GetObject("barButtonItemManage.ImageOptions.SvgImage")));
+        this.manageLayoutsItem.ImageOptions.SvgImageSize = new System.Drawing.Size(16, 16);
+        this.manageLayoutsItem.Name = "barButtonItemManage";
+        this.manageLayoutsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.ShowLayoutEditor);
         // 
         // barSubItemLoad
         // 
-        resources.ApplyResources(this.layoutsMenu, "barSubItemLoad");
-        this.layoutsMenu.Id = 117;
-        this.layoutsMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        resources.ApplyResources(this.loadLayoutMenu, "barSubItemLoad");
+        this.loadLayoutMenu.Id = 117;
+        this.loadLayoutMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
         new DevExpress.XtraBars.LinkPersistInfo(this.nextTabItem)});
-        this.layoutsMenu.Name = "barSubItemLoad";
-        this.layoutsMenu.Popup += new System.EventHandler(this.RebuildLayoutMenu);
+        this.loadLayoutMenu.Name = "barSubItemLoad";
+        this.loadLayoutMenu.Popup += new System.EventHandler(this.RebuildLayoutMenu);
         // 
         // barButtonItem10
         // 
@@ -785,40 +785,40 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barSubItemTools
         // 
-        resources.ApplyResources(this.accountsMenu, "barSubItemTools");
-        this.accountsMenu.Id = 4;
-        this.accountsMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.instrumentItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.quoteFeedItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.loadLayoutItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.checkUpdatesItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.showAlertsItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.layoutMenu, true),
+        resources.ApplyResources(this.toolsMenu, "barSubItemTools");
+        this.toolsMenu.Id = 4;
+        this.toolsMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.optionsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.filterManagementItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.checkDatabaseConsistencyItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.tradeDuplicatesItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.saveOldLayoutItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.languageMenu, true),
         new DevExpress.XtraBars.LinkPersistInfo(this.skinMenu)});
-        this.accountsMenu.Name = "barSubItemTools";
+        this.toolsMenu.Name = "barSubItemTools";
         // 
         // barButtonItemOptions
         // 
-        resources.ApplyResources(this.instrumentItem, "barButtonItemOptions");
-        this.instrumentItem.Id = 22;
-        this.instrumentItem.ImageOptions.ImageIndex = 6;
-        this.instrumentItem.Name = "barButtonItemOptions";
-        this.instrumentItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSettingsClick);
+        resources.ApplyResources(this.optionsItem, "barButtonItemOptions");
+        this.optionsItem.Id = 22;
+        this.optionsItem.ImageOptions.ImageIndex = 6;
+        this.optionsItem.Name = "barButtonItemOptions";
+        this.optionsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnSettingsClick);
         // 
         // barButtonItemFilterManagement
         // 
-        resources.ApplyResources(this.quoteFeedItem, "barButtonItemFilterManagement");
-        this.quoteFeedItem.Id = 23;
-        this.quoteFeedItem.ImageOptions.ImageIndex = 28;
-        this.quoteFeedItem.Name = "barButtonItemFilterManagement";
-        this.quoteFeedItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnFilterClick);
+        resources.ApplyResources(this.filterManagementItem, "barButtonItemFilterManagement");
+        this.filterManagementItem.Id = 23;
+        this.filterManagementItem.ImageOptions.ImageIndex = 28;
+        this.filterManagementItem.Name = "barButtonItemFilterManagement";
+        this.filterManagementItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnFilterClick);
         // 
         // barButtonItem12
         // 
-        resources.ApplyResources(this.loadLayoutItem, "barButtonItem12");
-        this.loadLayoutItem.Id = 123;
-        this.loadLayoutItem.Name = "barButtonItem12";
-        this.loadLayoutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.checkDatabaseConsistencyItem, "barButtonItem12");
+        this.checkDatabaseConsistencyItem.Id = 123;
+        this.checkDatabaseConsistencyItem.Name = "barButtonItem12";
+        this.checkDatabaseConsistencyItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
             PriraTor.Framework.ServiceModel.IDatabaseConsistencyChecker distinctBroker = container.Resolve<PriraTor.Framework.ServiceModel.IDatabaseConsistencyChecker>();
             distinctBroker.Run();
@@ -826,32 +826,32 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemTradeDuplicates
         // 
-        resources.ApplyResources(this.checkUpdatesItem, "barButtonItemTradeDuplicates");
-        this.checkUpdatesItem.Id = 108;
-        this.checkUpdatesItem.Name = "barButtonItemTradeDuplicates";
-        this.checkUpdatesItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
-        this.checkUpdatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OpenDisposableDialog);
+        resources.ApplyResources(this.tradeDuplicatesItem, "barButtonItemTradeDuplicates");
+        this.tradeDuplicatesItem.Id = 108;
+        this.tradeDuplicatesItem.Name = "barButtonItemTradeDuplicates";
+        this.tradeDuplicatesItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        this.tradeDuplicatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OpenDisposableDialog);
         // 
         // barButtonItemSaveOldLayout
         // 
-        resources.ApplyResources(this.showAlertsItem, "barButtonItemSaveOldLayout");
-        this.showAlertsItem.Id = 120;
-        this.showAlertsItem.Name = "barButtonItemSaveOldLayout";
-        this.showAlertsItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
-        this.showAlertsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.ExportLayout);
+        resources.ApplyResources(this.saveOldLayoutItem, "barButtonItemSaveOldLayout");
+        this.saveOldLayoutItem.Id = 120;
+        this.saveOldLayoutItem.Name = "barButtonItemSaveOldLayout";
+        this.saveOldLayoutItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        this.saveOldLayoutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.ExportLayout);
         // 
         // barSubItemLanguage
         // 
-        resources.ApplyResources(this.layoutMenu, "barSubItemLanguage");
-        this.layoutMenu.Id = 58;
-        this.layoutMenu.ImageOptions.ImageIndex = 5;
-        this.layoutMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        resources.ApplyResources(this.languageMenu, "barSubItemLanguage");
+        this.languageMenu.Id = 58;
+        this.languageMenu.ImageOptions.ImageIndex = 5;
+        this.languageMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
         new DevExpress.XtraBars.LinkPersistInfo(this.englishCheckItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.germanCheckItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.hungarianCheckItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.spanishCheckItem)});
-        this.layoutMenu.Name = "barSubItemLanguage";
-        this.layoutMenu.Popup += new System.EventHandler(UpdateLanguageChecks);
+        this.languageMenu.Name = "barSubItemLanguage";
+        this.languageMenu.Popup += new System.EventHandler(UpdateLanguageChecks);
         // 
         // barCheckItemEnglish
         // 
@@ -911,41 +911,41 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barSubItemWindow
         // 
-        resources.ApplyResources(this.toolsMenu, "barSubItemWindow");
-        this.toolsMenu.Id = 5;
-        this.toolsMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.aboutItem)});
-        this.toolsMenu.Name = "barSubItemWindow";
-        this.toolsMenu.Popup += new System.EventHandler(this.RebuildWindowsMenu);
+        resources.ApplyResources(this.windowMenu, "barSubItemWindow");
+        this.windowMenu.Id = 5;
+        this.windowMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.closeAllItem)});
+        this.windowMenu.Name = "barSubItemWindow";
+        this.windowMenu.Popup += new System.EventHandler(this.RebuildWindowsMenu);
         // 
         // barButtonItemCloseAll
         // 
-        resources.ApplyResources(this.aboutItem, "barButtonItemCloseAll");
-        this.aboutItem.Id = 9;
-        this.aboutItem.ImageOptions.ImageIndex = 42;
-        this.aboutItem.Name = "barButtonItemCloseAll";
-        this.aboutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.DockingService.CloseAllDocuments(); });
+        resources.ApplyResources(this.closeAllItem, "barButtonItemCloseAll");
+        this.closeAllItem.Id = 9;
+        this.closeAllItem.ImageOptions.ImageIndex = 42;
+        this.closeAllItem.Name = "barButtonItemCloseAll";
+        this.closeAllItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.DockingService.CloseAllDocuments(); });
         // 
         // barSubItemHelp
         // 
-        resources.ApplyResources(this.reportsMenu, "barSubItemHelp");
-        this.reportsMenu.Id = 8;
-        this.reportsMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.newTradeItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.editTradeItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.deleteTradeItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.supportMenu, true),
+        resources.ApplyResources(this.helpMenu, "barSubItemHelp");
+        this.helpMenu.Id = 8;
+        this.helpMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.helpContentsItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.helpIndexItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.helpSearchItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.brokersMenu, true),
         new DevExpress.XtraBars.LinkPersistInfo(this.refreshItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.exitItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.checkForUpdatesItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.settingsItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.backupItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.trayExitItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.restoreItem, true),
-        new DevExpress.XtraBars.LinkPersistInfo(this.exportItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.goToSiteItem, true),
+        new DevExpress.XtraBars.LinkPersistInfo(this.yourFeedbackItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.printItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.previewItem, true)});
-        this.reportsMenu.Name = "barSubItemHelp";
-        this.reportsMenu.Popup += new System.EventHandler((s, e) =>
+        new DevExpress.XtraBars.LinkPersistInfo(this.aboutItem, true)});
+        this.helpMenu.Name = "barSubItemHelp";
+        this.helpMenu.Popup += new System.EventHandler((s, e) =>
         {
             var status = licenseService.CurrentLicensingState;
             switch (status)
@@ -962,61 +962,61 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemContents
         // 
-        resources.ApplyResources(this.newTradeItem, "barButtonItemContents");
-        this.newTradeItem.Id = 10;
-        this.newTradeItem.ImageOptions.ImageIndex = 29;
-        this.newTradeItem.Name = "barButtonItemContents";
-        this.newTradeItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnHelpContentsClick);
+        resources.ApplyResources(this.helpContentsItem, "barButtonItemContents");
+        this.helpContentsItem.Id = 10;
+        this.helpContentsItem.ImageOptions.ImageIndex = 29;
+        this.helpContentsItem.Name = "barButtonItemContents";
+        this.helpContentsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnHelpContentsClick);
         // 
         // barButtonItemIndex
         // 
-        resources.ApplyResources(this.editTradeItem, "barButtonItemIndex");
-        this.editTradeItem.Id = 11;
-        this.editTradeItem.ImageOptions.ImageIndex = 34;
-        this.editTradeItem.Name = "barButtonItemIndex";
-        this.editTradeItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnHelpIndexClick);
+        resources.ApplyResources(this.helpIndexItem, "barButtonItemIndex");
+        this.helpIndexItem.Id = 11;
+        this.helpIndexItem.ImageOptions.ImageIndex = 34;
+        this.helpIndexItem.Name = "barButtonItemIndex";
+        this.helpIndexItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnHelpIndexClick);
         // 
         // barButtonItemSearch
         // 
-        resources.ApplyResources(this.deleteTradeItem, "barButtonItemSearch");
-        this.deleteTradeItem.Id = 12;
-        this.deleteTradeItem.Name = "barButtonItemSearch";
-        this.deleteTradeItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
-        this.deleteTradeItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.helpSearchItem, "barButtonItemSearch");
+        this.helpSearchItem.Id = 12;
+        this.helpSearchItem.Name = "barButtonItemSearch";
+        this.helpSearchItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        this.helpSearchItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
         });
         // 
         // barSubItem4
         // 
-        resources.ApplyResources(this.supportMenu, "barSubItem4");
-        this.supportMenu.Id = 100;
-        this.supportMenu.ImageOptions.ImageIndex = 36;
-        this.supportMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.communityMenu)});
-        this.supportMenu.Name = "barSubItem4";
+        resources.ApplyResources(this.brokersMenu, "barSubItem4");
+        this.brokersMenu.Id = 100;
+        this.brokersMenu.ImageOptions.ImageIndex = 36;
+        this.brokersMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.oandaMenu)});
+        this.brokersMenu.Name = "barSubItem4";
         // 
         // barSubItem6
         // 
-        resources.ApplyResources(this.communityMenu, "barSubItem6");
-        this.communityMenu.Id = 101;
-        this.communityMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.forumItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.bugReportItem)});
-        this.communityMenu.Name = "barSubItem6";
+        resources.ApplyResources(this.oandaMenu, "barSubItem6");
+        this.oandaMenu.Id = 101;
+        this.oandaMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+        new DevExpress.XtraBars.LinkPersistInfo(this.openOandaDemoAccountItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.openOandaLiveAccountItem)});
+        this.oandaMenu.Name = "barSubItem6";
         // 
         // barButtonItemOpenOandaDemoAccount
         // 
-        resources.ApplyResources(this.forumItem, "barButtonItemOpenOandaDemoAccount");
-        this.forumItem.Id = 102;
-        this.forumItem.Name = "barButtonItemOpenOandaDemoAccount";
-        this.forumItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.OpenBrokerRegistration(false); });
+        resources.ApplyResources(this.openOandaDemoAccountItem, "barButtonItemOpenOandaDemoAccount");
+        this.openOandaDemoAccountItem.Id = 102;
+        this.openOandaDemoAccountItem.Name = "barButtonItemOpenOandaDemoAccount";
+        this.openOandaDemoAccountItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.OpenBrokerRegistration(false); });
         // 
         // barButtonItemOpenOandaLiveAccount
         // 
-        resources.ApplyResources(this.bugReportItem, "barButtonItemOpenOandaLiveAccount");
-        this.bugReportItem.Id = 103;
-        this.bugReportItem.Name = "barButtonItemOpenOandaLiveAccount";
-        this.bugReportItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.OpenBrokerRegistration(true); });
+        resources.ApplyResources(this.openOandaLiveAccountItem, "barButtonItemOpenOandaLiveAccount");
+        this.openOandaLiveAccountItem.Id = 103;
+        this.openOandaLiveAccountItem.Name = "barButtonItemOpenOandaLiveAccount";
+        this.openOandaLiveAccountItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.OpenBrokerRegistration(true); });
         // 
         // barButtonItemStartTrial
         // 
@@ -1035,11 +1035,11 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemCheckForUpdates
         // 
-        resources.ApplyResources(this.exitItem, "barButtonItemCheckForUpdates");
-        this.exitItem.Id = 14;
-        this.exitItem.ImageOptions.ImageIndex = 39;
-        this.exitItem.Name = "barButtonItemCheckForUpdates";
-        this.exitItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnLoadDataClick);
+        resources.ApplyResources(this.checkForUpdatesItem, "barButtonItemCheckForUpdates");
+        this.checkForUpdatesItem.Id = 14;
+        this.checkForUpdatesItem.ImageOptions.ImageIndex = 39;
+        this.checkForUpdatesItem.Name = "barButtonItemCheckForUpdates";
+        this.checkForUpdatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnLoadDataClick);
         // 
         // barButtonItemValidate
         // 
@@ -1067,19 +1067,19 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemGotoSite
         // 
-        resources.ApplyResources(this.restoreItem, "barButtonItemGotoSite");
-        this.restoreItem.Id = 17;
-        this.restoreItem.ImageOptions.ImageIndex = 15;
-        this.restoreItem.Name = "barButtonItemGotoSite";
-        this.restoreItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.OpenWebsite(); });
+        resources.ApplyResources(this.goToSiteItem, "barButtonItemGotoSite");
+        this.goToSiteItem.Id = 17;
+        this.goToSiteItem.ImageOptions.ImageIndex = 15;
+        this.goToSiteItem.Name = "barButtonItemGotoSite";
+        this.goToSiteItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.OpenWebsite(); });
         // 
         // barButtonItemYourFeedback
         // 
-        resources.ApplyResources(this.exportItem, "barButtonItemYourFeedback");
-        this.exportItem.Id = 18;
-        this.exportItem.ImageOptions.ImageIndex = 38;
-        this.exportItem.Name = "barButtonItemYourFeedback";
-        this.exportItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.SendSupportMail(); });
+        resources.ApplyResources(this.yourFeedbackItem, "barButtonItemYourFeedback");
+        this.yourFeedbackItem.Id = 18;
+        this.yourFeedbackItem.ImageOptions.ImageIndex = 38;
+        this.yourFeedbackItem.Name = "barButtonItemYourFeedback";
+        this.yourFeedbackItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) => { AppState.SendSupportMail(); });
         // 
         // barButtonItemPurchase
         // 
@@ -1091,11 +1091,11 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemAbout
         // 
-        resources.ApplyResources(this.previewItem, "barButtonItemAbout");
-        this.previewItem.Id = 20;
-        this.previewItem.ImageOptions.ImageIndex = 0;
-        this.previewItem.Name = "barButtonItemAbout";
-        this.previewItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnAboutClick);
+        resources.ApplyResources(this.aboutItem, "barButtonItemAbout");
+        this.aboutItem.Id = 20;
+        this.aboutItem.ImageOptions.ImageIndex = 0;
+        this.aboutItem.Name = "barButtonItemAbout";
+        this.aboutItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnAboutClick);
         // 
         // barStatusBar
         // 
@@ -1107,7 +1107,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.statusBar.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
         new DevExpress.XtraBars.LinkPersistInfo(this.progressEditItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.statusItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.databaseStatusItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.tradesCountItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.positionCountItem),
         new DevExpress.XtraBars.LinkPersistInfo(DevExpress.XtraBars.BarLinkUserDefines.Width, this.progressItem, "", false, true, true, 213),
         new DevExpress.XtraBars.LinkPersistInfo(this.zoomItem),
@@ -1136,9 +1136,9 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barStaticItemTradesCount
         // 
-        resources.ApplyResources(this.databaseStatusItem, "barStaticItemTradesCount");
-        this.databaseStatusItem.Id = 43;
-        this.databaseStatusItem.Name = "barStaticItemTradesCount";
+        resources.ApplyResources(this.tradesCountItem, "barStaticItemTradesCount");
+        this.tradesCountItem.Id = 43;
+        this.tradesCountItem.Name = "barStaticItemTradesCount";
         // 
         // barStaticItemPositions
         // 
@@ -1242,7 +1242,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.dockManager.MenuManager = this.barManager;
 
         this.dockManager.RootPanels.AddRange(new DevExpress.XtraBars.Docking.DockPanel[] {
-        this.propertiesDockPanel});
+        this.leftSideContainer});
         this.dockManager.SerializationOptions.RestoreDockPanelsText = false;
         this.dockManager.TopZIndexControls.AddRange(new string[] {
         "DevExpress.XtraBars.BarDockControl",
@@ -1259,14 +1259,14 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // panelContainerLeftSide
         // 
-        this.propertiesDockPanel.Controls.Add(this.navigatorDockPanel);
-        this.propertiesDockPanel.Controls.Add(this.alertDockPanel);
-        this.propertiesDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Left;
-        this.propertiesDockPanel.ID = new System.Guid("b7e983db-a6e0-4c51-b58a-efeeca2bb331");
-        resources.ApplyResources(this.propertiesDockPanel, "panelContainerLeftSide");
-        this.propertiesDockPanel.Name = "panelContainerLeftSide";
-        this.propertiesDockPanel.OriginalSize = new System.Drawing.Size(300, 200);
-        helpProvider.SetShowHelp(this.propertiesDockPanel, ((bool)(resources.GetObject("panelContainerLeftSide.ShowHelp"))));
+        this.leftSideContainer.Controls.Add(this.navigatorDockPanel);
+        this.leftSideContainer.Controls.Add(this.bottomLeftContainer);
+        this.leftSideContainer.Dock = DevExpress.XtraBars.Docking.DockingStyle.Left;
+        this.leftSideContainer.ID = new System.Guid("b7e983db-a6e0-4c51-b58a-efeeca2bb331");
+        resources.ApplyResources(this.leftSideContainer, "panelContainerLeftSide");
+        this.leftSideContainer.Name = "panelContainerLeftSide";
+        this.leftSideContainer.OriginalSize = new System.Drawing.Size(300, 200);
+        helpProvider.SetShowHelp(this.leftSideContainer, ((bool)(resources.GetObject("panelContainerLeftSide.ShowHelp"))));
         // 
         // dockPanelNavigator
         // 
@@ -1302,37 +1302,37 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // panelContainerBottomLeft
         // 
-        this.alertDockPanel.ActiveChild = this.chartDockPanel;
-        this.alertDockPanel.Controls.Add(this.chartDockPanel);
-        this.alertDockPanel.Controls.Add(this.logDockPanel);
-        this.alertDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Fill;
-        this.alertDockPanel.ID = new System.Guid("9c1f9c10-42cb-4d9e-9f5a-6df34ca08f2a");
-        resources.ApplyResources(this.alertDockPanel, "panelContainerBottomLeft");
-        this.alertDockPanel.Name = "panelContainerBottomLeft";
-        this.alertDockPanel.OriginalSize = new System.Drawing.Size(300, 338);
-        helpProvider.SetShowHelp(this.alertDockPanel, ((bool)(resources.GetObject("panelContainerBottomLeft.ShowHelp"))));
-        this.alertDockPanel.Tabbed = true;
+        this.bottomLeftContainer.ActiveChild = this.propertiesDockPanel;
+        this.bottomLeftContainer.Controls.Add(this.propertiesDockPanel);
+        this.bottomLeftContainer.Controls.Add(this.logDockPanel);
+        this.bottomLeftContainer.Dock = DevExpress.XtraBars.Docking.DockingStyle.Fill;
+        this.bottomLeftContainer.ID = new System.Guid("9c1f9c10-42cb-4d9e-9f5a-6df34ca08f2a");
+        resources.ApplyResources(this.bottomLeftContainer, "panelContainerBottomLeft");
+        this.bottomLeftContainer.Name = "panelContainerBottomLeft";
+        this.bottomLeftContainer.OriginalSize = new System.Drawing.Size(300, 338);
+        helpProvider.SetShowHelp(this.bottomLeftContainer, ((bool)(resources.GetObject("panelContainerBottomLeft.ShowHelp"))));
+        this.bottomLeftContainer.Tabbed = true;
         // 
         // dockPanelProperties
         // 
-        this.chartDockPanel.Controls.Add(this.chartContainer);
-        this.chartDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Fill;
-        this.chartDockPanel.ID = new System.Guid("b8e982db-b6e0-4c51-b58a-efeeca2bb331");
-        resources.ApplyResources(this.chartDockPanel, "dockPanelProperties");
-        this.chartDockPanel.Name = "dockPanelProperties";
-        this.chartDockPanel.Options.AllowDockRight = false;
-        this.chartDockPanel.Options.AllowDockTop = false;
-        this.chartDockPanel.Options.AllowFloating = false;
-        this.chartDockPanel.Options.ShowCloseButton = false;
-        this.chartDockPanel.OriginalSize = new System.Drawing.Size(283, 240);
-        helpProvider.SetShowHelp(this.chartDockPanel, ((bool)(resources.GetObject("dockPanelProperties.ShowHelp"))));
+        this.propertiesDockPanel.Controls.Add(this.propertiesContainer);
+        this.propertiesDockPanel.Dock = DevExpress.XtraBars.Docking.DockingStyle.Fill;
+        this.propertiesDockPanel.ID = new System.Guid("b8e982db-b6e0-4c51-b58a-efeeca2bb331");
+        resources.ApplyResources(this.propertiesDockPanel, "dockPanelProperties");
+        this.propertiesDockPanel.Name = "dockPanelProperties";
+        this.propertiesDockPanel.Options.AllowDockRight = false;
+        this.propertiesDockPanel.Options.AllowDockTop = false;
+        this.propertiesDockPanel.Options.AllowFloating = false;
+        this.propertiesDockPanel.Options.ShowCloseButton = false;
+        this.propertiesDockPanel.OriginalSize = new System.Drawing.Size(283, 240);
+        helpProvider.SetShowHelp(this.propertiesDockPanel, ((bool)(resources.GetObject("dockPanelProperties.ShowHelp"))));
         // 
         // dockPanel2_Container
         // 
-        this.chartContainer.Controls.Add(this.propertiesDockContent);
-        resources.ApplyResources(this.chartContainer, "dockPanel2_Container");
-        this.chartContainer.Name = "dockPanel2_Container";
-        helpProvider.SetShowHelp(this.chartContainer, ((bool)(resources.GetObject("dockPanel2_Container.ShowHelp"))));
+        this.propertiesContainer.Controls.Add(this.propertiesDockContent);
+        resources.ApplyResources(this.propertiesContainer, "dockPanel2_Container");
+        this.propertiesContainer.Name = "dockPanel2_Container";
+        helpProvider.SetShowHelp(this.propertiesContainer, ((bool)(resources.GetObject("dockPanel2_Container.ShowHelp"))));
         // 
         // propertiesDockContent1
         // 
@@ -1362,16 +1362,16 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // dockPanel3_Container
         // 
-        this.logContainer.Controls.Add(this.documentView);
+        this.logContainer.Controls.Add(this.importStateControl);
         resources.ApplyResources(this.logContainer, "dockPanel3_Container");
         this.logContainer.Name = "dockPanel3_Container";
         helpProvider.SetShowHelp(this.logContainer, ((bool)(resources.GetObject("dockPanel3_Container.ShowHelp"))));
         // 
         // importStateUserControl1
         // 
-        resources.ApplyResources(this.documentView, "importStateUserControl1");
-        this.documentView.Name = "importStateUserControl1";
-        helpProvider.SetShowHelp(this.documentView, ((bool)(resources.GetObject("importStateUserControl1.ShowHelp"))));
+        resources.ApplyResources(this.importStateControl, "importStateUserControl1");
+        this.importStateControl.Name = "importStateUserControl1";
+        helpProvider.SetShowHelp(this.importStateControl, ((bool)(resources.GetObject("importStateUserControl1.ShowHelp"))));
         // 
         // imageCollectionHighDPI
         // 
@@ -1438,17 +1438,17 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemLoad13
         // 
-        resources.ApplyResources(this.licenseItem, "barButtonItemLoad13");
-        this.licenseItem.Id = 39;
-        this.licenseItem.ImageOptions.ImageIndex = 12;
-        this.licenseItem.Name = "barButtonItemLoad13";
+        resources.ApplyResources(this.loadVersion13Item, "barButtonItemLoad13");
+        this.loadVersion13Item.Id = 39;
+        this.loadVersion13Item.ImageOptions.ImageIndex = 12;
+        this.loadVersion13Item.Name = "barButtonItemLoad13";
         // 
         // barButtonItemRecentDatabases
         // 
-        resources.ApplyResources(this.aboutDialogItem, "barButtonItemRecentDatabases");
-        this.aboutDialogItem.Id = 40;
-        this.aboutDialogItem.ImageOptions.ImageIndex = 27;
-        this.aboutDialogItem.Name = "barButtonItemRecentDatabases";
+        resources.ApplyResources(this.recentDatabasesItem, "barButtonItemRecentDatabases");
+        this.recentDatabasesItem.Id = 40;
+        this.recentDatabasesItem.ImageOptions.ImageIndex = 27;
+        this.recentDatabasesItem.Name = "barButtonItemRecentDatabases";
         // 
         // barStaticItem1
         // 
@@ -1459,32 +1459,32 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemDark
         // 
-        this.showStatusBarItem.Id = 110;
-        this.showStatusBarItem.Name = "barButtonItemDark";
+        this.darkItem.Id = 110;
+        this.darkItem.Name = "barButtonItemDark";
         // 
         // barButtonItemBlue
         // 
-        this.showLogItem.Id = 111;
-        this.showLogItem.Name = "barButtonItemBlue";
+        this.blueItem.Id = 111;
+        this.blueItem.Name = "barButtonItemBlue";
         // 
         // barButtonItem2010Silver
         // 
-        this.autoHideItem.Id = 112;
-        this.autoHideItem.Name = "barButtonItem2010Silver";
+        this.silver2010Item.Id = 112;
+        this.silver2010Item.Name = "barButtonItem2010Silver";
         // 
         // barButtonItemEntireWorkSpace
         // 
-        resources.ApplyResources(this.trayShowItem, "barButtonItemEntireWorkSpace");
-        this.trayShowItem.Id = 77;
-        this.trayShowItem.Name = "barButtonItemEntireWorkSpace";
-        this.trayShowItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCaptureFullScreen);
+        resources.ApplyResources(this.captureWorkspaceItem, "barButtonItemEntireWorkSpace");
+        this.captureWorkspaceItem.Id = 77;
+        this.captureWorkspaceItem.Name = "barButtonItemEntireWorkSpace";
+        this.captureWorkspaceItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCaptureFullScreen);
         // 
         // barButtonItemSelectedRegion
         // 
-        resources.ApplyResources(this.trayHideItem, "barButtonItemSelectedRegion");
-        this.trayHideItem.Id = 78;
-        this.trayHideItem.Name = "barButtonItemSelectedRegion";
-        this.trayHideItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCaptureRegion);
+        resources.ApplyResources(this.captureRegionItem, "barButtonItemSelectedRegion");
+        this.captureRegionItem.Id = 78;
+        this.captureRegionItem.Name = "barButtonItemSelectedRegion";
+        this.captureRegionItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCaptureRegion);
         // 
         // barSubItem2
         // 
@@ -1492,8 +1492,8 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.screenshotMenu.Id = 79;
         this.screenshotMenu.ImageOptions.ImageIndex = 82;
         this.screenshotMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
-        new DevExpress.XtraBars.LinkPersistInfo(this.trayShowItem),
-        new DevExpress.XtraBars.LinkPersistInfo(this.trayHideItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.captureWorkspaceItem),
+        new DevExpress.XtraBars.LinkPersistInfo(this.captureRegionItem),
         new DevExpress.XtraBars.LinkPersistInfo(this.captureWindowItem)});
         this.screenshotMenu.Name = "barSubItem2";
         // 
@@ -1506,11 +1506,11 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItem1
         // 
-        resources.ApplyResources(this.captureRegionItem, "barButtonItem1");
-        this.captureRegionItem.Id = 81;
-        this.captureRegionItem.ImageOptions.ImageIndex = 83;
-        this.captureRegionItem.Name = "barButtonItem1";
-        this.captureRegionItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
+        resources.ApplyResources(this.hideTrayIconItem, "barButtonItem1");
+        this.hideTrayIconItem.Id = 81;
+        this.hideTrayIconItem.ImageOptions.ImageIndex = 83;
+        this.hideTrayIconItem.Name = "barButtonItem1";
+        this.hideTrayIconItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler((s, e) =>
         {
             trayIcon.Visible = false;
             PriraTor.Properties.Settings.Default.HideServices = true;
@@ -1525,8 +1525,8 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemRealDark
         // 
-        this.compactModeItem.Id = 113;
-        this.compactModeItem.Name = "barButtonItemRealDark";
+        this.realDarkItem.Id = 113;
+        this.realDarkItem.Name = "barButtonItemRealDark";
         // 
         // barButtonItem9
         // 
@@ -1536,10 +1536,10 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         // barButtonItemSpanish
         // 
-        resources.ApplyResources(this.dumpItem, "barButtonItemSpanish");
-        this.dumpItem.Id = 126;
-        this.dumpItem.ImageOptions.ImageIndex = 50;
-        this.dumpItem.Name = "barButtonItemSpanish";
+        resources.ApplyResources(this.spanishItem, "barButtonItemSpanish");
+        this.spanishItem.Id = 126;
+        this.spanishItem.ImageOptions.ImageIndex = 50;
+        this.spanishItem.Name = "barButtonItemSpanish";
         // 
         // imageCollectionLarge
         // 
@@ -1621,7 +1621,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         // 
         this.popupMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
         new DevExpress.XtraBars.LinkPersistInfo(this.screenshotMenu),
-        new DevExpress.XtraBars.LinkPersistInfo(this.captureRegionItem)});
+        new DevExpress.XtraBars.LinkPersistInfo(this.hideTrayIconItem)});
         this.popupMenu.Manager = this.barManager;
         this.popupMenu.Name = "popupMenu1";
         // 
@@ -1653,7 +1653,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.AllowMdiBar = true;
         resources.ApplyResources(this, "$this");
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-        this.Controls.Add(this.propertiesDockPanel);
+        this.Controls.Add(this.leftSideContainer);
         this.Controls.Add(this.leftDock);
         this.Controls.Add(this.rightDock);
         this.Controls.Add(this.bottomDock);
@@ -1674,12 +1674,12 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         ((System.ComponentModel.ISupportInitialize)(this.zoomTrackBarRepository)).EndInit();
         ((System.ComponentModel.ISupportInitialize)(this.barController)).EndInit();
         ((System.ComponentModel.ISupportInitialize)(this.dockManager)).EndInit();
-        this.propertiesDockPanel.ResumeLayout(false);
+        this.leftSideContainer.ResumeLayout(false);
         this.navigatorDockPanel.ResumeLayout(false);
         this.navigatorContainer.ResumeLayout(false);
-        this.alertDockPanel.ResumeLayout(false);
-        this.chartDockPanel.ResumeLayout(false);
-        this.chartContainer.ResumeLayout(false);
+        this.bottomLeftContainer.ResumeLayout(false);
+        this.propertiesDockPanel.ResumeLayout(false);
+        this.propertiesContainer.ResumeLayout(false);
         this.logDockPanel.ResumeLayout(false);
         this.logContainer.ResumeLayout(false);
         ((System.ComponentModel.ISupportInitialize)(this.smallImages)).EndInit();

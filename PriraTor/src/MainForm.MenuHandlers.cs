@@ -165,7 +165,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
 
     private void RebuildRecentFilesMenu(object sender, EventArgs e)
     {
-        chartMenu.ItemLinks.Clear();
+        recentDatabasesMenu.ItemLinks.Clear();
         int entryNumber = 1;
         if (Settings.Default.RecentList != null)
         {
@@ -182,24 +182,24 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
                         string.Format("&{0} {1}", entryNumber, new FileInfo(filePath).Name));
                     barButtonItem.ItemClick += OnRecentFileClick;
                     barButtonItem.Tag = filePath;
-                    chartMenu.AddItem(barButtonItem);
+                    recentDatabasesMenu.AddItem(barButtonItem);
                     entryNumber++;
                 }
             }
         }
 
         // When no recent file qualifies, a placeholder item is added so the menu is never empty.
-        if (chartMenu.ItemLinks.Count == 0)
-            chartMenu.AddItem(logItem);
+        if (recentDatabasesMenu.ItemLinks.Count == 0)
+            recentDatabasesMenu.AddItem(noRecentDatabaseItem);
     }
 
     private void RebuildWindowsMenu(object sender, EventArgs e)
     {
         // ToArray takes a snapshot of the links so they can be removed while iterating; the about
         // item is the only link kept.
-        foreach (BarButtonItemLink barButtonItemLink in toolsMenu.ItemLinks.Cast<BarButtonItemLink>().ToArray<BarButtonItemLink>().Where(a => a.Item != aboutItem))
+        foreach (BarButtonItemLink barButtonItemLink in windowMenu.ItemLinks.Cast<BarButtonItemLink>().ToArray<BarButtonItemLink>().Where(a => a.Item != closeAllItem))
         {
-            toolsMenu.RemoveLink(barButtonItemLink);
+            windowMenu.RemoveLink(barButtonItemLink);
         }
 
         bool isFirstPanel = true;
@@ -209,7 +209,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             barButtonItem.Caption = dockPanel.TabText;
             barButtonItem.Tag = dockPanel;
             barButtonItem.ItemClick += OnWindowItemClick;
-            BarItemLink barItemLink = toolsMenu.AddItem(barButtonItem);
+            BarItemLink barItemLink = windowMenu.AddItem(barButtonItem);
 
             // Only the first panel entry starts a group, which draws a separator between the kept
             // item and the panel list.
@@ -226,26 +226,26 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
     {
         // Captions are reset to their base text on every call, so the plugin description and "..."
         // suffix are never appended twice.
-        cleanupItem.Caption = StringResources.GetMfImport();
-        downloadIntradayItem.Caption = StringResources.GetMfImportIntraday();
+        importQuotesItem.Caption = StringResources.GetMfImport();
+        importIntradayQuotesItem.Caption = StringResources.GetMfImportIntraday();
         if (DatabaseService.IsDatabaseOpen && accountDatabase.MasterAccount() != null && accountDatabase.MasterAccount().HistoricalDataModule != null)
         {
             HistoricalDataPluginView historicalPlugin = quoteFeed.GetHistoricalPlugin();
             if (historicalPlugin != null)
             {
-                cleanupItem.Caption = cleanupItem.Caption + @" - " + historicalPlugin.ShortDescription;
-                cleanupItem.Enabled = !quoteFeed.ImportRunning;
+                importQuotesItem.Caption = importQuotesItem.Caption + @" - " + historicalPlugin.ShortDescription;
+                importQuotesItem.Enabled = !quoteFeed.ImportRunning;
                 // Intraday download is shown only when the historical plugin supports it; when no
                 // plugin is set, visibility and enabled state are left as they were.
-                downloadIntradayItem.Visibility =
+                importIntradayQuotesItem.Visibility =
                     historicalPlugin.SupportsIntraday ? BarItemVisibility.Always : BarItemVisibility.Never;
-                downloadIntradayItem.Caption = downloadIntradayItem.Caption + @" - " + historicalPlugin.ShortDescription;
-                downloadIntradayItem.Enabled = !quoteFeed.ImportRunning;
+                importIntradayQuotesItem.Caption = importIntradayQuotesItem.Caption + @" - " + historicalPlugin.ShortDescription;
+                importIntradayQuotesItem.Enabled = !quoteFeed.ImportRunning;
             }
         }
 
-        cleanupItem.Caption += "...";
-        downloadIntradayItem.Caption += "...";
+        importQuotesItem.Caption += "...";
+        importIntradayQuotesItem.Caption += "...";
     }
 
     private void OnRecentFileClick(object sender, ItemClickEventArgs e)
@@ -317,8 +317,8 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
             entry.GetItem().Enabled = enabled;
         }
 
-        cleanupItem.Enabled = enabled;
-        modifyItem.Enabled = enabled;
+        importQuotesItem.Enabled = enabled;
+        addNewTradeItem.Enabled = enabled;
         // If the license no longer covers the open database, it is closed.
         if (!AppState.CheckLicenseForDatabase())
         {
@@ -578,18 +578,18 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
     private void UpdateMenuEnabledState()
     {
         bool isDatabaseOpen = DatabaseService.IsDatabaseOpen;
-        accountsMenu2.Enabled = isDatabaseOpen;
-        editMenu.Enabled = isDatabaseOpen;
-        exportMenu.Enabled = isDatabaseOpen;
-        dataMenu.Enabled = isDatabaseOpen;
-        accountsMenu.Enabled = isDatabaseOpen;
-        licenseItem.Enabled = isDatabaseOpen;
-        checkItem.Enabled = isDatabaseOpen;
-        newPositionItem.Enabled = isDatabaseOpen;
-        aboutItem2.Enabled = isDatabaseOpen;
-        feedbackItem.Enabled = isDatabaseOpen;
-        toolsMenu2.Enabled = isDatabaseOpen;
-        chartMenu2.Enabled = isDatabaseOpen;
+        accountMenu.Enabled = isDatabaseOpen;
+        tradingMenu.Enabled = isDatabaseOpen;
+        importMenu.Enabled = isDatabaseOpen;
+        quotesMenu.Enabled = isDatabaseOpen;
+        toolsMenu.Enabled = isDatabaseOpen;
+        loadVersion13Item.Enabled = isDatabaseOpen;
+        backupDatabaseItem.Enabled = isDatabaseOpen;
+        closeDatabaseItem.Enabled = isDatabaseOpen;
+        mergeDatabasesItem.Enabled = isDatabaseOpen;
+        saveAsItem.Enabled = isDatabaseOpen;
+        layoutMenu.Enabled = isDatabaseOpen;
+        tradingToolsMenu.Enabled = isDatabaseOpen;
         // With a database open the docking service is told one thing, with none open another; the
         // menus above follow the same open state.
         if (isDatabaseOpen)

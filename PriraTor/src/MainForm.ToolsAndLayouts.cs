@@ -33,7 +33,7 @@ internal sealed partial class MainForm : XtraForm
 				BarButtonItem barButtonItem = new BarButtonItem(this.barManager, StringResources.GetMfGenerateTotalEquity());
 				this.barManager.Items.Add(barButtonItem);
 				barButtonItem.ImageIndex = 43;
-				BarItemLink barItemLink = this.accountsMenu2.ItemLinks.Add(barButtonItem);
+				BarItemLink barItemLink = this.accountMenu.ItemLinks.Add(barButtonItem);
 				barItemLink.BeginGroup = true;
 				barButtonItem.Tag = accounts[0];
 				barButtonItem.ItemClick += this.OnGenerateTotalEquityClick;
@@ -48,7 +48,7 @@ internal sealed partial class MainForm : XtraForm
 			BarSubItem barSubItem = new BarSubItem(this.barManager, StringResources.GetMfGenerateTotalEquity());
 			barSubItem.ImageIndex = 43;
 			this.barManager.Items.Add(barSubItem);
-			BarItemLink subMenuLink = this.accountsMenu2.ItemLinks.Add(barSubItem);
+			BarItemLink subMenuLink = this.accountMenu.ItemLinks.Add(barSubItem);
 			subMenuLink.BeginGroup = true;
 			MenuEntry subMenuEntry = new MenuEntry();
 			subMenuEntry.SetItem(barSubItem);
@@ -224,7 +224,7 @@ internal sealed partial class MainForm : XtraForm
 	{
 		// Existing layout items and links are dropped before the names are read again, so each
 		// rebuild shows the current list once.
-		foreach (BarItemLink oldLink in this.layoutsMenu.ItemLinks.Cast<BarItemLink>().ToList())
+		foreach (BarItemLink oldLink in this.loadLayoutMenu.ItemLinks.Cast<BarItemLink>().ToList())
 		{
 			BarItem oldItem = oldLink.Item;
 			if (oldItem is BarButtonItem && oldItem.Tag is string)
@@ -233,8 +233,8 @@ internal sealed partial class MainForm : XtraForm
 				this.layoutBar.Manager.Items.Remove(oldItem);
 			}
 		}
-		this.layoutsMenu.LinksPersistInfo.Clear();
-		this.layoutsMenu.ItemLinks.Clear();
+		this.loadLayoutMenu.LinksPersistInfo.Clear();
+		this.loadLayoutMenu.ItemLinks.Clear();
 		this.layoutBar.BeginUpdate();
 		foreach (string layoutName in AppState.LayoutHandlingService.GetLayoutNames(true))
 		{
@@ -246,8 +246,8 @@ internal sealed partial class MainForm : XtraForm
 			barButtonItem.Name = layoutName;
 			barButtonItem.Tag = layoutName;
 			barButtonItem.ItemClick += this.OnLayoutItemClick;
-			this.layoutsMenu.LinksPersistInfo.Add(new LinkPersistInfo(barButtonItem));
-			this.layoutsMenu.ItemLinks.Add(barButtonItem);
+			this.loadLayoutMenu.LinksPersistInfo.Add(new LinkPersistInfo(barButtonItem));
+			this.loadLayoutMenu.ItemLinks.Add(barButtonItem);
 			this.layoutBar.Manager.Items.Add(barButtonItem);
 		}
 		this.layoutBar.EndUpdate();

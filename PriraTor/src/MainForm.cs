@@ -48,59 +48,59 @@ internal sealed partial class MainForm : XtraForm
   private BarManager barManager;
   private Bar layoutBar;
   private BarSubItem fileMenu;
-  private BarSubItem editMenu;
-  private BarSubItem exportMenu;
-  private BarSubItem accountsMenu;
+  private BarSubItem tradingMenu;
+  private BarSubItem importMenu;
   private BarSubItem toolsMenu;
-  private BarButtonItem aboutItem;
-  private BarSubItem reportsMenu;
-  private BarButtonItem newTradeItem;
-  private BarButtonItem editTradeItem;
-  private BarButtonItem deleteTradeItem;
+  private BarSubItem windowMenu;
+  private BarButtonItem closeAllItem;
+  private BarSubItem helpMenu;
+  private BarButtonItem helpContentsItem;
+  private BarButtonItem helpIndexItem;
+  private BarButtonItem helpSearchItem;
   private BarButtonItem refreshItem;
-  private BarButtonItem exitItem;
+  private BarButtonItem checkForUpdatesItem;
   private BarButtonItem settingsItem;
   private BarButtonItem backupItem;
-  private BarButtonItem restoreItem;
-  private BarButtonItem exportItem;
+  private BarButtonItem goToSiteItem;
+  private BarButtonItem yourFeedbackItem;
   private BarButtonItem printItem;
-  private BarButtonItem previewItem;
+  private BarButtonItem aboutItem;
   private Bar statusBar;
   private BarDockControl topDock;
   private BarDockControl bottomDock;
   private BarDockControl leftDock;
   private BarDockControl rightDock;
   private BarSubItem toolbarMenu;
-  private BarButtonItem newAccountItem;
-  private BarButtonItem editAccountItem;
-  private BarButtonItem newPositionItem;
-  private BarButtonItem closePositionItem;
-  private BarButtonItem modifyItem;
-  private BarButtonItem tagItem;
-  private BarButtonItem presetItem;
-  private BarButtonItem instrumentItem;
-  private BarButtonItem quoteFeedItem;
-  private BarButtonItem importItem;
-  private BarButtonItem updateItem;
-  private BarButtonItem licenseItem;
-  private BarButtonItem aboutDialogItem;
-  private BarButtonItem donateItem;
-  private BarSubItem chartMenu;
-  private BarStaticItem databaseStatusItem;
+  private BarButtonItem newDatabaseItem;
+  private BarButtonItem openDatabaseItem;
+  private BarButtonItem closeDatabaseItem;
+  private BarButtonItem initialWizardItem;
+  private BarButtonItem addNewTradeItem;
+  private BarButtonItem splitInstrumentsItem;
+  private BarButtonItem splitEventsItem;
+  private BarButtonItem optionsItem;
+  private BarButtonItem filterManagementItem;
+  private BarButtonItem closeExpiredOptionsItem;
+  private BarButtonItem maintainTagsItem;
+  private BarButtonItem loadVersion13Item;
+  private BarButtonItem recentDatabasesItem;
+  private BarButtonItem exitItem;
+  private BarSubItem recentDatabasesMenu;
+  private BarStaticItem tradesCountItem;
   private BarEditItem progressItem;
   private DevExpress.XtraEditors.Repository.RepositoryItemProgressBar progressBarRepository;
   private BarButtonItem messageLevelItem;
-  private BarButtonItem feedbackItem;
-  private BarButtonItem logItem;
-  private BarSubItem dataMenu;
-  private BarButtonItem cleanupItem;
-  private BarButtonItem compactItem;
-  private BarButtonItem checkItem;
+  private BarButtonItem saveAsItem;
+  private BarButtonItem noRecentDatabaseItem;
+  private BarSubItem quotesMenu;
+  private BarButtonItem importQuotesItem;
+  private BarButtonItem selectQuotesImportModuleItem;
+  private BarButtonItem backupDatabaseItem;
   private BarStaticItem tradeCountItem;
   private BarStaticItem positionCountItem;
   private BarEditItem zoomItem;
   private DevExpress.XtraEditors.Repository.RepositoryItemZoomTrackBar zoomTrackBarRepository;
-  private BarSubItem layoutMenu;
+  private BarSubItem languageMenu;
   private BarCheckItem englishCheckItem;
   private BarCheckItem hungarianCheckItem;
   private BarStaticItem statusItem;
@@ -111,67 +111,67 @@ internal sealed partial class MainForm : XtraForm
   private DevExpress.XtraEditors.Repository.RepositoryItemZoomTrackBar zoomSliderRepository;
   private BarCheckItem germanCheckItem;
   private BarSubItem skinMenu;
-  private BarCheckItem showStatusBarItem;
-  private BarCheckItem showLogItem;
-  private BarCheckItem autoHideItem;
+  private BarCheckItem darkItem;
+  private BarCheckItem blueItem;
+  private BarCheckItem silver2010Item;
   private BarButtonItem trayExitItem;
   private System.Windows.Forms.NotifyIcon trayIcon;
   private PopupMenu popupMenu;
-  private BarButtonItem trayShowItem;
-  private BarButtonItem trayHideItem;
+  private BarButtonItem captureWorkspaceItem;
+  private BarButtonItem captureRegionItem;
   private BarSubItem screenshotMenu;
   private BarButtonItem captureWindowItem;
   private Namtuk.MyScreenCaptureNET screenCapture;
-  private BarButtonItem captureRegionItem;
-  private BarSubItem accountsMenu2;
-  private BarButtonItem pluginSelectItem;
+  private BarButtonItem hideTrayIconItem;
+  private BarSubItem accountMenu;
+  private BarButtonItem manageAccountsItem;
   private BarButtonItem pluginConfigItem;
-  private BarSubItem languageMenu;
-  private BarButtonItem aboutItem2;
-  private BarButtonItem germanItem;
+  private BarSubItem splitMenu;
+  private BarButtonItem mergeDatabasesItem;
+  private BarButtonItem mergeInstrumentsItem;
   private BarButtonItem frenchItem;
-  private BarButtonItem spanishItem;
-  private BarCheckItem compactModeItem;
+  private BarButtonItem assignOptionsSpreadsItem;
+  private BarCheckItem realDarkItem;
   private DevExpress.LookAndFeel.DefaultLookAndFeel lookAndFeel;
-  private BarButtonItem downloadIntradayItem;
-  private BarSubItem supportMenu;
-  private BarSubItem communityMenu;
-  private BarButtonItem forumItem;
-  private BarButtonItem bugReportItem;
-  private BarButtonItem changelogItem;
+  private BarButtonItem importIntradayQuotesItem;
+  private BarSubItem brokersMenu;
+  private BarSubItem oandaMenu;
+  private BarButtonItem openOandaDemoAccountItem;
+  private BarButtonItem openOandaLiveAccountItem;
+  private BarButtonItem importTagsItem;
   private BarButtonItem licenseInfoItem;
-  private BarButtonItem checkUpdatesItem;
+  private BarButtonItem tradeDuplicatesItem;
   private DevExpress.Utils.ImageCollection smallImages;
   private DevExpress.Utils.ImageCollection largeImages;
   private BarAndDockingController barController;
   private PriraTor.DockPanels.PriraTorDockManager dockManager;
   private DockPanel navigatorDockPanel;
   private ControlContainer navigatorContainer;
-  private DockPanel propertiesDockPanel;
+  private DockPanel leftSideContainer;
   private PriraTor.DockSuite.NavigatorDockControl navigatorControl;
   private DockPanel logDockPanel;
   private ControlContainer logContainer;
-  private ImportStateControl documentView;
+  private ImportStateControl importStateControl;
   private DocumentManager documentManager;
   private DevExpress.XtraBars.Docking2010.Views.Tabbed.TabbedView tabbedView;
   private BarButtonItem newDocumentItem;
-  private DockPanel chartDockPanel;
-  private ControlContainer chartContainer;
-  private BarSubItem toolsMenu2;
-  private BarButtonItem closeTabItem;
-  private BarButtonItem closeAllTabsItem;
-  private BarSubItem layoutsMenu;
+  private DockPanel propertiesDockPanel;
+  private ControlContainer propertiesContainer;
+  private BarSubItem layoutMenu;
+  private BarButtonItem saveLayoutAsItem;
+  private BarButtonItem manageLayoutsItem;
+  private BarSubItem loadLayoutMenu;
   private BarButtonItem nextTabItem;
   private BarButtonItem previousTabItem;
-  private DockPanel alertDockPanel;
-  private BarButtonItem showAlertsItem;
+  private DockPanel bottomLeftContainer;
+  private BarButtonItem saveOldLayoutItem;
   private PriraTor.DockSuite.PropertiesDockContent propertiesDockContent;
-  private BarButtonItem resetLayoutItem;
-  private BarButtonItem saveLayoutItem;
-  private BarButtonItem loadLayoutItem;
-  private BarSubItem chartMenu2;
-  private BarButtonItem traceItem;
-  private BarButtonItem dumpItem;
+  private BarButtonItem exportLayoutItem;
+  private BarButtonItem resetPanelsItem;
+  private BarButtonItem checkDatabaseConsistencyItem;
+  private BarSubItem tradingToolsMenu;
+  private BarButtonItem customPositionAssignmentItem;
+  private BarButtonItem spanishItem;
   private BarCheckItem spanishCheckItem;
 
   public MainForm( IContainer container )
@@ -503,7 +503,7 @@ internal sealed partial class MainForm : XtraForm
   {
     if( DatabaseService.IsDatabaseOpen )
     {
-      databaseStatusItem.Caption = string.Format( "{0}: {1}", StringResources.GetGsTrades(), tradeDatabase.GetCount() );
+      tradesCountItem.Caption = string.Format( "{0}: {1}", StringResources.GetGsTrades(), tradeDatabase.GetCount() );
 
       positionCountItem.Caption = string.Format( "{0}: {1}", StringResources.GetGsPositions(), positionDatabase.GetCount() );
 
@@ -526,7 +526,7 @@ internal sealed partial class MainForm : XtraForm
     else
     {
       // With no database open, the counts are blanked instead of queried.
-      databaseStatusItem.Caption = "";
+      tradesCountItem.Caption = "";
 
       positionCountItem.Caption = "";
     }
@@ -572,7 +572,7 @@ internal sealed partial class MainForm : XtraForm
   {
     // Links are cleared before the items are removed, so the export menu holds no links to items
     // that are gone.
-    exportMenu.ItemLinks.Clear();
+    importMenu.ItemLinks.Clear();
 
     foreach( MenuEntry entry in menuItemEntries )
     {
@@ -596,9 +596,9 @@ internal sealed partial class MainForm : XtraForm
       {
         barSubItem.ItemLinks.Clear();
 
-        // Sub-menus are unlinked from accountsMenu2 as well as emptied, so no orphaned links are
+        // Sub-menus are unlinked from accountMenu as well as emptied, so no orphaned links are
         // left.
-        accountsMenu2.ItemLinks.Remove( entry.GetLink() );
+        accountMenu.ItemLinks.Remove( entry.GetLink() );
       }
 
       barManager.Items.Remove( entry.GetItem() );
@@ -629,14 +629,14 @@ internal sealed partial class MainForm : XtraForm
       // are added, and only the Import State entry remains.
       if( accounts.Length == 1 )
       {
-        BuildImportMenu( accounts[ 0 ], this.exportMenu, importEnabled );
+        BuildImportMenu( accounts[ 0 ], this.importMenu, importEnabled );
       }
       else
       {
         foreach( AccountExt profile in accounts )
         {
           // The per-account sub-menus are recorded in menuItemEntries, so ClearMenuButtons
-          // unlinks them through exportMenu and removes them from the manager.
+          // unlinks them through importMenu and removes them from the manager.
           BarSubItem barSubItem;
           barSubItem = new BarSubItem( barManager, profile.Name );
 
@@ -646,7 +646,7 @@ internal sealed partial class MainForm : XtraForm
           subEntry.SetItem( barSubItem );
           this.menuItemEntries.Add( subEntry );
 
-          exportMenu.ItemLinks.Add( barSubItem );
+          importMenu.ItemLinks.Add( barSubItem );
 
           BuildImportMenu( profile, barSubItem, importEnabled );
         }
@@ -654,7 +654,7 @@ internal sealed partial class MainForm : XtraForm
 
       // The Import State entry is always enabled, even when importing is not allowed, because it
       // only shows the import panel.
-      CreateMenuButton( this.exportMenu, StringResources.GetMfImportState(), true, false, new ItemClickEventHandler( this.OnActivateMainPanelClick ), "ImportState" ).ImageIndex = 47;
+      CreateMenuButton( this.importMenu, StringResources.GetMfImportState(), true, false, new ItemClickEventHandler( this.OnActivateMainPanelClick ), "ImportState" ).ImageIndex = 47;
     }
   }
 }
