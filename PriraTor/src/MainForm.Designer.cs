@@ -416,7 +416,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.initialWizardItem.Id = 37;
         this.initialWizardItem.ImageOptions.ImageIndex = 37;
         this.initialWizardItem.Name = "barButtonItemInitialWizard";
-        this.initialWizardItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnResetDataClick);
+        this.initialWizardItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnInitialWizardClick);
         // 
         // barSubItemRecentDatabases
         // 
@@ -474,7 +474,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.addNewTradeItem.Id = 28;
         this.addNewTradeItem.ImageOptions.ImageIndex = 40;
         this.addNewTradeItem.Name = "barButtonItemAddNewTrade";
-        this.addNewTradeItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnTradeEditorClick);
+        this.addNewTradeItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnAddNewTradeClick);
         // 
         // barButtonItem6
         // 
@@ -567,7 +567,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.assignOptionsSpreadsItem.Id = 93;
         this.assignOptionsSpreadsItem.ImageOptions.ImageIndex = 8;
         this.assignOptionsSpreadsItem.Name = "barButtonItemAssignOptionsSpreads";
-        this.assignOptionsSpreadsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(OnRunWorkItemClick);
+        this.assignOptionsSpreadsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(OnAssignOptionsSpreadsClick);
         // 
         // barButtonItemMaintainTags
         // 
@@ -627,7 +627,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.mergeInstrumentsItem.Id = 90;
         this.mergeInstrumentsItem.ImageOptions.ImageIndex = 44;
         this.mergeInstrumentsItem.Name = "barButtonItemMerge";
-        this.mergeInstrumentsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnResolveDialogClick);
+        this.mergeInstrumentsItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnMergeInstrumentsClick);
         // 
         // barSubItemLayout
         // 
@@ -830,7 +830,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.tradeDuplicatesItem.Id = 108;
         this.tradeDuplicatesItem.Name = "barButtonItemTradeDuplicates";
         this.tradeDuplicatesItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
-        this.tradeDuplicatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OpenDisposableDialog);
+        this.tradeDuplicatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnTradeDuplicatesClick);
         // 
         // barButtonItemSaveOldLayout
         // 
@@ -1039,7 +1039,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.checkForUpdatesItem.Id = 14;
         this.checkForUpdatesItem.ImageOptions.ImageIndex = 39;
         this.checkForUpdatesItem.Name = "barButtonItemCheckForUpdates";
-        this.checkForUpdatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnLoadDataClick);
+        this.checkForUpdatesItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnCheckForUpdatesClick);
         // 
         // barButtonItemValidate
         // 
@@ -1202,7 +1202,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         this.messageLevelItem.Id = 45;
         this.messageLevelItem.ImageOptions.ImageIndex = 30;
         this.messageLevelItem.Name = "barButtonItemImportState";
-        this.messageLevelItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnShowToolWindowClick);
+        this.messageLevelItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.OnImportStateClick);
         // 
         // barAndDockingController
         // 

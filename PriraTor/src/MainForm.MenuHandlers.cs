@@ -371,7 +371,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         dockManager.ActivePanel = logDockPanel;
     }
 
-    private void OnShowToolWindowClick(object sender, ItemClickEventArgs e)
+    private void OnImportStateClick(object sender, ItemClickEventArgs e)
     {
         if (messageSink == null)
             messageSink = new MessageSink();
@@ -427,7 +427,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         }
     }
 
-    private void OnResetDataClick(object sender, ItemClickEventArgs e)
+    private void OnInitialWizardClick(object sender, ItemClickEventArgs e)
     {
         AppState.ShowSetupWizard();
     }
@@ -556,7 +556,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         Help.ShowHelp(this, AppState.HelpPath, HelpNavigator.TableOfContents);
     }
 
-    private void OnTradeEditorClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+    private void OnAddNewTradeClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
     {
         using (AddNewTradeForm addNewTradeForm = ResolutionExtensions.Resolve<AddNewTradeForm>(container))
         {
@@ -570,7 +570,7 @@ internal sealed partial class MainForm : DevExpress.XtraEditors.XtraForm
         StartBackgroundWork();
     }
 
-    private void OnLoadDataClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+    private void OnCheckForUpdatesClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
     {
         LoadDataAsync(true, false);
     }

@@ -133,7 +133,7 @@ internal sealed partial class MainForm : XtraForm
 	{
 	}
 
-	private void OnResolveDialogClick(object sender, ItemClickEventArgs e)
+	private void OnMergeInstrumentsClick(object sender, ItemClickEventArgs e)
 	{
 		using (MergeSource mergeSource = Autofac.ResolutionExtensions.Resolve<MergeSource>(this.container))
 		{
@@ -149,7 +149,7 @@ internal sealed partial class MainForm : XtraForm
 		}
 	}
 
-	private void OnRunWorkItemClick(object sender, ItemClickEventArgs e)
+	private void OnAssignOptionsSpreadsClick(object sender, ItemClickEventArgs e)
 	{
 		using (OptionsStrategyAssignXtraForm optionsForm = AppState.Resolve<OptionsStrategyAssignXtraForm>())
 		{
@@ -199,7 +199,7 @@ internal sealed partial class MainForm : XtraForm
 		}
 	}
 
-	private void OpenDisposableDialog(object sender, ItemClickEventArgs e)
+	private void OnTradeDuplicatesClick(object sender, ItemClickEventArgs e)
 	{
 		using (RemoveDuplicatesForm removeDuplicatesForm = this.container.Resolve<RemoveDuplicatesForm>())
 		{
