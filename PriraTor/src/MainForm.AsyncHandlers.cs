@@ -71,7 +71,7 @@ internal sealed partial class MainForm : XtraForm
 
     private async void LoadDataAsync(bool manualCheck, bool silent)
     {
-        UpdateCheckWorker worker = new UpdateCheckWorker { Request = new ClickContext { Form = this, Enabled = manualCheck }, Message = "" };
+        UpdateCheckWorker worker = new UpdateCheckWorker { Request = new UpdateCheckRequest { Form = this, ManualCheck = manualCheck }, Message = "" };
         try
         {
             await Task.Factory.StartNew<string[]>(new Func<string[]>(worker.Check));

@@ -197,7 +197,7 @@ internal sealed partial class MainForm : XtraForm
     }
 
     [StructLayout(LayoutKind.Auto)]
-    private struct DataLoadState : IAsyncStateMachine
+    private struct UpdateCheckStateMachine : IAsyncStateMachine
     {
         public int State;
 
@@ -217,7 +217,7 @@ internal sealed partial class MainForm : XtraForm
         {
             int state = State;
             MainForm owner = Owner;
-            ClickContext context = null;
+            UpdateCheckRequest context = null;
             try
             {
                 // State 0 means this call is resuming after an awaited task finished, so the
@@ -225,9 +225,9 @@ internal sealed partial class MainForm : XtraForm
                 // holds it.
                 if (state != 0)
                 {
-                    context = new ClickContext();
+                    context = new UpdateCheckRequest();
                     context.Form = Owner;
-                    context.Enabled = ManualCheck;
+                    context.ManualCheck = ManualCheck;
                 }
                 try
                 {
@@ -390,7 +390,7 @@ internal sealed partial class MainForm : XtraForm
     }
 
     [StructLayout(LayoutKind.Auto)]
-    private struct AsyncActionStateTwo : IAsyncStateMachine
+    private struct SplitStateMachine : IAsyncStateMachine
     {
         public int State;
 
@@ -499,7 +499,7 @@ internal sealed partial class MainForm : XtraForm
         }
     }
 
-    private sealed class ItemClickContext
+    private sealed class EquityGenerationContext
     {
         public DevExpress.XtraBars.ItemClickEventArgs ClickArgs;
 
@@ -560,20 +560,20 @@ internal sealed partial class MainForm : XtraForm
 
         public string Message;
 
-        public ClickContext Request;
+        public UpdateCheckRequest Request;
 
         internal string[] Check()
         {
             // Message is passed by ref, so the callee can set the error text that the update flow
             // tests for.
-            string[] result = Request.Form.licenseService.CheckForUpdates(Request.Enabled, out Message);
+            string[] result = Request.Form.licenseService.CheckForUpdates(Request.ManualCheck, out Message);
             Result = result;
             return result;
         }
     }
 
     [StructLayout(LayoutKind.Auto)]
-    private struct AccountSortingStateMachine : IAsyncStateMachine
+    private struct ManageAccountsStateMachine : IAsyncStateMachine
     {
         public int State;
 
@@ -785,7 +785,7 @@ internal sealed partial class MainForm : XtraForm
     }
 
     [StructLayout(LayoutKind.Auto)]
-    private partial struct AsyncStateHolder
+    private partial struct OptionsStateMachine
     {
         public int State;
 

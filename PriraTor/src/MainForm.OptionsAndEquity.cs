@@ -71,7 +71,7 @@ internal sealed partial class MainForm : XtraForm
 
     private async void HandleAccountItemClick(object sender, ItemClickEventArgs e)
     {
-        ItemClickContext context = new ItemClickContext();
+        EquityGenerationContext context = new EquityGenerationContext();
         context.ClickArgs = e;
         context.Owner = this;
         context.Account = context.ClickArgs.Item.Tag as AccountExt;
@@ -129,10 +129,10 @@ internal sealed partial class MainForm : XtraForm
         }
     }
 
-    private sealed class ClickContext
+    private sealed class UpdateCheckRequest
     {
         public MainForm Form;
 
-        public bool Enabled;
+        public bool ManualCheck;
     }
 }
