@@ -235,14 +235,14 @@ internal static class Program
 
                 // Interfaces are matched by name only, so a same-named interface from any assembly
                 // counts. The first match is the registration service.
-                var ass = Assembly.LoadFile(fi.FullName);
-                builder.RegisterAssemblyTypes(ass)
+                var pluginAssembly = Assembly.LoadFile(fi.FullName);
+                builder.RegisterAssemblyTypes(pluginAssembly)
                     .Where(a => a.GetInterfaces().Any(t => t.Name == "IImportPlugin"))
                     .As(a => a.GetInterfaces().First(t => t.Name == "IImportPlugin"));
 
-                builder.RegisterAssemblyTypes(ass)
+                builder.RegisterAssemblyTypes(pluginAssembly)
                     .Where(v => v.GetInterfaces().Any(t => t.Name=="IDataFeedPlugin"))
-                    .As(@do=> @do.GetInterfaces().First(t => t.Name == "IDataFeedPlugin"));
+                    .As(v=> v.GetInterfaces().First(t => t.Name == "IDataFeedPlugin"));
             }
             catch
             {
