@@ -28,7 +28,7 @@ internal sealed partial class MainForm : XtraForm
                 if (XtraMessageBox.Show(this, StringResources.GetMfPositionAssignningMethodModified(), StringResources.GetMfPositionAssignment(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     await Task.Factory.StartNew(new Action(changeSet.RepartitionAccounts));
-                    this.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                    this.updateService.RaiseInstrumentsChanged(null, null);
                     this.updateService.RaisePositionsChanged();
                 }
                 else
@@ -53,7 +53,7 @@ internal sealed partial class MainForm : XtraForm
             if (worker.Dialog.ShowDialog() == DialogResult.OK)
             {
                 await Task.Factory.StartNew(new Action(worker.Split));
-                this.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                this.updateService.RaiseInstrumentsChanged(null, null);
                 this.updateService.RaiseTradesChanged();
             }
         }

@@ -186,7 +186,7 @@ internal sealed partial class MainForm : XtraForm
                 // Instrument and trade events are raised only after a merge succeeds; a failed
                 // merge is reported and raises no events.
                 Owner.instrumentMaintenance.Merge(Source.GetSource(), Source.GetTarget(), true);
-                Owner.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                Owner.updateService.RaiseInstrumentsChanged(null, null);
                 Owner.updateService.RaiseTradesChanged();
             }
             catch (Exception ex)
@@ -379,7 +379,7 @@ internal sealed partial class MainForm : XtraForm
                 // Complex positions are built from the helpers of the assignment form; listeners
                 // are notified only after creation succeeds.
                 AppState.Resolve<IStrategyAssigner>().CreateComplexPositions(Batch.GetPositionHelpers());
-                Owner.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                Owner.updateService.RaiseInstrumentsChanged(null, null);
                 Owner.updateService.RaisePositionsChanged();
             }
             catch (Exception ex)
@@ -443,7 +443,7 @@ internal sealed partial class MainForm : XtraForm
                             State = -1;
                         }
                         awaiter.GetResult();
-                        owner.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                        owner.updateService.RaiseInstrumentsChanged(null, null);
                         owner.updateService.RaiseTradesChanged();
                     }
                 }
@@ -682,7 +682,7 @@ internal sealed partial class MainForm : XtraForm
                     if (repartitioning)
                     {
                         awaiter.GetResult();
-                        owner.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                        owner.updateService.RaiseInstrumentsChanged(null, null);
                         owner.updateService.RaisePositionsChanged();
                     }
                     // Accounts-changed is raised on every path, because the dialog may have

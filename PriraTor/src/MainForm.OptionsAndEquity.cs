@@ -45,7 +45,7 @@ internal sealed partial class MainForm : XtraForm
                     // Repartitioning runs off the UI thread; the change notifications after it
                     // fire only once it has finished, so listeners see rebuilt positions.
                     await Task.Factory.StartNew(new Action(this.RepartitionPositions));
-                    this.updateService.RaiseInstrumentsChanged((long[])null, (long[])null);
+                    this.updateService.RaiseInstrumentsChanged(null, null);
                     this.updateService.RaisePositionsChanged();
                 }
                 else
