@@ -224,7 +224,7 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
     /// for one clickable part all share that part's index. Example: with items A and BC after
     /// "Show: ", the links are (6,1) and (9,2), because the ", " separator moves start by 2.
     /// </summary>
-    protected internal static string BuildText<T>(List<LinkLabel.Link> links, IEnumerable<TextSegment> parts, IFlaggedList<T> votes, string noneLink, string allLink, bool addWholeString, System.Func<object, object> fxt)
+    protected internal static string BuildText<T>(List<LinkLabel.Link> links, IEnumerable<TextSegment> parts, IFlaggedList<T> votes, string noneLink, string allLink, bool addWholeString, System.Func<object, object> toDisplayValue)
     {
         string text = "";
 
@@ -258,14 +258,14 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
                     bool first = true;
                     foreach (var vote in votes.GetItems())
                     {
-                        object instrument = vote;
+                        object item = vote;
                         if (first == false)
                         {
                             labelText += ", ";
                             start += 2;
                         }
 
-                        string labelNewText = GetDisplayText(fxt(instrument));
+                        string labelNewText = GetDisplayText(toDisplayValue(item));
                         labelText += labelNewText;
                         links.Add(new LinkLabel.Link(start, labelNewText.Length, index));
 
@@ -307,14 +307,14 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
                                 bool first = true;
                                 foreach (var vote in votes.GetItems())
                                 {
-                                    object instrument = vote;
+                                    object item = vote;
                                     if (first == false)
                                     {
                                         labelText += ", ";
                                         start += 2;
                                     }
 
-                                    string labelNewText = GetDisplayText(fxt(instrument));
+                                    string labelNewText = GetDisplayText(toDisplayValue(item));
                                     labelText += labelNewText;
                                     links.Add(new LinkLabel.Link(start, labelNewText.Length, index));
 
