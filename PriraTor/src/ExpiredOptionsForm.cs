@@ -129,7 +129,7 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 	{
 		// Closing runs on a thread-pool thread so the UI stays responsive. This button's
 		// DialogResult is OK, so the dialog can close while Close is still running.
-		bool flag = System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(this.CloseOptions));
+		System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(this.CloseOptions));
 	}
 
 	private void LoadClosePrices(object state)

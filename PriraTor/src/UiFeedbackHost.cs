@@ -225,7 +225,7 @@ internal static class UiFeedbackHost
         {
             Control form = AppState.MainForm;
             /* Send to main thread */
-            object o = form.Invoke(new ShowMessageDelegate(ShowMainFormMessage), message);
+            form.Invoke(new ShowMessageDelegate(ShowMainFormMessage), message);
             return;
         }
     }
