@@ -495,7 +495,7 @@ public sealed class NewDatabaseControl : XtraUserControl
             // yet.
             save_file_dialog.CheckFileExists = false;
             save_file_dialog.FileName = this.CreateDefaultName();
-            save_file_dialog.Filter = "TradingDiary Pro databases (*.tdbx)|*.tdbx" + "|All files (*.*)|*.*";
+            save_file_dialog.Filter = Constants.DatabaseFileDialogFilter;
 
             if (save_file_dialog.ShowDialog(this) == DialogResult.OK)
             {
