@@ -12,12 +12,12 @@ public static partial class HtmlRendering
     /// </summary>
     public static string GetStyleSheet()
     {
-        float sk = AppState.ScaleFactor;
-        int scale = Convert.ToInt32(Math.Round((10 + AppState.FontDelta) * sk, 0), System.Globalization.CultureInfo.InvariantCulture);
-        int scaleSub = Convert.ToInt32(Math.Round((12 + AppState.FontDelta) * sk, 0), System.Globalization.CultureInfo.InvariantCulture);
+        float scaleFactor = AppState.ScaleFactor;
+        int fontSize = Convert.ToInt32(Math.Round((10 + AppState.FontDelta) * scaleFactor, 0), System.Globalization.CultureInfo.InvariantCulture);
+        int subtitleFontSize = Convert.ToInt32(Math.Round((12 + AppState.FontDelta) * scaleFactor, 0), System.Globalization.CultureInfo.InvariantCulture);
         var sb = new System.Text.StringBuilder(@"<STYLE type=text/css media=all>BLOCKQUOTE {
     FONT-WEIGHT: normal; FONT-SIZE: ");
-        sb.Append(scale);
+        sb.Append(fontSize);
         sb.Append(@"px; FONT-FAMILY: Verdana, Arial,Helvetica, sans-serif;
 }
 TABLE {");
@@ -29,13 +29,13 @@ TR {
 }
 TH {
     FONT-WEIGHT: bold; FONT-SIZE: ");
-        sb.Append(scale);
+        sb.Append(fontSize);
         sb.Append(string.Format("px; FONT-FAMILY: Verdana, Arial, Helvetica, sans-serif; color: {0}; BACKGROUND-COLOR: {1}; TEXT-DECORATION: none", System.Drawing.ColorTranslator.ToHtml(ChartColors.HighlightTextColor()), System.Drawing.ColorTranslator.ToHtml(ChartColors.HighlightColor())));
         sb.Append(@"
 }
 TD {
     FONT-SIZE: ");
-        sb.Append(scale);
+        sb.Append(fontSize);
         sb.Append(@"px; FONT-FAMILY: Verdana, Arial, Helvetica, sans-serif
 }
 .title {");
@@ -46,7 +46,7 @@ TD {
 }
 .subtitle {
     FONT-WEIGHT: bold; FONT-SIZE: ");
-        sb.Append(scaleSub);
+        sb.Append(subtitleFontSize);
         sb.Append(string.Format("px; COLOR: {0}; FONT-FAMILY: Verdana, Arial, Helvetica, sans-serif; BACKGROUND-COLOR: {1}", System.Drawing.ColorTranslator.ToHtml(ChartColors.HighlightTextColor()), System.Drawing.ColorTranslator.ToHtml(ChartColors.HighlightColor())));
         sb.Append(@"
 }
