@@ -40,7 +40,7 @@ internal sealed class AccountIdLinkLabel : CompositeLinkLabel, IFlaggable
         var f = isIDExclude ? filterSettings.AccountIDSettings.Exclude : filterSettings.AccountIDSettings.Include;
         Point pt = System.Windows.Forms.Control.MousePosition;
         using (var frm = new AccountIdSelectorForm(f, isIDExclude,
-            AppState.con<PriraTor.Database.Extensibility.Services.IAccountDatabaseService>()))
+            AppState.Resolve<PriraTor.Database.Extensibility.Services.IAccountDatabaseService>()))
         {
             // The dialog opens at the cursor position taken before it was created.
             frm.Location = pt;
@@ -88,7 +88,7 @@ internal sealed class AccountIdLinkLabel : CompositeLinkLabel, IFlaggable
         }
 
         var ids = new List<System.Windows.Forms.LinkLabel.Link>();
-        var accountService = AppState.con<PriraTor.Database.Extensibility.Services.IAccountDatabaseService>();
+        var accountService = AppState.Resolve<PriraTor.Database.Extensibility.Services.IAccountDatabaseService>();
         var accounts = this.useVirtualAccounts ?
             accountService.GetAllVirtual() :
             accountService.GetAllNonVirtual();

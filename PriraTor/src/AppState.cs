@@ -987,11 +987,6 @@ internal static partial class AppState
         return container.Resolve<T>();
     }
 
-    public static T con<T>()
-    {
-        return container.Resolve<T>();
-    }
-
     public static T requestService<T>()
     {
         return container.Resolve<T>();

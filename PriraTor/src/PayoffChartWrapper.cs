@@ -72,7 +72,7 @@ public sealed class PayoffChartWrapper : ChartHostBase, ICloneable
         ChartControl cc = sender as ChartControl;
         // Defaults to the master account's base currency. This is used when the sender is not a
         // chart or its data source holds no rows.
-        string currenSymbol = AppState.con<IAccountDatabaseService>().MasterAccount().BaseCurrency;
+        string currenSymbol = AppState.Resolve<IAccountDatabaseService>().MasterAccount().BaseCurrency;
         if (cc != null)
         {
             OptionsRisk source = ArrayHelper.FirstOrDefault<OptionsRisk>((OptionsRisk[]) cc.DataSource);

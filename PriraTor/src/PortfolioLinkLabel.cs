@@ -35,7 +35,7 @@ internal sealed class PortfolioLinkLabel : CompositeLinkLabel, IFlaggable
 
         System.Drawing.Point location = Cursor.Position;
 
-        using (var frmGenericSelector = new PortfolioSelectorForm(filter, exclude, AppState.con<IAccountDatabaseService>()))
+        using (var frmGenericSelector = new PortfolioSelectorForm(filter, exclude, AppState.Resolve<IAccountDatabaseService>()))
         {
             frmGenericSelector.Location = location;
             if (frmGenericSelector.ShowDialog(this) == DialogResult.OK)
@@ -81,7 +81,7 @@ internal sealed class PortfolioLinkLabel : CompositeLinkLabel, IFlaggable
         List<LinkLabel.Link> tmpLinks = new List<LinkLabel.Link>();
         // Accounts are fetched once per build. Each id is found by a linear scan, and an unknown
         // id gets an empty name.
-        PriraTor.Framework.ModelExtension.AccountExt[] accountList = AppState.con<IAccountDatabaseService>().GetAllVirtual();
+        PriraTor.Framework.ModelExtension.AccountExt[] accountList = AppState.Resolve<IAccountDatabaseService>().GetAllVirtual();
 
         PlainText = BuildText<long>(tmpLinks, EnumerateSegments(),
             exclude ? mappedFilter.PortfolioSettings.Exclude : mappedFilter.PortfolioSettings.Include,

@@ -114,7 +114,7 @@ internal sealed class TagsSelectorControl : XtraUserControl
 
             this._PopulateCheckedListBox();
             // Uses the box text before it is cleared below.
-            if(AppState.con<ISettingsService>().GeneralSettings.AutoGenerateFiltersFromTags)
+            if(AppState.Resolve<ISettingsService>().GeneralSettings.AutoGenerateFiltersFromTags)
                 FilterSettings.CreateTagFilter(this.m_TagTextBox.Text);
             this.m_TagTextBox.Text = "";
         }

@@ -78,7 +78,7 @@ internal sealed class TagLinkLabel : CompositeLinkLabel, IFlaggable
         bool value = this.isExclude;
         // Captured before the dialog opens so the picker appears at the click point.
         Point mousePosition = Control.MousePosition;
-        using (PresetFilterSelectorForm filter = new PresetFilterSelectorForm(tagSettings, value, AppState.con<ITagDatabaseService>().GetAll().Select<TagExt, string>(tag => tag.Name), StringResources.GetTsAllTags()))
+        using (PresetFilterSelectorForm filter = new PresetFilterSelectorForm(tagSettings, value, AppState.Resolve<ITagDatabaseService>().GetAll().Select<TagExt, string>(tag => tag.Name), StringResources.GetTsAllTags()))
         {
             filter.Location = mousePosition;
             if (filter.ShowDialog(this) == DialogResult.OK)

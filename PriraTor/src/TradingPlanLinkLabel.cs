@@ -31,7 +31,7 @@ internal sealed class TradingPlanLinkLabel : CompositeLinkLabel, IFlaggable
 	{
 		FilterSettings.TradingPlanFilterSettings tradingPlanFilterSettings = (excludeMode ? filterSettings.TradingPlanSettings.Exclude : filterSettings.TradingPlanSettings.Include);
 		Point mousePosition = Control.MousePosition;
-		using (TradingPlanSelectorForm selectorForm = new TradingPlanSelectorForm(AppState.con<ITradingPlanDatabaseService>(), tradingPlanFilterSettings, excludeMode))
+		using (TradingPlanSelectorForm selectorForm = new TradingPlanSelectorForm(AppState.Resolve<ITradingPlanDatabaseService>(), tradingPlanFilterSettings, excludeMode))
 		{
 			selectorForm.Location = mousePosition;
 			if (selectorForm.ShowDialog(this) == DialogResult.OK)
@@ -69,7 +69,7 @@ internal sealed class TradingPlanLinkLabel : CompositeLinkLabel, IFlaggable
 			return;
 		}
 		List<LinkLabel.Link> list = new List<LinkLabel.Link>();
-		resolver.plans = AppState.con<ITradingPlanDatabaseService>().GetAll();
+		resolver.plans = AppState.Resolve<ITradingPlanDatabaseService>().GetAll();
 		PlainText = CompositeLinkLabel.BuildText<long>(list, EnumerateSegments(), (excludeMode ? filterSettings.TradingPlanSettings.Exclude : filterSettings.TradingPlanSettings.Include), GetAllString(), GetNoneString(), GetAddWholeString(), resolver.ResolvePlanName);
 		LinkList.Clear();
 		foreach (LinkLabel.Link item in list)

@@ -195,7 +195,7 @@ internal static class UiFeedbackHost
             return;
         }
 
-        using (ErrorReportForm dlg = new ErrorReportForm(ex, AppState.con<ILicenseService>(), AppState.con<IErrorReportingService>()))
+        using (ErrorReportForm dlg = new ErrorReportForm(ex, AppState.Resolve<ILicenseService>(), AppState.Resolve<IErrorReportingService>()))
         {
             // Owns the dialog by the first open form if any, so it stays on top of the application
             // instead of appearing behind it.
@@ -426,7 +426,7 @@ internal static class UiFeedbackHost
         {
             // Debug messages go into the log only when verbose logging is on, but listeners and
             // the message level below still receive them.
-            if ((type != MessageType.Debug) || AppState.con<ISettingsService>().GeneralSettings.VerboseLog)
+            if ((type != MessageType.Debug) || AppState.Resolve<ISettingsService>().GeneralSettings.VerboseLog)
             {
                 ms_messageLog.Add(new FeedbackMessage(type, category, message));
 

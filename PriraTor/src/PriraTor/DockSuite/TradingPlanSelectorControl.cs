@@ -26,7 +26,7 @@ namespace PriraTor.DockSuite
         public void UpdateControlWithTradingPlans()
         {
             _Selecting = true;
-            _Plans.DataSource = AppState.con<ITradingPlanDatabaseService>().GetAll();
+            _Plans.DataSource = AppState.Resolve<ITradingPlanDatabaseService>().GetAll();
             _Selecting = false;
         }
 
@@ -38,7 +38,7 @@ namespace PriraTor.DockSuite
         public void SelectTradingPlanOf(PositionExt position)
         {
             _Position = position;
-            var plan = AppState.con<ITradingPlanDatabaseService>().GeTradingPlanByOpenTradeId(position.OpenTradeID);
+            var plan = AppState.Resolve<ITradingPlanDatabaseService>().GeTradingPlanByOpenTradeId(position.OpenTradeID);
             _Selecting = true;
             _Plans.SelectedItem = plan == null ? null : ((ITradingPlan[])_Plans.DataSource).FirstOrDefault(p => p.ID == plan.ID);
             _Selecting = false;
@@ -54,7 +54,7 @@ namespace PriraTor.DockSuite
             var plan = _Plans.SelectedItem as ITradingPlan;
             if (_Selecting || _Position == null || plan == null)
                 return;
-            AppState.con<ITradingPlanDatabaseService>().SetTradingPlanToPosition(plan.ID, _Position.OpenTradeID);
+            AppState.Resolve<ITradingPlanDatabaseService>().SetTradingPlanToPosition(plan.ID, _Position.OpenTradeID);
         }
     }
 }

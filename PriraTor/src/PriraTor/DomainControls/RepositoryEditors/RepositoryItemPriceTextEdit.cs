@@ -37,7 +37,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
          try
          {
             // access from app settings, digits for the floating point part of the number
-            FormatSettings = (LookAndFeelSettings) AppState.con<ISettingsService>().EnsureSettings(typeof (LookAndFeelSettings));
+            FormatSettings = (LookAndFeelSettings) AppState.Resolve<ISettingsService>().EnsureSettings(typeof (LookAndFeelSettings));
          }
          catch
          {

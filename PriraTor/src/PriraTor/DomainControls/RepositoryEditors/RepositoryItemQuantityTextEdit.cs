@@ -30,7 +30,7 @@ namespace PriraTor.DomainControls.RepositoryEditors
       public RepositoryItemQuantityTextEdit()
       {
          // access app settings
-         var settings = (Configuration.AppSettings.LookAndFeelSettings)AppState.con<ISettingsService>().EnsureSettings(typeof (Configuration.AppSettings.LookAndFeelSettings));
+         var settings = (Configuration.AppSettings.LookAndFeelSettings)AppState.Resolve<ISettingsService>().EnsureSettings(typeof (Configuration.AppSettings.LookAndFeelSettings));
          // The setting is read once, when the item is built, so a later change only applies to
          // repository items created after it.
          AbbreviateShares = settings.AbbreviateShares;

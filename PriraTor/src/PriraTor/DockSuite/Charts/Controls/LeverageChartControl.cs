@@ -32,7 +32,7 @@ namespace PriraTor.DockSuite.Charts.Controls
 			_XAxisType = AxisType.DateTime;
 			_YAxisType = AxisType.Percent;
 
-			_LeverageCalculator = AppState.con<ILeverageCalculator>();
+			_LeverageCalculator = AppState.Resolve<ILeverageCalculator>();
 
 			InitializeComponent();
 		}
