@@ -273,7 +273,7 @@ namespace PriraTor.Framework.ModelExtension
             {
                 // Either zero would make the divisor below zero, and decimal division by zero
                 // throws, so 0 is returned instead of a percentage.
-                if (AverageOpenPrice == 0 || this.Shares - this.ActualShares == 0) // PORTFOLIO-POSITIONS (007-2) - не считаем для портфельных позиций, там крэш
+                if (AverageOpenPrice == 0 || this.Shares - this.ActualShares == 0) // не считаем для портфельных позиций, там крэш
                     return 0;
 
                 // Returns a fraction, not a value times 100. Math.Abs lets the sign come from
@@ -288,7 +288,7 @@ namespace PriraTor.Framework.ModelExtension
         {
             get
             {
-                if (AverageOpenPrice == 0 || this.Shares - this.ActualShares == 0) // PORTFOLIO-POSITIONS (007-2) - не считаем для портфельных позиций, там крэш
+                if (AverageOpenPrice == 0 || this.Shares - this.ActualShares == 0) // не считаем для портфельных позиций, там крэш
                     return 0;
 
                 // Uses the same divisor as ProfitPercentage with NetProfit on top. With the
