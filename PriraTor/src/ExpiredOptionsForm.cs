@@ -49,52 +49,49 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 	private void UpdateClosePrices(bool download)
 	{
 		List<InstrumentExt> list = new List<InstrumentExt>();
-		using (System.Collections.Generic.IEnumerator<ExpiredOptions> enumerator = this.expiredOptions.GetEnumerator())
+		foreach (ExpiredOptions expiredOption in this.expiredOptions)
 		{
-			while (enumerator.MoveNext())
+			// New holder and context objects are made on each pass, so each queued UI callback
+			// sees its own option and price.
+			ExpiredOptionsForm.OptionHolder optionHolder = new ExpiredOptionsForm.OptionHolder();
+			optionHolder.expiredOption = expiredOption;
+			ExpiredOptionsForm.InstrumentContext instrumentContext = new ExpiredOptionsForm.InstrumentContext();
+			instrumentContext.optionHolder = optionHolder;
+			instrumentContext.instrument = instrumentContext.optionHolder.expiredOption.Instrument;
+			// Options without an expiry or an underlying are skipped and keep their close
+			// price.
+			if (!instrumentContext.instrument.ExpirationDate.HasValue)
 			{
-				// New holder and context objects are made on each pass, so each queued UI callback
-				// sees its own option and price.
-				ExpiredOptionsForm.OptionHolder optionHolder = new ExpiredOptionsForm.OptionHolder();
-				optionHolder.expiredOption = enumerator.Current;
-				ExpiredOptionsForm.InstrumentContext instrumentContext = new ExpiredOptionsForm.InstrumentContext();
-				instrumentContext.optionHolder = optionHolder;
-				instrumentContext.instrument = instrumentContext.optionHolder.expiredOption.Instrument;
-				// Options without an expiry or an underlying are skipped and keep their close
-				// price.
-				if (!instrumentContext.instrument.ExpirationDate.HasValue)
+				continue;
+			}
+			long? underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
+			if (!underlyingInstrumentID.HasValue)
+			{
+				continue;
+			}
+			ExpiredOptionsForm.ExpiryPriceContext priceContext = new ExpiredOptionsForm.ExpiryPriceContext();
+			priceContext.instrumentContext = instrumentContext;
+			IPriceHistory priceHistory = this.priceHistoryContext.GetClosestDate(underlyingInstrumentID.Value, BarSize.OneDay, instrumentContext.instrument.ExpirationDate.Value);
+			priceContext.priceHistory = priceHistory;
+			// A price is used only when the closest daily bar falls on the Friday on or before
+			// expiry. A missing bar, or a bar on another day, sends the underlying to download
+			// instead.
+			if (priceContext.priceHistory != null && priceContext.priceHistory.Date.Date == this.GetLastFriday(instrumentContext.instrument.ExpirationDate.Value.Date))
+			{
+				// The row is bound to the grid, so it is changed on the UI thread.
+				AppState.InvokeOnUi(new Action(priceContext.ApplyClosePrice));
+			}
+			else if (download)
+			{
+				underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
+				if (underlyingInstrumentID.HasValue)
 				{
-					continue;
-				}
-				long? underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
-				if (!underlyingInstrumentID.HasValue)
-				{
-					continue;
-				}
-				ExpiredOptionsForm.ExpiryPriceContext priceContext = new ExpiredOptionsForm.ExpiryPriceContext();
-				priceContext.instrumentContext = instrumentContext;
-				IPriceHistory priceHistory = this.priceHistoryContext.GetClosestDate(underlyingInstrumentID.Value, BarSize.OneDay, instrumentContext.instrument.ExpirationDate.Value);
-				priceContext.priceHistory = priceHistory;
-				// A price is used only when the closest daily bar falls on the Friday on or before
-				// expiry. A missing bar, or a bar on another day, sends the underlying to download
-				// instead.
-				if (priceContext.priceHistory != null && priceContext.priceHistory.Date.Date == this.GetLastFriday(instrumentContext.instrument.ExpirationDate.Value.Date))
-				{
-					// The row is bound to the grid, so it is changed on the UI thread.
-					AppState.InvokeOnUi(new Action(priceContext.ApplyClosePrice));
-				}
-				else if (download)
-				{
+					IInstrumentDatabaseService service = this.instrumentDatabaseService;
 					underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
-					if (underlyingInstrumentID.HasValue)
+					InstrumentExt instrumentExt = service.Load(underlyingInstrumentID.Value);
+					if (instrumentExt != null)
 					{
-						IInstrumentDatabaseService service = this.instrumentDatabaseService;
-						underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
-						InstrumentExt instrumentExt = service.Load(underlyingInstrumentID.Value);
-						if (instrumentExt != null)
-						{
-							list.Add(instrumentExt);
-						}
+						list.Add(instrumentExt);
 					}
 				}
 			}

@@ -69,37 +69,13 @@ public sealed partial class SetupWizard : DevExpress.XtraEditors.XtraForm
 
     private void FillPlugins()
     {
-        System.Collections.Generic.IEnumerator<PriraTor.ServiceModel.ImportPluginView> enumerator = ((System.Collections.Generic.IEnumerable<PriraTor.ServiceModel.ImportPluginView>)this.importService.ImportPluginViews).GetEnumerator();
-        try
+        foreach (PriraTor.ServiceModel.ImportPluginView importPlugin in this.importService.ImportPluginViews)
         {
-            while (enumerator.MoveNext())
-            {
-                PriraTor.ServiceModel.ImportPluginView current = enumerator.Current;
-                this.listBoxControlImportModules.Items.Add(new ImportDialog.ImportModuleItem(current));
-            }
+            this.listBoxControlImportModules.Items.Add(new ImportDialog.ImportModuleItem(importPlugin));
         }
-        finally
+        foreach (PriraTor.ServiceModel.HistoricalDataPluginView quotePlugin in this.quoteFeedService.ImportPlugins)
         {
-            if (enumerator != null)
-            {
-                enumerator.Dispose();
-            }
-        }
-        System.Collections.Generic.IEnumerator<PriraTor.ServiceModel.HistoricalDataPluginView> enumerator2 = this.quoteFeedService.ImportPlugins.GetEnumerator();
-        try
-        {
-            while (enumerator2.MoveNext())
-            {
-                PriraTor.ServiceModel.HistoricalDataPluginView current2 = enumerator2.Current;
-                this.listBoxControlQuoteModules.Items.Add(new QuotePluginSelectorForm.PluginHelper(current2));
-            }
-        }
-        finally
-        {
-            if (enumerator2 != null)
-            {
-                enumerator2.Dispose();
-            }
+            this.listBoxControlQuoteModules.Items.Add(new QuotePluginSelectorForm.PluginHelper(quotePlugin));
         }
         // This entry wraps a null plugin to mean "no quote plugin". Finish checks IsNull and then
         // leaves the historical plugin unchanged.
