@@ -39,16 +39,16 @@ namespace PriraTor.Framework
         /// </summary>
         public static void CopyTo(Stream source, Stream destination)
         {
-            byte[] array = new byte[32768];
+            byte[] buffer = new byte[32768];
             while (true)
             {
-                int num = source.Read(array, 0, array.Length);
-                if (num <= 0)
+                int bytesRead = source.Read(buffer, 0, buffer.Length);
+                if (bytesRead <= 0)
                 {
                     break;
                 }
 
-                destination.Write(array, 0, num);
+                destination.Write(buffer, 0, bytesRead);
             }
         }
     }
