@@ -651,17 +651,17 @@ namespace PriraTor.DockSuite.Charts
 
                     WriteDetailReportTableRow(writer, StringResources.GetPfAverageRMultipleWin(), DecimalToString(averageWinMultBase, "F02", _Format), DecimalToString(averageWinMultLong, "F02", _Format), DecimalToString(averageWinMultShort, "F02", _Format), DecimalToString(averageWinMultSpread, "F02", _Format), false, _FlatColor, spreadPresent);
            
-                    int totalois = flatLong + flatShort + flatSpread;
+                    int totalflatpos = flatLong + flatShort + flatSpread;
                     // The flat rows are written only when at least one position broke exactly
                     // even. A nonzero flat count for a direction means that direction's total is
                     // nonzero too, so those divisions are safe.
-                    if (totalois != 0)
+                    if (totalflatpos != 0)
                     {
-                        WriteDetailReportTableRow(writer, StringResources.GetPfFlatPositions(), totalois.ToString(), flatLong.ToString(),
+                        WriteDetailReportTableRow(writer, StringResources.GetPfFlatPositions(), totalflatpos.ToString(), flatLong.ToString(),
                         flatShort.ToString(), flatSpread.ToString(),
                         true, _FlatColor, spreadPresent);
                         // totalpos is nonzero inside this branch because of the check on it above.
-                        totalpercStr = ((double)totalois / totalpos).ToString("P", _Format);
+                        totalpercStr = ((double)totalflatpos / totalpos).ToString("P", _Format);
                         longpercStr = StringResources.GetPfNa();
                         if (flatLong != 0)
                         {

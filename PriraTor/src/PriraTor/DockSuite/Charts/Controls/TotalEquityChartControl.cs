@@ -53,22 +53,22 @@ namespace PriraTor.DockSuite.Charts.Controls
             _SimpleMovingAverages.Clear();
             foreach (KeyValuePair<long, IEquity[]> kvp in equities)
             {
-                Series view = new Series(accounts[kvp.Key].Name, _SpecificSettings.AreaLine ? ViewType.Area : ViewType.Line);
-                view.DataSource = kvp.Value;
-                view.ArgumentDataMember = "Date";
-                view.ValueDataMembers.AddRange(new string[] { "Value" });
-                view.ValueScaleType = ScaleType.Numerical;
-                view.ArgumentScaleType = ScaleType.DateTime;
-                view.ToolTipPointPattern = "{V:$0.00}";
-                view.LabelsVisibility = _CommonChartSettings.ShowLabels ? DefaultBoolean.True : DefaultBoolean.False;
-                _Chart.Series.Add(view);
-                XYDiagram2DSeriesViewBase s2dsv = view.View as XYDiagram2DSeriesViewBase;
+                Series series = new Series(accounts[kvp.Key].Name, _SpecificSettings.AreaLine ? ViewType.Area : ViewType.Line);
+                series.DataSource = kvp.Value;
+                series.ArgumentDataMember = "Date";
+                series.ValueDataMembers.AddRange(new string[] { "Value" });
+                series.ValueScaleType = ScaleType.Numerical;
+                series.ArgumentScaleType = ScaleType.DateTime;
+                series.ToolTipPointPattern = "{V:$0.00}";
+                series.LabelsVisibility = _CommonChartSettings.ShowLabels ? DefaultBoolean.True : DefaultBoolean.False;
+                _Chart.Series.Add(series);
+                XYDiagram2DSeriesViewBase seriesView = series.View as XYDiagram2DSeriesViewBase;
                 SimpleMovingAverage SMA = new SimpleMovingAverage();
                 // The account name is kept in Tag so SetSMA can rebuild the indicator's name
                 // whenever the period changes.
                 SMA.Tag = accounts[kvp.Key].Name;
                 _SimpleMovingAverages.Add(SMA);
-                s2dsv.Indicators.Add(SMA);
+                seriesView.Indicators.Add(SMA);
             }
 
             _SpecificSettings.AggregationEnabled = equities.Count > 1;

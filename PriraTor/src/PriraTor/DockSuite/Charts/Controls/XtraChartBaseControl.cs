@@ -90,7 +90,7 @@ namespace PriraTor.DockSuite.Charts.Controls
         #region Abstract and virtual methods
         protected virtual void _Chart_CustomDrawSeriesPoint(object sender, CustomDrawSeriesPointEventArgs e)
         {
-            var xyaSpedcificSettings = _SpecificSettings as PnLColoringChartSettingsBase;
+            var coloringSettings = _SpecificSettings as PnLColoringChartSettingsBase;
 
             // A price axis on either side formats the label as currency, for example 1234.5 as
             // "$1,234.50" under en-US. A percent format is only used when neither axis is a price
@@ -101,7 +101,7 @@ namespace PriraTor.DockSuite.Charts.Controls
                 if (_YAxisType == AxisType.Percent)
                     e.LabelText = e.SeriesPoint.Values[0].ToString("P2", _Culture);
 
-            if (xyaSpedcificSettings != null && !_UseOwnColoring)
+            if (coloringSettings != null && !_UseOwnColoring)
             {
                 // With _ColorByArgumentX the sign of the numeric argument decides profit or loss,
                 // otherwise the first value does. Here zero counts as profit (>= 0).
@@ -109,18 +109,18 @@ namespace PriraTor.DockSuite.Charts.Controls
                 // SpecificSettings state uses the chart's own profit/loss colours and Default uses
                 // the global look-and-feel colours. Any other state leaves the colour chosen by
                 // the palette.
-                if (xyaSpedcificSettings.ColoringState == TreeState.SpecificSettings)
+                if (coloringSettings.ColoringState == TreeState.SpecificSettings)
                 {
                     if (pnlValue >= 0)
                     {
-                        e.SeriesDrawOptions.Color = xyaSpedcificSettings.ProfitColor;
+                        e.SeriesDrawOptions.Color = coloringSettings.ProfitColor;
                     }
                     else
                     {
-                        e.SeriesDrawOptions.Color = xyaSpedcificSettings.LossColor;
+                        e.SeriesDrawOptions.Color = coloringSettings.LossColor;
                     }
                 }
-                else if (xyaSpedcificSettings.ColoringState == TreeState.Default)
+                else if (coloringSettings.ColoringState == TreeState.Default)
                 {
                     if (pnlValue >= 0)
                     {
@@ -186,24 +186,24 @@ namespace PriraTor.DockSuite.Charts.Controls
         }
         protected void DoColoring(CrosshairElement element)
         {
-            var xyaSpedcificSettings = _SpecificSettings as PnLColoringChartSettingsBase;
-            if (xyaSpedcificSettings != null && !_UseOwnColoring)
+            var coloringSettings = _SpecificSettings as PnLColoringChartSettingsBase;
+            if (coloringSettings != null && !_UseOwnColoring)
             {
                 // The crosshair marker uses the same >= 0 test as the point, so a value of exactly
                 // zero gets the profit colour in both.
                 var pnlValue = _ColorByArgumentX ? element.SeriesPoint.NumericalArgument : element.SeriesPoint.Values[0];
-                if (xyaSpedcificSettings.ColoringState == TreeState.SpecificSettings)
+                if (coloringSettings.ColoringState == TreeState.SpecificSettings)
                 {
                     if (pnlValue >= 0)
                     {
-                        element.LabelElement.MarkerColor = xyaSpedcificSettings.ProfitColor;
+                        element.LabelElement.MarkerColor = coloringSettings.ProfitColor;
                     }
                     else
                     {
-                        element.LabelElement.MarkerColor = xyaSpedcificSettings.LossColor;
+                        element.LabelElement.MarkerColor = coloringSettings.LossColor;
                     }
                 }
-                else if (xyaSpedcificSettings.ColoringState == TreeState.Default)
+                else if (coloringSettings.ColoringState == TreeState.Default)
                 {
                     if (pnlValue >= 0)
                     {
