@@ -746,10 +746,10 @@ namespace PriraTor.DockSuite
                         if (DateTime.TryParse(str, out date))
                             barEditItemDateStart.EditValue = date;
 
-                        long demand;
+                        long binaryDate;
 
-                        if (long.TryParse(str, out demand))
-                            barEditItemDateStart.EditValue = DateTime.FromBinary(demand);
+                        if (long.TryParse(str, out binaryDate))
+                            barEditItemDateStart.EditValue = DateTime.FromBinary(binaryDate);
                     }, false);
 
                     PriraTorDockBaseUserControl.SafeInvokeStateValue(statesOnly, "__IntervalCustomEnd", str =>
@@ -759,10 +759,10 @@ namespace PriraTor.DockSuite
                         if (DateTime.TryParse(str, out date))
                             barEditItemDateEnd.EditValue = date;
 
-                        long demand;
+                        long binaryDate;
 
-                        if (long.TryParse(str, out demand))
-                            barEditItemDateEnd.EditValue = DateTime.FromBinary(demand);
+                        if (long.TryParse(str, out binaryDate))
+                            barEditItemDateEnd.EditValue = DateTime.FromBinary(binaryDate);
                     }, false);
                 }
 

@@ -663,7 +663,7 @@ namespace PriraTor.DockSuite
 
         public String FormatPrice(Decimal price, String currency)
         {
-            Int32 exp = ((LookAndFeelSettings)_SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).Precision;
+            Int32 precision = ((LookAndFeelSettings)_SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).Precision;
             // This counts the digits before the decimal point so that the total number of
             // significant digits stays near the configured precision. For example, with a price of
             // 123.45 and a precision of 6, Log10 gives 2.09 and the ceiling is 3. That leaves 3
@@ -674,7 +674,7 @@ namespace PriraTor.DockSuite
             // When the price already has more integral digits than the precision allows, the
             // decimal places are clamped to zero rather than going negative, because Math.Round
             // rejects negative decimals.
-            var diff = exp - integralDigits;
+            var diff = precision - integralDigits;
             if (diff < 0)
                 diff = 0;
 

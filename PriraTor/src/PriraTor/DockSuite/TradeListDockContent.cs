@@ -408,11 +408,11 @@ namespace PriraTor.DockSuite
                     var trade = gridView.GetRow(rowIndex) as TradeView;
                     if (trade != null)
                     {
-                        TradeExt trade1 = trade.GetTrade();
+                        TradeExt tradeEntity = trade.GetTrade();
                         if (!trade.TagsAsArray.Contains(e.Item.Caption)) // guard against duplicates
                         {
-                            _TagDatabaseService.AddTrade(trade1, e.Item.Caption);
-                            _TradeDatabaseService.Update(trade1);
+                            _TagDatabaseService.AddTrade(tradeEntity, e.Item.Caption);
+                            _TradeDatabaseService.Update(tradeEntity);
                             trade.ClearTagCache();
                             gridView.RefreshRow(rowIndex);
                         }
@@ -441,11 +441,11 @@ namespace PriraTor.DockSuite
                         var trade = gridView.GetRow(rowIndex) as TradeView;
                         if (trade != null)
                         {
-                            var trade1 = trade.GetTrade();
+                            var tradeEntity = trade.GetTrade();
                             if (!trade.TagsAsArray.Contains(e.Item.Caption))
                             {
-                                _TagDatabaseService.RemoveTrades(trade1, trade1.Tags.ToArray());
-                                _TradeDatabaseService.Update(trade1);
+                                _TagDatabaseService.RemoveTrades(tradeEntity, tradeEntity.Tags.ToArray());
+                                _TradeDatabaseService.Update(tradeEntity);
                                 trade.ClearTagCache();
                                 gridView.RefreshRow(rowIndex);
                             }
@@ -498,12 +498,12 @@ namespace PriraTor.DockSuite
                                 var task = Task.Factory.StartNew(() =>
                                 {
                                     int deleteCounter = 0;
-                                    foreach (TradeExt trade1 in deleteCandidates)
+                                    foreach (TradeExt trade in deleteCandidates)
                                     {
                                         // Each deleted trade's instrument is recorded by ID, so an
                                         // instrument shared by several trades appears once.
-                                        instruments[trade1.Instrument.ID] = trade1.Instrument;
-                                        _TradeDatabaseService.Delete(trade1);
+                                        instruments[trade.Instrument.ID] = trade.Instrument;
+                                        _TradeDatabaseService.Delete(trade);
                                         deleteCounter++;
                                         feedback.ReportProgress(StringResources.GetFbDeleting(), selRows.Length, deleteCounter);
                                     }
