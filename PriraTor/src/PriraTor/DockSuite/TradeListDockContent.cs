@@ -364,7 +364,6 @@ namespace PriraTor.DockSuite
         /// </summary>
         private void popupMenu1_BeforePopup(object sender, CancelEventArgs e)
         {
-            int i;
             string[] tagNames = _TagDatabaseService.GetAll().Select(p => p.Name).ToArray();
             foreach (BarItemLink oldLink in barSubItemSetTag.ItemLinks.Cast<BarItemLink>().ToList())
             {
@@ -380,8 +379,7 @@ namespace PriraTor.DockSuite
             for (int j = 0; j < tagNames.Length; j++)
             {
                 string tagName = tagNames[j];
-                i = n;
-                n = i + 1;
+                n++;
                 BarButtonItem barButtonItem1 = new BarButtonItem();
                 barButtonItem1.Caption = tagName;
                 barButtonItem1.Id = n;
@@ -491,8 +489,7 @@ namespace PriraTor.DockSuite
                                     var trade = gridView.GetRow(rowIndex) as TradeView;
                                     if (trade != null)
                                     {
-                                        TradeExt trade1 = trade.GetTrade();
-                                        deleteCandidates.Add(trade1);
+                                        deleteCandidates.Add(trade.GetTrade());
                                     }
                                 }
                                 var task = Task.Factory.StartNew(() =>
