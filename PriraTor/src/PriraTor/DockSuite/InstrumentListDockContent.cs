@@ -861,7 +861,7 @@ namespace PriraTor.DockSuite
             }
         }
 
-        private void barButtonItem1_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        private void barButtonItemRebuildPositions_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             var selectedRows = gridViewInstruments.GetSelectedRows();
             if (selectedRows != null)
@@ -2076,7 +2076,7 @@ namespace PriraTor.DockSuite
             resources.ApplyResources(this.barButtonItemRebuildPositions, "barButtonItemRebuildPositions");
             this.barButtonItemRebuildPositions.Id = 12;
             this.barButtonItemRebuildPositions.Name = "barButtonItemRebuildPositions";
-            this.barButtonItemRebuildPositions.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.barButtonItem1_ItemClick);
+            this.barButtonItemRebuildPositions.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.barButtonItemRebuildPositions_ItemClick);
             // 
             // barButtonItemUpdatePHistory
             // 

@@ -336,7 +336,7 @@ namespace PriraTor.DockSuite
         {
         }
 
-        private void FilterViewDockContent_Load(object sender, EventArgs e)
+        private void OpenPositionListDockContent_Load(object sender, EventArgs e)
         {
 
         }
@@ -2440,7 +2440,7 @@ namespace PriraTor.DockSuite
             this.Controls.Add(this.barDockControl2);
             this.Controls.Add(this.barDockControl1);
             this.Name = "OpenPositionListDockContent";
-            this.Load += new EventHandler(this.FilterViewDockContent_Load);
+            this.Load += new EventHandler(this.OpenPositionListDockContent_Load);
             this.HelpRequested += new HelpEventHandler(this.OpenPositionListDockContent_HelpRequested);
             this.Controls.SetChildIndex(this.barDockControl1, 0);
             this.Controls.SetChildIndex(this.barDockControl2, 0);

@@ -437,7 +437,7 @@ namespace PriraTor.DockSuite
             UpdateDatasource();
         }
 
-        private void PositionViewDockContent_HelpRequested(object sender, HelpEventArgs hlpevent)
+        private void PositionListDockContent_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
             AppState.ShowHelpForControl(this, "Positions view");
         }
@@ -2390,7 +2390,7 @@ namespace PriraTor.DockSuite
             Controls.Add(barDockControl2);
             Controls.Add(barDockControl1);
             Name = "PositionListDockContent";
-            HelpRequested += PositionViewDockContent_HelpRequested;
+            HelpRequested += PositionListDockContent_HelpRequested;
             Controls.SetChildIndex(this.barDockControl1, 0);
             Controls.SetChildIndex(this.barDockControl2, 0);
             Controls.SetChildIndex(this.barDockControl4, 0);
