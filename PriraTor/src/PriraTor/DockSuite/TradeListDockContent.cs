@@ -380,13 +380,13 @@ namespace PriraTor.DockSuite
             {
                 string tagName = tagNames[j];
                 n++;
-                BarButtonItem barButtonItem1 = new BarButtonItem();
-                barButtonItem1.Caption = tagName;
-                barButtonItem1.Id = n;
-                barSubItemSetTag.AddItem(barButtonItem1);
-                barManager1.Items.Add(barButtonItem1);
+                BarButtonItem tagItem = new BarButtonItem();
+                tagItem.Caption = tagName;
+                tagItem.Id = n;
+                barSubItemSetTag.AddItem(tagItem);
+                barManager1.Items.Add(tagItem);
                 // Every tag item shares one handler; the caption is the tag name it applies.
-                barButtonItem1.ItemClick += new ItemClickEventHandler(barButtonItemTag_ItemClick);
+                tagItem.ItemClick += new ItemClickEventHandler(barButtonItemTag_ItemClick);
             }
         }
 
