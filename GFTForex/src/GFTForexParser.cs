@@ -267,7 +267,7 @@ namespace GFTForex
            }
            // The close ID reuses the numeric part of the previous ID, e.g. "12345_open" gives
            // "12345_close", and points back to the opening trade.
-           transactionID = ((InstrumentBase)trade).TransactionID.Split('_')[0];
+           transactionID = trade.TransactionID.Split('_')[0];
            transactionID += "_close";
            isClosing = true;
          }
@@ -286,7 +286,7 @@ namespace GFTForex
 
          if (isClosing)
          {
-           t.OpenTransactionID = ((InstrumentBase)trade).TransactionID;
+           t.OpenTransactionID = trade.TransactionID;
          }
          trade = t;
          statement.Trades.Add(t);
