@@ -551,8 +551,8 @@ namespace GFTForex
                if (instrument != null)
                {
                  statement.ConversionRates.Add(new Statement.ConversionRate(instrument.Currency, reportDateTime, decRate));
-                 Statement.CashTransaction des = new Statement.CashTransaction(reportDateTime, amount / decRate, CashTransactionType.ForexPosOpening, transType, instrument.Currency, decRate, false, instrument.Ticker, reportDateTime, m.Groups["ticket"].Value+"_open", origindate + transType);
-                 statement.CashTransactions.Add(des);
+                 Statement.CashTransaction cashTransaction = new Statement.CashTransaction(reportDateTime, amount / decRate, CashTransactionType.ForexPosOpening, transType, instrument.Currency, decRate, false, instrument.Ticker, reportDateTime, m.Groups["ticket"].Value+"_open", origindate + transType);
+                 statement.CashTransactions.Add(cashTransaction);
                }
                else
                {
