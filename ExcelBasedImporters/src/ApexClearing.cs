@@ -293,7 +293,7 @@ namespace ExcelBasedImporters
 
                                 // A file without a Price column records adjustments at price 0.
                                 decimal price = decimal.Zero;
-                                if (row.Table.Columns.Contains("Price"))
+                                if (row.Table.Columns.Contains(ColumnNames.Price))
                                     ok = ok && TryParseDecimal(ColumnNames.Price, row, out price);
 
                                 // The whole row text serves as the trade identifier, since this

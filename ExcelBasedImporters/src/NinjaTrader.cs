@@ -41,16 +41,16 @@ namespace ExcelBasedImporters
         /// </summary>
         protected override bool ColumnsAreOK(DataTable table)
         {
-            if (!Utils.CheckColumn("Instrument", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Account", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Strategy", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Market pos.", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Entry price", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Exit price", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Entry time", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Exit time", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Commission", table, MessageType.Error, _ImportContext)) return false;
-            if (!Utils.CheckColumn("Profit", table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Instrument, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Account, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Strategy, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Marketpos, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Entryprice, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Exitprice, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Entrytime, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Exittime, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Commission, table, MessageType.Error, _ImportContext)) return false;
+            if (!Utils.CheckColumn(ColumnNames.Profit, table, MessageType.Error, _ImportContext)) return false;
             return true;
         }
 

@@ -35,7 +35,7 @@ namespace ExcelBasedImporters
         /// </summary>
         protected override bool IsHeader(string[] row)
         {
-            return ((row.Length > 1) && row.Contains("Trade Id") && row.Contains("Trade Name"));
+            return ((row.Length > 1) && row.Contains(ColumnNames.TradeId) && row.Contains(ColumnNames.TradeName));
         }
 
         /// <summary>

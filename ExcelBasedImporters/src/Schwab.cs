@@ -209,7 +209,7 @@ namespace ExcelBasedImporters
 
                         // Any action containing "sell" is negated, e.g. 5 becomes -5. A sheet that
                         // already shows a negative quantity would flip back to positive.
-                        if (action.ToLower().Contains("sell"))
+                        if (action.ToLower().Contains(Constants.SELL))
                             quantity *= -1;
 
                         Statement.Trade lastTrade = null;

@@ -48,7 +48,7 @@ namespace ExcelBasedImporters
 
         protected override bool IsHeader(string[] row)
         {
-            return row.Any() && row[0] == "Code";
+            return row.Any() && row[0] == ColumnNames.Code;
         }
 
         protected override bool ColumnsAreOK(DataTable table)

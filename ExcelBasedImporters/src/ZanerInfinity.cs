@@ -116,7 +116,7 @@ namespace ExcelBasedImporters
             DataTable datatable = new DataTable();
             foreach (DataRow row in table.Rows)
             {
-                if (firstFound || row[0].ToString() == "Date")
+                if (firstFound || row[0].ToString() == ColumnNames.Date)
                 {
                     if (!firstFound)
                     {

@@ -54,7 +54,7 @@ namespace ExcelBasedImporters.Multicharts
             decimal price = 0m;
             DateTime updateDate = DateTime.MinValue;
 
-            Dictionary<string, ContractDefinition> contractDictionary = PrecheckContracts(table, "Symbol");
+            Dictionary<string, ContractDefinition> contractDictionary = PrecheckContracts(table, ColumnNames.Symbol);
 
             foreach (DataRow row in table.Rows)
             {
