@@ -586,11 +586,11 @@ namespace ExcelBasedImporters
         {
             // Unlike TryParseDate, this indexes the column directly, so a missing column throws
             // instead of returning false.
-            object obj = row[columnName];
+            object cell = row[columnName];
 
-            if (obj is string)
+            if (cell is string)
             {
-                if (DateTime.TryParseExact(((string)obj).Trim(), format, _Culture, DateTimeStyles.None, out date))
+                if (DateTime.TryParseExact(((string)cell).Trim(), format, _Culture, DateTimeStyles.None, out date))
                     return true;
             }
             // otherwise default to normal

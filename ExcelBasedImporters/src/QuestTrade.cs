@@ -128,20 +128,20 @@ namespace ExcelBasedImporters
                     if (currency != statement.BaseCurrency)
                     {
                         _ImportContext.FeedbackService.AddStatusText("Downloading exchange rate for: " + currency + "@" + date.ToShortDateString(), MessageType.Info);
-                        var d = _ImportContext.CurrencyRateService.GetCurrencyRate(date, currency, statement.BaseCurrency);
-                        if (d.Message == CurrencyQueryResult.Error)
+                        var rateResult = _ImportContext.CurrencyRateService.GetCurrencyRate(date, currency, statement.BaseCurrency);
+                        if (rateResult.Message == CurrencyQueryResult.Error)
                         {
                             _ImportContext.FeedbackService.AddStatusText("Unable to download rate for: " + currency + ". Db Error", MessageType.Warning);
                             currencyRate = _ImportContext.DatabaseService.GetConversionRate(currency);
                         }
-                        else if (d.Message == CurrencyQueryResult.NotFound)
+                        else if (rateResult.Message == CurrencyQueryResult.NotFound)
                         {
                             _ImportContext.FeedbackService.AddStatusText("Unknown currency: " + currency, MessageType.Warning);
                             currencyRate = _ImportContext.DatabaseService.GetConversionRate(currency);
                         }
                         else
                         {
-                            currencyRate = d.Value;
+                            currencyRate = rateResult.Value;
                         }
                         statement.SetCurrencyRate(date, currency, currencyRate);
                     }

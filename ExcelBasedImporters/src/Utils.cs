@@ -35,14 +35,14 @@ namespace ExcelBasedImporters
         /// Joins only string cells with ";"; non-string cells leave an empty slot, so the column
         /// count stays visible.
         /// </summary>
-        public static string RowToString(DataRow ro)
+        public static string RowToString(DataRow row)
         {
             StringBuilder buf = new StringBuilder();
-            foreach (object roi in ro.ItemArray)
+            foreach (object cell in row.ItemArray)
             {
-                if (roi is string)
+                if (cell is string)
                 {
-                    buf.Append((string)roi);
+                    buf.Append((string)cell);
                 }
                 buf.Append(";");
             }
