@@ -336,20 +336,20 @@ namespace SierraCharts
 
             // Commission is always zero or negative, e.g. qty -3 at 2.5 per contract gives -7.5,
             // even for a negative setting.
-            var result1 = new Statement.Trade(timeStamp, firstSymbol, description, qty, currencyRate, price, currency,
+            var trade = new Statement.Trade(timeStamp, firstSymbol, description, qty, currencyRate, price, currency,
                 instrumentType, exchange, decimal.MinusOne*Math.Abs(qty*Commission), "", CSVReader.PrintOutList(row));
 
-            result1.UnderlyingSymbol = underlying;
+            trade.UnderlyingSymbol = underlying;
 
-            result1.OpenCloseIndicator = Statement.Trade.OpenClose.openClose_NA;
+            trade.OpenCloseIndicator = Statement.Trade.OpenClose.openClose_NA;
 
             // Any value other than Open or Close leaves the indicator at openClose_NA.
             if (row[_Header["OpenClose"]] == "Open")
-                result1.OpenCloseIndicator = Statement.Trade.OpenClose.Open;
+                trade.OpenCloseIndicator = Statement.Trade.OpenClose.Open;
             if (row[_Header["OpenClose"]] == "Close")
-                result1.OpenCloseIndicator = Statement.Trade.OpenClose.Close;
+                trade.OpenCloseIndicator = Statement.Trade.OpenClose.Close;
 
-            return result1;
+            return trade;
         }
     }
 }
