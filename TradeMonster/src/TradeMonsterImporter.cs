@@ -93,14 +93,14 @@ namespace TradeMonster
             // dialog closes, because fileNames is read right afterwards.
             services.FeedbackService.MarshallToUIThread(new Action(() =>
             {
-                using (OpenFileDialog div = new OpenFileDialog())
+                using (OpenFileDialog dialog = new OpenFileDialog())
                 {
-                    div.Multiselect = true;
-                    div.Filter = _CSVDialogFilter;
+                    dialog.Multiselect = true;
+                    dialog.Filter = _CSVDialogFilter;
 
-                    if (div.ShowDialog() == DialogResult.OK)
+                    if (dialog.ShowDialog() == DialogResult.OK)
                     {
-                        fileNames = div.FileNames;
+                        fileNames = dialog.FileNames;
                     }
                 }
                 return;
