@@ -27,8 +27,8 @@ namespace OandaRestApi.Service
         {
             string request = @"v1/accounts";
             string response = MakeRequest(request);
-            var response2 = _Serializer.Deserialize<GetAccountsResponse>(response);
-            return response2.accounts;
+            var accountsResponse = _Serializer.Deserialize<GetAccountsResponse>(response);
+            return accountsResponse.accounts;
         }
 
         /// <summary>
