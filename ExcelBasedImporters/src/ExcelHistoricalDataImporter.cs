@@ -270,10 +270,10 @@ namespace ExcelBasedImporters
 
                         parseResult = parseResult && Utils.TryParseDate(dateCol, row, _Culture, out date);
                         var close = 0.0m;
-                        bool tmp = parseResult &&
+                        bool rowParsed = parseResult &&
                             Utils.TryParseDecimal(ColumnNames.Close, row, _Culture, out close);
                         // A row whose ticker, date or close does not parse gives no bar.
-                        if (!tmp) { continue; }
+                        if (!rowParsed) { continue; }
                         // Open, High and Low each fall back to Close when their cell does not
                         // parse. A row with only a close of 10 becomes a bar of 10/10/10/10.
                         var open = close;

@@ -87,13 +87,13 @@ namespace ExcelBasedImporters
                 object val = row[columnName];
                 if (val is string)
                 {
-                    string tmp = (string)val;
+                    string text = (string)val;
                     //decimal could be written in vulgar fractions like: 133 2/16
-                    if (tmp.Contains("/"))
+                    if (text.Contains("/"))
                     {
                         // The fraction needs exactly one space between whole part and fraction,
                         // e.g. "133 2/16" gives 133.125; "2/16" alone fails.
-                        string[] intFraction = tmp.Split(' ');
+                        string[] intFraction = text.Split(' ');
                         if (intFraction.Count() != 2) { value = 0; return false; }
                         decimal integer;
                         bool result = decimal.TryParse(intFraction[0], NumberStyles.Any, _Culture, out integer);
@@ -109,7 +109,7 @@ namespace ExcelBasedImporters
                         value = integer + nominator / denominator;
                         return true;
                     }
-                    else if (tmp.Contains('\''))
+                    else if (text.Contains('\''))
                     {
                         // A value with an apostrophe is read as a price in 32nds.
                         value = HelperFunctions.CalculateBondPrice((string)val, 32);

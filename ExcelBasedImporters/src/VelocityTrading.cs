@@ -123,16 +123,16 @@ namespace ExcelBasedImporters
             {
                 foreach (FutureContracts.Contract c in FuturesContracts.Contracts)
                 {
-                    bool tmp = false;
+                    bool found = false;
                     foreach (CommissionElement ce in _Commissions)
                     {
                         if (ce.Symbol == c.Ticker)
                         {
-                            tmp = true;
+                            found = true;
                             break;
                         }
                     }
-                    if (!tmp)
+                    if (!found)
                     {
                         _Commissions.Add(new CommissionElement() { Symbol = c.Ticker, Commission = 0, Description = c.Description });
                     }
