@@ -1536,35 +1536,35 @@ namespace InteractiveBrokers
                 }
             }
 
-            var temp = new List<Statement.ConversionRate>();
+            var rates = new List<Statement.ConversionRate>();
             if(_ConversionRateCache.ContainsKey(currency)){
-                temp = _ConversionRateCache[currency];
+                rates = _ConversionRateCache[currency];
             }
 
 
             // A currency with no rates at all converts at 1, so its amounts pass through
             // unconverted instead of stopping the import.
-            if (temp.Count == 0) //no appropriate rate
+            if (rates.Count == 0) //no appropriate rate
             {
                 return decimal.One;
             }
             
             // Dates before the first known rate use the earliest rate rather than failing.
-            if (temp[0].Date > realDate) //currency rate older than the first one
+            if (rates[0].Date > realDate) //currency rate older than the first one
             {
-                return temp[0].Value;
+                return rates[0].Value;
             }
             
             // Dates after the last known rate carry the latest rate forward.
-            if (temp[temp.Count - 1].Date < realDate) //newer than last one
+            if (rates[rates.Count - 1].Date < realDate) //newer than last one
             {
-                return temp[temp.Count - 1].Value;
+                return rates[rates.Count - 1].Value;
             }
 
             // The list is sorted, so this stops at the first rate dated on or after the requested
             // day and uses it. With rates on the 1st (0.90) and the 3rd (0.92), a date on the 2nd
             // gets 0.92, not 0.90. An exact date match always wins.
-            foreach (Statement.ConversionRate cr in temp) //best match search
+            foreach (Statement.ConversionRate cr in rates) //best match search
             {
                 rate = cr.Value;
                 if (cr.Date >= realDate)
