@@ -517,16 +517,16 @@ namespace BrimeTra
                     date = date.AddDays(-1);
                 }
             
-                var temp = 0;
+                var businessDays = 0;
                 do
                 {
                     date = date.AddDays(-1);
                     if (date.DayOfWeek != DayOfWeek.Saturday && date.DayOfWeek != DayOfWeek.Sunday)
                     {
-                        temp++;
+                        businessDays++;
                     }
                 }
-                while (temp != dayCount);
+                while (businessDays != dayCount);
 
                 return date;
             }
