@@ -695,7 +695,7 @@ public sealed class PositionGridController
             // custom strategy redundant.
             var areAllCandidatesComplex = complexList.Any(helper => helper.StrategyHelper.GetPositions().Count() == allPositions.Count);
 
-            if (!areAllCandidatesComplex && StrategyAssigner.CheckCustomStrategyEligibility((IEnumerable<PositionExt>)allPositions))
+            if (!areAllCandidatesComplex && StrategyAssigner.CheckCustomStrategyEligibility(allPositions))
             {
                 var subItem = new BarButtonItem();
                 subItem.Caption = StringResources.GetGeCustomStrategy();

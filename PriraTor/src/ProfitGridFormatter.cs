@@ -129,7 +129,7 @@ internal sealed class ProfitGridFormatter
                 {
                     // Digits before the point set the fraction: 1234.5 gives ceil(log10) = 4, so a
                     // Precision of 6 leaves 2 decimals. Values below 1 count as one integer digit.
-                    var order = (int)Math.Ceiling(Math.Log10((double)(double)Math.Abs(value.Value)));
+                    var order = (int)Math.Ceiling(Math.Log10((double)Math.Abs(value.Value)));
                     if (order <= 0) { order = 1; }
                     FractionDigits = Settings.Precision - order;
                     decimal v = Math.Abs(value.Value);

@@ -112,7 +112,7 @@ internal sealed class TradingPlanLinkLabel : CompositeLinkLabel, IFlaggable
 		{
 			foreach (ITradingPlan plan in plans)
 			{
-				if (((IEntityBase)plan).ID == (long)a)
+				if (plan.ID == (long)a)
 				{
 					return plan.Name;
 				}
