@@ -50,27 +50,27 @@ internal static partial class AppState
     public static void AddSkinChangedHandler( EventHandler<EventArgs> value )
     {
         EventHandler<EventArgs> handler = skinChanged;
-        EventHandler<EventArgs> a;
+        EventHandler<EventArgs> expected;
         do
         {
-            a = handler;
-            EventHandler<EventArgs> b = (EventHandler<EventArgs>) Delegate.Combine(a, value);
-            handler = System.Threading.Interlocked.CompareExchange(ref skinChanged, b, a);
+            expected = handler;
+            EventHandler<EventArgs> combined = (EventHandler<EventArgs>) Delegate.Combine(expected, value);
+            handler = System.Threading.Interlocked.CompareExchange(ref skinChanged, combined, expected);
         }
-        while (handler != a);
+        while (handler != expected);
     }
 
     public static void RemoveSkinChangedHandler( EventHandler<EventArgs> value )
     {
         EventHandler<EventArgs> handler = skinChanged;
-        EventHandler<EventArgs> a;
+        EventHandler<EventArgs> expected;
         do
         {
-            a = handler;
-            EventHandler<EventArgs> b = (EventHandler<EventArgs>) Delegate.Remove(a, value);
-            handler = System.Threading.Interlocked.CompareExchange(ref skinChanged, b, a);
+            expected = handler;
+            EventHandler<EventArgs> remaining = (EventHandler<EventArgs>) Delegate.Remove(expected, value);
+            handler = System.Threading.Interlocked.CompareExchange(ref skinChanged, remaining, expected);
         }
-        while (handler != a);
+        while (handler != expected);
     }
 
     private static Scope<bool> scopeIsSessionLoading = new Scope<bool>();
@@ -252,16 +252,16 @@ internal static partial class AppState
                         AccountExt[] accounts = accountService.GetAll();
                         for( int i = 0; i < accounts.Length; i++ )
                         {
-                            AccountExt account2 = accounts[i];
-                            if( CanAutoGenerateEquity( account2 ) )
+                            AccountExt account = accounts[i];
+                            if( CanAutoGenerateEquity( account ) )
                             {
-                                Resolve<ITotalEquityGenerator>().AutoGenerate( account2 );
+                                Resolve<ITotalEquityGenerator>().AutoGenerate( account );
                             }
                         }
                     }
-                    catch( Exception ex2 )
+                    catch( Exception ex )
                     {
-                        UiFeedbackHost.ShowExceptionReport( ex2 );
+                        UiFeedbackHost.ShowExceptionReport( ex );
                     }
                 });
             }
