@@ -214,9 +214,9 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
     /// <summary>
     /// Overload that passes each item to GetDisplayText without mapping it.
     /// </summary>
-    protected internal static string BuildText<T>(List<LinkLabel.Link> links, IEnumerable<TextSegment> parts, IFlaggedList<T> votes, string noneLink, string allLink, bool addWholeString)
+    protected internal static string BuildText<T>(List<LinkLabel.Link> links, IEnumerable<TextSegment> parts, IFlaggedList<T> filterList, string noneLink, string allLink, bool addWholeString)
     {
-        return BuildText(links, parts, votes, noneLink, allLink, addWholeString, v => v);
+        return BuildText(links, parts, filterList, noneLink, allLink, addWholeString, v => v);
     }
 
     /// <summary>
@@ -224,7 +224,7 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
     /// for one clickable part all share that part's index. Example: with items A and BC after
     /// "Show: ", the links are (6,1) and (9,2), because the ", " separator moves start by 2.
     /// </summary>
-    protected internal static string BuildText<T>(List<LinkLabel.Link> links, IEnumerable<TextSegment> parts, IFlaggedList<T> votes, string noneLink, string allLink, bool addWholeString, System.Func<object, object> toDisplayValue)
+    protected internal static string BuildText<T>(List<LinkLabel.Link> links, IEnumerable<TextSegment> parts, IFlaggedList<T> filterList, string noneLink, string allLink, bool addWholeString, System.Func<object, object> toDisplayValue)
     {
         string text = "";
 
@@ -246,8 +246,8 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
                 start = text.Length;
 
                 // index is always 0 at this point, so this branch depends only on
-                // votes.HasChanges().
-                if (votes.HasChanges() && index == 0)
+                // filterList.HasChanges().
+                if (filterList.HasChanges() && index == 0)
                 {
                     labelText = noneLink;
                     links.Add(new System.Windows.Forms.LinkLabel.Link(start, labelText.Length, index));
@@ -256,9 +256,8 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
                 else
                 {
                     bool first = true;
-                    foreach (var vote in votes.GetItems())
+                    foreach (object item in filterList.GetItems())
                     {
-                        object item = vote;
                         if (first == false)
                         {
                             labelText += ", ";
@@ -292,12 +291,12 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
                 {
                     // When there are no changes, only parts up to the first clickable one are
                     // handled, because index becomes 1 after it and every later part is skipped.
-                    if (votes.HasChanges() == true || index == 0)
+                    if (filterList.HasChanges() == true || index == 0)
                     {
                         string labelText = "";
                         if (part.IsLink)
                         {
-                            if (votes.HasChanges() && index == 0)
+                            if (filterList.HasChanges() && index == 0)
                             {
                                 labelText = noneLink;
                                 links.Add(new System.Windows.Forms.LinkLabel.Link(start, labelText.Length, index));
@@ -305,9 +304,8 @@ public class CompositeLinkLabel : LinkLabel, IApplicable, IFlaggable
                             else
                             {
                                 bool first = true;
-                                foreach (var vote in votes.GetItems())
+                                foreach (object item in filterList.GetItems())
                                 {
-                                    object item = vote;
                                     if (first == false)
                                     {
                                         labelText += ", ";
