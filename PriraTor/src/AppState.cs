@@ -536,10 +536,9 @@ internal static partial class AppState
 
     public static DialogResult ShowCommonDialog( CommonDialog dialog )
     {
-        DialogResult result = InvokeOnUi( () => {
+        return InvokeOnUi( () => {
             return dialog.ShowDialog( MainForm );
         } );
-        return result;
     }
 
 

@@ -105,15 +105,14 @@ internal sealed class ProfitGridFormatter
             }
             else
             {
-                var grd = view as GridView;
-                GridColumn column = grd.Columns[("Currency")];
+                GridColumn column = view.Columns[("Currency")];
                 if (column == null)
                 {
                     // Grids without a Currency column name the row currency through
                     // ISOCurrencySymbol.
-                    column = grd.Columns[("ISOCurrencySymbol")];
+                    column = view.Columns[("ISOCurrencySymbol")];
                 }
-                string Currency = (string)grd.GetRowCellValue(e.RowHandle, column);
+                string Currency = (string)view.GetRowCellValue(e.RowHandle, column);
                 // A row without a currency falls back to the base culture.
                 FormatCulture = Currency != null ? AppState.GetCulture(Currency) :
                     AppState.BaseFormatCulture;
