@@ -10,37 +10,37 @@ using DevExpress.XtraVerticalGrid;
 
 public sealed partial class PriceSharesValidationRule : DevExpress.XtraEditors.DXErrorProvider.ValidationRule
 {
-    private readonly TextEdit stop;
-    private readonly TextEdit price;
+    private readonly TextEdit priceEdit;
+    private readonly TextEdit sharesEdit;
     private readonly PriceSharesCheck demandType;
 
     /// <summary>
     /// The error text set here is only a default. Validate overwrites it with a direction-specific
     /// message on each failure, and that message remains until the next failure.
     /// </summary>
-    public PriceSharesValidationRule(TextEdit st, TextEdit pr, PriceSharesCheck dtype)
+    public PriceSharesValidationRule(TextEdit price, TextEdit shares, PriceSharesCheck dtype)
     {
         if (dtype == PriceSharesCheck.Stop)
             base.ErrorText = "Stop cannot be higher than price";
         else
             base.ErrorText = StringResources.GetVrNumber();
-        this.stop = st;
-        this.price = pr;
+        this.priceEdit = price;
+        this.sharesEdit = shares;
         this.demandType = dtype;
     }
 
     /// <summary>
-    /// Passes whenever the stop or price text does not parse, and whenever price is zero. The sign
-    /// of price picks the side: positive is long, negative is short.
+    /// Passes whenever the price or shares text does not parse, and whenever shares is zero. The sign
+    /// of shares picks the side: positive is long, negative is short.
     /// </summary>
     public override bool Validate(Control control, object value)
     {
-        decimal st = decimal.MinusOne;
-        decimal pr = 0;
+        decimal priceValue = decimal.MinusOne;
+        decimal sharesValue = 0;
 
-        if (decimal.TryParse((string)this.stop.EditValue, out st))
+        if (decimal.TryParse((string)this.priceEdit.EditValue, out priceValue))
         {
-            if (decimal.TryParse((string)this.price.EditValue, out pr))
+            if (decimal.TryParse((string)this.sharesEdit.EditValue, out sharesValue))
             {
                 decimal newV;
 
@@ -50,19 +50,19 @@ public sealed partial class PriceSharesValidationRule : DevExpress.XtraEditors.D
 
                 if (demandType == PriceSharesCheck.Stop)
                 {
-                    if (pr > 0)
+                    if (sharesValue > 0)
                     {
-                        // Example on the long side with st at 50: a value of 50 or more fails and
+                        // Example on the long side with the price at 50: a value of 50 or more fails and
                         // 49.5 passes. Equal values fail in every branch.
-                        if (newV >= st)
+                        if (newV >= priceValue)
                         {
                             base.ErrorText = "Stop cannot be higher than price for long position";
                             return false;
                         }
                     }
-                    else if (pr < 0)
+                    else if (sharesValue < 0)
                     {
-                        if (newV <= st)
+                        if (newV <= priceValue)
                         {
                             base.ErrorText = "Stop cannot be lower than price for short position";
                             return false;
@@ -71,17 +71,17 @@ public sealed partial class PriceSharesValidationRule : DevExpress.XtraEditors.D
                 }
                 else
                 {
-                    if (pr > 0)
+                    if (sharesValue > 0)
                     {
-                        if (newV <= st)
+                        if (newV <= priceValue)
                         {
                             base.ErrorText = "Target cannot be lower than price for long position";
                             return false;
                         }
                     }
-                    else if (pr < 0)
+                    else if (sharesValue < 0)
                     {
-                        if (newV >= st)
+                        if (newV >= priceValue)
                         {
                             base.ErrorText = "Target cannot be higher than price for short position";
                             return false;
