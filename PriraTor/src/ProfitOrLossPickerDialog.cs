@@ -41,15 +41,15 @@ internal sealed class ProfitOrLossPickerDialog : XtraForm
     /// </summary>
     public List<ProfitOrLoss> GetSelectedProfitOrLoss()
     {
-        var st = new List<ProfitOrLoss>();
+        var selected = new List<ProfitOrLoss>();
         foreach (DevExpress.XtraEditors.Controls.CheckedListBoxItem item in this.checkedListBoxControl1.Items)
         {
             if (item.CheckState == CheckState.Checked)
             {
-                st.Add(((ProfitOrLossItem)item.Value).GetValue());
+                selected.Add(((ProfitOrLossItem)item.Value).GetValue());
             }
         }
-        return st;
+        return selected;
     }
 
     protected override void Dispose(bool disposing)
