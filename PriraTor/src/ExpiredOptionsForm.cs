@@ -86,9 +86,7 @@ internal sealed partial class ExpiredOptionsForm : XtraForm
 				underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
 				if (underlyingInstrumentID.HasValue)
 				{
-					IInstrumentDatabaseService service = this.instrumentDatabaseService;
-					underlyingInstrumentID = instrumentContext.instrument.UnderlyingInstrumentID;
-					InstrumentExt instrumentExt = service.Load(underlyingInstrumentID.Value);
+					InstrumentExt instrumentExt = this.instrumentDatabaseService.Load(underlyingInstrumentID.Value);
 					if (instrumentExt != null)
 					{
 						list.Add(instrumentExt);

@@ -166,8 +166,7 @@ internal sealed class TagsSelectorControl : XtraUserControl
     /// </summary>
     public string[] GetSelectedTags()
     {
-        var tags = this;
-        return new List<string>(tags._TagsChecked.Keys).ToArray();
+        return new List<string>(_TagsChecked.Keys).ToArray();
     }
 
     /// <summary>
@@ -185,8 +184,7 @@ internal sealed class TagsSelectorControl : XtraUserControl
 
     public string[] GetAllTags()
     {
-        var tags = this;
-        return new List<string>(tags._possibleTags.Keys).ToArray();
+        return new List<string>(_possibleTags.Keys).ToArray();
     }
 
     /// <summary>
