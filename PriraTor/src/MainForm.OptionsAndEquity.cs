@@ -17,11 +17,11 @@ internal sealed partial class MainForm : XtraForm
     {
         // Snapshot each per-asset-class profit method before the dialog so changes can be detected
         // and, if the user declines a rebuild, restored.
-        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock;
-        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency2 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future;
-        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency3 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option;
-        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency4 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex;
-        ProfitCalculationOfNonBaseCurrency.CalculationMethod plcalcOfNonBasecurrency5 = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod stockMethod = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod futureMethod = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod optionMethod = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod forexMethod = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex;
+        ProfitCalculationOfNonBaseCurrency.CalculationMethod cfdMethod = this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD;
         CultureInfo formatCulture = ((LookAndFeelSettings)this.SettingsService.EnsureSettings(typeof(LookAndFeelSettings))).FormatCulture;
         float fontDelta = AppState.FontDelta;
         using (SettingsForm dialog = this.container.Resolve<SettingsForm>())
@@ -38,7 +38,7 @@ internal sealed partial class MainForm : XtraForm
             // The rebuild prompt appears only when trades exist and at least one of the five
             // asset-class methods differs from its snapshot; an empty database keeps the new
             // methods without asking.
-            if (this.tradeDatabase.GetCount() > 0 && (plcalcOfNonBasecurrency != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock || plcalcOfNonBasecurrency2 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future || plcalcOfNonBasecurrency3 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option || plcalcOfNonBasecurrency4 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex || plcalcOfNonBasecurrency5 != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD))
+            if (this.tradeDatabase.GetCount() > 0 && (stockMethod != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock || futureMethod != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future || optionMethod != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option || forexMethod != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex || cfdMethod != this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD))
             {
                 if (XtraMessageBox.Show(this, StringResources.GetMfProfitCalculationChanged(), StringResources.GetMfRebuildPositions(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
@@ -52,11 +52,11 @@ internal sealed partial class MainForm : XtraForm
                 {
                     // Declining restores the snapshotted methods and saves them again, so the
                     // stored settings match the unrebuilt positions.
-                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock = plcalcOfNonBasecurrency;
-                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future = plcalcOfNonBasecurrency2;
-                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option = plcalcOfNonBasecurrency3;
-                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex = plcalcOfNonBasecurrency4;
-                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD = plcalcOfNonBasecurrency5;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Stock = stockMethod;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Future = futureMethod;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Option = optionMethod;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.Forex = forexMethod;
+                    this.SettingsService.GeneralSettings.PLCalcOfNonBasecurrency.CFD = cfdMethod;
                     this.SettingsService.Save();
                 }
             }
