@@ -324,7 +324,7 @@ public abstract class PresetMenuBase
         }
     }
 
-    protected void SavePresetLayout(string nev, PresetType pt, ISupportXtraSerializer supportXtraSerializer)
+    protected void SavePresetLayout(string name, PresetType type, ISupportXtraSerializer supportXtraSerializer)
     {
         using (MemoryStream ms = new MemoryStream())
         {
@@ -333,17 +333,17 @@ public abstract class PresetMenuBase
             // copies the whole buffer regardless of position.
             ms.Seek(0, SeekOrigin.Begin);
 
-            IPreset[] presets = presetService.LoadByTypeAndName(pt, nev);
+            IPreset[] presets = presetService.LoadByTypeAndName(type, name);
 
             // Saving by a name that already exists for this type overwrites the first match; only
             // a new name creates a record.
             if (presets.Length == 0)
             {
-                IPreset res = presetService.Create(nev, pt, ms.ToArray());
+                IPreset res = presetService.Create(name, type, ms.ToArray());
 
                 // A newly created default layout is marked predefined with a second update; an
                 // existing default only has its content replaced.
-                if (nev == "DEFAULT_PRESET")
+                if (name == "DEFAULT_PRESET")
                 {
                     res.Predefined = true;
                     presetService.Update(res);
