@@ -254,8 +254,7 @@ public partial class EnumDisplay : EnumConverter
         // Returns one entry per declared member, in Enum.GetValues order, aliases included.
         foreach (Enum value in Enum.GetValues(enumstype))
         {
-            KeyValuePair<Enum, String> objstatus = new KeyValuePair<Enum, string>(value, enumConverter.ConvertToString(null, culture, value));
-            list.Add(objstatus);
+            list.Add(new KeyValuePair<Enum, string>(value, enumConverter.ConvertToString(null, culture, value)));
         }
         return list;
     }
