@@ -169,12 +169,12 @@ public sealed class PositionGanttControl : XtraScrollableControl
     /// </summary>
     public int GetContentHeight()
     {
-        int iItem = 0;
+        int height = 0;
         foreach (InstrumentLane lane in this._dcHelper.GetLanes())
         {
-            iItem = iItem + lane.GetHeight();
+            height = height + lane.GetHeight();
         }// foreach
-        return iItem;
+        return height;
     }
 
     public IEnumerable<IPositionView> GetPositions()
