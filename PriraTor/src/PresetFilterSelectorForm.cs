@@ -33,9 +33,9 @@ internal sealed partial class PresetFilterSelectorForm : XtraForm
 
         // The "all" entry must be first, because IsAllSelected and the check handler read it at
         // index 0.
-        var valuesOrMockValueToAdd = new DevExpress.XtraEditors.Controls.CheckedListBoxItem(allSymbolsString);
+        var allItem = new DevExpress.XtraEditors.Controls.CheckedListBoxItem(allSymbolsString);
 
-        checkedListBoxControl1.Items.Add(valuesOrMockValueToAdd);
+        checkedListBoxControl1.Items.Add(allItem);
         foreach(var symbol in relevantValues)
             checkedListBoxControl1.Items.Add(symbol);
     }

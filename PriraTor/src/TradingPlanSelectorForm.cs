@@ -104,14 +104,14 @@ internal sealed partial class TradingPlanSelectorForm : XtraForm
     {
         // This restores the previous choice. Saved ids with no matching plan are ignored, and
         // duplicate ids check the same item again.
-        foreach (var planCompetitionId in _filterSettings.GetItems())
+        foreach (var planId in _filterSettings.GetItems())
         {
             foreach (CheckedListBoxItem item in checkedListBoxControl.Items)
             {
                 // Skips the "all plans" entry, whose Value is its caption text rather than a plan.
                 if (!(item.Value is TradingPlanItem)) continue;
-                var planCompetition = (TradingPlanItem)item.Value;
-                if (planCompetitionId == planCompetition.GetPlan().ID)
+                var planItem = (TradingPlanItem)item.Value;
+                if (planId == planItem.GetPlan().ID)
                     item.CheckState = CheckState.Checked;
             }
         }
@@ -127,7 +127,7 @@ internal sealed partial class TradingPlanSelectorForm : XtraForm
     /// <returns>сирасок ИД выбранных торговых плнов</returns>
     public List<long> GetSelectedPlanIds()
     {
-        var planCompetitionIds = new List<long>();
+        var planIds = new List<long>();
 
         for (var i = 0; i < checkedListBoxControl.Items.Count; i++)
         {
@@ -137,10 +137,10 @@ internal sealed partial class TradingPlanSelectorForm : XtraForm
                 checkedListBoxControl.Items[i].Value != null &&
                 checkedListBoxControl.Items[i].Value is TradingPlanItem)
             {
-                planCompetitionIds.Add(((TradingPlanItem)checkedListBoxControl.Items[i].Value).GetPlan().ID);
+                planIds.Add(((TradingPlanItem)checkedListBoxControl.Items[i].Value).GetPlan().ID);
             }
         }
-        return planCompetitionIds;
+        return planIds;
     }
 
     /// <summary>
