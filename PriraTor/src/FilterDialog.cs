@@ -133,7 +133,7 @@ internal sealed class FilterDialog : DevExpress.XtraEditors.XtraForm
                 {
                     if (UiFeedbackHost.ConfirmYesNo(this))
                     {
-                        filterSettings.Delete2();
+                        filterSettings.Delete();
                         RefreshListView();
                     }
                 }
@@ -210,7 +210,7 @@ internal sealed class FilterDialog : DevExpress.XtraEditors.XtraForm
             {
                 // CreateNewFilter has already saved the filter, so a cancelled editor must delete
                 // it. Clearing the field makes GetSelectedFilter return null.
-                _createFilterSettings.Delete2();
+                _createFilterSettings.Delete();
                 RefreshListView();
                 _createFilterSettings = null;
             }

@@ -642,7 +642,7 @@ namespace PriraTor.DomainModel
             return new FilterSettings(null, m_tradeDatabaseService, m_accountDatabaseService, m_filterDbService, m_viewFactory) { IsGlobal = true, Name = name };
         }
 
-        internal void Delete2()
+        internal void Delete()
         {
             this.m_filterDatabaseService.Delete(this.m_filter);
         }
@@ -753,7 +753,7 @@ namespace PriraTor.DomainModel
             }
 
             foreach (var settings in settingsToDelete)
-                settings.Delete2();
+                settings.Delete();
         }
 
         private static bool tagFilterExists(string tag)
