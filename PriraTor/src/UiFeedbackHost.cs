@@ -140,7 +140,7 @@ internal static class UiFeedbackHost
     /// Show a simple message box
     /// </summary>
     /// <param name="message"></param>
-    internal static void ShowMessage3(string message)
+    internal static void ShowMessage(string message)
     {
         DialogResult res = XtraMessageBox.Show(message);
     }

@@ -44,7 +44,7 @@ public sealed partial class XmlValidator
             // Any read or schema-load exception becomes Failed and is shown to the user instead of
             // being thrown.
             xmlReaderResult = XmlValidationResult.Failed;
-            UiFeedbackHost.ShowMessage3(exc.ToString());
+            UiFeedbackHost.ShowMessage(exc.ToString());
         }
         return xmlReaderResult;
     }
