@@ -128,7 +128,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
         this.dxValidationProvider1.Validate();
     }
 
-    private void StopLineData_ValueChanged(object Sender, StopTargetHandler.ValueChangedArgs e)
+    private void TargetLineData_ValueChanged(object Sender, StopTargetHandler.ValueChangedArgs e)
     {
         // The equality check breaks the loop: setting Target raises PropertyChanged, and that
         // pushes the value back to the line. updateChartTargetTrigger checks equality too, so the
@@ -140,7 +140,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
         }
     }
 
-    private void StopLineData_ValueChanged2(object Sender, StopTargetHandler.ValueChangedArgs e)
+    private void StopLineData_ValueChanged(object Sender, StopTargetHandler.ValueChangedArgs e)
     {
         decimal value = Convert.ToDecimal(e.Value);
         // Same loop guard as above, for the stop price.
@@ -190,13 +190,13 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
                 if (_TargetHandler == null)
                 {
                     _TargetHandler = _chartUserControl.CreateTargetHandler(_positionSizer.Direction, _positionSizer.Target, _positionSizer.CurrentPrice);
-                    _TargetHandler.ValueChanged += StopLineData_ValueChanged;
+                    _TargetHandler.ValueChanged += TargetLineData_ValueChanged;
                 }
 
                 if (_StopTargetHandler == null)
                 {
                     _StopTargetHandler = _chartUserControl.CreateStopTarget(_positionSizer.Direction, _positionSizer.Stop, _positionSizer.CurrentPrice);
-                    _StopTargetHandler.ValueChanged += StopLineData_ValueChanged2;
+                    _StopTargetHandler.ValueChanged += StopLineData_ValueChanged;
                 }
 
                 // Restrictions are set on every call, not only on creation, so a direction change
@@ -259,13 +259,13 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
             // into the sizer.
             if (_StopTargetHandler != null)
             {
-                _StopTargetHandler.ValueChanged -= StopLineData_ValueChanged2;
+                _StopTargetHandler.ValueChanged -= StopLineData_ValueChanged;
                 _StopTargetHandler.CleanUp();
             }
 
             if (_TargetHandler != null)
             {
-                _TargetHandler.ValueChanged -= StopLineData_ValueChanged;
+                _TargetHandler.ValueChanged -= TargetLineData_ValueChanged;
                 _TargetHandler.CleanUp();
             }
             // Clearing both fields makes the next updateChartTargetAndStopTrigger create fresh
@@ -280,7 +280,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
                 // drawing then runs twice: once through InvokeOnUi and once as the continuation.
                 // The second run only reapplies restrictions because both handlers already exist.
                 // It is skipped if the sleep task faults or the app token is cancelled.
-                Task.Factory.StartNew(delayUpdateChartTargetAndStopTrigger).ContinueWith(updateChartTargetAndStopTrigger2, AppState.CancellationToken, TaskContinuationOptions.OnlyOnRanToCompletion, _uiTaskScheduler);
+                Task.Factory.StartNew(delayUpdateChartTargetAndStopTrigger).ContinueWith(updateChartAfterDelay, AppState.CancellationToken, TaskContinuationOptions.OnlyOnRanToCompletion, _uiTaskScheduler);
             }
         }
     }
@@ -344,7 +344,7 @@ public sealed partial class PositionSizerUserControl : DevExpress.XtraEditors.Xt
         AppState.InvokeOnUi(() => updateChartTargetAndStopTrigger());
     }
 
-    private void updateChartTargetAndStopTrigger2(Task task)
+    private void updateChartAfterDelay(Task task)
     {
         updateChartTargetAndStopTrigger();
     }
