@@ -142,12 +142,12 @@ internal static class UiFeedbackHost
     /// <param name="message"></param>
     internal static void ShowMessage(string message)
     {
-        DialogResult res = XtraMessageBox.Show(message);
+        XtraMessageBox.Show(message);
     }
 
     internal static void ShowMessage2(string message, string caption)
     {
-        DialogResult res = XtraMessageBox.Show(message, caption);
+        XtraMessageBox.Show(message, caption);
     }
 
     /// <summary>
@@ -269,7 +269,7 @@ internal static class UiFeedbackHost
 
         public void ShowMessage(string message)
         {
-            DialogResult res = ShowMessageBox(message, StringResources.GetFsMessage(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+            ShowMessageBox(message, StringResources.GetFsMessage(), MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         public DialogResultEx ShowMessage(string message, string caption, MessageBoxButtonsEx buttons, MessageBoxIconEx icon)
