@@ -752,7 +752,7 @@ public sealed class PositionGridController
 
             foreach (var account in this._accountDatabaseService.GetAllVirtual())
             {
-                this.BuildAssingToVirtualPortfolioMenu1(this.barSubItemAssingToPortfolio, account, allPositions.ToArray(), ref id);
+                this.BuildAssignToVirtualPortfolioAccountMenu(this.barSubItemAssingToPortfolio, account, allPositions.ToArray(), ref id);
             }
         }
 	}
@@ -762,7 +762,7 @@ public sealed class PositionGridController
     /// percentages, and a free-entry spin editor. A saved share is looked up only when exactly one
     /// position is selected.
     /// </summary>
-    private void BuildAssingToVirtualPortfolioMenu1(BarSubItem parentItem, AccountExt account, PositionExt[] positions, ref int id)
+    private void BuildAssignToVirtualPortfolioAccountMenu(BarSubItem parentItem, AccountExt account, PositionExt[] positions, ref int id)
     {
         var accountSubItem = new BarSubItem();
 	    accountSubItem.Id = ++id;
@@ -784,7 +784,7 @@ public sealed class PositionGridController
             removeRequest.SetRemoval(true);
             removeRequest.SetPercentage(0m);
             removeRequest.SetVirtualPosition(savedPercentage);
-            BuildAssingToVirtualPortfolioMenu2(accountSubItem, removeRequest, ref id);
+            BuildAssignToVirtualPortfolioItem(accountSubItem, removeRequest, ref id);
         }
 
         // Fractions, not percents: 0.25 is shown as 25.00% through the "P2" format.
@@ -828,7 +828,7 @@ public sealed class PositionGridController
                 request.SetRemoval(false);
                 request.SetPercentage(item);
                 request.SetVirtualPosition(savedPercentage);
-                itemLink = this.BuildAssingToVirtualPortfolioMenu2(accountSubItem, request, ref id);
+                itemLink = this.BuildAssignToVirtualPortfolioItem(accountSubItem, request, ref id);
             }
 
             // Starts a menu group at the first entry of the list.
@@ -909,7 +909,7 @@ public sealed class PositionGridController
     /// Caption is Clear for a removal, otherwise the percentage. The free-entry request has
     /// neither, so it has no caption if passed here.
     /// </summary>
-    private BarItemLink BuildAssingToVirtualPortfolioMenu2(BarSubItem accountSubItem, VirtualPositionRequest TagToPass, ref int id)
+    private BarItemLink BuildAssignToVirtualPortfolioItem(BarSubItem accountSubItem, VirtualPositionRequest TagToPass, ref int id)
     {
         var barButtonItem = new BarButtonItem();
 
