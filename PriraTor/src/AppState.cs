@@ -175,16 +175,16 @@ internal static partial class AppState
                         }
                         catch( UnauthorizedAccessException )
                         {
-                            UiFeedbackHost.ShowMessage2( string.Format( "{0} {1}", StringResources.GetGsAccessDenied(), Path.Combine( backupSettings.Directory, filename ) ), StringResources.GetGsBackupError() );
+                            UiFeedbackHost.ShowMessage( string.Format( "{0} {1}", StringResources.GetGsAccessDenied(), Path.Combine( backupSettings.Directory, filename ) ), StringResources.GetGsBackupError() );
                         }
                         catch
                         {
-                            UiFeedbackHost.ShowMessage2( string.Format( StringResources.GetGsBackupErrorLocked(), Path.Combine( backupSettings.Directory, filename ) ), StringResources.GetGsBackupError() );
+                            UiFeedbackHost.ShowMessage( string.Format( StringResources.GetGsBackupErrorLocked(), Path.Combine( backupSettings.Directory, filename ) ), StringResources.GetGsBackupError() );
                         }
                     }
                     else
                     {
-                        UiFeedbackHost.ShowMessage2( StringResources.GetGsBackupDoesNotExist(), StringResources.GetGsBackupError() );
+                        UiFeedbackHost.ShowMessage( StringResources.GetGsBackupDoesNotExist(), StringResources.GetGsBackupError() );
                     }
                 }
                 databaseCalculationService.WaitForCalculationsHaveFinished( 500 );

@@ -91,7 +91,7 @@ internal sealed partial class MainForm : XtraForm
 
         internal void Notify()
         {
-            UiFeedbackHost.ShowMessage2(this.Message, StringResources.GetTgGenerationFailed());
+            UiFeedbackHost.ShowMessage(this.Message, StringResources.GetTgGenerationFailed());
         }
     }
 

@@ -145,7 +145,7 @@ internal static class UiFeedbackHost
         XtraMessageBox.Show(message);
     }
 
-    internal static void ShowMessage2(string message, string caption)
+    internal static void ShowMessage(string message, string caption)
     {
         XtraMessageBox.Show(message, caption);
     }

@@ -563,7 +563,7 @@ namespace PriraTor.DockSuite
                     if (instruments.Count() == 0)
                     {
                         gridViewTrades.OptionsView.NewItemRowPosition = NewItemRowPosition.None;
-                        UiFeedbackHost.ShowMessage2(StringResources.GetTvAddOneInstrument(), StringResources.GetTvAddNewTradeDisabled());
+                        UiFeedbackHost.ShowMessage(StringResources.GetTvAddOneInstrument(), StringResources.GetTvAddNewTradeDisabled());
                         AppState.DockingService.ShowDockContent<InstrumentListDockContent>(null);
                     }
                     else
