@@ -227,10 +227,10 @@ namespace PriraTor.Calculations
         {
             get
             {
-                var nullable = AnnualizedReturn;
-                if (!nullable.HasValue)
-                    return nullable;
-                return new decimal?((nullable = AnnualizedReturn).Value - RiskFreeRate);
+                var annualizedReturn = AnnualizedReturn;
+                if (!annualizedReturn.HasValue)
+                    return annualizedReturn;
+                return new decimal?((annualizedReturn = AnnualizedReturn).Value - RiskFreeRate);
             }
         }
 

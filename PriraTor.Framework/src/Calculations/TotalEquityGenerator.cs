@@ -468,11 +468,11 @@ namespace PriraTor.Calculations
         do
         {
           // This ensures that if a trade is closed (and no longer active in our position) we do not overflow the dict.
-          var cdt = dates[currentIndex > datesCount ? datesCount : currentIndex];
+          var currentDate = dates[currentIndex > datesCount ? datesCount : currentIndex];
 
           // The snapshot is later than this date, so the date index advances and the snapshot is
           // not booked.
-          if (snapshot.Date > cdt)
+          if (snapshot.Date > currentDate)
           {
             currentIndex++;
             continue;
@@ -494,10 +494,10 @@ namespace PriraTor.Calculations
             previousProfit = 0;
           }
 
-          if (snapshot.Date == cdt)
+          if (snapshot.Date == currentDate)
           {
             // Found the correct snaphot.
-            totalPnlEquity[cdt] += currentPnl;
+            totalPnlEquity[currentDate] += currentPnl;
             // Profit is attributed to one day only. It is reset so the next day starts with a
             // fresh delta.
             currentPnl = 0;

@@ -126,9 +126,9 @@ namespace PriraTor.ServiceModel
 				lock (_plugins)
 				{
 					var views = new List<ImportPluginView>();
-					foreach (var plugin1 in _plugins)
+					foreach (var plugin in _plugins)
 					{
-						var view = new ImportPluginView(plugin1);
+						var view = new ImportPluginView(plugin);
 						views.Add(view);
 					}
 					return views.ToArray();

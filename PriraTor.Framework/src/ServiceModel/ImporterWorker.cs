@@ -1061,28 +1061,28 @@ namespace PriraTor.ServiceModel
       // Stored dividends are grouped by date, currency and value. A dividend correction with the
       // same three values takes the dividend's trade and split position bindings, and the dividend
       // is deleted.
-      var dbrate = cashTransactionDatabaseService.GetAll();
-      var ctrates = dbrate.Where(e => e.Type == CashTransactionType.Dividend).ToLookup(
+      var cashTransactions = cashTransactionDatabaseService.GetAll();
+      var dividends = cashTransactions.Where(e => e.Type == CashTransactionType.Dividend).ToLookup(
                       e => Tuple.Create(e.Date, e.ISOCurrencySymbol, e.Value)
                 );
 
-      var corrections = from x in dbrate
+      var corrections = from x in cashTransactions
                    where x.Type == CashTransactionType.DividendCorrection
                    select x;
       // ToList fixes the list of corrections before any update or delete runs.
-      foreach (var en in corrections.ToList()) {
-        var t = Tuple.Create(en.Date, en.ISOCurrencySymbol, en.Value);
-        if (ctrates.Contains(t)) {
+      foreach (var correction in corrections.ToList()) {
+        var t = Tuple.Create(correction.Date, correction.ISOCurrencySymbol, correction.Value);
+        if (dividends.Contains(t)) {
           // With several matching dividends each is applied in turn, so the last non-null binding
           // wins, and all of them are deleted.
-          foreach (var item in ctrates[t]) {
+          foreach (var item in dividends[t]) {
             if (item.BindOpenTradeID != null) {
-              en.BindOpenTradeID = item.BindOpenTradeID;
-              cashTransactionDatabaseService.Update((ICashTransaction)en);
+              correction.BindOpenTradeID = item.BindOpenTradeID;
+              cashTransactionDatabaseService.Update((ICashTransaction)correction);
             }
             if (item.BindSplitPositionID != null) {//SplitBinding auch
-              en.BindSplitPositionID = item.BindSplitPositionID;
-              cashTransactionDatabaseService.Update((ICashTransaction)en);
+              correction.BindSplitPositionID = item.BindSplitPositionID;
+              cashTransactionDatabaseService.Update((ICashTransaction)correction);
             }
             cashTransactionDatabaseService.Delete((ICashTransaction)item);
           }
@@ -1268,14 +1268,14 @@ namespace PriraTor.ServiceModel
       var resCtrans = account.CashTransactions.Where(x => x.BindOpenTradeID.HasValue).ToArray();
       if (resCtrans.Count() == 0)
         return;
-      var HasAllPosition = account.Positions.ToArray();
+      var allPositions = account.Positions.ToArray();
       var openPositionLookup = new Dictionary<long, PositionExt>();
-      foreach (var hasP in HasAllPosition) {
+      foreach (var position in allPositions) {
         // The indexer is used instead of ToDictionary, so a repeated OpenTradeID keeps the last
         // position rather than throwing.
-        openPositionLookup[hasP.OpenTradeID] = hasP;
+        openPositionLookup[position.OpenTradeID] = position;
       }
-      var positionLookup = HasAllPosition.ToDictionary(e => e.ID);
+      var positionLookup = allPositions.ToDictionary(e => e.ID);
 
       List<ICashTransaction> ctrLookup = new List<ICashTransaction>();
       // Keeps cash transactions whose bound trade is not the opening trade of any position of the

@@ -131,21 +131,21 @@ namespace PriraTor.Framework.Calculation.Reports
                     decimal max = default(decimal);
                     decimal longestDrawDownDuration = decimal.MinValue;
 
-                    foreach (var returnValue1 in returns)
+                    foreach (var point in returns)
                     {
                         if (drawDownStart == DateTime.MinValue)
                         {
-                            drawDownStart = returnValue1.Date;
+                            drawDownStart = point.Date;
                         }
 
-                        if (returnValue1.Value > maxValue)
+                        if (point.Value > maxValue)
                         {
-                            maxValue = returnValue1.Value;
+                            maxValue = point.Value;
                         }
 
                         // Values 100, 120 and 90 give peaks of 100, 120 and 120 and fractions of
                         // 0, 0 and 0.25, so 0.25 means a 25 percent fall.
-                        decimal drawDown = maxValue - returnValue1.Value;
+                        decimal drawDown = maxValue - point.Value;
                         decimal percentage;
 
                         // A peak of exactly zero would divide by zero, so such points are reported
@@ -161,7 +161,7 @@ namespace PriraTor.Framework.Calculation.Reports
 
                         if (percentage == decimal.Zero && max != decimal.Zero)
                         {
-                            drawDownStart = returnValue1.Date;
+                            drawDownStart = point.Date;
                             longestDrawDownDuration = decimal.Zero;
                         }
 
@@ -174,7 +174,7 @@ namespace PriraTor.Framework.Calculation.Reports
 
                         // Every input point produces exactly one output point with the same date,
                         // in input order.
-                        returnValue[account].Add(new DateAndValue(returnValue1.Date, percentage));
+                        returnValue[account].Add(new DateAndValue(point.Date, percentage));
                     }
                 }
             }
