@@ -80,10 +80,9 @@ namespace PriraTor.ServiceModel
         /// </summary>
         public static bool CheckSupportsIntraday(BarSize[] supportedBarSizes)
         {
-            BarSize[] sizes = supportedBarSizes;
-            System.Collections.Generic.List<BarSize> lst = new System.Collections.Generic.List<BarSize>(sizes);
-            bool b = lst.Remove(BarSize.M30);
-            b = lst.Remove(BarSize.M5);
+            System.Collections.Generic.List<BarSize> lst = new System.Collections.Generic.List<BarSize>(supportedBarSizes);
+            lst.Remove(BarSize.M30);
+            lst.Remove(BarSize.M5);
             return lst.Any();
         }
     }

@@ -189,15 +189,12 @@ namespace PriraTor.Framework.Calculation.Reports
         /// </summary>
         private List<DateAndValue> CalculateDrawDowns(IEnumerable<IEquity> equity, IEnumerable<CashTransactionExt> cashTransactions)
         {
-            IEquity e = null;
             decimal adjustment = decimal.Zero;
 
             var returns = new List<DateAndValue>();
 
-            foreach (var equity1 in equity)
+            foreach (var e in equity)
             {
-                e = equity1;
-
                 foreach (var ct in cashTransactions)
                 {
                     // Only the calendar day is compared and time of day is ignored. If two equity
