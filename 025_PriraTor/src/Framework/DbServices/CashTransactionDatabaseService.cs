@@ -55,8 +55,7 @@ namespace PriraTor.Framework.DbServices
         public CashTransactionExt LoadByTransactionID(String transactionID)
         {
             var transaction = CashTransaction.LoadByTransactionID(transactionID);
-            var result = Map(transaction);
-            return result;
+            return Map(transaction);
         }
 
         public void BulkSave(IEnumerable<CashTransactionSkeleton> cashTransactions)

@@ -32,8 +32,7 @@ namespace PriraTor.Framework.DbServices
 
         public IDbPriceHistory[] GetByInstrumentIDDailyBarsOnly(long instrumentID)
         {
-            PriraTor.Database.Extensibility.Model.IDbPriceHistory[] result = PriraTor.ObjectModel.PriceHistory.GetByInstrumentIDDailyBarsOnly(instrumentID);
-            return result;
+            return PriraTor.ObjectModel.PriceHistory.GetByInstrumentIDDailyBarsOnly(instrumentID);
         }
 
         public IDbPriceHistory GetLastPrice(long instrumentID)
