@@ -38,21 +38,15 @@ namespace PriraTor.Framework
         [DebuggerHidden]
         public override bool Equals(object obj)
         {
-            Pair<O, EQ> eQuity;
-
             // The as-cast yields null for null or for any other type, including a Pair with
             // different type arguments, so those compare unequal.
-            var equity = (obj as Pair<O, EQ>);
-            if (equity is null)
+            var other = (obj as Pair<O, EQ>);
+            if (other is null)
             {
                 return false;
             }
-            else
-            {
-                eQuity = equity;
-            }
             
-            return EqualityComparer<O>.Default.Equals(_o, eQuity._o) && EqualityComparer<EQ>.Default.Equals(this._eq, eQuity._eq);
+            return EqualityComparer<O>.Default.Equals(_o, other._o) && EqualityComparer<EQ>.Default.Equals(this._eq, other._eq);
         }
 
         [DebuggerHidden]

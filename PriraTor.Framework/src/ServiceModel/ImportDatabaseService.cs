@@ -100,14 +100,12 @@ namespace PriraTor.ServiceModel
 
 		public IHistoricalInstrument[] GetInstrumentsByUnderlyingSymbol(string symbol)
 		{
-			var instruments = _instrumentDatabaseService.GetUnderlyingsForAnInstrument(symbol);
-			return instruments;
+			return _instrumentDatabaseService.GetUnderlyingsForAnInstrument(symbol);
 		}
 
 		public IHistoricalInstrument[] GetInstrumentsWithoutMultiplier(string ticker, string currency, InstrumentType assetCategory)
 		{
-			var instruments = _instrumentDatabaseService.GetInstrumentByTickerCurrencyAssetCategory(ticker, currency, assetCategory);
-			return instruments;
+			return _instrumentDatabaseService.GetInstrumentByTickerCurrencyAssetCategory(ticker, currency, assetCategory);
 		}
 
 		public bool DoesInstrumentExist(string ticker, string description, string currency, InstrumentType type, OptionType optType, DateTime? expirationDate,

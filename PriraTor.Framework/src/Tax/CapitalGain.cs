@@ -283,13 +283,10 @@ namespace PriraTor.Tax
         {
             get
             {
-                var salesPrice = SalesPrice;
-                var costBasis = CostBasis;
                 // Example from the long case: 1314.5 - 1206 = 108.5. GainOrLossWithoutCommission
                 // then subtracts both base commissions: 108.5 - (-6) - (-5.5) = 120, the pure
                 // price difference.
-                var profit = salesPrice - costBasis;
-                return profit;
+                return SalesPrice - CostBasis;
             }
             // Wash-sale adjustment moves gain between lots through the basis.
             set { washSaleAdjustment += GainOrLoss - value; }

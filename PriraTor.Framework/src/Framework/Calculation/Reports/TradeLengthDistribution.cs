@@ -143,16 +143,14 @@ namespace PriraTor.Framework.Calculation.Reports
         /// </summary>
         private void Update(Dictionary<BarElements, Value> data, BarElements barSize, PositionExt positionExt)
         {
-            var p = positionExt;
-
-            if (p.NetProfit > 0)
+            if (positionExt.NetProfit > 0)
             {
                 data[barSize].Profit = data[barSize].Profit + positionExt.NetProfitInBase;
                 data[barSize].ProfitPositions = data[barSize].ProfitPositions + 1;
                 return;
             }
 
-            if (p.NetProfit != 0)
+            if (positionExt.NetProfit != 0)
             {
                 data[barSize].Loss = data[barSize].Loss + Math.Abs(positionExt.NetProfitInBase);
                 data[barSize].LossPositions = data[barSize].LossPositions + 1;
