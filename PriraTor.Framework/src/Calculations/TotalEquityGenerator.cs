@@ -258,7 +258,7 @@ namespace PriraTor.Calculations
       _feedbackService.AddStatusText(Resources.TotalEquityGenerator_Finished, MessageType.Information);
     }
 
-    private void DownloadConversionRatesIfNecessary(DateTime fd, AccountExt account)
+    private void DownloadConversionRatesIfNecessary(DateTime startDate, AccountExt account)
     {
       _feedbackService.AddStatusText(Resources.TotalEquityGenerator_EstablishingHistoricalData, MessageType.Information);
       _feedbackService.AddStatusText(Resources.TotalEquityGenerator_StartDownloads, MessageType.Information);
@@ -272,7 +272,7 @@ namespace PriraTor.Calculations
       }
 
       // For each weekday, the list of currency symbols that need a rate on that day.
-      var readiness = FillWorkdaysInTimeSpan<List<string>>(fd);
+      var readiness = FillWorkdaysInTimeSpan<List<string>>(startDate);
       List<DateTime> dates = readiness.Keys.ToList();
       // Order to be sure...
       dates.Sort();

@@ -145,12 +145,12 @@ namespace PriraTor.Framework.Calculation
         /// A position can be made by buying and selling instruments for the underlying
         /// </summary>
         /// <remarks>Only trades whose shares have the same sign as the first trade of the instrument are considered.</remarks>
-        private Dictionary<InstrumentExt, List<IPTrade>> GetTradesByInstrument(PositionExt e)
+        private Dictionary<InstrumentExt, List<IPTrade>> GetTradesByInstrument(PositionExt position)
         {
             // The comparer decides which instruments count as the same key, and therefore which
             // trades share a sign check.
             var result = new Dictionary<InstrumentExt, List<IPTrade>>(new InstrumentExtComparer());
-            foreach (var trade in e.Trades)
+            foreach (var trade in position.Trades)
             {
                 var instrument = _tradeDatabaseService.GetTradeByID(trade.TradeID).Instrument;
                 if (result.ContainsKey(instrument))
