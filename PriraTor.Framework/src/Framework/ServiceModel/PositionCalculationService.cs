@@ -441,36 +441,36 @@ namespace PriraTor.Framework.ServiceModel
         {
             if (!to.IsClosed)
             {
-                ILastAssignedCloseTrade byAccountAndInstrumentId =
+                ILastAssignedCloseTrade lastAssignedCloseTrade =
                     this.lastAssignedCloseTradeDatabaseService.LoadByAccountAndInstrumentID(from.AccountID,
                         from.Instrument.ID);
-                if (byAccountAndInstrumentId != null)
+                if (lastAssignedCloseTrade != null)
                 {
-                    IPTrade pTrade1 = from.Trades.First();
-                    TradeExt trade1 = tradeDatabaseService.Load(pTrade1.TradeID);
+                    IPTrade firstPTrade = from.Trades.First();
+                    TradeExt firstTrade = tradeDatabaseService.Load(firstPTrade.TradeID);
                     // If the first trade was split across positions, the marker is cleared.
                     // Otherwise it points to the last trade in the instrument's list dated before
                     // that opening trade, or is cleared when there is none. from.Trades.First()
                     // throws if from has no trades.
-                    if (pTrade1.Shares != trade1.Shares)
+                    if (firstPTrade.Shares != firstTrade.Shares)
                     {
-                        byAccountAndInstrumentId.TradeID = new long?();
-                        this.lastAssignedCloseTradeDatabaseService.Update(byAccountAndInstrumentId);
+                        lastAssignedCloseTrade.TradeID = new long?();
+                        this.lastAssignedCloseTradeDatabaseService.Update(lastAssignedCloseTrade);
                     }
                     else
                     {
                         TradeExt tradeExt = from.Instrument.Trades
-                            .Where(e => e.Date < trade1.Date)
+                            .Where(e => e.Date < firstTrade.Date)
                             .LastOrDefault();
                         if (tradeExt != null)
                         {
-                            byAccountAndInstrumentId.TradeID = new long?(tradeExt.ID);
-                            this.lastAssignedCloseTradeDatabaseService.Update(byAccountAndInstrumentId);
+                            lastAssignedCloseTrade.TradeID = new long?(tradeExt.ID);
+                            this.lastAssignedCloseTradeDatabaseService.Update(lastAssignedCloseTrade);
                         }
                         else
                         {
-                            byAccountAndInstrumentId.TradeID = new long?();
-                            this.lastAssignedCloseTradeDatabaseService.Update(byAccountAndInstrumentId);
+                            lastAssignedCloseTrade.TradeID = new long?();
+                            this.lastAssignedCloseTradeDatabaseService.Update(lastAssignedCloseTrade);
                         }
                     }
                 }
