@@ -149,8 +149,7 @@ namespace PriraTor.ServiceModel
             this.loadFailed = false;
             try
             {
-                SettingExt setting2 = this.settingDatabaseService.GetByName("__Options");
-                setting = setting2;
+                setting = this.settingDatabaseService.GetByName("__Options");
 
                 // A missing row, a null value and a zero-length value all count as "no saved
                 // settings" and lead to null.
