@@ -371,21 +371,21 @@ namespace PriraTor.Framework.ServiceModel
             if (!account.RolloverFutures)
                 return;
             PositionExt previous = null;
-            TimeSpan timeSpan = new TimeSpan(24, 0, 0);
+            TimeSpan oneDay = new TimeSpan(24, 0, 0);
             // Groups futures positions by underlying symbol with the oldest start first, so each
             // contract chain is walked in time order.
-            Dictionary<string, PositionExt[]> dictionary =
+            Dictionary<string, PositionExt[]> positionsBySymbol =
                 this.positionDatabaseService.GetFuturesAccountID(account.ID)
                     .ToArray().GroupBy(e => e.Instrument.UnderlyingSymbol)
                     .ToDictionary(e => e.Key,
                         e => e
                             .OrderBy(e2 => e2.StartDate)
                             .ToArray());
-            foreach (string key in dictionary.Keys)
+            foreach (string key in positionsBySymbol.Keys)
             {
                 // Each symbol starts a fresh chain.
                 previous = null;
-                foreach (PositionExt current in dictionary[key])
+                foreach (PositionExt current in positionsBySymbol[key])
                 {
                     if (previous == null)
                     {
@@ -416,7 +416,7 @@ namespace PriraTor.Framework.ServiceModel
                                     {
                                         DateTime startDate = current.StartDate;
                                         expirationDate = previous.EndDate;
-                                        if ((startDate - expirationDate.Value).Duration() < timeSpan &&
+                                        if ((startDate - expirationDate.Value).Duration() < oneDay &&
                                             previous.Shares == current.Shares)
                                         {
                                             this.RolloverFuturesPair(previous, current);
