@@ -109,14 +109,14 @@ namespace PriraTor.ServiceModel
             lock (positionsLock)   
             {
                 EnsurePositionsCache();
-                List<PositionExt> l = new List<PositionExt>();
-                // TryGetValue sets l to null when the ticker is missing, replacing the empty list,
+                List<PositionExt> positions = new List<PositionExt>();
+                // TryGetValue sets positions to null when the ticker is missing, replacing the empty list,
                 // so the method then returns null rather than an empty array.
-                positionsByTicker.TryGetValue(ticker, out l);
-                if (l != null)
+                positionsByTicker.TryGetValue(ticker, out positions);
+                if (positions != null)
                 {
                     // A copy is returned so callers cannot change the cached list.
-                    return l.ToArray();
+                    return positions.ToArray();
                 }
             }
             return null;
@@ -124,22 +124,22 @@ namespace PriraTor.ServiceModel
         public PositionExt[] GetByOpenTradeID(string id)
                 {
                     EnsurePositionsCache();
-                    PositionExt[] l = null; 
-                    var t = GetTradeByTransactionID(id);
+                    PositionExt[] positions = null; 
+                    var trade = GetTradeByTransactionID(id);
                     // Null is returned when the transaction id matches no trade or no position
                     // opened from that trade.
-                    if (t != null)
-                        positionsByOpenTradeID.TryGetValue(t.ID, out l);
-                    return l;
+                    if (trade != null)
+                        positionsByOpenTradeID.TryGetValue(trade.ID, out positions);
+                    return positions;
                 }
 
         public PositionExt[] GetPositionsForConid(long? conid)
         {
             EnsurePositionsCache();
-            PositionExt[] l = null;
+            PositionExt[] positions = null;
             if (conid != null)
-                positionsByConid.TryGetValue(conid, out l);
-            return l;
+                positionsByConid.TryGetValue(conid, out positions);
+            return positions;
         }
         public InstrumentExt EnsureInstrument(string ticker, string name, string underlyingSymbol, string isoCurrencySymbol, InstrumentType type, decimal multiplier, DateTime? expirationDate, OptionType optType, decimal strike, long? underlyingIntrumentID, string exchange)
         {
@@ -160,11 +160,11 @@ namespace PriraTor.ServiceModel
                 }
                 else
                 {
-                    var n = instrumentDatabaseService.Ensure(ticker, name, underlyingSymbol, isoCurrencySymbol, type, multiplier, expirationDate, optType, strike, underlyingIntrumentID, exchange);
+                    var instrument = instrumentDatabaseService.Ensure(ticker, name, underlyingSymbol, isoCurrencySymbol, type, multiplier, expirationDate, optType, strike, underlyingIntrumentID, exchange);
                     // The new instrument is added to the cache so later calls with the same key
                     // return it without touching the database.
-                    GetInstruments()[key] = n;
-                    return n;
+                    GetInstruments()[key] = instrument;
+                    return instrument;
                 }
             }
         }
@@ -228,11 +228,11 @@ namespace PriraTor.ServiceModel
                 // reset, so positions added after the first call are not seen.
                 if (positionsByTicker == null)
                 {
-                    var p = account.Positions.ToArray();
-                    positionsByTicker = p.GroupBy(e => e.Instrument.Ticker).ToDictionary(e => e.Key, e => e.ToList());
-                    positionsByOpenTradeID = p.GroupBy(e => e.OpenTradeID).ToDictionary(e => e.Key, e => e.ToArray());
+                    var positions = account.Positions.ToArray();
+                    positionsByTicker = positions.GroupBy(e => e.Instrument.Ticker).ToDictionary(e => e.Key, e => e.ToList());
+                    positionsByOpenTradeID = positions.GroupBy(e => e.OpenTradeID).ToDictionary(e => e.Key, e => e.ToArray());
                     // Positions whose instrument has no ConId are left out of this index.
-                    positionsByConid = p.Where(e => e.Instrument.ConId != null).GroupBy(e => e.Instrument.ConId).ToDictionary(e => e.Key, e => e.ToArray()); 
+                    positionsByConid = positions.Where(e => e.Instrument.ConId != null).GroupBy(e => e.Instrument.ConId).ToDictionary(e => e.Key, e => e.ToArray()); 
                 }
             }
         }
