@@ -310,8 +310,6 @@ namespace PriraTor.View
         {
             get
             {
-                PositionExt position;
-
                 // This a workaround for a hopefully not too big concern. Cash transactions are directly
                 // related to positions by id. A better way to do this would be to have the id's cascade
                 // inside the cash transaction, but that has some major design changes. For now this lists
@@ -321,9 +319,8 @@ namespace PriraTor.View
 
                 // Runs one query per position of the instrument; an instrument with no positions
                 // yields an empty list.
-                foreach (var p in _positionDatabaseService.GetByInstrumentID(instrument.ID))
+                foreach (var position in _positionDatabaseService.GetByInstrumentID(instrument.ID))
                 {
-                    position = p;
                     t.AddRange(_cashTransactionDatabaseService.GetByPositionID(position.ID));
                 }
 

@@ -27,12 +27,10 @@ namespace PriraTor.Framework.Calculation
             // Keyed by ID so each position's account is found by its AccountID; a position whose
             // account is missing makes the lookup throw.
             Dictionary<Int64, AccountExt> accounts = accDbService.GetAll().ToDictionary(o => o.ID);
-            PositionExt item = null;
             DateTime[] dates;
             PositionSnapshot[] snapshots;
-            foreach (var position in positionList)
+            foreach (var item in positionList)
             {
-                item = position;
                 // One snapshot date per position: now while it is open, its end date once closed.
                 dates = new DateTime[1];
                 if (!item.IsClosed)

@@ -90,10 +90,8 @@ namespace PriraTor.Framework.Calculation.Reports
 
             Dictionary<DateTime, decimal> cashTranDic = new Dictionary<DateTime, decimal>();
 
-            ICashTransaction tran;
-            foreach (var ctran in cashTransactions)
+            foreach (var tran in cashTransactions)
             {
-                tran = ctran;
                 if (tran.Type != CashTransactionType.CashDeposit
                    && tran.Type != CashTransactionType.CashWithdraw)
                     continue;
