@@ -165,11 +165,11 @@ namespace PriraTor.ObjectModel
         /// </summary>
         private static IOrder Load(long id)
         {
-            Order f = new Order(id);
-            if (!LoadEntity(Metadata.CommandTexts.Load, f, Fill))
+            Order order = new Order(id);
+            if (!LoadEntity(Metadata.CommandTexts.Load, order, Fill))
                 return null;
 
-            return f;
+            return order;
         }
 
         private static void Fill(Order entity, DbDataReader reader)

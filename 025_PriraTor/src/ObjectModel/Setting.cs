@@ -116,14 +116,14 @@ namespace PriraTor.ObjectModel
       /// </summary>
       public static Setting Ensure(string name)
       {
-         Setting q = GetByName(name);
+         Setting setting = GetByName(name);
 
-         if (q == null)
+         if (setting == null)
          {
-            q = Setting.Create(name, new byte[0]);
+            setting = Setting.Create(name, new byte[0]);
          }
 
-         return q;
+         return setting;
       }
 
       protected static class Metadata
