@@ -315,16 +315,16 @@ namespace PriraTor.View
                 // inside the cash transaction, but that has some major design changes. For now this lists
                 // all of the cash transactions that are related to all positions regardless of if there
                 // open or closed.
-                var t = new System.Collections.Generic.List<CashTransactionExt>();
+                var cashTransactions = new System.Collections.Generic.List<CashTransactionExt>();
 
                 // Runs one query per position of the instrument; an instrument with no positions
                 // yields an empty list.
                 foreach (var position in _positionDatabaseService.GetByInstrumentID(instrument.ID))
                 {
-                    t.AddRange(_cashTransactionDatabaseService.GetByPositionID(position.ID));
+                    cashTransactions.AddRange(_cashTransactionDatabaseService.GetByPositionID(position.ID));
                 }
 
-                return _viewFactory.CreateCashTransactionsViewBindingList(t);
+                return _viewFactory.CreateCashTransactionsViewBindingList(cashTransactions);
             }
         }
 
