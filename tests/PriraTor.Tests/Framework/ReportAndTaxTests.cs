@@ -9,6 +9,7 @@ using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Extensions;
 using PriraTor.Database.Extensibility.Model;
 using PriraTor.Database.Extensibility.Services;
+using PriraTor.Framework.Calculation.Reports;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
@@ -55,6 +56,26 @@ namespace PriraTor.Tests.Framework
             Assert.Equal(200m, result.PositionSummary.RealizedNetProfit);
             // No equity was recorded, so there is nothing to relate the profit to.
             Assert.Null(result.PositionSummary.RealizedProfitPercentage);
+        }
+
+        [Fact]
+        public void TheCumulativeSeriesInPipsCountsAPositionsOffsetInPips()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("PIPS", "", "PIPS", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            // A tick of 0.05 makes the pip cost of 100 shares 5.
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create("PIPS", "PIPS", "PIPS", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.05m);
+            var trades = c.Resolve<ITradeDatabaseService>();
+            trades.Create(100, 10, new DateTime(2021, 4, 5), "pips1", 0, "", instrument, 0, account, 1);
+            trades.Create(-100, 11, new DateTime(2021, 4, 6), "pips2", 0, "", instrument, 0, account, 1);
+            c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
+            var position = c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID).Single();
+            position.OffsetInBase = 10;
+
+            var series = c.Resolve<IPnLCumulative>().CreateTradeNumberSeries(new[] { position }, false, true, true, null);
+
+            // The profit of 100 and the offset of 10, each over the pip cost of 5.
+            Assert.Equal(22m, series.Sum(p => p.Value));
         }
 
         [Fact]

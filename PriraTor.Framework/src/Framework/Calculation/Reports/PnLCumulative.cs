@@ -207,8 +207,8 @@ namespace PriraTor.Framework.Calculation.Reports
             }
 
             // Offsets are added only for net PnL, one for each position with a nonzero offset.
-            // They take the same date as the snapshot, whatever useOpenDate says, and are never
-            // converted to pips.
+            // They take the same date as the snapshot, whatever useOpenDate says, and with inPips
+            // are divided by the instrument's pip cost for the position's shares.
             if(useNetPnL)
             {
             foreach (var position in positions)
@@ -216,7 +216,7 @@ namespace PriraTor.Framework.Calculation.Reports
                 if (position.OffsetInBase != 0)
                 {
                     var date = position.IsClosed ? position.EndDate.Value : DateTime.Now;
-                    dates.Add(new DateAndValue(date, position.OffsetInBase));
+                    dates.Add(new DateAndValue(date, position.OffsetInBase / (inPips ? position.Instrument.PipCost(position.Shares) : 1)));
                 }
             }
             }
