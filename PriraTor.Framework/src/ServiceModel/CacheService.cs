@@ -19,7 +19,7 @@ namespace PriraTor.ServiceModel
 
         private static void OnBeforePositionsChangedHandler(object sender, PositionsChangedEventArgs e)
         {
-            // A Single change discards the whole position context; any other type keeps the
+            // A change of All discards the whole position context; any other reason keeps the
             // context and refreshes only the positions whose IDs come with the event.
             if (e.Type == PositionChangeReason.All)
             {
