@@ -349,9 +349,7 @@ namespace PriraTor.ServiceModel
                 UpdateTo2589();
 
             currentVersion = new Version("2.1.2621.0");
-            // This threshold also uses <=, so a file stamped exactly 2.1.2621.0 runs this step
-            // again.
-            if (dbVersion <= currentVersion)
+            if (dbVersion < currentVersion)
                 UpdateTo2621();
 
             currentVersion = new Version("2.1.2626.0");

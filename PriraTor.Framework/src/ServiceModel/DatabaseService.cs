@@ -507,9 +507,7 @@ namespace PriraTor.ServiceModel
 			
 			version = new Version(2, 1, 2621, 0);
 			
-			// This check also uses <=, so a file stamped exactly 2.1.2621.0 runs UpgradeTo2621 as
-			// well.
-			if (fileVersion <= version)
+			if (fileVersion < version)
 			{
 				this.UpgradeTo2621();
 			}

@@ -157,6 +157,44 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void AJournalStampedWithAnUpgradeStepsOwnVersionSkipsThatStep()
+        {
+            var old = Path.Combine(Path.GetTempPath(), "at2621-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            using (var engine = new SqlCeEngine("Data Source=" + old))
+                engine.CreateDatabase();
+            Action<string> run = sql =>
+            {
+                using (var connection = new SqlCeConnection("Data Source=" + old))
+                {
+                    connection.Open();
+                    using (var command = connection.CreateCommand())
+                    {
+                        command.CommandText = sql;
+                        command.ExecuteNonQuery();
+                    }
+                }
+            };
+            run(File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql")));
+            try
+            {
+                // Without an account the upgrade stops at step 2626, so the file holds the tables of 2.1.2621.0;
+                // it is then stamped with that version and given its account, as that version wrote it.
+                Assert.ThrowsAny<Exception>(() => Open(old));
+                _db.CloseDatabase();
+                run("UPDATE [Settings] SET [Value] = CAST('2.1.2621.0' AS BLOB) WHERE [Name] = '__DBVersion';"
+                    + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Account of 2621', 'USD', CURRENT_TIMESTAMP);");
+
+                Assert.True(Open(old));
+                Assert.Equal(typeof(DatabaseService).Assembly.GetName().Version.ToString(), Service<ISettingDatabaseService>().GetByName("__DBVersion").ValueAsAsciiString);
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(old);
+            }
+        }
+
+        [Fact]
         public void AFileThatIsNoJournalIsRefusedAndKeptAsOld()
         {
             var file = Path.Combine(Path.GetTempPath(), "nojournal-" + Guid.NewGuid().ToString("N") + ".tdbx");
