@@ -874,19 +874,19 @@ namespace FXCM
 
             public string Total => "Total";
 
-            public string TradeAccount => "Compte de trading №";
+            public string TradeAccount => "Conto di trading";
 
-            public string BaseCurrency => "Base currency";
+            public string BaseCurrency => "Valuta base";
 
-            public string OpenTrade => "POSITIONS OUVERTES";
+            public string OpenTrade => "Posizioni aperte";
 
-            public string AccountSummary => "RESUME DE L'ACTIVITE DU COMPTE";
+            public string AccountSummary => "Riepilogo del Conto";
 
-            public string AccountActivity => "ACTIVITEE DU COMPTE";
+            public string AccountActivity => "Attività del Conto";
 
-            public string Deposit => "Depot";
+            public string Deposit => "Deposito";
 
-            public string Withdraw => "Retrait";
+            public string Withdraw => "Withdraw";
 
             public string WithD => "Withd";
 
@@ -917,19 +917,19 @@ namespace FXCM
 
             public string Total => "Total";
 
-            public string TradeAccount => "Conto di trading";
+            public string TradeAccount => "Compte de trading №";
 
-            public string BaseCurrency => "Valuta base";
+            public string BaseCurrency => "Base currency";
 
-            public string OpenTrade => "Posizioni aperte";
+            public string OpenTrade => "POSITIONS OUVERTES";
 
-            public string AccountSummary => "Riepilogo del Conto";
+            public string AccountSummary => "RESUME DE L'ACTIVITE DU COMPTE";
 
-            public string AccountActivity => "Attività del Conto";
+            public string AccountActivity => "ACTIVITEE DU COMPTE";
 
-            public string Deposit => "Deposito";
+            public string Deposit => "Depot";
 
-            public string Withdraw => "Withdraw";
+            public string Withdraw => "Retrait";
 
             public string WithD => "Withd";
 

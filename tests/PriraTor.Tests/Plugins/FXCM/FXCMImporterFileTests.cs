@@ -53,5 +53,29 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(CashTransactionType.Deposit, deposit.TransactionType);
             Assert.Equal(5000m, deposit.Value);
         }
+
+        [Theory]
+        [InlineData("Estratto conto", "Conto di trading: 12345 Valuta base: EUR", "Attivit&agrave; del Conto", "Deposito")]
+        [InlineData("Releve de Compte Global", "Compte de trading &#8470; 12345 Base currency: EUR", "ACTIVITEE DU COMPTE", "Depot")]
+        public void ReadsTheAccountAndDepositsOfAStatementInItsLanguage(string title, string account, string activity, string deposit)
+        {
+            var file = "<html>\n<body>\n" +
+                "<div>" + title + "</div>\n" +
+                "<div>Statement Period</div>\n" +
+                "<div>" + account + "</div>\n" +
+                "<table><tbody>\n" +
+                Row(activity) +
+                Row("02/01/2021", "1", deposit, "", "", "5000,00") +
+                "</tbody></table>\n" +
+                "</body>\n</html>";
+
+            var statement = Assert.Single(ImportTestContext.Import(new FXCM.FXCMImporterFile(), file, ".html"));
+
+            Assert.Equal("12345", statement.AccountID);
+            Assert.Equal("EUR", statement.BaseCurrency);
+            var cash = Assert.Single(statement.CashTransactions);
+            Assert.Equal(CashTransactionType.Deposit, cash.TransactionType);
+            Assert.Equal(5000m, cash.Value);
+        }
     }
 }
