@@ -391,7 +391,7 @@ namespace PriraTor.MetaTrader4
                     // definition matched, because a definition already fixed the factor at 1.
                     if (!GetCFDDefinitionByTicker(ticker, out cfd))
                     {
-                        factor = Math.Abs(profit / closeDiff) / quantity;
+                        factor = Math.Abs(profit / closeDiff) / Math.Abs(quantity);
                     }
                 }
 
@@ -703,9 +703,9 @@ namespace PriraTor.MetaTrader4
                 {
                     if (!GetCFDDefinitionByTicker(ticker, out cfd))
                     {
-                        // Unlike the closed-trades path, this factor is not divided by the
-                        // quantity, so the two paths scale the quantity differently.
-                        factor = Math.Abs(profit / closeDiff);
+                        // As in the closed-trades path, the quantity keeps its sign and takes the
+                        // size that the profit and the price move give.
+                        factor = Math.Abs(profit / closeDiff) / Math.Abs(quantity);
                     }
                 }
 

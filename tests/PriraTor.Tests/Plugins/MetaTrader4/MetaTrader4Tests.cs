@@ -62,10 +62,22 @@ namespace PriraTor.Tests.Plugins
                 Row("Deposit/Withdrawal:", "", "5 000.00", "", "Credit Facility:", "", "0.00", "5 098.50", "", "", "", "5 098.50") +
                 "</table></div></body></html>";
 
-        private static T WithFile<T>(Func<string, T> read)
+        private static readonly string CfdHtml = "<!DOCTYPE html>\n<html><head><title>Statement: 123456</title></head><link rel=\"icon\"><body><div align=\"center\">" +
+                "<div><b>Test Broker Ltd</b></div><br><table>\n" +
+                Row("Account: 123456", "Name: Test", "", "", "", "Currency: USD", "", "", "", "2021-03-31 23:59") +
+                Row("Closed Transactions:") +
+                Row("Ticket", "Open Time", "Type", "Size", "Item", "Price", "S / L", "T / P", "Close Time", "Price", "Commission", "Taxes", "Swap", "Profit") +
+                Row("1002", "2021.03.04 10:00:00", "sell", "1.00", "GER30", "14 000.0", "0.0", "0.0", "2021.03.05 12:00:00", "13 900.0", "0.00", "0.00", "0.00", "100.00") +
+                Row("Open Trades:") +
+                Row("Ticket", "Open Time", "Type", "Size", "Item", "Price", "S / L", "T / P", "", "Price", "Commission", "Taxes", "Swap", "Profit") +
+                Row("1003", "2021.03.30 10:00:00", "buy", "2.00", "GER30", "15 000.0", "0.0", "0.0", "", "15 010.0", "0.00", "0.00", "0.00", "20.00") +
+                Row("Summary:") +
+                "</table></div></body></html>";
+
+        private static T WithFile<T>(Func<string, T> read, string html = null)
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".htm");
-            File.WriteAllText(path, Html);
+            File.WriteAllText(path, html ?? Html);
             try
             {
                 return read(path);
@@ -107,6 +119,21 @@ namespace PriraTor.Tests.Plugins
                 Assert.Equal(5098.50m, Assert.Single(statement.TotalEquity).Value);
                 return statement;
             });
+        }
+
+        [Fact]
+        public void CfdTradesWithoutADefinitionKeepTheirSideAndTakeTheSizeTheProfitGives()
+        {
+            var statement = WithFile(path =>
+            {
+                var importer = new MetaTrader4Importer();
+                importer.Initialize(new PluginServices().Context());
+                return importer.ParseFile(path);
+            }, CfdHtml);
+
+            Assert.Equal(new[] { -1m, 1m, 2m }, statement.Trades.Select(t => t.Quantity).ToArray());
+            Assert.Equal(new[] { "1002_sell", "1002_buy", "1003_buy" }, statement.Trades.Select(t => t.TransactionID).ToArray());
+            Assert.Equal(1m, statement.Trades[0].ConversionRate);
         }
 
         [Fact]
