@@ -638,13 +638,13 @@ namespace StockChartXDevExpress
         private bool LoadTemplate()
         {
             var selectedItem = barEditItemTemplate.EditValue as Template;
+            // Save the chart's drawn objects before the chart is cleared and the template's indicators
+            // are loaded, then restore them afterwards. This way the user's drawings survive a template
+            // switch. The template data carries only indicators and studies.
+            var tempData = _StockChartX.Save(ModulusFE.StockChartX.SerializationTypeEnum.SE_ST_OBJECT);
             ClearAndReinitialize();
             if (selectedItem != null && selectedItem != Template.NullTemplate)
             {
-                // Save the chart's drawn objects before loading the template's indicators, then
-                // restore them afterwards. This way the user's drawings survive a template switch.
-                // The template data carries only indicators and studies.
-                var tempData = _StockChartX.Save(ModulusFE.StockChartX.SerializationTypeEnum.SE_ST_OBJECT);
                 LoadIndicators(selectedItem.Data);
                 _StockChartX.Load(tempData, ModulusFE.StockChartX.SerializationTypeEnum.SE_ST_OBJECT);
                 return true;
