@@ -41,7 +41,7 @@ namespace Oanda
                 server = @"https://api-fxpractice.oanda.com";
                 client_id = @"YOUR_DEMO_CLIENT_ID";
             }
-            string url = _AuthenticeURL;
+            string url = _ApiType == ApiType.V2 ? _AuthenticeURLV2 : _AuthenticeURL;
             string serverUrl = string.Format("{0}/{1}", server, url.Replace(@"CLIENT_ID", client_id).Replace(@"STATE_TOKEN", _RandomNumber));
             AuthorizationInfo info = new AuthorizationInfo() { Random = _RandomNumber, Result = AuthorizationResult.BrowserClosed };
             using (BrowserForm form = new BrowserForm(serverUrl, info))
