@@ -1594,14 +1594,14 @@ namespace ThinkOrSwim
                     int yearCode = int.Parse(ticker[ticker.Length - 1].ToString());
                     var month = monthCodesDict[monthCode];
                     var year = 2010;
-                    // Year digits 0 to 5 map to 2010 to 2015.
+                    // Year digits 0 to 5 map to 2010 to 2015, and 6 to 9 to 2006 to 2009.
                     if (yearCode <= 5)
                     {
                         year = year + yearCode;
                     }
                     else
                     {
-                        year = year - yearCode;
+                        year = year - 10 + yearCode;
                     }
                     switch (calcMethod)
                     {
@@ -1685,17 +1685,18 @@ namespace ThinkOrSwim
             private static DateTime DaysBeforeMethod(int year, int monthCode, bool priorMonth, int dayBefore)
             {
                 var retVal = DateTime.MaxValue;
-                var days = DateTime.DaysInMonth(year, monthCode);
                 var addMonth = 0;
                 if (priorMonth)
                 {
                     addMonth = -1;
                 }
+                var baseMonth = new DateTime(year, monthCode, 1).AddMonths(addMonth);
+                var days = DateTime.DaysInMonth(baseMonth.Year, baseMonth.Month);
                 var businessDays = 0;
                 DateTime result = DateTime.MinValue;
                 do
                 {
-                    result = new DateTime(year, monthCode, days).AddMonths(addMonth);
+                    result = new DateTime(baseMonth.Year, baseMonth.Month, days);
                     if (result.DayOfWeek != DayOfWeek.Saturday && result.DayOfWeek != DayOfWeek.Sunday)
                     {
                         businessDays++;
@@ -1933,6 +1934,7 @@ namespace ThinkOrSwim
         private RawData ParseRawData(StreamReader reader, ImportContext services, CultureInfo culture)
         {
             var cashBalanceHeader = new Dictionary<string, int>();
+            var orderHistoryHeader = new Dictionary<string, int>();
             // Matches the account id and the date range in the statement title, for example "for
             // 12345ABC ... since 1/1/11 through 3/31/11"; the dates are parsed in the statement
             // culture.
@@ -2129,9 +2131,20 @@ namespace ThinkOrSwim
                         }
                         if (state == State.OrderHistoryHeader)
                         {
-                            ParseHeader(Utils.Split(line, ','));
+                            orderHistoryHeader = ParseHeader(Utils.Split(line, ','));
                             state = State.OrderHistory;
                             continue;
+                        }
+                        if (state == State.OrderHistory)
+                        {
+                            // Each row gets the last parsed order so blank cells can inherit from it;
+                            // rows that give no order of their own (trigger and mark rows) return null.
+                            var previous = rawData.OrderHistoryList.Count == 0 ? null : rawData.OrderHistoryList[rawData.OrderHistoryList.Count - 1];
+                            var order = OrderHistory.ParseLine(line, previous, FromTDA, orderHistoryHeader, culture);
+                            if (order != null)
+                            {
+                                rawData.OrderHistoryList.Add(order);
+                            }
                         }
                         if (state == State.AccountSummary)
                         {

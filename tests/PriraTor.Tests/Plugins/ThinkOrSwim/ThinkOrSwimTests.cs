@@ -55,6 +55,32 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void OrderHistoryStopOrderBecomesAStatementOrder()
+        {
+            var statement = Import(new ThinkOrSwim.ThinkOrSwimImporter(), "TOS_Language",
+                "Account Order History\r\n,,Time Placed,Spread,Side,Qty,Pos Effect,Symbol,Exp,Strike,Type,PRICE,,TIF,Status\r\n" +
+                ",,3/2/21 10:16:00,STOCK,SELL,-100,TO CLOSE,AAPL,,,STOCK,115.00,STP,GTC,WORKING\r\n\r\n");
+
+            var order = Assert.Single(statement.Orders);
+            Assert.Equal("AAPL", order.Ticker);
+            Assert.Equal(Statement.Order.OrdrType.Stop, order.OrderType);
+            Assert.Equal(115.00m, order.Price);
+        }
+
+        [Fact]
+        public void FuturesExpiriesFollowTheContractTableRule()
+        {
+            var statement = Import(new ThinkOrSwim.ThinkOrSwimImporter(), "TOS_Language",
+                "Account Trade History\r\n,Exec Time,Spread,Side,Qty,Pos Effect,Symbol,Exp,Strike,Type,Price,Net Price,Order Type,Order ID\r\n" +
+                ",3/2/21 11:00:00,SINGLE,BUY,+1,TO OPEN,/NGH2,MAR 12,,FUTURE,2.50,2.50,MKT,1234570\r\n" +
+                ",3/2/21 11:05:00,SINGLE,BUY,+1,TO OPEN,/ESH9,MAR 09,,FUTURE,750.00,750.00,MKT,1234571\r\n\r\n");
+
+            // Four weekdays back from the end of February 2012 (a leap year), and the third Friday of March 2009.
+            Assert.Equal(new DateTime(2012, 2, 24), statement.Trades.Single(t => t.Ticker == "/NGH2").ExpirationDate);
+            Assert.Equal(new DateTime(2009, 3, 20), statement.Trades.Single(t => t.Ticker == "/ESH9").ExpirationDate);
+        }
+
+        [Fact]
         public void NewThinkOrSwimFileMatchesCashRowsByOrderId()
         {
             var services = new PluginServices();
