@@ -713,24 +713,24 @@ namespace Zaner
 
             /// <summary>
             /// This walks back from the last day of the month and counts weekdays until it reaches
-            /// dayBefore. A dayBefore of 1 gives the last weekday. When priorMonth is set, each day
-            /// is shifted back one month, and a day past the end of the shorter month clamps to its
-            /// last day.
+            /// dayBefore. A dayBefore of 1 gives the last weekday. When priorMonth is set, the walk
+            /// starts from the last day of the month before.
             /// </summary>
             private static DateTime DaysBeforeMethod(int year, int monthCode, bool priorMonth, int dayBefore)
             {
                 DateTime expirationDate = DateTime.MaxValue;
 
-                int day = DateTime.DaysInMonth(year, monthCode);
                 int add_month = 0;
                 if (priorMonth)
                     add_month = -1;
+                DateTime baseMonth = new DateTime(year, monthCode, 1).AddMonths(add_month);
+                int day = DateTime.DaysInMonth(baseMonth.Year, baseMonth.Month);
 
                 int before_count = 0;
                 DateTime tmp;
                 do
                 {
-                    tmp = new DateTime(year, monthCode, day).AddMonths(add_month);
+                    tmp = new DateTime(baseMonth.Year, baseMonth.Month, day);
                     if (tmp.DayOfWeek != DayOfWeek.Saturday && tmp.DayOfWeek != DayOfWeek.Sunday)
                         before_count++;
                     day--;

@@ -62,6 +62,26 @@ namespace PriraTor.Tests.Plugins
             }
         }
 
+        [Fact]
+        public void APriorMonthRuleCountsWeekdaysBackFromThePriorMonthsEnd()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2022.csv");
+            File.WriteAllText(path, "OrderID,Status,Symbol,Month,Year,IsBuy,FilledQuantity,FilledPrice,FilledTime,ExpirationDate\r\n" +
+                "4001,Filled,NG,3,2022,B,1,4.50,02/10/2022 10:15:00,02/23/2022\r\n");
+            try
+            {
+                var zaner = new Zaner.Zaner();
+                ((IImportPlugin)zaner).Initialize(new PluginServices().Context());
+
+                // February 2022 ends on Monday the 28th: the fourth weekday back is the 23rd.
+                Assert.Equal(new DateTime(2022, 2, 23), Assert.Single(zaner.LoadFile(path).Trades).ExpirationDate);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         private AccountExt Import(string rows, bool rolloverFutures = false)
         {
             var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2021.csv");
