@@ -185,25 +185,30 @@ namespace NinjaTrader
 
 			bool xlsx = true;
 			DataSet ds;
-			if (filename.EndsWith("xlsx", StringComparison.OrdinalIgnoreCase))
+			// The readers read from this stream; closing it when reading ends, also when reading
+			// fails, leaves the file unlocked.
+			using (stream)
 			{
-				IExcelDataReader excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
-				excelReader.IsFirstRowAsColumnNames = true;
-				ds = excelReader.AsDataSet();
-			}
-			else if (filename.EndsWith("xls", StringComparison.OrdinalIgnoreCase))
-			{
-				IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
-				xlsx = false;
-				excelReader.IsFirstRowAsColumnNames = true;
-				ds = excelReader.AsDataSet();
-			}
-			else
-			{
-				CSVReader csvReader = new CSVReader(new StreamReader(stream));
-				csvReader.ListSeparator = culture.TextInfo.ListSeparator;
-				ds = new DataSet();
-				ds.Tables.Add(csvReader.GetDataTable(true));
+				if (filename.EndsWith("xlsx", StringComparison.OrdinalIgnoreCase))
+				{
+					IExcelDataReader excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
+					excelReader.IsFirstRowAsColumnNames = true;
+					ds = excelReader.AsDataSet();
+				}
+				else if (filename.EndsWith("xls", StringComparison.OrdinalIgnoreCase))
+				{
+					IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
+					xlsx = false;
+					excelReader.IsFirstRowAsColumnNames = true;
+					ds = excelReader.AsDataSet();
+				}
+				else
+				{
+					CSVReader csvReader = new CSVReader(new StreamReader(stream));
+					csvReader.ListSeparator = culture.TextInfo.ListSeparator;
+					ds = new DataSet();
+					ds.Tables.Add(csvReader.GetDataTable(true));
+				}
 			}
 			// Each sheet is checked on its own. A sheet missing a required column is skipped after
 			// its missing columns are reported, and the other sheets still import.

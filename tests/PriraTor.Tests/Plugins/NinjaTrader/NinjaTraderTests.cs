@@ -47,6 +47,8 @@ namespace PriraTor.Tests.Plugins
                 Assert.Equal(50m, statement.Trades[4].Multiplier);
                 Assert.Equal("CME", statement.Trades[4].Exchange);
                 Assert.Equal(new DateTime(2021, 3, 3, 9, 45, 0), statement.EndDate);
+                // The file is released once it has been read.
+                File.Open(path, FileMode.Open, FileAccess.ReadWrite).Dispose();
             }
             finally
             {
