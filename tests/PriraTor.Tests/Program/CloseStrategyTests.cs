@@ -47,5 +47,26 @@ namespace PriraTor.Tests.Program
             var position = Assert.Single(c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID));
             Assert.True(position.IsClosed);
         }
+
+        [Fact]
+        public void ARowWithoutInstrumentIsSavedOnANewOptionOfTheUnderlying()
+        {
+            var c = _journal.Container;
+            var accounts = c.Resolve<IAccountDatabaseService>();
+            var instruments = c.Resolve<IInstrumentDatabaseService>();
+            var trades = c.Resolve<ITradeDatabaseService>();
+            var account = accounts.Create("LEG", "", "LEG", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var underlying = instruments.Create("LEGU", "LEGU", "LEGU", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+
+            var model = new AddNewStrategyModel(instruments, trades, accounts) { AccountId = account.ID, InstrumentId = underlying.ID };
+            model.Rows.Add(new TradeRow { Close = true, CUP = OptionKind.Call, ExpirationDate = new DateTime(2020, 6, 19), Strike = 50, Multiplier = 100, Quantity = -1, Price = 2, TradeDate = new DateTime(2020, 3, 5) });
+            AddNewStrategyModel.SaveTrades(model, instruments, trades, c.Resolve<IPositionAssignmentService>(), accounts, c.Resolve<IUpdateService>());
+
+            var option = instruments.GetAll().Single(i => i.Ticker == "LEGU 200619C50");
+            Assert.Equal(InstrumentType.Option, option.Type);
+            Assert.Equal(OptionType.Call, option.OptType);
+            Assert.Equal(underlying.ID, option.UnderlyingInstrumentID);
+            Assert.Single(trades.GetByInstrumentID(option.ID));
+        }
     }
 }

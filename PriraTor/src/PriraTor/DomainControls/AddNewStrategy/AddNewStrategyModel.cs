@@ -173,7 +173,7 @@ namespace PriraTor.DomainControls.AddNewStrategy
                 {
                     InstrumentExt instrument = row.Instrument;
                     if (instrument == null)
-                        instrument = instrumentDatabaseService.Ensure(GetSymbol(row, underlying.Ticker), underlying.Ticker, underlying.Ticker, underlying.ISOCurrencySymbol, underlying.Type == InstrumentType.IndexOption ? InstrumentType.Currency : InstrumentType.FuturesCompound, row.Multiplier, row.ExpirationDate, GetCUP(row.CUP), row.Strike, model.InstrumentId, String.Empty);
+                        instrument = instrumentDatabaseService.Ensure(GetSymbol(row, underlying.Ticker), underlying.Ticker, underlying.Ticker, underlying.ISOCurrencySymbol, underlying.Type == InstrumentType.Index ? InstrumentType.IndexOption : InstrumentType.Option, row.Multiplier, row.ExpirationDate, GetCUP(row.CUP), row.Strike, model.InstrumentId, String.Empty);
                     tradeDatabaseService.Create(
                         row.Quantity,
                         row.Price,
