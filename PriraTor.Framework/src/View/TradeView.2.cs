@@ -395,6 +395,17 @@ namespace PriraTor.View
 
                 base.EndNew(itemIndex);
             }
+
+            public override void CancelNew(Int32 itemIndex)
+            {
+                // The base drops the row only when it is the pending new one; its trade, stored by
+                // OnAddingNew, is deleted with it.
+                var count = Count;
+                var item = itemIndex > -1 && itemIndex < count ? this[itemIndex] : null;
+                base.CancelNew(itemIndex);
+                if (Count < count)
+                    _tradeDatabaseService.Delete(item.GetTrade());
+            }
         }
     }
 

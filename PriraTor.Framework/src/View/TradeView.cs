@@ -284,8 +284,8 @@ namespace PriraTor.View
                 var dummy = _instrumentDatabaseService.Ensure(InstrumentExt.DummyTicker, "", null, "USD", InstrumentType.Stock, 1, null, default(OptionType), 0, null, "");
 
                 // The trade is created in the database now, with fixed starting values: today's
-                // date, a buy, and the master account. Cancelling the new row does not remove it
-                // here.
+                // date, a buy, and the master account. Cancelling the new row deletes it in
+                // CancelNew.
                 var trade = new TradeView(
                         _tradeDatabaseService.Create(100, 100, DateTime.Now, "", 1, "", dummy, 0, _accountDatabaseService.MasterAccount(), 1),
                         _instrumentDatabaseService, _tradeDatabaseService, _tagDatabaseService, _settingsService, _priceHistoryDatabaseService);
@@ -299,6 +299,17 @@ namespace PriraTor.View
                 // being committed.
                 if (itemIndex > -1 && this[itemIndex]._tradeChanged) { this[itemIndex].Update(); this[itemIndex]._tradeChanged = false; }
                 base.EndNew(itemIndex);
+            }
+
+            public override void CancelNew(int itemIndex)
+            {
+                // The base drops the row only when it is the pending new one; its trade, stored by
+                // OnAddingNew, is deleted with it.
+                var count = Count;
+                var item = itemIndex > -1 && itemIndex < count ? this[itemIndex] : null;
+                base.CancelNew(itemIndex);
+                if (Count < count)
+                    _tradeDatabaseService.Delete(item.GetTrade());
             }
         }
     }
