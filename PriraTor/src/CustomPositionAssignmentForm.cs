@@ -108,13 +108,20 @@ public sealed class CustomPositionAssignmentForm : XtraForm
 
         var candidates = new AssignmentPositionCandidate[] {};
 
-        // The wait form stays up until the candidates are bound; an exception from the service
-        // skips CloseForm below.
+        // The wait form stays up until the candidates are bound; an exception from the service is
+        // reported and leaves no candidates, so CloseForm below still runs.
         SplashScreenManager.ShowForm(this, typeof(WaitForm), true, true, false);
 
         // The service call runs off the UI thread; the awaited continuation returns to the UI
         // thread, so the grid and button are updated there.
-        await Task.Factory.StartNew(() => candidates = this.customPositionAssignmentService.GenerateCandidates(arguments.Tags, arguments.From.Value));
+        try
+        {
+            await Task.Factory.StartNew(() => candidates = this.customPositionAssignmentService.GenerateCandidates(arguments.Tags, arguments.From.Value));
+        }
+        catch (Exception ex)
+        {
+            UiFeedbackHost.ShowExceptionReport(ex);
+        }
 
         this.simpleButtonCreate.Enabled = ArrayHelper.IsNotEmpty<AssignmentPositionCandidate>(candidates);
         this.gridControl.DataSource = candidates;
