@@ -530,8 +530,17 @@ public sealed class NewDatabaseControl : XtraUserControl
         // produces a warning.
         e.Cancel = false;
 
-        // Do the locate task.
-        this.SetDatabasePath(this.textBoxPath.Text + @"\" + this.textBoxDBName.Text + Constants.DBFileExtension);
+        // Do the locate task. A name that no file can have keeps the previous file and is marked
+        // with the reason.
+        try
+        {
+            this.SetDatabasePath(this.textBoxPath.Text + @"\" + this.textBoxDBName.Text + Constants.DBFileExtension);
+        }
+        catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException)
+        {
+            this.dxErrorProvider1.SetError(this.textBoxDBName, ex.Message);
+            return;
+        }
 
         if (this.newFile.Exists)
         {
