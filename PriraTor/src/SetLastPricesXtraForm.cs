@@ -43,6 +43,8 @@ public sealed class SetLastPricesXtraForm : XtraForm
 
 		private int rateRequest;
 
+		private bool rateFailed;
+
 		private DateTime date;
 
 		private readonly IAccountDatabaseService accountDatabaseService;
@@ -120,6 +122,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			{
 				Interlocked.Increment(ref rateRequest);
 				exchangeRate = value;
+				rateFailed = false;
 				RaisePropertyChanged("ExchangeRate");
 			}
 		}
@@ -153,6 +156,14 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			get
 			{
 				return Thread.VolatileRead(ref pendingLookups) > 0;
+			}
+		}
+
+		internal bool IsRateFailed
+		{
+			get
+			{
+				return rateFailed;
 			}
 		}
 
@@ -194,17 +205,23 @@ public sealed class SetLastPricesXtraForm : XtraForm
 				RequestDate = requestDate,
 				Request = (int)((object[])state)[1]
 			};
-			// Uses the date captured when the lookup was queued.
-			CurrencyMessage currencyMessage = currencyRateService.GetCurrencyRate(requestDate, instrument.ISOCurrencySymbol, accountDatabaseService.MasterAccount().BaseCurrency);
-			context.Result = currencyMessage;
-			// Any nonzero message leaves the current rate in place, with no notice to the user.
-			if (currencyMessage.Message != 0)
+			// Uses the date captured when the lookup was queued. The rows share the one service, whose
+			// cache takes one lookup at a time; a lookup that throws, as with no connection, fails.
+			CurrencyMessage currencyMessage;
+			try
 			{
-				Interlocked.Decrement(ref pendingLookups);
-				return;
+				lock (currencyRateService)
+				{
+					currencyMessage = currencyRateService.GetCurrencyRate(requestDate, instrument.ISOCurrencySymbol, accountDatabaseService.MasterAccount().BaseCurrency);
+				}
 			}
-			// ExchangeRate raises PropertyChanged, which the bound grid handles, so the assignment
-			// is marshalled to the UI thread.
+			catch (Exception)
+			{
+				currencyMessage = new CurrencyMessage { Message = CurrencyQueryResult.Error };
+			}
+			context.Result = currencyMessage;
+			// ExchangeRate raises PropertyChanged, which the bound grid handles, so the result,
+			// found or not, is marshalled to the UI thread.
 			AppState.InvokeOnUi(new Action(context.ApplyRate));
 		}
 
@@ -264,10 +281,18 @@ public sealed class SetLastPricesXtraForm : XtraForm
 
 			internal void ApplyRate()
 			{
-				// Only the latest lookup applies, and none after the user typed a rate.
+				// Only the latest lookup applies, and none after the user typed a rate; a failed one
+				// leaves the row without a rate to store.
 				if (View.Date == RequestDate && Request == Thread.VolatileRead(ref View.rateRequest))
 				{
-					View.ExchangeRate = Result.Value;
+					if (Result.Message != 0)
+					{
+						View.rateFailed = true;
+					}
+					else
+					{
+						View.ExchangeRate = Result.Value;
+					}
 				}
 				Interlocked.Decrement(ref View.pendingLookups);
 			}
@@ -504,8 +529,9 @@ public sealed class SetLastPricesXtraForm : XtraForm
 	private void buttonSave_Click(object sender, EventArgs e)
 	{
 		SetLastPricesView setLastPricesView = default(SetLastPricesView);
-		// Fetched once before the loop; each changed row whose rate lookup has finished stores its
-		// rate for every real account, not only the master account.
+		// Fetched once before the loop; each changed row whose rate lookup has finished and found a
+		// rate, or whose rate was typed, stores its rate for every real account, not only the master
+		// account.
 		AccountExt[] allNonVirtual = accountDatabaseService.GetAllNonVirtual();
 		foreach (SetLastPricesView item in rows)
 		{
@@ -519,7 +545,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			// Stored as a one-day bar with only the close price set; the other bar values are
 			// null.
 			priceHistoryDatabaseService.Add(setLastPricesView.Instrument, setLastPricesView.Date, BarSize.OneDay, null, setLastPricesView.Price, null, null, null);
-			if (setLastPricesView.IsRatePending)
+			if (setLastPricesView.IsRatePending || setLastPricesView.IsRateFailed)
 			{
 				continue;
 			}
