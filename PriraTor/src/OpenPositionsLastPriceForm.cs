@@ -2,8 +2,9 @@
  * Builds a grid with one SetLastPricesView row per given position, each starting at the current
  * time and the instrument's last stored close price. Rows in a currency other than the master
  * account's base currency fetch an exchange rate on a thread-pool thread. On Save, only rows whose
- * date or price was edited are written: a daily price-history entry, plus a currency rate for
- * every non-virtual account. Window placement is kept in application settings.
+ * date or price was edited are written: a daily price-history entry, plus, once the row's rate
+ * lookup has found a rate or one was typed, a currency rate for every non-virtual account. Window
+ * placement is kept in application settings.
  */
 using System;
 using System.Collections.Generic;
@@ -130,6 +131,10 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       // Stores the entered price as a daily bar for the chosen date, with the remaining bar values
       // left null.
       _priceHistoryDatabaseService.Add(view.Instrument, view.Date, BarSize.Daily, null, view.Price, null, null, null);
+      // A row whose rate lookup is still running or found no rate keeps its placeholder rate out
+      // of storage.
+      if (view.IsRatePending || view.IsRateFailed)
+        continue;
       foreach (var account in accounts)
         _currencyRateDatabaseService.Ensure(view.Date, view.Instrument.ISOCurrencySymbol, account.ID, view.ExchangeRate);
     }
@@ -348,6 +353,8 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
     private DateTime _defaultDate;
     private decimal _defaultPrice;
     private int _rateRequest;
+    private int _pendingLookups;
+    private bool _rateFailed;
 
     public SetLastPricesView(InstrumentExt instrument, ICurrencyRateSeachService erwc, IAccountDatabaseService accountDatabaseService, ICurrencyRateDatabaseService currencyRateDatabaseService, IPriceHistoryDatabaseService priceHistoryDatabaseService, ISettingsService settingsService, ICurrencyRateDownloader currencyRateDownloader)
     {
@@ -415,6 +422,7 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       {
         Interlocked.Increment(ref _rateRequest);
         _exchangeRate = value;
+        _rateFailed = false;
         RaisePropertyChanged("ExchangeRate");
       }
     }
@@ -443,6 +451,9 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       }
     }
 
+    internal bool IsRatePending { get { return Thread.VolatileRead(ref _pendingLookups) > 0; } }
+    internal bool IsRateFailed { get { return _rateFailed; } }
+
     public event PropertyChangedEventHandler PropertyChanged;
     internal void RaisePropertyChanged(string propertyName)
     {
@@ -456,6 +467,7 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       // 1.
       if (_instrument.ISOCurrencySymbol == _accountDatabaseService.MasterAccount().BaseCurrency )
         return;
+      Interlocked.Increment(ref _pendingLookups);
       ThreadPool.QueueUserWorkItem(UpdateItemWorker, Interlocked.Increment(ref _rateRequest));
     }
 
@@ -465,13 +477,32 @@ public sealed class OpenPositionsLastPriceForm : XtraForm
       if (_currencyRateService != null)
       {
         // Date is read when the worker runs, so the rate matches the date in effect then, not at
-        // queue time.
-        var cr = _currencyRateService.GetCurrencyRate(Date, _instrument.ISOCurrencySymbol, _accountDatabaseService.MasterAccount().BaseCurrency);
-        // Any result other than Succeeded leaves the previous rate; the assignment is passed to
-        // ServiceLocator.UIFormat rather than made on the worker thread.
-        if (cr.Message == CurrencyQueryResult.Succeeded)
-          ServiceLocator.UIFormat(() => { if (request == Thread.VolatileRead(ref _rateRequest)) { _exchangeRate = cr.Value; RaisePropertyChanged("ExchangeRate"); } });
+        // queue time. The rows share the one service, whose cache takes one lookup at a time; a
+        // lookup that throws, as with no connection, fails.
+        CurrencyMessage cr;
+        try
+        {
+          lock (_currencyRateService)
+            cr = _currencyRateService.GetCurrencyRate(Date, _instrument.ISOCurrencySymbol, _accountDatabaseService.MasterAccount().BaseCurrency);
+        }
+        catch (Exception)
+        {
+          cr = new CurrencyMessage { Message = CurrencyQueryResult.Failed };
+        }
+        // The result, found or not, is passed to ServiceLocator.UIFormat rather than applied on
+        // the worker thread; any result other than Succeeded leaves the row without a rate to store.
+        ServiceLocator.UIFormat(() =>
+        {
+          if (request == Thread.VolatileRead(ref _rateRequest))
+          {
+            if (cr.Message == CurrencyQueryResult.Succeeded) { _exchangeRate = cr.Value; _rateFailed = false; RaisePropertyChanged("ExchangeRate"); }
+            else _rateFailed = true;
+          }
+          Interlocked.Decrement(ref _pendingLookups);
+        });
       }
+      else
+        Interlocked.Decrement(ref _pendingLookups);
     }
   }
 
