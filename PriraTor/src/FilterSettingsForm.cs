@@ -233,7 +233,7 @@ internal sealed class FilterSettingsForm : XtraForm
     public FilterSettings GetFilterSettings()
     {
         // The same instance passed to the constructor is returned, and the form changes it in
-        // place; its Name and Text are set on closing.
+        // place; its Name and Text are set on closing with OK.
         return _filterSettings;
     }
 
@@ -565,6 +565,9 @@ internal sealed class FilterSettingsForm : XtraForm
         this.HelpButtonClicked += HandleOnHelpButtonClicked;
         this.FormClosing += (a, c) =>
         {
+            if (this.DialogResult != DialogResult.OK)
+                return;
+
             var sb = new StringBuilder();
 
             foreach (var category in Categories())

@@ -143,18 +143,23 @@ namespace PriraTor.Tests.Program
             Assert.Equal(TimeSpan.FromDays(20), read.DurationSettings.Exclude.GetItems().Single().GetTo());
         }
 
-        [Fact]
-        public void ANameEditedInTheFilterEditorGoesIntoTheFilterOnClosing()
+        [Theory]
+        [InlineData(System.Windows.Forms.DialogResult.OK, "After rename")]
+        [InlineData(System.Windows.Forms.DialogResult.Cancel, "Before rename")]
+        public void ANameEditedInTheFilterEditorGoesIntoTheFilterOnClosingWithOkOnly(System.Windows.Forms.DialogResult result, string name)
         {
             FilterSettings.CreateTagFilter("Before rename");
             var filter = FilterSettings.All.Single(f => f.Name == "Before rename");
             using (var form = (System.Windows.Forms.Form)Activator.CreateInstance(typeof(SettingsForm).Assembly.GetType("FilterSettingsForm"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { filter }, null))
             {
                 FormDriver.Find<System.Windows.Forms.Control>(form, c => c.Name == "textBoxFilterName").Text = "After rename";
+                form.DialogResult = result;
                 FormDriver.Raise(form, "OnFormClosing", new System.Windows.Forms.FormClosingEventArgs(System.Windows.Forms.CloseReason.UserClosing, false));
             }
 
-            Assert.Equal("After rename", filter.Name);
+            Assert.Equal(name, filter.Name);
+            // The caller reloads the criteria of a cancelled filter from the journal, not the text built from them.
+            Assert.Equal(result == System.Windows.Forms.DialogResult.Cancel, filter.Text == null);
         }
 
         [Fact]
