@@ -278,8 +278,6 @@ namespace PriraTor.DomainModel
                         endDate
                     );
 
-                var equityGain = 0.0m;
-
                 var realizedPnL =
                     source.Where(a => a.IsClosed && a.AccountID == account.ID)
                         .Select(a => a.NetProfitInBase).Sum();
@@ -304,7 +302,7 @@ namespace PriraTor.DomainModel
                     var num4 = account.EquityList.Last().Value;
                     if (num4 != decimal.Zero)
                     {
-                        var val = Math.Round(equityGain / num4, 2);
+                        var val = Math.Round(realizedPnL / num4, 2);
                         dictionary2[UiStrings.RealizedPLPercent()] =
                             new ValueWrapper(val.ToString("P", cultureInfo));
                     }
