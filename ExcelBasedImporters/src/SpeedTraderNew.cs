@@ -63,8 +63,9 @@ namespace ExcelBasedImporters
                     // tick ID.
                     string tradeID = textLine;
 
-                    decimal size = decimal.Parse((string)row[ColumnNames.Quantity], NumberStyles.Any, _Culture);
-                    decimal price = decimal.Parse((string)row[ColumnNames.Price], NumberStyles.Any, _Culture);
+                    // Journal rows may leave quantity and price empty; these read as zero then.
+                    decimal.TryParse(Convert.ToString(row[ColumnNames.Quantity]), NumberStyles.Any, _Culture, out decimal size);
+                    decimal.TryParse(Convert.ToString(row[ColumnNames.Price]), NumberStyles.Any, _Culture, out decimal price);
                     decimal commission = decimal.Parse((string)row[ColumnNames.Commission], NumberStyles.Any, _Culture);
                     decimal fees = decimal.Parse((string)row[ColumnNames.Fees], NumberStyles.Any, _Culture);
                     decimal principal = decimal.Parse((string)row[ColumnNames.Principal], NumberStyles.Any, _Culture);
@@ -98,8 +99,8 @@ namespace ExcelBasedImporters
                     {
                         // Recovers the contract multiplier from the cash amount. For example,
                         // principal −1500 at price 15 for 1 contract gives −1500 / (15 × 1 × −1) =
-                        // 100. A zero price or quantity throws DivideByZeroException, and the row
-                        // is reported.
+                        // 100. A zero, empty or unreadable price or quantity throws
+                        // DivideByZeroException, and the row is reported.
                         decimal priceRead = principal / (price * size * -1);
 
 

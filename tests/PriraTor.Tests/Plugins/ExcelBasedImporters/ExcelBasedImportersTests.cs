@@ -471,6 +471,15 @@ namespace PriraTor.Tests.Plugins
             "action,amount,commission,customer,description,fees,held_currency_code,price,quantity,security_type,Symbol,transaction_date,principal\r\n" +
             "buy,-12051.01,1,C1,APPLE,0.01,USD,120.50,100,E,EQUITY AAPL,03/01/2021 ET,-12050\r\nsell,12098.99,1,C1,APPLE,0.01,USD,121.00,-100,E,EQUITY AAPL,03/01/2021 ET,12100\r\n" +
             "sell,618.70,1,C1,AAPL CALL,0.30,USD,3.10,-2,O,OPTION AAPL031921C130,03/02/2021 ET,620\r\n"));
+
+        [Fact]
+        public void SpeedTraderNewJournalRowWithoutQuantityOrPriceIsATransfer()
+        {
+            var statement = Assert.Single(Parse(new SpeedTraderNew(), ".csv", Text(
+                "action,amount,commission,customer,description,fees,held_currency_code,price,quantity,security_type,Symbol,transaction_date,principal\r\n" +
+                "journal,500.00,0,C1,TRANSFER FROM A2,0,USD,,,J,JOURNAL,03/01/2021 ET,0\r\n")));
+            Assert.Equal(new[] { $"{CashTransactionType.Transfer} 500" }, statement.CashTransactions.Select(c => $"{c.TransactionType} {N(c.Value)}"));
+        }
             [Fact]
         public void Stage5StatementRowsGiveFuturesOfTheirContract() => Assert.Equal(new[] { "ESH1 Future 1 1300 -2.5 2011-03-01 09:30 2011-03-18", "ESH1 Future -1 1310.25 -2.5 2011-03-01 10:00 2011-03-18" }, Csv(new Stage5Trading(),
             "Date,Time,Side,Type,Symbol,Qty,Price,Commission,Order\r\nAccount : A1\r\n03/01/11,09:30:00,Buy,F,ESH1,1,1300,-2.5,1\r\n03/01/11,10:00:00,Sell,F,ESH1,1,1310.25,-2.5,2\r\n"));
