@@ -223,8 +223,8 @@ namespace ExcelBasedImporters
                         multiplier = 1;
                     }
 
-                    // Both sells and every Receive Deliver row are negated, whatever their action.
-                    if (action.ToLowerInvariant().Contains("sell") || type.ToLowerInvariant().Contains("deliver"))
+                    // Sells are negated, and so is a Receive Deliver row unless its action is a buy.
+                    if (action.ToLowerInvariant().Contains("sell") || (type.ToLowerInvariant().Contains("deliver") && !action.ToLowerInvariant().Contains("buy")))
                     {
                         quantity = quantity * -1;
                     }

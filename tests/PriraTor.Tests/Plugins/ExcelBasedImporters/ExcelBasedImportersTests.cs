@@ -502,6 +502,12 @@ namespace PriraTor.Tests.Plugins
             "Date,Type,Action,Symbol,Instrument Type,Description,Value,Quantity,Average Price,Commissions,Fees,Multiplier,Underlying Symbol,Expiration Date,Strike Price,Call or Put\r\n" +
             "2021-03-02T10:05:00,Trade,SELL_TO_OPEN,AAPL  210319C00130000,Equity Option,Sold 2 AAPL,620.00,2,310.00,-1.00,-0.30,100,AAPL,03/19/2021,130,CALL\r\n" +
             "2021-03-01T09:30:00,Trade,BUY_TO_OPEN,AAPL,Equity,Bought 100 AAPL,-12050.00,100,-120.50,-1.00,0,1,AAPL,,,\r\n"));
+
+        [Fact]
+        public void TastyworksReceiveDeliverTakesTheSignOfItsAction() => Assert.Equal(new[] { "AAPL Stock 100 130 0 2021-03-19 16:00", "AAPL Stock -100 135 0 2021-03-22 16:00" }, Csv(new Tastyworks(),
+            "Date,Type,Action,Symbol,Instrument Type,Description,Value,Quantity,Average Price,Commissions,Fees,Multiplier,Underlying Symbol,Expiration Date,Strike Price,Call or Put\r\n" +
+            "2021-03-22T16:00:00,Receive Deliver,SELL_TO_CLOSE,AAPL,Equity,Sell 100 AAPL @ 135.00,13500.00,100,135.00,0,0,1,AAPL,,,\r\n" +
+            "2021-03-19T16:00:00,Receive Deliver,BUY_TO_OPEN,AAPL,Equity,Buy 100 AAPL @ 130.00,-13000.00,100,-130.00,0,0,1,AAPL,,,\r\n"));
             [Fact]
         public void TjsRowGivesEntryAndExitWithHalfTheFeesEach() => Assert.Equal(new[] { "AAPL Stock -100 121 1 2021-03-01 09:30", "AAPL Stock 100 120.5 1 2021-03-01 10:00" }, Lines(Assert.Single(Parse(new TJS(), ".csv", Text(
             "Account,Class,Symbol,Long / Short,Entry Date,Entry Time (Optional),ENTRY QTY,ENTRY Price,EXIT Price,Exit Date,Exit Time (Optional),Fees (-),Tag(s) (optional)\r\n" +
