@@ -222,8 +222,7 @@ namespace ExcelBasedImporters
                     string symbol = workingRow[ ColumnNames.Symbol ].ToString();
 
                     decimal size = 0;
-                    // The value from TryParseDecimal is kept even when success is false; success
-                    // is never checked, so a failed parse still adds a trade with size or price 0.
+                    // A row whose size or price does not parse is reported and adds no trade.
                     success = success && TryParseDecimal( ColumnNames.Size, workingRow, ref size );
                     string resultSide = workingRow[ ColumnNames.Side ].ToString();
                     // Both "S" and "T" count as sells.
@@ -233,6 +232,11 @@ namespace ExcelBasedImporters
                     }
                     decimal resultPrice = 0;
                     success = success && TryParseDecimal( ColumnNames.Price, workingRow, ref resultPrice );
+                    if ( !success )
+                    {
+                        _ImportContext.FeedbackService.AddStatusText( "Unable to parse line: " + Utils.RowToString( workingRow ), MessageType.Warning );
+                        continue;
+                    }
 
                     // Only the hour, minute and second of Sent are used; the time is placed on the
                     // date the user picked.

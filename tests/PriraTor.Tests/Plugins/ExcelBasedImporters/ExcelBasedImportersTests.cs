@@ -498,6 +498,10 @@ namespace PriraTor.Tests.Plugins
             Lines(Assert.Single(Parse(new Takion(), ".csv", Text("Symbol,Side,Size,OrdSize,Price,Sent,ExecMM,OrderId\r\nAAPL,B,100,100,120.50,09:30:00,ARCA,1\r\nAAPL,T,100,100,121.00,10:00:00,ARCA,2\r\n"), "ParseFile", new DateTime(2021, 3, 1)))));
 
         [Fact]
+        public void TakionFillWhosePriceCannotBeReadAddsNoTrade() => Assert.Equal(new[] { "AAPL Stock 100 120.5 0 2021-03-01 09:30" },
+            Lines(Assert.Single(Parse(new Takion(), ".csv", Text("Symbol,Side,Size,OrdSize,Price,Sent,ExecMM,OrderId\r\nAAPL,B,100,100,120.50,09:30:00,ARCA,1\r\nAAPL,T,100,100,n/a,10:00:00,ARCA,2\r\n"), "ParseFile", new DateTime(2021, 3, 1)))));
+
+        [Fact]
         public void TastyworksEquitiesAreStocksAndOptionsTakePriceFromTheValue() => Assert.Equal(new[] { "AAPL Stock 100 120.5 -1 2021-03-01 09:30", "AAPL  210319C00130000 Option -2 3.1 -1.3 2021-03-02 10:05 2021-03-19" }, Csv(new Tastyworks(),
             "Date,Type,Action,Symbol,Instrument Type,Description,Value,Quantity,Average Price,Commissions,Fees,Multiplier,Underlying Symbol,Expiration Date,Strike Price,Call or Put\r\n" +
             "2021-03-02T10:05:00,Trade,SELL_TO_OPEN,AAPL  210319C00130000,Equity Option,Sold 2 AAPL,620.00,2,310.00,-1.00,-0.30,100,AAPL,03/19/2021,130,CALL\r\n" +
