@@ -278,7 +278,8 @@ namespace ExcelBasedImporters
                     success = success && TryParseString(c.EntryReason, iRow, out openPositionReason, false);
                     success = success && TryParseString(c.ExitReason, iRow, out closePositionReason, false);
 
-                    if (assetCategory == InstrumentType.CFD || assetCategory == InstrumentType.Stock)
+                    // Only a row that parsed decides the symbol's currency, which is kept for its later rows.
+                    if (success && (assetCategory == InstrumentType.CFD || assetCategory == InstrumentType.Stock))
                     {
                         // Double the currency magic: This Q&D solution calculates PnL in the exit currency. If both pnls are matching we assume
                         // the PnL is in the account currency for the srategy, otherwise we asume it's in the exit currency.

@@ -379,6 +379,17 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void AgenaTraderCfdCurrencyIsDecidedByTheSymbolsFirstRowThatParses()
+        {
+            // The first row's entry time cannot be read: it is reported, and the next row's P&L (12 against 10 from the prices) decides USD.
+            var statement = Assert.Single(Parse(new AgenaTrader(), ".csv", Text(
+                "Account,Exchange,Type,Symbol,Instrument Name,Direction,Entry Time,Entry Price,Exit Time,Exit Price,Volume,Exit Currency,P&L,Commissions,Entry Reason,Exit Reason\r\n" +
+                "A1,OTC,CFD,DAX,Germany 30,Long,pending,14000,03/01/2021 10:00,14010,1,EUR,12,0,,\r\n" +
+                "A1,OTC,CFD,DAX,Germany 30,Long,03/02/2021 09:30,14000,03/02/2021 10:00,14010,1,EUR,12,0,,\r\n")));
+            Assert.Equal(new[] { "USD", "USD" }, statement.Trades.Select(t => t.Currency));
+        }
+
+        [Fact]
         public void ApexClearingTradesTakeMultiplierFromPrincipalAndOptionsFromTheSymbol() => Assert.Equal(new[] { "AAPL Stock 100 120.5 1.25 2021-03-01 09:30", "AAPL210319C00130000 Option -2 3.1 1.3 2021-03-02 10:05 2021-03-19" }, Csv(new ApexClearing(),
             "AccountNumber,OfficeCode,TradeDate,ExecutionTime,TradeNumber,BuySellCode,Symbol,Quantity,Price,PrincipalAmount,CommissionGrossCalculated,OtherCommission,NetAmount,Currencycode\r\n" +
             "A1,O1,03/01/2021,093000,T1,B,AAPL - APPLE INC,100,120.50,12050,1,0.25,12051.25,USD\r\nA1,O1,03/02/2021,100500,T2,S,- AAPL Mar '21 @ 130 CALL,-2,3.10,-620,1,0.30,618.70,USD\r\n"));
