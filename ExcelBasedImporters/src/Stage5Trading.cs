@@ -47,6 +47,7 @@ namespace ExcelBasedImporters
         void IImportPlugin.Initialize(ImportContext services)
         {
             _ImportContext = services;
+            decimal.TryParse( services.SecureContainer.GetData( _CommissionKey ), out _Commission );
         }
 
         void IImportPlugin.Destruct()

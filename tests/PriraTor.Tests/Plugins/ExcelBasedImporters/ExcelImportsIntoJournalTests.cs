@@ -62,6 +62,16 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(new[] { -5m, -5m }, Commissions(import));
         }
 
+        [Fact]
+        public void Stage5ChargesTheCommissionItsSetupStoredInAnEarlierRun()
+        {
+            var import = Import(new Stage5Trading(), "Order,Bought,Sold,Price,Filled,Route,Status,Time\r\nAccount : A1\r\nContract: ESH1\r\n" +
+                "1,2,,3840,,,,03/01/11 09:30:00.000\r\n2,,2,3850.25,,,,03/01/11 10:00:00.000\r\n", "Stage5Commission", "2.5");
+
+            Assert.Equal("ESH1:2 ESH1:-2", import.Trades);
+            Assert.Equal(new[] { -5m, -5m }, Commissions(import));
+        }
+
         private const string FidelityHeader = "Run Date,Account,Action,Symbol,Security Description,Security Type,Quantity,Price ($),Commission ($),Fees ($),Accrued Interest ($),Amount ($),Settlement Date\r\n";
 
         [Fact]
