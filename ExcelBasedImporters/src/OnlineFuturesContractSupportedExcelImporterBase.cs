@@ -50,9 +50,16 @@ namespace ExcelBasedImporters
             var key = Tuple.Create(futuresCode, contractName, currency, year, month);
             if (!_TickerCache.TryGetValue(key, out var result))
             {
-                // Blocks on the async download with .Result; a network failure surfaces to the
-                // caller as an AggregateException.
-                result = DownloadContractInfo(futuresCode, contractName,currency,year,month).Result;
+                // Blocks on the async download with .Result; a network failure or timeout counts
+                // as unknown and leads to the local fallback.
+                try
+                {
+                    result = DownloadContractInfo(futuresCode, contractName,currency,year,month).Result;
+                }
+                catch (AggregateException)
+                {
+                    result = null;
+                }
                 if(result == null)
                 {
                     // The local fallback ignores the requested year and month; its expiry comes

@@ -167,6 +167,22 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(new DateTime(2021, 3, 2), statement.TotalEquity[1].Date);
         }
 
+        // The online contract base as an importer derives it. Its service host does not answer here.
+        private class OnlineContracts : OnlineFuturesContractSupportedExcelImporterBase
+        {
+            protected override string ImportModuleName() => "Test";
+            protected override List<Statement> ProcessDataTable(System.Data.DataTable table, bool xlsx) => new List<Statement>();
+            protected override bool ColumnsAreOK(System.Data.DataTable table) => true;
+            public RequestsResponses.FuturesMultiplierService.FuturesContractResponse Contract(string code) => GetContract(code, "E-mini", "USD", 2021, 3);
+        }
+
+        [Fact]
+        public void OnlineContractLookupThatCannotReachItsServiceTakesTheLocalContractList()
+        {
+            var contract = new OnlineContracts().Contract("ESH1");
+            Assert.Equal(("ES", 50f, new DateTime(2011, 3, 18)), (contract.Ticker, contract.Multiplier, contract.ExpirationDate));
+        }
+
         [Fact]
         public void SchwabReadsTheTransactionsTableOldestFirst()
         {
