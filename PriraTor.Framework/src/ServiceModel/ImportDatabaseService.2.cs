@@ -81,9 +81,9 @@ namespace PriraTor.ServiceModel
 
       if (existingTrade != null)
       {
-        // The instrument type is always Stock and both string fields are empty, whatever the
-        // stored instrument was. Commission is converted to base currency, so a commission of 2 at
-        // a rate of 1.5 comes back as 3.
+        // The instrument type is the stored instrument's and both string fields are empty.
+        // Commission is converted to base currency, so a commission of 2 at a rate of 1.5 comes
+        // back as 3.
         var mappedTrade = new Trade(
           existingTrade.Date, 
           existingTrade.Instrument.Ticker, 
@@ -92,7 +92,7 @@ namespace PriraTor.ServiceModel
           existingTrade.Instrument.Multiplier,
           existingTrade.Price, 
           existingTrade.Instrument.ISOCurrencySymbol,
-          InstrumentType.Stock,
+          existingTrade.Instrument.Type,
           "",
           existingTrade.Commission * existingTrade.ExchangeRateToBase,
           "", 

@@ -78,12 +78,12 @@ namespace PriraTor.ServiceModel
 		public Trade GetTradeByTransactionId(string transactionId)
 		{
 			var trade = _tradeDatabaseService.GetByTransactionID(transactionId);
-			// Maps a stored trade back to the plugin's Trade shape: the instrument type is not
-			// carried over (Undefined), and commission is converted to base currency, e.g.
+			// Maps a stored trade back to the plugin's Trade shape: the instrument type is the
+			// stored instrument's, and commission is converted to base currency, e.g.
 			// commission 2 at ExchangeRateToBase 1.5 gives 3. Returns null when no trade has this
 			// transaction ID.
 			return trade!=null?new Trade(trade.Date, trade.Instrument.Ticker, trade.Instrument.Description, trade.Shares, trade.Instrument.Multiplier, trade.Price, trade.Instrument.ISOCurrencySymbol,
-				InstrumentType.Undefined, "", trade.Commission*trade.ExchangeRateToBase, "", trade.TransactionID):null;
+				trade.Instrument.Type, "", trade.Commission*trade.ExchangeRateToBase, "", trade.TransactionID):null;
 		}
 
 		public IHistoricalInstrument EnsureInstrument(string ticker, string description, string currency, InstrumentType type, OptionType optType, DateTime? expirationDate, decimal multiplier, decimal strike, string underlyingSymbol, string exchange)

@@ -128,6 +128,23 @@ namespace PriraTor.Tests.Import
             Assert.Equal(100m, Assert.Single(account.CashTransactions).Value);
         }
 
+        // An importer that looks up a stored trade by its transaction id gets it with its instrument's type.
+        [Fact]
+        public void AStoredTradeIsReadBackWithItsInstrumentType()
+        {
+            var account = NewAccount("IMP7");
+            var context = Context(account, _c.Resolve<IUIFeedbackService>());
+            var plugin = new CSVImporter.CSVImporter();
+            plugin.Initialize(context);
+            var statement = new Statement();
+            statement.Trades.Add(new Statement.Trade(new DateTime(2024, 3, 1), "ACME 240621C10", "Acme call", 2, 100, 1.5m, "USD", PriraTor.Common.InstrumentType.Option, 0, new DateTime(2024, 6, 21), PriraTor.Common.OptionType.Call, 10, "IMP7O"));
+            statement.Trades.Add(new Statement.Trade(new DateTime(2024, 3, 1), "ESM4", "E-mini", 1, 50, 5200, "USD", PriraTor.Common.InstrumentType.Future, 0, new DateTime(2024, 6, 21), PriraTor.Common.OptionType.None, 0, "IMP7F"));
+            Store(account, plugin, context, statement);
+
+            Assert.Equal(PriraTor.Common.InstrumentType.Option, context.DatabaseService.GetTradeByTransactionId("IMP7O").Type);
+            Assert.Equal(PriraTor.Common.InstrumentType.Future, context.DatabaseService.GetTradeByTransactionId("IMP7F").Type);
+        }
+
         [Fact]
         public void TheMt4ConnectorBringsTheTerminalsClosedOrders()
         {
