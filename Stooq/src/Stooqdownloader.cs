@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -192,15 +193,15 @@ namespace Stooq
                 {
                     numOfItems++;
                     // Dates must be in yyyy-MM-dd form or ParseExact throws, which fails the whole
-                    // instrument. Convert.ToDecimal uses the current culture, so a comma-decimal
-                    // culture can misread values such as "12.5".
+                    // instrument. The site writes dot-decimal numbers, so they are read with the
+                    // invariant culture whatever the current one is.
                     HistoricalPrice item = new HistoricalPrice(DateTime.ParseExact(row["Date"].ToString(), "yyyy-MM-dd", null),
                         BarSize.OneDay,
-                        Convert.ToDecimal(row["Open"]),
-                        Convert.ToDecimal(row["Close"]),
-                        Convert.ToDecimal(row["High"]),
-                        Convert.ToDecimal(row["Low"]),
-                        row.Table.Columns.Contains("Volume") ? Convert.ToDecimal(row["Volume"]) : 0);
+                        Convert.ToDecimal(row["Open"], CultureInfo.InvariantCulture),
+                        Convert.ToDecimal(row["Close"], CultureInfo.InvariantCulture),
+                        Convert.ToDecimal(row["High"], CultureInfo.InvariantCulture),
+                        Convert.ToDecimal(row["Low"], CultureInfo.InvariantCulture),
+                        row.Table.Columns.Contains("Volume") ? Convert.ToDecimal(row["Volume"], CultureInfo.InvariantCulture) : 0);
                     item.InstrumentID = downloadElement.Instrument.ID;
                     // Marks only the final row of this download as LastElement, so the journal can
                     // tell when the batch for this instrument is complete; with no rows, nothing

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using PriraTor.Common;
 using PriraTor.Plugin.Model;
 using Xunit;
@@ -36,6 +38,32 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(5, services.Prices.Count);
             Assert.Equal(ErrorStatus.NotFound, services.Statuses.Single(s => s.InstrumentId == 8).Status);
             Assert.Contains(services.StatusTexts, t => t.Contains("NOSUCH"));
+        }
+
+        // The site's dot-decimal prices read the same under a culture with a decimal comma.
+        [Fact]
+        public void ReadsTheSitesDecimalPricesUnderACommaCulture()
+        {
+            var services = new PluginServices();
+            var downloader = new Stooq.Stooqdownloader();
+            downloader.Initialize(services.Context(), services);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                services.DownloadElements.OnNext(new DownloadCommand
+                {
+                    Instrument = new Instrument { ID = 9, Ticker = "AAPL", Exchange = "US", Type = InstrumentType.Stock },
+                    StartDate = new DateTime(2025, 12, 5), EndDate = new DateTime(2025, 12, 5), BarSize = BarSize.OneDay
+                });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var price = (HistoricalPrice)Assert.Single(services.Prices);
+            Assert.Equal(new decimal?[] { 337.43m, 340.34m, 335.47m, 338.27m }, new[] { price.Open, price.High, price.Low, price.Close });
         }
     }
 }
