@@ -276,6 +276,7 @@ namespace StockChartXDevExpress
         private void FillItems()
         {
             repositoryItemComboBoxTemplates.Items.Clear();
+            repositoryItemComboBoxTemplates.Items.Add(Template.NullTemplate);
             repositoryItemComboBoxTemplates.Items.AddRange(_Templates);
         }
 
@@ -901,8 +902,7 @@ namespace StockChartXDevExpress
             _StockChartX.LineStudyRightClick += _StockChartX_LineStudyRightClick;
             _StockChartX.SeriesRightClick += _StockChartX_SeriesRightClick;
 
-            repositoryItemComboBoxTemplates.Items.Add(Template.NullTemplate);
-            repositoryItemComboBoxTemplates.Items.AddRange(_Templates);
+            FillItems();
 
             SetButtons();
         }
