@@ -30,8 +30,8 @@ namespace PriraTor.ObjectModel
   {
       /// <summary>
       /// Returned by Transaction() for the outermost scope on a thread. Disposing it takes the
-      /// thread's entry out of the transaction map and then commits, so leaving a using block
-      /// always commits.
+      /// thread's entry out of the transaction map and then commits, or rolls back when a command
+      /// run in the transaction failed, and disposes the transaction.
       /// </summary>
       private class TransactionHelper : IDisposable
       {
@@ -52,7 +52,15 @@ namespace PriraTor.ObjectModel
               // gone. The removal is keyed by the current thread id, so Dispose must run on the
               // thread that called Transaction().
               _OngoingDbTransactions.TryRemove(Thread.CurrentThread.ManagedThreadId, out t);
-              _Transaction.Commit();
+              bool failed;
+              try
+              {
+                  if (_FailedDbTransactions.TryRemove(_Transaction, out failed)) _Transaction.Rollback(); else _Transaction.Commit();
+              }
+              finally
+              {
+                  _Transaction.Dispose();
+              }
           }
       }//TransactionHelper
       private static readonly ILog _Log = LogManager.GetLogger("DALHelper");
@@ -181,6 +189,10 @@ namespace PriraTor.ObjectModel
       const String _GetIdentitySQL = "SELECT convert(bigint, @@IDENTITY)";
 
         static ConcurrentDictionary<int, DbTransaction> _OngoingDbTransactions = new ConcurrentDictionary<int, DbTransaction>();
+        /// <summary>
+        /// Transactions in which a command failed; they roll back when their scope ends.
+        /// </summary>
+        static ConcurrentDictionary<DbTransaction, bool> _FailedDbTransactions = new ConcurrentDictionary<DbTransaction, bool>();
         /// <summary>
         /// All ongoing transactions ara saved here for specific thread.
         /// </summary>
@@ -463,6 +475,7 @@ namespace PriraTor.ObjectModel
             catch (Exception ex)
             {
                 _Log.Error("ExecuteNonQuery, cmd.CommandText:" + cmd.CommandText, ex);
+                if (cmd.Transaction != null) _FailedDbTransactions[cmd.Transaction] = true;
                 // The error is logged and then rethrown with its original stack trace.
                 throw;
             }
@@ -483,6 +496,7 @@ namespace PriraTor.ObjectModel
             catch (Exception ex)
             {
                 _Log.Error("ExecuteScalar, cmd.CommandText:" + cmd.CommandText, ex);
+                if (cmd.Transaction != null) _FailedDbTransactions[cmd.Transaction] = true;
                 throw;
             }
         }
@@ -502,6 +516,7 @@ namespace PriraTor.ObjectModel
             catch (Exception ex)
             {
                 _Log.Error("ExecuteReader, cmd.CommandText:" + cmd.CommandText, ex);
+                if (cmd.Transaction != null) _FailedDbTransactions[cmd.Transaction] = true;
                 throw;
             }
         }

@@ -61,6 +61,10 @@ namespace PriraTor.ObjectModel
         /// Transaction until the wrapper it returned is disposed.
         /// </summary>
         private static ConcurrentDictionary<int, DbTransaction> transactions = new ConcurrentDictionary<int, DbTransaction>();
+        /// <summary>
+        /// Transactions in which a command failed; their wrapper rolls them back on Dispose.
+        /// </summary>
+        private static ConcurrentDictionary<DbTransaction, bool> failedTransactions = new ConcurrentDictionary<DbTransaction, bool>();
         #endregion
 
         /// <summary>
@@ -83,10 +87,11 @@ namespace PriraTor.ObjectModel
 
         /// <summary>
         /// Starts a serializable transaction on the calling thread's connection, or joins the one
-        /// already running on this thread. Only the outermost call gets a wrapper that commits on
-        /// Dispose; nested calls get a no-op. So in using(Transaction()){ using(Transaction()){...}
-        /// } the commit happens once, when the outer block ends. The result must be disposed on the
-        /// same thread, because the wrapper finds its entry by the current thread id.
+        /// already running on this thread. Only the outermost call gets a wrapper that commits (or,
+        /// after a failed command, rolls back) on Dispose; nested calls get a no-op. So in
+        /// using(Transaction()){ using(Transaction()){...} } the commit happens once, when the
+        /// outer block ends. The result must be disposed on the same thread, because the wrapper
+        /// finds its entry by the current thread id.
         /// </summary>
         public static IDisposable Transaction()
         {
@@ -390,6 +395,7 @@ namespace PriraTor.ObjectModel
             catch (Exception e)
             {
                 logger.Error("ExecuteNonQuery, cmd.CommandText:" + cmd.CommandText, e);
+                if (cmd.Transaction != null) failedTransactions[cmd.Transaction] = true;
                 throw;
             }
         }
@@ -408,6 +414,7 @@ namespace PriraTor.ObjectModel
             catch (Exception e)
             {
                 logger.Error("ExecuteScalar, cmd.CommandText:" + cmd.CommandText, e);
+                if (cmd.Transaction != null) failedTransactions[cmd.Transaction] = true;
                 throw;
             }
         }
@@ -426,6 +433,7 @@ namespace PriraTor.ObjectModel
             catch (Exception e)
             {
                 logger.Error("ExecuteReader, cmd.CommandText:" + cmd.CommandText, e);
+                if (cmd.Transaction != null) failedTransactions[cmd.Transaction] = true;
                 throw;
             }
         }
@@ -492,7 +500,7 @@ namespace PriraTor.ObjectModel
                 }
             }
             // Assigned on both paths, so a cached command never keeps a transaction that has since
-            // been committed; without one, it is set to null.
+            // been committed or rolled back; without one, it is set to null.
             cmd.Transaction = t;
             return cmd;
         }
@@ -1214,7 +1222,8 @@ namespace PriraTor.ObjectModel
         }
 
         /// <summary>
-        /// Commits a thread's outermost transaction when disposed.
+        /// Commits a thread's outermost transaction when disposed, or rolls it back when a command
+        /// run in it failed, and disposes it.
         /// </summary>
         private sealed class TransactionWrapper : IDisposable
         {
@@ -1232,7 +1241,14 @@ namespace PriraTor.ObjectModel
                 // The map entry is removed before committing. Even if Commit throws, the thread no
                 // longer sees the transaction, and its next Transaction call starts a new one.
                 transactions.TryRemove(Thread.CurrentThread.ManagedThreadId, out DbTransaction t);
-                transaction.Commit();
+                try
+                {
+                    if (failedTransactions.TryRemove(transaction, out bool failed)) transaction.Rollback(); else transaction.Commit();
+                }
+                finally
+                {
+                    transaction.Dispose();
+                }
             }
         }
 

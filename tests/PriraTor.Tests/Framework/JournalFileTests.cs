@@ -195,6 +195,28 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void ATransactionKeepsAllItsWorkWhenItEndsAndNoneWhenAStepInItFails()
+        {
+            var accounts = Service<IAccountDatabaseService>();
+            using (Service<IDatabaseTransactionService>().Transaction())
+                accounts.Create("Kept", "", "T1", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            // A bookmark for an instrument the journal does not hold fails, after the account was written.
+            Assert.ThrowsAny<Exception>(() =>
+            {
+                using (Service<IDatabaseTransactionService>().Transaction())
+                {
+                    var account = accounts.Create("Rolled back", "", "T2", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+                    Service<ILastAssignedCloseTradeDatabaseService>().Create(account.ID, -1, null);
+                }
+            });
+
+            Assert.True(Open(_journal.FileName));
+            var names = Service<IAccountDatabaseService>().GetAll().Select(a => a.Name).ToArray();
+            Assert.Contains("Kept", names);
+            Assert.DoesNotContain("Rolled back", names);
+        }
+
+        [Fact]
         public void AFileThatIsNoJournalIsRefusedAndKeptAsOld()
         {
             var file = Path.Combine(Path.GetTempPath(), "nojournal-" + Guid.NewGuid().ToString("N") + ".tdbx");
