@@ -1015,8 +1015,8 @@ ON DELETE CASCADE ON UPDATE NO ACTION";
                 // after it.
                 try
                 {
-                    this.RunSQLCommand("DROP TABLE [ComplexPositions_X_OpenTradeID]");
                     this.RunSQLCommand("ALTER TABLE [ComplexPositions_X_OpenTradeID] DROP CONSTRAINT [PK_ComplexPositions_X_OpenTradeID]");
+                    this.RunSQLCommand("DROP TABLE [ComplexPositions_X_OpenTradeID]");
                     this.RunSQLCommand("DROP TABLE [ComplexPositions]");
                 }
                 catch

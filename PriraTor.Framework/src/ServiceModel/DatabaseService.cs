@@ -1200,11 +1200,11 @@ namespace PriraTor.ServiceModel
 				{
 					string cmdText;
 					
-					cmdText = "DROP TABLE [ComplexPositions_X_OpenTradeID]";
+					cmdText = "ALTER TABLE [ComplexPositions_X_OpenTradeID] DROP CONSTRAINT [PK_ComplexPositions_X_OpenTradeID]";
 					
 					this.ExecuteCommand(cmdText);
 					
-					cmdText = "ALTER TABLE [ComplexPositions_X_OpenTradeID] DROP CONSTRAINT [PK_ComplexPositions_X_OpenTradeID]";
+					cmdText = "DROP TABLE [ComplexPositions_X_OpenTradeID]";
 					
 					this.ExecuteCommand(cmdText);
 					

@@ -195,6 +195,39 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void AJournalThatAlreadyHoldsTheComplexPositionTablesIsBroughtToTheCurrentVersion()
+        {
+            var old = Path.Combine(Path.GetTempPath(), "complex-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            using (var engine = new SqlCeEngine("Data Source=" + old))
+                engine.CreateDatabase();
+            using (var connection = new SqlCeConnection("Data Source=" + old))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    // The base tables with an account, and the two tables of complex positions as step 2921 makes them.
+                    command.CommandText = File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql"))
+                        + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Complex account', 'USD', CURRENT_TIMESTAMP);"
+                        + "\nCREATE TABLE [ComplexPositions] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [UnderlyingSymbol] nvarchar(50) COLLATE NOCASE NOT NULL, [Closed] bit NOT NULL);"
+                        + "\nCREATE TABLE [ComplexPositions_X_OpenTradeID] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [ComplexPositionID] bigint NOT NULL, [OpenTradeID] bigint NOT NULL,"
+                        + " CONSTRAINT [FK_ComplexPositions_ComplexPositionsXOpenTradeID] FOREIGN KEY ([ComplexPositionID]) REFERENCES [ComplexPositions]([ID]) ON DELETE CASCADE ON UPDATE NO ACTION);";
+                    command.ExecuteNonQuery();
+                }
+            }
+            try
+            {
+                JournalFixture.SilentFeedback.Errors.Clear();
+                Assert.True(Open(old));
+                Assert.Empty(JournalFixture.SilentFeedback.Errors);
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(old);
+            }
+        }
+
+        [Fact]
         public void ATransactionKeepsAllItsWorkWhenItEndsAndNoneWhenAStepInItFails()
         {
             var accounts = Service<IAccountDatabaseService>();
