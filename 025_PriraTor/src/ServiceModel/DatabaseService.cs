@@ -87,8 +87,8 @@ namespace PriraTor.ServiceModel
             try
             {
                 System.IO.Stream myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Winforms.Database.Trades.sdf");
-                // The target is created if it is missing, and written from the start if it exists.
-                System.IO.Stream createSdfDbStream = System.IO.File.OpenWrite(fileName);
+                // The target is created if it is missing, and emptied if it exists.
+                System.IO.Stream createSdfDbStream = System.IO.File.Create(fileName);
 
                 Tools.CopyStream(myStream, createSdfDbStream);
 
@@ -185,8 +185,10 @@ namespace PriraTor.ServiceModel
                 if (!Directory.Exists(dblocation))
                     Directory.CreateDirectory(dblocation);
 
-                // The built-in template is written to this path even when a file is already there.
-                return this.CreateNewAndOpenDatabase(Path.Combine(dblocation, "MyTradingDiary.tdbx"));
+                // A journal already at this path is opened; the built-in template is written only
+                // when no file is there.
+                string defaultFile = Path.Combine(dblocation, "MyTradingDiary.tdbx");
+                return System.IO.File.Exists(defaultFile) ? this.LoadDatabase(defaultFile, rebuild) : this.CreateNewAndOpenDatabase(defaultFile);
             }
 
             return true;

@@ -161,8 +161,8 @@ namespace PriraTor.ServiceModel
 				// The template ships as a manifest resource of this assembly. The name must match
 				// the embedded file exactly, or the returned stream is null.
 				Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("PriraTor.Framework.Trades.sdf");
-				// File.OpenWrite creates the file when it does not exist yet.
-				FileStream fileStream = File.OpenWrite(fileName);
+				// File.Create creates the file when it does not exist yet, and empties it when it does.
+				FileStream fileStream = File.Create(fileName);
 				stream = fileStream;
 				Stream stream2 = manifestResourceStream;
 				
@@ -196,10 +196,10 @@ namespace PriraTor.ServiceModel
 
 		/// <summary>
 		/// Opens an existing file and brings its schema up to the running version. When fileName
-		/// does not exist, the method ignores it and creates and opens a default journal in the
-		/// user's Personal folder instead. It returns false when DALHelper rejects the file or the
-		/// default file cannot be created; any other exception from the version check or the
-		/// upgrade steps propagates to the caller.
+		/// does not exist, the method ignores it and opens a default journal in the user's
+		/// Personal folder instead, created when it is not there yet. It returns false when
+		/// DALHelper rejects the file or the default file cannot be created; any other exception
+		/// from the version check or the upgrade steps propagates to the caller.
 		/// </summary>
 		public bool LoadDatabase(string fileName, bool rebuild)
 		{
@@ -281,9 +281,10 @@ namespace PriraTor.ServiceModel
 					System.IO.Directory.CreateDirectory(text2);
 				}
 				
-				// The path passed in is not used on this branch; the result is whatever
-				// CreateNewAndOpenDatabase returns for the default file.
-				return this.CreateNewAndOpenDatabase(text2 + "\\MyTradingDiary.tdbx");
+				// The path passed in is not used on this branch; a journal already at the default
+				// file is opened, else CreateNewAndOpenDatabase writes the template there.
+				string text3 = text2 + "\\MyTradingDiary.tdbx";
+				return System.IO.File.Exists(text3) ? this.LoadDatabase(text3, rebuild) : this.CreateNewAndOpenDatabase(text3);
 			}
 			
 			return true;

@@ -228,6 +228,27 @@ namespace PriraTor.Tests.Framework
         }
 
         [Fact]
+        public void ANewJournalMadeOverALargerFileKeepsNothingOfThatFile()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "over-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            var fresh = Path.Combine(Path.GetTempPath(), "fresh-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            File.WriteAllBytes(file, new byte[4 * 1024 * 1024]);
+            try
+            {
+                Assert.True(_db.CreateNewAndOpenDatabase(file));
+                Assert.True(_db.CreateNewAndOpenDatabase(fresh));
+                _db.CloseDatabase();
+                Assert.Equal(new FileInfo(fresh).Length, new FileInfo(file).Length);
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(file);
+                File.Delete(fresh);
+            }
+        }
+
+        [Fact]
         public void ATransactionKeepsAllItsWorkWhenItEndsAndNoneWhenAStepInItFails()
         {
             var accounts = Service<IAccountDatabaseService>();
