@@ -255,6 +255,7 @@ namespace SierraCharts
         {
             var instrumentType = InstrumentType.Stock;
             var currencyRate = decimal.One;
+            decimal? exchangeRate = null;
 
             string currency = _Services.DatabaseService.GetBaseCurrency();
             string spentCurrency = currency;
@@ -312,16 +313,16 @@ namespace SierraCharts
                     {
                         _Services.FeedbackService.AddStatusText("Unable to download rate for: " + tradeCurrency + ". Db Error", MessageType.Warning);
 
-                        decimal exchangeRate = _Services.DatabaseService.GetConversionRate(tradeCurrency);
+                        exchangeRate = _Services.DatabaseService.GetConversionRate(tradeCurrency);
                     }
                     else if (result.Message == CurrencyQueryResult.UnknownCurrency)
                     {
                         _Services.FeedbackService.AddStatusText("Unknown currency: " + tradeCurrency , MessageType.Warning);
-                        decimal exchangeRate = _Services.DatabaseService.GetConversionRate(tradeCurrency);
+                        exchangeRate = _Services.DatabaseService.GetConversionRate(tradeCurrency);
                     }
                     else
                     {
-                        decimal exchangeRate = result.Value;
+                        exchangeRate = result.Value;
                     }
                 }
             }
@@ -338,6 +339,7 @@ namespace SierraCharts
             // even for a negative setting.
             var trade = new Statement.Trade(timeStamp, firstSymbol, description, qty, currencyRate, price, currency,
                 instrumentType, exchange, decimal.MinusOne*Math.Abs(qty*Commission), "", CSVReader.PrintOutList(row));
+            trade.ConversionRate = exchangeRate;
 
             trade.UnderlyingSymbol = underlying;
 

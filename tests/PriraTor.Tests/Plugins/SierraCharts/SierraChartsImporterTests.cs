@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using PriraTor.Common;
+using PriraTor.Plugin.Import;
 using PriraTor.Plugin.Model;
 using Xunit;
 
@@ -39,6 +42,36 @@ namespace PriraTor.Tests.Plugins
                     Assert.Equal(-2m, close.Quantity);
                     Assert.Equal(Statement.Trade.OpenClose.Close, close.OpenCloseIndicator);
                 });
+        }
+
+        // A journal kept in euros imports E-mini trades, which are in dollars: the trade carries the rate fetched for its day.
+        [Fact]
+        public void AFutureInAnotherCurrencyCarriesTheFetchedRate()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(path, "DateTime,Symbol,BuySell,OpenClose,FilledQuantity,FillPrice,OrderStatus\n" +
+                "2015-11-02 09:30:00,ESZ5-CME,Buy,Open,2,2075.25,Filled\n");
+            try
+            {
+                var services = new EuroServices();
+                var importer = new SierraCharts.SierraChartsImporter();
+                importer.Initialize(services.Context());
+                var statements = (List<Statement>)importer.GetType().GetMethod("ParseFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, new object[] { path });
+
+                var trade = Assert.Single(Assert.Single(statements).Trades);
+                Assert.Equal("USD", trade.Currency);
+                Assert.Equal(0.9m, trade.ConversionRate);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        private class EuroServices : PluginServices, IImportDatabaseService, ICurrencyRateService
+        {
+            public new string GetBaseCurrency() => "EUR";
+            public new CurrencyMessage GetCurrencyRate(DateTime date, string from, string to) => new CurrencyMessage { Date = date, From = from, To = to, Value = 0.9m, Message = CurrencyQueryResult.Ok };
         }
 
         // The user types a word as commission and presses Create: the dialog stays open until the text is a number.
