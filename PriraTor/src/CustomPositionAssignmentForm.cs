@@ -57,6 +57,8 @@ public sealed class CustomPositionAssignmentForm : XtraForm
     private DevExpress.XtraLayout.LayoutControlItem layoutControlItem2;
     private DevExpress.XtraLayout.LayoutControlItem layoutControlItem3;
     private GridColumn colTicker;
+    private int refreshRequest;
+    private int runningRefreshes;
 
     public CustomPositionAssignmentForm(
         ICustomPositionAssignmentService customPositionAssignmentService, 
@@ -82,8 +84,8 @@ public sealed class CustomPositionAssignmentForm : XtraForm
     }
 
     /// <summary>
-    /// Each tag or date change starts a new refresh; earlier ones are not cancelled, so the last to
-    /// finish sets the grid.
+    /// Each tag or date change starts a new refresh; earlier ones are not cancelled, but only the
+    /// latest to start sets the grid.
     /// </summary>
     private void CheckedComboBoxEditTagsEditValueChanged(object sender, EventArgs e) => this.RefreshCandidates();
 
@@ -107,10 +109,15 @@ public sealed class CustomPositionAssignmentForm : XtraForm
         }
 
         var candidates = new AssignmentPositionCandidate[] {};
+        var request = ++this.refreshRequest;
 
-        // The wait form stays up until the candidates are bound; an exception from the service is
-        // reported and leaves no candidates, so CloseForm below still runs.
-        SplashScreenManager.ShowForm(this, typeof(WaitForm), true, true, false);
+        // The first of the running refreshes shows the wait form and the last of them to end closes
+        // it; an exception from the service is reported and leaves no candidates, so CloseForm below
+        // still runs.
+        if (this.runningRefreshes++ == 0)
+        {
+            SplashScreenManager.ShowForm(this, typeof(WaitForm), true, true, false);
+        }
 
         // The service call runs off the UI thread; the awaited continuation returns to the UI
         // thread, so the grid and button are updated there.
@@ -123,10 +130,17 @@ public sealed class CustomPositionAssignmentForm : XtraForm
             UiFeedbackHost.ShowExceptionReport(ex);
         }
 
-        this.simpleButtonCreate.Enabled = ArrayHelper.IsNotEmpty<AssignmentPositionCandidate>(candidates);
-        this.gridControl.DataSource = candidates;
+        // An earlier refresh that ends after a later one leaves the grid to the later one.
+        if (request == this.refreshRequest)
+        {
+            this.simpleButtonCreate.Enabled = ArrayHelper.IsNotEmpty<AssignmentPositionCandidate>(candidates);
+            this.gridControl.DataSource = candidates;
+        }
 
-        SplashScreenManager.CloseForm(false);
+        if (--this.runningRefreshes == 0)
+        {
+            SplashScreenManager.CloseForm(false);
+        }
     }
 
     protected override void Dispose(bool disposing)

@@ -1,7 +1,11 @@
 // Position assignment as the container joins it: the trades of an account become positions by the account's
-// assigning method (FIFO lots, or the links from closing trades to the trades they close).
+// assigning method (FIFO lots, or the links from closing trades to the trades they close); the custom assignment
+// dialog lists the candidates of its latest settings.
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Autofac;
 using PriraTor.Common;
 using PriraTor.Database.Extensibility.Enums;
@@ -9,6 +13,8 @@ using PriraTor.Database.Extensibility.Services;
 using PriraTor.Framework.DbServices;
 using PriraTor.Framework.ModelExtension;
 using PriraTor.Framework.PositionAssignment;
+using PriraTor.Framework.ServiceModel;
+using PriraTor.ServiceModel;
 using PriraTor.StrategyRecognition;
 using Xunit;
 
@@ -114,6 +120,66 @@ namespace PriraTor.Tests.Framework
             c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
 
             Assert.Empty(c.Resolve<IStrategyAssigner>().AssignStrategies(account));
+        }
+
+        // Finds one candidate from the slow date, once the gate opens, and another from the day after it.
+        private sealed class CandidateSource : ICustomPositionAssignmentService
+        {
+            public readonly ManualResetEventSlim Gate = new ManualResetEventSlim();
+            public volatile bool SlowReturned;
+            public DateTime Slow;
+            public AssignmentPositionCandidate Old, New;
+
+            public AssignmentPositionCandidate[] GenerateCandidates(TagExt[] tags, DateTime from)
+            {
+                if (from == Slow)
+                {
+                    Gate.Wait();
+                    SlowReturned = true;
+                    return new[] { Old };
+                }
+                return from == Slow.AddDays(1) ? new[] { New } : new AssignmentPositionCandidate[0];
+            }
+
+            public void Assign(AssignmentPositionCandidate[] candidates) { }
+        }
+
+        [Fact]
+        public void TheAssignmentDialogListsTheCandidatesOfItsLatestDateWhenAnEarlierQueryEndsLast()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("CPA", "", "CPA", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create("CPA", "CPA", "CPA", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var source = new CandidateSource { Slow = new DateTime(2020, 6, 1),
+                Old = new AssignmentPositionCandidate { Account = account, Instrument = instrument }, New = new AssignmentPositionCandidate { Account = account, Instrument = instrument } };
+            var previous = SynchronizationContext.Current;
+            // The queries' results come back to the dialog's thread, as in the program.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var dialog = new CustomPositionAssignmentForm(source, c.Resolve<ITradeDatabaseService>(), c.Resolve<ITagDatabaseService>(), c.Resolve<ISettingsService>(), c.Resolve<IUpdateService>()))
+                {
+                    var grid = (DevExpress.XtraGrid.GridControl)typeof(CustomPositionAssignmentForm).GetField("gridControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    var date = (DevExpress.XtraEditors.DateEdit)typeof(CustomPositionAssignmentForm).GetField("dateEditStartDate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    Func<bool> waitForms = () => Application.OpenForms.OfType<DevExpress.XtraSplashScreen.WaitForm>().Any();
+                    date.EditValue = source.Slow;
+                    date.EditValue = source.Slow.AddDays(1);
+                    Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return (grid.DataSource as AssignmentPositionCandidate[])?.SingleOrDefault() == source.New; }, 10000));
+                    // The earlier query still runs, and the wait form with it.
+                    Assert.True(waitForms());
+
+                    source.Gate.Set();
+                    Assert.True(SpinWait.SpinUntil(() => source.SlowReturned, 10000));
+                    SpinWait.SpinUntil(() => { Application.DoEvents(); return false; }, 500);
+                    Assert.False(waitForms());
+                    Assert.Same(source.New, Assert.Single((AssignmentPositionCandidate[])grid.DataSource));
+                }
+            }
+            finally
+            {
+                source.Gate.Set();
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
     }
 }
