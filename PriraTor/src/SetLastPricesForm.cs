@@ -4,8 +4,9 @@
  * stored price. Each time its date is set, it queues a thread-pool lookup of the rate from the
  * instrument's currency to the master account's base currency, and a successful result raises
  * PropertyChanged for ExchangeRate. Save walks the rows in order and skips any whose date and
- * price still equal their starting values; for each remaining row it adds a daily price and
- * records the row's rate per non-virtual account, then clears the cached exchange rates.
+ * price still equal their starting values; for each remaining row it adds a daily price and, once
+ * the row's lookup has found a rate or one was typed, records the row's rate per non-virtual
+ * account, then clears the cached exchange rates.
  */
 using System;
 using System.ComponentModel;
@@ -44,10 +45,18 @@ public sealed class SetLastPricesForm : XtraForm
 
             internal void Apply()
             {
-                // Only the latest lookup applies, and none after the user typed a rate.
+                // Only the latest lookup applies, and none after the user typed a rate; a failed one
+                // leaves the row without a rate to store.
                 if (View.Date == RequestedDate && Request == Thread.VolatileRead(ref View.rateRequest))
                 {
-                    View.ExchangeRate = Result.Value;
+                    if (Result.Message != CurrencyQueryResult.Success)
+                    {
+                        View.rateFailed = true;
+                    }
+                    else
+                    {
+                        View.ExchangeRate = Result.Value;
+                    }
                 }
                 Interlocked.Decrement(ref View.pendingLookups);
             }
@@ -70,6 +79,8 @@ public sealed class SetLastPricesForm : XtraForm
         private int rateRequest;
 
         private int pendingLookups;
+
+        private bool rateFailed;
 
         private DateTime date;
 
@@ -141,6 +152,7 @@ public sealed class SetLastPricesForm : XtraForm
             {
                 Interlocked.Increment(ref rateRequest);
                 exchangeRate = value;
+                rateFailed = false;
                 RaisePropertyChanged("ExchangeRate");
             }
         }
@@ -178,6 +190,14 @@ public sealed class SetLastPricesForm : XtraForm
             get
             {
                 return Thread.VolatileRead(ref pendingLookups) > 0;
+            }
+        }
+
+        internal bool IsRateFailed
+        {
+            get
+            {
+                return rateFailed;
             }
         }
 
@@ -235,8 +255,7 @@ public sealed class SetLastPricesForm : XtraForm
 
         /// <summary>
         /// Reads Date when the work item runs rather than when it was queued, so a date changed in
-        /// between is the one looked up; any result other than Success is dropped and the rate is
-        /// left unchanged.
+        /// between is the one looked up; the result, found or not, goes to Apply on the UI thread.
         /// </summary>
         private void LoadExchangeRate(object state)
         {
@@ -250,14 +269,7 @@ public sealed class SetLastPricesForm : XtraForm
             update.Request = (int)state;
             update.RequestedDate = Date;
             update.Result = currencyRateService.GetCurrencyRate(update.RequestedDate, instrument.ISOCurrencySymbol, PriraTor.ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
-            if (update.Result.Message == CurrencyQueryResult.Success)
-            {
-                HelpLauncher.dpu(new Action(update.Apply));
-            }
-            else
-            {
-                Interlocked.Decrement(ref pendingLookups);
-            }
+            HelpLauncher.dpu(new Action(update.Apply));
         }
     }
 
@@ -361,8 +373,9 @@ public sealed class SetLastPricesForm : XtraForm
                 continue;
             }
             setLastPricesView.Instrument.PriceHistory.Add(setLastPricesView.Date, BarSize.Daily, null, setLastPricesView.Price, null, null, null);
-            // A row whose rate lookup is still running keeps its placeholder rate out of storage.
-            if (setLastPricesView.IsRatePending)
+            // A row whose rate lookup is still running or found no rate keeps its placeholder rate
+            // out of storage.
+            if (setLastPricesView.IsRatePending || setLastPricesView.IsRateFailed)
             {
                 continue;
             }
