@@ -4,8 +4,8 @@
  * close as its defaults. Whenever its date is set, it queues a background currency lookup, unless
  * the instrument's currency is the master account's base currency; the result is applied in a
  * delegate handed to es.dms. On save, only rows whose date or price differ from their defaults add
- * a daily price bar and write their exchange rate for every account. After the loop, dr.daw is
- * called.
+ * a daily price bar and, unless the row's lookup runs or found no rate, write their exchange rate
+ * for every account. After the loop, dr.daw is called.
  */
 using System;
 using System.ComponentModel;
@@ -46,6 +46,8 @@ public sealed class SetLastPricesXtraForm : XtraForm
 		private decimal exchangeRate = 1m;
 
 		private int pendingLookups;
+
+		private bool rateFailed;
 
 		private DateTime date;
 
@@ -115,6 +117,7 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			set
 			{
 				exchangeRate = value;
+				rateFailed = false;
 				// The notification lets the bound grid refresh the rate column when a background
 				// result arrives after the row is shown.
 				OnPropertyChanged("ExchangeRate");
@@ -142,6 +145,14 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			get
 			{
 				return Thread.VolatileRead(ref pendingLookups) > 0;
+			}
+		}
+
+		internal bool IsRateFailed
+		{
+			get
+			{
+				return rateFailed;
 			}
 		}
 
@@ -211,22 +222,22 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			DateTime requestedDate = (DateTime)state;
 			CurrencyMessage currencyMessage = currencyRateService.GetCurrencyRate(requestedDate, instrument.ISOCurrencySymbol, ServiceContext.Current.ObjectModelService.MasterAccount.BaseCurrency);
 			// Any result other than Successful leaves the rate unchanged, for example still 1 on a
-			// fresh row.
-			if (currencyMessage.Message == CurrencyQueryResult.Successful)
+			// fresh row, and the row without a rate to store.
+			es.dms(delegate
 			{
-				es.dms(delegate
+				if (requestedDate == date)
 				{
-					if (requestedDate == date)
+					if (currencyMessage.Message == CurrencyQueryResult.Successful)
 					{
 						ExchangeRate = currencyMessage.Value;
 					}
-					Interlocked.Decrement(ref pendingLookups);
-				});
-			}
-			else
-			{
+					else
+					{
+						rateFailed = true;
+					}
+				}
 				Interlocked.Decrement(ref pendingLookups);
-			}
+			});
 		}
 	}
 
@@ -466,8 +477,9 @@ public sealed class SetLastPricesXtraForm : XtraForm
 			// Adds a daily bar at the row's date carrying the edited price; the other bar values
 			// are passed as null.
 			setLastPricesView.Instrument.PriceHistory.Add(setLastPricesView.Date, PriceHistory.BarSize.DailyHistory, null, setLastPricesView.Price, null, null, null);
-			// A row whose rate lookup is still running keeps its placeholder rate out of storage.
-			if (setLastPricesView.IsRatePending)
+			// A row whose rate lookup is still running or found no rate keeps its placeholder rate
+			// out of storage.
+			if (setLastPricesView.IsRatePending || setLastPricesView.IsRateFailed)
 			{
 				continue;
 			}
