@@ -1,6 +1,10 @@
 // The journal screen (JournalDockContent with its JournalControl): the text written in it is stored as the journal's
-// one master document when the screen closes, and the next opening shows it.
+// one master document when the screen closes, and the next opening shows it. The watch list screen reloads its
+// instruments when Delete takes rows off it, and on no other key.
+using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Autofac;
 using PriraTor.Database.Extensibility.Enums;
@@ -66,6 +70,55 @@ namespace PriraTor.Tests.Program
 
             Assert.Single(list);
             Assert.Equal(before + 1, trades.GetAll().Count());
+        }
+
+        [Fact]
+        public void TheWatchListReloadsOnDeleteAndOnNoOtherKey()
+        {
+            const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+            // The screen's chart asks the master account for its price feed.
+            var accounts = _c.Resolve<IAccountDatabaseService>();
+            var master = accounts.Create("WATCH", "", "WATCH", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            master.Master = true;
+            accounts.Update(master);
+            var program = typeof(SettingsForm).Assembly;
+            var mainForm = program.GetType("AppState").GetProperty("MainForm");
+            // The chart of the screen takes the WPF stand-ins from beside the program.
+            ResolveEventHandler wpf = (s, e) =>
+            {
+                var file = System.IO.Path.Combine(JournalFixture.RepositoryRoot(), "bin", "Debug", new AssemblyName(e.Name).Name + ".dll");
+                return System.IO.File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            AppDomain.CurrentDomain.AssemblyResolve += wpf;
+            try
+            {
+                using (var container = ContainerTests.ProgramModules().Build())
+                using (var main = (Form)Activator.CreateInstance(program.GetType("MainForm"), Hidden | BindingFlags.Public, null, new object[] { container }, null))
+                using (var screen = container.Resolve<WatchListDockContent>())
+                {
+                    // The loaded list reaches the screen on the main window's thread, as in the program.
+                    Assert.NotEqual(IntPtr.Zero, main.Handle);
+                    mainForm.SetValue(null, main);
+                    var source = (BindingSource)typeof(InstrumentListDockContent).GetField("instrumentViewBindingSource", Hidden).GetValue(screen);
+                    var view = typeof(InstrumentListDockContent).GetField("gridViewInstruments", Hidden).GetValue(screen);
+                    Action<Keys> press = key => typeof(WatchListDockContent).GetMethod("gridViewInstruments_KeyDown", Hidden).Invoke(screen, new[] { view, new KeyEventArgs(key) });
+                    screen.UIShown();
+                    Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return source.DataSource is System.Collections.IList; }, 10000));
+                    var shown = source.DataSource;
+
+                    press(Keys.A);
+                    SpinWait.SpinUntil(() => { Application.DoEvents(); return false; }, 500);
+                    Assert.Same(shown, source.DataSource);
+
+                    press(Keys.Delete);
+                    Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return source.DataSource != shown; }, 10000));
+                }
+            }
+            finally
+            {
+                mainForm.SetValue(null, null);
+                AppDomain.CurrentDomain.AssemblyResolve -= wpf;
+            }
         }
     }
 }

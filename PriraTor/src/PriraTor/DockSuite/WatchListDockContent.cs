@@ -146,8 +146,8 @@ namespace PriraTor.DockSuite
                             row.WatchList = false;
                     }
                 }
+                UpdateData();
             }
-            UpdateData();
         }
 
 		/// <summary>
