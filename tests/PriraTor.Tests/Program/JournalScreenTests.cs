@@ -1,12 +1,13 @@
 // The journal screen (JournalDockContent with its JournalControl): the text written in it is stored as the journal's
 // one master document when the screen closes, and the next opening shows it. The watch list screen reloads its
-// instruments when Delete takes rows off it, and on no other key.
+// instruments when Delete takes rows off it, and on no other key, and the journal keeps them off it.
 using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Autofac;
+using PriraTor.Common;
 using PriraTor.Database.Extensibility.Enums;
 using PriraTor.Database.Extensibility.Services;
 using PriraTor.DockSuite;
@@ -73,7 +74,7 @@ namespace PriraTor.Tests.Program
         }
 
         [Fact]
-        public void TheWatchListReloadsOnDeleteAndOnNoOtherKey()
+        public void TheWatchListReloadsOnDeleteAndOnNoOtherKeyAndKeepsTheDeletedRowOff()
         {
             const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
             // The screen's chart asks the master account for its price feed.
@@ -81,6 +82,11 @@ namespace PriraTor.Tests.Program
             var master = accounts.Create("WATCH", "", "WATCH", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
             master.Master = true;
             accounts.Update(master);
+            var instruments = _c.Resolve<IInstrumentDatabaseService>();
+            var watched = instruments.Create("WL1", "WL1", "WL1", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var other = instruments.Create("WL2", "WL2", "WL2", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            watched.WatchList = true;
+            instruments.Update(watched);
             var program = typeof(SettingsForm).Assembly;
             var mainForm = program.GetType("AppState").GetProperty("MainForm");
             // The chart of the screen takes the WPF stand-ins from beside the program.
@@ -102,8 +108,9 @@ namespace PriraTor.Tests.Program
                     var source = (BindingSource)typeof(InstrumentListDockContent).GetField("instrumentViewBindingSource", Hidden).GetValue(screen);
                     var view = typeof(InstrumentListDockContent).GetField("gridViewInstruments", Hidden).GetValue(screen);
                     Action<Keys> press = key => typeof(WatchListDockContent).GetMethod("gridViewInstruments_KeyDown", Hidden).Invoke(screen, new[] { view, new KeyEventArgs(key) });
-                    screen.UIShown();
-                    Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return source.DataSource is System.Collections.IList; }, 10000));
+                    // Loaded as a change of the instruments loads it before the screen is first shown, so that no chart is drawn.
+                    typeof(WatchListDockContent).GetMethod("UpdateData", Hidden).Invoke(screen, null);
+                    Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return source.DataSource is System.Collections.IList l && l.Count == 1; }, 10000));
                     var shown = source.DataSource;
 
                     press(Keys.A);
@@ -113,6 +120,9 @@ namespace PriraTor.Tests.Program
                     press(Keys.Delete);
                     Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return source.DataSource != shown; }, 10000));
                 }
+                // Storing another instrument has the journal read its instruments again.
+                instruments.Update(other);
+                Assert.False(instruments.GetAll().Single(i => i.ID == watched.ID).WatchList);
             }
             finally
             {

@@ -137,13 +137,16 @@ namespace PriraTor.DockSuite
                 GridView view = sender as GridView;
                 if (view != null)
                 {
-                    // Delete only clears the flag on each selected row. The instruments themselves
-                    // are not removed.
+                    // Delete only clears and stores the flag on each selected row. The instruments
+                    // themselves are not removed.
                     foreach (var rowHandle in view.GetSelectedRows())
                     {
                         var row = view.GetRow(rowHandle) as InstrumentView;
                         if (row != null)
+                        {
                             row.WatchList = false;
+                            row.Update();
+                        }
                     }
                 }
                 UpdateData();
