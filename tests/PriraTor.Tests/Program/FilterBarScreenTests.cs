@@ -49,9 +49,10 @@ namespace PriraTor.Tests.Program
                 _c.Resolve<IFilterDatabaseService>(), _c.Resolve<IPositionDatabaseService>(), _c.Resolve<ISettingsService>(), _c.Resolve<IUpdateService>(), own };
         }
 
-        private static FilterSettings AccountFilter(long accountId)
+        // With the journal's services, as the program makes it: a screen's statistics may run off it at any time.
+        private FilterSettings AccountFilter(long accountId)
         {
-            var filter = new FilterSettings(null, null, null, null, null);
+            var filter = new FilterSettings(null, _c.Resolve<ITradeDatabaseService>(), _c.Resolve<IAccountDatabaseService>(), _c.Resolve<IFilterDatabaseService>(), _c.Resolve<IViewFactory>());
             filter.AccountIDSettings.Include.SetEnabled(true);
             filter.AccountIDSettings.Include.GetItems().Add(accountId);
             return filter;
