@@ -119,10 +119,10 @@ namespace PriraTor.Tests.Framework
             Assert.Equal(2.5m, read.MFETradeCcy);
         }
 
-        [Fact]
-        public void AnOlderJournalIsBroughtToTheCurrentVersion()
+        // A journal file with the base tables of 2.0.2000.0 and what the given SQL adds.
+        private static string OldJournal(string prefix, string sql)
         {
-            var old = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".tdbx");
+            var old = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N") + ".tdbx");
             using (var engine = new SqlCeEngine("Data Source=" + old))
                 engine.CreateDatabase();
             using (var connection = new SqlCeConnection("Data Source=" + old))
@@ -130,12 +130,18 @@ namespace PriraTor.Tests.Framework
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    // The base tables at 2.0.2000.0 with an account (step 2626 gives the orders of old journals its ID).
-                    command.CommandText = File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql"))
-                        + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Old account', 'USD', CURRENT_TIMESTAMP);";
+                    command.CommandText = File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql")) + sql;
                     command.ExecuteNonQuery();
                 }
             }
+            return old;
+        }
+
+        [Fact]
+        public void AnOlderJournalIsBroughtToTheCurrentVersion()
+        {
+            // An account, as step 2626 gives the orders of old journals its ID.
+            var old = OldJournal("old-", "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Old account', 'USD', CURRENT_TIMESTAMP);");
             try
             {
                 JournalFixture.SilentFeedback.Errors.Clear();
@@ -197,23 +203,11 @@ namespace PriraTor.Tests.Framework
         [Fact]
         public void AJournalThatAlreadyHoldsTheComplexPositionTablesIsBroughtToTheCurrentVersion()
         {
-            var old = Path.Combine(Path.GetTempPath(), "complex-" + Guid.NewGuid().ToString("N") + ".tdbx");
-            using (var engine = new SqlCeEngine("Data Source=" + old))
-                engine.CreateDatabase();
-            using (var connection = new SqlCeConnection("Data Source=" + old))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    // The base tables with an account, and the two tables of complex positions as step 2921 makes them.
-                    command.CommandText = File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql"))
-                        + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Complex account', 'USD', CURRENT_TIMESTAMP);"
+            // An account, and the two tables of complex positions as step 2921 makes them.
+            var old = OldJournal("complex-", "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Complex account', 'USD', CURRENT_TIMESTAMP);"
                         + "\nCREATE TABLE [ComplexPositions] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [UnderlyingSymbol] nvarchar(50) COLLATE NOCASE NOT NULL, [Closed] bit NOT NULL);"
                         + "\nCREATE TABLE [ComplexPositions_X_OpenTradeID] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [ComplexPositionID] bigint NOT NULL, [OpenTradeID] bigint NOT NULL,"
-                        + " CONSTRAINT [FK_ComplexPositions_ComplexPositionsXOpenTradeID] FOREIGN KEY ([ComplexPositionID]) REFERENCES [ComplexPositions]([ID]) ON DELETE CASCADE ON UPDATE NO ACTION);";
-                    command.ExecuteNonQuery();
-                }
-            }
+                        + " CONSTRAINT [FK_ComplexPositions_ComplexPositionsXOpenTradeID] FOREIGN KEY ([ComplexPositionID]) REFERENCES [ComplexPositions]([ID]) ON DELETE CASCADE ON UPDATE NO ACTION);");
             try
             {
                 JournalFixture.SilentFeedback.Errors.Clear();
