@@ -688,7 +688,8 @@ namespace StockChartXDevExpress
         public void SaveObjects()
         {
             // Trade arrows are image line studies. They are removed before saving so that only the
-            // user's own drawings are persisted for this bar size.
+            // user's own drawings are persisted for this bar size, and the icons are marked undrawn
+            // so that the next update plots them again.
             var tradeIconsTemp = new List<LineStudy>();
             if (!_StockChartX.IsLoaded)
                 return;
@@ -703,6 +704,10 @@ namespace StockChartXDevExpress
             foreach (var lineStudy in tradeIconsTemp)
             {
                 _StockChartX.RemoveObject(lineStudy);
+            }
+            foreach (var tradeIcon in _TradeIcons)
+            {
+                tradeIcon.Drawn = false;
             }
 
             var data = _StockChartX.Save(ModulusFE.StockChartX.SerializationTypeEnum.SE_ST_HISTORY_ONLY);
