@@ -211,7 +211,7 @@ namespace Zaner
             DateTime fileDate = DateTime.MinValue;
             var match = _FileDateFilter.Match(fileName);
             if (match.Success)
-                DateTime.TryParse(match.Groups["date"].Value, out fileDate);
+                DateTime.TryParse(match.Groups["date"].Value, _Culture, DateTimeStyles.None, out fileDate);
 
             CSVReader rdr = new CSVReader(new FileInfo(fileName));
             List<string> row = rdr.ReadRow();

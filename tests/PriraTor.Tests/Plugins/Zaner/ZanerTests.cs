@@ -63,6 +63,29 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void AFillWithoutItsYearTakesTheMonthFirstDateOfTheFileNameInADayFirstCulture()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2021.csv");
+            File.WriteAllText(path, "OrderID,Status,Symbol,Month,Year,IsBuy,FilledQuantity,FilledPrice,FilledTime,ExpirationDate\r\n" +
+                "5001,Filled,ES,3,2021,B,1,3900.25,03/10/0/ 10:15:00,03/19/2021\r\n");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                var zaner = new Zaner.Zaner();
+                ((IImportPlugin)zaner).Initialize(new PluginServices().Context());
+
+                // Rebuilt fills sit at 09:00 plus a minute a row on the file name's March 10.
+                Assert.Equal(new DateTime(2021, 3, 10, 9, 1, 0), Assert.Single(zaner.LoadFile(path).Trades).Date);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void APriorMonthRuleCountsWeekdaysBackFromThePriorMonthsEnd()
         {
             var path = Path.Combine(Path.GetTempPath(), "Zaner 3-10-2022.csv");
