@@ -244,7 +244,7 @@ namespace PriraTor.DockSuite.Charts
             var accountDictionary = Account.GetAll().ToDictionary(_ => _.ID);
 
             // With no current service context, no positions are read and an empty list comes back,
-            // which leaves the chart unchanged.
+            // which leaves the chart empty.
             if (ServiceContext.Current != null)
             {
                 foreach (var position in positions)
@@ -424,7 +424,8 @@ namespace PriraTor.DockSuite.Charts
             //create range sizes.
             var l = new List<double>();
             var state_ = (List<ChartBaseDockContent.ProfitInfo>)state;
-            // An empty list skips drawing, so the previous series stay on screen.
+            // The previous series go first, so an empty list leaves the chart empty.
+            this.chartControl1.SeriesCollection.Clear();
             if (state_.Count != 0)
             {
                 // Sorts in place using ProfitInfo's own ordering before the bins are built.
@@ -478,12 +479,11 @@ namespace PriraTor.DockSuite.Charts
                     // setting.
                     this.SetElementColor(e, ProfitLossType.Gross);
                 }
-                this.chartControl1.SeriesCollection.Clear();
                 this.chartControl1.SeriesCollection.Add(sColl);
-
-                // Repaints the window and its child controls so the new series is drawn.
-                this.Invalidate(true);
             }
+
+            // Repaints the window and its child controls so the new series, or none, is drawn.
+            this.Invalidate(true);
         }
 
         #endregion
