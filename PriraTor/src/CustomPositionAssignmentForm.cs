@@ -325,14 +325,31 @@ public sealed class CustomPositionAssignmentForm : XtraForm
         this.panelControl1.Size = new Size(1419, 75);
         this.panelControl1.TabIndex = 7;
         this.simpleButtonCreate.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        this.simpleButtonCreate.DialogResult = DialogResult.OK;
+        this.simpleButtonCreate.DialogResult = DialogResult.None;
         this.simpleButtonCreate.Location = new Point(1097, 15);
         this.simpleButtonCreate.Margin = new Padding(6);
         this.simpleButtonCreate.Name = "simpleButtonCreate";
         this.simpleButtonCreate.Size = new Size(150, 44);
         this.simpleButtonCreate.TabIndex = 1;
         this.simpleButtonCreate.Text = "Create";
-        this.simpleButtonCreate.Click += delegate (object sender, EventArgs e) { if (this.gridControl.DataSource != null) Task.Factory.StartNew(this.AssignCandidates); };
+        // The dialog closes with OK once the assignment has run; an error is reported and leaves it open. The
+        // button stays off until the next refresh, so the same candidates are not assigned twice.
+        this.simpleButtonCreate.Click += async delegate (object sender, EventArgs e)
+        {
+            if (this.gridControl.DataSource != null)
+            {
+                this.simpleButtonCreate.Enabled = false;
+                try
+                {
+                    await Task.Factory.StartNew(this.AssignCandidates);
+                    this.DialogResult = DialogResult.OK;
+                }
+                catch (Exception ex)
+                {
+                    UiFeedbackHost.ShowExceptionReport(ex);
+                }
+            }
+        };
         this.simpleButtonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
         this.simpleButtonCancel.DialogResult = DialogResult.Cancel;
         this.simpleButtonCancel.Location = new Point(1259, 15);
@@ -444,15 +461,8 @@ public sealed class CustomPositionAssignmentForm : XtraForm
     private void AssignCandidates()
     {
         // Positions are applied before the change signal, so listeners reacting to it see the new
-        // assignments. The task is not observed, so an error is reported here.
-        try
-        {
-            this.customPositionAssignmentService.Assign((AssignmentPositionCandidate[])this.gridControl.DataSource);
-            this.updateService.RaisePositionsChanged();
-        }
-        catch (Exception ex)
-        {
-            UiFeedbackHost.ShowExceptionReport(ex);
-        }
+        // assignments. An error reaches the Create click, which reports it.
+        this.customPositionAssignmentService.Assign((AssignmentPositionCandidate[])this.gridControl.DataSource);
+        this.updateService.RaisePositionsChanged();
     }
 }

@@ -1,6 +1,6 @@
 // Position assignment as the container joins it: the trades of an account become positions by the account's
 // assigning method (FIFO lots, or the links from closing trades to the trades they close); the custom assignment
-// dialog lists the candidates of its latest settings.
+// dialog lists the candidates of its latest settings and closes with OK only when the assignment has run.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -122,11 +122,11 @@ namespace PriraTor.Tests.Framework
             Assert.Empty(c.Resolve<IStrategyAssigner>().AssignStrategies(account));
         }
 
-        // Finds one candidate from the slow date, once the gate opens, and another from the day after it.
+        // Finds one candidate from the slow date, once the gate opens, and another from the day after it; assigning fails.
         private sealed class CandidateSource : ICustomPositionAssignmentService
         {
             public readonly ManualResetEventSlim Gate = new ManualResetEventSlim();
-            public volatile bool SlowReturned;
+            public volatile bool SlowReturned, Assigned;
             public DateTime Slow;
             public AssignmentPositionCandidate Old, New;
 
@@ -141,7 +141,11 @@ namespace PriraTor.Tests.Framework
                 return from == Slow.AddDays(1) ? new[] { New } : new AssignmentPositionCandidate[0];
             }
 
-            public void Assign(AssignmentPositionCandidate[] candidates) { }
+            public void Assign(AssignmentPositionCandidate[] candidates)
+            {
+                Assigned = true;
+                throw new InvalidOperationException("The journal is read-only.");
+            }
         }
 
         [Fact]
@@ -178,6 +182,37 @@ namespace PriraTor.Tests.Framework
             finally
             {
                 source.Gate.Set();
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        [Fact]
+        public void TheAssignmentDialogDoesNotCloseWithOkWhenTheAssignmentThrows()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("CPF", "", "CPF", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create("CPF", "CPF", "CPF", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var source = new CandidateSource { Slow = new DateTime(2020, 7, 1), New = new AssignmentPositionCandidate { Account = account, Instrument = instrument } };
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var dialog = new CustomPositionAssignmentForm(source, c.Resolve<ITradeDatabaseService>(), c.Resolve<ITagDatabaseService>(), c.Resolve<ISettingsService>(), c.Resolve<IUpdateService>()))
+                {
+                    var create = (Button)typeof(CustomPositionAssignmentForm).GetField("simpleButtonCreate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    var date = (DevExpress.XtraEditors.DateEdit)typeof(CustomPositionAssignmentForm).GetField("dateEditStartDate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    dialog.Show();
+                    date.EditValue = source.Slow.AddDays(1);
+                    Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return create.Enabled; }, 10000));
+
+                    create.PerformClick();
+                    Assert.True(SpinWait.SpinUntil(() => source.Assigned, 10000));
+                    SpinWait.SpinUntil(() => { Application.DoEvents(); return false; }, 500);
+                    Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+                }
+            }
+            finally
+            {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
