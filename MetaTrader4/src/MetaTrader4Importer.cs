@@ -768,7 +768,7 @@ namespace PriraTor.MetaTrader4
                 if (openInitialTarget != 0)
                 {
                     var target = new PriraTor.Plugin.Model.Statement.Order(openTime, ticker, ticker, quantity,
-                        multiplier, currency, type, "OTC", DateTime.MinValue, OptionType.Unknown, 0, ticketNumber + "_stop",
+                        multiplier, currency, type, "OTC", DateTime.MinValue, OptionType.Unknown, 0, ticketNumber + "_target",
                         PriraTor.Plugin.Model.Statement.Order.OrdrType.Limit, openInitialTarget, DateTime.MaxValue, processedTrade.TransactionID);
                     statement.Orders.Add(target);
                 }

@@ -70,7 +70,7 @@ namespace PriraTor.Tests.Plugins
                 Row("1002", "2021.03.04 10:00:00", "sell", "1.00", "GER30", "14 000.0", "0.0", "0.0", "2021.03.05 12:00:00", "13 900.0", "0.00", "0.00", "0.00", "100.00") +
                 Row("Open Trades:") +
                 Row("Ticket", "Open Time", "Type", "Size", "Item", "Price", "S / L", "T / P", "", "Price", "Commission", "Taxes", "Swap", "Profit") +
-                Row("1003", "2021.03.30 10:00:00", "buy", "2.00", "GER30", "15 000.0", "0.0", "0.0", "", "15 010.0", "0.00", "0.00", "0.00", "20.00") +
+                Row("1003", "2021.03.30 10:00:00", "buy", "2.00", "GER30", "15 000.0", "14 900.0", "15 200.0", "", "15 010.0", "0.00", "0.00", "0.00", "20.00") +
                 Row("Summary:") +
                 "</table></div></body></html>";
 
@@ -134,6 +134,19 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(new[] { -1m, 1m, 2m }, statement.Trades.Select(t => t.Quantity).ToArray());
             Assert.Equal(new[] { "1002_sell", "1002_buy", "1003_buy" }, statement.Trades.Select(t => t.TransactionID).ToArray());
             Assert.Equal(1m, statement.Trades[0].ConversionRate);
+        }
+
+        private static Statement Parse(string html) => WithFile(path =>
+        {
+            var importer = new MetaTrader4Importer();
+            importer.Initialize(new PluginServices().Context());
+            return importer.ParseFile(path);
+        }, html);
+
+        [Fact]
+        public void TheStopAndTheTargetOfAnOpenTradeGetTheirOwnIDs()
+        {
+            Assert.Equal(new[] { "1003_stop", "1003_target" }, Parse(CfdHtml).Orders.Select(o => o.TransactionID).ToArray());
         }
 
         [Fact]
