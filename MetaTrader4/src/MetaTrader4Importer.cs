@@ -196,16 +196,16 @@ namespace PriraTor.MetaTrader4
                 // currency is last three chars in string
                 baseCurrency = baseCurrency.Substring(baseCurrency.Length - 3, 3);
 
-                // The culture found here is kept in a field and reused to parse the statement end
-                // date. If the currency code is unknown it is null, and DateTime.Parse then uses
-                // the current culture.
+                // The culture found here is kept in a field; it only tells whether the currency
+                // code is known. The statement end date is written with English month names, so it
+                // is parsed with the US culture like the other dates of the statement.
                 _CultureInfoCurrency = PriraTor.Plugin.Import.Services.GetCultureInfoByISOCurrencySymbol(baseCurrency);
                 if (_CultureInfoCurrency != null)
                 {
                     statement.BaseCurrency = baseCurrency;
                 }
 
-                statement.EndDate = DateTime.Parse(firstRow.ChildNodes[9].InnerText, _CultureInfoCurrency);
+                statement.EndDate = DateTime.Parse(firstRow.ChildNodes[9].InnerText, _CultureUS);
             }
             catch (Exception ex)
             {

@@ -150,6 +150,13 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void AnEndDateWithAnEnglishMonthNameReadsWhateverTheBaseCurrency()
+        {
+            var statement = Parse(CfdHtml.Replace("Currency: USD", "Currency: SAR").Replace("2021-03-31 23:59", "2021 March 31, 23:59"));
+            Assert.Equal(new DateTime(2021, 3, 31, 23, 59, 0), statement.EndDate);
+        }
+
+        [Fact]
         public void ACurrencyPairOfTheStatementLandsAsForex()
         {
             var account = WithFile(path => StatementImport.Run(_c, new MetaTrader4FileImporterPlugin(), context =>
