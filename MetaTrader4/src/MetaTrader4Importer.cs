@@ -931,10 +931,11 @@ namespace PriraTor.MetaTrader4
             string result = string.Empty;
             if (outHtml.Contains(toFind))
             {
-                // The title value is taken up to the first '>' in the cell's HTML, so it includes
-                // any quoting around the attribute value.
+                // A quoted title value ends at its closing quote, an unquoted one at the next
+                // space or '>', so neither the quotes nor the attributes after it are kept.
                 int startIndex = outHtml.IndexOf(toFind)+ toFind.Length;
-                int endIndex = outHtml.IndexOf(">");
+                char quote = outHtml[startIndex];
+                int endIndex = quote == '"' || quote == '\'' ? outHtml.IndexOf(quote, ++startIndex) : outHtml.IndexOfAny(new[] { ' ', '>' }, startIndex);
                 result = outHtml.Substring(startIndex, endIndex - startIndex);
             }
 

@@ -150,6 +150,14 @@ namespace PriraTor.Tests.Plugins
         }
 
         [Fact]
+        public void AQuotedBracketedTitleOfTheTicketCellGivesTagsAndNoNote()
+        {
+            var trade = Parse(CfdHtml.Replace("<td>1003", "<td title=\"[swing;breakout]\" nowrap>1003")).Trades.Last();
+            Assert.Equal(2, trade.Tags.Count);
+            Assert.Equal("", trade.Note);
+        }
+
+        [Fact]
         public void AnEndDateWithAnEnglishMonthNameReadsWhateverTheBaseCurrency()
         {
             var statement = Parse(CfdHtml.Replace("Currency: USD", "Currency: SAR").Replace("2021-03-31 23:59", "2021 March 31, 23:59"));
