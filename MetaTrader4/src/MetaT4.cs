@@ -662,11 +662,12 @@ namespace PriraTor.MetaTrader4
             string currency;
 
             CFD CurrencyInfo;
+            decimal contractSize = 1M;
 
             if (MetaTrader4ConnectorImporter.GetCFDDefinitionByTicker(symbol, SBroker, CFDConfig, out CurrencyInfo))
             {
                 currency = CurrencyInfo.Currency;
-                decimal contractSize = CurrencyInfo.Multiplier;
+                contractSize = CurrencyInfo.Multiplier;
                 type = InstrumentType.CFD;
             }
             else
@@ -676,11 +677,11 @@ namespace PriraTor.MetaTrader4
             }
 
 
-            // The multiplier is always set to 1, even when a CFD definition supplies one.
+            // A CFD definition supplies the multiplier, as in the importers; any other symbol gets 1.
             return new Instrument()
             {
                 Ticker = symbol,
-                Multiplier = 1M,
+                Multiplier = contractSize,
                 UnderlyingSymbol = symbol,
                 Type = type,
                 Currency = currency

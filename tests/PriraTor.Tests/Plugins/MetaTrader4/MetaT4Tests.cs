@@ -39,5 +39,21 @@ namespace PriraTor.Tests.Plugins
             Assert.Equal(ErrorStatus.Error, services.Statuses.Single().Status);
             Assert.Contains("Failed to update NOSUCH", services.StatusTexts);
         }
+
+        [Fact]
+        public void ASymbolOfACfdDefinitionTakesItsContractSizeAsMultiplier()
+        {
+            var services = new PluginServices();
+            var stream = new System.IO.MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream,
+                new System.ComponentModel.BindingList<MT4_Connector.CFD> { new MT4_Connector.CFD { Ticker = "GER30", Multiplier = 25m, Currency = "EUR" } });
+            services.AddData(MT4_Connector.MT4Connector.Settings_Key, Convert.ToBase64String(stream.ToArray()));
+            var feed = new MetaT4();
+            feed.Initialize(services.Context(), services);
+
+            var instrument = (Instrument)typeof(MetaT4).GetMethod("SymbolToInstrument", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(feed, new object[] { "GER30" });
+            Assert.Equal(25m, instrument.Multiplier);
+        }
     }
 }
