@@ -68,7 +68,7 @@ namespace PriraTor.MetaTrader4
                 // An unreadable or missing broker setting falls back to the "no supported broker"
                 // value. Broker definitions load only when parsing succeeds.
                 this.SBroker = (SupportedBroker)Enum.Parse(typeof(SupportedBroker), _ImportContext.SecureContainer.GetData("MT4_N_Supported_Broker"));
-                MetaTrader4ConnectorImporter.LoadBrokerDefinitions();
+                MetaTrader4ConnectorImporter.BrokerDefinitions = MetaTrader4ConnectorImporter.LoadBrokerDefinitions();
             }
             catch
             {

@@ -938,7 +938,7 @@ namespace PriraTor.MetaTrader4
         private BindingList<CFD> CFDConfig = new BindingList<CFD>();
 
         private SupportedBroker SBroker = SupportedBroker.Unsupported;
-        private static Dictionary<SupportedBroker, List<CFD>> BrokerDefinitions = new Dictionary<SupportedBroker, List<CFD>>();
+        internal static Dictionary<SupportedBroker, List<CFD>> BrokerDefinitions = new Dictionary<SupportedBroker, List<CFD>>();
 
         #endregion
     }

@@ -55,5 +55,21 @@ namespace PriraTor.Tests.Plugins
                 .Invoke(feed, new object[] { "GER30" });
             Assert.Equal(25m, instrument.Multiplier);
         }
+
+        [Fact]
+        public void ASavedBrokerGivesTheFeedItsTickerDefinitions()
+        {
+            var services = new PluginServices();
+            services.AddData(MT4_Connector.MT4Connector.SupportedBroker_Key, "ActivTrades");
+            // As on a start where no MT4 statement importer has read the definitions before the feed.
+            typeof(MetaTrader4ConnectorImporter).GetField("BrokerDefinitions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, new System.Collections.Generic.Dictionary<MT4_Connector.SupportedBroker, System.Collections.Generic.List<MT4_Connector.CFD>>());
+            var feed = new MetaT4();
+            feed.Initialize(services.Context(), services);
+
+            var instrument = (Instrument)typeof(MetaT4).GetMethod("SymbolToInstrument", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(feed, new object[] { "GER30" });
+            Assert.Equal(1m, instrument.Multiplier);
+        }
     }
 }
