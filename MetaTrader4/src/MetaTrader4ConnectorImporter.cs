@@ -290,12 +290,11 @@ namespace PriraTor.MetaTrader4
                 var ticket = transaction.Ticket.ToString();
 
                 var note = transaction.Note;
-                // A comment wrapped in brackets is treated as a tag list separated by semicolons
-                // and is not kept as a note. The first and last tags keep their bracket
-                // characters.
+                // A comment wrapped in brackets is treated as a tag list separated by semicolons,
+                // without its brackets, and is not kept as a note.
                 if (note != string.Empty && note.StartsWith("[") && note.EndsWith("]"))
                 {
-                    tags.AddRange(note.Split(';'));
+                    tags.AddRange(note.Trim('[', ']').Split(';'));
                     note = string.Empty;
                 }
 
@@ -535,7 +534,7 @@ namespace PriraTor.MetaTrader4
                 var note = transaction.Note;
                 if (note != string.Empty && note.StartsWith("[") && note.EndsWith("]"))
                 {
-                    tags.AddRange(note.Split(';'));
+                    tags.AddRange(note.Trim('[', ']').Split(';'));
                     note = string.Empty;
                 }
 

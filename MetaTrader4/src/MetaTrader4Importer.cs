@@ -266,11 +266,11 @@ namespace PriraTor.MetaTrader4
                 string ticketNumber = tableRow.InnerText;
 
                 string title = GetTitle(tableRow.OuterHtml);
-                // A cell title wrapped in brackets is treated as a tag list and split on ';'. The
-                // brackets stay on the first and last tags, and the title itself is cleared.
+                // A cell title wrapped in brackets is treated as a tag list and split on ';' without
+                // its brackets, and the title itself is cleared.
                 if (title != string.Empty && title.StartsWith("[") && title.EndsWith("]"))
                 {
-                    tags.AddRange(title.Split(';'));
+                    tags.AddRange(title.Trim('[', ']').Split(';'));
                     title = string.Empty;
                 }
 
@@ -596,7 +596,7 @@ namespace PriraTor.MetaTrader4
 
                 if (title != string.Empty && title.StartsWith("[") && title.EndsWith("]"))
                 {
-                    tags.AddRange(title.Split(';'));
+                    tags.AddRange(title.Trim('[', ']').Split(';'));
                     title = string.Empty;
                 }
 

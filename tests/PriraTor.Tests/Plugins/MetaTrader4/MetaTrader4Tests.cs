@@ -153,7 +153,7 @@ namespace PriraTor.Tests.Plugins
         public void AQuotedBracketedTitleOfTheTicketCellGivesTagsAndNoNote()
         {
             var trade = Parse(CfdHtml.Replace("<td>1003", "<td title=\"[swing;breakout]\" nowrap>1003")).Trades.Last();
-            Assert.Equal(2, trade.Tags.Count);
+            Assert.Equal(new[] { "swing", "breakout" }, trade.Tags);
             Assert.Equal("", trade.Note);
         }
 
