@@ -1,6 +1,6 @@
 // The Manage accounts job (ManageAccountsForm, run headless): New writes an account, an edit in its property grid is
-// stored, and the journal gives back the importer module, the base currency picked for New (fixed once written) and the
-// assigning method after a reopen.
+// stored, and the journal gives back the importer module, the base currency picked for New (fixed once written), the
+// assigning method and the date of creation after a reopen.
 using System;
 using System.IO;
 using System.Linq;
@@ -52,6 +52,7 @@ namespace PriraTor.Tests.Program
             var saved = accounts.GetAll().Single(a => a.Name == "Edited");
             Assert.Equal("CSVImporter", saved.ImporterModule);
             Assert.Equal("EUR", saved.BaseCurrency);
+            Assert.True((DateTime.UtcNow - saved.CreatedOn).Duration() < TimeSpan.FromDays(1));
             Assert.Equal(ForexPositionSortingMethod.SingleInstrumentSorting, saved.AssigningMethod);
         }
 

@@ -46,7 +46,7 @@ namespace PriraTor.Framework.ModelExtension
         private ForexPositionSortingMethod _method;
         private string _baseCurrency;
         private string _brokerCompany;
-        private readonly DateTime _createdOn;
+        private DateTime _createdOn;
         private string _historicalDataModule;
         private string _holderName;
         private string _importerModule;
@@ -118,7 +118,7 @@ namespace PriraTor.Framework.ModelExtension
         /// <summary>
         /// Gets the created on date.
         /// </summary>
-        public DateTime CreatedOn { get { return _createdOn; } }
+        public DateTime CreatedOn { get { return _createdOn; } private set { _createdOn = value; } }
 
         
         /// <summary>
