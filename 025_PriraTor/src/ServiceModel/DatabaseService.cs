@@ -774,9 +774,9 @@ namespace PriraTor.ServiceModel
 
         private void UpdateTo2626()
         {
-            // Takes whichever account ID TOP(1) returns. If Accounts is empty the result is null,
-            // the unboxing cast throws, and the upgrade stops.
-            long accountID = (long)this.ExecuteScalar("SELECT TOP(1) ID FROM Accounts");
+            // Takes whichever account ID TOP(1) returns. If Accounts is empty the result is null
+            // and the default is 0.
+            long accountID = (long)(this.ExecuteScalar("SELECT TOP(1) ID FROM Accounts") ?? 0L);
 
             // Existing orders are all given that account through the column default, and the
             // foreign key is added afterwards.

@@ -991,12 +991,11 @@ namespace PriraTor.ServiceModel
 		/// <summary>
 		/// Existing orders are assigned to the first account that SELECT TOP(1) returns; its ID
 		/// becomes the column default and is concatenated into the SQL as text, so ID 3 gives
-		/// DEFAULT 3. If the scalar is not a boxed long, the cast throws, and with no catch the
-		/// upgrade stops.
+		/// DEFAULT 3. With no account the scalar is null and the default is 0.
 		/// </summary>
 		private void UpgradeTo2626()
 		{
-			long num = (long)this.ExecuteScalarCommand("SELECT TOP(1) ID FROM Accounts");
+			long num = (long)(this.ExecuteScalarCommand("SELECT TOP(1) ID FROM Accounts") ?? 0L);
 			
 			string cmdText = "ALTER TABLE [Orders] ADD [AccountID] bigint NOT NULL DEFAULT " + num;
 			

@@ -180,16 +180,33 @@ namespace PriraTor.Tests.Framework
                     }
                 }
             };
-            run(File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql")));
+            run(File.ReadAllText(Path.Combine(JournalFixture.RepositoryRoot(), "tests", "PriraTor.Tests", "Framework", "Trades-2.0.2000.0.sql"))
+                + "\nALTER TABLE [Orders] ADD [AccountID] bigint NULL;");
             try
             {
-                // Without an account the upgrade stops at step 2626, so the file holds the tables of 2.1.2621.0;
-                // it is then stamped with that version and given its account, as that version wrote it.
+                // With the column of step 2626 in the way the upgrade stops at that step, so the file holds the tables
+                // of 2.1.2621.0; the column goes, the file is stamped with that version and given its account.
                 Assert.ThrowsAny<Exception>(() => Open(old));
                 _db.CloseDatabase();
-                run("UPDATE [Settings] SET [Value] = CAST('2.1.2621.0' AS BLOB) WHERE [Name] = '__DBVersion';"
+                run("ALTER TABLE [Orders] DROP COLUMN [AccountID];\nUPDATE [Settings] SET [Value] = CAST('2.1.2621.0' AS BLOB) WHERE [Name] = '__DBVersion';"
                     + "\nINSERT INTO [Accounts] ([Name], [BaseCurrency], [CreatedOn]) VALUES ('Account of 2621', 'USD', CURRENT_TIMESTAMP);");
 
+                Assert.True(Open(old));
+                Assert.Equal(typeof(DatabaseService).Assembly.GetName().Version.ToString(), Service<ISettingDatabaseService>().GetByName("__DBVersion").ValueAsAsciiString);
+            }
+            finally
+            {
+                Open(_journal.FileName);
+                File.Delete(old);
+            }
+        }
+
+        [Fact]
+        public void AnOlderJournalWithoutAccountsIsBroughtToTheCurrentVersion()
+        {
+            var old = OldJournal("noaccount-", "");
+            try
+            {
                 Assert.True(Open(old));
                 Assert.Equal(typeof(DatabaseService).Assembly.GetName().Version.ToString(), Service<ISettingDatabaseService>().GetByName("__DBVersion").ValueAsAsciiString);
             }
