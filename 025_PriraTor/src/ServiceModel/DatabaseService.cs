@@ -249,17 +249,21 @@ namespace PriraTor.ServiceModel
 
         /// <summary>
         /// Waits on the calculation helper first and the position block second. This order is kept
-        /// the same in WaitForCalculationsHaveFinished.
+        /// the same in WaitForCalculationsHaveFinished. The lock lets one assignment at a time pass
+        /// the waits and reset the block.
         /// </summary>
         public IDisposable PositionAssignmentStart()
         {
-            // A timeout of -1 is passed, so the caller may wait without limit here.
-            _Calculation.WaitOne(-1);
+            lock (_PositionBlock)
+            {
+                // A timeout of -1 is passed, so the caller may wait without limit here.
+                _Calculation.WaitOne(-1);
 
-            _PositionBlock.WaitOne();
-            // The caller owns the returned object and must dispose it to end the position
-            // assignment.
-            return new PositionAssignmentActuator(_PositionBlock);
+                _PositionBlock.WaitOne();
+                // The caller owns the returned object and must dispose it to end the position
+                // assignment.
+                return new PositionAssignmentActuator(_PositionBlock);
+            }
         }
 
         /// <summary>

@@ -361,16 +361,19 @@ namespace PriraTor.ServiceModel
 		/// <summary>
 		/// Waits without limit for all open calculation scopes to end, then for any running
 		/// assignment. It returns a scope that keeps the assignment handle reset until the scope is
-		/// disposed.
+		/// disposed. The lock lets one assignment at a time pass the waits and reset the handle.
 		/// </summary>
 		public IDisposable PositionAssignmentStart()
 		{
-			// A timeout of -1 makes the wait indefinite.
-			this.fCalculationCounter.WaitForIdle(-1);
-			
-			this.fWaitHandle.WaitOne();
-			
-			return new DatabaseService.PositionAssignmentScope(this.fWaitHandle);
+			lock (this.fWaitHandle)
+			{
+				// A timeout of -1 makes the wait indefinite.
+				this.fCalculationCounter.WaitForIdle(-1);
+				
+				this.fWaitHandle.WaitOne();
+				
+				return new DatabaseService.PositionAssignmentScope(this.fWaitHandle);
+			}
 		}
 
 		/// <summary>
