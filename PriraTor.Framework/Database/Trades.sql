@@ -169,6 +169,7 @@ CREATE TABLE [Tags] (
   [Name] nvarchar(100) COLLATE NOCASE NOT NULL
 );
 CREATE TABLE [Tags_X_Trades] (
+  [ID] INTEGER PRIMARY KEY AUTOINCREMENT,
   [TagID] bigint NOT NULL,
   [TradeID] bigint NOT NULL
 );

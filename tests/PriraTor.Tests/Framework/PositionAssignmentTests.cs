@@ -1,6 +1,7 @@
 // Position assignment as the container joins it: the trades of an account become positions by the account's
 // assigning method (FIFO lots, or the links from closing trades to the trades they close); the custom assignment
-// dialog lists the candidates of its latest settings and closes with OK only when the assignment has run.
+// service makes tagged trades one candidate and one position; the dialog lists the candidates of its latest settings
+// and closes with OK only when the assignment has run.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -120,6 +121,28 @@ namespace PriraTor.Tests.Framework
             c.Resolve<IPositionAssignmentService>().RepartitionPositionsAllByAccount(account, true);
 
             Assert.Empty(c.Resolve<IStrategyAssigner>().AssignStrategies(account));
+        }
+
+        [Fact]
+        public void TaggedTradesBecomeOneCandidateThatIsAssignedAsOnePosition()
+        {
+            var c = _journal.Container;
+            var account = c.Resolve<IAccountDatabaseService>().Create("TAGD", "", "TAGD", "", "", "", null, "USD", ForexPositionSortingMethod.FirstInFirstOut, "");
+            var instrument = c.Resolve<IInstrumentDatabaseService>().Create("TAGD", "TAGD", "TAGD", "USD", InstrumentType.Stock, 1, null, OptionType.None, 0, null, 0, "", 0.01m);
+            var trades = c.Resolve<ITradeDatabaseService>();
+            var tags = c.Resolve<ITagDatabaseService>();
+            var tag = tags.Create("tagged swing");
+            tags.AddTrade(trades.Create(100, 10, new DateTime(2020, 8, 3), "t1", 0, "", instrument, 0, account, 1), tag);
+            tags.AddTrade(trades.Create(-100, 12, new DateTime(2020, 8, 4), "t2", 0, "", instrument, 0, account, 1), tag);
+            var service = c.Resolve<ICustomPositionAssignmentService>();
+
+            var candidate = Assert.Single(service.GenerateCandidates(new[] { tag }, new DateTime(2020, 8, 1)));
+            candidate.Assign = true;
+            service.Assign(new[] { candidate });
+
+            var position = Assert.Single(c.Resolve<IPositionDatabaseService>().GetByInstrumentID(instrument.ID));
+            Assert.True(position.IsClosed);
+            Assert.Equal(200m, position.Profit);
         }
 
         // Finds one candidate from the slow date, once the gate opens, and another from the day after it; assigning fails.
