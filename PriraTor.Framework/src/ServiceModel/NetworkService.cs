@@ -43,8 +43,8 @@ namespace PriraTor.ServiceModel
                     // goes through the named proxy without credentials.
                     try
                     {
-                        PriraTor.Utils.Security.Decrypt(networkSettings.Password, "<encryption-key>");
-                        req.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, networkSettings.Password);
+                        var password = PriraTor.Utils.Security.Decrypt(networkSettings.Password, "PLACEHOLDER_ENCRYPTION_KEY");
+                        req.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, password);
                     }
                     catch
                     {
@@ -71,8 +71,8 @@ namespace PriraTor.ServiceModel
                 {
                     try
                     {
-                        PriraTor.Utils.Security.Decrypt(networkSettings.Password, "<encryption-key>");
-                        req.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, networkSettings.Password);
+                        var password = PriraTor.Utils.Security.Decrypt(networkSettings.Password, "PLACEHOLDER_ENCRYPTION_KEY");
+                        req.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, password);
                     }
                     catch
                     {
@@ -99,8 +99,8 @@ namespace PriraTor.ServiceModel
                 {
                     try
                     {
-                        PriraTor.Utils.Security.Decrypt(networkSettings.Password, "<encryption-key>");
-                        client.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, networkSettings.Password);
+                        var password = PriraTor.Utils.Security.Decrypt(networkSettings.Password, "PLACEHOLDER_ENCRYPTION_KEY");
+                        client.Proxy.Credentials = new NetworkCredential(networkSettings.UserName, password);
                     }
                     catch
                     {

@@ -4,7 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Autofac;
+using DevExpress.XtraEditors;
 using PriraTor.Common.Settings;
 using PriraTor.Configuration.AppSettings;
 using PriraTor.Framework.DbServices;
@@ -79,6 +81,42 @@ namespace PriraTor.Tests.Program
             {
                 setting.Value = stored;
                 db.Update(setting);
+            }
+        }
+
+        // A web request made for an import goes through the proxy of the network settings with the password typed in their editor.
+        [Fact]
+        public void AWebRequestThroughTheProxyCarriesThePasswordTypedInTheNetworkEditor()
+        {
+            var network = _c.Resolve<INetworkSettings>();
+            bool useProxy = network.UseProxy, useAuth = network.UseAuth;
+            string proxyName = network.ProxyName, userName = network.UserName, password = network.Password;
+            int proxyPort = network.ProxyPort;
+            try
+            {
+                network.UseProxy = network.UseAuth = true;
+                network.ProxyName = "localhost";
+                network.ProxyPort = 8080;
+                network.UserName = "trader";
+                using (var editor = new NetworkSettingsEditor { Entry = (ISettingsEntry)network })
+                {
+                    var box = (TextEdit)typeof(NetworkSettingsEditor).GetField("textBoxPassword", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                    box.Text = "secret";
+                    typeof(Control).GetMethod("OnValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
+                }
+                var uri = new Uri("http://localhost/quotes");
+                var credential = new NetworkService(Load()).CreateWebRequest(uri).Proxy.Credentials.GetCredential(uri, "Basic");
+                Assert.Equal("trader", credential.UserName);
+                Assert.Equal("secret", credential.Password);
+            }
+            finally
+            {
+                network.UseProxy = useProxy;
+                network.UseAuth = useAuth;
+                network.ProxyName = proxyName;
+                network.ProxyPort = proxyPort;
+                network.UserName = userName;
+                network.Password = password;
             }
         }
     }
